@@ -1,0 +1,21 @@
+using DigiBook.DataTrack;
+using Rostrum.MessageHub;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using Rostrum.Entity.DataTrack;
+using System.Windows.Media.Effects;
+using PathUtil;
+
+namespace DesktopTool
+{
+    public partial class ToolBarResource : ResourceDictionary
+    {
+        /// <summary>
+        /// Empty constructor; the class only backs the dictionary named by x:Class.
+        /// </summary>
+        public ToolBarResource()
+        {
+        }
+    }
+}

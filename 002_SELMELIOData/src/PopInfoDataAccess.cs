@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using SELMELIO.Models;
+using SELMELIO.LocalDB;
+using SELMELIO.Utilities;
+
+namespace SELMELIO.Data
+{
+    /// <summary>
+    /// Popup flags per user and popup type.
+    /// </summary>
+    public class PopInfoDataAccess
+    {
+        #region 私有字段
+
+        /// <summary> 缓存实例 </summary>
+        private static PopInfoDataAccess instance;
+
+        #endregion
+
+        #region 公开方法
+
+        /// <summary>
+        /// GetPopInfo
+        /// </summary>
+        /// <param name="type"></param>
+        /// <returns></returns>
+        public PopInfoModel GetPopInfo(string type, string userId)
+        {
+            using (MySelmelioDbEntities context = new MySelmelioDbEntities())
+            {
+                // 查询访问历史的数据
+                var items = context.popinfo.Where(x => x.id == type && x.userid == userId);
+                var item = items.FirstOrDefault();
+
+                // 没有查到
+                if (item == null)
+                {
+                    // An empty model is returned, never null, when no row matches.
+                    return new PopInfoModel();
+                }
+
+                // A null stored flag reads as 1.
+                return new PopInfoModel() {Type = item.id, IsPopup = item.ispopup ?? 1};
+            }
+        }
+
+        /// <summary>
+        /// InsertPopInfo
+        /// </summary>
+        /// <param name="data"></param>
+        public void InsertPopInfo(PopInfoModel data)
+        {
+            using (MySelmelioDbEntities context = new MySelmelioDbEntities())
+            {
+                guidConvert<popinfo> basicInfo = new guidConvert<popinfo>(data);
+                context.popinfo.Add(basicInfo.GetNewmodel());
+                context.SaveChanges();
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using SELMELIO.LocalDB;
+using SELMELIO.Models;
+
+
+namespace SELMELIO.Data
+{
+    public class TextBookInfoDataAccess
+    {
+        public List<TextBookInfoModel> GetAllTextBookInfo()
+        {
+            string strsql = "select t1.* from TextBookInfoModel t1 where DeleteFlag=0 and Status=0";
+            return this.GetModelsBySQL<TextBookInfoModel>(strsql, null);
+        }
+
+        public void InsertTextBookInfo(List<TextBookInfoModel> lstBookInfo)
+        {
+            this.InsertAllData(lstBookInfo);
+        }
+
+        public void UpdateTextBookInfo(List<TextBookInfoModel> lstBookInfo)
+        {
+            this.InsertAllData(lstBookInfo);
+        }
+
+        /// <summary>
+        /// Marks books as deleted with a soft flag instead of removing rows; GetAllTextBookInfo
+        /// filters on DeleteFlag=0.
+        /// </summary>
+        public void DeleteTextBookInfo(List<string> lstBookID)
+        {
+            StringBuilder strSQL = new StringBuilder("Update TextBookInfoModel set DeleteFlag=1 where Textbook_ID IN(");
+            List<DbParameter> lstparam = new List<DbParameter>();
+            for (int i = 0; i < lstBookID.Count; i++)
+            {
+                // One numbered parameter per id, such as @Textbook_ID0,@Textbook_ID1, keeps values
+                // out of the SQL text.
+                strSQL.Append("@Textbook_ID" + i);
+                strSQL.Append(",");
+                lstparam.Add(new DbParameter("Textbook_ID" + i, lstBookID[i]));
+            }
+            // Turns the trailing comma into the closing parenthesis; with an empty list there is
+            // no comma, so the IN clause stays unclosed.
+            if (strSQL[strSQL.Length - 1] == ',') strSQL[strSQL.Length - 1] = ')';
+            DBHelper dbhelper=new DBHelper();
+            SQLiteModel sqlInf = dbhelper.GetSQLModel();
+            sqlInf.SQLString = strSQL.ToString();
+            sqlInf.Parameters = lstparam;
+            int iRe = dbhelper.ExecuteNonQuery(sqlInf, null);
+            return;
+        }
+
+        public string GetTextBookName(string bookid)
+        {
+            DBHelper db = new DBHelper();
+            string sql = "select t.Textbook_Name from TextBookInfoModel t where t.Textbook_ID=@Textbook_ID";
+            List<DbParameter> lstparam = new List<DbParameter>() { new DbParameter("Textbook_ID", bookid) };
+            SQLiteModel sqlInf = db.GetSQLModel();
+            sqlInf.SQLString = sql;
+            sqlInf.Parameters = lstparam;
+            // The scalar is cast to string; a missing book gives no row, and the cast result
+            // depends on what ExecuteScalar returns then.
+            return (string)db.ExecuteScalar(sqlInf, null);
+        }
+
+        public TextBookInfoModel GetTextBookInfo(string bookid)
+        {
+            return this.GetModel<TextBookInfoModel>((x1, o) => { return String.Compare(x1.Textbook_ID, o.Textbook_ID); }, x => { return x.Textbook_ID == bookid; });
+        }
+    }
+}

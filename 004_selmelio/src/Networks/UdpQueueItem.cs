@@ -1,0 +1,14 @@
+using System;
+using selmelio.NetBasis;
+
+namespace SELMELIO.Networks
+{
+    /// <summary>
+    /// SendTimes counts how often this packet is to be or has been sent.
+    /// </summary>
+    public class UdpQueueItem
+    {
+        public TcpUdpMessagePacket Packet { get; set; }
+        public Int32 SendTimes { get; set; }
+    }
+}

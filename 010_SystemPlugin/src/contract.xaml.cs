@@ -1,0 +1,28 @@
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Input;
+
+namespace SystemPlugin
+{
+    /// <summary>
+    /// Contract.xaml 的交互逻辑
+    /// </summary>
+    public partial class Contract : Window
+    {
+        public Contract()
+        {
+            InitializeComponent();
+        }
+
+        private void BtnClose_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void TextBlock_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            // Opens the default mail client with the support address through the mailto handler.
+            Process.Start("mailto:helpdesk@contact.example");
+        }
+    }
+}

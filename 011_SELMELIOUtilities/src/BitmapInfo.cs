@@ -1,0 +1,25 @@
+namespace SELMELIO.Utilities
+{
+    using System.Security;
+
+    /// <summary>
+    /// Class BitmapInfo.
+    /// </summary>
+    public struct BitmapInfo
+    {
+        /// <summary>
+        /// The width of the pixel.
+        /// </summary>
+        public int PixelWidth;
+
+        /// <summary>
+        /// The height of the pixel.
+        /// </summary>
+        public int PixelHeight;
+
+        /// <summary>
+        /// The size of the file.
+        /// </summary>
+        public long FileSize;
+    }
+}

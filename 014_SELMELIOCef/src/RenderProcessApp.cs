@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Linq;
+using Xilium.CefGlue;
+
+namespace SELMELIO.Cef
+{
+    /// <summary>
+    /// This is an application supporting CefApp, which is running on renderer process.
+    /// 
+    /// Chromium supports multi-process architecture, meaning that browser is running 
+    /// on two processes (at least).
+    /// 
+    /// One process is the main process: This manages user interactions on browser, such as open and goto, or make a switch tag and etc.
+    /// The other process is the renderer process: This handles drawing pages. Formaly and CefApp, CefBrowserHandler, or CefClient can 
+    /// work properly on this process.
+    ///
+    /// So, we need to be notified of launching and rendering events on the renderer process, what we have to do is to implment CefApp.
+    /// </summary>
+    public sealed class RenderProcessApp: CefApp
+    {
+        /// <summary>
+        /// Filled by MEF composition; it stays null until a container composes this instance.
+        /// </summary>
+        [ImportMany(typeof(RenderProcessHandler))]
+        private List<RenderProcessHandler> renderHandlers;
+        private InternalRenderProcessHandler internalHanlder;
+        
+        /// <summary>
+        /// This method sets subhandler from MEF.
+        /// </summary>
+        internal void SettingSubHandlers()
+        {
+        }
+
+        /// <summary>
+        /// Returns null until internalHanlder is assigned, and then no renderer callbacks reach the
+        /// sub handlers.
+        /// </summary>
+        protected override CefRenderProcessHandler GetRenderProcessHandler()
+        {
+            return this.internalHanlder;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using SELMELIO.Models;
+using SELMELIO.SelvaRa.Common;
+using System.Threading.Tasks;
+using SELMELIO.Utilities;
+namespace SELMELIO.SelvaRa.Transfer
+{
+    public partial class TransFileList
+    {
+        //-----------------------------------------------------------------------------
+        internal void threadBlockingFunc()
+        {
+            /// 遍历查询任务列表。
+            Task task1 = Task.Factory.StartNew(() =>
+            {
+                    // Count is read once, so jobs added after this point are not visited in this
+                    // pass.
+                    var keys = mLstTransFiles;
+                    int count = mLstTransFiles.Count;
+                    Action<int, ParallelLoopState> body = delegate (int nIndex, ParallelLoopState ParallelLoopState)
+                    {
+                        var value = keys.GetTransFileByIndex(nIndex);
+                        // A null result at an index is skipped.
+                        if (value!=null)
+                        {
+                            
+                            if (value.State == TransferState.Transfering)
+                            {
+                                    
+                                /// 执行线程阻塞。
+                                value.State = TransferState.Pause;
+                            }
+                        }
+                    };
+                        for (int i = 0; i < count; i++)
+                        {
+                            // The body runs in sequence on a single task; the loop state argument
+                            // is unused and passed as null.
+                            body(i, null);
+                        }
+            });
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using lantevan.sdk.transfer.Utility;
+
+namespace lantevan.sdk.transfer.Exceptions
+{
+    public class SDKException : System.Exception
+    {
+        public string TextBookId { get; private set; }
+        public string Message { get; private set; }
+        public SDKErrorNoEnum ErrorCode { get; private set; }
+
+        public SDKException(SDKErrorNoEnum error, string id, params string[] param)
+        {
+            TextBookId = id;
+            // Uses the language current at construction.
+            Message = TranslateUtility.I.GetText(TextBookId);
+            ErrorCode = error;
+            if ((param != null) && param.Length > 0)
+            {
+                // Formatting runs only when values are given; a placeholder index beyond their
+                // count throws FormatException.
+                Message = string.Format(Message, param);
+            }
+        }
+    }
+}

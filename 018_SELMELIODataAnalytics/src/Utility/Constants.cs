@@ -1,0 +1,6 @@
+namespace SELMELIO.DataAnalytics.Utility
+{
+    class Constants
+    {
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using log4net;
+using log4net.Appender;
+using log4net.Core;
+using System.IO;
+
+namespace SELMELIO.Logs
+{
+    /// <summary>
+    /// Locking model that opens the file only while writing, and deletes the log file if it is
+    /// still empty when the lock is released.
+    /// </summary>
+    public class DeleteEmptyFileLock : FileAppender.MinimalLock
+    {
+        public override void ReleaseLock()
+        {
+            FileAppender appender = m_appender as FileAppender;
+            if (appender != null)
+            {
+                // Runs before base.ReleaseLock, so the empty file is removed before the base lock
+                // releases the file.
+                if (new FileInfo(appender.File).Length == 0)
+                {
+                    try
+                    {
+                        // A failed delete is ignored so releasing the lock still goes on.
+                        System.IO.File.Delete(appender.File);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }
+            base.ReleaseLock();
+        }
+    }
+
+}

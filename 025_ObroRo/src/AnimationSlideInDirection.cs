@@ -1,0 +1,13 @@
+namespace ObroRo
+{
+    /// <summary>
+    /// Direction from which a window slides in.
+    /// </summary>
+    public enum AnimationSlideInDirection
+    {
+        Left,
+        Right,
+        Top,
+        Bottom
+    }
+}

@@ -1,0 +1,76 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using SELMELIO.LedDigital.ViewModel;
+using System.Media;
+using SELMELIO.Core.Logic;
+
+
+namespace SELMELIO.LedDigital
+{
+    /// <summary>
+    /// TimerWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class TimerWindow : Window
+    {
+        /// <summary>
+        /// Set by the caller after construction; this window does not create it.
+        /// </summary>
+        public LEDTimer ledTimer;
+
+        public TimerWindow()
+        {
+            InitializeComponent();
+
+             
+
+            // Always opens maximized regardless of screen width.
+            WindowState = WindowState.Maximized;
+
+             
+        }
+
+        bool isScal = false;
+
+        // 关闭
+        public void btn_close_Click(object sender, RoutedEventArgs e)
+        {
+            
+             
+            Close();
+        }
+
+
+        private void btn_change_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        // 最大化
+        public void MaxSize()
+        {
+            // Restores only from minimized; a normal-sized window is left as it is.
+            if (WindowState == WindowState.Minimized)
+            {
+                WindowState = WindowState.Maximized;
+            }
+           
+        }
+
+        /// <summary>
+        /// 窗体拖动
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+        }
+
+        
+
+        public static double GetDpiSafe()
+        {
+            // Returns a fixed 96 whatever the actual display setting is.
+            return 96;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using SELMELIO.Threading;
+
+namespace SELMELIO.Models
+{
+    public enum DeviceFlags
+    {
+        /// <summary>
+        /// None is -1 so that 0 stays a real category; a default-initialised DeviceFlags field
+        /// holds CentralMaterial, not None.
+        /// </summary>
+        None =-1, 
+        CentralMaterial = 0,
+        CentralResources = 1,
+        CentralUserResource = 2,
+        CentralImage = 3,
+        ResourceUploader = 4
+    }
+}

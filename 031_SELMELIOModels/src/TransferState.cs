@@ -1,0 +1,17 @@
+namespace SELMELIO.Models
+{
+    public enum TransferState
+    {
+        /// <summary>
+        /// UnStarted is 0, so a default TransferState reads as not started.
+        /// </summary>
+        UnStarted = 0,
+
+        Uploading = 1,
+        Downloading = 2,
+        Pause = 3,
+        Abort = 4,
+        Completed = 5,
+        Failed = 6
+    }
+}

@@ -1,0 +1,9 @@
+namespace SELMELIO.HttpProxy.Constant
+{
+    /// <summary>
+    /// Holds no members; header names elsewhere are written as literal strings.
+    /// </summary>
+    static class HttpKnownHeaderNames
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using gep.sdk.entity;
+using Student.Entity;
+using Student.Entity.EN;
+using Student.Entity.ServiceContext;
+using Student.Util;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Student
+{
+    /// <summary>
+    /// ucHelp.xaml 的交互逻辑
+    /// </summary>
+    public partial class ucHelp : UserControl
+    {
+        public ucHelp()
+        {
+            InitializeComponent();
+        }
+    }
+}

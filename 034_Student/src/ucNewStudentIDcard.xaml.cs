@@ -1,0 +1,22 @@
+using gep.sdk.entity;
+using Student.Entity;
+using Student.Entity.StudentInfoService;
+using Student.Util;
+using System.Windows.Controls;
+
+namespace Student
+{
+    /// <summary>
+    /// 账户信息
+    /// </summary>
+    public partial class ucNewStudentIDcard : UserControl
+    {
+        /// <summary>
+        /// Student ID card page, built from its XAML alone.
+        /// </summary>
+        public ucNewStudentIDcard()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace SELMELIO.ZalreMex.Common
+{
+    public delegate void DownLoadFinish(string savePath);
+}

@@ -1,0 +1,6 @@
+using SELMELIO.Enums;
+
+namespace SELMELIO.ZalreMex
+{
+    public delegate void LoginFinish(MainMenuEnums menuIndex);
+}

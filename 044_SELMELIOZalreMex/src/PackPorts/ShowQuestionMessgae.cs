@@ -1,0 +1,4 @@
+namespace SELMELIO.ZalreMex.PackPorts
+{
+    public delegate bool ShowQuestionMessgae(string strMessage);
+}

@@ -1,0 +1,5 @@
+using SELMELIO.Models;
+namespace SELMELIO.ZalreMex.Transfer
+{
+    public delegate void AddMyTextBook(TransferTextbookModel transmodel);
+}

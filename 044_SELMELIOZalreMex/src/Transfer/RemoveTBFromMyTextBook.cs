@@ -1,0 +1,4 @@
+namespace SELMELIO.ZalreMex.Transfer
+{
+    public delegate void RemoveTBFromMyTextBook(string strTbid);
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace SELMELIO.ZalreMex.View.BeautifulReciteItems
+{
+    /// <summary>
+    /// SubjectItemView.xaml 的交互逻辑
+    /// </summary>
+    public partial class SubjectItemView : UserControl
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML; layout and bindings are defined there.
+        /// </summary>
+        public SubjectItemView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace SELMELIO.ZalreMex.View
+{
+    public delegate void ExitHandle(bool bCloseInnerWin);
+}

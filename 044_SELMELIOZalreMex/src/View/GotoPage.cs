@@ -1,0 +1,4 @@
+namespace SELMELIO.ZalreMex.View
+{
+    public delegate void GotoPage(int nPageNum);
+}

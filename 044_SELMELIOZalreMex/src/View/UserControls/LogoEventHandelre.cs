@@ -1,0 +1,4 @@
+namespace SELMELIO.ZalreMex.View.UserControls
+{
+    public delegate void LogoEventHandelre();
+}

@@ -1,0 +1,6 @@
+using SELMELIO.Models;
+
+namespace SELMELIO.ZalreMex.ViewModel
+{
+    public delegate void DelBookFinish(TransferTextbookModel tbModel);
+}

@@ -1,0 +1,4 @@
+namespace SELMELIO.ZalreMex.ViewModel
+{
+    public delegate void SetProcess(int nValue);
+}

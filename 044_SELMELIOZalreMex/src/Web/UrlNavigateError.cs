@@ -1,0 +1,4 @@
+namespace SELMELIO.ZalreMex.Web
+{
+    public delegate void UrlNavigateError(bool loaded);
+}

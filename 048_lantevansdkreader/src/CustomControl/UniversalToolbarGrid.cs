@@ -1,0 +1,14 @@
+using SELMELIO.Controls;
+using System.Windows;
+using System.Windows.Controls;
+
+
+namespace lantevan.sdk.reader.CustomControl
+{
+    /// <summary>
+    /// 自定义工具栏Grid
+    /// </summary>
+    public class UniversalToolbarGrid : Grid
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace lantevan.sdk.reader.ViewModel
+{
+    /// <summary>
+    /// None is the default state, so a new instance counts as not syncing.
+    /// </summary>
+    public enum SyncStateEnum
+    {
+        None,
+        Syncing
+    }
+}
