@@ -1,5 +1,6 @@
 using ICSharpCode.SharpZipLib.Zip;
 using SELMELIO.Logs;
+using SELMELIO.ReleaseUpdate;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -14,7 +14,7 @@ namespace SELMELIO.Logs
     {
         public override void ReleaseLock()
         {
-            FileAppender appender = m_appender as FileAppender;
+            FileAppender appender = CurrentAppender as FileAppender;
             if (appender != null)
             {
                 // Runs before base.ReleaseLock, so the empty file is removed before the base lock

@@ -82,6 +82,10 @@ namespace SELMELIO.Logs
                 string applocation = Assembly.GetExecutingAssembly().Location;
                 string baseDir = Directory.GetParent(applocation).FullName;
                 string configPath = baseDir + "/log4net.config";
+                if (!File.Exists(configPath))
+                {
+                    WriteResourceToFile("SELMELIO.Logs.log4net.config", configPath);
+                }
                 if (OnReadConfig != null)
                 {
                     LogSettingEventArgs e = new LogSettingEventArgs();
@@ -198,9 +202,9 @@ namespace SELMELIO.Logs
             log4net.Appender.IAppender[] appenders = repository.GetAppenders();
             foreach (log4net.Appender.IAppender appender in appenders)
             {
-                if (appender is log4net.Appender.RollingFileAppender)
+                if (appender is ExpireRollingFileAppender)
                 {
-                    log4net.Appender.RollingFileAppender rollingFileAppender = appender as log4net.Appender.RollingFileAppender;
+                    ExpireRollingFileAppender rollingFileAppender = appender as ExpireRollingFileAppender;
                     string file = rollingFileAppender.File;
                     int maxSizeRollbackFiles = rollingFileAppender.MaxSizeRollBackups;
                     int expireDuration = rollingFileAppender.ExpireDuration;
