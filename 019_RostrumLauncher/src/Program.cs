@@ -25,31 +25,7 @@ namespace RostrumLauncher
             {
                 if (args.Length != 0&&!state_rostrum)
                 {
-                    // Two arguments are taken as an update request only when the second is exactly
-                    // "update"; the first becomes the open type.
-                    if (args.Length == 2 && args[1].Equals("update")) 
-                    {
-                        MainWinViewModel.OpenType = args[0];  
-                    }
-                    else if (args.Length == 1)
-                    {
-                        if (args[0].Contains("gepclient3.0://"))
-                        {
-                            // The link value is read from the raw command line, not args, and
-                            // loses its scheme prefix and one trailing slash.
-                            string JsonDATA = Environment.GetCommandLineArgs()[Environment.GetCommandLineArgs().Length - 1];
-                            string JsonObject = JsonDATA.Replace("gepclient3.0://", "");
-                            if (JsonObject.EndsWith("/"))
-                                JsonObject = JsonObject.Remove(JsonObject.Length - 1);
-                            MainWinViewModel.OpenData = JsonObject;
-                        }
-                        else
-                        {
-                            // Any other single argument is passed on unchanged as open data; three
-                            // or more arguments set nothing.
-                            MainWinViewModel.OpenData = args[0];
-                        }
-                    }
+                    ReadArgs(args, Environment.GetCommandLineArgs(), ref MainWinViewModel.OpenType, ref MainWinViewModel.OpenData);
                 }
                 else
                 {
@@ -62,25 +38,7 @@ namespace RostrumLauncher
             {
                 if (args.Length != 0)
                 {
-                    if (args.Length == 2 && args[1].Equals("update"))
-                    {
-                        MainWinViewModel.OpenType = args[0];
-                    }
-                    else if (args.Length == 1)
-                    {
-                        if(args[0].Contains("gepclient3.0://"))
-                        {
-                            string JsonDATA = Environment.GetCommandLineArgs()[Environment.GetCommandLineArgs().Length - 1];
-                            string JsonObject = JsonDATA.Replace("gepclient3.0://", "");
-                            if (JsonObject.EndsWith("/"))
-                                JsonObject = JsonObject.Remove(JsonObject.Length - 1);
-                            MainWinViewModel.OpenData = JsonObject;
-                        }
-                        else
-                        {
-                            MainWinViewModel.OpenData = args[0];
-                        }
-                    }
+                    ReadArgs(args, Environment.GetCommandLineArgs(), ref MainWinViewModel.OpenType, ref MainWinViewModel.OpenData);
                 }
             }
 
@@ -89,6 +47,38 @@ namespace RostrumLauncher
             // foreground threads remain.
             App.Main();
             Environment.Exit(0);
+        }
+        /// <summary>
+        /// Reads the start arguments into the open type (update request) or the open data;
+        /// commandLine is the raw command line (Environment.GetCommandLineArgs()).
+        /// </summary>
+        internal static void ReadArgs(string[] args, string[] commandLine, ref string openType, ref string openData)
+        {
+            // Two arguments are taken as an update request only when the second is exactly
+            // "update"; the first becomes the open type.
+            if (args.Length == 2 && args[1].Equals("update")) 
+            {
+                openType = args[0];  
+            }
+            else if (args.Length == 1)
+            {
+                if (args[0].Contains("gepclient3.0://"))
+                {
+                    // The link value is read from the raw command line, not args, and
+                    // loses its scheme prefix and one trailing slash.
+                    string JsonDATA = commandLine[commandLine.Length - 1];
+                    string JsonObject = JsonDATA.Replace("gepclient3.0://", "");
+                    if (JsonObject.EndsWith("/"))
+                        JsonObject = JsonObject.Remove(JsonObject.Length - 1);
+                    openData = JsonObject;
+                }
+                else
+                {
+                    // Any other single argument is passed on unchanged as open data; three
+                    // or more arguments set nothing.
+                    openData = args[0];
+                }
+            }
         }
         private static bool HasRunningApp(string m_name)
         {

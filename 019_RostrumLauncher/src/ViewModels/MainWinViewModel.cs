@@ -806,6 +806,7 @@ namespace RostrumLauncher.ViewModels
         {
             string fdir = System.IO.Path.GetDirectoryName(Path.Combine(new DirectoryInfo("../").FullName, "Cache\\Packages\\"));  //文件路径
             DirectoryInfo fdirinfo = new DirectoryInfo(fdir);  //获取文件目录信息
+            fdirinfo.Create();
             FileInfo[] files = fdirinfo.GetFiles("*");         //获取文件目录下的所有文件信息
 
             foreach (FileInfo file in files)

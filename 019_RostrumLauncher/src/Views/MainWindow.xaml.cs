@@ -17,6 +17,9 @@ namespace RostrumLauncher.Views
             InitializeComponent();
             DataContext = viewModel;
             this.Closed += MainWindow_Closed;
+            // The main program sends "Close" over IPC once it runs; a second launcher cannot
+            // take the port, and goes on without the listener.
+            try { viewModel.StartServer(); } catch (Exception) { }
         }
 
         #region --event---
