@@ -34,7 +34,7 @@ namespace SELMELIO.Utilities
             catch (Exception ex)
             {
                 // Errors are logged, not thrown, and true is returned in every case.
-                LogHelper.Error(ex);
+                LogHelper.Instance.Error(ex);
             }
             return true;
         }
@@ -56,7 +56,7 @@ namespace SELMELIO.Utilities
             catch (Exception ex)
             {
                 // 记录错误
-                LogHelper.Error(ex);
+                LogHelper.Instance.Error(ex);
             }
         }
 

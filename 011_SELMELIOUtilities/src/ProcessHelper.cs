@@ -44,13 +44,17 @@ namespace SELMELIO.Utilities
                 process.StartInfo.RedirectStandardError = false;
                 process.StartInfo.RedirectStandardOutput = false;
                 process.StartInfo.RedirectStandardInput = false;
+                if (!string.IsNullOrWhiteSpace(workdir))
+                {
+                    process.StartInfo.WorkingDirectory = workdir;
+                }
                 process.Start();
 
                 return process;
             }
             catch (Exception ex)
             {
-                LogHelper.Error(ex);
+                LogHelper.Instance.Error(ex);
             }
             // Null is returned on any failure, so callers must check before using the result.
             return null;
@@ -96,7 +100,7 @@ namespace SELMELIO.Utilities
             }
             catch (Exception ex)
             {
-                LogHelper.Error(ex);
+                LogHelper.Instance.Error(ex);
             }
             return null;
         }
@@ -207,13 +211,13 @@ namespace SELMELIO.Utilities
                 }
                 catch (Exception ex)//发生错误
                 {
-                    LogHelper.Error(ex);
+                    LogHelper.Instance.Error(ex);
                     return false;
                 }
             }
             catch (Exception ex)
             {
-                LogHelper.Error(ex);
+                LogHelper.Instance.Error(ex);
                 return false;
             }
         }

@@ -37,7 +37,7 @@ namespace SELMELIO.Utilities
                     //重试次数大于等于最大重试次数  则记录日志 并跳出循环
                     if (currentRetry >= maxRetryCount)
                     {
-                        Log.E("反射方法重试失败异常", ex);
+                        LogHelper.Instance.Error("反射方法重试失败异常" + ex);
                         // The last exception is logged and swallowed, so callers cannot tell a
                         // final failure from success.
                         break;
@@ -70,7 +70,7 @@ namespace SELMELIO.Utilities
                     //重试次数大于等于最大重试次数  则记录日志 并抛异常
                     if (currentRetry >= maxRetryCount)
                     {
-                        Log.E("反射方法重试失败异常", ex);
+                        LogHelper.Instance.Error("反射方法重试失败异常" + ex);
                         // Unlike the void overload, this one rethrows the final exception with its
                         // original stack trace after logging.
                         throw;

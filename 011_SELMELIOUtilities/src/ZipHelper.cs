@@ -115,12 +115,12 @@ namespace SELMELIO.Utilities
                     Result = Encoding.UTF8.GetString(resultStream.ToArray());
                 }
 
-                Logger.AddLogMessage(new LogInfo("圧縮された文字列を取り出した件数は「" + count + "」"));
+                LogHelper.Instance.Info("圧縮された文字列を取り出した件数は「" + count + "」");
 
             }
             catch (IOException e)
             {
-                Logger.AddLogMessage(new LogInfo("圧縮された文字列を取り出す処理でエラーが発生しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace, LogInfo.LOG_LEVEL.ERROR));
+                LogHelper.Instance.Error("圧縮された文字列を取り出す処理でエラーが発生しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace);
             }
             finally
             {
@@ -150,7 +150,7 @@ namespace SELMELIO.Utilities
             // A missing source only logs, and no archive file is created.
             if (!Directory.Exists(filesPath) && !File.Exists(filesPath))
             {
-                Logger.AddLogMessage(new LogInfo(string.Format("「{0}」が存在しません。", filesPath)));
+                LogHelper.Instance.Info(string.Format("「{0}」が存在しません。", filesPath));
 
                 return;
             }
@@ -219,7 +219,7 @@ namespace SELMELIO.Utilities
             catch (Exception e)
             {
                 // Failures are logged and not rethrown, so the caller gets no signal.
-                Logger.AddLogMessage(new LogInfo("アーカイブ「" + zipFilePath + "」を作成することは失敗しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace, LogInfo.LOG_LEVEL.ERROR));
+                LogHelper.Instance.Error("アーカイブ「" + zipFilePath + "」を作成することは失敗しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace);
             }
         }
 
@@ -228,7 +228,7 @@ namespace SELMELIO.Utilities
         {
             if (!Directory.Exists(filesPath) && !File.Exists(filesPath))
             {
-                Logger.AddLogMessage(new LogInfo(string.Format("「{0}」が存在しません。", filesPath)));
+                LogHelper.Instance.Info(string.Format("「{0}」が存在しません。", filesPath));
 
                 return;
             }
@@ -288,7 +288,7 @@ namespace SELMELIO.Utilities
             }
             catch (Exception e)
             {
-                Logger.AddLogMessage(new LogInfo("アーカイブ「" + zipFilePath + "」を作成することは失敗しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace, LogInfo.LOG_LEVEL.ERROR));
+                LogHelper.Instance.Error("アーカイブ「" + zipFilePath + "」を作成することは失敗しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace);
             }
         }
 
@@ -301,7 +301,7 @@ namespace SELMELIO.Utilities
             // is logged below.
             if (string.IsNullOrWhiteSpace(strDirPath))
             {
-                Logger.AddLogMessage(new LogInfo(string.Format("解凍先パス「{0}」が", strDirPath)));
+                LogHelper.Instance.Info(string.Format("解凍先パス「{0}」が", strDirPath));
 
                 return;
             }
@@ -355,7 +355,7 @@ namespace SELMELIO.Utilities
             }
             catch (Exception e)
             {
-                Logger.AddLogMessage(new LogInfo("アーカイブ「" + zipFilePath + "」を解凍することは失敗しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace, LogInfo.LOG_LEVEL.ERROR));
+                LogHelper.Instance.Error("アーカイブ「" + zipFilePath + "」を解凍することは失敗しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace);
             }
             finally
             {
@@ -391,12 +391,12 @@ namespace SELMELIO.Utilities
             }
             catch (Ionic.Zip.BadPasswordException e)
             {
-                Logger.AddLogMessage(new LogInfo("アーカイブ「" + zipFilePath + "」を解凍することは失敗しました。 : Msg has problem: " + e.Message + "　この場合、きっと「" + zipFilePath + "」はパス付き圧縮であるから、「" + strDirPath + "」の解凍が「埋め込みモード」しかできないので、処理が終了されました。", LogInfo.LOG_LEVEL.ERROR));
+                LogHelper.Instance.Error("アーカイブ「" + zipFilePath + "」を解凍することは失敗しました。 : Msg has problem: " + e.Message + "　この場合、きっと「" + zipFilePath + "」はパス付き圧縮であるから、「" + strDirPath + "」の解凍が「埋め込みモード」しかできないので、処理が終了されました。");
                 return;
             }
             catch (Exception e)
             {
-                Logger.AddLogMessage(new LogInfo("アーカイブ「" + zipFilePath + "」を解凍することは失敗しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace, LogInfo.LOG_LEVEL.ERROR));
+                LogHelper.Instance.Error("アーカイブ「" + zipFilePath + "」を解凍することは失敗しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace);
             }
         }
 
@@ -439,15 +439,15 @@ namespace SELMELIO.Utilities
 
                 System.TimeSpan ts = stopWatch.Elapsed;
 
-                Logger.AddLogMessage(new LogInfo(string.Format("    ====> stopWatch : 処理時間 :{0}分{1}秒{2}ミリ 秒",
+                LogHelper.Instance.Info(string.Format("    ====> stopWatch : 処理時間 :{0}分{1}秒{2}ミリ 秒",
                     ts.Minutes.ToString(),
                     ts.Seconds.ToString(),
-                    ts.Milliseconds.ToString())));
+                    ts.Milliseconds.ToString()));
             }
             catch (Exception e)
             {
                 // UnZipFile logs its own failures, so this catch sees only what escapes it.
-                Logger.AddLogMessage(new LogInfo("アーカイブ「" + strFileName + "」を解凍することは失敗しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace, LogInfo.LOG_LEVEL.ERROR));
+                LogHelper.Instance.Error("アーカイブ「" + strFileName + "」を解凍することは失敗しました。 : Msg has problem.  " + e.Message + System.Environment.NewLine + "StackTrace: " + e.StackTrace);
             }
         }
 

@@ -96,6 +96,8 @@ namespace SELMELIO.Logs
                     }
                 }
 
+                // The shipped config writes its files under Log/ of this folder, LogDir.
+                GlobalContext.Properties["LogDir"] = baseDir;
                 XmlConfigurator.Configure(new FileInfo(configPath));
             }
             catch (Exception ex)
@@ -120,6 +122,7 @@ namespace SELMELIO.Logs
                         // Changes the process working directory to the assembly folder, so
                         // relative paths that resolve after this point start from there.
                         Environment.CurrentDirectory = baseDir;
+                        baseLogDir = LogDir = baseDir;
                         SetLogger("logger");
                         _log.Info("---- LogHelper Inited ----");
 

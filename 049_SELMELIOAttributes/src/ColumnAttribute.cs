@@ -14,5 +14,16 @@ namespace SELMELIO.Attributes
         {
             Name = name;
         }
+
+        /// <summary>
+        /// Also declares the column's SQL type, such as "VARCHAR2".
+        /// </summary>
+        public ColumnAttribute(string name, string sqlType)
+        {
+            Name = name;
+            SqlType = sqlType;
+        }
+
+        public string SqlType { get; set; }
     }
 }

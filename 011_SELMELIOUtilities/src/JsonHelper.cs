@@ -1,0 +1,20 @@
+using Newtonsoft.Json;
+
+namespace SELMELIO.Utilities
+{
+    /// <summary>
+    /// JSON text to and from objects through Newtonsoft.Json.
+    /// </summary>
+    public class JsonHelper
+    {
+        public static string Serializable(object obj)
+        {
+            return JsonConvert.SerializeObject(obj);
+        }
+
+        public static T Deserializable<T>(string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SELMELIO.Enums
+{
+    /// <summary>
+    /// Initial state of a textbook.
+    /// </summary>
+    public enum StateEnum
+    {
+        Selected
+    }
+}

@@ -1,0 +1,10 @@
+namespace SELMELIO.Enums
+{
+    /// <summary>
+    /// The drawing operation a user has chosen.
+    /// </summary>
+    public enum UserDrawOpreateType
+    {
+        None
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.ComponentModel.Composition;
+using System.Diagnostics;
+using System.IO;
+using SELMELIO.Utilities;
+using Xunit;
+
+namespace SELMELIO.Utilities.Tests
+{
+    public class HelperTests
+    {
+        [Fact]
+        public void RetryRunsAgainAfterAFailure()
+        {
+            int calls = 0;
+            Assert.Equal(7, RetryHelper.On(() => { if (++calls < 2) throw new IOException(); return 7; }));
+            Assert.Equal(2, calls);
+
+            // The last failure is rethrown by the generic form and swallowed by the void form.
+            calls = 0;
+            Assert.Throws<IOException>(() => RetryHelper.On<int>(() => { calls++; throw new IOException(); }, 3));
+            Assert.Equal(3, calls);
+            calls = 0;
+            RetryHelper.On(() => { calls++; throw new IOException(); });
+            Assert.Equal(2, calls);
+        }
+
+        [Fact]
+        public void StartsAProcessAndKillsItByName()
+        {
+            string name = "utsleep" + Process.GetCurrentProcess().Id % 10000;
+            string exe = Path.Combine(ZipHelperTests.NewDir(), name);
+            File.Copy("/bin/sleep", exe);
+            Process.Start("chmod", "+x " + exe).WaitForExit();
+
+            Process process = ProcessHelper.StartWithoutWindow(exe, "30", "", Path.GetDirectoryName(exe));
+            Assert.NotNull(process);
+            Assert.Null(ProcessHelper.Start(exe + ".missing"));
+
+            Assert.True(ProcessHelper.DeleteProcessByName(name));
+            Assert.True(process.WaitForExit(5000));
+        }
+
+        public class PluginPart
+        {
+            [Import("plugin.dll")]
+            public string Plugin { get; set; }
+        }
+
+        [Fact]
+        public void LoadedPluginSatisfiesImports()
+        {
+            var part = new PluginPart();
+            Assert.True(PluginHelper.LoadPlugin("plugin.dll"));
+            PluginHelper.SatisfyImportsOnce(part);
+            Assert.Equal("plugin.dll", part.Plugin);
+        }
+    }
+}
