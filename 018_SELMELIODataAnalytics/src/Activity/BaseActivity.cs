@@ -30,10 +30,11 @@ namespace SELMELIO.DataAnalytics.Activity
         {
             get
             {
-                return null;
+                return _version;
             }
             set
             {
+                _version = value;
             }
         }
 
@@ -44,10 +45,11 @@ namespace SELMELIO.DataAnalytics.Activity
         {
             get
             {
-                return 0L;
+                return _startTime;
             }
             set
             {
+                _startTime = value;
             }
         }
 
@@ -58,10 +60,11 @@ namespace SELMELIO.DataAnalytics.Activity
         {
             get
             {
-                return 0L;
+                return _endTime;
             }
             set
             {
+                _endTime = value;
             }
         }
     }

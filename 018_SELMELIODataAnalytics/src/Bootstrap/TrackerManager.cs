@@ -1,3 +1,6 @@
+using System;
+using SELMELIO.DataAnalytics.Activity;
+using SELMELIO.DataAnalytics.Debugging;
 using SELMELIO.DataAnalytics.Tracker;
 
 namespace SELMELIO.DataAnalytics.Bootstrap
@@ -16,11 +19,11 @@ namespace SELMELIO.DataAnalytics.Bootstrap
         {
             get
             {
-                return true;
+                return DebugTracer.IsDebuggerEnabled;
             }
             set
             {
-
+                DebugTracer.IsDebuggerEnabled = value;
             }
         }
 
@@ -28,11 +31,11 @@ namespace SELMELIO.DataAnalytics.Bootstrap
         {
             get
             {
-                return null;
+                return _tracker;
             }
             private set
             {
-
+                _tracker = value;
             }
         }
 
@@ -40,11 +43,11 @@ namespace SELMELIO.DataAnalytics.Bootstrap
         {
             get
             {
-                return null;
+                return _rtTracker;
             }
             private set
             {
-
+                _rtTracker = value;
             }
         }
 
@@ -52,10 +55,11 @@ namespace SELMELIO.DataAnalytics.Bootstrap
         {
             get
             {
-                return null;
+                return _scanner;
             }
             set
             {
+                _scanner = value;
             }
 
         }
@@ -65,10 +69,30 @@ namespace SELMELIO.DataAnalytics.Bootstrap
         /// </summary>
         public static void Init(TrackerFactory factory, string trackerName = "", string scannerName = "")
         {
+            Tracker = factory.CreateTracker(trackerName);
+            RtTracker = factory.CreateTracker(TrackerFactory.RealtimeTrackerName);
+            Scanner = factory.CreateScanner(scannerName);
+            Scanner.Start();
+            AppDomain.CurrentDomain.ProcessExit += CurrentDomain_ProcessExit;
+        }
+
+        /// <summary>
+        /// Records a reader action with the page it happened on.
+        /// </summary>
+        public static void OnEvent(ActionType actionType, int pageIndex)
+        {
+            Tracker?.OnEvent(new EventActivity
+            {
+                ActionId = actionType.ToString().ToLowerInvariant(),
+                Params = "page:" + pageIndex
+            });
         }
 
         private static void CurrentDomain_ProcessExit(object sender, object e)
         {
+            Scanner?.Stop();
+            Tracker?.Close();
+            RtTracker?.Close();
         }
     }
 }

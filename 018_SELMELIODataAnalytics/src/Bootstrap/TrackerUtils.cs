@@ -10,7 +10,7 @@ namespace SELMELIO.DataAnalytics.Bootstrap
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetClassOrMethodFullPath(params string[] args)
         {
-            return null;
+            return string.Join(".", args);
         }
     }
 }

@@ -16,11 +16,11 @@ namespace SELMELIO.DataAnalytics.Debugging
         {
             get
             {
-                return true;
+                return isDebuggerEnabled;
             }
             set
             {
-
+                isDebuggerEnabled = value;
             }
         }
         #endregion

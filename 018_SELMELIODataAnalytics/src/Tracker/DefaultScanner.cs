@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using SELMELIO.DataAnalytics.Models;
 using SELMELIO.DataAnalytics.Service;
+using SELMELIO.DataAnalytics.Utility;
 namespace SELMELIO.DataAnalytics.Tracker
 {
     /// <summary>
@@ -135,7 +136,13 @@ namespace SELMELIO.DataAnalytics.Tracker
 				{
                      foreach (FileInfo info in filesTemp)
                      {
-                         string[] postTemp = File.ReadAllLines(info.FullName);
+                         // The file is taken whole; lines that fail are written again by writeWaitLog.
+                         string[] postTemp = null;
+                         InterProcessLocker.Execute(TrackerFactory.WaitLogLock, () =>
+                         {
+                             postTemp = File.ReadAllLines(info.FullName);
+                             info.Delete();
+                         });
                          if(postTemp!=null)
                          foreach (string postData in postTemp)
 						 {

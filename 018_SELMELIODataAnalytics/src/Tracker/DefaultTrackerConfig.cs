@@ -37,6 +37,20 @@ namespace SELMELIO.DataAnalytics.Tracker
         // post timeout (unit: ms)
         public int PostTimeout { get; set; }
 
+        public string Name { get; set; }
+
+        public string ServerUrl { get; set; }
+
+        public int ScanCycle { get; set; }
+
+        public bool AutoPost { get; set; }
+
+        public int PostDataCycle { get; set; }
+
+        public int ClearDataDay { get; set; }
+
+        public int SpinTimeSeconds { get; set; }
+
         /// <summary>
         /// The constructor sets nothing, so every setting starts at its default: null strings, zero
         /// sizes, counts and timeout, a zero scan period and false for AlwaysDeleteFile.

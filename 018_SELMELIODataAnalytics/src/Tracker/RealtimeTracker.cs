@@ -165,7 +165,11 @@ namespace SELMELIO.DataAnalytics.Tracker
 			{
 				return;
 			}
-			GetFullActivityString(fullActivity);
+			var data = GetFullActivityString(fullActivity);
+			if (data != null && !TrackerFactory.createPostJob(data).Post())
+			{
+				TrackerFactory.writeWaitLog(data);
+			}
 
 		}
         
@@ -189,6 +193,7 @@ namespace SELMELIO.DataAnalytics.Tracker
             var info = mProductInfoProvider;
             if (info != null)
             {
+                activity.Uid = info.ActiveUser;
                 activity.ProductName = info.GetProductName();
                 activity.ProductVersion = info.GetProductVersion();
                 activity.ProductPlatform = info.GetProductPlatform();

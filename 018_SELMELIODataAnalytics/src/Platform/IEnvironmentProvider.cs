@@ -1,0 +1,10 @@
+namespace SELMELIO.DataAnalytics.Platform
+{
+    /// <summary>
+    /// Facts about the machine the tracker runs on.
+    /// </summary>
+    public interface IEnvironmentProvider
+    {
+        string GetDeviceId();
+    }
+}
