@@ -1,4 +1,3 @@
-using MSR.LST.Net.Rtp;
 using SELMELIO.Networks;
 
 namespace selmelio.NetBasis

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 
 namespace SELMELIO.Networks
 {
@@ -12,5 +13,10 @@ namespace SELMELIO.Networks
         public string Command {get; set;}
         public string ModuleId { get; set; }
         public string JsonData {get; set;}
+
+        /// <summary>
+        /// The payload's bytes as UTF-8.
+        /// </summary>
+        public byte[] Buffer => Encoding.UTF8.GetBytes(JsonData ?? string.Empty);
     }
 }

@@ -16,12 +16,14 @@ namespace SELMELIO.Networks
             // Windows user gets a separate backup.
             RegistryBakFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ResourceText.JXPMADCONTACT_FOLDER, ResourceText.SendboxerRegistryBaks_FOLDER);
             TcpParaBakFile = Path.Combine(RegistryBakFolder, "tcpparabak.reg");
+            TcpTuningFile = Path.Combine(RegistryBakFolder, "tcpparatuning.reg");
             TcpRegKey = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\services\Tcpip\Parameters";
         }
 
 
         private static readonly string RegistryBakFolder;
         private static string TcpParaBakFile;
+        private static string TcpTuningFile;
         private static string TcpRegKey;
 
         /// <summary>
@@ -31,7 +33,7 @@ namespace SELMELIO.Networks
         public static void TuneTcpSetting(bool isDeleteOldBak = false)
         {
             string exportCmd = string.Format("Reg Export \"{0}\" \"{1}\"", TcpRegKey, TcpParaBakFile);
-            string importCmd = string.Format("Reg Import \"{0}\"", TcpRegKey, TcpParaBakFile);
+            string importCmd = string.Format("Reg Import \"{0}\"", TcpTuningFile);
 
             if (!Directory.Exists(RegistryBakFolder))
             {
@@ -46,6 +48,7 @@ namespace SELMELIO.Networks
                 // Export must finish before anything changes the key, otherwise the backup would
                 // capture the altered values.
                 new Process().ExcuteCmd(exportCmd, false);
+                File.WriteAllText(TcpTuningFile, GetResourceString("tcpparatuning.reg"), Encoding.Default);
                 new Process().ExcuteCmd(importCmd);
             }
         }

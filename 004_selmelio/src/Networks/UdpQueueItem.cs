@@ -10,5 +10,8 @@ namespace SELMELIO.Networks
     {
         public TcpUdpMessagePacket Packet { get; set; }
         public Int32 SendTimes { get; set; }
+
+        public TcpUdpMessagePacket message { get { return Packet; } set { Packet = value; } }
+        public Int32 sendTimes { get { return SendTimes; } set { SendTimes = value; } }
     }
 }

@@ -1,0 +1,10 @@
+namespace SELMELIO.Conversion
+{
+    /// <summary>
+    /// Least significant byte first.
+    /// </summary>
+    public sealed class LittleEndianBitConverter : EndianBitConverter
+    {
+        public override bool IsLittleEndian => true;
+    }
+}
