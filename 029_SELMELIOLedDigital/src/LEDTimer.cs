@@ -48,7 +48,7 @@ namespace SELMELIO.LedDigital
             // work goes through the Dispatcher. Zero is checked before subtracting, so a countdown
             // started at 3 s drops to 0 on the third tick and rings on the fourth, about 4 s after
             // start.
-            if (mTimerViewModel.CountDown.Ticks == 0) //如果到時間了
+            if (mTimerViewModel.CountdownDigital.Ticks == 0) //如果到時間了
             {
                 this.Dispatcher.Invoke(new Action(() =>
                 {
@@ -74,7 +74,7 @@ namespace SELMELIO.LedDigital
             {
                 // This runs off the UI thread, and the LED follows through the view model's
                 // binding.
-                mTimerViewModel.CountDown = mTimerViewModel.CountDown.Subtract(TimeSpan.FromSeconds(1));
+                mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Subtract(TimeSpan.FromSeconds(1));
             }
         }
 
@@ -82,7 +82,7 @@ namespace SELMELIO.LedDigital
         {
             // This runs on a thread-pool thread and adds exactly one second per tick, whatever the
             // real elapsed time.
-            mTimerViewModel.Total = mTimerViewModel.Total.Add(TimeSpan.FromSeconds(1));
+            mTimerViewModel.CountUpDigital = mTimerViewModel.CountUpDigital.Add(TimeSpan.FromSeconds(1));
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace SELMELIO.LedDigital
         /// </summary>
         public void btn_reset_Click(object sender, RoutedEventArgs e)
         {
-            mTimerViewModel.Total = TimeSpan.Zero;
+            mTimerViewModel.CountUpDigital = TimeSpan.Zero;
             mTimer.Stop();
             mIsPlaying = false;
             this.btn_start.Content = "開始";
@@ -137,7 +137,7 @@ namespace SELMELIO.LedDigital
             {
                 // Pressing start while running acts as stop: the total is discarded rather than
                 // paused, and the LED starts twinkling.
-                mTimerViewModel.Total = TimeSpan.Zero;
+                mTimerViewModel.CountUpDigital = TimeSpan.Zero;
                 mTimer.Stop();
                 mIsPlaying = false;
                 btn_start.Content = "開始";                
@@ -154,7 +154,7 @@ namespace SELMELIO.LedDigital
         {
             mTimerCountdown.Stop();
             mIsPlaying = false;
-            mTimerViewModel.CountDown = TimeSpan.Zero;
+            mTimerViewModel.CountdownDigital = TimeSpan.Zero;
             this.btn_countDown_start.Content = "開始";  
             this.btn_countDown_start.Background = new SolidColorBrush(Colors.DarkGray);
             // Stops the twinkling started when a countdown is ended by the start button.
@@ -168,14 +168,14 @@ namespace SELMELIO.LedDigital
         {
             if (mIsPlaying == false)
             {
-                if (mTimerViewModel.CountDown.Ticks >= 0)
+                if (mTimerViewModel.CountdownDigital.Ticks >= 0)
                 {                    
                     this.btn_countDown_start.Content = "結束";
                     mTimerCountdown.Start();
                     mIsPlaying = true;
-                    // Keeps the value the countdown started from, since CountDown itself is
+                    // Keeps the value the countdown started from, since CountdownDigital itself is
                     // counted down to zero.
-                    mTimerViewModel.CountDownBackup = mTimerViewModel.CountDown;
+                    mTimerViewModel.CountDownBackup = mTimerViewModel.CountdownDigital;
 
                     this.btn_countDown_start.Background = new SolidColorBrush(Colors.LawnGreen);
 
@@ -186,7 +186,7 @@ namespace SELMELIO.LedDigital
                 this.btn_countDown_start.Content = "開始";
                 mTimerCountdown.Stop();
                 mIsPlaying = false;
-                mTimerViewModel.CountDown = TimeSpan.Zero;
+                mTimerViewModel.CountdownDigital = TimeSpan.Zero;
 
                 this.btn_countDown_start.Background = new SolidColorBrush(Colors.DarkGray);
                 this.led_counddown.TwinklerStart();
@@ -202,70 +202,70 @@ namespace SELMELIO.LedDigital
 
         private void btn_add10Min_Click(object sender, RoutedEventArgs e)
         {
-            mTimerViewModel.CountDown = mTimerViewModel.CountDown.Add(TimeSpan.FromMinutes(10));
+            mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Add(TimeSpan.FromMinutes(10));
         }
 
         private void btn_addMin_Click(object sender, RoutedEventArgs e)
         {
-            mTimerViewModel.CountDown = mTimerViewModel.CountDown.Add(TimeSpan.FromMinutes(1));
+            mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Add(TimeSpan.FromMinutes(1));
           
         }
 
         private void btn_add10Sec_Click(object sender, RoutedEventArgs e)
         {
-            mTimerViewModel.CountDown = mTimerViewModel.CountDown.Add(TimeSpan.FromSeconds(10));            
+            mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Add(TimeSpan.FromSeconds(10));            
         }
 
         private void btn_addSec_Click(object sender, RoutedEventArgs e)
         {
-            mTimerViewModel.CountDown = mTimerViewModel.CountDown.Add(TimeSpan.FromSeconds(1));
+            mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Add(TimeSpan.FromSeconds(1));
         }
 
         private void btn_30Sec_Click(object sender, RoutedEventArgs e)
         {
-            mTimerViewModel.CountDown = mTimerViewModel.CountDown.Add(TimeSpan.FromSeconds(30));
+            mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Add(TimeSpan.FromSeconds(30));
         }
         private void btn_60Sec_Click(object sender, RoutedEventArgs e)
         {
-            mTimerViewModel.CountDown = mTimerViewModel.CountDown.Add(TimeSpan.FromSeconds(60));
+            mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Add(TimeSpan.FromSeconds(60));
         }
         private void btn_300Sec_Click(object sender, RoutedEventArgs e)
         {
-            mTimerViewModel.CountDown = mTimerViewModel.CountDown.Add(TimeSpan.FromSeconds(300));
+            mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Add(TimeSpan.FromSeconds(300));
         }
 
         private void btn_minus10Min_Click(object sender, RoutedEventArgs e)
         {
             // Uses >=, so exactly 10:00 can go down to 0:00.
-            if (mTimerViewModel.CountDown.Ticks >= TimeSpan.FromMinutes(10).Ticks)
+            if (mTimerViewModel.CountdownDigital.Ticks >= TimeSpan.FromMinutes(10).Ticks)
             {
-                mTimerViewModel.CountDown = mTimerViewModel.CountDown.Subtract(TimeSpan.FromMinutes(10));
+                mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Subtract(TimeSpan.FromMinutes(10));
             }
         }
 
         private void btn_minusMin_Click(object sender, RoutedEventArgs e)
         {
-            if (mTimerViewModel.CountDown.Ticks >= TimeSpan.FromMinutes(1).Ticks)
+            if (mTimerViewModel.CountdownDigital.Ticks >= TimeSpan.FromMinutes(1).Ticks)
             {
-                mTimerViewModel.CountDown = mTimerViewModel.CountDown.Subtract(TimeSpan.FromMinutes(1));
+                mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Subtract(TimeSpan.FromMinutes(1));
             }
         }
 
         private void btn_minus10Sec_Click(object sender, RoutedEventArgs e)
         {
             // Uses a strict >, so exactly 10 s stays at 10 s, while 11 s becomes 1 s.
-            if (mTimerViewModel.CountDown.Ticks > TimeSpan.FromSeconds(10).Ticks)
+            if (mTimerViewModel.CountdownDigital.Ticks > TimeSpan.FromSeconds(10).Ticks)
             {
-                mTimerViewModel.CountDown = mTimerViewModel.CountDown.Subtract(TimeSpan.FromSeconds(10));
+                mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Subtract(TimeSpan.FromSeconds(10));
             }
         }
 
         private void btn_minusSec_Click(object sender, RoutedEventArgs e)
         {
-            // Stops at zero, so the minus buttons never make CountDown negative.
-            if (mTimerViewModel.CountDown.Ticks > 0)
+            // Stops at zero, so the minus buttons never make CountdownDigital negative.
+            if (mTimerViewModel.CountdownDigital.Ticks > 0)
             {
-                mTimerViewModel.CountDown = mTimerViewModel.CountDown.Subtract(TimeSpan.FromSeconds(1));
+                mTimerViewModel.CountdownDigital = mTimerViewModel.CountdownDigital.Subtract(TimeSpan.FromSeconds(1));
             }
         }
 

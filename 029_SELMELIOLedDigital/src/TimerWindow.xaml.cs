@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using SELMELIO.LedDigital.ViewModel;
 using System.Media;
-using SELMELIO.Core.Logic;
 
 
 namespace SELMELIO.LedDigital
@@ -22,7 +21,8 @@ namespace SELMELIO.LedDigital
         {
             InitializeComponent();
 
-             
+            ledTimer = new LEDTimer();
+            ledHost.Child = ledTimer;
 
             // Always opens maximized regardless of screen width.
             WindowState = WindowState.Maximized;
@@ -35,8 +35,8 @@ namespace SELMELIO.LedDigital
         // 关闭
         public void btn_close_Click(object sender, RoutedEventArgs e)
         {
-            
-             
+            // The timers tick on their own threads, so they are stopped before the window goes.
+            ledTimer.StopTimer();
             Close();
         }
 
@@ -63,6 +63,8 @@ namespace SELMELIO.LedDigital
         /// <param name="e"></param>
         private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            if (e.LeftButton == MouseButtonState.Pressed)
+                DragMove();
         }
 
         

@@ -6,7 +6,6 @@ using System.Timers;
  
 using System.Windows.Input;
  
-using JXPageControl;
 
 
 namespace SELMELIO.LedDigital
@@ -36,6 +35,9 @@ namespace SELMELIO.LedDigital
             }
 
             timerViewModel = new TimerViewModel();
+            DataContext = timerViewModel;
+            // The timers tick on their own threads, so closing the window stops them.
+            Closed += (s, e) => StopTimer();
         }
 
         Timer mTimer;
@@ -284,11 +286,10 @@ namespace SELMELIO.LedDigital
             else
             {
                 
-                // Copies the picker values in whole units; a fractional value is truncated by the
-                // cast.
-                timerViewModel.Hour =(int)snc1.Value;
-                timerViewModel.Minute = (int)snc2.Value;
-                timerViewModel.Second = (int)snc3.Value;
+                // Copies the picker values in whole units.
+                timerViewModel.Hour =snc1.CurrentNumber;
+                timerViewModel.Minute = snc2.CurrentNumber;
+                timerViewModel.Second = snc3.CurrentNumber;
                  
                 mTimer = new Timer();
                 mTimer.Interval = 1000;

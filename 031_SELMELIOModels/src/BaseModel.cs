@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using Newtonsoft.Json;
-using SELMELIO.Threading;
 
 namespace SELMELIO.Models
 {
@@ -33,6 +32,28 @@ namespace SELMELIO.Models
             MemberExpression member = property.Body as MemberExpression;
             if (member != null)
                 OnPropertyChanged(member.Member.Name);
+        }
+
+        /// <summary>
+        /// Stores the value and raises PropertyChanged only when it differs from the stored one.
+        /// </summary>
+        public bool ChkAndSet<T>(ref T storage, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
+        {
+            if (Equals(storage, value))
+                return false;
+            storage = value;
+            OnPropertyChanged(propertyName);
+            return true;
+        }
+
+        /// <summary>
+        /// Stores the value, cast to the field's type, and raises PropertyChanged, also when the value
+        /// was already stored.
+        /// </summary>
+        public void SetProperty<T>(ref T storage, object value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
+        {
+            storage = (T)value;
+            OnPropertyChanged(propertyName);
         }
 
         [JsonIgnore]

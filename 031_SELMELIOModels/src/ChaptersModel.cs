@@ -12,7 +12,7 @@ namespace SELMELIO.Models
     /// <summary>
     /// Maps one row of the "chapters" table and one JSON node. The setters only store a changed
     /// value and raise no change notification; only SetStartPageNum and SetEndPageNum call
-    /// PropertyUpdated.
+    /// OnPropertyChanged.
     /// </summary>
     [Table("chapters")]
     public class ChaptersModel : BaseModel
@@ -1081,7 +1081,7 @@ namespace SELMELIO.Models
             if (!bCheckEmpty || !string.IsNullOrEmpty(strValue))
             {
                 StartPageNum = strValue;
-                PropertyUpdated("StartPageNum");
+                OnPropertyChanged("StartPageNum");
             }
         }
 
@@ -1093,7 +1093,7 @@ namespace SELMELIO.Models
             if (!bCheckEmpty || !string.IsNullOrEmpty(strValue))
             {
                 EndPageNum = strValue;
-                PropertyUpdated("EndPageNum");
+                OnPropertyChanged("EndPageNum");
             }
         }
 

@@ -1,6 +1,5 @@
 using SELMELIO.Attributes;
 using SELMELIO.Enums;
-using SELMELIO.Threading;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using SELMELIO.Models.Enums;
 
 namespace SELMELIO.Models
 {

@@ -1178,6 +1178,11 @@ namespace SELMELIO.Models
             }
         }
 
+        /// <summary>
+        /// Identity of the resource that ReadingResModelList matches items by.
+        /// </summary>
+        public string Duuid { get; set; }
+
 
         /// <summary>
         /// Builds a copy that shares no mutable state with this instance, since every copied member
@@ -1194,6 +1199,7 @@ namespace SELMELIO.Models
             // ID is copied as is, so the copy carries the same primary key value as its source,
             // including null.
             newModel.ID = this.ID;
+            newModel.Duuid = this.Duuid;
             newModel.ResID = this.ResID;
             newModel.TbId = this.TbId;
             newModel.Keywords = this.Keywords;

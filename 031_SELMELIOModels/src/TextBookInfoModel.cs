@@ -119,5 +119,21 @@ namespace SELMELIO.Models
                 this.mState = value;
             }
         }
+
+        /// <summary>
+        /// Soft-delete flag of the local table (1: deleted), which SELMELIO.Data's queries filter on.
+        /// </summary>
+        [JsonIgnore]
+        [Column("DeleteFlag")]
+        [Default(0)]
+        public int DeleteFlag { get; set; }
+
+        /// <summary>
+        /// Local status of the row, 0 for a listed book, which SELMELIO.Data's queries filter on.
+        /// </summary>
+        [JsonIgnore]
+        [Column("Status")]
+        [Default(0)]
+        public int Status { get; set; }
     }
 }

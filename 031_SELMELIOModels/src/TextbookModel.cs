@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using SELMELIO.Attributes;
+using SELMELIO.Utilities;
 
 namespace SELMELIO.Models
 {

@@ -1,4 +1,3 @@
-using SELMELIO.Threading;
 
 namespace SELMELIO.Models
 {

@@ -1,7 +1,6 @@
 using SELMELIO.Enums;
 using System.Threading;
 using SELMELIO.Utilities;
-using SELMELIO.Threading;
 
 namespace SELMELIO.Models
 {

@@ -12,6 +12,7 @@ namespace SELMELIO.Models
     public enum TransferType
     {
         Upload,
-        Download
+        Download,
+        File
     }
 }

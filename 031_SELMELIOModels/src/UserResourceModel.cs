@@ -2,7 +2,6 @@ using System;
 using SELMELIO.Attributes;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using SELMELIO.Utilities.Security;
 using SELMELIO.Enums;
 using SELMELIO.Utilities;
 

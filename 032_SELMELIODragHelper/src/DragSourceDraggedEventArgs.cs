@@ -22,6 +22,16 @@ namespace SELMELIO.DragHelper
 		/// </summary>
 		private DragDropEffects _finalEffects;
 
+		protected DragSourceDraggedEventArgs()
+		{
+		}
+
+		internal DragSourceDraggedEventArgs(IDragSourceDraggedEventArgsContext context, DragDropEffects finalEffects)
+		{
+			this._context = context;
+			this.FinalEffects = finalEffects;
+		}
+
 		/// <summary>
 		/// Gets the allowed effects of the operation in process.
 		/// </summary>

@@ -24,6 +24,12 @@ namespace SELMELIO.DragHelper
 
         #endregion Declarations
 
+        internal DragSourceGiveFeedbackEventArgs(IDragSourceGiveFeedbackEventArgsContext context)
+        {
+            _context = context;
+            _giveFeedbackEventArgs = context.GiveFeedbackEventArgs;
+        }
+
         #region Properties
 
         /// <summary>

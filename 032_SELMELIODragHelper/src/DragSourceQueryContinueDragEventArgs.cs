@@ -24,6 +24,12 @@ namespace SELMELIO.DragHelper
 
         #endregion Declarations
 
+        internal DragSourceQueryContinueDragEventArgs(IDragSourceQueryContinueDragEventArgsContext context)
+        {
+            _context = context;
+            _queryContinueDragEventArgs = context.QueryContinueDragEventArgs;
+        }
+
         #region Properties
 
         /// <summary>

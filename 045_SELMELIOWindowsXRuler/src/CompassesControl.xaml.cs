@@ -168,7 +168,7 @@ namespace SELMELIO.Windows.XRuler
 
         private void RotateThumb_OnDragDelta(object sender, DragDeltaEventArgs e)
         {
-            if (!Drawing())
+            if (!Drawing(Mouse.GetPosition(MainCanvas).ToScreen(MainCanvas)))
                 return;
 
             // _startVector is never updated, so each delta measures from the drag's start; both

@@ -8,13 +8,13 @@ namespace SELMELIO.LedDigital.ViewModel
 {
     /// <summary>
     /// Holds the trip countdown and drive-time values and the hour, minute and second digit rows
-    /// the readout binds to. Setters do not raise change notification, so a bound view only sees
-    /// values present when it reads them.
+    /// the readout binds to. Only the LED values and the hour, minute and second fields raise change
+    /// notification; a view bound to the others only sees values present when it reads them.
     /// </summary>
     public class TimerViewModel:BaseModel
     {
-        private string mCountdownDigitalValue;
-        private string mCountUpDigitalValue;
+        private string mCountdownDigitalValue = "00:00:00";
+        private string mCountUpDigitalValue = "00:00:00";
         private TimeSpan countdownDigital = TimeSpan.FromSeconds(0);//行程倒计时时间
         private TimeSpan countUpDigital = TimeSpan.FromSeconds(0);//行车值
         private bool mIsShowCountUp = true;
@@ -164,6 +164,7 @@ namespace SELMELIO.LedDigital.ViewModel
             private set
             {
                 mCountdownDigitalValue = value;
+                OnPropertyChanged();
             }
         }
 
@@ -173,6 +174,7 @@ namespace SELMELIO.LedDigital.ViewModel
             private set
             {
                 mCountUpDigitalValue = value;
+                OnPropertyChanged();
             }
         }
 
@@ -207,6 +209,7 @@ namespace SELMELIO.LedDigital.ViewModel
             set
             {
                 countdownDigital = value;
+                CountdownDigitalValue = ToDigitalValue(value);
             }
         }
 
@@ -217,6 +220,7 @@ namespace SELMELIO.LedDigital.ViewModel
             set
             {
                 countUpDigital = value;
+                CountUpDigitalValue = ToDigitalValue(value);
             }
         }
 
@@ -292,5 +296,80 @@ namespace SELMELIO.LedDigital.ViewModel
             }
         }
 
+        /// <summary>
+        /// The LED text of a span, hours:minutes:seconds.
+        /// </summary>
+        private static string ToDigitalValue(TimeSpan value)
+        {
+            return string.Format("{0:00}:{1:00}:{2:00}", (int)value.TotalHours, value.Minutes, value.Seconds);
+        }
+
+        /// <summary>
+        /// The countdown as it was when it was started.
+        /// </summary>
+        public TimeSpan CountDownBackup { get; set; }
+
+        private int hour;
+        private int minute;
+        private int second;
+        private int hourCountDown;
+        private int minuteCountDown;
+        private int secondCountDown;
+
+        /// <summary>
+        /// 正计时的时、分、秒
+        /// </summary>
+        public int Hour
+        {
+            get { return hour; }
+            set { hour = value; OnPropertyChanged(); }
+        }
+
+        public int Minute
+        {
+            get { return minute; }
+            set { minute = value; OnPropertyChanged(); }
+        }
+
+        public int Second
+        {
+            get { return second; }
+            set { second = value; OnPropertyChanged(); }
+        }
+
+        /// <summary>
+        /// 倒计时的时、分、秒
+        /// </summary>
+        public int HourCountDown
+        {
+            get { return hourCountDown; }
+            set { hourCountDown = value; OnPropertyChanged(); }
+        }
+
+        public int MinuteCountDown
+        {
+            get { return minuteCountDown; }
+            set { minuteCountDown = value; OnPropertyChanged(); }
+        }
+
+        public int SecondCountDown
+        {
+            get { return secondCountDown; }
+            set { secondCountDown = value; OnPropertyChanged(); }
+        }
+
+        /// <summary>
+        /// The countdown as one span; setting it sets HourCountDown, MinuteCountDown and SecondCountDown.
+        /// </summary>
+        public TimeSpan countdown
+        {
+            get { return new TimeSpan(HourCountDown, MinuteCountDown, SecondCountDown); }
+            set
+            {
+                HourCountDown = (int)value.TotalHours;
+                MinuteCountDown = value.Minutes;
+                SecondCountDown = value.Seconds;
+            }
+        }
     }
 }

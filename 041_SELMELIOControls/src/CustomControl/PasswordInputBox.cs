@@ -179,14 +179,14 @@ public class PasswordInputBox : Control
 
     public char PasswordChar
     {
-        get => (char)GetValue(PasswordBox.PasswordCharProperty);
-        set => SetValue(PasswordBox.PasswordCharProperty, value);
+        get => (char)GetValue(PasswordCharProperty);
+        set => SetValue(PasswordCharProperty, value);
     }
 
     public int MaxLength
     {
-        get => (int)GetValue(TextBox.MaxLengthProperty);
-        set => SetValue(TextBox.MaxLengthProperty, value);
+        get => (int)GetValue(MaxLengthProperty);
+        set => SetValue(MaxLengthProperty, value);
     }
 
     public override void OnApplyTemplate()

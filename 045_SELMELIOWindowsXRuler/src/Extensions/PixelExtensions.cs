@@ -28,7 +28,7 @@ public static class PixelExtensions
         return Convert.ToDouble(millimeters * 4);
     }
 
-    public static int ToMillimeters(double pixel)
+    public static int ToMillimeters(this double pixel)
     {
         // Rounds to the nearest whole millimetre; e.g. 102 px gives 25.5, which Convert rounds to
         // the even value 26.
@@ -79,7 +79,7 @@ public static class PixelExtensions
     /// <param name="brush"></param>
     /// <param name="fontSize"></param>
     /// <returns></returns>
-    public static FormattedText GetFormattedText(string text, Brush brush, int fontSize = 12)
+    public static FormattedText GetFormattedText(this string text, Brush brush, int fontSize = 12)
     {
         var a = new FormattedText(
             text,
