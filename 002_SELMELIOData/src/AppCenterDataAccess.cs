@@ -53,36 +53,36 @@ namespace SELMELIO.Data
             using (MySelmelioDbEntities context = new MySelmelioDbEntities())
             {
                 // 校验是否已存在
-                var item = context.applycenter.SingleOrDefault(curItem => curItem.id == model.AppId);
+                var item = context.applycenter.SingleOrDefault(curItem => curItem.id == model.ApplyId);
 
                 // 已经数据库中存在则更新
                 if (item != null)
                 {
                     // The id is never changed on update; only these eight columns follow the
                     // model.
-                    item.name = model.AppName;
-                    item.xh = model.AppXH;
-                    item.sealtype = model.AppSealType;
-                    item.token = model.AppToken;
-                    item.logo = model.AppLogo;
-                    item.isshow = model.IsShow;
-                    item.order = model.Order;
-                    item.directaccess = model.DirectAccess;
+                    item.name = model.ApplyName;
+                    item.type = model.ApplyType;
+                    item.bannerurl = model.BannerUrl;
+                    item.downloadurl = model.DownloadUrl;
+                    item.starturl = model.StartUrl;
+                    item.md5 = model.Md5;
+                    item.version = model.VersionNumber;
+                    item.description = model.Description;
                 }
                 else
                 {
                     // 不存在则新增
                     applycenter apply = new applycenter();
 
-                    apply.id = model.AppId;
-                    apply.name = model.AppName;
-                    apply.xh = model.AppXH;
-                    apply.sealtype = model.AppSealType;
-                    apply.logo = model.AppLogo;
-                    apply.token = model.AppToken;
-                    apply.isshow = model.IsShow;
-                    apply.order = model.Order;
-                    apply.directaccess = model.DirectAccess;
+                    apply.id = model.ApplyId;
+                    apply.name = model.ApplyName;
+                    apply.type = model.ApplyType;
+                    apply.bannerurl = model.BannerUrl;
+                    apply.downloadurl = model.DownloadUrl;
+                    apply.starturl = model.StartUrl;
+                    apply.md5 = model.Md5;
+                    apply.version = model.VersionNumber;
+                    apply.description = model.Description;
                     
                     context.applycenter.Add(apply);
                 }
@@ -107,14 +107,14 @@ namespace SELMELIO.Data
                     return null;
                 }
 
-                // Only id, logo, name and seal type are filled; token, xh, show flag, order and
-                // direct access stay at their defaults, so use GetApplyCenterAllData when those
+                // Only id, banner, name and type are filled; the urls, md5, version and
+                // description stay at their defaults, so use GetApplyCenterAllData when those
                 // are needed.
                 AppCenterModel model = new AppCenterModel();
-                model.AppId = item.id;
-                model.AppLogo = item.logo;
-                model.AppName = item.name;
-                model.AppSealType = item.sealtype;
+                model.ApplyId = item.id;
+                model.BannerUrl = item.bannerurl;
+                model.ApplyName = item.name;
+                model.ApplyType = item.type;
 
                 return model;
             }
@@ -131,15 +131,15 @@ namespace SELMELIO.Data
                 // The projection runs inside the context and ToList materialises it before
                 // disposal; returning the query itself would fail once the context is gone.
                 return context.applycenter.Select(x => new AppCenterModel(){
-                                                                               AppId = x.id,
-                                                                               AppLogo = x.logo,
-                                                                               AppName = x.name,
-                                                                               AppSealType = x.sealtype,
-                                                                               AppToken = x.token,
-                                                                               AppXH = x.xh,
-                                                                               IsShow =Convert.ToInt32(x.isshow),
-                                                                               Order = Convert.ToInt32(x.order),
-                                                                               DirectAccess = x.directaccess
+                                                                               ApplyId = x.id,
+                                                                               BannerUrl = x.bannerurl,
+                                                                               ApplyName = x.name,
+                                                                               ApplyType = x.type,
+                                                                               DownloadUrl = x.downloadurl,
+                                                                               StartUrl = x.starturl,
+                                                                               Md5 = x.md5,
+                                                                               VersionNumber = x.version,
+                                                                               Description = x.description
                                                                            }).ToList();
             }
         }

@@ -50,29 +50,29 @@ namespace SELMELIO.Data
         /// <param name="model">服务状态模型</param>
         public void InsertApplyCenterStateData(AppCenterStateModel model)
         {
-            // Upsert on (AppId, UserID): an existing pair only has state and switch flag replaced.
+            // Upsert on (ApplyId, UserId): an existing pair only has state and download time replaced.
             using (MySelmelioDbEntities context = new MySelmelioDbEntities())
             {
                 // 校验是否已存在
                 var item =
                     context.applystate.SingleOrDefault(
-                        curItem => curItem.id == model.AppId && curItem.userid == model.UserID);
+                        curItem => curItem.id == model.ApplyId && curItem.userid == model.UserId);
 
                 // 已经数据库中存在则更新
                 if (item != null)
                 {
-                    item.state = model.AppState;
-                    item.switchflag = model.SwitchFlag;
+                    item.state = model.State;
+                    item.downloadtime = model.DownloadTime;
                 }
                 else
                 {
                     // 不存在则新增
                     applystate apply = new applystate();
 
-                    apply.id = model.AppId;
-                    apply.userid = model.UserID;
-                    apply.state = model.AppState;
-                    apply.switchflag = model.SwitchFlag;
+                    apply.id = model.ApplyId;
+                    apply.userid = model.UserId;
+                    apply.state = model.State;
+                    apply.downloadtime = model.DownloadTime;
 
                     context.applystate.Add(apply);
                 }
@@ -103,7 +103,7 @@ namespace SELMELIO.Data
                     item.Select(
                         x =>
                         new AppCenterStateModel
-                            {AppId = x.id, AppState = x.state, SwitchFlag = x.switchflag, UserID = x.userid}).ToList();
+                            {ApplyId = x.id, State = x.state, DownloadTime = x.downloadtime, UserId = x.userid}).ToList();
             }
         }
 

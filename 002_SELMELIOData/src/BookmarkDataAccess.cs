@@ -42,16 +42,13 @@ namespace SELMELIO.Data
                 foreach (var item in query)
                 {
                     BookMarkModel bookMark = new BookMarkModel();
-                    bookMark.id = item.id;
-                    bookMark.m_strBookmarkItem = item.bookmarkitem;
-                    bookMark.m_strFilePath = item.filepath;
-                    bookMark.m_strPageItem = item.pageitem;
-                    bookMark.m_strType = item.attachtype;
-                    bookMark.m_strCreateTime = item.createtime;
-                    bookMark.m_strModifyTime = item.modifytime;
-                    bookMark.m_strSealType = item.sealtype;
-                    bookMark.m_strTbid = item.tbid;
-                    bookMark.m_strUserID = strUserID;
+                    bookMark.ID = item.id;
+                    bookMark.MarkName = item.bookmarkitem;
+                    bookMark.FileName = item.filepath;
+                    bookMark.PageNum = item.pageitem;
+                    bookMark.LastModifyTime = item.modifytime;
+                    bookMark.TbID = item.tbid;
+                    bookMark.UsreID = strUserID;
 
                     lstBookMark.Add(bookMark);
                 }
@@ -99,18 +96,14 @@ namespace SELMELIO.Data
                             || (2 == item.upflg && 2 == nDelFlg))
                         {
                             BookMarkModel bookMark = new BookMarkModel();
-                            bookMark.id = item.id;
-                            bookMark.m_strBookmarkItem = item.bookmarkitem;
-                            bookMark.m_strFilePath = item.filepath;
-                            bookMark.m_strPageItem = item.pageitem;
-                            bookMark.m_strType = item.attachtype;
-                            bookMark.m_strCreateTime = item.createtime;
-                            bookMark.m_strModifyTime = item.modifytime;
-                            bookMark.m_strSealType = item.sealtype;
-                            bookMark.m_strTbid = item.tbid;
-                            bookMark.m_strUserID = strUserID;
-                            bookMark.m_nDelFlg = item.delflg;
-                            bookMark.m_nUpFlg = item.upflg;
+                            bookMark.ID = item.id;
+                            bookMark.MarkName = item.bookmarkitem;
+                            bookMark.FileName = item.filepath;
+                            bookMark.PageNum = item.pageitem;
+                            bookMark.LastModifyTime = item.modifytime;
+                            bookMark.TbID = item.tbid;
+                            bookMark.UsreID = strUserID;
+                            bookMark.DelFlg = item.delflg;
 
                             lstBookMark.Add(bookMark);
                         }
@@ -119,18 +112,14 @@ namespace SELMELIO.Data
                     {
                         // Any row whose delflg is not 1 is returned without a time check.
                         BookMarkModel bookMark = new BookMarkModel();
-                        bookMark.id = item.id;
-                        bookMark.m_strBookmarkItem = item.bookmarkitem;
-                        bookMark.m_strFilePath = item.filepath;
-                        bookMark.m_strPageItem = item.pageitem;
-                        bookMark.m_strType = item.attachtype;
-                        bookMark.m_strCreateTime = item.createtime;
-                        bookMark.m_strModifyTime = item.modifytime;
-                        bookMark.m_strSealType = item.sealtype;
-                        bookMark.m_strTbid = item.tbid;
-                        bookMark.m_strUserID = strUserID;
-                        bookMark.m_nDelFlg = item.delflg;
-                        bookMark.m_nUpFlg = item.upflg;
+                        bookMark.ID = item.id;
+                        bookMark.MarkName = item.bookmarkitem;
+                        bookMark.FileName = item.filepath;
+                        bookMark.PageNum = item.pageitem;
+                        bookMark.LastModifyTime = item.modifytime;
+                        bookMark.TbID = item.tbid;
+                        bookMark.UsreID = strUserID;
+                        bookMark.DelFlg = item.delflg;
 
                         lstBookMark.Add(bookMark);
                     }
@@ -152,17 +141,14 @@ namespace SELMELIO.Data
                 {
                     context.bookmark.Add(new bookmark
                                              {
-                                                 id = bookMark.id,
-                                                 tbid = bookMark.m_strTbid,
-                                                 userid = bookMark.m_strUserID,
-                                                 filepath = bookMark.m_strFilePath,
-                                                 sealtype = bookMark.m_strSealType,
-                                                 attachtype = bookMark.m_strType,
-                                                 pageitem = bookMark.m_strPageItem,
-                                                 bookmarkitem = bookMark.m_strBookmarkItem,
-                                                 modifytime = bookMark.m_strModifyTime,
-                                                 createtime = bookMark.m_strCreateTime,
-                                                 status = bookMark.Status,
+                                                 id = bookMark.ID,
+                                                 tbid = bookMark.TbID,
+                                                 userid = bookMark.UsreID,
+                                                 filepath = bookMark.FileName,
+                                                 pageitem = bookMark.PageNum,
+                                                 bookmarkitem = bookMark.MarkName,
+                                                 modifytime = bookMark.LastModifyTime,
+                                                 status = 0,
                                                  upflg = 0,
                                                  delflg = 0
                                              });

@@ -35,7 +35,7 @@ namespace SELMELIO.Data
 
                 if (item != null)
                 {
-                    return new DeviceModel {DeviceId = item.id, DeviceName = item.name, DeviceType = item.type ?? 1};
+                    return new DeviceModel {Id = item.id, Name = item.name, Type = item.type ?? 1};
                 }
 
                 return null;
@@ -71,7 +71,7 @@ namespace SELMELIO.Data
             using (MySelmelioDbEntities context = new MySelmelioDbEntities())
             {
                 //根据deviceId获取设备信息
-                var item = context.devices.SingleOrDefault(x => x.id == deviceModel.DeviceId && x.devflg == deviceModel.DevFlag);
+                var item = context.devices.SingleOrDefault(x => x.id == deviceModel.Id && x.devflg == (int)deviceModel.DevFlag);
 
                 if (item != null)
                 {
@@ -79,7 +79,7 @@ namespace SELMELIO.Data
                 }
 
                 //设备信息表中新增设备信息
-                context.devices.Add(new devices { id = deviceModel.DeviceId, name = deviceModel.DeviceName, type = deviceModel.DeviceType, devflg = 0 });
+                context.devices.Add(new devices { id = deviceModel.Id, name = deviceModel.Name, type = deviceModel.Type, devflg = (int)deviceModel.DevFlag });
                 context.SaveChanges();
             }
         }
@@ -96,20 +96,20 @@ namespace SELMELIO.Data
                 foreach (DeviceModel model in lstDeviceModel)
                 {
                     //根据deviceId获取设备信息
-                    var item = context.devices.SingleOrDefault(x => x.id == model.DeviceId && (x.devflg == model.DevFlag));
+                    var item = context.devices.SingleOrDefault(x => x.id == model.Id && (x.devflg == (int)model.DevFlag));
 
                     //若未找到，则插入新设备
                     if (item == null)
                     {
                         //设备信息表中新增设备信息
-                        context.devices.Add(new devices { id = model.DeviceId, name = model.DeviceName, type = model.DeviceType, devflg = 0 });
+                        context.devices.Add(new devices { id = model.Id, name = model.Name, type = model.Type, devflg = 0 });
                         // Added rows are saved by the final SaveChanges, not inside the loop.
                         continue;
                     }
 
                     //已找到则更新设备信息
-                    item.name = model.DeviceName;
-                    item.type = model.DeviceType;
+                    item.name = model.Name;
+                    item.type = model.Type;
 
                     ///将设备可用标识设置为0
                     item.devflg = 0;

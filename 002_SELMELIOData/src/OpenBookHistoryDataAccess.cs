@@ -33,16 +33,15 @@ namespace SELMELIO.Data
                 // 新增OpenBookHistory数据
                 openbookhistory insertData = new openbookhistory();
 
-                insertData.tbid = bookHistory.openBookTbid;
-                insertData.userid = bookHistory.openBookUserId;
-                insertData.filename = bookHistory.openBookFileName;
-                insertData.filepath = bookHistory.openBookFilePath;
+                insertData.tbid = bookHistory.TbID;
+                insertData.userid = bookHistory.UsreID;
+                insertData.filename = bookHistory.FileName;
+                insertData.pagenum = bookHistory.PageNum;
 
                 // 文档类型
-                insertData.docsplitstate = bookHistory.docSplitState;
-                insertData.sealtype = bookHistory.openBookSealType;
-                insertData.hmusbstate = bookHistory.openBookHMUSBState;
-                insertData.permissiontype = bookHistory.openBookPermissionType;
+                insertData.sheetlayout = bookHistory.SheetLayout;
+                insertData.resswitch = bookHistory.ResSwitch;
+                insertData.lasttime = bookHistory.LastTime;
 
                 // guidConvert builds the stored entity from insertData; that entity, not
                 // insertData, is added.
@@ -80,12 +79,12 @@ namespace SELMELIO.Data
 
                 OpenBookHistoryModel openBookHistoryModel = new OpenBookHistoryModel
                                                                 {
-                                                                    openBookFileName = openBookData.filename,
-                                                                    openBookFilePath = openBookData.filepath,
-                                                                    openBookSealType = openBookData.sealtype,
-                                                                    openBookTbid = openBookData.tbid,
-                                                                    openBookUploadFlag = 0,
-                                                                    docSplitState = openBookData.docsplitstate,
+                                                                    FileName = openBookData.filename,
+                                                                    PageNum = openBookData.pagenum,
+                                                                    SheetLayout = openBookData.sheetlayout,
+                                                                    TbID = openBookData.tbid,
+                                                                    UsreID = openBookData.userid,
+                                                                    ResSwitch = openBookData.resswitch,
                                                                 };
 
                 return openBookHistoryModel;
@@ -120,12 +119,12 @@ namespace SELMELIO.Data
 
                 OpenBookHistoryModel openBookHistoryModel = new OpenBookHistoryModel
                                                                 {
-                                                                    openBookFileName = openBookData.filename,
-                                                                    openBookFilePath = openBookData.filepath,
-                                                                    openBookSealType = openBookData.sealtype,
-                                                                    openBookTbid = openBookData.tbid,
-                                                                    openBookUserId = openBookData.userid,
-                                                                    openBookHMUSBState = openBookData.hmusbstate
+                                                                    FileName = openBookData.filename,
+                                                                    PageNum = openBookData.pagenum,
+                                                                    SheetLayout = openBookData.sheetlayout,
+                                                                    TbID = openBookData.tbid,
+                                                                    UsreID = openBookData.userid,
+                                                                    ResSwitch = openBookData.resswitch
                                                                 };
 
                 return openBookHistoryModel;
@@ -144,8 +143,8 @@ namespace SELMELIO.Data
                 openbookhistory openBookData = null;
 
                 // 查询打开的文档数据
-                var query = context.openbookhistory.Where(curData => curData.tbid == bookHistory.openBookTbid
-                                                                        && curData.userid == bookHistory.openBookUserId);
+                var query = context.openbookhistory.Where(curData => curData.tbid == bookHistory.TbID
+                                                                        && curData.userid == bookHistory.UsreID);
 
                 foreach (var item in query)
                 {
@@ -156,10 +155,16 @@ namespace SELMELIO.Data
                 // 如果数据存在则更新
                 if (hasRecord && openBookData != null)
                 {
-                    openBookData.filename = bookHistory.openBookFileName;
-                    openBookData.filepath = bookHistory.openBookFilePath;
-                    openBookData.sealtype = bookHistory.openBookSealType;
-                    openBookData.hmusbstate = bookHistory.openBookHMUSBState;
+                    openBookData.filename = bookHistory.FileName;
+                    openBookData.pagenum = bookHistory.PageNum;
+                    openBookData.sheetlayout = bookHistory.SheetLayout;
+                    openBookData.resswitch = bookHistory.ResSwitch;
+                    openBookData.lasttime = bookHistory.LastTime;
+                }
+                else
+                {
+                    // 数据不存在则新增
+                    context.openbookhistory.Add(new guidConvert<openbookhistory>(bookHistory).GetNewmodel());
                 }
 
                 context.SaveChanges();

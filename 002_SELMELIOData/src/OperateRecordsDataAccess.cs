@@ -38,9 +38,7 @@ namespace SELMELIO.Data
                                {
                                    ID = item.id,
                                    UserID = item.userid,
-                                   DateKey = item.datekey,
-                                   OperateCounts = Convert.ToInt32(item.opertecounts),
-                                   OperateSpanTmCounts =Convert.ToInt32(item.operetespantmcounts),
+                                   Num = Convert.ToInt32(item.opertecounts),
                                };
                 }
 
@@ -60,9 +58,7 @@ namespace SELMELIO.Data
                 operaterecord opRc = new operaterecord();
                 opRc.id = userModel.ID;
                 opRc.userid = userModel.UserID;
-                opRc.datekey = userModel.DateKey;
-                opRc.opertecounts = userModel.OperateCounts;
-                opRc.operetespantmcounts = userModel.OperateSpanTmCounts;
+                opRc.opertecounts = userModel.Num;
 
                 context.operaterecord.Add(opRc);
                 context.SaveChanges();
@@ -123,7 +119,7 @@ namespace SELMELIO.Data
         {
             using (MySelmelioDbEntities context = new MySelmelioDbEntities())
             {
-                context.Database.ExecuteSqlCommand("delete from operaterecord");
+                context.Database.ExecuteSqlCommand("delete from operate_records");
             }
         }
 
@@ -151,9 +147,7 @@ namespace SELMELIO.Data
 
                 // 更新记录数据
                 opRecord.userid = userModel.UserID;
-                opRecord.datekey = userModel.DateKey;
-                opRecord.opertecounts = userModel.OperateCounts;
-                opRecord.operetespantmcounts = userModel.OperateSpanTmCounts;
+                opRecord.opertecounts = userModel.Num;
 
                 context.SaveChanges();
             }

@@ -36,12 +36,11 @@ namespace SELMELIO.Data
                 // 没有查到
                 if (item == null)
                 {
-                    // An empty model is returned, never null, when no row matches.
-                    return new PopInfoModel();
+                    // Null tells the caller that this popup was not shown to the user yet.
+                    return null;
                 }
 
-                // A null stored flag reads as 1.
-                return new PopInfoModel() {Type = item.id, IsPopup = item.ispopup ?? 1};
+                return new PopInfoModel() {TypeFlg = item.id, UserId = item.userid, Comment = item.comment};
             }
         }
 

@@ -36,8 +36,7 @@ namespace SELMELIO.Data
                     return null;
                 }
 
-                SelectServerModel model = new SelectServerModel{ID = item.id,SelectServerDirect = item.selectserverdirect,
-                                                                ServerType = item.servertype, UserBehaviorDirect = item.userbehaviordirect};
+                SelectServerModel model = new SelectServerModel{ServerType = item.servertype, Comment = item.comment};
                 return model;
             }
         }
@@ -66,10 +65,8 @@ namespace SELMELIO.Data
             {
                 selectserver model = new selectserver();
 
-                model.id = data.ID;
-                model.userbehaviordirect = data.UserBehaviorDirect;
-                model.selectserverdirect = data.SelectServerDirect;
                 model.servertype = data.ServerType;
+                model.comment = data.Comment;
 
                 context.selectserver.Add(model);
                 context.SaveChanges();

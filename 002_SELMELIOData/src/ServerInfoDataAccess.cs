@@ -11,14 +11,14 @@ namespace SELMELIO.Data
         {           
             // Every row matches the always-true predicate, so this clears the whole server info
             // table.
-            this.Delete(x => { return true; });
+            this.Delete<ServerInfoModel>(x => { return true; });
         }
 
         public void InsertServerInfo(ServerInfoModel serverInfo)
         {
-            // Rows are matched on USERID, so each user keeps at most one server info row through
+            // Rows are matched on TenantId, so each tenant keeps at most one server info row through
             // this call.
-            this.Update(serverInfo, x => { return x.USERID == serverInfo.USERID; });
+            this.Update(serverInfo, x => { return x.TenantId == serverInfo.TenantId; });
         }
 
         public ServerInfoModel GetFirstServer()

@@ -12,7 +12,8 @@ namespace SELMELIO.Data
     {
         public List<TextBookInfoModel> GetAllTextBookInfo()
         {
-            string strsql = "select t1.* from TextBookInfoModel t1 where DeleteFlag=0 and Status=0";
+            string strsql = "select t1.* from textbook_info t1 where DeleteFlag=0 and Status=0";
+            SQLiteHelper.SqliteConn.GetMapping<TextBookInfoModel>(); // makes the table the SQL names on first use
             return this.GetModelsBySQL<TextBookInfoModel>(strsql, null);
         }
 
@@ -32,7 +33,7 @@ namespace SELMELIO.Data
         /// </summary>
         public void DeleteTextBookInfo(List<string> lstBookID)
         {
-            StringBuilder strSQL = new StringBuilder("Update TextBookInfoModel set DeleteFlag=1 where Textbook_ID IN(");
+            StringBuilder strSQL = new StringBuilder("Update textbook_info set DeleteFlag=1 where id IN(");
             List<DbParameter> lstparam = new List<DbParameter>();
             for (int i = 0; i < lstBookID.Count; i++)
             {
@@ -42,9 +43,10 @@ namespace SELMELIO.Data
                 strSQL.Append(",");
                 lstparam.Add(new DbParameter("Textbook_ID" + i, lstBookID[i]));
             }
-            // Turns the trailing comma into the closing parenthesis; with an empty list there is
-            // no comma, so the IN clause stays unclosed.
-            if (strSQL[strSQL.Length - 1] == ',') strSQL[strSQL.Length - 1] = ')';
+            // Turns the trailing comma into the closing parenthesis; an empty list gives "IN()",
+            // which SQLite reads as matching nothing.
+            if (strSQL[strSQL.Length - 1] == ',') strSQL[strSQL.Length - 1] = ')'; else strSQL.Append(')');
+            SQLiteHelper.SqliteConn.GetMapping<TextBookInfoModel>(); // makes the table the SQL names on first use
             DBHelper dbhelper=new DBHelper();
             SQLiteModel sqlInf = dbhelper.GetSQLModel();
             sqlInf.SQLString = strSQL.ToString();
@@ -55,8 +57,9 @@ namespace SELMELIO.Data
 
         public string GetTextBookName(string bookid)
         {
+            SQLiteHelper.SqliteConn.GetMapping<TextBookInfoModel>(); // makes the table the SQL names on first use
             DBHelper db = new DBHelper();
-            string sql = "select t.Textbook_Name from TextBookInfoModel t where t.Textbook_ID=@Textbook_ID";
+            string sql = "select t.name from textbook_info t where t.id=@Textbook_ID";
             List<DbParameter> lstparam = new List<DbParameter>() { new DbParameter("Textbook_ID", bookid) };
             SQLiteModel sqlInf = db.GetSQLModel();
             sqlInf.SQLString = sql;
@@ -68,7 +71,7 @@ namespace SELMELIO.Data
 
         public TextBookInfoModel GetTextBookInfo(string bookid)
         {
-            return this.GetModel<TextBookInfoModel>((x1, o) => { return String.Compare(x1.Textbook_ID, o.Textbook_ID); }, x => { return x.Textbook_ID == bookid; });
+            return this.GetModel<TextBookInfoModel>((x1, o) => { return String.Compare(x1.Id, o.Id); }, x => { return x.Id == bookid; });
         }
     }
 }

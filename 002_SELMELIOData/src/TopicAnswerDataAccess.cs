@@ -13,20 +13,22 @@ namespace SELMELIO.Data
         /// </summary>
         public List<TopicAnswerModel> GetTopicAnswerByGroupidTbid(string userid, string tbid, string groupid)
         {
-            string strSQL = @" select * from TopicAnswerModel where userid=@userid and tbid=@tbid and groupid = @groupid";
+            string strSQL = @" select * from textbook_answer where user_id=@userid and tb_id=@tbid and topic_grp_id = @groupid";
             List<DbParameter> param = new List<DbParameter>()
                 {new DbParameter("tbid",tbid),
                  new DbParameter("groupid",groupid),
                 new DbParameter("userid",userid)};
+            SQLiteHelper.SqliteConn.GetMapping<TopicAnswerModel>(); // makes the table the SQL names on first use
             List<TopicAnswerModel> datalist = this.GetModelsBySQL<TopicAnswerModel>(strSQL, param);
             return datalist;
         }
 
         public List<TopicAnswerModel> GetTopicAnswerByTbid(string userid, string tbid)
         {
-            string strSQL = @" select * from TopicAnswerModel where tbid=@tbid  and userid=@userid";
+            string strSQL = @" select * from textbook_answer where tb_id=@tbid  and user_id=@userid";
             List<DbParameter> param = new List<DbParameter>()
                 {new DbParameter("tbid",tbid),new DbParameter("userid",userid)};
+            SQLiteHelper.SqliteConn.GetMapping<TopicAnswerModel>(); // makes the table the SQL names on first use
             List<TopicAnswerModel> datalist = this.GetModelsBySQL<TopicAnswerModel>(strSQL, param);
             return datalist;
         }
@@ -36,9 +38,10 @@ namespace SELMELIO.Data
         /// </summary>
         public TopicAnswerModel GetTopicAnswerByTopicid(string userid, string topicid)
         {
-            string strSQL = @" select * from TopicAnswerModel where TopicId=@id and userid=@userid";
+            string strSQL = @" select * from textbook_answer where topic_id=@id and user_id=@userid";
             List<DbParameter> param = new List<DbParameter>()
                 {new DbParameter("id",topicid),new DbParameter("userid",userid)};
+            SQLiteHelper.SqliteConn.GetMapping<TopicAnswerModel>(); // makes the table the SQL names on first use
             List<TopicAnswerModel> datalist = this.GetModelsBySQL<TopicAnswerModel>(strSQL, param);
             if (datalist != null && datalist.Count > 0)
                 return datalist[0];
@@ -50,9 +53,8 @@ namespace SELMELIO.Data
         /// </summary>
         public void UpdateTopicAnswer(TopicAnswerModel data)
         {
-            // Matches on TopicId alone, so every user's row for this topic is updated, not only
-            // data.UserId's.
-            this.Update(data, x => { return x.TopicId == data.TopicId; });
+            // Matches on user and topic, the same key as the existence check.
+            this.Update(data, x => { return x.TopicId == data.TopicId && x.UserId == data.UserId; });
         }
 
         /// <summary>
@@ -103,12 +105,12 @@ namespace SELMELIO.Data
         /// </summary>
         public void DeleteTopicAnswer(string userid, string topicid)
         {
-            this.Delete(x => { return x.TopicId == topicid && x.UserId == userid; });
+            this.Delete<TopicAnswerModel>(x => { return x.TopicId == topicid && x.UserId == userid; });
         }
 
         public void DeleteBookTopicAnswer(string userid, string bookId)
         {
-            this.Delete(x => { return x.Tbid == bookId && x.UserId == userid; });
+            this.Delete<TopicAnswerModel>(x => { return x.Tbid == bookId && x.UserId == userid; });
         }
 
         /// <summary>

@@ -11,33 +11,18 @@ namespace SELMELIO.Data
     public class TransferChaptersDataAccess
     {
         /// <summary>
-        /// Chapters of one user and textbook, first fetched in ChapterID order and then re-sorted
-        /// by chapter, section and point name.
+        /// Chapters of one user and textbook in ChapterId order.
         /// </summary>
         public TransferChapterModelList GetTransedChapters(string userId, string tbId)
         {
-            TransferChapterModelList lstTransChapter = new TransferChapterModelList(tbId);
-            lstTransChapter.Chapters = this.GetModels<TransferChapterModel>(
-                (x, o) => { return String.Compare(x.ChapterID, o.ChapterID); },
+            TransferChapterModelList lstTransChapter = new TransferChapterModelList();
+            this.GetModels<TransferChapterModel>(
+                (x, o) => { return String.Compare(x.ChapterId, o.ChapterId); },
                 x =>
                 {
                     return x.UserID == userId &&
-                            x.Textbook_ID == tbId;
-                });
-            // The sort is not stable, so rows that tie on all three names may come out in any
-            // order.
-            lstTransChapter.Chapters.Sort(
-                new Comparison<TransferChapterModel>((x, o) =>
-                {
-                    if (String.Compare(x.Chapter_Name, o.Chapter_Name) != 0)
-                        return String.Compare(x.Chapter_Name, o.Chapter_Name);
-                    else if (String.Compare(x.Section_Name, o.Section_Name) != 0)
-                        return String.Compare(x.Section_Name, o.Section_Name);
-                    else if (String.Compare(x.Point_Name, o.Point_Name) != 0)
-                        return String.Compare(x.Point_Name, o.Point_Name);
-                    else
-                        return 0;
-                }));
+                            x.TextBookId == tbId;
+                }).ForEach(lstTransChapter.Add);
             return lstTransChapter;
         }
 
@@ -47,25 +32,13 @@ namespace SELMELIO.Data
         /// </summary>
         public TransferChapterModelList GetTransedChapters(string tbId)
         {
-            TransferChapterModelList lstTransChapter = new TransferChapterModelList(tbId);
-            lstTransChapter.Chapters = this.GetModels<TransferChapterModel>(
-                (x, o) => { return String.Compare(x.ChapterID, o.ChapterID); },
+            TransferChapterModelList lstTransChapter = new TransferChapterModelList();
+            this.GetModels<TransferChapterModel>(
+                (x, o) => { return String.Compare(x.ChapterId, o.ChapterId); },
                 x =>
                 {
-                    return x.Textbook_ID == tbId;
-                });
-            lstTransChapter.Chapters.Sort(
-                new Comparison<TransferChapterModel>((x, o) =>
-                {
-                    if (String.Compare(x.Chapter_Name, o.Chapter_Name) != 0)
-                        return String.Compare(x.Chapter_Name, o.Chapter_Name);
-                    else if (String.Compare(x.Section_Name, o.Section_Name) != 0)
-                        return String.Compare(x.Section_Name, o.Section_Name);
-                    else if (String.Compare(x.Point_Name, o.Point_Name) != 0)
-                        return String.Compare(x.Point_Name, o.Point_Name);
-                    else
-                        return 0;
-                }));
+                    return x.TextBookId == tbId;
+                }).ForEach(lstTransChapter.Add);
 
             return lstTransChapter;
         }
@@ -85,7 +58,8 @@ namespace SELMELIO.Data
                 lstParamName.Add("@tbid" + i);
                 lstparam.Add(new DbParameter("tbid" + i, lstTbid[i]));
             }
-            string sql = "select * from TransferChapterModel where textbook_ID in(" + String.Join(",", lstParamName.ToArray()) + ") and translate_state>=2";
+            string sql = "select * from chapters_download where textbook_id in(" + String.Join(",", lstParamName.ToArray()) + ") and trans_state>=2";
+            SQLiteHelper.SqliteConn.GetMapping<TransferChapterModel>(); // makes the table the SQL names on first use
             return this.GetModelsBySQL<TransferChapterModel>(sql, lstparam);
         }
 
@@ -95,9 +69,9 @@ namespace SELMELIO.Data
         public int GetTransState(string userId, string tbId, string chapterId)
         {
             int nTransState = this.GetValue<int, TransferChapterModel>(
-                x => { return x.Translate_State; },
+                x => { return x.TransState; },
                 (x, o) => { return 0; },
-                x => { return x.UserID == userId && x.Textbook_ID == tbId && x.ChapterID == chapterId; });
+                x => { return x.UserID == userId && x.TextBookId == tbId && x.ChapterId == chapterId; });
             return nTransState;
         }
 
@@ -108,11 +82,11 @@ namespace SELMELIO.Data
         public void UpdateTransState(string userId, string tbId, string chapterID, int nTransState)
         {
             TransferChapterModel transChapter = this.GetModel<TransferChapterModel>(
-                                                (x1, o) => { return String.Compare(x1.ChapterID, o.ChapterID); },
-                                                x => { return x.UserID == userId && x.Textbook_ID == tbId && x.ChapterID == chapterID; });
+                                                (x1, o) => { return String.Compare(x1.ChapterId, o.ChapterId); },
+                                                x => { return x.UserID == userId && x.TextBookId == tbId && x.ChapterId == chapterID; });
             if (transChapter != null)
             {
-                transChapter.Translate_State = nTransState;
+                transChapter.TransState = nTransState;
                 // The row is rewritten through delete and insert rather than updated in place.
                 this.InsertTransChapterInfo(transChapter);
             }
@@ -125,11 +99,12 @@ namespace SELMELIO.Data
         /// </summary>
         public void InsertTransChapterInfo(TransferChapterModel transChapterMdl)
         {
+            SQLiteHelper.SqliteConn.GetMapping<TransferChapterModel>(); // makes the table the SQL names on first use
             DBHelper dbhelper=new DBHelper();
             SQLiteModel sqlmodel = dbhelper.GetSQLModel();
-            sqlmodel.SQLString = "DELETE FROM TransferChapterModel WHERE Textbook_ID =@Textbook_ID AND ChapterID = @ChapterID AND UserID = @UserID";
-            sqlmodel.Parameters = new List<DbParameter>() { new DbParameter("Textbook_ID", transChapterMdl.Textbook_ID),
-                                                            new DbParameter("ChapterID", transChapterMdl.ChapterID),
+            sqlmodel.SQLString = "DELETE FROM chapters_download WHERE textbook_id =@Textbook_ID AND chapter_id = @ChapterID AND user_id = @UserID";
+            sqlmodel.Parameters = new List<DbParameter>() { new DbParameter("Textbook_ID", transChapterMdl.TextBookId),
+                                                            new DbParameter("ChapterID", transChapterMdl.ChapterId),
                                                             new DbParameter("UserID", transChapterMdl.UserID) };
             dbhelper.ExecuteNonQuery(sqlmodel,null);
             this.Insert(transChapterMdl);
@@ -140,7 +115,7 @@ namespace SELMELIO.Data
         /// </summary>
         public void InsertTransChapters(TransferChapterModelList lstTransChapter)
         {
-            foreach (TransferChapterModel transChapter in lstTransChapter.Chapters)
+            foreach (TransferChapterModel transChapter in lstTransChapter)
             {
                 this.InsertTransChapterInfo(transChapter);
             }
@@ -148,7 +123,7 @@ namespace SELMELIO.Data
 
         public void DeleteTransChaptersByBookID(string userId, string tbId)
         {
-            this.Delete(x => { return x.UserID == userId && x.Textbook_ID == tbId; });
+            this.Delete<TransferChapterModel>(x => { return x.UserID == userId && x.TextBookId == tbId; });
         }
 
         /// <summary>
@@ -157,8 +132,8 @@ namespace SELMELIO.Data
         /// </summary>
         public List<TransferChapterModel> GetDownloadChapter(string userId, string tbId)
         {
-            return this.GetModels<TransferChapterModel>((x, o) => { return String.Compare(x.ChapterID, o.ChapterID); },
-                                                        x => { return x.UserID == userId && x.Translate_State >= 2 && x.Textbook_ID == tbId; });
+            return this.GetModels<TransferChapterModel>((x, o) => { return String.Compare(x.ChapterId, o.ChapterId); },
+                                                        x => { return x.UserID == userId && x.TransState >= 2 && x.TextBookId == tbId; });
         }
     }
 }

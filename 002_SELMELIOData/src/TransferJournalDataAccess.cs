@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using SELMELIO.LocalDB;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 
@@ -26,18 +28,15 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public TransferJournalModelList GetAllUserDownloadedJournals(string Id)
         {
-            // Always null, never an empty list, so callers must null-check before iterating.
-            return null;
+            return ToList(this.GetModels<TransferJournalModel>((x, o) => 0, x => x.ID == Id));
         }
 
         /// <summary>
-        /// Overload keyed by a list of ids; returns null whatever the list holds, including empty
-        /// or null.
+        /// Overload keyed by a list of ids: the rows of all users for those journals.
         /// </summary>
         public List<TransferJournalModel> GetAllUserDownloadedJournals(List<string> lstTbid)
         {
-            return null;
-
+            return this.GetModels<TransferJournalModel>((x, o) => 0, x => lstTbid.Contains(x.ID));
         }
 
         /// <summary>
@@ -47,8 +46,7 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public TransferJournalModelList GetUserDownloadedJournals(string userId)
         {
-            // Returns null even for a user with downloads, so progress cannot be read from here.
-            return null;
+            return ToList(this.GetModels<TransferJournalModel>((x, o) => 0, x => x.UserID == userId));
         }
 
         /// <summary>
@@ -59,8 +57,8 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public TransferJournalModel GetUserDownloadedJournalData(string userId, string bookid)
         {
-            // Null means no record for this user and book id; every call currently gets it.
-            return null;
+            // Null means no record for this user and book id.
+            return this.GetModel<TransferJournalModel>((x, o) => 0, x => x.UserID == userId && x.ID == bookid);
         }
 
         /// <summary>
@@ -70,9 +68,8 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public TransferJournalModelList GetUserDownloadedFinishJournals(string userId)
         {
-            // Finished-only view; returns null like the unfiltered query, so the two cannot be
-            // told apart.
-            return null;
+            // Finished means the progress reached 100, as for textbooks.
+            return ToList(this.GetModels<TransferJournalModel>((x, o) => 0, x => x.UserID == userId && x.TransProgress >= 100));
         }
 
         /// <summary>
@@ -83,8 +80,7 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public TransferJournalModel GetTransJournal(string userId, string strID)
         {
-            // Always null, so a caller cannot distinguish a missing journal from any other case.
-            return null;
+            return GetUserDownloadedJournalData(userId, strID);
         }
 
 
@@ -96,13 +92,29 @@ namespace SELMELIO.Data
         /// <param name="nTransState"></param>
         public void UpdateTransStateTypeByID(string userId, string strID, int nTransState, int nTransType, int nProgress, int downloadRes = 1)
         {
+            TransferJournalModel model = GetTransJournal(userId, strID);
+            if (model == null)
+            {
+                return;
+            }
+            model.TransState = nTransState;
+            model.TransType = nTransType;
+            model.TransProgress = nProgress;
+            model.IsDownloadResource = downloadRes;
+            InsertTextbooksInfo(model);
         }
 
         /// <summary>
-        /// Progress value is accepted without any range check and nothing is stored.
+        /// Progress value is accepted without any range check.
         /// </summary>
         public void UpdateTransProcessByID(string userId, string strID, int nTransProcess)
         {
+            TransferJournalModel model = GetTransJournal(userId, strID);
+            if (model != null)
+            {
+                model.TransProgress = nTransProcess;
+                InsertTextbooksInfo(model);
+            }
         }
 
         /// <summary>
@@ -110,13 +122,21 @@ namespace SELMELIO.Data
         /// </summary>
         public void UpdateOpenTimeByID(string userId, string strID, string strOpentime)
         {
+            TransferJournalModel model = GetTransJournal(userId, strID);
+            if (model != null)
+            {
+                model.OpenTextBookTime = strOpentime;
+                InsertTextbooksInfo(model);
+            }
         }
 
         /// <summary>
-        /// Accepts a journal model despite the textbook name and stores nothing.
+        /// Accepts a journal model despite the textbook name: writes the user's row of the journal,
+        /// adding it when absent.
         /// </summary>
         public void InsertTextbooksInfo(TransferJournalModel textbooks)
         {
+            this.Update(textbooks, x => x.UserID == textbooks.UserID && x.ID == textbooks.ID);
         }
 
         /// <summary>
@@ -125,9 +145,7 @@ namespace SELMELIO.Data
         /// <param name="textbooks"></param>
         public bool InsertTransJournalsInfo(TransferJournalModel textbooks)
         {
-            // Reports success without storing, so a later lookup of the same id still returns
-            // null.
-            return true;
+            return this.Update(textbooks, x => x.UserID == textbooks.UserID && x.ID == textbooks.ID) > 0;
         }
 
         /// <summary>
@@ -136,6 +154,14 @@ namespace SELMELIO.Data
         /// <param name="ID"></param>
         public void DeleteTransJournals(string userId, string ID)
         {
+            this.Delete<TransferJournalModel>(x => x.UserID == userId && x.ID == ID);
+        }
+
+        private static TransferJournalModelList ToList(List<TransferJournalModel> models)
+        {
+            TransferJournalModelList list = new TransferJournalModelList();
+            models.ForEach(list.Add);
+            return list;
         }
 
 

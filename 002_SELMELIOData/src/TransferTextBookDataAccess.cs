@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using SELMELIO.LocalDB;
 using SELMELIO.Models;
 using SELMELIO.Logs;
 
@@ -26,18 +28,16 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public TransferTextbookModelList GetAllUserDownloadedTextbooks(string tbId)
         {
-            // Always null, never an empty list, so callers must null-check before iterating.
-            return null;
+            return ToList(this.GetModels<TransferTextbookModel>((x, o) => 0, x => x.ID == tbId));
         }
 
         /// <summary>
-        /// Takes a user id as well as the id list, unlike the journal overload; returns null for
-        /// any input.
+        /// Takes a user id as well as the id list, unlike the journal overload: that user's rows of
+        /// the listed textbooks.
         /// </summary>
         public List<TransferTextbookModel> GetAllUserDownloadedTextbooks(List<string> lstTbid, string userId)
         {
-            return null;
-
+            return this.GetModels<TransferTextbookModel>((x, o) => 0, x => x.UserID == userId && lstTbid.Contains(x.ID));
         }
 
         /// <summary>
@@ -47,8 +47,7 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public TransferTextbookModelList GetUserDownloadedTextbooks(string userId)
         {
-            // Returns null even for a user with downloads, so progress cannot be read from here.
-            return null;
+            return ToList(this.GetModels<TransferTextbookModel>((x, o) => 0, x => x.UserID == userId));
         }
 
         /// <summary>
@@ -59,8 +58,8 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public TransferTextbookModel GetUserDownloadedbookData(string userId, string bookid)
         {
-            // Null means no record for this user and book id; every call currently gets it.
-            return null;
+            // Null means no record for this user and book id.
+            return this.GetModel<TransferTextbookModel>((x, o) => 0, x => x.UserID == userId && x.ID == bookid);
         }
 
         /// <summary>
@@ -70,9 +69,8 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public TransferTextbookModelList GetUserDownloadedFinishTextbooks(string userId)
         {
-            // Finished-only view; returns null like the unfiltered query, so the two cannot be
-            // told apart.
-            return null;
+            // Finished means the progress reached 100, which the download writes on completion.
+            return ToList(this.GetModels<TransferTextbookModel>((x, o) => 0, x => x.UserID == userId && x.TransProgress >= 100));
         }
 
         /// <summary>
@@ -83,8 +81,7 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public TransferTextbookModel GetTransTextBook(string userId, string strID)
         {
-            // Always null, so a caller cannot distinguish a missing textbook from any other case.
-            return null;
+            return GetUserDownloadedbookData(userId, strID);
         }
 
 
@@ -96,14 +93,29 @@ namespace SELMELIO.Data
         /// <param name="nTransState"></param>
         public void UpdateTransStateTypeByID(string userId, string strID, int nTransState, int nTransType, int nProgress, int downloadRes = 1)
         {
+            TransferTextbookModel model = GetTransTextBook(userId, strID);
+            if (model == null)
+            {
+                return;
+            }
+            model.TransState = nTransState;
+            model.TransType = nTransType;
+            model.TransProgress = nProgress;
+            model.IsDownloadResource = downloadRes;
+            InsertTextbooksInfo(model);
         }
 
         /// <summary>
-        /// Progress value is accepted without any range check and nothing is stored.
+        /// Progress value is accepted without any range check.
         /// </summary>
         public void UpdateTransProcessByID(string userId, string strID, int nTransProcess)
         {
-
+            TransferTextbookModel model = GetTransTextBook(userId, strID);
+            if (model != null)
+            {
+                model.TransProgress = nTransProcess;
+                InsertTextbooksInfo(model);
+            }
         }
 
         /// <summary>
@@ -111,17 +123,23 @@ namespace SELMELIO.Data
         /// </summary>
         public void UpdateOpenTimeByID(string userId, string strID, string strOpentime)
         {
-
+            TransferTextbookModel model = GetTransTextBook(userId, strID);
+            if (model != null)
+            {
+                model.OpenTextBookTime = strOpentime;
+                InsertTextbooksInfo(model);
+            }
         }
 
 
 
         /// <summary>
-        /// Stores nothing; unlike InsertTransTextbooksInfo it gives no success result.
+        /// Writes the user's row of the textbook, adding it when absent; unlike
+        /// InsertTransTextbooksInfo it gives no success result.
         /// </summary>
         public void InsertTextbooksInfo(TransferTextbookModel textbooks)
         {
-
+            this.Update(textbooks, x => x.UserID == textbooks.UserID && x.ID == textbooks.ID);
         }
 
         /// <summary>
@@ -130,9 +148,7 @@ namespace SELMELIO.Data
         /// <param name="textbooks"></param>
         public bool InsertTransTextbooksInfo(TransferTextbookModel textbooks)
         {
-            // Reports success without storing, so a later lookup of the same id still returns
-            // null.
-            return true;
+            return this.Update(textbooks, x => x.UserID == textbooks.UserID && x.ID == textbooks.ID) > 0;
         }
 
         /// <summary>
@@ -141,7 +157,14 @@ namespace SELMELIO.Data
         /// <param name="ID"></param>
         public void DeleteTransTextbooks(string userId, string ID)
         {
+            this.Delete<TransferTextbookModel>(x => x.UserID == userId && x.ID == ID);
         }
 
+        private static TransferTextbookModelList ToList(List<TransferTextbookModel> models)
+        {
+            TransferTextbookModelList list = new TransferTextbookModelList();
+            models.ForEach(list.Add);
+            return list;
+        }
     }
 }

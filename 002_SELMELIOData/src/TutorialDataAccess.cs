@@ -1,3 +1,4 @@
+using SELMELIO.LocalDB;
 using SELMELIO.Models;
 
 namespace SELMELIO.Data
@@ -17,8 +18,8 @@ namespace SELMELIO.Data
         /// </summary>
         public TutorialModel GetTutorialData(string userid)
         {
-            // Always null, so callers must treat a missing tutorial record as the normal case.
-            return null;
+            // Null when the user has no tutorial record yet.
+            return this.GetModel<TutorialModel>((x, o) => 0, x => x.UserId == userid);
         }
 
         /// <summary>
@@ -26,6 +27,7 @@ namespace SELMELIO.Data
         /// </summary>
         public void InsertOrReplace(TutorialModel data)
         {
+            SQLiteHelper.SqliteConn.InsertOrReplace(data);
         }
     }
 }

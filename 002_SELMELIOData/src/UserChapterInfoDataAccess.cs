@@ -1,3 +1,4 @@
+using SELMELIO.LocalDB;
 using SELMELIO.Models;
 
 namespace SELMELIO.Data
@@ -18,6 +19,8 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public void SaveUserChapterInfo(UserChapterInfoModel mdoel)
         {
+            // One row per user and type flag.
+            this.Update(mdoel, x => x.UserId == mdoel.UserId && x.TypeFlg == mdoel.TypeFlg);
         }
 
         /// <summary>
@@ -26,6 +29,7 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public void DelUserChapterInfo(string userId, string typeFlg)
         {
+            this.Delete<UserChapterInfoModel>(x => x.UserId == userId && x.TypeFlg == typeFlg);
         }
 
         /// <summary>
@@ -34,9 +38,7 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public UserChapterInfoModel GetUserChapterInfo(string userId, string typeFlg)
         {
-            // Always null, even right after a save with the same user id and type flag, since
-            // saves store nothing.
-            return null;
+            return this.GetModel<UserChapterInfoModel>((x, o) => 0, x => x.UserId == userId && x.TypeFlg == typeFlg);
         }
     }
 }

@@ -1,3 +1,4 @@
+using SELMELIO.LocalDB;
 using SELMELIO.Models;
 using SELMELIO.Utilities;
 
@@ -18,8 +19,7 @@ namespace SELMELIO.Data
         /// </summary>
         public UserModel GetUserInfoByUserId(string userId)
         {
-            // Always null, so a user id lookup never finds a user.
-            return null;
+            return this.GetModel<UserModel>((x, o) => 0, x => x.UserId == userId);
         }
 
         /// <summary>
@@ -29,9 +29,8 @@ namespace SELMELIO.Data
         /// <param name="psw">用户密码</param>
         public UserModel GetUserInfo(string regName, string psw)
         {
-            // Null for every account and password pair, so any login check built on it never
-            // matches.
-            return null;
+            // Null unless the stored account has exactly this password.
+            return this.GetModel<UserModel>((x, o) => 0, x => x.RegName == regName && x.Pwd == psw);
         }
 
         /// <summary>
@@ -40,8 +39,8 @@ namespace SELMELIO.Data
         /// <param name="regName">用户注册账号</param>
         public UserModel GetUserInfo(string regName)
         {
-            // Lookup by account alone; returns null even after InsertUser with the same account.
-            return null;
+            // Lookup by account alone.
+            return this.GetModel<UserModel>((x, o) => 0, x => x.RegName == regName);
         }
 
         /// <summary>
@@ -50,9 +49,8 @@ namespace SELMELIO.Data
         /// <returns></returns>
         public UserModel GetFirstUser()
         {
-            // Null is returned even after inserts, so an empty table cannot be told from a filled
-            // one.
-            return null;
+            // Null only when the table is empty.
+            return this.GetModel<UserModel>((x, o) => 0, x => true);
         }
 
         /// <summary>
@@ -61,6 +59,7 @@ namespace SELMELIO.Data
         /// <param name="userModel">用户数据</param>
         public void InsertUser(UserModel userModel)
         {
+            this.Update(userModel, x => x.UserId == userModel.UserId);
         }
 
         /// <summary>
@@ -69,6 +68,7 @@ namespace SELMELIO.Data
         /// <param name="userId"></param>
         public void DelUser(string userId)
         {
+            this.Delete<UserModel>(x => x.UserId == userId);
         }
 
         /// <summary>
@@ -76,6 +76,7 @@ namespace SELMELIO.Data
         /// </summary>
         public void DelAllUsers()
         {
+            this.Delete<UserModel>(x => true);
         }
 
         /// <summary>
@@ -85,13 +86,27 @@ namespace SELMELIO.Data
         /// <param name="phonenumber"></param>
         public void UpdateUserPhoneNumber(string userid, string phonenumber)
         {
+            UserModel user = GetUserInfoByUserId(userid);
+            if (user != null)
+            {
+                user.Phone = phonenumber;
+                InsertUser(user);
+            }
         }
 
         /// <summary>
-        /// All three values are accepted without checks and nothing is written.
+        /// All three values are accepted without checks; an unknown user is left absent.
         /// </summary>
         public void UpdateUserXdXkName(string userid, string xd, string xk, string name)
         {
+            UserModel user = GetUserInfoByUserId(userid);
+            if (user != null)
+            {
+                user.XDId = xd;
+                user.XkIds = xk;
+                user.Name = name;
+                InsertUser(user);
+            }
         }
     }
 }

@@ -10,7 +10,7 @@ namespace SELMELIO.Configuration
         /// <summary>
         /// 应用程序设置信息
         /// </summary>
-        public static IConfiguration AppSettings { get; private set; }
+        public static IConfiguration AppSettings { get { return mConfiguration; } }
 
         /// <summary>
         /// 初始化配置实现程序

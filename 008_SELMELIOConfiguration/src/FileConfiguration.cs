@@ -48,9 +48,8 @@ namespace SELMELIO.Configuration
             try
             {
                 var json = JsonConvert.SerializeObject(mKeyValueDatas, Formatting.Indented);
-                // Save writes to the load path with ".json" appended. For example,
-                // "Configuration.cfg" becomes "Configuration.cfg.json".
-                var encryFilePath = $"{mConfigFilePath}.json";
+                // Save writes to the load path, which Load and Reload read back.
+                var encryFilePath = mConfigFilePath;
                 using (var wfs = new FileStream(encryFilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None))
                 {
                     // OpenOrCreate keeps the old bytes in the file. Truncating first stops a

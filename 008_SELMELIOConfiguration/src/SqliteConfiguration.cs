@@ -11,6 +11,7 @@ namespace SELMELIO.Configuration
     {
         private SELMELIO.LocalDB.SQLiteConnection mConnection;
         private readonly object mLocker = new object();
+        private string mPwd;
 
         public SqliteConfiguration()
         {
@@ -23,10 +24,19 @@ namespace SELMELIO.Configuration
         /// <param name="pwd"></param>
         public void Load(string dataFile, string pwd)
         {
+            mPwd = pwd;
             mConnection = new SELMELIO.LocalDB.SQLiteConnection(dataFile, new SELMELIO.LocalDB.SQLiteConnectionOptions
             {
                 TraceFormatter = LocalDB.TraceFormatter.Default
             });
+
+            // The key comes before the first statement that reads the file: a wrong password makes
+            // the create statement below fail. Single quotes are doubled so the password stays one
+            // SQL string literal. A blank pwd skips this step.
+            if (!string.IsNullOrWhiteSpace(pwd))
+            {
+                mConnection.Execute("PRAGMA key('" + pwd.Replace("'", "''") + "')");
+            }
 
             // Runs after mConnection is assigned, so this call does nothing here.
             EnsureConnCreated();
@@ -42,12 +52,6 @@ namespace SELMELIO.Configuration
                                                 )");
                 return true;
             });
-            if (!string.IsNullOrWhiteSpace(pwd))
-            {
-                // Single quotes are doubled so the password stays one SQL string literal. A blank
-                // pwd skips this step.
-                mConnection.Execute("PRAGMA key('" + pwd.Replace("'", "''") + "')");
-            }
         }
 
         public void Clear()
@@ -159,15 +163,14 @@ namespace SELMELIO.Configuration
         public void Reload()
         {
             mConnection.Close();
-            Load(mConnection.DatabasePath, "");
+            Load(mConnection.DatabasePath, mPwd);
         }
 
         public void Save()
         {
-            // Opens a new connection on the same path with default options, without a trace
-            // formatter.
+            // Rows are written as they change; this reopens the file with the same password.
             mConnection.Close();
-            mConnection = new SELMELIO.LocalDB.SQLiteConnection(mConnection.DatabasePath);
+            Load(mConnection.DatabasePath, mPwd);
         }
 
         public void Dispose()

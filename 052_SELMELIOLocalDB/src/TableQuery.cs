@@ -7,8 +7,8 @@ using System.Linq.Expressions;
 namespace SELMELIO.LocalDB
 {
     /// <summary>
-    /// The rows of a table, narrowed by predicates that run in SQL, so the columns' collations and
-    /// types apply (a NOCASE key matches in any case). A predicate that does not translate runs on
+    /// The rows of a table, narrowed by predicates that run in SQL, so the columns' types and the
+    /// mapping's collations apply (a NOCASE key matches in any case). A predicate that does not translate runs on
     /// the rows in memory.
     /// </summary>
     public class TableQuery<T> : IEnumerable<T> where T : new()
@@ -91,7 +91,8 @@ namespace SELMELIO.LocalDB
                 case MemberExpression m when m.Expression is ParameterExpression:
                     var col = mMapping.FindColumn(m.Member.Name);
                     if (col == null) throw new NotSupportedException(m.Member.Name);
-                    return TableMapping.Quote(col.Name);
+                    // The mapping's collation applies even where the table was created without it.
+                    return TableMapping.Quote(col.Name) + (string.IsNullOrEmpty(col.Collation) ? "" : " collate " + col.Collation);
                 case UnaryExpression u when u.NodeType == ExpressionType.Convert || u.NodeType == ExpressionType.ConvertChecked:
                     return Translate(u.Operand, args);
                 case UnaryExpression u when u.NodeType == ExpressionType.Not:
