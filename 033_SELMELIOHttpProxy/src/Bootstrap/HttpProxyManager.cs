@@ -5,11 +5,16 @@ using System.IO;
 using SELMELIO.Utilities;
 using SELMELIO.NetBasisLib.Net;
 using System.Threading.Tasks;
-using SELMELIO.LocalDB.Model;
 using SELMELIO.Logs;
+using SELMELIO.HttpProxy.Cache;
+using SELMELIO.HttpProxy.Constant;
+using SELMELIO.HttpProxy.Context;
+using SELMELIO.HttpProxy.Utils;
 
 namespace SELMELIO.HttpProxy.Bootstrap
 {
+    using Logger = SELMELIO.Logs.Logger;
+
     public sealed class HttpProxyManager : IDisposable
     {
         #region - 字段 -
@@ -32,12 +37,12 @@ namespace SELMELIO.HttpProxy.Bootstrap
         /// <summary>
         /// 保存到本地文件的处理程序
         /// </summary>
-        private readonly IFileHandler mLocalFileHandler;
+        private readonly LocalFileHandler mLocalFileHandler;
 
         /// <summary>
         /// M3u8文件的处理程序
         /// </summary>
-        private readonly IFileHandler mM3u8FileHandler;
+        private readonly M3u8FileHandler mM3u8FileHandler;
 
         private readonly EncryptorHelper mEncryptorHelper;
 
@@ -60,9 +65,13 @@ namespace SELMELIO.HttpProxy.Bootstrap
         {
             //-生成目录-
             setting.Check();
+            ServerContext.Init(setting);
+
+            //-清理无效缓存-
+            try { CacheCleaner.DeleteInvalidCaches(); } catch (Exception ex) { Logger.Error(ex); }
 
             //-Url前缀-
-            this.mServerUrl = AppConfigHelper.mServerUrl;
+            this.mServerUrl = HttpProxyConfig.WorkingHost = "http://127.0.0.1:" + GetFreePort() + "/";
 
             //-保存到本地文件的处理程序-
             this.mLocalFileHandler = new LocalFileHandler(setting);
@@ -74,7 +83,7 @@ namespace SELMELIO.HttpProxy.Bootstrap
             this.mHttpFileHandler = new HttpFileHandler(setting) { mNextHandler = mLocalFileHandler };
 
             //-HTTP服务-
-            this.mHttpServer = new HttpServer(new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0));
+            this.mHttpServer = new HttpServer(this.mServerUrl);
 
             //-客户端接入-
             this.mHttpServer.OnClientConnected += HttpServer_OnClientConnected;
@@ -83,7 +92,29 @@ namespace SELMELIO.HttpProxy.Bootstrap
             this.mHttpServer.OnServerError += HttpServer_OnServerError;
 
             //-IP非法-拒绝策略-
-            this.mHttpServer.AcceptRejectStrategies = this.HttpServer_OnClientRejected;
+            this.mHttpServer.OnClientRejected += this.HttpServer_OnClientRejected;
+
+            this.mHttpServer.Start();
+        }
+
+        /// <summary>
+        /// 从开始端口起第一个空闲的端口
+        /// </summary>
+        private static int GetFreePort()
+        {
+            for (int port = HttpConstants.START_PORT; ; port++)
+            {
+                try
+                {
+                    var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
+                    listener.Start();
+                    listener.Stop();
+                    return port;
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                }
+            }
         }
 
 
@@ -101,7 +132,7 @@ namespace SELMELIO.HttpProxy.Bootstrap
         [Obsolete("该方法已经废弃")]
         public string CreateProxyUrl(string srcUrl, string id = "", string secretKey = "") 
         {
-            return null;
+            return CreateProxyUrl(new HttpProxyParas { Src = srcUrl, CacheId = id, SecretKey = secretKey });
         }
 
         /// <summary>
@@ -111,7 +142,7 @@ namespace SELMELIO.HttpProxy.Bootstrap
         public string CreateProxyUrl(HttpProxyParas requestParas)
         {
 
-            return null;
+            return UrlUtility.CreateUrl(this.mServerUrl, requestParas);
         }
 
         /// <summary>
@@ -146,6 +177,7 @@ namespace SELMELIO.HttpProxy.Bootstrap
             {
                 mHttpServer.OnClientConnected -= HttpServer_OnClientConnected;
                 mHttpServer.OnServerError -= HttpServer_OnServerError;
+                mHttpServer.Dispose();
                 mHttpServer = null;
             }
         }
@@ -158,7 +190,7 @@ namespace SELMELIO.HttpProxy.Bootstrap
         /// HTTP服务发生报错
         /// </summary>
         /// <param name="ex"></param>
-        private void HttpServer_OnServerError(Exception ex)
+        private void HttpServer_OnServerError(string reason, string ex)
         {
                 Logger.Error(ex);
 #if DEBUG
@@ -170,7 +202,7 @@ namespace SELMELIO.HttpProxy.Bootstrap
         /// IP非法-拒绝策略
         /// </summary>
         /// <param name="client"></param>
-        private void HttpServer_OnClientRejected(HttpListenerContext client)
+        private void HttpServer_OnClientRejected(HttpListenerContext client, string reason)
         {
             Logger.Error("非法地址 " + client.Request.RemoteEndPoint.Address.ToString());
 #if DEBUG
@@ -196,6 +228,13 @@ namespace SELMELIO.HttpProxy.Bootstrap
                 if (string.IsNullOrEmpty(url))
                 {
                     HandleConnectionException(client, "URL不合法");
+                    return;
+                }
+
+                //-播放器校验-
+                if (!UrlUtility.IsAllowedAgent(client.Request.UserAgent))
+                {
+                    client.Response.Status403().SetText("不允许的播放器");
                     return;
                 }
 
@@ -312,8 +351,11 @@ namespace SELMELIO.HttpProxy.Bootstrap
                     else
                     {
 
-                        client.Response.StatusCode = (int)System.Net.HttpStatusCode.Redirect;
-                        client.Response.Redirect(url);
+                        HttpProxyParas requestParas = UrlUtility.GetParas(url);
+                        if (requestParas == null)
+                            client.Response.Status404().SetText("URL不合法或已过期");
+                        else
+                            this.mHttpFileHandler.Handle(client, requestParas);
                         Logger.Info("没有缓存，从互联网中读取" + url);
                     }
 
@@ -403,7 +445,7 @@ namespace SELMELIO.HttpProxy.Bootstrap
         {
             get
             {
-                if (mTotalFileSize<0)
+                if (mTotalFileSize<=0)
                 {
                     mTotalFileSize = 1024 * 512;
                 }
@@ -456,6 +498,7 @@ namespace SELMELIO.HttpProxy.Bootstrap
         /// </summary>
         public CacheSetting()
         {
+            ProxyWorkingDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SELMELIO", "HttpProxy");
         }
     }
 }

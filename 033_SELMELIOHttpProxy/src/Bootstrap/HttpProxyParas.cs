@@ -1,3 +1,4 @@
+using System.Net;
 using Newtonsoft.Json;
 
 namespace SELMELIO.HttpProxy.Bootstrap;
@@ -36,4 +37,22 @@ public class HttpProxyParas
     /// </summary>
     [JsonProperty("expires")]
     internal string Expires { get; set; }
+
+    /// <summary>
+    /// 缓存下载使用系统代理
+    /// </summary>
+    [JsonProperty("sysproxy")]
+    public bool EnableSystemProxy { get; set; }
+
+    /// <summary>
+    /// 缓存下载使用的代理(不使用系统代理时)
+    /// </summary>
+    [JsonIgnore]
+    public IWebProxy Proxy { get; set; }
+
+    /// <summary>
+    /// 缓存下载的Referer
+    /// </summary>
+    [JsonProperty("referrer")]
+    public string ReferrerUrl { get; set; }
 }

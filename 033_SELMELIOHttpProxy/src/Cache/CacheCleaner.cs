@@ -1,4 +1,7 @@
 using System.ComponentModel;
+using System.IO;
+using SELMELIO.HttpProxy.Constant;
+using SELMELIO.HttpProxy.Context;
 namespace SELMELIO.HttpProxy.Cache
 {
     internal class CacheCleaner
@@ -22,26 +25,52 @@ namespace SELMELIO.HttpProxy.Cache
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void DeleteInvalidCaches()
         {
+            // 缓存文件不存在或长度与记录不符的记录
+            foreach (CacheData data in CacheDAO.Instance.GetIds())
+            {
+                FileInfo file = new FileInfo(CommonConstant.Local_Cache_File_Name(ServerContext.CacheSetting, data.Id));
+                if (data.HttpFormat != HttpFormat.FILE && (!file.Exists || file.Length != data.FileSize))
+                    DeleteCache(data.Id);
+            }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void DeleteCache(object id)
         {
+            string path = CommonConstant.Local_Cache_File_Name(ServerContext.CacheSetting, id);
+            if (File.Exists(path))
+                File.Delete(path);
+            CacheDAO.Instance.Delete((string)id);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void NotifyDeleteOldCaches()
         {
+            if (!mDeleteCacheTask.IsBusy)
+                mDeleteCacheTask.RunWorkerAsync();
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static void DeleteOldCaches()
         {
+            // 总缓存(KB)超出时，从最久未访问的今天以前的缓存开始删除
+            long limit = ServerContext.CacheSetting.TotalFileSize * HttpConstants.DATA_1K;
+            long total = CacheDAO.Instance.GetTotalFileSize();
+            foreach (CacheData data in CacheDAO.Instance.GetFileSizeListUntilToday())
+            {
+                if (total <= limit)
+                    break;
+                DeleteCache(data.Id);
+                total -= data.FileSize;
+            }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static void DeleteCacheTask_DoWork(object sender, DoWorkEventArgs e)
         {
+            DeleteOldCaches();
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static void DeleteCacheTask_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+                SELMELIO.Logs.Logger.Error(e.Error);
         }
     }
 }

@@ -2,16 +2,17 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
 using SELMELIO.Attributes;
 using SELMELIO.HttpProxy.Bootstrap;
+using SELMELIO.HttpProxy.Context;
 using SELMELIO.HttpProxy.Files;
 using SELMELIO.HttpProxy.Logger;
 using SELMELIO.HttpProxy.Utils;
 using SELMELIO.Logs;
-using SELMELIO.Threading;
 using SELMELIO.Utilities;
 
 namespace SELMELIO.HttpProxy.Cache
@@ -73,7 +74,64 @@ namespace SELMELIO.HttpProxy.Cache
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public int DownloadM3u8(string id, HttpProxyParas proxyParas)
         {
-            return 0;
+            // 播放列表、分片和密钥下载到 m3u8/<id>/，分片改名为 <序号>.ts，每个分片的密钥和IV存为 <序号>.key
+            var dir = Path.Combine(ServerContext.CacheSetting.CacheDir, Path.GetDirectoryName(HttpProxyConfig.GetM3u8File(id)));
+            var count = 0;
+            try
+            {
+                Directory.CreateDirectory(dir);
+                using (var client = new WebClient())
+                {
+                    var baseUri = new Uri(proxyParas.Src);
+                    var playlist = new StringBuilder();
+                    byte[] key = null;
+                    string iv = null;
+                    long sequence = 0;
+                    foreach (var item in client.DownloadString(baseUri).Split('\n'))
+                    {
+                        var line = item.Trim();
+                        if (line.StartsWith("#EXT-X-MEDIA-SEQUENCE:"))
+                        {
+                            sequence = long.Parse(line.Substring(22));
+                        }
+                        else if (line.StartsWith("#EXT-X-KEY:"))
+                        {
+                            key = null;
+                            iv = null;
+                            foreach (var attr in line.Substring(11).Split(','))
+                            {
+                                var pair = attr.Split(new[] { '=' }, 2);
+                                if (pair[0] == "URI" && line.Contains("METHOD=AES-128"))
+                                    key = client.DownloadData(new Uri(baseUri, pair[1].Trim('"')));
+                                else if (pair[0] == "IV")
+                                    iv = pair[1].Substring(2);
+                            }
+                            continue;
+                        }
+                        else if (line.Length > 0 && !line.StartsWith("#"))
+                        {
+                            client.DownloadFile(new Uri(baseUri, line), Path.Combine(dir, count + ".ts"));
+                            if (key != null)
+                            {
+                                var keyInfo = new byte[32];
+                                Array.Copy(key, keyInfo, 16);
+                                for (int i = 0; i < 16; i++)
+                                    keyInfo[16 + i] = iv != null ? Convert.ToByte(iv.Substring(i * 2, 2), 16) : (byte)(i < 8 ? 0 : (sequence + count) >> ((15 - i) * 8));
+                                File.WriteAllBytes(Path.Combine(dir, count + ".key"), keyInfo);
+                            }
+                            line = count + ".ts";
+                            count++;
+                        }
+                        playlist.Append(line).Append('\n');
+                    }
+                    File.WriteAllText(Path.Combine(dir, "index.m3u8"), playlist.ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerEx.Error("M3U8下载出错", ex);
+            }
+            return count;
         }
 
         #region 私有方法
@@ -93,7 +151,7 @@ namespace SELMELIO.HttpProxy.Cache
             if (PrepareDownload(id, proxyParas, meta, cacheData) != 1)
                 return;
             // 开始下载
-            var cacheFilePath = HttpProxyConfig.CacheDataFolder + cacheData.Id + CacheConst.cacheFileExt;
+            var cacheFilePath = CommonConstant.Local_Cache_File_Name(ServerContext.CacheSetting, cacheData.Id);
             // FileMode.Open requires the cache file to exist already. FileShare.ReadWrite lets the
             // proxy read the file while it is being written.
             using (var destStream = new FileStream(cacheFilePath, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
@@ -393,6 +451,11 @@ namespace SELMELIO.HttpProxy.Cache
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set;
         }
+        /// <summary>
+        /// 内容的总长度(不含文件头)，不是数据库列
+        /// </summary>
+        public long Total { get; set; }
+
         [ColumnAttribute("local_last_modified")]
         public DateTime LocalLastModified
         {

@@ -36,5 +36,15 @@ namespace SELMELIO.HttpProxy.Context
             get { return _rangeEnd; }
             set { _rangeEnd = value; }
         }
+
+        /// <summary>
+        /// 按文件长度取得的数据范围
+        /// </summary>
+        public Range Range { get; set; }
+
+        /// <summary>
+        /// 请求方法
+        /// </summary>
+        public string Method { get; set; }
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SELMELIO.HttpProxy.Constant;
 using System.Net;
-using SELMELIO.HttpProxy.Utitlity;
+using SELMELIO.HttpProxy.Utils;
 using SELMELIO.NetBasisLib.Net;
 using System.IO;
 using SELMELIO.HttpProxy.Files;
@@ -200,6 +200,11 @@ namespace SELMELIO.HttpProxy.Context
             {
                 return 0;
             }
+
+            // A range reply carries the whole length after the slash of "bytes 0-0/12345".
+            string range = response.Headers["Content-Range"];
+            if (!string.IsNullOrEmpty(range) && range.Contains("/"))
+                return Convert.ToInt64(range.Substring(range.LastIndexOf('/') + 1));
 
             return response.ContentLength;
         }

@@ -1,4 +1,3 @@
-using SELMELIO.Threading;
 using SELMELIO.LocalDB;
 using SELMELIO.NetBasisLib.Net;
 using SELMELIO.HttpProxy.Bootstrap;

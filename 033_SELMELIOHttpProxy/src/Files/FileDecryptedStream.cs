@@ -4,7 +4,6 @@ using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
 
 using SELMELIO.Utilities;
-using SELMELIO.Threading;
 using SELMELIO.LocalDB;
 using SELMELIO.HttpProxy.Bootstrap;
 
@@ -20,6 +19,14 @@ namespace SELMELIO.HttpProxy.Files
         internal FileMeta FileMeta
         {
             get { return this.mEncryptorHelper.Meta; }
+        }
+
+        /// <summary>
+        /// 文件头长度，没有元数据时为0
+        /// </summary>
+        private long HeaderLength
+        {
+            get { return this.mEncryptorHelper == null ? 0 : this.mEncryptorHelper.Meta.HeaderLength; }
         }
 
         internal EncryptorHelper Encryptor
@@ -160,7 +167,7 @@ namespace SELMELIO.HttpProxy.Files
 
                     // Each chunk is decrypted in place right after it is read, before totalRead
                     // moves on.
-                    this.mEncryptorHelper.OffsetEncrypt(buffer, (int)totalRead, buffer, offset + (int)totalRead, (int)stepRead);
+                    this.mEncryptorHelper.OffsetEncrypt(buffer, offset + (int)totalRead, buffer, offset + (int)totalRead, (int)stepRead);
                     totalRead += stepRead;
                 }
 

@@ -3,6 +3,7 @@ using SELMELIO.NetBasisLib.Net;
 using System;
 using System.Threading.Tasks.Dataflow;
 using System.Threading;
+using SELMELIO.HttpProxy.Constant;
 
 namespace SELMELIO.HttpProxy.Server;
 
@@ -53,6 +54,10 @@ internal class HttpServer : System.IDisposable
 
     public HttpServer(string prefix)
     {
+        mListener = new HttpListener();
+        mListener.Prefixes.Add(prefix);
+        mCancellationTokenSource = new CancellationTokenSource();
+        CreateClientQueue();
     }
 
 
@@ -61,6 +66,8 @@ internal class HttpServer : System.IDisposable
     /// </summary>
     public void Start()
     {
+        mListener.Start();
+        mListener.BeginGetContext(AcceptClients, null);
     }
 
 
@@ -69,6 +76,8 @@ internal class HttpServer : System.IDisposable
     /// </summary>
     public void Stop()
     {
+        mListener.Stop();
+        ResetClientQueue();
     }
 
     /// <summary>
@@ -76,14 +85,24 @@ internal class HttpServer : System.IDisposable
     /// </summary>
     public void Dispose()
     {
+        Dispose(true);
+        GC.SuppressFinalize(this);
     }
 
     private void CreateClientQueue()
     {
+        mClientQueue = new ActionBlock<HttpListenerContext>(client => OnClientConnected?.Invoke(client), new ExecutionDataflowBlockOptions
+        {
+            MaxDegreeOfParallelism = HttpConstants.SERVER_MAX_CONCURRENT_COUNT,
+            BoundedCapacity = HttpConstants.MAX_CONNECTIONS,
+            CancellationToken = mCancellationTokenSource.Token
+        });
     }
 
     private void ResetClientQueue()
     {
+        mClientQueue.Complete();
+        CreateClientQueue();
     }
 
     /// <summary>
@@ -92,10 +111,40 @@ internal class HttpServer : System.IDisposable
     /// </summary>
     private void AcceptClients(System.IAsyncResult ar)
     {
+        try
+        {
+            ClientConnected(mListener.EndGetContext(ar));
+        }
+        catch (Exception ex)
+        {
+            if (mListener.IsListening)
+                OnServerError?.Invoke(ex.Message, ex.ToString());
+        }
+
+        try
+        {
+            if (mListener.IsListening)
+                mListener.BeginGetContext(AcceptClients, null);
+        }
+        catch (Exception ex)
+        {
+            OnServerError?.Invoke(ex.Message, ex.ToString());
+        }
     }
 
     private void ClientConnected(HttpListenerContext client)
     {
+        string reason = null;
+        if (!System.Net.IPAddress.IsLoopback(client.Request.RemoteEndPoint.Address))
+            reason = "非本机地址";
+        else if (!mClientQueue.Post(client))
+            reason = "连接数已满";
+        if (reason == null)
+            return;
+
+        OnClientRejected?.Invoke(client, reason);
+        client.Response.StatusCode = 503;
+        client.Response.Close();
     }
 
     /// <summary>
@@ -104,9 +153,14 @@ internal class HttpServer : System.IDisposable
     /// </summary>
     protected virtual void Dispose(bool disposing)
     {
+        if (disposing)
+            ReleaseResources();
     }
 
     private void ReleaseResources()
     {
+        mCancellationTokenSource.Cancel();
+        mClientQueue.Complete();
+        mListener.Close();
     }
 }

@@ -25,11 +25,11 @@ namespace SELMELIO.HttpProxy.Handlers.HttpFile {
             SetResponseHeader(client, id, meta);
 
             // A HEAD request gets only the headers, so no upstream request is made.
-            if (HttpMethod.HEAD.Equals(desiredData.Method))
+            if (HttpMethod.HEAD.ToString().Equals(desiredData.Method))
                 return;
 
-           using (HttpWebResponse httpResponse = CommonHttpRequest.GetHttpWebResponse(proxyParas.DownlownUrl, id, desiredRange.Start, desiredRange.End())) { 
-                Loggers.Debug("End {0} ContentLen {1}!", desiredRange.End(), httpResponse.Headers["Content-Length"]);
+           using (HttpWebResponse httpResponse = RequestUtility.CreateProxyRequest(proxyParas.Src, new RequestData { RangeStart = desiredRange.Start, RangeEnd = desiredRange.End() - 1 })) { 
+                Logs.Logger.Debug("End {0} ContentLen {1}!", desiredRange.End(), httpResponse.Headers["Content-Length"]);
                 using (Stream httpStream = httpResponse.GetResponseStream()) {
                     byte[] chunks = MemoryChunks.GetMemoryChunks();
                     int readed;
@@ -44,13 +44,13 @@ namespace SELMELIO.HttpProxy.Handlers.HttpFile {
                             // written and the loop ends.
                             if (readed > needLen)
                             {
-                                Loggers.Debug("Read exceed {0} {1} {2}!", readed, needLen, httpResponse.Headers["Content-Length"]);
+                                Logs.Logger.Debug("Read exceed {0} {1} {2}!", readed, needLen, httpResponse.Headers["Content-Length"]);
                                 outputStream.Write(chunks, 0, (int)needLen);
                                 break;
                             }
                             outputStream.Write(chunks, 0, readed);
                             needLen -= readed;
-                            Loggers.Debug("Read {0} readed {1} out of {2} remain {3}!", desiredRange.End(), readed, httpResponse.Headers["Content-Length"], needLen);
+                            Logs.Logger.Debug("Read {0} readed {1} out of {2} remain {3}!", desiredRange.End(), readed, httpResponse.Headers["Content-Length"], needLen);
                             // The loop ends as soon as exactly the requested length has been
                             // written, without waiting for upstream to close.
                             if (needLen == 0)
@@ -69,7 +69,7 @@ namespace SELMELIO.HttpProxy.Handlers.HttpFile {
             response.KeepAlive = CommonConstant.Http_Default_Keep_Alive;
             // The length is the whole file from the metadata, not the length of the requested
             // range.
-            response.ContentLength64 = meta.ContentLength;
+            response.ContentLength64 = meta.StreamLength;
             WebHeaderCollection responseHeader = response.Headers;
             // Tell client we provide ability of range fetching, that's why we can pause and resume
             responseHeader.Add(CommonConstant.Http_Header_Accept_Ranges, CommonConstant.Http_Header_Accept_Ranges_Default_Value);
