@@ -68,10 +68,14 @@ namespace selmelio.NetBasis
             DeComposeMessagePacket(packet);
         }
 
+        /// <summary>
+        /// Parses a packet that follows a prefix of the given length, such as the 4-byte length
+        /// that ComposeMessagePacketWithLength writes.
+        /// </summary>
         public TcpUdpMessagePacket(byte[] packet, Int32 length)
         {
-            var part = new byte[length];
-            Buffer.BlockCopy(packet, 0, part, 0, length);
+            var part = new byte[packet.Length - length];
+            Buffer.BlockCopy(packet, length, part, 0, part.Length);
             DeComposeMessagePacket(part);
         }
 

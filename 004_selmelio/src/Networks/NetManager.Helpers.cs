@@ -112,7 +112,7 @@ namespace SELMELIO.Networks
                     Logger.Warn($"[UDP] {incomingData.Length} bytes from {incomingData.RemoteHost} are no packet.");
                     return;
                 }
-                var packet = new TcpUdpMessagePacket(incomingData.Buffer.Skip(4).ToArray(), incomingData.Length - 4);
+                var packet = new TcpUdpMessagePacket(incomingData.Buffer.Take(incomingData.Length).ToArray(), 4);
                 packet.sender = incomingData.RemoteHost;
                 mOwner.UdpBroadcastDataReceived?.Invoke(responseChannel, packet);
             }
