@@ -164,7 +164,7 @@ namespace SELMELIO.Data
                 else
                 {
                     // 数据不存在则新增
-                    context.openbookhistory.Add(new guidConvert<openbookhistory>(bookHistory).GetNewmodel());
+                    InsertOpenBookHistory(bookHistory);
                 }
 
                 context.SaveChanges();

@@ -13,7 +13,6 @@ namespace SELMELIO.Data
         public List<TextBookInfoModel> GetAllTextBookInfo()
         {
             string strsql = "select t1.* from textbook_info t1 where DeleteFlag=0 and Status=0";
-            SQLiteHelper.SqliteConn.GetMapping<TextBookInfoModel>(); // makes the table the SQL names on first use
             return this.GetModelsBySQL<TextBookInfoModel>(strsql, null);
         }
 

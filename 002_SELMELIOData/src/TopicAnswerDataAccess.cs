@@ -18,7 +18,6 @@ namespace SELMELIO.Data
                 {new DbParameter("tbid",tbid),
                  new DbParameter("groupid",groupid),
                 new DbParameter("userid",userid)};
-            SQLiteHelper.SqliteConn.GetMapping<TopicAnswerModel>(); // makes the table the SQL names on first use
             List<TopicAnswerModel> datalist = this.GetModelsBySQL<TopicAnswerModel>(strSQL, param);
             return datalist;
         }
@@ -28,7 +27,6 @@ namespace SELMELIO.Data
             string strSQL = @" select * from textbook_answer where tb_id=@tbid  and user_id=@userid";
             List<DbParameter> param = new List<DbParameter>()
                 {new DbParameter("tbid",tbid),new DbParameter("userid",userid)};
-            SQLiteHelper.SqliteConn.GetMapping<TopicAnswerModel>(); // makes the table the SQL names on first use
             List<TopicAnswerModel> datalist = this.GetModelsBySQL<TopicAnswerModel>(strSQL, param);
             return datalist;
         }
@@ -41,7 +39,6 @@ namespace SELMELIO.Data
             string strSQL = @" select * from textbook_answer where topic_id=@id and user_id=@userid";
             List<DbParameter> param = new List<DbParameter>()
                 {new DbParameter("id",topicid),new DbParameter("userid",userid)};
-            SQLiteHelper.SqliteConn.GetMapping<TopicAnswerModel>(); // makes the table the SQL names on first use
             List<TopicAnswerModel> datalist = this.GetModelsBySQL<TopicAnswerModel>(strSQL, param);
             if (datalist != null && datalist.Count > 0)
                 return datalist[0];

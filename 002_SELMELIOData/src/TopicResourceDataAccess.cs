@@ -13,7 +13,6 @@ namespace SELMELIO.Data
             string strSQL = @" select * from p_textbook_element where tb_id=@tbid and grp_id=@groupid ";
             List<DbParameter> param = new List<DbParameter>()
                 {new DbParameter("tbid",tbid),new DbParameter("groupid",groupid)};
-            SQLiteHelper.SqliteConn.GetMapping<TopicResourceModel>(); // makes the table the SQL names on first use
             List<TopicResourceModel> datalist = this.GetModelsBySQL<TopicResourceModel>(strSQL, param);
             return datalist;
         }
@@ -23,7 +22,6 @@ namespace SELMELIO.Data
             string strSQL = @" select * from p_textbook_element where tb_id=@tbid ";
             List<DbParameter> param = new List<DbParameter>()
                 {new DbParameter("tbid",tbid)};
-            SQLiteHelper.SqliteConn.GetMapping<TopicResourceModel>(); // makes the table the SQL names on first use
             List<TopicResourceModel> datalist = this.GetModelsBySQL<TopicResourceModel>(strSQL, param);
             return datalist;
         }
@@ -33,7 +31,6 @@ namespace SELMELIO.Data
             string strSQL = @" select * from p_textbook_element where tb_id=@tbid and page=@PageNum ";
             List<DbParameter> param = new List<DbParameter>()
                 {new DbParameter("tbid",tbid),new DbParameter("PageNum",pageNum)};
-            SQLiteHelper.SqliteConn.GetMapping<TopicResourceModel>(); // makes the table the SQL names on first use
             List<TopicResourceModel> datalist = this.GetModelsBySQL<TopicResourceModel>(strSQL, param);
             return datalist;
         }
@@ -43,7 +40,6 @@ namespace SELMELIO.Data
             string strSQL = @" select * from p_textbook_element where id=@id ";
             List<DbParameter> param = new List<DbParameter>()
                 {new DbParameter("id",id)};
-            SQLiteHelper.SqliteConn.GetMapping<TopicResourceModel>(); // makes the table the SQL names on first use
             List<TopicResourceModel> datalist = this.GetModelsBySQL<TopicResourceModel>(strSQL, param);
             if (datalist != null && datalist.Count > 0)
                 return datalist[0];

@@ -59,7 +59,6 @@ namespace SELMELIO.Data
                 lstparam.Add(new DbParameter("tbid" + i, lstTbid[i]));
             }
             string sql = "select * from chapters_download where textbook_id in(" + String.Join(",", lstParamName.ToArray()) + ") and trans_state>=2";
-            SQLiteHelper.SqliteConn.GetMapping<TransferChapterModel>(); // makes the table the SQL names on first use
             return this.GetModelsBySQL<TransferChapterModel>(sql, lstparam);
         }
 

@@ -85,25 +85,24 @@ namespace ObroRo
         }
 
         #region 计时
-        private int hourCount, minuteCount, secondCount;
-        public int HourCount
+        private int countSeconds;
+        /// <summary>
+        /// The stopwatch in seconds; the displays show its hours, minutes and seconds.
+        /// </summary>
+        private int CountSeconds
         {
-            get { return hourCount; }
-            private set { hourCount = value; OnPropertyChanged(); OnPropertyChanged(nameof(HourCountDisplay)); }
+            get { return countSeconds; }
+            set
+            {
+                countSeconds = value;
+                OnPropertyChanged(nameof(HourCountDisplay));
+                OnPropertyChanged(nameof(MinuteCountDisplay));
+                OnPropertyChanged(nameof(SecondCountDisplay));
+            }
         }
-        public int MinuteCount
-        {
-            get { return minuteCount; }
-            private set { minuteCount = value; OnPropertyChanged(); OnPropertyChanged(nameof(MinuteCountDisplay)); }
-        }
-        public int SecondCount
-        {
-            get { return secondCount; }
-            private set { secondCount = value; OnPropertyChanged(); OnPropertyChanged(nameof(SecondCountDisplay)); }
-        }
-        public string HourCountDisplay { get { return hourCount.ToString("00"); } }
-        public string MinuteCountDisplay { get { return minuteCount.ToString("00"); } }
-        public string SecondCountDisplay { get { return secondCount.ToString("00"); } }
+        public string HourCountDisplay { get { return (countSeconds / 3600).ToString("00"); } }
+        public string MinuteCountDisplay { get { return (countSeconds / 60 % 60).ToString("00"); } }
+        public string SecondCountDisplay { get { return (countSeconds % 60).ToString("00"); } }
 
         private bool isCountingStarted;
         /// <summary>
@@ -126,16 +125,13 @@ namespace ObroRo
         /// </summary>
         public void CountTimer_Tick(object sender, EventArgs e)
         {
-            int seconds = (HourCount * 3600 + MinuteCount * 60 + SecondCount + 1) % (100 * 3600);
-            HourCount = seconds / 3600;
-            MinuteCount = seconds / 60 % 60;
-            SecondCount = seconds % 60;
+            CountSeconds = (CountSeconds + 1) % (100 * 3600);
         }
 
         public void ResetCount()
         {
             IsCountingStarted = false;
-            HourCount = MinuteCount = SecondCount = 0;
+            CountSeconds = 0;
         }
         #endregion
 

@@ -39,11 +39,14 @@ namespace SELMELIO.LocalDB
         }
 
         /// <summary>
-        /// Runs a query with named parameters (@name) and reads its rows as T.
+        /// Runs a query with named parameters (@name) and reads its rows as T; T's table is made first,
+        /// as for the other extensions, so the query may name it on first use.
         /// </summary>
         public static List<T> GetModelsBySQL<T>(this object dataAccess, string sql, List<DbParameter> parameters) where T : new()
         {
-            return SQLiteHelper.SqliteConn.QueryRows<T>(sql, parameters, stmt => DbParameter.Bind(stmt, parameters));
+            var conn = SQLiteHelper.SqliteConn;
+            conn.GetMapping(typeof(T));
+            return conn.QueryRows<T>(sql, parameters, stmt => DbParameter.Bind(stmt, parameters));
         }
 
         public static int Insert<T>(this object dataAccess, T model)

@@ -12,7 +12,7 @@ namespace SELMELIO.LocalDB
         private static SQLiteConnection sqliteConn;
 
         /// <summary>
-        /// The default connection; opened by InitSQLiteConn with its defaults when nobody did so before.
+        /// The default connection; when nobody set one before, opens userdata.s3db beside the program.
         /// </summary>
         public static SQLiteConnection SqliteConn
         {
@@ -22,30 +22,13 @@ namespace SELMELIO.LocalDB
                 {
                     lock (sLocker)
                     {
-                        if (sqliteConn == null) InitSQLiteConn();
+                        if (sqliteConn == null)
+                            sqliteConn = new SQLiteConnection(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "userdata.s3db"));
                     }
                 }
                 return sqliteConn;
             }
             set { sqliteConn = value; }
-        }
-
-        /// <summary>
-        /// Opens the default connection on the data source (default userdata.s3db; a relative path is
-        /// taken beside the program), keyed with the password when one is given.
-        /// </summary>
-        public static void InitSQLiteConn(string strDataSource = "", string strPassword = "")
-        {
-            if (string.IsNullOrEmpty(strDataSource)) strDataSource = "userdata.s3db";
-            strDataSource = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, strDataSource);
-            var conn = new SQLiteConnection(strDataSource);
-            if (!string.IsNullOrEmpty(strPassword)) conn.SetKey(strPassword);
-            lock (sLocker)
-            {
-                var old = sqliteConn;
-                sqliteConn = conn;
-                old?.Close();
-            }
         }
     }
 }

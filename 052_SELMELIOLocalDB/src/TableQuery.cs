@@ -71,7 +71,8 @@ namespace SELMELIO.LocalDB
             catch (NotSupportedException)
             {
                 var rows = mConnection.Query<T>("select * from " + TableMapping.Quote(mMapping.TableName));
-                var kept = rows.Where(row => mPredicates.All(p => p.Compile()(row)));
+                var tests = mPredicates.Select(p => p.Compile()).ToList();
+                var kept = rows.Where(row => tests.All(test => test(row)));
                 return (limit.Length > 0 ? kept.Take(1) : kept).ToList();
             }
             return mConnection.Query<T>(sql + limit, args.ToArray());

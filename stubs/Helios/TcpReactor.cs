@@ -51,8 +51,6 @@ namespace Helios.Reactor.Tcp
 
         public bool IsActive { get; private set; }
 
-        public IPEndPoint LocalEndPoint => (IPEndPoint)listener?.LocalEndPoint;
-
         public void Start(ReactorOptions options)
         {
             this.options = options ?? new ReactorOptions();

@@ -27,7 +27,7 @@ namespace NamedPipeWrapper
         /// <summary>
         /// How long ReconnectOnTimeout keeps trying, in milliseconds.
         /// </summary>
-        public int ConnectTimeout { get; set; } = 3000;
+        private const int ConnectTimeout = 3000;
 
         public event ConnectionMessageEventHandler<TReadWrite, TReadWrite> ServerMessage;
         public event ConnectionEventHandler<TReadWrite, TReadWrite> Disconnected;

@@ -32,7 +32,6 @@ namespace NamedPipeWrapper
 
         public int Id { get; }
         public string Name { get; }
-        public bool IsConnected => stream.IsConnected;
 
         public event ConnectionEventHandler<TRead, TWrite> Disconnected;
         public event ConnectionMessageEventHandler<TRead, TWrite> ReceiveMessage;

@@ -1,13 +1,9 @@
 // Stand-in for System.Windows.Interactivity (the WPF behaviours library, not served by any registry here):
-// an action that works on a target element: TargetObject when set, else the element it is attached to.
+// an action that works on a target element, TargetObject.
 namespace System.Windows.Interactivity
 {
     public abstract class TargetedTriggerAction<T> : TriggerAction where T : class
     {
-        protected TargetedTriggerAction() : base(typeof(DependencyObject))
-        {
-        }
-
         public static readonly DependencyProperty TargetObjectProperty = DependencyProperty.Register(
             "TargetObject", typeof(object), typeof(TargetedTriggerAction<T>), new PropertyMetadata(null));
 
@@ -17,6 +13,6 @@ namespace System.Windows.Interactivity
             set => SetValue(TargetObjectProperty, value);
         }
 
-        protected T Target => (TargetObject ?? AssociatedObject) as T;
+        protected T Target => TargetObject as T;
     }
 }

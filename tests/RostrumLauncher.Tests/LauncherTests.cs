@@ -115,6 +115,8 @@ namespace RostrumLauncher.Tests
             byte[] patch = Enumerable.Range(0, 300000).Select(i => (byte)i).ToArray();
             string dir = Path.Combine(Path.GetTempPath(), "rl-" + Guid.NewGuid().ToString("N"));
             string path = Path.Combine(dir, "Packages", "3.1.0-pacth.exe");
+            // The launcher creates Cache\Packages (DeletealFile) before it downloads.
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             var progress = new List<int>();
             try
             {

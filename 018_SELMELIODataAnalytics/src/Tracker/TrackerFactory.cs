@@ -34,7 +34,6 @@ namespace SELMELIO.DataAnalytics.Tracker
                 ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "SELMELIO")
                 : config.AppFolder;
             DataAnalyticsPath = Path.Combine(SelmelioPath, "DataAnalytics");
-            DataAnalyticsConfig.RootPath = SelmelioPath;
             Directory.CreateDirectory(DataAnalyticsPath);
         }
 

@@ -30,7 +30,6 @@ namespace RostrumLauncher.Models
         {
             try
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 using (Stream input = response.GetResponseStream())

@@ -19,7 +19,6 @@ namespace SELMELIO.LedDigital.Segments
         public override void GetPoints(DigitalParam dp)
         {
             var path = this.shape as Path;
-            var w = dp.Width;
             var t = dp.Strokethickness;
             var d = dp.Space / 2;
             var mid = dp.Height / 2;

@@ -22,7 +22,6 @@ namespace SELMELIO.LedDigital.Segments
             var w = dp.Width;
             var t = dp.Strokethickness;
             var d = dp.Space / 2;
-            var mid = dp.Height / 2;
 
             var figure = (path.Data as PathGeometry).Figures.First();
             (figure.Segments[0] as LineSegment).Point = new Point(t + d, 0);

@@ -4,6 +4,7 @@ using System;
 using System.Threading.Tasks.Dataflow;
 using System.Threading;
 using SELMELIO.HttpProxy.Constant;
+using SELMELIO.HttpProxy.Context;
 
 namespace SELMELIO.HttpProxy.Server;
 
@@ -143,8 +144,7 @@ internal class HttpServer : System.IDisposable
             return;
 
         OnClientRejected?.Invoke(client, reason);
-        client.Response.StatusCode = 503;
-        client.Response.Close();
+        client.Response.Status503().Close();
     }
 
     /// <summary>

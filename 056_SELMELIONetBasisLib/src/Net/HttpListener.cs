@@ -6,7 +6,7 @@ namespace SELMELIO.NetBasisLib.Net
     /// <summary>
     /// HTTP监听，交由System.Net.HttpListener处理
     /// </summary>
-    public sealed class HttpListener : IDisposable
+    public sealed class HttpListener
     {
         private readonly System.Net.HttpListener mListener = new System.Net.HttpListener();
 
@@ -43,11 +43,6 @@ namespace SELMELIO.NetBasisLib.Net
         public HttpListenerContext EndGetContext(IAsyncResult asyncResult)
         {
             return new HttpListenerContext(mListener.EndGetContext(asyncResult));
-        }
-
-        public void Dispose()
-        {
-            Close();
         }
     }
 }

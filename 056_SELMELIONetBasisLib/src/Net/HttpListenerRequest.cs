@@ -41,11 +41,6 @@ namespace SELMELIO.NetBasisLib.Net
             get { return mRequest.Headers; }
         }
 
-        public NameValueCollection QueryString
-        {
-            get { return mRequest.QueryString; }
-        }
-
         public IPEndPoint RemoteEndPoint
         {
             get { return mRequest.RemoteEndPoint; }

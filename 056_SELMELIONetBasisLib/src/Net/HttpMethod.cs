@@ -7,6 +7,5 @@ namespace SELMELIO.NetBasisLib.Net
     {
         GET,
         HEAD,
-        POST,
     }
 }
