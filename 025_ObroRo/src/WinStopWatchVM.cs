@@ -67,7 +67,8 @@ namespace ObroRo
         /// </summary>
         public int checkCount;
         /// <summary>
-        /// The countdown in seconds when it was started, restored by a reset; -1 before a start.
+        /// The countdown in seconds when it was started, restored by a reset; -1 before a start
+        /// and after a time is set.
         /// </summary>
         private int countDownSetting = -1;
         private SoundPlayer endSound;
@@ -143,7 +144,7 @@ namespace ObroRo
         public int HourCountDown
         {
             get { return hourCountDown; }
-            set { hourCountDown = value; OnPropertyChanged(); OnPropertyChanged(nameof(HourCountDownDisplay)); }
+            set { hourCountDown = value; Typed(); OnPropertyChanged(); OnPropertyChanged(nameof(HourCountDownDisplay)); }
         }
         /// <summary>
         /// Minutes of the countdown, 0-59. A typed digit is appended to the ones digit shown
@@ -152,7 +153,7 @@ namespace ObroRo
         public int MinuteCountDown
         {
             get { return minuteCountDown; }
-            set { minuteCountDown = value > 59 ? value % 10 : value; OnPropertyChanged(); OnPropertyChanged(nameof(MinuteCountDownDisplay)); }
+            set { minuteCountDown = value > 59 ? value % 10 : value; Typed(); OnPropertyChanged(); OnPropertyChanged(nameof(MinuteCountDownDisplay)); }
         }
         /// <summary>
         /// Seconds of the countdown, 0-59, with the same rule as the minutes.
@@ -160,7 +161,7 @@ namespace ObroRo
         public int SecondCountDown
         {
             get { return secondCountDown; }
-            set { secondCountDown = value > 59 ? value % 10 : value; OnPropertyChanged(); OnPropertyChanged(nameof(SecondCountDownDisplay)); }
+            set { secondCountDown = value > 59 ? value % 10 : value; Typed(); OnPropertyChanged(); OnPropertyChanged(nameof(SecondCountDownDisplay)); }
         }
         public string HourCountDownDisplay { get { return hourCountDown.ToString("00"); } }
         public string MinuteCountDownDisplay { get { return minuteCountDown.ToString("00"); } }
@@ -186,6 +187,14 @@ namespace ObroRo
             set { secondCountDownChecked = value; OnPropertyChanged(); }
         }
 
+        /// <summary>
+        /// A time set while the countdown is stopped is remembered at the next start, for the next reset.
+        /// </summary>
+        private void Typed()
+        {
+            if (!isCountDowning) countDownSetting = -1;
+        }
+
         private int CountDownSeconds
         {
             get { return HourCountDown * 3600 + MinuteCountDown * 60 + SecondCountDown; }
@@ -200,7 +209,7 @@ namespace ObroRo
         private bool isCountDowning;
         /// <summary>
         /// Runs or pauses the countdown. A countdown at 00:00:00 does not start. The first start
-        /// after a reset remembers the time set, for the next reset.
+        /// after a reset or after a time is set remembers that time, for the next reset.
         /// </summary>
         public bool IsCountDowning
         {

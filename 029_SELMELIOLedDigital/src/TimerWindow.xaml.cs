@@ -13,7 +13,7 @@ namespace SELMELIO.LedDigital
     public partial class TimerWindow : Window
     {
         /// <summary>
-        /// Set by the caller after construction; this window does not create it.
+        /// The LED display, made by this window in its constructor.
         /// </summary>
         public LEDTimer ledTimer;
 

@@ -61,6 +61,25 @@ namespace ObroRo.Tests
         }
 
         [Fact]
+        public void Reset_brings_back_the_time_typed_after_a_countdown_ran_out()
+        {
+            var vm = new WinStopWatchVM { SecondCountDown = 2, IsPlayEndSound = false };
+            vm.IsCountDowning = true;
+            Tick(vm.CountDownTimer_Tick, 2);
+            Assert.False(vm.IsCountDowning);
+
+            vm.MinuteCountDown = 5;
+            vm.IsCountDowning = true;
+            Tick(vm.CountDownTimer_Tick, 10);
+            vm.IsCountDowning = false;
+            vm.IsCountDowning = true;
+            Tick(vm.CountDownTimer_Tick, 1);
+
+            vm.ResetCountDownCommand.Execute(null);
+            Assert.Equal("00:05:00", CountDownShown(vm));
+        }
+
+        [Fact]
         public void Countdown_at_zero_does_not_start_and_ends_silently_without_the_end_sound()
         {
             var vm = new WinStopWatchVM();

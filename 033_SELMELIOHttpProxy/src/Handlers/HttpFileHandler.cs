@@ -102,7 +102,8 @@ namespace SELMELIO.HttpProxy.Handlers
             if (data == null || data.HttpFormat != HttpFormat.FILE)
             {
                 FileMeta meta = this.StartDownload(id, requestParas, new FileMeta(), HttpFormat.M3U8);
-                for (int i = 0; i < M3u8_Wait_Seconds * 10 && meta.Data.Status == 2; i++)
+                // The download ends at status 1; the entry is ready when the playlist is written (3) or failed (-2).
+                for (int i = 0; i < M3u8_Wait_Seconds * 10 && (meta.Data.Status == 2 || meta.Data.Status == 1); i++)
                 {
                     Thread.Sleep(100);
                 }
