@@ -14,7 +14,8 @@ namespace Student.Entity
         {
             openCaseMind,
             openExternalBrowser,
-            setWindow
+            setWindow,
+            helpPageClose
         }
 
        /// <summary>

@@ -130,9 +130,7 @@ namespace Student.Util
                 #region 非空检查
                 if (check.CheckEmpty && string.IsNullOrEmpty(propertyInfo.GetValue(entity) as string))
                 {
-                    // The format string has no placeholder, so an empty required field adds only a
-                    // newline and a space, with no field name.
-                    strErrorMessage += Environment.NewLine + string.Format(" ", check.DisplayName);
+                    strErrorMessage += Environment.NewLine + string.Format(" {0}不能为空", check.DisplayName);
                 }
                 #endregion
 

@@ -90,7 +90,7 @@ namespace Student
                             var authApi = new AuthApi();
                             // Content "0" triggers a fresh account query. If the query fails, the
                             // avatar and the menu stay as they are.
-                            bool flag = authApi.QueryUserInfo(GlobalData.User.Uuid, ref studentAccount, ref msg1);
+                            bool flag = authApi.QueryUserInfo(GlobalData.User.Uuid, out studentAccount, out msg1);
                             if (flag)
                             {
                                 GlobalData.User.AvatarUrl = studentAccount.AvatarUrl;

@@ -8,6 +8,7 @@ using Student.Dialog;
 using Student.Entity;
 using Student.MessageHub;
 using Student.Util;
+using Student.Util.HttpEngine;
 using System.Configuration;
 using System;
 using System.Threading.Tasks;
@@ -365,7 +366,7 @@ namespace Student
 								return false;
 
 							
-							isSucc = LoginApi.ThirdpartyLogin(PartnerId, AuthorizedCode, ref WebsiteUrl, out token, out message);
+							isSucc = LoginApi.ThirdpartyLogin(PartnerId, AuthorizedCode, out WebsiteUrl, out token, out message);
 							if (!isSucc)
 							{
 								ErrInfo = message;

@@ -84,7 +84,7 @@ namespace Student
                             var authApi = new AuthApi();
                             // A failed query leaves the avatar unchanged and skips the delayed
                             // callback.
-                            bool flag = authApi.QueryUserInfo(GlobalData.User.Uuid, ref studentAccount, ref msg1);
+                            bool flag = authApi.QueryUserInfo(GlobalData.User.Uuid, out studentAccount, out msg1);
                             if (flag)
                             {
                                 GlobalData.User.AvatarUrl = studentAccount.AvatarUrl;

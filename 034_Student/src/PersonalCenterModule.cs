@@ -75,7 +75,7 @@ namespace Student
                             StudentAccount studentAccount = null;
                             string msg1 = "";
                             var authApi = new AuthApi();
-                            bool flag = authApi.QueryUserInfo(GlobalData.User.Uuid, ref studentAccount, ref msg1);
+                            bool flag = authApi.QueryUserInfo(GlobalData.User.Uuid, out studentAccount, out msg1);
                             // Only the avatar and HeaderImg are refreshed here. No menu switch
                             // follows.
                             if (flag)

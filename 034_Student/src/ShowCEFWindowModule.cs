@@ -36,7 +36,7 @@ namespace Student
                 {
                     System.Threading.Tasks.Task.Run(()=>{
 						string msg;
-						HttpEngine.ClassApi.CompleteOpenBookTask(new Student.Entity.OpenBookCompletedModel
+						Util.HttpEngine.ClassApi.CompleteOpenBookTask(new Student.Entity.OpenBookCompletedModel
 						{
 						    classId = teachInfo.classId,
 						    taskChildId = teachInfo.taskChildId,
@@ -150,7 +150,7 @@ namespace Student
                              {
                                System.Threading.Tasks.Task.Run(()=>{
 					            		string msg;
-                                        HttpEngine.ClassApi.CompleteOpenBookTask(new Student.Entity.OpenBookCompletedModel
+                                        Util.HttpEngine.ClassApi.CompleteOpenBookTask(new Student.Entity.OpenBookCompletedModel
                                         {
 					                        classId = teachInfo.classId,
 					                        taskChildId = teachInfo.taskChildId,

@@ -9,6 +9,7 @@ using JObject = Newtonsoft.Json.Linq.JObject;
 using JArray = Newtonsoft.Json.Linq.JArray;
 using NLog;
 using Student.Util;
+using Student.Util.HttpEngine;
 
 namespace Student
 {
@@ -129,7 +130,7 @@ namespace Student
             var jsonStr = string.Empty;
             try
             {
-                if (HttpEngine.loginApi.GetVersionInfoNew(ref jsonStr))
+                if (HttpEngine.loginApi.GetVersionInfoNew(out jsonStr))
                 {
                     var jsonObj = JObject.Parse(jsonStr);
                     if (jsonStr != string.Empty)

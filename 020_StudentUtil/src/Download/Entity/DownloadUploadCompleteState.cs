@@ -1,0 +1,8 @@
+namespace Student.Util.Download.Entity
+{
+    public enum DownloadUploadCompleteState
+    {
+        Success,
+        Failed
+    }
+}
