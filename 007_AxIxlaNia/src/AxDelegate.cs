@@ -111,5 +111,29 @@ namespace AxIxlaNia
 
 	public delegate void _DFoxitPDFSDKEvents_OnVerifyingEventHandler(object sender, _DFoxitPDFSDKEvents_OnVerifyingEvent e);
 
+	public delegate void _DFoxitPDFSDKEvents_AfterDrawEventHandler(object sender, _DFoxitPDFSDKEvents_AfterDrawEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnAnnotCreatedEventHandler(object sender, _DFoxitPDFSDKEvents_OnAnnotCreatedEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnAnnotDeletedEventHandler(object sender, _DFoxitPDFSDKEvents_OnAnnotDeletedEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnAnnotLButtonDbClickEventHandler(object sender, _DFoxitPDFSDKEvents_OnAnnotLButtonDbClickEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnAnnotLButtonDownEventHandler(object sender, _DFoxitPDFSDKEvents_OnAnnotLButtonDownEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnAnnotLButtonUpEventHandler(object sender, _DFoxitPDFSDKEvents_OnAnnotLButtonUpEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnAnnotModifiedEventHandler(object sender, _DFoxitPDFSDKEvents_OnAnnotModifiedEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnAnnotRButtonDownEventHandler(object sender, _DFoxitPDFSDKEvents_OnAnnotRButtonDownEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnClickEventHandler(object sender, _DFoxitPDFSDKEvents_OnClickEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnCloseDocumentEventHandler(object sender, _DFoxitPDFSDKEvents_OnCloseDocumentEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnCurPageIndexChangedEventHandler(object sender, _DFoxitPDFSDKEvents_OnCurPageIndexChangedEvent e);
+
+	public delegate void _DFoxitPDFSDKEvents_OnDbClickEventHandler(object sender, _DFoxitPDFSDKEvents_OnDbClickEvent e);
+
 	#endregion
 }

@@ -484,7 +484,7 @@ namespace SELMELIO.ZalreMex
 
         #region OnErrorOccured
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UcTBReader_OnErrorOccured(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnErrorOccuredEvent e)
+        private void UcTBReader_OnErrorOccured(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnErrorOccurredEvent e)
         {
             LogHelper.Instance.Error(string.Format("Foxit Reader Error, ErrorCode: {0}, ErrorMsg: {1}", e?.errorCode, e?.errMsg));
         }

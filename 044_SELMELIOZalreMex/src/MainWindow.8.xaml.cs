@@ -13,7 +13,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using FoxitPDFSDKActiveX_Pro;
+using IxlaNia;
 using SELMELIO.CaptureLib;
 using SELMELIO.Cef;
 using SELMELIO.DataAnalytics.Bootstrap;

@@ -4,6 +4,7 @@ using SELMELIO.Utilities;
 using System;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
 using System.Security;
 using System.Windows.Forms;
 using System.Windows.Threading;
@@ -42,6 +43,24 @@ namespace SELMELIO.Reader.Wrapper
             get { return true; }
             set { }
         }
+
+        private IntPtr mHookedWnd = IntPtr.Zero;
+
+        private IntPtr mOldWndProc = IntPtr.Zero;
+
+        /// <summary>
+        /// Held so the collector keeps the window procedure alive while it is hooked.
+        /// </summary>
+        private NativeMethods.WndProc mOwnerWndProc;
+
+        /// <summary>
+        /// The two touch points last seen, by contact id, for the two-finger zoom.
+        /// </summary>
+        private readonly System.Collections.Generic.Dictionary<int, Point> mTouchPoints = new System.Collections.Generic.Dictionary<int, Point>();
+
+        private Point mGesturePoint;
+
+        private int mGestureDistance;
 
         public FoxitPdfReader()
         {
@@ -121,15 +140,15 @@ namespace SELMELIO.Reader.Wrapper
                         // result is still (0, 0) at this point, so the converted value is the size
                         // conversion of zero, not of the mouse position.
                         result = new PointF(this.FPDFPageTofxSizeX(result.X), this.FPDFPageTofxSizeY(result.Y));
-                        Trace.TraceInfo("右键坐标像素点:" + index);
+                        LogHelper.Instance.Info("右键坐标像素点:" + index);
                         return result;
                     }
                     return result;
                 }
                 catch (Exception ex)
                 {
-                    Trace.TraceInfo("圆角度:" + ex.Message);
-                    Trace.TraceError(ex);
+                    LogHelper.Instance.Info("圆角度:" + ex.Message);
+                    LogHelper.Instance.Error(ex);
                     return result;
                 }
             }), new object[0]);
@@ -182,7 +201,7 @@ namespace SELMELIO.Reader.Wrapper
                     }
                     catch (Exception ex)
                     {
-                        Trace.TraceError(ex);
+                        LogHelper.Instance.Error(ex);
                     }
                     return result;
                 }), new object[] { screenPos });
@@ -225,14 +244,14 @@ namespace SELMELIO.Reader.Wrapper
                             Point p = this.Page(num).ConvDeviceToPage(this.FPDFPageTofxPointX(mousePosition.X) + this.HCurPos, this.FPDFPageTofxPointY(mousePosition.Y) - this.VCurPos);
                             result.X = (float)p.X;
                             result.Y = (float)p.Y;
-                            Trace.TraceInfo("计算坐标像素点:" + index + "_" + result.X + "_" + result.Y);
+                            LogHelper.Instance.Info("计算坐标像素点:" + index + "_" + result.X + "_" + result.Y);
                             return result;
                         }
                         return result;
                     }
                     catch (Exception ex)
                     {
-                        Trace.TraceError(ex);
+                        LogHelper.Instance.Error(ex);
                         return result;
                     }
                 }), new object[] { mousePos });
@@ -244,6 +263,7 @@ namespace SELMELIO.Reader.Wrapper
 
         public void PerfReaderDraw()
         {
+            this.InnerReaderDraw();
         }
 
         /// <summary>
@@ -267,14 +287,41 @@ namespace SELMELIO.Reader.Wrapper
         private void FoxitPdfReader_OnOpenDocument(object sender, _DFoxitPDFSDKEvents_OnOpenDocumentEvent e)
         {
             this.SetCurrentDevice("Window");
+            this.HookPdfWndProc();
         }
 
+        /// <summary>
+        /// Puts OwnerWndProc in front of the window that shows the pages (the control's first child
+        /// window, or the control's own window) and registers it for touch.
+        /// </summary>
         private void HookPdfWndProc()
         {
+            IntPtr readerWnd = this.GetReaderWnd();
+            IntPtr hWnd = NativeMethods.GetWindow(readerWnd, NativeMethods.GW_CHILD);
+            if (hWnd == IntPtr.Zero)
+            {
+                hWnd = readerWnd;
+            }
+            if (hWnd == this.mHookedWnd)
+            {
+                return;
+            }
+            this.UnHookPdfWndProc();
+            this.mOwnerWndProc = this.OwnerWndProc;
+            this.mOldWndProc = NativeMethods.SetWindowLongPtr(hWnd, NativeMethods.GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(this.mOwnerWndProc));
+            this.mHookedWnd = hWnd;
+            NativeMethods.RegisterTouchWindow(hWnd, 0);
         }
 
         private void UnHookPdfWndProc()
         {
+            if (this.mHookedWnd == IntPtr.Zero)
+            {
+                return;
+            }
+            NativeMethods.SetWindowLongPtr(this.mHookedWnd, NativeMethods.GWL_WNDPROC, this.mOldWndProc);
+            this.mHookedWnd = IntPtr.Zero;
+            this.mOldWndProc = IntPtr.Zero;
         }
 
         private void FoxitPdfReader_AfterDraw(object sender, _DFoxitPDFSDKEvents_AfterDrawEvent e)
@@ -287,7 +334,7 @@ namespace SELMELIO.Reader.Wrapper
             {
                 // Only the stack trace is logged, and the exception is swallowed so a failing
                 // handler does not break the SDK draw callback.
-                Trace.TraceError(ex.StackTrace);
+                LogHelper.Instance.Error(ex.StackTrace);
             }
         }
 
@@ -315,7 +362,7 @@ namespace SELMELIO.Reader.Wrapper
                 rect.Y = 0 - rectangle.Y + this.Margin.Top;
                 if (OnReaderDraw != null)
                 {
-                    OnReaderDraw(this, new FoxitDrawEventArgs(graphics, rect));
+                    OnReaderDraw(this, this.VisiblePageArea(this.ClientRectangle));
                 }
             }
             finally
@@ -324,41 +371,175 @@ namespace SELMELIO.Reader.Wrapper
             }
         }
 
+        /// <summary>
+        /// The visible part of the pages in page space: the lower-left corner of the client area with
+        /// its page, the upper-right corner with its page, and the size of the lower-left page.
+        /// </summary>
+        private FoxitDrawEventArgs VisiblePageArea(Rectangle client)
+        {
+            int lowerLeftPageIndex = -1;
+            int upperRightPageIndex = -1;
+            float left = 0f, bottom = 0f, right = 0f, top = 0f;
+            this.ConvertClientCoordToPageCoord(client.Left, client.Bottom, ref lowerLeftPageIndex, ref left, ref bottom);
+            this.ConvertClientCoordToPageCoord(client.Right, client.Top, ref upperRightPageIndex, ref right, ref top);
+            FoxitDrawEventArgs args = new FoxitDrawEventArgs(lowerLeftPageIndex, upperRightPageIndex) { Left = left, Bottom = bottom, Right = right, Top = top };
+            if (lowerLeftPageIndex >= 0)
+            {
+                args.ActualPageWidth = (int)this.GetPageWidth(lowerLeftPageIndex);
+                args.ActualPageHeight = (int)this.GetPageHeight(lowerLeftPageIndex);
+            }
+            return args;
+        }
+
+        /// <summary>
+        /// A point of the hooked window in this control's client coordinates.
+        /// </summary>
+        private Point HookedToClient(Point point)
+        {
+            Point[] points = { point };
+            MapWindowPoints(this.mHookedWnd, this.Handle, points, 1);
+            return points[0];
+        }
+
+        [DllImport("user32.dll")]
+        private static extern int MapWindowPoints(IntPtr hWndFrom, IntPtr hWndTo, [In, Out] Point[] lpPoints, int cPoints);
+
+        private FoxitMouseEventArgs MouseArgs(Point client, MouseButtons button, int clicks)
+        {
+            int pageIndex = -1;
+            float pageX = 0f, pageY = 0f;
+            this.ConvertClientCoordToPageCoord(client.X, client.Y, ref pageIndex, ref pageX, ref pageY);
+            return new FoxitMouseEventArgs(client, new PointF(pageX, pageY), pageIndex, button, clicks);
+        }
+
+        /// <summary>
+        /// Hands each mouse, key, scroll, touch and gesture message of the page window to its Wm*
+        /// method first; a message that a handler marked handled does not reach the control.
+        /// </summary>
         [SecurityCritical]
         [HandleProcessCorruptedStateExceptions]
         private IntPtr OwnerWndProc(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
         {
-            return (IntPtr)0;
+            bool pass = true;
+            try
+            {
+                switch (msg)
+                {
+                    case NativeMethods.WM_MOUSEMOVE:
+                        pass = this.WmMouseMove(lParam, Control.MouseButtons, 0);
+                        break;
+                    case NativeMethods.WM_LBUTTONDOWN:
+                    case NativeMethods.WM_LBUTTONDBLCLK:
+                        pass = this.WmMouseDown(lParam, MouseButtons.Left, msg == NativeMethods.WM_LBUTTONDOWN ? 1 : 2);
+                        break;
+                    case NativeMethods.WM_RBUTTONDOWN:
+                    case NativeMethods.WM_RBUTTONDBLCLK:
+                        pass = this.WmMouseDown(lParam, MouseButtons.Right, msg == NativeMethods.WM_RBUTTONDOWN ? 1 : 2);
+                        break;
+                    case NativeMethods.WM_LBUTTONUP:
+                        pass = this.WmMouseUp(lParam, MouseButtons.Left, 1);
+                        break;
+                    case NativeMethods.WM_RBUTTONUP:
+                        pass = this.WmMouseUp(lParam, MouseButtons.Right, 1);
+                        break;
+                    case NativeMethods.WM_MOUSEWHEEL:
+                        pass = this.WmMouseWheel(lParam);
+                        break;
+                    case NativeMethods.WM_KEYDOWN:
+                        pass = this.WmKeyDown(wParam, lParam);
+                        break;
+                    case NativeMethods.WM_KEYUP:
+                        pass = this.WmKeyUp(wParam, lParam);
+                        break;
+                    case NativeMethods.WM_HSCROLL:
+                    case NativeMethods.WM_VSCROLL:
+                        pass = this.WmScroll();
+                        break;
+                    case NativeMethods.WM_TOUCH:
+                        pass = this.DecodeTouch(wParam, lParam);
+                        break;
+                    case NativeMethods.WM_GESTURENOTIFY:
+                        this.DecodeGestureNotify(wParam, lParam);
+                        break;
+                    case NativeMethods.WM_GESTURE:
+                        pass = this.DecodeGesture(wParam, lParam);
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Instance.Error(ex);
+            }
+            return pass ? NativeMethods.CallWindowProc(this.mOldWndProc, hWnd, msg, wParam, lParam) : IntPtr.Zero;
         }
 
         private bool WmMouseMove(IntPtr lParam, MouseButtons button, int clicks)
         {
-            return true;
+            if (OnReaderMouseMove == null)
+            {
+                return true;
+            }
+            FoxitMouseEventArgs args = this.MouseArgs(this.HookedToClient(NativeMethods.PointOf(lParam)), button, clicks);
+            OnReaderMouseMove(this, args);
+            return !args.IsHandled;
         }
 
+        /// <summary>
+        /// The wheel message carries its point in screen coordinates.
+        /// </summary>
         private bool WmMouseWheel(IntPtr lParam)
         {
-            return true;
+            if (OnReaderMouseWheel == null)
+            {
+                return true;
+            }
+            FoxitMouseEventArgs args = this.MouseArgs(this.PointToClient(NativeMethods.PointOf(lParam)), MouseButtons.Middle, 0);
+            OnReaderMouseWheel(this, args);
+            return !args.IsHandled;
         }
 
         private bool WmMouseDown(IntPtr lParam, MouseButtons button, int clicks)
         {
-            return true;
+            if (OnReaderMouseDown == null)
+            {
+                return true;
+            }
+            FoxitMouseEventArgs args = this.MouseArgs(this.HookedToClient(NativeMethods.PointOf(lParam)), button, clicks);
+            OnReaderMouseDown(this, args);
+            return !args.IsHandled;
         }
 
         private bool WmMouseUp(IntPtr lParam, MouseButtons button, int clicks)
         {
-            return true;
+            if (OnReaderMouseUp == null)
+            {
+                return true;
+            }
+            FoxitMouseEventArgs args = this.MouseArgs(this.HookedToClient(NativeMethods.PointOf(lParam)), button, clicks);
+            OnReaderMouseUp(this, args);
+            return !args.IsHandled;
         }
 
         private bool WmKeyUp(IntPtr wParam, IntPtr lParam)
         {
-            return true;
+            if (OnReaderKeyUp == null)
+            {
+                return true;
+            }
+            FoxitKeyboardEventArgs args = new FoxitKeyboardEventArgs((Keys)wParam.ToInt32() | Control.ModifierKeys);
+            OnReaderKeyUp(this, args);
+            return !args.IsHandled;
         }
 
         private bool WmKeyDown(IntPtr wParam, IntPtr lParam)
         {
-            return true;
+            if (OnReaderKeyDown == null)
+            {
+                return true;
+            }
+            FoxitKeyboardEventArgs args = new FoxitKeyboardEventArgs((Keys)wParam.ToInt32() | Control.ModifierKeys);
+            OnReaderKeyDown(this, args);
+            return !args.IsHandled;
         }
 
         private bool WmScroll()
@@ -374,28 +555,137 @@ namespace SELMELIO.Reader.Wrapper
             }
             catch (Exception ex)
             {
-                Trace.TraceError(ex);
+                LogHelper.Instance.Error(ex);
             }
             return true;
         }
 
+        /// <summary>
+        /// Raises touch down, move and up for each contact of a WM_TOUCH message (points in client
+        /// pixels, with the page under them and its size). While two contacts move, a zoom is raised
+        /// at their middle, in or out as their distance grows or shrinks.
+        /// </summary>
         private bool DecodeTouch(IntPtr wParam, IntPtr lParam)
         {
-            return true;
+            int count = wParam.ToInt32() & 0xFFFF;
+            NativeMethods.TOUCHINPUT[] inputs = new NativeMethods.TOUCHINPUT[count];
+            if (!NativeMethods.GetTouchInputInfo(lParam, count, inputs, Marshal.SizeOf(typeof(NativeMethods.TOUCHINPUT))))
+            {
+                return true;
+            }
+            bool pass = true;
+            try
+            {
+                foreach (NativeMethods.TOUCHINPUT input in inputs)
+                {
+                    Point client = this.PointToClient(new Point(input.x / 100, input.y / 100));
+                    if ((input.dwFlags & NativeMethods.TOUCHEVENTF_MOVE) != 0 && this.mTouchPoints.Count == 2 && this.mTouchPoints.ContainsKey(input.dwID))
+                    {
+                        pass &= this.TouchZoom(input.dwID, client);
+                    }
+                    int pageIndex = -1;
+                    float pageX = 0f, pageY = 0f;
+                    this.ConvertClientCoordToPageCoord(client.X, client.Y, ref pageIndex, ref pageX, ref pageY);
+                    FoxitTouchEventArgs args = new FoxitTouchEventArgs(client, new PointF(pageX, pageY), pageIndex,
+                        pageIndex >= 0 ? this.GetPageWidth(pageIndex) : 0f, pageIndex >= 0 ? this.GetPageHeight(pageIndex) : 0f);
+                    if ((input.dwFlags & NativeMethods.TOUCHEVENTF_DOWN) != 0)
+                    {
+                        this.mTouchPoints[input.dwID] = client;
+                        OnReaderTouchDown?.Invoke(this, args);
+                    }
+                    else if ((input.dwFlags & NativeMethods.TOUCHEVENTF_UP) != 0)
+                    {
+                        this.mTouchPoints.Remove(input.dwID);
+                        OnReaderTouchUp?.Invoke(this, args);
+                    }
+                    else
+                    {
+                        this.mTouchPoints[input.dwID] = client;
+                        OnReaderTouchMove?.Invoke(this, args);
+                    }
+                    pass &= !args.IsHandled;
+                }
+            }
+            finally
+            {
+                NativeMethods.CloseTouchInputHandle(lParam);
+            }
+            return pass;
         }
 
+        private bool TouchZoom(int movedId, Point moved)
+        {
+            Point oP1 = Point.Empty, oP2 = Point.Empty;
+            int n = 0;
+            foreach (System.Collections.Generic.KeyValuePair<int, Point> item in this.mTouchPoints)
+            {
+                if (n++ == 0) oP1 = item.Value; else oP2 = item.Value;
+            }
+            Point nP1 = oP1, nP2 = oP2;
+            if (this.mTouchPoints[movedId] == oP1) nP1 = moved; else nP2 = moved;
+            int enlarge = this.isEnlarge(oP1, oP2, nP1, nP2);
+            if (enlarge == 0 || OnReaderTouchZoom == null)
+            {
+                return true;
+            }
+            FoxitZoomEventArgs args = new FoxitZoomEventArgs(enlarge > 0, new Point((nP1.X + nP2.X) / 2, (nP1.Y + nP2.Y) / 2));
+            OnReaderTouchZoom(this, args);
+            return !args.IsHandled;
+        }
+
+        /// <summary>
+        /// 1 when the new pair of points lies further apart than the old pair, -1 when closer, 0 when
+        /// the distance is the same.
+        /// </summary>
         private int isEnlarge(Point oP1, Point oP2, Point nP1, Point nP2)
         {
-            return 0;
+            double oldDistance = Math.Sqrt(Math.Pow(oP1.X - oP2.X, 2) + Math.Pow(oP1.Y - oP2.Y, 2));
+            double newDistance = Math.Sqrt(Math.Pow(nP1.X - nP2.X, 2) + Math.Pow(nP1.Y - nP2.Y, 2));
+            return newDistance > oldDistance ? 1 : (newDistance < oldDistance ? -1 : 0);
         }
 
+        /// <summary>
+        /// Asks for every gesture on the page window, so a pinch arrives as a zoom gesture.
+        /// </summary>
         private void DecodeGestureNotify(IntPtr wParam, IntPtr lParam)
         {
+            NativeMethods.GESTURECONFIG[] config = { new NativeMethods.GESTURECONFIG { dwID = 0, dwWant = NativeMethods.GC_ALLGESTURES, dwBlock = 0 } };
+            NativeMethods.SetGestureConfig(this.mHookedWnd, 0, 1, config, Marshal.SizeOf(typeof(NativeMethods.GESTURECONFIG)));
         }
 
+        /// <summary>
+        /// A zoom gesture carries its middle point and the distance between the fingers: the distance
+        /// is compared with the one before it, as the two-finger touch is.
+        /// </summary>
         private bool DecodeGesture(IntPtr wParam, IntPtr lParam)
         {
-            return true;
+            NativeMethods.GESTUREINFO info = new NativeMethods.GESTUREINFO { cbSize = Marshal.SizeOf(typeof(NativeMethods.GESTUREINFO)) };
+            if (!NativeMethods.GetGestureInfo(lParam, ref info))
+            {
+                return true;
+            }
+            Point center = this.PointToClient(new Point(info.ptsLocationX, info.ptsLocationY));
+            int distance = (int)(info.ullArguments & 0xFFFFFFFF);
+            bool pass = true;
+            if (info.dwID == NativeMethods.GID_ZOOM && (info.dwFlags & NativeMethods.GID_BEGIN) == 0)
+            {
+                Point last = this.mGesturePoint;
+                int enlarge = this.isEnlarge(new Point(last.X - this.mGestureDistance / 2, last.Y), new Point(last.X + this.mGestureDistance / 2, last.Y),
+                    new Point(center.X - distance / 2, center.Y), new Point(center.X + distance / 2, center.Y));
+                if (enlarge != 0 && OnReaderTouchZoom != null)
+                {
+                    FoxitZoomEventArgs args = new FoxitZoomEventArgs(enlarge > 0, center);
+                    OnReaderTouchZoom(this, args);
+                    pass = !args.IsHandled;
+                }
+            }
+            this.mGesturePoint = center;
+            this.mGestureDistance = distance;
+            if (!pass)
+            {
+                NativeMethods.CloseGestureInfoHandle(lParam);
+            }
+            return pass;
         }
     }
 };

@@ -44,6 +44,17 @@ namespace SELMELIO.Reader.View.UserControls
         private int mMouseY;
         private System.Drawing.Point mMousePoint;
         private bool mIsMouseDown = false;
+        /// <summary>
+        /// The control, made by InitPdfSDK and hosted in winFormHost; null before and after a reset.
+        /// </summary>
+        private FoxitPdfReader mSDK;
+        private bool mEnableQuickPage;
+        private bool mStreamReading;
+        private string mFilePath;
+        private bool mEnableDragToScroll = true;
+        private int mSinglePageHeight;
+        private int mSinglePageWidth;
+        private System.Drawing.Point mPagePoint;
 
         /// <summary>
         /// Every member carries NoInlining, so the JIT never folds it into a caller. Each call
@@ -53,36 +64,37 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ImportAnnotsFromFDFFile(string fdfFilePath)
         {
-            return true;
+            return mSDK.ImportAnnotsFromFDFFile(fdfFilePath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ImportAnnotsFromFDFFileEx(int pageIndex, string fdfFilePath)
         {
-            return true;
+            return mSDK.ImportAnnotsFromFDFFileEx(pageIndex, fdfFilePath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ExportAnnotsToFDFFile(string fdfFilePath)
         {
-            return true;
+            return mSDK.ExportAnnotsToFDFFile(fdfFilePath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ExportAnnotsToFDFFileEx(int pageIndex, string fdfFilePath)
         {
-            return true;
+            return mSDK.ExportAnnotsToFDFFileEx(pageIndex, fdfFilePath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetBDrawAnnot(bool bDrawAnnot)
         {
+            mSDK.SetDrawAnnots(bDrawAnnot);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PDFPageAnnots GetPageAnnots(int pageIndex)
         {
-            return null;
+            return mSDK.GetPageAnnots(pageIndex);
         }
         #endregion
 
@@ -91,14 +103,38 @@ namespace SELMELIO.Reader.View.UserControls
         public PDFAnnot AddImageAnnot(string strImagePath, float left, float top, float right, float bottom,
            string strContent, int nPageIndex, string annotName = "")
         {
-            return null;
+            PDFPageAnnots annots = GetPageAnnots(nPageIndex);
+            if (annots == null)
+            {
+                return null;
+            }
+            PDFAnnot annot = annots.AddAnnot(null, "Image", left, top, right, bottom);
+            annot.SetImage(strImagePath);
+            annot.SetContents(strContent);
+            if (!string.IsNullOrEmpty(annotName))
+            {
+                annot.Name = annotName;
+            }
+            return annot;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PDFAnnot AddPolygonAnnot(float left, float top, float right, float bottom, string strContent,
            int nPageIndex, float[] points, string annotName = "")
         {
-            return null;
+            PDFPageAnnots annots = GetPageAnnots(nPageIndex);
+            if (annots == null)
+            {
+                return null;
+            }
+            PDFAnnot annot = annots.AddAnnot(null, "Polygon", left, top, right, bottom);
+            annot.SetVertices(points);
+            annot.SetContents(strContent);
+            if (!string.IsNullOrEmpty(annotName))
+            {
+                annot.Name = annotName;
+            }
+            return annot;
         }
 
         /// <summary>
@@ -109,30 +145,52 @@ namespace SELMELIO.Reader.View.UserControls
         public int AddResAnnot(string strImagePath, int pageindex, string strFilePath, short nThickness, float left,
            float top, float right, float bottom, int nLinkeType, bool bSetLink, bool isCharacterRect, bool bSetImageToolFlg = false, uint fillColor = 0, uint color = 0)
         {
-            return 0;
+            // The image marks the resource; with bSetLink it also links to the resource file. The result is
+            // the new annotation's index on its page, or -1.
+            PDFAnnot annot = AddImageAnnot(strImagePath, left, top, right, bottom, strFilePath, pageindex);
+            if (annot == null)
+            {
+                return -1;
+            }
+            annot.Thickness = nThickness;
+            annot.Color = color;
+            annot.FillColor = fillColor;
+            if (bSetLink)
+            {
+                annot.SetLinkFile(strFilePath, nLinkeType);
+            }
+            if (bSetImageToolFlg)
+            {
+                SetImageTool();
+            }
+            return GetPageAnnots(pageindex).GetAnnotIndex(annot);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DelAnnotByPoint(int nPageIndex, float left, float top)
         {
-            return true;
+            PDFPageAnnots annots = GetPageAnnots(nPageIndex);
+            return annots != null && AnnotHelper.RemoveAt(annots, left, top);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DelAnnotByContainPoint(List<string> lstType, int nPageIndex, float left, float top)
         {
-            return true;
+            PDFPageAnnots annots = GetPageAnnots(nPageIndex);
+            return annots != null && AnnotHelper.RemoveContaining(annots, lstType, left, top);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DelImageAnnotByID(int nPageIndex, string id)
         {
-            return true;
+            PDFPageAnnots annots = GetPageAnnots(nPageIndex);
+            return annots != null && AnnotHelper.RemoveImageByName(annots, id);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DelAnnot(int pageIndex, PDFAnnot annot)
         {
+            GetPageAnnots(pageIndex)?.RemoveAnnot(annot);
         }
 
         /// <summary>
@@ -143,7 +201,8 @@ namespace SELMELIO.Reader.View.UserControls
         public PDFAnnot AddLinkAnnot(float left, float top, float right, float bottom, int nPageIndex,
            string subType = "Rectangle Link")
         {
-            return null;
+            PDFPageAnnots annots = GetPageAnnots(nPageIndex);
+            return annots?.AddAnnot(null, subType, left, top, right, bottom);
         }
 
         /// <summary>
@@ -153,11 +212,39 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int AddRecLink(int pageIndex, string annotid, int realskippage, float left = float.MinValue, float top = float.MinValue, float right = float.MinValue, float bottom = float.MinValue)
         {
-            return 0;
+            // Without a rectangle the link covers the whole page. The link's contents name the page it
+            // jumps to, and its name is the annotation id, so ReloadRecLink finds it again.
+            if (left == float.MinValue || top == float.MinValue || right == float.MinValue || bottom == float.MinValue)
+            {
+                left = 0f;
+                bottom = 0f;
+                right = GetPageWidth(pageIndex);
+                top = GetPageHeight(pageIndex);
+            }
+            PDFAnnot annot = AddLinkAnnot(left, top, right, bottom, pageIndex);
+            if (annot == null)
+            {
+                return -1;
+            }
+            annot.Name = annotid;
+            annot.SetContents(realskippage.ToString());
+            return GetPageAnnots(pageIndex).GetAnnotIndex(annot);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public int ReloadRecLink(int sdkCurrentPage, int skipIndex, string annotid, string realskipIndex, float left, float top, float right, float bottom) { return 0; }
+        public int ReloadRecLink(int sdkCurrentPage, int skipIndex, string annotid, string realskipIndex, float left, float top, float right, float bottom) {
+            PDFAnnot old = GetPageAnnots(sdkCurrentPage)?.GetAnnotByName(annotid);
+            if (old != null)
+            {
+                DelAnnot(sdkCurrentPage, old);
+            }
+            int realskippage;
+            if (!int.TryParse(realskipIndex, out realskippage))
+            {
+                realskippage = skipIndex;
+            }
+            return AddRecLink(sdkCurrentPage, annotid, realskippage, left, top, right, bottom);
+        }
 
         /// <summary>
         /// pageIndex defaults to -1 when the caller does not name a page, and 0 is a valid page
@@ -166,12 +253,28 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetResLocation(int nIndex, int pageIndex = -1)
         {
-            return null;
+            if (pageIndex < 0)
+            {
+                pageIndex = CurLeftPage;
+            }
+            PDFAnnot annot = GetPageAnnots(pageIndex)?.GetAnnot(nIndex);
+            if (annot == null)
+            {
+                return null;
+            }
+            return JsonHelper.Serializable(new ResLocation { PageIndex = pageIndex, Left = annot.GetRectLeft(), Top = annot.GetRectTop(), Right = annot.GetRectRight(), Bottom = annot.GetRectBottom() });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool RemoveAnnotByIndex(int nIndex)
         {
+            PDFPageAnnots annots = GetPageAnnots(CurLeftPage);
+            PDFAnnot annot = annots?.GetAnnot(nIndex);
+            if (annot == null)
+            {
+                return false;
+            }
+            annots.RemoveAnnot(annot);
             return true;
         }
 
@@ -179,13 +282,21 @@ namespace SELMELIO.Reader.View.UserControls
         public int AddCardResImage(string strImagePath, int pageindex, string character, short nThickness, float left, float top, float right, float bottom, int nLinkeType = 3,
           bool bSetLink = false, bool bSetImageToolFlg = false, uint fillColor = 0, uint color = 0)
         {
-            return 0;
+            // A card resource is a resource image whose contents are the card's character.
+            return AddResAnnot(strImagePath, pageindex, character, nThickness, left, top, right, bottom, nLinkeType, bSetLink, true, bSetImageToolFlg, fillColor, color);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string SetResLocation(int nIndex, double dx, double dY, double dHeight, double dWidth)
         {
-            return null;
+            // (dx, dY) is the new top-left corner in page space; the rectangle keeps the given size.
+            PDFAnnot annot = GetPageAnnots(CurLeftPage)?.GetAnnot(nIndex);
+            if (annot == null)
+            {
+                return null;
+            }
+            annot.SetRect((float)dx, (float)dY, (float)(dx + dWidth), (float)(dY - dHeight));
+            return GetResLocation(nIndex);
         }
 
         /// <summary>
@@ -209,12 +320,26 @@ namespace SELMELIO.Reader.View.UserControls
         public IPDFFormField AddField(string fieldName, string content, short textSize, string textFont, string tooltip, string fieldType,
            int pageIndex, float left, float top, float right, float bottom, System.Windows.Media.Color fontColor, System.Windows.Media.Color background)
         {
-            return null;
+            PDFFormField field = GetCurrentForm()?.AddField(fieldName, fieldType, pageIndex, left, top, right, bottom);
+            if (field == null)
+            {
+                return null;
+            }
+            field.Value = content;
+            field.FontSize = textSize;
+            field.FontName = textFont;
+            field.Tooltip = tooltip;
+            field.TextColor = ParseRGB(fontColor);
+            field.BackgroundColor = ParseRGB(background);
+            return field;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDefaultStyle()
         {
+            mSDK.ShowCaret = true;
+            mSDK.HoverAnnots = true;
+            mSDK.FDFSetApRefAnnotDrawFlags(true, 1 | 2);
         }
 
         /// <summary>
@@ -223,23 +348,25 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public uint ParseRGB(System.Windows.Media.Color color)
         {
-            return 0;
+            return (uint)(color.A << 24 | color.R << 16 | color.G << 8 | color.B);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IPDFForm GetCurrentForm()
         {
-            return null;
+            return mSDK.GetCurrentForm();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ConvertPDFPageToImage(string pdfFile, int pageIndex, string imageFilePath, int imageWidth, int imageHeight)
         {
+            mSDK.ConvertPDFPageToImage(pdfFile, pageIndex, imageFilePath, imageWidth, imageHeight);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClosePdfFile()
         {
+            mSDK.CloseFile();
         }
 
         /// <summary>
@@ -249,7 +376,8 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool OpenBuffer(object buffer, int size, string password)
         {
-            return true;
+            mFilePath = null;
+            return mSDK.OpenBuffer(buffer, size, password);
         }
         #endregion
 
@@ -257,35 +385,38 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool OpenFile(string filePath, string password)
         {
-            return true;
+            mFilePath = filePath;
+            return mSDK.OpenFile(filePath, password);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Save()
         {
+            mSDK.Save();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SaveAs(string filePath)
         {
+            mSDK.SaveAs(filePath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SetUserPassword(string password)
         {
-            return true;
+            return mSDK.SetUserPassword(password);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SetOwnerPassword(string password)
         {
-            return true;
+            return mSDK.SetOwnerPassword(password);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool InsertNewPage(int pageIndex, int pageWidth, int pageHeight)
         {
-            return true;
+            return mSDK.InsertNewPage(pageIndex, pageWidth, pageHeight);
         }
 
         /// <summary>
@@ -294,13 +425,13 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool InsertPage(int nInsertAt, string pdfFilePath, string password, string pageRangeString)
         {
-            return true;
+            return mSDK.InsertPage(nInsertAt, pdfFilePath, password, pageRangeString);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ExportPagesToPDF(string pdfFilePath, string pageRangeString)
         {
-            return true;
+            return mSDK.ExportPagesToPDF(pdfFilePath, pageRangeString);
         }
 
         /// <summary>
@@ -309,7 +440,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DeletePage(int pageIndex, int count)
         {
-            return true;
+            return mSDK.DeletePage(pageIndex, count);
         }
 
         /// <summary>
@@ -319,13 +450,13 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool FindFirst(string search_string, bool bMatchCase, bool bMatchWholeWord)
         {
-            return true;
+            return mSDK.FindFirst(search_string, bMatchCase, bMatchWholeWord);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool FindNext(bool bSearchDown)
         {
-            return true;
+            return mSDK.FindNext(bSearchDown);
         }
 
         /// <summary>
@@ -334,13 +465,13 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FindResult FindPageFirst(int nPageIndex, string search_string, bool bMatchCase, bool bMatchWholeWord)
         {
-            return null;
+            return mSDK.FindPageFirst(nPageIndex, search_string, bMatchCase, bMatchWholeWord);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FindResult FindPageNext()
         {
-            return null;
+            return mSDK.FindPageNext();
         }
 
         /// <summary>
@@ -350,19 +481,19 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FindResult FindFileFirst(string file_path, string search_string, bool bMatchCase, bool bMatchWholeWord)
         {
-            return null;
+            return mSDK.FindFileFirst(file_path, search_string, bMatchCase, bMatchWholeWord);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FindResult FindFileFirstEx(string file_path, string password, object search_string, bool bMatchCase, bool bMatchWholeWord)
         {
-            return null;
+            return mSDK.FindFileFirstEx(file_path, password, search_string, bMatchCase, bMatchWholeWord);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FindResult FindFileNext()
         {
-            return null;
+            return mSDK.FindFileNext();
         }
 
         /// <summary>
@@ -371,22 +502,30 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FindResult FindMemFileFirst(object buffer, int fileSize, string password, string search_string, bool bMatchCase, bool bMatchWholeWord)
         {
-            return null;
+            return mSDK.FindMemFileFirst(buffer, fileSize, password, search_string, bMatchCase, bMatchWholeWord);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void FindClose()
         {
+            mSDK.FindClose();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GoToSearchResult(FindResult findresult)
         {
+            mSDK.GoToSearchResult(findresult);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SearchAndHighlightAllTextOnPage(string searchstring, bool bMatchCase, bool bMatchWholeWord, int PageNo)
         {
+            // Every hit on the page is highlighted, the page search being closed at the end.
+            for (FindResult result = FindPageFirst(PageNo, searchstring, bMatchCase, bMatchWholeWord); result != null; result = FindPageNext())
+            {
+                mSDK.HighlightSearchResult(result);
+            }
+            FindClose();
         }
 
         /// <summary>
@@ -395,6 +534,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetSearchHighlightFillColor(uint FillColor, short Alpha)
         {
+            mSDK.SetSearchHighlightFillColor(FillColor, Alpha);
         }
         #endregion
 
@@ -402,6 +542,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetViewRect(float left, float top, float width, float height)
         {
+            mSDK.SetViewRect(left, top, width, height);
         }
         #endregion
 
@@ -413,11 +554,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Thickness);
+                return (Thickness)GetValue(BookMarginProperty);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                SetValue(BookMarginProperty, value);
             }
         }
 
@@ -428,11 +570,19 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void OnBookMarginChangedCallback(object d, DependencyPropertyChangedEventArgs e)
         {
+            (d as Reader)?.OnBookMarginChanged((Thickness)e.NewValue);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnBookMarginChanged(Thickness margin)
         {
+            // The margin is the control's padding around the pages, which the wrapper's point conversions
+            // take off; negative values cut into the gap the control leaves around the book.
+            if (mSDK != null)
+            {
+                mSDK.Margin = new Padding((int)margin.Left, (int)margin.Top, (int)margin.Right, (int)margin.Bottom);
+                mSDK.SetPageMargin((int)margin.Left, (int)margin.Top, (int)margin.Right, (int)margin.Bottom);
+            }
         }
 
         /// <summary>
@@ -446,7 +596,7 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return InnerGetCurLeftPageIndex();
             }
         }
 
@@ -460,11 +610,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return mSinglePageHeight;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                mSinglePageHeight = value;
             }
         }
 
@@ -476,11 +627,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return mSinglePageWidth;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                mSinglePageWidth = value;
             }
         }
 
@@ -494,11 +646,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return System.Drawing.Point.Empty;
+                return mPagePoint;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                mPagePoint = value;
             }
         }
 
@@ -510,12 +663,13 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return true;
+                return mEnableDragToScroll;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-
+                mEnableDragToScroll = value;
+                mSDK?.SetDragToScroll(value);
             }
         }
         
@@ -530,7 +684,7 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return IntPtr.Zero;
+                return mSDK == null ? IntPtr.Zero : mSDK.GetReaderWnd();
             }
         }
 
@@ -539,10 +693,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnAnnotLButtonDown += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnAnnotLButtonDown -= value;
             }
         }
         /// <summary>
@@ -556,10 +712,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnAnnotLButtonUp += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnAnnotLButtonUp -= value;
             }
         }
         private OnAnnotLButtonUpHandler mOnAnnotLButtonUp;
@@ -569,10 +727,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnAnnotCreated += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnAnnotCreated -= value;
             }
         }
         private OnAnnotCreatedHandler mOnAnnotCreated;
@@ -582,10 +742,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnAnnotDeleted += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnAnnotDeleted -= value;
             }
         }
         private OnAnnotDeletedHandler mOnAnnotDeleted;
@@ -595,10 +757,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnAnnotModified += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnAnnotModified -= value;
             }
         }
         private OnAnnotModifiedHandler mOnAnnotModified;
@@ -608,10 +772,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnAnnotRButtonDown += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnAnnotRButtonDown -= value;
             }
         }
         private OnAnnotRButtonDownHandler mOnAnnotRButtonDown;
@@ -621,10 +787,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnAnnotLButtonDbClick += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnAnnotLButtonDbClick -= value;
             }
         }
         private OnAnnotLButtonDbClickHandler mOnAnnotLButtonDbClick;
@@ -634,10 +802,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnPageChange += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnPageChange -= value;
             }
         }
         private OnPageChangeHandler mOnPageChange;
@@ -647,10 +817,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnCurPageIndexChanged += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnCurPageIndexChanged -= value;
             }
         }
         private OnCurPageIndexChangedHandler mOnCurPageIndexChanged;
@@ -660,10 +832,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mSDKPreviewKeyDown += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mSDKPreviewKeyDown -= value;
             }
         }
         private PreviewKeyDownHandler mSDKPreviewKeyDown;
@@ -673,10 +847,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnClick += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnClick -= value;
             }
         }
         private OnClickHandler mOnClick;
@@ -686,10 +862,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnDbClick += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnDbClick -= value;
             }
         }
         private OnDbClickHandler mOnDbClick;
@@ -699,10 +877,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnRButtonClick += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnRButtonClick -= value;
             }
         }
         private OnRButtonClickHandler mOnRButtonClick;
@@ -712,10 +892,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnErrorOccured += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnErrorOccured -= value;
             }
         }
         private OnErrorOccuredHandler mOnErrorOccured;
@@ -725,10 +907,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnReaderMouseMove += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnReaderMouseMove -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<FoxitMouseEventArgs> mOnReaderMouseMove;
@@ -738,10 +922,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnReaderMouseDown += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnReaderMouseDown -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<FoxitMouseEventArgs> mOnReaderMouseDown;
@@ -751,10 +937,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnReaderMouseUp += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnReaderMouseUp -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<FoxitMouseEventArgs> mOnReaderMouseUp;
@@ -764,10 +952,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnReaderTouchDown += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnReaderTouchDown -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<FoxitTouchEventArgs> mOnReaderTouchDown;
@@ -777,10 +967,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnReaderTouchUp += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnReaderTouchUp -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<FoxitTouchEventArgs> mOnReaderTouchUp;
@@ -790,10 +982,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnReaderTouchMove += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnReaderTouchMove -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<FoxitTouchEventArgs> mOnReaderTouchMove;
@@ -803,10 +997,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnReaderDraw += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnReaderDraw -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<FoxitDrawEventArgs> mOnReaderDraw;
@@ -816,10 +1012,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnDocumentOpen += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnDocumentOpen -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<string> mOnDocumentOpen;
@@ -829,10 +1027,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnDocumentClose += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnDocumentClose -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<string> mOnDocumentClose;
@@ -842,10 +1042,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnDocumentChanaged += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnDocumentChanaged -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<EventArgs> mOnDocumentChanaged;
@@ -855,10 +1057,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnTextHyperLink += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnTextHyperLink -= value;
             }
         }
 
@@ -874,10 +1078,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnFormFieldClick += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnFormFieldClick -= value;
             }
         }
 
@@ -888,10 +1094,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnFormFieldModified += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnFormFieldModified -= value;
             }
         }
 
@@ -902,10 +1110,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnReaderKeyDown += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnReaderKeyDown -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<FoxitKeyboardEventArgs> mOnReaderKeyDown;
@@ -915,10 +1125,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnReaderKeyUp += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnReaderKeyUp -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<FoxitKeyboardEventArgs> mOnReaderKeyUp;
@@ -931,10 +1143,12 @@ namespace SELMELIO.Reader.View.UserControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             add 
             {
+                mOnReaderTouchZoom += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove 
             {
+                mOnReaderTouchZoom -= value;
             }
         }
         private SELMELIO.Utilities.EventHandler<FoxitZoomEventArgs> mOnReaderTouchZoom;
@@ -957,171 +1171,288 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitPdfSDK(bool enablequickpage = false, bool streamReading = false)
         {
+            mEnableQuickPage = enablequickpage;
+            mStreamReading = streamReading;
+            if (mSDK == null)
+            {
+                InternalInitSdk();
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ResetPdfSDK()
         {
+            if (mSDK == null)
+            {
+                return;
+            }
+            winFormHost.Child = null;
+            mSDK.Dispose();
+            mSDK = null;
+            mFilePath = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InternalInitSdk()
         {
+            CheckAndRegisterSDK();
+            try
+            {
+                mSDK = new FoxitPdfReader();
+                mSDK.EnableQuickPaging = mEnableQuickPage;
+                winFormHost.Child = mSDK;
+                InitSDKEvent();
+                SetDefaultStyle();
+                OnBookMarginChanged(BookMargin);
+                mSDK.SetDragToScroll(mEnableDragToScroll);
+                mSDK.Layout = (int)(mStreamReading ? PageLayout.StreamReadingSinglePage : PageLayout.SinglePage);
+            }
+            catch (Exception ex)
+            {
+                // Without the control the reader shows no document; the rest of the window goes on.
+                LogHelper.Instance.Error(ex);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetSDKToolDisable()
         {
+            mSDK.Enabled = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetSdkToolsEnable()
         {
+            mSDK.Enabled = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CheckAndRegisterSDK()
         {
+            // The control must be registered under its class id before the host can make it.
+            string clsid = "CLSID\\{" + typeof(FoxitPDFSDKClass).GUID.ToString() + "}";
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(clsid))
+            {
+                if (key == null)
+                {
+                    LogHelper.Instance.Error("The PDF control is not registered: " + clsid);
+                }
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitSDKEvent()
         {
+            mSDK.OnDocumentChange += MSDK_OnDocumentChange;
+            mSDK.OnAnnotLButtonDown += MSDK_OnAnnotLButtonDown;
+            mSDK.OnAnnotLButtonUp += MSDK_OnAnnotLButtonUp;
+            mSDK.OnAnnotCreated += MSDK_OnAnnotCreated;
+            mSDK.OnAnnotDeleted += MSDK_OnAnnotDeleted;
+            mSDK.OnAnnotModified += MSDK_OnAnnotModified;
+            mSDK.OnAnnotRButtonDown += MSDK_OnAnnotRButtonDown;
+            mSDK.OnAnnotLButtonDbClick += MSDK_OnAnnotLButtonDbClick;
+            mSDK.OnPageChange += MSDK_OnPageChange;
+            mSDK.OnCurPageIndexChanged += MSDK_OnCurPageIndexChanged;
+            mSDK.PreviewKeyDown += MSDK_PreviewKeyDown;
+            mSDK.OnClick += MSDK_OnClick;
+            mSDK.OnDbClick += MSDK_OnDbClick;
+            mSDK.OnRButtonClick += MSDK_OnRButtonClick;
+            mSDK.OnErrorOccurred += MSDK_OnErrorOccured;
+            mSDK.OnReaderDraw += MSDK_OnReaderDraw;
+            mSDK.OnReaderMouseMove += MSDK_OnReaderMouseMove;
+            mSDK.OnReaderMouseDown += MSDK_OnReaderMouseDown;
+            mSDK.OnReaderMouseUp += MSDK_OnReaderMouseUp;
+            mSDK.OnCloseDocument += MSDK_OnCloseDocument;
+            mSDK.OnOpenDocument += MSDK_OnOpenDocument;
+            mSDK.OnReaderTouchMove += MSDK_OnReaderTouchMove;
+            mSDK.OnReaderTouchUp += MSDK_OnReaderTouchUp;
+            mSDK.OnReaderTouchDown += MSDK_OnReaderTouchDown;
+            mSDK.OnReaderTouchZoom += MSDK_OnReaderTouchZoom;
+            mSDK.OnTextHyperLink += MSDK_OnTextHyperLink;
+            mSDK.OnZoomChange += MSDK_OnZoomChange;
+            mSDK.OnFormFieldClick += MSDK_OnFormFieldClick;
+            mSDK.OnFormFieldModified += MSDK_OnFormFieldModified;
+            mSDK.OnReaderKeyUp += MSDK_OnReaderKeyUp;
+            mSDK.OnReaderKeyDown += MSDK_OnReaderKeyDown;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnDocumentChange(object sender, EventArgs e)
         {
+            mOnDocumentChanaged?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnAnnotLButtonDown(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnAnnotLButtonDownEvent e)
         {
+            mOnAnnotLButtonDown?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnAnnotLButtonUp(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnAnnotLButtonUpEvent e)
         {
+            mOnAnnotLButtonUp?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnAnnotCreated(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnAnnotCreatedEvent e)
         {
+            mOnAnnotCreated?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnAnnotDeleted(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnAnnotDeletedEvent e)
         {
+            mOnAnnotDeleted?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnAnnotModified(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnAnnotModifiedEvent e)
         {
+            mOnAnnotModified?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnAnnotRButtonDown(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnAnnotRButtonDownEvent e)
         {
+            mOnAnnotRButtonDown?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnAnnotLButtonDbClick(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnAnnotLButtonDbClickEvent e)
         {
+            mOnAnnotLButtonDbClick?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnPageChange(object sender, EventArgs e)
         {
+            UpdatePagePoint();
+            mOnPageChange?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnCurPageIndexChanged(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnCurPageIndexChangedEvent e)
         {
+            mOnCurPageIndexChanged?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_PreviewKeyDown(object sender, System.Windows.Forms.PreviewKeyDownEventArgs e)
         {
+            mSDKPreviewKeyDown?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnClick(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnClickEvent e)
         {
+            mOnClick?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnDbClick(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnDbClickEvent e)
         {
+            mOnDbClick?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnRButtonClick(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnRButtonClickEvent e)
         {
+            mOnRButtonClick?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnErrorOccured(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnErrorOccurredEvent e)
         {
+            LogHelper.Instance.Error("PDF control: " + e.errorMsg);
+            mOnErrorOccured?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnReaderDraw(object sender, FoxitDrawEventArgs e)
         {
+            UpdatePagePoint();
+            mOnReaderDraw?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnReaderMouseMove(object sender, FoxitMouseEventArgs e)
         {
+            mMouseX = e.ScreenPos.X;
+            mMouseY = e.ScreenPos.Y;
+            mMousePoint = e.ScreenPos;
+            mOnReaderMouseMove?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnReaderMouseDown(object sender, FoxitMouseEventArgs e)
         {
+            mIsMouseDown = true;
+            mMouseX = e.ScreenPos.X;
+            mMouseY = e.ScreenPos.Y;
+            mMousePoint = e.ScreenPos;
+            mOnReaderMouseDown?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnReaderMouseUp(object sender, FoxitMouseEventArgs e)
         {
+            mIsMouseDown = false;
+            mMousePoint = e.ScreenPos;
+            mOnReaderMouseUp?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnCloseDocument(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnCloseDocumentEvent e)
         {
+            mOnDocumentClose?.Invoke(this, e.filePath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnOpenDocument(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnOpenDocumentEvent e)
         {
+            // The page sizes are those of the first page; a textbook's pages share one size.
+            SinglePageWidth = (int)GetPageWidth(0);
+            SinglePageHeight = (int)GetPageHeight(0);
+            UpdatePagePoint();
+            mOnDocumentOpen?.Invoke(this, e.filePath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnReaderTouchMove(object sender, FoxitTouchEventArgs e)
         {
+            mOnReaderTouchMove?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnReaderTouchUp(object sender, FoxitTouchEventArgs e)
         {
+            mOnReaderTouchUp?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnReaderTouchDown(object sender, FoxitTouchEventArgs e)
         {
+            mOnReaderTouchDown?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnReaderTouchZoom(object sender, FoxitZoomEventArgs e)
         {
+            mOnReaderTouchZoom?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnTextHyperLink(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnTextHyperLinkEvent e)
         {
+            mOnTextHyperLink?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnZoomChange(object sender, EventArgs e)
         {
+            UpdatePagePoint();
+            OnZoomChanged?.Invoke(this, e);
         }
 
         /// <summary>
@@ -1132,6 +1463,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnFormFieldClick(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnFormFieldClickEvent e)
         {
+            mOnFormFieldClick?.Invoke(this, e);
         }
 
         /// <summary>
@@ -1142,81 +1474,97 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnFormFieldModified(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnFormFieldModifiedEvent e)
         {
+            mOnFormFieldModified?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnReaderKeyUp(object sender, FoxitKeyboardEventArgs e)
         {
+            mOnReaderKeyUp?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MSDK_OnReaderKeyDown(object sender, FoxitKeyboardEventArgs e)
         {
+            mOnReaderKeyDown?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Refresh()
         {
+            mSDK.CtlRefresh();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetHandTool()
         {
+            SetCurTool("Hand Tool");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetImageTool()
         {
+            SetCurTool("Image Tool");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetNoteTool()
         {
+            SetCurTool("Note Tool");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetCreateTool()
         {
+            SetCurTool("Select Text Tool");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetRubberTool()
         {
+            SetCurTool("Rubber Tool");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetPencilTool()
         {
+            SetCurTool("Pencil Tool");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetLineTool()
         {
+            SetCurTool("Line Tool");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetSquigglyTool()
         {
+            SetCurTool("Squiggly Tool");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetRectangleTool()
         {
+            SetCurTool("Rectangle Tool");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetEllipseTool()
         {
+            SetCurTool("Ellipse Tool");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetCurrentLanguage(short language)
         {
+            mSDK.SetCurrentLanguage(language);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetCurrentLanguage(string languagePath)
         {
+            mSDK.SetLanguageFile(languagePath);
         }
 
         /// <summary>
@@ -1225,6 +1573,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetCurTool(string toolName)
         {
+            mSDK.SetCurrentTool(toolName);
         }
 
         /// <summary>
@@ -1233,17 +1582,19 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetPdfFormHostMargin(Thickness thickness)
         {
+            winFormHost.Margin = thickness;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetCurTool()
         {
-            return null;
+            return mSDK.GetCurrentTool();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetAnnotDefaultProperties(string strPro)
         {
+            mSDK.SetAnnotDefaultProperties(strPro);
         }
 
         /// <summary>
@@ -1252,39 +1603,44 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ChangePencilToolCursor(string imagePath)
         {
-            return true;
+            return System.IO.File.Exists(imagePath) && mSDK.SetPencilToolCursor(imagePath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetZoom(int zoomLevel)
         {
+            mSDK.ZoomLevel = zoomLevel;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ZoomAuto()
         {
+            // Level 0 fits the page to the window.
+            mSDK.ZoomLevel = 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetZoomLevel()
         {
-            return 0;
+            return mSDK.ZoomLevel;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetPDFFocus()
         {
+            mSDK.Focus();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsDoubleSheet()
         {
-            return true;
+            return mSDK.Layout == (int)PageLayout.DoubleSheet || mSDK.Layout == (int)PageLayout.StreamReadingDoubleSheet;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDoubleSheet()
         {
+            mSDK.Layout = (int)PageLayout.DoubleSheet;
         }
 
         /// <summary>
@@ -1294,6 +1650,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetStreamReadingDoubleSheet()
         {
+            mSDK.Layout = (int)PageLayout.StreamReadingDoubleSheet;
         }
 
         /// <summary>
@@ -1303,11 +1660,13 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetSingeSheet()
         {
+            mSDK.Layout = (int)PageLayout.SinglePage;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetStreamReadingSingeSheet()
         {
+            mSDK.Layout = (int)PageLayout.StreamReadingSinglePage;
         }
 
         /// <summary>
@@ -1317,10 +1676,14 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetPageMousePoint(out PointF point, out int pageIndex)
         {
-            // C# requires out parameters to be assigned on every path. Callers therefore always
-            // receive PointF.Empty and page 0 alongside the true result.
             point = PointF.Empty;
-            pageIndex = 0;
+            pageIndex = -1;
+            float x = 0f, y = 0f;
+            if (!ConvertClientCoordToPageCoord(mMousePoint, ref pageIndex, ref x, ref y) || pageIndex < 0)
+            {
+                return false;
+            }
+            point = new PointF(x, y);
             return true;
         }
 
@@ -1334,10 +1697,13 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PointF ScreenPointToPagePoint(double x, double y, out int pageIndex)
         {
-            // The out page index must be set before returning. Here it is always 0, and the
-            // returned point is PointF.Empty.
-            pageIndex = 0;
-            return PointF.Empty;
+            pageIndex = -1;
+            float pageX = 0f, pageY = 0f;
+            if (!ConvertClientCoordToPageCoord(PointToClient(new System.Drawing.Point((int)x, (int)y)), ref pageIndex, ref pageX, ref pageY))
+            {
+                return PointF.Empty;
+            }
+            return new PointF(pageX, pageY);
         }
 
         /// <summary>
@@ -1346,19 +1712,19 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public System.Drawing.Point PointToClient(System.Drawing.Point pointScreen)
         {
-            return System.Drawing.Point.Empty;
+            return mSDK.PointToClient(pointScreen);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public System.Drawing.Point PointToScreen(System.Drawing.Point pointClient)
         {
-            return System.Drawing.Point.Empty;
+            return mSDK.PointToScreen(pointClient);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public System.Drawing.Point PointToScreenEx(System.Drawing.Point pClient)
         {
-            return System.Drawing.Point.Empty;
+            return mSDK.PointToScreenEx(pClient);
         }
 
         /// <summary>
@@ -1368,7 +1734,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ConvertClientCoordToPageCoord(System.Drawing.Point pointPdfActiveX, ref int pageIndex, ref float pPageX, ref float pPageY)
         {
-            return true;
+            return mSDK.ConvertClientCoordToPageCoord(pointPdfActiveX.X, pointPdfActiveX.Y, ref pageIndex, ref pPageX, ref pPageY);
         }
 
         /// <summary>
@@ -1379,7 +1745,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ConvertClientCoordToPageCoordEx(System.Drawing.Point pointPdfActiveX, ref object pageIndex, ref object pPageX, ref object pPageY)
         {
-            return true;
+            return mSDK.ConvertClientCoordToPageCoordEx(pointPdfActiveX.X, pointPdfActiveX.Y, ref pageIndex, ref pPageX, ref pPageY);
         }
 
         /// <summary>
@@ -1390,13 +1756,13 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ConvertPageCoordToClientCoord(int nPageIndex, System.Drawing.Point pointPage, ref int pnClientX, ref int pnClientY)
         {
-            return true;
+            return ConvertPageCoordToClientCoord(nPageIndex, pointPage.X, pointPage.Y, ref pnClientX, ref pnClientY);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ConvertPageCoordToClientCoord(int pageIndex, float pageX, float pageY, ref int pnClientX, ref int pnClientY)
         {
-            return true;
+            return mSDK.ConvertPageCoordToClientCoord(pageIndex, pageX, pageY, ref pnClientX, ref pnClientY);
         }
 
         /// <summary>
@@ -1405,13 +1771,15 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public System.Drawing.RectangleF GetPageRectangle(int pageIndex)
         {
-            return RectangleF.Empty;
+            float width = GetPageWidth(pageIndex);
+            float height = GetPageHeight(pageIndex);
+            return width > 0f && height > 0f ? new RectangleF(0f, 0f, width, height) : RectangleF.Empty;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetPDFPageCount()
         {
-            return 0;
+            return mSDK.PageCount;
         }
 
         /// <summary>
@@ -1421,34 +1789,37 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetCurPageIndnex()
         {
-            return 0;
+            return mSDK.CurPage;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GoToPrevPage()
         {
+            mSDK.GoToPrevPage();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GoToNextPage()
         {
+            mSDK.GoToNextPage();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GoToPage(int nIndex)
         {
+            mSDK.GoToPage(nIndex);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public float GetPageWidth(int nPageIndex)
         {
-            return 0;
+            return mSDK.GetPageWidth(nPageIndex);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public float GetPageHeight(int nPageIndex)
         {
-            return 0;
+            return mSDK.GetPageHeight(nPageIndex);
         }
 
         /// <summary>
@@ -1457,6 +1828,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDisplayBackgroundColor(int argb)
         {
+            mSDK.BackgroundColor = (uint)argb;
         }
 
         /// <summary>
@@ -1466,7 +1838,25 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string ExportCurViewToPng(string imgDir, float factor = 1.0f)
         {
-            return null;
+            // The view is taken from the screen as shown, scaled by factor.
+            System.Drawing.Rectangle rect = GetPdfGetReaderRect();
+            if (rect.Width <= 0 || rect.Height <= 0)
+            {
+                return null;
+            }
+            string path = System.IO.Path.Combine(imgDir, Guid.NewGuid().ToString("N") + ".png");
+            using (Bitmap view = new Bitmap(rect.Width, rect.Height))
+            {
+                using (Graphics g = Graphics.FromImage(view))
+                {
+                    g.CopyFromScreen(rect.Location, System.Drawing.Point.Empty, rect.Size);
+                }
+                using (Bitmap scaled = new Bitmap(view, Math.Max(1, (int)(rect.Width * factor)), Math.Max(1, (int)(rect.Height * factor))))
+                {
+                    scaled.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+                }
+            }
+            return path;
         }
 
         /// <summary>
@@ -1475,7 +1865,10 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string ExportPdfToPng(int pageIndex, string imgPath, float factor = 1.0f)
         {
-            return null;
+            // imgPath is a folder; the page is written there under a new name, at its page size times factor.
+            string path = System.IO.Path.Combine(imgPath, Guid.NewGuid().ToString("N") + ".png");
+            ConvertPDFPageToImage(GetFilePath(), pageIndex, path, (int)(GetPageWidth(pageIndex) * factor), (int)(GetPageHeight(pageIndex) * factor));
+            return path;
         }
 
         /// <summary>
@@ -1484,12 +1877,25 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string ExportPdfToFlipPng(int pageIndex, string imgPath, float factor = 1.0f)
         {
-            return null;
+            string path = ExportPdfToPng(pageIndex, imgPath, factor);
+            if (!System.IO.File.Exists(path))
+            {
+                return path;
+            }
+            string flipPath = System.IO.Path.Combine(imgPath, Guid.NewGuid().ToString("N") + ".png");
+            using (Bitmap page = new Bitmap(path))
+            {
+                page.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                page.Save(flipPath, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            System.IO.File.Delete(path);
+            return flipPath;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void PerfReaderDraw()
         {
+            mSDK.PerfReaderDraw();
         }
 
         /// <summary>
@@ -1501,12 +1907,26 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GoToPagePos(int pageIndex, float pageX, float pageY)
         {
+            mSDK.GoToPagePos(pageIndex, pageX, pageY);
+        }
+
+        /// <summary>
+        /// The top-left corner of the page at the Reader's top-left, in client pixels.
+        /// </summary>
+        private void UpdatePagePoint()
+        {
+            int x = 0, y = 0;
+            int page = CurLeftPage;
+            if (mSDK != null && ConvertPageCoordToClientCoord(page, 0f, GetPageHeight(page), ref x, ref y))
+            {
+                PagePoint = new System.Drawing.Point(x, y);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int InnerGetCurLeftPageIndex()
         {
-            return 0;
+            return mSDK == null ? 0 : mSDK.CurPage;
         }
         #endregion
 
@@ -1518,7 +1938,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetFilePath()
         {
-            return null;
+            return mFilePath;
         }
 
         /// <summary>
@@ -1530,7 +1950,9 @@ namespace SELMELIO.Reader.View.UserControls
         {
             // All point conversions are measured from this rectangle, so it must reflect the
             // viewer's current screen position.
-            return System.Drawing.Rectangle.Empty;
+            System.Drawing.Rectangle rect = mSDK.GetReaderRect();
+            rect.Location = mSDK.PointToScreen(rect.Location);
+            return rect;
         }
 
         /// <summary>
@@ -1540,7 +1962,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetSelectedText()
         {
-            return null;
+            return mSDK.GetSelectedText();
         }
 
         /// <summary>
@@ -1549,7 +1971,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public BoxRectangle GetPageBoxRectangle(int nPageIndex, string boxName)
         {
-            return null;
+            return mSDK.GetPageBoxRectangle(nPageIndex, boxName);
         }
         #endregion
 
@@ -1561,7 +1983,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IntPtr SetCapture()
         {
-            return IntPtr.Zero;
+            return mSDK.SetCapture();
         }
 
         /// <summary>
@@ -1571,7 +1993,7 @@ namespace SELMELIO.Reader.View.UserControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReleaseCapture()
         {
-            return true;
+            return mSDK.ReleaseCapture();
         }
         #endregion
     }

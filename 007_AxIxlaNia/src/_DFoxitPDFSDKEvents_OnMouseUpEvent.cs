@@ -1,0 +1,18 @@
+using IxlaNia;
+
+namespace AxIxlaNia
+{
+    public class _DFoxitPDFSDKEvents_OnMouseUpEvent
+    {
+        public short button;
+        public int x;
+        public int y;
+
+        public _DFoxitPDFSDKEvents_OnMouseUpEvent(short button, int x, int y)
+        {
+            this.button = button;
+            this.x = x;
+            this.y = y;
+        }
+    }
+}
