@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using SELMELIO.LocalDB;
 using SELMELIO.Models;
 using SELMELIO.Logs;
@@ -159,6 +163,114 @@ namespace SELMELIO.Data
         {
             this.Delete<TransferTextbookModel>(x => x.UserID == userId && x.ID == ID);
         }
+
+        #region 下载队列 (lantevan.sdk.transfer)
+
+        private readonly ShardingFile mShardingFile = new ShardingFile();
+
+        /// <summary>
+        /// Folders of deleted books that could not be removed yet.
+        /// </summary>
+        public ShardingFile ShardingFile
+        {
+            get { return mShardingFile; }
+        }
+
+        /// <summary>
+        /// Every textbook's download row.
+        /// </summary>
+        public List<TransferTextbookModel> GetTextbookList()
+        {
+            return this.GetModels<TransferTextbookModel>((x, o) => 0, x => true);
+        }
+
+        /// <summary>
+        /// Writes every row of the list.
+        /// </summary>
+        public void TextbookListSave(List<TransferTextbookModel> list)
+        {
+            list.ForEach(InsertTextbooksInfo);
+        }
+
+        /// <summary>
+        /// The shown size of a stored book, its two parts together.
+        /// </summary>
+        public string GetFileSizeByTBId(string tbId)
+        {
+            TransferTextbookModel model = this.GetModel<TransferTextbookModel>((x, o) => 0, x => x.ID == tbId);
+            return model == null ? GetFileSize(0, 0) : GetFileSize(model.Size1, model.Size2);
+        }
+
+        /// <summary>
+        /// Two sizes in bytes shown together in MB, e.g. "1.5M".
+        /// </summary>
+        public static string GetFileSize(long size1, long size2)
+        {
+            return ((size1 + size2) / 1048576d).ToString("0.##", CultureInfo.InvariantCulture) + "M";
+        }
+
+        /// <summary>
+        /// Deletes the book's folder on a pool thread; a folder that can't be removed now is kept
+        /// in the sharding list for a later try.
+        /// </summary>
+        public static Task DeleteTBookDirAsync(TransferTextbookModel textbook, ShardingFile shardingFile)
+        {
+            string dir = textbook.LocalPath;
+            return Task.Run(() =>
+            {
+                if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir))
+                    return;
+                try
+                {
+                    Directory.Delete(dir, true);
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Instance.Error("DeleteTBookDirAsync " + dir + ": " + ex.Message);
+                    shardingFile.Add(dir);
+                }
+            });
+        }
+
+        /// <summary>
+        /// For each downloaded book that is not deleted, whether the book's stored versions are
+        /// newer than the versions it was downloaded at.
+        /// </summary>
+        public TBIsUpdateResultModel GetIsUpdate()
+        {
+            List<TextbookModel> books = this.GetModels<TextbookModel>((x, o) => 0, x => true);
+            return new TBIsUpdateResultModel
+            {
+                LstTbUpdate = GetTextbookList().Where(t => !t.IsDeleted).Select(t =>
+                {
+                    TextbookModel book = books.FirstOrDefault(b => b.ID == t.ID);
+                    return new TBIsUpdateModel { Tbid = t.ID, IsUpdate = book != null && (book.TbVersion > t.TbVersion || book.ResVersion > t.ResVersion) };
+                }).ToList()
+            };
+        }
+
+        /// <summary>
+        /// Books marked "1" are to be downloaded again: they take the stored book's versions and
+        /// count as not finished.
+        /// </summary>
+        public void updateByTBIdList(Dictionary<string, string> tbIdList)
+        {
+            List<TextbookModel> books = this.GetModels<TextbookModel>((x, o) => 0, x => true);
+            foreach (TransferTextbookModel model in GetTextbookList().Where(t => tbIdList.ContainsKey(t.ID) && tbIdList[t.ID] == "1"))
+            {
+                TextbookModel book = books.FirstOrDefault(b => b.ID == model.ID);
+                if (book != null)
+                {
+                    model.TbVersion = book.TbVersion;
+                    model.ResVersion = book.ResVersion;
+                }
+                model.IsOnfinished = false;
+                model.TransProgress = 0;
+                InsertTextbooksInfo(model);
+            }
+        }
+
+        #endregion
 
         private static TransferTextbookModelList ToList(List<TransferTextbookModel> models)
         {

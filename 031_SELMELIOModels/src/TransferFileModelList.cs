@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using SELMELIO.Enums;
 
 namespace SELMELIO.Models
@@ -20,6 +22,36 @@ namespace SELMELIO.Models
         }
 
         #endregion
+
+        /// <summary>
+        /// The job at that place in the list, or null past its end.
+        /// </summary>
+        public TransferFileModel GetTransFileByIndex(int index)
+        {
+            return this.ElementAtOrDefault(index);
+        }
+
+        /// <summary>
+        /// Takes the first waiting job for a worker and marks it transferring, or gives null.
+        /// </summary>
+        public TransferFileModel PickWaitTransFile()
+        {
+            lock (this)
+            {
+                TransferFileModel transFile = this.FirstOrDefault(t => t.TransState == TransferState.Waiting);
+                if (transFile != null)
+                    transFile.TransState = TransferState.Transfering;
+                return transFile;
+            }
+        }
+
+        /// <summary>
+        /// Every job by its place in the list, as the list stands now.
+        /// </summary>
+        public Dictionary<int, TransferFileModel> GetAllTransFile()
+        {
+            return this.Select((t, i) => new KeyValuePair<int, TransferFileModel>(i, t)).ToDictionary(p => p.Key, p => p.Value);
+        }
     }
 
     #endregion

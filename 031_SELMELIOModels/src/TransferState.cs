@@ -12,6 +12,15 @@ namespace SELMELIO.Models
         Pause = 3,
         Abort = 4,
         Completed = 5,
-        Failed = 6
+        Failed = 6,
+
+        /// <summary>
+        /// The states of the SelvaRa transfer list (lantevan.sdk.transfer's TransFileList): added
+        /// to the list, waiting for a worker, transferring, and cancelled while waiting.
+        /// </summary>
+        Related = 7,
+        Waiting = 8,
+        Transfering = 9,
+        Canceled = 10
     }
 }

@@ -4,6 +4,7 @@ using SELMELIO.Attributes;
 using Newtonsoft.Json;
 
 using SELMELIO.Enums;
+using SELMELIO.Models.Transfer;
 namespace SELMELIO.Models
 {
     /// <summary>
@@ -352,6 +353,111 @@ namespace SELMELIO.Models
             get;
             set;
         }
+
+        #region 下载队列状态 (lantevan.sdk.transfer)
+
+        /// <summary>
+        /// The download of this book is running (not stored).
+        /// </summary>
+        [JsonIgnore]
+        public bool IsStarted { get; set; }
+
+        /// <summary>
+        /// The book's files are all downloaded.
+        /// </summary>
+        [Column("is_finished")]
+        [Default(0)]
+        public bool IsOnfinished { get; set; }
+
+        /// <summary>
+        /// The download step; Activiting with IsStarted false reads as paused (not stored).
+        /// </summary>
+        [JsonIgnore]
+        public DownloadStateEnum DownloadState { get; set; }
+
+        /// <summary>
+        /// DownloadState as a number, for logs and bindings.
+        /// </summary>
+        [JsonIgnore]
+        public int DownloadStateFlg
+        {
+            get { return (int)DownloadState; }
+        }
+
+        /// <summary>
+        /// Tells bound views that the download flags changed.
+        /// </summary>
+        public void DownloadFlgChanged()
+        {
+            OnPropertyChanged("IsStarted");
+            OnPropertyChanged("IsOnfinished");
+            OnPropertyChanged("IsDeleted");
+            OnPropertyChanged("DownloadState");
+            OnPropertyChanged("DownloadStateFlg");
+        }
+
+        /// <summary>
+        /// The size shown for the book (not stored).
+        /// </summary>
+        [JsonIgnore]
+        public string BookFileSize { get; set; }
+
+        /// <summary>
+        /// The download type the front end asked for.
+        /// </summary>
+        [Column("download_type")]
+        [Default(0)]
+        public int DownloadType { get; set; }
+
+        /// <summary>
+        /// How the book came: URLDownload when its files were downloaded.
+        /// </summary>
+        [Column("download_flg")]
+        [Default(0)]
+        public DownloadTypeEnum DownloadFlg { get; set; }
+
+        /// <summary>
+        /// The chapter tree of the running download (not stored).
+        /// </summary>
+        [JsonIgnore]
+        public ChaptersModelList DownloadChapters { get; set; }
+
+        /// <summary>
+        /// Stored chapter records, "bookId,...,checked flag" each.
+        /// </summary>
+        [Column("download_chapters")]
+        public string TBDownloadChapters { get; set; }
+
+        /// <summary>
+        /// Deleted from my textbooks; the row stays.
+        /// </summary>
+        [Column("is_deleted")]
+        [Default(0)]
+        public bool IsDeleted { get; set; }
+
+        /// <summary>
+        /// When the book was deleted, "yyyy-MM-dd HH:mm:ss fff".
+        /// </summary>
+        [Column("delete_time")]
+        [MaxLength(32)]
+        public string DeldateTime { get; set; }
+
+        /// <summary>
+        /// The licence's expiry; "1101000" marks a book that is not activated.
+        /// </summary>
+        [Column("expire_date")]
+        [MaxLength(32)]
+        public string ExpireDate { get; set; } = string.Empty;
+
+        /// <summary>
+        /// Every file of the book is downloaded.
+        /// </summary>
+        public bool IsTextbookFinished()
+        {
+            return IsOnfinished && TransProgress >= 100;
+        }
+
+        #endregion
 
         #endregion
         #region 获取教材详情

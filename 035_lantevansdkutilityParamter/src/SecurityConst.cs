@@ -1,12 +1,13 @@
 using System.Runtime.CompilerServices;
 namespace lantevan.sdk.utility.Paramter
 {
-    internal class SecurityConst
+    public class SecurityConst
     {
         /// <summary>
-        /// Assigned once in the static constructor, then read-only everywhere.
+        /// Assigned once in the static constructor, then read-only everywhere; callers send it as
+        /// the "skey" of their requests.
         /// </summary>
-        internal static readonly object SecurityKey;
+        public static readonly string SecurityKey;
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SecurityConst()
         {

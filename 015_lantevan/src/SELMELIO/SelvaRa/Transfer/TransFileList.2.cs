@@ -24,11 +24,11 @@ namespace SELMELIO.SelvaRa.Transfer
                         if (value!=null)
                         {
                             
-                            if (value.State == TransferState.Transfering)
+                            if (value.TransState == TransferState.Transfering)
                             {
                                     
                                 /// 执行线程阻塞。
-                                value.State = TransferState.Pause;
+                                value.TransState = TransferState.Pause;
                             }
                         }
                     };

@@ -36,11 +36,11 @@ namespace SELMELIO.SelvaRa.Transfer
                 {
                     if (this.OnTransFileFailed != null)
                     {
-                        OnTransFileFailed(null);
+                        OnTransFileFailed(this, null);
                     }
                     if (this.OnTransFileFinished != null)
                     {
-                        OnTransFileFinished(null);
+                        OnTransFileFinished(this, null);
                     }
 
                     // Polls every 200 ms with no timeout, so a thread that never exits keeps this
@@ -61,8 +61,8 @@ namespace SELMELIO.SelvaRa.Transfer
             get { return isDownloadCompleted; }
         }
 
-        internal TransferFileModelList LstTransFiles { get { return mLstTransFiles; }     }
-        internal bool IsAbort
+        public TransferFileModelList LstTransFiles { get { return mLstTransFiles; }     }
+        public bool IsAbort
         {
             set { mIsAbort = value; }
         }
@@ -103,10 +103,10 @@ namespace SELMELIO.SelvaRa.Transfer
         }
 
         //-----------------------------------------------------------------------------
-        internal void StartTrans(TransferFileModel transFile)
+        public void StartTrans(TransferFileModel transFile)
         {
             // Every added job starts in the Related state, not Waiting.
-            transFile.State = TransferState.Related;
+            transFile.TransState = TransferState.Related;
             mLstTransFiles.Add(transFile);
         }
 
@@ -130,7 +130,7 @@ namespace SELMELIO.SelvaRa.Transfer
         }
 
         //-----------------------------------------------------------------------------
-        internal void SuspendTrans(bool isCancel=false)
+        public void SuspendTrans(bool isCancel=false)
         {
             /// 1、不允许再添加任务新任务。
             mStopAddingTasks = true;
@@ -139,15 +139,15 @@ namespace SELMELIO.SelvaRa.Transfer
             foreach (var it in mLstTransFiles.GetAllTransFile())
             {
                 /// 只针对等待状态的处理。
-                if (it.Value.State == TransferState.Waiting)
+                if (it.Value.TransState == TransferState.Waiting)
                 {
                     if (isCancel)
                     {
-                        it.Value.State = TransferState.Canceled;
+                        it.Value.TransState = TransferState.Canceled;
                     }
                     else
                     {
-                        it.Value.State = TransferState.Pause;
+                        it.Value.TransState = TransferState.Pause;
                     }
                 }
             }
@@ -158,7 +158,7 @@ namespace SELMELIO.SelvaRa.Transfer
         }
         
         //-----------------------------------------------------------------------------
-        internal void ResumeTrans(bool isCancel=false )
+        public void ResumeTrans(bool isCancel=false )
         {
             /// 1、允许再添加任务新任务。
             mStopAddingTasks = false;
@@ -168,9 +168,9 @@ namespace SELMELIO.SelvaRa.Transfer
             {
                 foreach (var it in mLstTransFiles.GetAllTransFile())
                 {
-                    if (it.Value.State == TransferState.Canceled)
+                    if (it.Value.TransState == TransferState.Canceled)
                     {
-                        it.Value.State = TransferState.Waiting;
+                        it.Value.TransState = TransferState.Waiting;
                     }
                 }
                 
@@ -182,7 +182,7 @@ namespace SELMELIO.SelvaRa.Transfer
         }
           
         //-----------------------------------------------------------------------------
-        internal void AbortTrans()
+        public void AbortTrans()
         {
             mStopAddingTasks = true;
         }
@@ -200,7 +200,7 @@ namespace SELMELIO.SelvaRa.Transfer
                 {
                     return;
                 }
-                if (transFile.State == TransferState.Canceled)
+                if (transFile.TransState == TransferState.Canceled)
                 {
                     // The existing note says to keep this output, because removing it leaves the
                     // app stuck in the paused state.
@@ -208,17 +208,17 @@ namespace SELMELIO.SelvaRa.Transfer
                     // A canceled job is skipped and the loop goes on to the next one.
                     continue;
                 }
-                else if (transFile.State != TransferState.Waiting)
+                else if (transFile.TransState != TransferState.Waiting)
                 {
                     LogTransInfo(transFile);
-                    throw new Exception(transFile.State + " -> " + transFile.LocalFileName + " -> " + transFile.RemoteFileName);
+                    throw new Exception(transFile.TransState + " -> " + transFile.SrcFullName + " -> " + transFile.UrlPathName);
                 }
 
                 FileTransferWorker mConnectHelp = new FileTransferWorker();
-                switch (transFile.MethodType)
+                switch (transFile.TransType)
                 {
                     // Download jobs are picked but nothing is run for them here.
-                    case TransferType.DownLoad:
+                    case TransferType.Download:
                         break;
                     case TransferType.Upload:
                         mConnectHelp.Upload(transFile);
@@ -230,18 +230,10 @@ namespace SELMELIO.SelvaRa.Transfer
         //-----------------------------------------------------------------------------
         private void LogTransInfo(TransferFileModel transFile)
         {
-            // Null user or file info is logged as an empty field, so a partly filled job can still
-            // be logged.
-            Utility.Helper.LogErrorText.TryWriteFileLog("MethodType - " + transFile.MethodType  + "\n" + 
-                "LocalFileName - " + transFile.LocalFileName + "\n" +
-                "RemoteFileName - " + transFile.RemoteFileName + "\n" +
-
-                "UID - " + (transFile.CertifyUser == null ? "" : transFile.CertifyUser.UID) + "\n" +
-
-                "FileListInfo.ItemCode - " + (transFile.fileListInfo == null ? "" : transFile.fileListInfo.ItemCode) + "\n" +
-                "fileListInfo.Version - " + (transFile.fileListInfo == null ? "" : transFile.fileListInfo.Version) + "\n" +
-                
-                "State - " + transFile.State);
+            Utility.Helper.LogErrorText.TryWriteFileLog("MethodType - " + transFile.TransType  + "\n" + 
+                "LocalFileName - " + transFile.SrcFullName + "\n" +
+                "RemoteFileName - " + transFile.UrlPathName + "\n" +
+                "State - " + transFile.TransState);
         }
     }
 }

@@ -29,5 +29,20 @@ namespace lantevan.sdk.transfer
         /// 章节树
         /// </summary>
         public ChaptersModelList ChaptersTree { get; set; }
+
+        /// <summary>
+        /// 下载的教材
+        /// </summary>
+        public TransferTextbookModel textBookModel { get; set; }
+
+        /// <summary>
+        /// 是否开始下载
+        /// </summary>
+        public bool downloadIsStart { get; set; }
+
+        /// <summary>
+        /// 下载状态标志(0:开始 2:暂停后继续)
+        /// </summary>
+        public int StateFlg { get; set; }
     }
 }

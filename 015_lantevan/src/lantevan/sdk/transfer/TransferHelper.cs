@@ -136,7 +136,7 @@ namespace lantevan.sdk.transfer
         private void RemoveDownloadFailTB(string tbId)
         {
             // A book absent from TextbookListAll is ignored, so its task stays in the manager.
-            TransferTextbookModel tb = TextbookListAll.FirstOrDefault(t => t.TextbookId.Equals(tbId));
+            TransferTextbookModel tb = TextbookListAll.FirstOrDefault(t => t.TextBookId.Equals(tbId));
             if (tb != null)
                 mDownloadManager.DeleteDownloadTask(tb);
         }
@@ -153,15 +153,15 @@ namespace lantevan.sdk.transfer
         {
             if (book != null)
             {
-                TransferTextbookModel transferTB = mDownloadManager.DownloadTaskGet(book.TextbookId);
+                TransferTextbookModel transferTB = mDownloadManager.DownloadTaskGet(book.TextBookId);
 
                 if (transferTB != null)
                 {
-                    LantevanLogger.Instance().D(mClassPath, "ResumeOrPause：" + transferTB.TextbookId + "  Over：" + transferTB.IsOnfinished + "  Started：" + transferTB.IsStarted + "Flg:" + transferTB.DownloadStateFlg);
+                    LantevanLogger.Instance().D(mClassPath, "ResumeOrPause：" + transferTB.TextBookId + "  Over：" + transferTB.IsOnfinished + "  Started：" + transferTB.IsStarted + "Flg:" + transferTB.DownloadStateFlg);
 
                     //暂停时，将教材加入到下载队列
                     int nStateFlg = 0;
-                    string temp_bookId = transferTB.TextbookId;
+                    string temp_bookId = transferTB.TextBookId;
 
                     // Finished books are ignored, so a start or pause request on them changes
                     // nothing. A running book is stopped and returns early, and a stopped one is
@@ -188,7 +188,7 @@ namespace lantevan.sdk.transfer
                         mDownloadQueue.QUEUE_POST(new DownloadBookPara
                         {
                             textBookModel = transferTB,
-                            chaptersModels = null,
+                            ChaptersTree = null,
                             downloadIsStart = true,
                             StateFlg = nStateFlg
                         });
@@ -212,13 +212,13 @@ namespace lantevan.sdk.transfer
             {
                 LantevanLogger.Instance().D(mClassPath, "Enter_开始下载教材线程");
 
-                if (StringUtils.HasContent(book.textBookModel.TextbookId))
+                if (StringUtils.HasContent(book.textBookModel.TextBookId))
                 {
                     //验证用户是否可以下载该教材，若下载数超过上限，则无法下载
                     if (mDownloadManager.IsDownloadTextbookOverLimited())
                     {
-                        LantevanLogger.Instance().D(mClassPath, "ConsumeBookQueue-->>教材下载数已经超过上限！" + book.textBookModel.TextbookId);
-                        NotifyDownloadMessageFun(book.textBookModel.TextbookId, "教材下载数已经超过上限！", DownloadMsgEnum.OverCount);
+                        LantevanLogger.Instance().D(mClassPath, "ConsumeBookQueue-->>教材下载数已经超过上限！" + book.textBookModel.TextBookId);
+                        NotifyDownloadMessageFun(book.textBookModel.TextBookId, "教材下载数已经超过上限！", DownloadMsgEnum.OverCount);
 
                         return;
                     }
@@ -234,7 +234,7 @@ namespace lantevan.sdk.transfer
                     // the task.
                     transTb.DownloadFlgChanged();
 
-                    mDownloadManager.StartDownloadTextbook(book.textBookModel.TextbookId, book.textBookModel.DownloadType);
+                    mDownloadManager.StartDownloadTextbook(book.textBookModel.TextBookId, book.textBookModel.DownloadType);
                 }
             }
 
@@ -253,11 +253,11 @@ namespace lantevan.sdk.transfer
             TBDownload oneTBDownload = new TBDownload(this, SdkConst.UrlSdk);
 
             // 显示文件容量
-            if (!string.IsNullOrEmpty(transTb.BookLocalPath))
+            if (!string.IsNullOrEmpty(transTb.LocalPath))
             {
                 // The size is taken from stored data only when the book already has a local path.
                 // Otherwise a size of zero is shown.
-                transTb.BookFileSize = mTextBookDA.GetFileSizeByTBId(transTb.TextbookId);
+                transTb.BookFileSize = mTextBookDA.GetFileSizeByTBId(transTb.TextBookId);
             }
             else
             {
@@ -272,7 +272,7 @@ namespace lantevan.sdk.transfer
 
         private void BackUpData(string tbId)
         {
-            TransferTextbookModel transTb = TextbookListAll.FirstOrDefault(tb => tb.TextbookId.Equals(tbId));
+            TransferTextbookModel transTb = TextbookListAll.FirstOrDefault(tb => tb.TextBookId.Equals(tbId));
 
             if (transTb != null)
             {
@@ -297,7 +297,7 @@ namespace lantevan.sdk.transfer
             //确保TranTextBook上下文
             TextbookListAll = mTextBookDA.GetTextbookList();
 
-            TransferTextbookModel transTb = TextbookListAll.FirstOrDefault(t => t.TextbookId.Equals(tbId));
+            TransferTextbookModel transTb = TextbookListAll.FirstOrDefault(t => t.TextBookId.Equals(tbId));
             if (transTb != null)
             {
                 transTb.DownloadChapters = chaptersModels;
@@ -372,7 +372,7 @@ namespace lantevan.sdk.transfer
             // finished.
             if (isDownloadResource)
             {
-                TransferTextbookModel mTranTb = TextbookListAll.FirstOrDefault(t => t.TextbookId.Equals(tbId));
+                TransferTextbookModel mTranTb = TextbookListAll.FirstOrDefault(t => t.TextBookId.Equals(tbId));
                 if (mTranTb != null && mTranTb.IsTextbookFinished())
                 {
                     LantevanLogger.Instance().D(mClassPath, "资源已全部下载->>book:" + tbId);
@@ -392,10 +392,25 @@ namespace lantevan.sdk.transfer
 
             LantevanLogger.Instance().D(mClassPath, "AddNewDownloadTB_2");
 
+            TransferTextbookModel transTb = mDownloadManager.DownloadTaskGet(tbId);
+            if (transTb == null)
+                return false;
+            transTb.DownloadType = downType;
+            transTb.IsDownloadResource = isDownloadResource ? 1 : 0;
+            transTb.DownloadChapters = chaptersTree;
+
             LantevanLogger.Instance().D(mClassPath, "AddNewDownloadTB_3");
 
-            // A true result means only that the request passed the checks above. This method posts
-            // nothing to mDownloadQueue and starts no download itself.
+            //教材数据加入到下载队列
+            mDownloadQueue.QUEUE_POST(new DownloadBookPara
+            {
+                BookId = tbId,
+                DownloadType = downType,
+                IsDownloadResource = isDownloadResource,
+                ChaptersTree = chaptersTree,
+                textBookModel = transTb,
+                downloadIsStart = true
+            });
             return true;
         }
 
@@ -409,6 +424,7 @@ namespace lantevan.sdk.transfer
         /// <param name="strId">id</param>
         public bool StartPauseDownloadTB(string strId)
         {
+            mStartPauseQueue.QUEUE_POST(mDownloadManager.DownloadTaskGet(strId));
             return true;
         }
 
@@ -429,11 +445,11 @@ namespace lantevan.sdk.transfer
                     nStateFlg = 2;
                     transferTB.DownloadState = DownloadStateEnum.Activiting;
 
-                    TBDownload.StopDowanload(transferTB.TextbookId);
+                    TBDownload.StopDowanload(transferTB.TextBookId);
                     transferTB.IsStarted = false;
 
                     // 通知章节状态
-                    NotifyDownloadMessageFun(transferTB.TextbookId, "PAUSE", DownloadMsgEnum.Pause);
+                    NotifyDownloadMessageFun(transferTB.TextBookId, "PAUSE", DownloadMsgEnum.Pause);
                     return true;
                 }
             }
@@ -465,7 +481,7 @@ namespace lantevan.sdk.transfer
                     mDownloadQueue.QUEUE_POST(new DownloadBookPara
                     {
                         textBookModel = transferTB,
-                        chaptersModels = null,
+                        ChaptersTree = null,
                         downloadIsStart = true,
                         StateFlg = nStateFlg,
                     });
@@ -483,7 +499,7 @@ namespace lantevan.sdk.transfer
         public bool ContinueDownloadTextBook(string tbId, ChaptersModelList chaptersModels = null)
         {
             List<TransferTextbookModel> list = TextbookListAll;
-            TransferTextbookModel transferTB = list.FirstOrDefault(t => t.TextbookId.Equals(tbId));
+            TransferTextbookModel transferTB = list.FirstOrDefault(t => t.TextBookId.Equals(tbId));
 
             if (transferTB != null)
             {
@@ -504,13 +520,14 @@ namespace lantevan.sdk.transfer
         {
             //删除对象
             List<TransferTextbookModel> list = TextbookListAll;
-            TransferTextbookModel transTb = list.FirstOrDefault(t => t.TextbookId.Equals(tbId));
+            TransferTextbookModel transTb = list.FirstOrDefault(t => t.TextBookId.Equals(tbId));
 
             if (transTb != null)
             {
                 transTb.IsStarted = false;
                 transTb.IsOnfinished = false;
                 transTb.IsDeleted = true;
+                TBDownload.StopDowanload(tbId);
 
                 // The delete time is recorded and files are removed only for URLDownload books.
                 // Other download types are just flagged IsDeleted and keep their files.
@@ -525,6 +542,7 @@ namespace lantevan.sdk.transfer
                 // files are never removed, because the deletion lives in the delegate the callback
                 // must invoke.
                 transTb.DownloadFlgChanged();
+                mTextBookDA.InsertTextbooksInfo(transTb);
 
                 //前端调用删除函数
                 if (RemoveTBFromMyTextBookCallBack != null)
@@ -540,7 +558,8 @@ namespace lantevan.sdk.transfer
                             try
                             {
                                 // 通知所有，删除文件
-                                TransferTextBookDataAccess.DeleteTBookDirAsync(transTb, mTextBookDA.ShardingFile);
+                                TransferTextBookDataAccess.DeleteTBookDirAsync(transTb, mTextBookDA.ShardingFile)
+                                    .ContinueWith(t => DelBookFinishCallBack?.Invoke(transTb));
                             }
                             catch (Exception ex)
                             {
@@ -565,7 +584,7 @@ namespace lantevan.sdk.transfer
 
             TransferTextbookModel tran = null;
 
-            tran = list.Where(delegate(TransferTextbookModel tb) { return tb.TextbookId == tbId; }).FirstOrDefault();
+            tran = list.Where(delegate(TransferTextbookModel tb) { return tb.TextBookId == tbId; }).FirstOrDefault();
 
             // CheckShardFiles runs right after DeleteTextBook returns. File removal happens later
             // inside the callback delegate, so the check may run before this book's files are
@@ -611,7 +630,13 @@ namespace lantevan.sdk.transfer
         /// <returns></returns>
         public bool UpdateTextBook(string tbId)
         {
-            return true;
+            TransferTextbookModel transTb = mDownloadManager.DownloadTaskGet(tbId);
+            if (transTb == null)
+                return false;
+            // 重新下载教材的新版本
+            transTb.IsOnfinished = false;
+            transTb.TransProgress = 0;
+            return AddNewDownloadTB(tbId, transTb.DownloadType, transTb.DownloadChapters, transTb.IsDownloadResource == 1);
         }
 
         /// <summary>
@@ -624,6 +649,20 @@ namespace lantevan.sdk.transfer
         public bool ActiveTextbook(string bookId, string code, out string msg)
         {
             msg = "";
+            TransferTextbookModel tb = TextbookListAll.FirstOrDefault(t => t.TextBookId == bookId);
+            if (tb == null)
+            {
+                msg = "教材不存在";
+                return false;
+            }
+
+            // 激活服务验证激活码
+            ActiveRootObject result = RequestActiveTextbook(bookId, code, out msg);
+            if (result == null || result.data != true)
+                return false;
+
+            tb.ExpireDate = Convert.ToString(result.dataMap);
+            mTextBookDA.InsertTextbooksInfo(tb);
             return true;
         }
 
@@ -683,13 +722,13 @@ namespace lantevan.sdk.transfer
          ```````````````````````````````````````````````````````````````````````````*/
         public List<TextBookUpdateEntity> CheckTextbookUpdate()
         {
-            TBIsUpdateModel m = mTextBookDA.GetIsUpdate();
+            TBIsUpdateResultModel m = mTextBookDA.GetIsUpdate();
 
             //过滤本地已下载满的教材
-            List<TextBookUpdateEntity> lstUpdated = GetLocalDownMatchTextbook(m.validUpdate);
+            List<TextBookUpdateEntity> lstUpdated = GetLocalDownMatchTextbook(m.LstTbUpdate);
 
             // P3999 根据状态位过滤掉不在本地的教材
-            lstUpdated = lstUpdated.Where(r => GetTBByIdFromLocal(r.TextbookId) != null).ToList();
+            lstUpdated = lstUpdated.Where(r => GetTBByIdFromLocal(r.BookId) != null).ToList();
 
             // 更新教材列表
             Dictionary<string, string> dicTB = GetTBIdDictionary(lstUpdated);
@@ -712,7 +751,7 @@ namespace lantevan.sdk.transfer
             // Each TBDownloadChapters value is a comma-separated record with the book ID first.
             // Records with fewer than four fields or null are skipped, and only the first record
             // per ID is kept.
-            lstSql = textbookAllList.FindAll(m => lstTbid.Contains(m.TextbookId)).Select(s => s.TBDownloadChapters).ToList();
+            lstSql = textbookAllList.FindAll(m => lstTbid.Contains(m.TextBookId)).Select(s => s.TBDownloadChapters).ToList();
 
             // 取出章节属性
             foreach (string str in lstSql)
@@ -740,7 +779,7 @@ namespace lantevan.sdk.transfer
         public List<TextbookExtend> Get3LatelyOpenedBook()
         {
             // 怕平时没用保留的默认是ID倒序，点击的时候会调用Save方法，会修改ID的顺序
-            List<TransferTextbookModel> list = TextbookListAll.OrderByDescending(s => s.LastReadingTime).Take(3).ToList();
+            List<TransferTextbookModel> list = TextbookListAll.OrderByDescending(s => s.OpenTextBookTime).Take(3).ToList();
 
             return list.Select(s => (TextbookExtend)s).ToList();
         }
@@ -786,7 +825,7 @@ namespace lantevan.sdk.transfer
                 // prefixed with "|", so two books give "|a|b" and an empty list gives "".
                 if (!tb.ExpireDate.Equals("1101000"))
                 {
-                    bookIdList = bookIdList + "|" + tb.TextbookId;
+                    bookIdList = bookIdList + "|" + tb.TextBookId;
                 }
             }
             return bookIdList;
@@ -800,7 +839,7 @@ namespace lantevan.sdk.transfer
         public bool CheckBookIsActived(string bookId)
         {
             List<TransferTextbookModel> list = TextbookListAll;
-            TransferTextbookModel tb = list.FirstOrDefault(t => t.TextbookId.Equals(bookId));
+            TransferTextbookModel tb = list.FirstOrDefault(t => t.TextBookId.Equals(bookId));
             // An ID not in TextbookListAll counts as activated.
             return tb == null || !tb.ExpireDate.Equals("1101000");
         }

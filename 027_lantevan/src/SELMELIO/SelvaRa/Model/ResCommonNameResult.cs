@@ -1,4 +1,3 @@
-using SELMELIO.Base;
 
 namespace SELMELIO.SelvaRa.Model
 {

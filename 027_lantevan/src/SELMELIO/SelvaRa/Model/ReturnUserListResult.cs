@@ -1,4 +1,3 @@
-using SELMELIO.Base;
 using SELMELIO.Utilities;
 using Newtonsoft.Json;
 

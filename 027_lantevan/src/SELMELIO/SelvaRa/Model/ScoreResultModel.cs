@@ -1,4 +1,3 @@
-using SELMELIO.Base;
 using Newtonsoft.Json;
 
 namespace SELMELIO.SelvaRa.Model

@@ -1,5 +1,4 @@
 using SELMELIO.Models;
-using SELMELIO.Base;
 using Newtonsoft.Json;
 
 namespace SELMELIO.SelvaRa.Model

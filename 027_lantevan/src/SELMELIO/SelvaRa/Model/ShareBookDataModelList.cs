@@ -1,5 +1,4 @@
 using SELMELIO.Models;
-using SELMELIO.Base;
 
 namespace SELMELIO.SelvaRa.Model
 {

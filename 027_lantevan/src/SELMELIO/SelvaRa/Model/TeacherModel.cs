@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using SELMELIO.ZalreMex.Model;
 
 namespace SELMELIO.SelvaRa.Model
 {

@@ -1,4 +1,5 @@
 using SELMELIO.Utilities;
+using SELMELIO.ZalreMex.Model;
 
 namespace SELMELIO.SelvaRa.Model
 {

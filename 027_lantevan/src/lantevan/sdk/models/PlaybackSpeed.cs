@@ -12,7 +12,7 @@ namespace lantevan.sdk.models
             set
             {
                 _caption = value;
-                RaisePropertyChanged("Caption");
+                OnPropertyChanged("Caption");
             }
         }
 
@@ -27,7 +27,7 @@ namespace lantevan.sdk.models
             set
             {
                 _value = value;
-                RaisePropertyChanged("Value");
+                OnPropertyChanged("Value");
             }
         }
 
@@ -43,7 +43,7 @@ namespace lantevan.sdk.models
             set
             {
                 _isSelected = value;
-                RaisePropertyChanged("IsSelected");
+                OnPropertyChanged("IsSelected");
             }
         }
     }

@@ -15,7 +15,7 @@ namespace lantevan.sdk.models
             set 
             { 
                 _iconWidth = value;
-                this.RaisePropertyChanged("IconWidth");
+                this.OnPropertyChanged("IconWidth");
             }
         }
 
@@ -26,7 +26,7 @@ namespace lantevan.sdk.models
             set
             {
                 _iconPath = value;
-                this.RaisePropertyChanged("IconPath");
+                this.OnPropertyChanged("IconPath");
             }
         }
 
@@ -38,7 +38,7 @@ namespace lantevan.sdk.models
             set
             {
                 _displayInfo = value;
-                this.RaisePropertyChanged("DisplayInfo");
+                this.OnPropertyChanged("DisplayInfo");
             }
         }
 
@@ -52,7 +52,7 @@ namespace lantevan.sdk.models
             set
             {
                 _fileExtension = value;
-                this.RaisePropertyChanged("FileExtension");
+                this.OnPropertyChanged("FileExtension");
             }
         }
 
@@ -64,7 +64,7 @@ namespace lantevan.sdk.models
             set 
             { 
                 _data = value;
-                this.RaisePropertyChanged("Data");
+                this.OnPropertyChanged("Data");
             }
         }
 
@@ -79,7 +79,7 @@ namespace lantevan.sdk.models
             set 
             { 
                 _state = value;
-                this.RaisePropertyChanged("State");
+                this.OnPropertyChanged("State");
             }
         }
 

@@ -52,7 +52,7 @@ namespace lantevan.sdk.models.LessonData
             {
                 // Lazy filter over the live collection; each enumeration reflects the current
                 // Pages contents.
-                return Pages == null ? null : Pages.Where(p => p.NodeType == Constant.ResourceConstant.ResourceType.Card);
+                return Pages == null ? null : Pages.Where(p => p.PreviewResourceType == PreviewResource.Card);
             }
         }
 
@@ -66,7 +66,7 @@ namespace lantevan.sdk.models.LessonData
             {
                 // Everything that is not a Card counts as an embedded resource, so CardPages and
                 // EmbedPages together always cover every page exactly once.
-                return Pages == null ? null : Pages.Where(p => p.NodeType != Constant.ResourceConstant.ResourceType.Card);
+                return Pages == null ? null : Pages.Where(p => p.PreviewResourceType != PreviewResource.Card);
             }
         } 
         

@@ -282,9 +282,13 @@ namespace lantevan.sdk.models.LessonData
     {
         #region raw method
 
+        /// <summary>
+        /// Content is stored as text: a model is written as its JSON text, so reading gives it back
+        /// as that text.
+        /// </summary>
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-          
+            writer.WriteValue(value as string ?? JsonConvert.SerializeObject(value));
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)

@@ -1,7 +1,6 @@
 #region
 
 using System.Collections.Generic;
-using Microsoft.Practices.Prism.Logging;
 using Newtonsoft.Json;
 
 #endregion
@@ -19,6 +18,14 @@ namespace lantevan.sdk.models.LessonData.Card.Animations {
         /// </summary>
         [JsonProperty("Animations")]
         public List<AnimationComponent> WithItemAnimations { get; set; }
+
+        /// <summary>
+        /// A copy through a JSON round trip, sharing no component with this item.
+        /// </summary>
+        public AnimationPlayItem DeepClone()
+        {
+            return JsonConvert.DeserializeObject<AnimationPlayItem>(JsonConvert.SerializeObject(this));
+        }
     }
 
     /// <summary>
