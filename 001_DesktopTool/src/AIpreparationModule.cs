@@ -1,4 +1,4 @@
-using Rostrum.MessageHub;
+using MyMessageHub;
 using NLog; using System;
 using System.Runtime.InteropServices;
 using Rostrum.Controls;
@@ -67,7 +67,7 @@ namespace DesktopTool
                 if (msg == Constant.WM_JSTOCSHARP)
                 {
                     CustomMsg msgData = (CustomMsg)Marshal.PtrToStructure(lParam, typeof(CustomMsg));
-                    TagContent clientMsgObj = JsonConvert.DeserializeObject<Rostrum.MessageHub.TagContent>(msgData.lpData);
+                    TagContent clientMsgObj = JsonConvert.DeserializeObject<MyMessageHub.TagContent>(msgData.lpData);
                     if (string.IsNullOrEmpty(clientMsgObj.tag)) { return IntPtr.Zero; }
                     clientMsgObj.tag = clientMsgObj.tag.Trim().ToLower();
                     if (clientMsgObj.tag == "On_Class".ToLower())

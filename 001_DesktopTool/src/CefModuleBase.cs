@@ -10,7 +10,7 @@ using Xilium.CefGlue.WindowsForms;
 using Xilium.CefGlue;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Newtonsoft.Json.Linq;
 using System.Windows.Threading;
 using System.Threading;
@@ -169,7 +169,7 @@ namespace DesktopTool
             try
             {
                 
-                if (msg == Rostrum.MessageHub.Constant.WM_JSTOCSHARP) //收到js发来的消息
+                if (msg == MyMessageHub.Constant.WM_JSTOCSHARP) //收到js发来的消息
                 {
                     var cm = new CustomMsg();
                     var obj = JsonConvert.DeserializeObject<TagContent>(((CustomMsg)Marshal.PtrToStructure(lParam, cm.GetType())).lpData);
@@ -517,7 +517,7 @@ namespace DesktopTool
                     }
                     focusedCefFrame?.Dispose();
                 }
-                else if (msg == Rostrum.MessageHub.Constant.WM_SETFOCUS)//子窗体关闭的时候重新将主屏设为焦点屏
+                else if (msg == MyMessageHub.Constant.WM_SETFOCUS)//子窗体关闭的时候重新将主屏设为焦点屏
                 {
                     if (cefFrame != null)
                     {
@@ -654,7 +654,7 @@ namespace DesktopTool
             }
             else
             {
-                listWinHandle.ForEach(h => Win32Helper.SendMessage(h, Rostrum.MessageHub.Constant.WM_CLOSE, 0, ""));
+                listWinHandle.ForEach(h => Win32Helper.SendMessage(h, MyMessageHub.Constant.WM_CLOSE, 0, ""));
             }
         }
         /// <summary>

@@ -6,7 +6,7 @@ using Rostrum.Entity;
 using DesktopTool.HrefLink;
 using Rostrum.Entity.Lesson;
 using GEP;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Newtonsoft.Json;
 using Rostrum.Controls;
 using Rostrum.Entity.Account;

@@ -1,4 +1,4 @@
-using Rostrum.MessageHub;
+using MyMessageHub;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;

@@ -3,7 +3,7 @@ using
 using NLog;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
 using Xilium.CefGlue.WPF;
@@ -43,18 +43,18 @@ namespace DesktopTool
                     jo.tag = jo.tag.Trim().ToLower();
                     if (jo.tag == "user_center".ToLower())
                     {
-                        Rostrum.MessageHub.MessageHub.Execute("PersonalCenterNav", jo.content);
+                        MyMessageHub.MessageHub.Execute("PersonalCenterNav", jo.content);
                     }
                     else if (jo.tag == "txc".ToLower())
                     {
-                        Rostrum.MessageHub.MessageHub.Execute("InteractivecommunityNav", jo.content);
+                        MyMessageHub.MessageHub.Execute("InteractivecommunityNav", jo.content);
                     }else if(jo.tag== "OpenCase".ToLower())
                     {
                         MessageHub.Execute("OpenInteractiveTool",jo.content,true);
                     }
                     else if (jo.tag == "resource_center".ToLower())
                     {
-                        Rostrum.MessageHub.MessageHub.Execute("ResCenterNav", jo.content,"forceReloadWindow");
+                        MyMessageHub.MessageHub.Execute("ResCenterNav", jo.content,"forceReloadWindow");
                     }else if(jo.tag== "lesson_center".ToLower()||jo.tag== "lesson_display".ToLower()){
                         MessageHub.Execute("LessonCenterNav",jo.content,"forceReloadWindow");
                     }

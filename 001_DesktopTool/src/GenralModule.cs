@@ -2,7 +2,7 @@ using WeldeRo;
 using NLog;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
 using Xilium.CefGlue.WPF;
@@ -56,12 +56,12 @@ namespace DesktopTool
                             logger.Info("统一授权token失效");
                             if (DialogResultEx.OK == MessageBoxWindow.DgShow("用户身份信息已过期", "请重新登录"))
                             {
-                                Rostrum.MessageHub.MessageHub.Execute("Relogin",false);
+                                MyMessageHub.MessageHub.Execute("Relogin",false);
                             }
                         }
                         else if (jo.content == "1")//忘记密码
                         {
-                            Rostrum.MessageHub.MessageHub.Execute("AterForgetPWD");
+                            MyMessageHub.MessageHub.Execute("AterForgetPWD");
                         }
                     }
                 }

@@ -1,5 +1,5 @@
 using GEPService;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using System;
 using System.Windows;

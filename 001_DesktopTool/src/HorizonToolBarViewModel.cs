@@ -67,8 +67,8 @@ namespace DesktopTool
         {
             // Other parts of the program can send these message names through the hub to toggle an
             // entry without holding a reference to this view model.
-            Rostrum.MessageHub.MessageHub.Register("UnEnableInteractiveTool", UnEnableInteractiveTool);
-            Rostrum.MessageHub.MessageHub.Register("EnableInteractiveTool", EnableInteractiveTool);
+            MyMessageHub.MessageHub.Register("UnEnableInteractiveTool", UnEnableInteractiveTool);
+            MyMessageHub.MessageHub.Register("EnableInteractiveTool", EnableInteractiveTool);
             // Property initializers run before the constructor body, so ToolBarHeight is still 81
             // wherever it is read below. Changing ToolBarHeight later does not resize images that
             // have already been created.
@@ -134,8 +134,8 @@ namespace DesktopTool
                 ImgHeight = ToolBarHeight,
                 ExcuteCmd = new RelayCommand(() => {
                     // The undo is sent before the blackboard list is hidden.
-                    Rostrum.MessageHub.MessageHub.Execute("Undo");
-                    Rostrum.MessageHub.MessageHub.Execute("HideBlackboardList");
+                    MyMessageHub.MessageHub.Execute("Undo");
+                    MyMessageHub.MessageHub.Execute("HideBlackboardList");
                     return true;
                 })
             });

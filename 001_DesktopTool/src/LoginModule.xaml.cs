@@ -3,7 +3,7 @@ using GPSmartStore;
 using Newtonsoft.Json;
 using Rostrum.Entity;
 using Rostrum.Entity.Account;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using System;
 using System.Runtime.InteropServices;

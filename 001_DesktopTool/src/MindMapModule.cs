@@ -1,7 +1,7 @@
 using NLog;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using System;
 using System.Windows.Controls;
@@ -28,7 +28,7 @@ namespace DesktopTool
                 if (msg == Constant.WM_JSTOCSHARP)
                 {
                     CustomMsg msgData = (CustomMsg)Marshal.PtrToStructure(lParam, typeof(CustomMsg));
-                    TagContent clientMsgObj = JsonConvert.DeserializeObject<Rostrum.MessageHub.TagContent>(msgData.lpData);
+                    TagContent clientMsgObj = JsonConvert.DeserializeObject<MyMessageHub.TagContent>(msgData.lpData);
                     if (string.IsNullOrEmpty(clientMsgObj.tag)) { return IntPtr.Zero; }
                     clientMsgObj.tag = clientMsgObj.tag.Trim().ToLower();
                     if (CefMethod.IsMatch(CefMethod.CefMethods.OpenMindMap, clientMsgObj.tag) && clientMsgObj.content != null && clientMsgObj.content.ToLower().StartsWith("http"))

@@ -1,6 +1,6 @@
 using Rostrum.Entity;
 using Rostrum.Entity.HrefLink;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using System;
 using System.Linq;

@@ -1,7 +1,7 @@
 using Rostrum.Entity;
 using Rostrum.Entity.Account;
 using Rostrum.Entity.HrefLink;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using System;
 using System.Collections.Generic;

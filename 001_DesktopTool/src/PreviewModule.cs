@@ -2,7 +2,7 @@ using WeldeRo;
 using NLog;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
 using Xilium.CefGlue.WPF;
@@ -60,7 +60,7 @@ namespace DesktopTool
                     }
                     else if (jo.tag == "resource_center_share".ToLower())
                     {
-                        Rostrum.MessageHub.MessageHub.Execute("ResCenterNav", jo.content,"forceReloadWindow");
+                        MyMessageHub.MessageHub.Execute("ResCenterNav", jo.content,"forceReloadWindow");
                         return IntPtr.Zero;
                     }
                     else if (jo.tag == "ClosePreview".ToLower())//关闭预览窗口

@@ -1,7 +1,7 @@
 using NLog;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using System;
 using System.Windows.Controls;
@@ -25,7 +25,7 @@ namespace DesktopTool
                 {
 
                     CustomMsg msgData = (CustomMsg)Marshal.PtrToStructure(lParam, typeof(CustomMsg));
-                    TagContent clientMsgObj = JsonConvert.DeserializeObject<Rostrum.MessageHub.TagContent>(msgData.lpData);
+                    TagContent clientMsgObj = JsonConvert.DeserializeObject<MyMessageHub.TagContent>(msgData.lpData);
                     if (string.IsNullOrEmpty(clientMsgObj.tag)) { return IntPtr.Zero; }
                     clientMsgObj.tag = clientMsgObj.tag.Trim().ToLower();
                     if (CefMethod.IsMatch(CefMethod.CefMethods.GoToAddIpaStudent, clientMsgObj.tag))

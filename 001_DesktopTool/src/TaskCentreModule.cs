@@ -2,7 +2,7 @@ using WeldeRo;
 using NLog;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
 using Xilium.CefGlue.WPF;

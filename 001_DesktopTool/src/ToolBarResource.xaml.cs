@@ -1,5 +1,5 @@
 using DigiBook.DataTrack;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

@@ -1,4 +1,4 @@
-using Rostrum.MessageHub;
+using MyMessageHub;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -6,7 +6,7 @@ using System.Windows.Interop;
 using DesktopTool;
 using Rostrum.Util;
 using System.Text;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Controls;
 using System.Timers;
 using System.Windows.Media.Animation;

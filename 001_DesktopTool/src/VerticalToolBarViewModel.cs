@@ -5,7 +5,7 @@ using Rostrum.Controls;
 using Rostrum.Entity;
 using Rostrum.Entity.DataTrack;
 using Rostrum.Entity.Enum;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
 using NLog;

@@ -1,4 +1,4 @@
-using Rostrum.MessageHub;
+using MyMessageHub;
 using DesktopTool.Log;
 using DigiBook.DataTrack;
 using Rostrum.Entity.DataTrack;

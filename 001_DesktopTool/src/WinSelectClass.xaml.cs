@@ -1,7 +1,7 @@
 using Rostrum.BusinessContext;
 using System.Windows;
 using System.Windows.Controls;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Entity;
 
 namespace DesktopTool

@@ -2,7 +2,7 @@ using DigiBook.Entity;
 using Newtonsoft.Json;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
 using System;

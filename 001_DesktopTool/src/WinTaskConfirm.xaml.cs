@@ -3,7 +3,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util.HttpEngine;
 using Rostrum.Entity;
 using DesktopTool.Controls;

@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Rostrum.Base;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util.HttpEngine;
 
 namespace SystemPlugin

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Input;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util.HttpEngine;
 
 namespace SystemPlugin

@@ -2,7 +2,7 @@ using System.Windows.Controls;
 using System.Windows;
 using Rostrum.Util.HttpEngine;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using System.Windows.Controls.Primitives;
 using Rostrum.Controls;
 

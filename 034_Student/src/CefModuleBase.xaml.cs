@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using NLog;
 using Student.Entity;
-using Student.MessageHub;
+using MyMessageHub;
 using Student.Properties;
 using Student.Util;
 using System;

@@ -6,7 +6,7 @@ using GalaSoft.MvvmLight.CommandWpf;
 using Student.BusinessContext;
 using Student.Dialog;
 using Student.Entity;
-using Student.MessageHub;
+using MyMessageHub;
 using Student.Util;
 using Student.Util.HttpEngine;
 using System.Configuration;

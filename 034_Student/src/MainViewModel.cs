@@ -8,7 +8,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Student.Entity;
 using Student.Entity.DataTrack;
-using Student.MessageHub;
+using MyMessageHub;
 using Student.Util.HttpEngine;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ using GalaSoft.MvvmLight.Command;
 using Microsoft.Practices.ServiceLocation;
 using NLog;
 using Student.Entity;
-using Student.MessageHub;
+using MyMessageHub;
 using Student.Util;
 using Student.Util.Message;
 using System;

@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight.Messaging;
 using Newtonsoft.Json;
 using Student.Entity;
-using Student.MessageHub;
+using MyMessageHub;
 using Student.Util;
 using System;
 using System.ComponentModel;

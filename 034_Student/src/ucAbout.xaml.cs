@@ -104,7 +104,7 @@ namespace Student
         {
             if (IsHasVersion.HasValue && IsHasVersion.Value)
             {
-                Student.MessageHub.MessageHub.Execute("CheckUpdate", System.Windows.Application.Current.MainWindow);
+                MyMessageHub.MessageHub.Execute("CheckUpdate", System.Windows.Application.Current.MainWindow);
                 return;
             }
             CheckUpdateExNew();

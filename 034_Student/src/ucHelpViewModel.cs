@@ -3,7 +3,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using NLog;
 using Newtonsoft.Json;
-using Student.MessageHub;
+using MyMessageHub;
 using Student.Util;
 using Student.Util.Download;
 using Student.Util.Download.Entity;

@@ -1,7 +1,7 @@
 using Rostrum.BusinessContext;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using System;
 using System.Linq;
 using System.Windows;

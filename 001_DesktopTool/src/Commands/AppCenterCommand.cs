@@ -1,6 +1,6 @@
 using Rostrum.BusinessContext;
 using Rostrum.Controls;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using System;
 using System.Windows;
 using System.Windows.Controls;

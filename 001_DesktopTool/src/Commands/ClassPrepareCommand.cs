@@ -4,7 +4,7 @@ using Rostrum.BusinessContext;
 using Rostrum.Controls;
 using Rostrum.Entity;
 using Rostrum.Entity.DataTrack;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
 using System;

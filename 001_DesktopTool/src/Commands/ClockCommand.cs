@@ -3,7 +3,7 @@ using Rostrum.Controls;
 using Rostrum.Entity.Configuration;
 using Rostrum.Entity.DataTrack;
 using Rostrum.Entity.InteractiveTools;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using System;
 using System.Diagnostics;

@@ -5,7 +5,7 @@ using Rostrum.Base;
 using Rostrum.Controls;
 using Rostrum.Util;
 using System.Windows;
-using Rostrum.MessageHub;
+using MyMessageHub;
 
 namespace DesktopTool.Commands
 {

@@ -1,5 +1,5 @@
 using Rostrum.Base;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Input;
-using Rostrum.MessageHub;
+using MyMessageHub;
 
 namespace DesktopTool.Commands
 {

@@ -5,7 +5,7 @@ using Rostrum.BusinessContext;
 using Rostrum.Controls;
 using Rostrum.Entity;
 using Rostrum.Entity.DataTrack;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 
 namespace DesktopTool.Commands
@@ -21,7 +21,7 @@ namespace DesktopTool.Commands
         public HomeCommand(Action classAction) {
             ClassAction = classAction;
             // Registered per instance, so each HomeCommand adds its own handler.
-            Rostrum.MessageHub.MessageHub.Register("OnClassNav", Navigate);
+            MyMessageHub.MessageHub.Register("OnClassNav", Navigate);
         }
         public override void Execute(object parameter)
         {
@@ -29,7 +29,7 @@ namespace DesktopTool.Commands
             // that is already open.
             Navigate("");
             // 打开新的白板页
-            Rostrum.MessageHub.MessageHub.Execute("OpenBackGroundCanvas");
+            MyMessageHub.MessageHub.Execute("OpenBackGroundCanvas");
         }
 
         private OnClassModule module;

@@ -2,7 +2,7 @@ using DesktopTool.Controls;
 using System;
 using System.Threading.Tasks;
 using Rostrum.Base;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Controls;
 using Rostrum.Util;
 using System.Windows;

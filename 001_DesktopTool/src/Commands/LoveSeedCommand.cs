@@ -13,7 +13,7 @@ using Rostrum.Controls;
 using Rostrum.Entity;
 using Rostrum.Entity.DataTrack;
 using Rostrum.Entity.DeliverDataType;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
 using SystemPlugin;

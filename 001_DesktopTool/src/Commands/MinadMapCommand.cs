@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using DesktopTool;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Entity;
 using Rostrum.Controls;
 using Rostrum.BusinessContext;

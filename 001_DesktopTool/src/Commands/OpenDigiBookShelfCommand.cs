@@ -4,7 +4,7 @@ using DigiBook.SDK.Context;
 using Rostrum.Base;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
 using System;

@@ -3,7 +3,7 @@ using Rostrum.Controls;
 using System;
 using System.Linq;
 using System.Windows.Input;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.BusinessContext;
 
 namespace DesktopTool.Commands

@@ -2,7 +2,7 @@ using DigiBook.DataTrack;
 using Rostrum.Controls;
 using Rostrum.Entity.DataTrack;
 using Rostrum.Entity.InteractiveTools;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using System;
 using System.Linq;

@@ -2,7 +2,7 @@ using DesktopTool.Controls;
 using Rostrum.Controls;
 using System;
 using System.Windows.Input;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.BusinessContext;
 
 namespace DesktopTool.Commands

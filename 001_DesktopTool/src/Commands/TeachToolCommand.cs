@@ -1,7 +1,7 @@
 using DesktopTool.Controls;
 using Rostrum.Base;
 using Rostrum.Controls;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Entity;
 using System;

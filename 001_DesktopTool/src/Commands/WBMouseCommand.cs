@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Rostrum.Controls;
 using Rostrum.Entity;
 using Rostrum.Entity.DeliverDataType;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 
 namespace DesktopTool.Commands

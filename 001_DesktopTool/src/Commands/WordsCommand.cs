@@ -8,7 +8,7 @@ using Rostrum.BusinessContext;
 using Rostrum.Controls;
 using Rostrum.Entity;
 using Rostrum.Entity.DataTrack;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 
 namespace DesktopTool.Commands
@@ -26,7 +26,7 @@ namespace DesktopTool.Commands
 
         public WordsCommand()
         {
-            Rostrum.MessageHub.MessageHub.Register("OpenWordsStudyWindow", Navigate);
+            MyMessageHub.MessageHub.Register("OpenWordsStudyWindow", Navigate);
         }
 
         public override void Execute(object parameter)
@@ -34,7 +34,7 @@ namespace DesktopTool.Commands
             // With no arguments, the default WordsStudy URL is used.
             Navigate();
             // 打开新的白板页
-            Rostrum.MessageHub.MessageHub.Execute("OpenBackGroundCanvas");
+            MyMessageHub.MessageHub.Execute("OpenBackGroundCanvas");
             DigiBook.DataTrack.TrackService.SingleTon.TrackDataOnce<RecClikwordlearning>(new RecClikwordlearning(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
         }
 

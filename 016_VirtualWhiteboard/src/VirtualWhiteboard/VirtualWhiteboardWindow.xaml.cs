@@ -14,7 +14,7 @@ namespace VirtualWhiteboard
     using System.Windows.Media;
     using System.Windows.Shapes;
     using System.Windows.Threading;
-    using CalroVel.Entity.DataTrack;
+    using DigiBook.Entity.DataTrack;
     using DrawerLib;
     using DrawerLib.Helpers;
     using DrawerLib.Drawers;
@@ -22,11 +22,11 @@ namespace VirtualWhiteboard
     using Rostrum.Util;
     using Model;
     using Model.Control;
-    using Rostrum.MessageHub;
+    using MyMessageHub;
     using ViewModels;
     using System.Windows.Media.Imaging;
     using System.Drawing;
-    using CalroVel.DataTrack;
+    using DigiBook.DataTrack;
     using System.Diagnostics;
 
 
@@ -259,7 +259,7 @@ namespace VirtualWhiteboard
         /// </summary>
         private void WhiteBoardCanvas_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (enable == false || mode == DrawMode.Pen || mode == DrawMode.Locate || e.LeftButton != MouseButtonState.Pressed || viewModel.BWMouseMode == DrawMode.Locate)
+            if (enable == false || mode == DrawMode.Pen || mode == DrawMode.Select || e.LeftButton != MouseButtonState.Pressed || viewModel.BWMouseMode == DrawMode.Select)
             {
                 return;
             }
@@ -490,7 +490,7 @@ namespace VirtualWhiteboard
                 MessageHub.Execute("SetHToolBarChecked", "Eraser");
                 MessageHub.Execute("SetEraserShapeMouse", viewModel.BWEraserShape.Height);
             }
-            else if (viewModel.BWMouseMode == DrawMode.Locate)
+            else if (viewModel.BWMouseMode == DrawMode.Select)
             {
                 MessageHub.Execute("SetHToolBarChecked", "Mouse");
             }

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using VirtualWhiteboard.ViewModels.HelperMethod;
+using static VirtualWhiteboard.ViewModels.HelperMethod;
 
 namespace VirtualWhiteboard
 {

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using VirtualWhiteboard.ViewModels.HelperMethod;
+using static VirtualWhiteboard.ViewModels.HelperMethod;
 
 namespace VirtualWhiteboard
 {

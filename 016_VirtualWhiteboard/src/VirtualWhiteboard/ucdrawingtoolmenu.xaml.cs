@@ -6,8 +6,8 @@ using System.Windows.Documents;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using DrawerLib;
-using VirtualWhiteboard.ViewModels.HelperMethod;
-using Rostrum.MessageHub;
+using static VirtualWhiteboard.ViewModels.HelperMethod;
+using MyMessageHub;
 
 namespace VirtualWhiteboard
 {

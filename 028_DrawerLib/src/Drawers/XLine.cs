@@ -663,7 +663,7 @@ namespace DrawerLib.Drawers
 
             base.Finish();
 
-            // Set after base.Finish. Visibility does not change until ShowOrHideSize runs.
+            // Set after base.Finish; setting it hides the size marks through ShowOrHideSize.
             this.IsShowSize = false;
             if(this.Drawing.X1==this.Drawing.X2 && this.Drawing.Y1==this.Drawing.Y2)
                 this.Cancel();

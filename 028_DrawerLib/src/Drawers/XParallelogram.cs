@@ -1483,8 +1483,7 @@ namespace DrawerLib.Drawers
             // The size is set after base.Finish, so it overrides whatever size the base applies.
             contentControl.Width = nowWidth = double_x;
             contentControl.Height = nowHeight = double_y;
-            // Only the flag is cleared here. The marks stay visible until the next ShowOrHideSize
-            // call.
+            // Setting the flag hides the marks through ShowOrHideSize.
             IsShowSize = false;
         }
     }

@@ -1,18 +1,21 @@
+using Newtonsoft.Json;
+
 namespace DigiBook.Entity.DataTrack
 {
     /// <summary>
-    /// A tracking record that is reported once, when its action happens.
+    /// A usage record of one action.
     /// </summary>
     public abstract class RecOnceBase
     {
         /// <summary>
-        /// When the action happened.
+        /// When the action was done, in milliseconds since 1970 (UTC).
         /// </summary>
         public virtual long ActionTime { get; set; }
 
         /// <summary>
-        /// The record's local kind, the LocalType of its DataTrack attribute.
+        /// The kind of action, which names the record.
         /// </summary>
+        [JsonIgnore]
         public abstract string trackType { get; }
     }
 }

@@ -10,7 +10,7 @@ using System.Windows.Shapes;
 using VirtualWhiteboard.Model.Control;
 using VirtualWhiteboard.ViewModels;
 using System.IO;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using System.Windows.Threading;
 using Rostrum.Controls;
 using Rostrum.Entity;
@@ -42,6 +42,8 @@ namespace VirtualWhiteboard.View
 			// field initializer.
 			viewModel = WBDataContext.viewModel;
 			this.DataContext = viewModel;
+			// The thumbnails' open, export and delete buttons bubble up to the list.
+			cloudWhite.AddHandler(CloudWhiteboard.ButtonClickEvent, new EventHandler<CloudWhiteboard.ButtonClickEventArgs>(CloudWhite_ButtonClick));
 		}
 
 		public ViewModels.ViewModel viewModel = new ViewModel();

@@ -8,7 +8,7 @@ using System.Windows.Media.Imaging;
 using VirtualWhiteboard.Model;
 using VirtualWhiteboard.ViewModels;
 using NLog;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using System.Windows.Controls.Primitives;
 
 namespace VirtualWhiteboard.View
@@ -48,7 +48,7 @@ namespace VirtualWhiteboard.View
             InitializeComponent();
             // Shares the program-wide view model, so strokes and modes set elsewhere apply to this
             // window too.
-            this.ViewModel = VirtualWhiteboard.ViewModels.WBDataContext.viewModel;
+            this.ViewModel = VirtualWhiteboard.WBDataContext.viewModel;
             this.DataContext = ViewModel;
             MessageHub.Register("EraserSizeSetForMX", EraserSizeSetForMX);
 
@@ -99,12 +99,12 @@ namespace VirtualWhiteboard.View
         /// </summary>
         protected override void OnActivated(EventArgs e)
         {
-            if (VirtualWhiteboard.ViewModels.WBDataContext.viewModel.EditingModeFoucs == InkCanvasEditingMode.EraseByPoint)
+            if (VirtualWhiteboard.WBDataContext.viewModel.EditingModeFoucs == InkCanvasEditingMode.EraseByPoint)
             {
              
                  MessageHub.Execute("SetEraserShapeMouseForMX", ViewModel.EraserShapeFoucs.Height);
             }
-            else if (VirtualWhiteboard.ViewModels.WBDataContext.viewModel.EditingModeFoucs == InkCanvasEditingMode.Ink)
+            else if (VirtualWhiteboard.WBDataContext.viewModel.EditingModeFoucs == InkCanvasEditingMode.Ink)
             {
                 MessageHub.Execute("SetPenMouseForMX");
             }

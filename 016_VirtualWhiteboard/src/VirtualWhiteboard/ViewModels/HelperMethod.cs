@@ -1,7 +1,6 @@
 using DigiBook.Entity.DataTrack;
-using gep.sdk.api.dataTrack.DataManager;
 using RisCaptureLib;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using Rostrum.Util;
 using System;
 using System.Drawing.Imaging;

@@ -1281,7 +1281,7 @@ namespace VirtualWhiteboard.ViewModels
                     // must still point at the page being saved while this background work runs.
                     uploadfiles.fileId = VirtualWhiteboardDatas[BwCurrentPage].WhiteboardID;
                     uploadfiles.name = Path.GetFileNameWithoutExtension(name);
-                    uploadfiles.uploadType = (int)FileTransferApi.FileTransferApi.UPLOAD_ENTITY_TYPE.Blackboard;
+                    uploadfiles.uploadType = (int)Rostrum.Util.FileTransferApi.FileTransferApi.UPLOAD_ENTITY_TYPE.Blackboard;
                     uploadfiles.url = resultInfo.Fileurl;
                     // The suffix is the extension of the URL's last path segment, without the dot.
                     // For example, ".../abc.png" gives "png".

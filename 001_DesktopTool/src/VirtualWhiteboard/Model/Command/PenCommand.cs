@@ -8,7 +8,7 @@ namespace VirtualWhiteboard.Model.Command
     using System.Windows;
     using System.Windows.Input;
     using Rostrum.Base;
-    using Rostrum.MessageHub;
+    using MyMessageHub;
     using System.Windows.Controls;
 
     /// <summary>

@@ -40,7 +40,7 @@ namespace VirtualWhiteboard.Model.Control
         /// One routed event serves all three actions; handlers read ButtonClickEventArgs.Tag
         /// ("Open", "Save" or "Delete") to tell them apart.
         /// </summary>
-        private static readonly RoutedEvent ButtonClickEvent = EventManager.RegisterRoutedEvent("ButtonClick", RoutingStrategy.Bubble, typeof(EventHandler<ButtonClickEventArgs>), typeof(CloudWhiteboard));
+        public static readonly RoutedEvent ButtonClickEvent = EventManager.RegisterRoutedEvent("ButtonClick", RoutingStrategy.Bubble, typeof(EventHandler<ButtonClickEventArgs>), typeof(CloudWhiteboard));
         public event RoutedEventHandler ButtonClick
         {
             add { AddHandler(ButtonClickEvent, value); }

@@ -5,7 +5,7 @@ using VirtualWhiteboard.ViewModels;
 using VirtualWhiteboard.ViewModels.Comands;
 using System.Windows;
 using Rostrum.Controls;
-using Rostrum.MessageHub;
+using MyMessageHub;
 
 namespace VirtualWhiteboard.Model.Control
 {

@@ -3,10 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using VirtualWhiteboard.ViewModels;
-using Rostrum.MessageHub;
+using MyMessageHub;
 using VirtualWhiteboard.Model;
 using VirtualWhiteboard.Model.Control;
-using VirtualWhiteboard.Drawing;
 using Rostrum.Util.FileTransferApi;
 using VirtualWhiteboard.View;
 

@@ -4,13 +4,12 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using VirtualWhiteboard.ViewModels;
-using Rostrum.MessageHub;
-using VirtualWhiteboard.ViewModels.Command;
+using MyMessageHub;
+using VirtualWhiteboard.ViewModels.Comands;
 using VirtualWhiteboard.Model;
 using VirtualWhiteboard.Model.Control;
 using VirtualWhiteboard.View;
 using System.Windows.Ink;
-using VirtualWhiteboard.Controls;
 
 namespace VirtualWhiteboard.Model.Control
 {

@@ -1,0 +1,4 @@
+namespace DrawerLib
+{
+    public enum ClockDirection { None, Clockwise, Counterclockwise }
+}

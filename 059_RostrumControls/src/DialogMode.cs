@@ -1,0 +1,11 @@
+namespace Rostrum.Controls
+{
+    /// <summary>
+    /// The buttons a MessageBoxWindow offers.
+    /// </summary>
+    public enum DialogMode
+    {
+        YesNo,
+        OKCancel
+    }
+}
