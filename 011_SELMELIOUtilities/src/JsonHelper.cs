@@ -7,6 +7,13 @@ namespace SELMELIO.Utilities
     /// </summary>
     public class JsonHelper
     {
+        public static JsonHelper Instance { get; } = new JsonHelper();
+
+        public string SerializeString(object obj)
+        {
+            return JsonConvert.SerializeObject(obj);
+        }
+
         public static string Serializable(object obj)
         {
             return JsonConvert.SerializeObject(obj);

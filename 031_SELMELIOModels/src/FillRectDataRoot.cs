@@ -54,6 +54,10 @@ namespace SELMELIO.Models
 
         public string CourseId { get; set; }
 
+        /// <summary>
+        /// Ids of the records the document was made from.
+        /// </summary>
+        public List<string> BaseIDList { get; set; }
     }
 
     public class FillRectDataModel

@@ -191,6 +191,29 @@ namespace SELMELIO.HttpProxy.Tests
         }
     
         [Fact]
+        public void ReadsACoverWholeFromAFileOrTheWeb()
+        {
+            // The mask windows read a cover through GetHttpStream or a whole-file FileDecryptedStream:
+            // a protected file comes back decrypted, a plain one and a web address unchanged.
+            byte[] plain = ProxyFixture.Content("/cover");
+            string protectedPath = Path.Combine(mFixture.WorkingDir, "cover.jpg");
+            File.WriteAllBytes(protectedPath, new byte[] { 0xE5, 12, 0x21, 0, 0 }.Concat(plain.Select(b => (byte)(b ^ 0x21))).ToArray());
+            string plainPath = Path.Combine(mFixture.WorkingDir, "cover2.jpg");
+            File.WriteAllBytes(plainPath, plain);
+            var reader = new HttpProxyManager();
+
+            Assert.Equal(plain, ((MemoryStream)reader.GetHttpStream(protectedPath)).ToArray());
+            Assert.Equal(plain, ((MemoryStream)reader.GetHttpStream(plainPath)).ToArray());
+            Assert.Equal(plain, ((MemoryStream)reader.GetHttpStream(mFixture.OriginUrl + "cover")).ToArray());
+            using (var stream = new SELMELIO.HttpProxy.Files.FileDecryptedStream(File.OpenRead(protectedPath)))
+            {
+                var first = new byte[10];
+                stream.Read(first, 0, 10);
+                Assert.Equal(plain.Take(10).ToArray(), first);
+            }
+        }
+    
+        [Fact]
         public void PlaysAnEncryptedM3u8FromTheCacheWithItsKey()
         {
             byte[] key = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();

@@ -34,5 +34,6 @@ namespace SELMELIO.Models.Interface
         Previous,
         Next,
         BookOperation,
+        MaskDrag,
     }
 }

@@ -51,10 +51,34 @@ namespace SELMELIO.HttpProxy.Bootstrap
         #region - 初始化操作 -
 
         /// <summary>
-        /// 初始
+        /// 初始（不启动代理服务，只读取资源）
         /// </summary>
-        private HttpProxyManager()
+        public HttpProxyManager()
         {
+        }
+
+        /// <summary>
+        /// The resource at a web address or in a local file (a protected file decrypted), read into
+        /// a MemoryStream at position 0.
+        /// </summary>
+        public Stream GetHttpStream(string src)
+        {
+            var ms = new MemoryStream();
+            if (src.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+            {
+                using (var web = new System.Net.WebClient())
+                {
+                    var data = web.DownloadData(src);
+                    ms.Write(data, 0, data.Length);
+                }
+            }
+            else
+            {
+                using (var file = new SELMELIO.HttpProxy.Files.FileDecryptedStream(File.OpenRead(src)))
+                    file.CopyTo(ms);
+            }
+            ms.Position = 0;
+            return ms;
         }
 
 

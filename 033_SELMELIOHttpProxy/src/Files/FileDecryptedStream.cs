@@ -36,12 +36,20 @@ namespace SELMELIO.HttpProxy.Files
         }
 
         /// <summary>
-        /// Without metadata, reads go through unchanged.
+        /// A seekable stream at its start is checked for the protected-file header, so a protected
+        /// file opened whole is decrypted; otherwise (no header) reads go through unchanged.
         /// </summary>
         public FileDecryptedStream(Stream underlyingStream)
         {
             this.mUnderlyingStream = underlyingStream;
             this.mEncryptorHelper = null;
+            if (underlyingStream.CanSeek && underlyingStream.Position == 0)
+            {
+                var meta = FileChecker.Check(underlyingStream, 0, underlyingStream.Length);
+                if (meta != null)
+                    this.mEncryptorHelper = new EncryptorHelper(meta);
+                underlyingStream.Seek(this.HeaderLength, SeekOrigin.Begin);
+            }
         }
 
         public FileDecryptedStream(Stream underlyingStream, FileMeta meta)

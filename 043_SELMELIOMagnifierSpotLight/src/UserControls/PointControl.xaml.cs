@@ -1,8 +1,9 @@
+using SELMELIO.SpotLightLib.SpotLight.UserControls;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SELMELIO.Magnifier.SpotLight.Enums;
+using SELMELIO.SpotLightLib.SpotLight.Enums;
 
 namespace SELMELIO.Magnifier.SpotLight.UserControls
 {

@@ -1,6 +1,6 @@
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Magnifier.SpotLight.Behaviors;
-using SELMELIO.Magnifier.SpotLight.Enums;
+using SELMELIO.SpotLightLib.SpotLight.Enums;
 using SELMELIO.Magnifier.SpotLight.UserControls;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
@@ -125,7 +125,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
         //用户触发切换文档页事件
         public Action<bool> TurnPageHandler = null;
         //用户触发区域缩放事件
-        public EventHandler<FullScreenEventArgs> WhenUserClickZoomInHandler = null;
+        public System.EventHandler<FullScreenEventArgs> WhenUserClickZoomInHandler = null;
         //重新打开遮罩
         public Action<double, double, ObservableCollection<ImageEntity>> ReOpenMaskWindowHandler = null;
         public Func<LongShootWindow, Point, Point, bool> CheckUserSelectWidthValueHandler = null;

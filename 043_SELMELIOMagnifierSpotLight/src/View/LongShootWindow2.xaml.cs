@@ -1,6 +1,6 @@
 using SELMELIO.HttpProxy;
 using SELMELIO.Magnifier.SpotLight.Behaviors;
-using SELMELIO.Magnifier.SpotLight.Enums;
+using SELMELIO.SpotLightLib.SpotLight.Enums;
 using SELMELIO.Magnifier.SpotLight.UserControls;
 using SELMELIO.Windows;
 using Microsoft.Expression.Interactivity.Layout;

@@ -1,3 +1,5 @@
+using DragControlDragBehavior = SELMELIO.SpotLightLib.SpotLight.Behaviors.DragControlDragBehavior;
+using ZenlaNix.SpotLight.UserControls;
 using Microsoft.Expression.Interactivity.Layout;
 using System;
 using System.Collections.Concurrent;
@@ -16,7 +18,7 @@ using System.Windows.Shapes;
 using SELMELIO.Controls.RadioButtons;
 using SELMELIO.Enums;
 using SELMELIO.Magnifier.SpotLight.Behaviors;
-using SELMELIO.Magnifier.SpotLight.Enums;
+using SELMELIO.SpotLightLib.SpotLight.Enums;
 using SELMELIO.Magnifier.SpotLight.UserControls;
 using SELMELIO.Magnifier.SpotLight.ViewModels;
 using SELMELIO.Models;
@@ -56,7 +58,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
         /// <summary>
         /// 全屏按钮点击事件，用于通知全屏页面
         /// </summary>
-        public EventHandler<FullScreenEventArgs> WhenUserClickZoomInHandler;
+        public System.EventHandler<FullScreenEventArgs> WhenUserClickZoomInHandler;
 
         private static object PolygonLocker = new object();
         private static object orderLocker = new object();
@@ -2632,7 +2634,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
         public void ShowOrHidePointControl(Visibility visibility = Visibility.Visible)
         {
             // Nothing happens until all eight handles exist.
-            if (pointControlLeftTop == null || pointControlTop == null || pointControlRightTop == null || pointControlRight == null || pointControlBottomRight == null || pointControlBottom == null || pointControlBottomLeft == null || pointControlLeft == null)
+            if (this.pointControlLeftTop == null || this.pointControlTop == null || this.pointControlRightTop == null || this.pointControlRight == null || this.pointControlBottomRight == null || this.pointControlBottom == null || this.pointControlBottomLeft == null || this.pointControlLeft == null)
             {
                 return;
             }

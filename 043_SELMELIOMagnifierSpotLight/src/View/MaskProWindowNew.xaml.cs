@@ -1,11 +1,13 @@
 namespace SELMELIO.Magnifier.SpotLight.View
 {
+    using DragControlDragBehavior = SELMELIO.SpotLightLib.SpotLight.Behaviors.DragControlDragBehavior;
+    using ZenlaNix.SpotLight.UserControls;
+    using SELMELIO.SpotLightLib.SpotLight.Enums;
     using SELMELIO.Controls.Adorners;
     using SELMELIO.DataAnalytics.Activity;
     using SELMELIO.DataAnalytics.Bootstrap;
     using SELMELIO.Enums;
     using SELMELIO.Magnifier.SpotLight.Behaviors;
-    using SELMELIO.Magnifier.SpotLight.Enums;
     using SELMELIO.Magnifier.SpotLight.UserControls;
     using SELMELIO.Magnifier.SpotLight.ViewModels;
     using SELMELIO.Models;
@@ -79,7 +81,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
         /// <summary>
         /// 放大照用到的变量
         /// </summary>
-        public EventHandler<FullScreenEventArgs> WhenUserClickZoomInHandler;
+        public System.EventHandler<FullScreenEventArgs> WhenUserClickZoomInHandler;
 
         /// <summary>
         /// 重新打开幻灯片放大遮罩窗口handler
@@ -1089,7 +1091,10 @@ namespace SELMELIO.Magnifier.SpotLight.View
             mainCanvas.Visibility = Visibility.Hidden;
             mainPath.Data = oriRectGeometry;
             UserPaintObjects.Clear();
-            Close();
+            if (DialogClosed != null)
+                DialogClosed(this, EventArgs.Empty);
+            else
+                Close();
         }
 
         private void btn_LightControl_Click(object sender, RoutedEventArgs e)
@@ -2636,6 +2641,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                 }
                 root.DataList.Add(model);
             }
+            FillRect = root;
             SaveAction?.Invoke(root, this);
         }
 

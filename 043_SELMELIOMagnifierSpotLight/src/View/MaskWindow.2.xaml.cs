@@ -1,3 +1,5 @@
+using DragControlDragBehavior = SELMELIO.SpotLightLib.SpotLight.Behaviors.DragControlDragBehavior;
+using ZenlaNix.SpotLight.UserControls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,6 @@
 #region Imports
+using DragControlDragBehavior = SELMELIO.SpotLightLib.SpotLight.Behaviors.DragControlDragBehavior;
+using ZenlaNix.SpotLight.UserControls;
 using SELMELIO.Enums;
 using SELMELIO.Magnifier.SpotLight.Behaviors;
 using SELMELIO.Magnifier.SpotLight.UserControls;

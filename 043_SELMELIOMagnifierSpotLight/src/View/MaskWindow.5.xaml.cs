@@ -8,19 +8,14 @@ using System.Windows.Shapes;
 using System.Windows;
 using SELMELIO.Models;
 using SELMELIO.Windows.View;
-using SELMELIO.Magnifier.SpotLight.Enums;
+using SELMELIO.SpotLightLib.SpotLight.Enums;
 using SELMELIO.Models.Interface;
 using SELMELIO.DataAnalytics;
-using SELMELIO.Models.PPT;
 using SELMELIO.Magnifier.SpotLight.ViewModels;
 using SELMELIO.Magnifier.SpotLight.UserControls;
-using SELMELIO.Magnifier.SpotLight.ToolExtentions;
 using SELMELIO.Utilities;
-using SELMELIO.HttpProxy.UserFeedBack;
-using SELMELIO.HttpProxy.UserFeedBack.Models;
 using SELMELIO.Enums;
 using System.Xml.Serialization;
-using SELMELIO.Models.BusiModels;
 
 namespace SELMELIO.Magnifier.SpotLight.View
 {

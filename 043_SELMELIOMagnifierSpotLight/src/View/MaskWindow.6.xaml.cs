@@ -7,7 +7,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
-using SELMELIO.Magnifier.SpotLight.Service;
 using SELMELIO.Magnifier.SpotLight.ViewModels;
 using SELMELIO.Windows.View;
 using SELMELIO.Models.Interface;

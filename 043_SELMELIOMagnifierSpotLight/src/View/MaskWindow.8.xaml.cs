@@ -1,7 +1,5 @@
-using SELMELIO.Controls.Common;
 using SELMELIO.Enums;
 using SELMELIO.HttpProxy.Files;
-using SELMELIO.Magnifier.SpotLight.Model;
 using SELMELIO.Magnifier.SpotLight.UserControls;
 using SELMELIO.Magnifier.SpotLight.ViewModels;
 using SELMELIO.Models;

@@ -1,3 +1,5 @@
+using ZenlaNix.SpotLight.UserControls;
+using ZenlaNix.SpotLight.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
@@ -6,7 +8,6 @@ using System.Windows;
 using SELMELIO.Controls.UserControls;
 using SELMELIO.Models;
 using SELMELIO.Models.Interface;
-using SELMELIO.Utilities.Util;
 using SELMELIO.Windows.View;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
@@ -18,19 +19,11 @@ using System.Windows.Ink;
 using SELMELIO.Magnifier.SpotLight.ViewModels;
 using System.Linq;
 using SELMELIO.Enums;
-using SELMELIO.Utilities.File;
 using System.Windows.Media;
-using SELMELIO.Utilities.GraphicTools;
-using SELMELIO.Utilities.GraphicTools.CanvasCursors;
-using SELMELIO.Utilities.GraphicTools.Colors;
 using System.Windows.Input;
-using SELMELIO.Magnifier.SpotLight.Stora.Model;
 using SELMELIO.HttpProxy;
-using SELMELIO.HttpProxy.Model;
 using System.Runtime.CompilerServices;
-using SELMELIO.Magnifier.SpotLight.Helpers;
 using System.Windows.Shapes;
-using MHtml = SELMELIO.Magnifier.SpotLight.ThirdParty.Html.MHtml;
 
 namespace SELMELIO.Magnifier.SpotLight.View
 {

@@ -1,3 +1,4 @@
+using ZenlaNix.SpotLight.UserControls;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,13 +13,11 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Enums;
-using SELMELIO.Magnifier.SpotLight.CommonLib;
 using SELMELIO.Magnifier.SpotLight.UserControls;
 using SELMELIO.Magnifier.SpotLight.ViewModels;
 using SELMELIO.Models;
 using SELMELIO.Models.Interface;
 using SELMELIO.Utilities;
-using SELMELIO.Windows.Behaviors;
 using SELMELIO.Windows.View;
 using TextBox = System.Windows.Controls.TextBox;
 using InkCanvasEditingMode = System.Windows.Controls.InkCanvasEditingMode;

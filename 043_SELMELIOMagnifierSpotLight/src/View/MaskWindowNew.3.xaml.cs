@@ -1,3 +1,6 @@
+using DragControlDragBehavior = SELMELIO.SpotLightLib.SpotLight.Behaviors.DragControlDragBehavior;
+using ZenlaNix.SpotLight.UserControls;
+using SELMELIO.CaptureLib.CustomControl;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -15,24 +18,16 @@ using SELMELIO.Controls.Adorners;
 using SELMELIO.Controls.CustomControl;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.Enums;
-using SELMELIO.HttpProxy.Common;
-using SELMELIO.HttpProxy.Enums;
 using SELMELIO.Logs;
 using SELMELIO.Magnifier.Common;
-using SELMELIO.Magnifier.Enums;
 using SELMELIO.Magnifier.SpotLight.Behaviors;
-using SELMELIO.Magnifier.SpotLight.Enums;
+using SELMELIO.SpotLightLib.SpotLight.Enums;
 using SELMELIO.Magnifier.SpotLight.UserControls;
-using SELMELIO.Magnifier.SpotLight.Utility;
-using SELMELIO.Magnifier.SpotLight.ViewModel;
-using SELMELIO.Magnifier.UserControls;
+using ZenlaNix.SpotLight.ViewModel;
 using SELMELIO.Models;
 using SELMELIO.Models.Interface;
 using SELMELIO.Utilities;
 using SELMELIO.Windows.View;
-using SELMELIO.Windows.ViewModel;
-using SELMELIO.Magnifier.SpotLight.Utility.Enum;
-using ComFunc = SELMELIO.Utilities.Common;
 using Path = System.Windows.Shapes.Path;
 
 // 帮助资料

@@ -17,29 +17,17 @@ using System.Windows.Shapes;
 using SELMELIO.Models;
 
 
+using SELMELIO.Logs;
 using Newtonsoft.Json;
 using SELMELIO.Utilities;
-using SELMELIO.Utilities.Global;
-using SELMELIO.Utilities.IO;
-using SELMELIO.Magnifier.Properties;
 using Microsoft.Expression.Interactivity.Layout;
 using System.Windows.Threading;
 using System.Diagnostics.CodeAnalysis;
-using SELMELIO.UI.Windows.Customize;
-using SELMELIO.UI.Controls3D;
-using SELMELIO.UI.Controls;
 using SELMELIO.Enums;
-using SELMELIO.Models.ViewModels;
-using SELMELIO.Events;
-using SELMELIO.Win32;
 using System.Windows.Interactivity;
-using SELMELIO.Magnifier.Models;
 using SELMELIO.HttpProxy.Files;
 using System.Net.NetworkInformation;
-using SELMELIO.HttpProxy.Uploader;
 using SELMELIO.Windows.BaseConstants;
-using SELMELIO.DataAnalytics.JSON;
-using SelmelioLog;
 
 namespace SELMELIO.Magnifier.SpotLight.View
 {
@@ -451,7 +439,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                                 sw.Start();
                                                 mainCanvas.davinci.LoadDavinciAsset(ms);
                                                 sw.Stop();
-                                                LogHelper.WriteDebugLog(string.Format("渲染完毕:{0}秒", sw.Elapsed.TotalSeconds));
+                                                LogHelper.Instance.Debug(string.Format("渲染完毕:{0}秒", sw.Elapsed.TotalSeconds));
                                             }
                                         }
                                     }
@@ -459,7 +447,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                     {
                                         // Render failures are logged and swallowed, so the image
                                         // still shows even when the drawings fail to load.
-                                        SELMELIO.Loggger.ErrorLog.WriteErrorLog("View/MaskWindowNew.LoadFillRectData", " View/MaskWindowNew.LoadFillRectData:" + ex.Message + ex.StackTrace, ex);
+                                        LogHelper.Instance.Error(" View/MaskWindowNew.LoadFillRectData:" + ex.Message + ex.StackTrace);
 
                                     }
 

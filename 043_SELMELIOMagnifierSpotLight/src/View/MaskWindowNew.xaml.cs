@@ -1,15 +1,16 @@
+using DragControlDragBehavior = SELMELIO.SpotLightLib.SpotLight.Behaviors.DragControlDragBehavior;
+using ZenlaNix.SpotLight.UserControls;
+using ZenlaNix.SpotLight.ViewModel;
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Controls.CustomControl;
 using SELMELIO.Enums;
 using SELMELIO.Magnifier.SpotLight.Behaviors;
-using SELMELIO.Magnifier.SpotLight.Comman;
 using SELMELIO.Magnifier.SpotLight.UserControls;
 using SELMELIO.Magnifier.SpotLight.ViewModels;
 using SELMELIO.Models;
 using SELMELIO.Models.Interface;
 using SELMELIO.Utilities;
 using SELMELIO.Windows.View;
-using Microsoft.Expression.Interactivity.Core;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,8 +74,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
         public System.Drawing.Point PDFLeftScreenCornerPoint = new System.Drawing.Point(0, 0);
         public System.Drawing.Point PDFRightScreenCornerPoint = new System.Drawing.Point(0, 0);
-        public EventHandler<FullScreenEventArgs> WhenUserClickZoomInHandler;
-        public EventHandler<FullScreenEventArgs> WhenUserClickZoomOutHandler;
+        public System.EventHandler<FullScreenEventArgs> WhenUserClickZoomInHandler;
+        public System.EventHandler<FullScreenEventArgs> WhenUserClickZoomOutHandler;
         public Action<System.Windows.Point, System.Windows.Point, MaskWindowNew> MoveCenterHandler;
         public Action<bool, bool> ReOpenMaskWindowHandler;
         public Action<bool> UserDragPdfMove;

@@ -1,12 +1,14 @@
+using SELMELIO.CaptureLib.CustomControl;
+using ZenlaNix.SpotLight.ViewModel;
 using SELMELIO.Controls.CustomControl;
 using SELMELIO.Magnifier.SpotLight.Behaviors;
-using SELMELIO.Magnifier.SpotLight.Enums;
+using SELMELIO.SpotLightLib.SpotLight.Enums;
 using SELMELIO.Magnifier.SpotLight.UserControls;
 using SELMELIO.Magnifier.SpotLight.ViewModels;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using SELMELIO.Windows.View;
-using Microsoft.Xaml.Behaviors;
+using System.Windows.Interactivity;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

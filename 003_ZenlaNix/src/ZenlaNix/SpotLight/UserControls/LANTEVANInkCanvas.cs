@@ -29,6 +29,11 @@ namespace ZenlaNix.SpotLight.UserControls
         public string GroupId { get; private set; } = Guid.NewGuid().ToString("N");
         public bool IsSameGroupOpr { get; private set; }
 
+        /// <summary>
+        /// Reads saved mask documents handed to the canvas.
+        /// </summary>
+        public DavinciAssetLoader davinci { get; } = new DavinciAssetLoader();
+
         public LANTEVANInkCanvas()
         {
             this.PreviewMouseLeftButtonDown += MyInkCanvas_PreviewMouseLeftButtonDown;
@@ -38,7 +43,7 @@ namespace ZenlaNix.SpotLight.UserControls
         /// <summary>
         /// 创建新的组ID
         /// </summary>
-        internal void CreateNewGroupId()
+        public void CreateNewGroupId()
         {
             IsSameGroupOpr = false;
             GroupId = Guid.NewGuid().ToString("N");

@@ -1,4 +1,3 @@
-using ZenlaNix.SpotLight.Base;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

@@ -18,7 +18,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
-using ZenlaNix.Utilities;
 
 namespace ZenlaNix.SpotLight.View
 {

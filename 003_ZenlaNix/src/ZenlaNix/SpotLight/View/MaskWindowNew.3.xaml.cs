@@ -16,6 +16,7 @@ using SELMELIO.Enums;
 using SELMELIO.Models;
 using ZenlaNix.SpotLight.UserControls;
 using SELMELIO.SpotLightLib.SpotLight.UserControls;
+using UserDrawOpreateType = SELMELIO.Enums.UserDrawOpreateType;
 using SELMELIO.SpotLightLib.SpotLight.Behaviors;
 using SELMELIO.SpotLightLib.SpotLight.Enums;
 using Point = System.Windows.Point;

@@ -16,21 +16,11 @@ using System.Threading;
 using System.Diagnostics;
 using System.IO;
 using ZenlaNix.SpotLight.ViewModel;
-using SELMELIO.Common;
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Enums;
-using SELMELIO.Enums.SelmelioLog;
-using SELMELIO.Enums.TempModel;
-using SELMELIO.GlobalObje;
 using SELMELIO.HttpProxy;
-using SELMELIO.HttpProxy.SpotlightC;
 using SELMELIO.Models;
-using SELMELIO.Models.AIRepairs;
-using SELMELIO.Models.Constants;
 using SELMELIO.Utilities;
-using SELMELIO.Windows.Converts;
-using SELMELIO.Windows.Uctrs.Buttons;
-using LantevanAIToWord.Windows.Utilities;
 namespace ZenlaNix.SpotLight.View
 {
     /// <summary>

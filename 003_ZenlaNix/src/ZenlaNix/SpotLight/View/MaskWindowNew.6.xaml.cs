@@ -17,14 +17,9 @@ using System.Windows.Shapes;
 
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Controls.CustomControl;
-using SELMELIO.Controls.UserControls;
 
 using SELMELIO.Enums;
 
-using ZenlaNix.Annotation.Adorners;
-using ZenlaNix.Local.Properties;
-using ZenlaNix.SpotLight.Helper;
-using ZenlaNix.SpotLight.Model;
 using ZenlaNix.SpotLight.UserControls;
 using ZenlaNix.SpotLight.ViewModel;
 

@@ -11,21 +11,12 @@ using System.Windows.Documents;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using SELMELIO.Controls.ScreenCapture;
 using SELMELIO.Models;
 using SELMELIO.Enums;
 using SELMELIO.Windows;
-using SELMELIO.Controls.UserControls.LANTEVANColorPicker;
-using SELMELIO.Controls.Utilitys;
 using ZenlaNix.SpotLight.UserControls;
-using ZenlaNix.ColorPicker;
 using SELMELIO.Logs;
-using SELMELIO.Models.ResourceManager;
-using ZenlaNix.SpotLight.UserControls.Collages;
-using ZenlaNix.ResourceManager.waiter;
 using ZenlaNix.SpotLight.ViewModel;
-using ZenlaNix.SpotLight.Utilitys;
-using ZenlaNix.SpotLight.Css;
 using SELMELIO.Utilities;
 
 namespace ZenlaNix.SpotLight.View

@@ -1,6 +1,5 @@
 using SELMELIO.Controls;
 using SELMELIO.Controls.Adorners;
-using SELMELIO.Controls.UserControls;
 using SELMELIO.DataAnalytics;
 using SELMELIO.Enums;
 using SELMELIO.HttpProxy;
@@ -8,11 +7,12 @@ using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.SpotLightLib.SpotLight.Behaviors;
 using SELMELIO.SpotLightLib.SpotLight.UserControls;
+using UserDrawOpreateType = SELMELIO.Enums.UserDrawOpreateType;
 using SELMELIO.SpotLightLib.SpotLight.View;
-using SELMELIO.SpotLightLib.SpotLight.ViewModel;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using ZenlaNix.SpotLight.UserControls;
+using ZenlaNix.SpotLight.Common;
 using ZenlaNix.SpotLight.ViewModel;
 using System;
 using System.Collections.Concurrent;
@@ -38,8 +38,8 @@ namespace ZenlaNix.SpotLight.View
         #region 成员变量
         PointControl pointControlLeftTop, pointControlTop, pointControlRightTop, pointControlRight, pointControlBottomRight, pointControlBottom, pointControlBottomLeft, pointControlLeft;
 
-        public EventHandler<FullScreenEventArgs> WhenUserClickZoomInHandler = null;
-        public EventHandler<FullScreenEventArgs> WhenUserClickZoomOutHandler = null;
+        public System.EventHandler<FullScreenEventArgs> WhenUserClickZoomInHandler = null;
+        public System.EventHandler<FullScreenEventArgs> WhenUserClickZoomOutHandler = null;
         public Action<bool, bool> ReOpenMaskWindowHandler;
 
         MaskViewModelNew maskViewModel = new MaskViewModelNew();

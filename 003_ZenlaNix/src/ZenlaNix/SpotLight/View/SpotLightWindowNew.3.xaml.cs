@@ -5,6 +5,7 @@ using SELMELIO.Enums;
 using SELMELIO.SpotLightLib.SpotLight;
 using SELMELIO.SpotLightLib.SpotLight.Enums;
 using SELMELIO.SpotLightLib.SpotLight.UserControls;
+using UserDrawOpreateType = SELMELIO.Enums.UserDrawOpreateType;
 using ZenlaNix.SpotLight.UserControls;
 using ZenlaNix.SpotLight.ViewModel;
 using System.Windows;
@@ -15,7 +16,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Utilities;
-using SELMELIO.Windows.View.Dialog;
 
 namespace ZenlaNix.SpotLight.View
 {

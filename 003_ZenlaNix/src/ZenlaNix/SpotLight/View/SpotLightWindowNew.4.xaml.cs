@@ -16,18 +16,13 @@ using System.Windows.Threading;
 using System.Threading.Tasks;
 
 using SELMELIO.Windows.View;
-using SELMELIO.Windows.ViewModel;
-using SELMELIO.SpotLightLib.SpotLight.Step1ViewModel;
 using SELMELIO.Utilities;
-using SELMELIO.Windows.Events;
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Models;
 using SELMELIO.Enums;
 using SELMELIO.SpotLightLib.SpotLight.UserControls;
-using SELMELIO.SpotLightLib.Util;
-using SELMELIO.Windows.Event;
+using UserDrawOpreateType = SELMELIO.Enums.UserDrawOpreateType;
 using System.Windows.Interactivity;
-using SELMELIO.SpotLightLib.SpotLight.Event;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.DataAnalytics.Activity;
 

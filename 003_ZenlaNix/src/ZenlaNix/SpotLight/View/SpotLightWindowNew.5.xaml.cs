@@ -18,12 +18,13 @@ using System.Windows.Threading;
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Enums;
 using SELMELIO.HttpProxy;
+using SELMELIO.HttpProxy.Bootstrap;
 using SELMELIO.Logs;
 using SELMELIO.Models;
-using SELMELIO.Models.Event;
 using SELMELIO.SpotLightLib.SpotLight.Behaviors;
 using SELMELIO.SpotLightLib.SpotLight.Enums;
 using SELMELIO.SpotLightLib.SpotLight.UserControls;
+using UserDrawOpreateType = SELMELIO.Enums.UserDrawOpreateType;
 using SELMELIO.Utilities;
 using SELMELIO.Windows.View;
 namespace ZenlaNix.SpotLight.View
@@ -669,7 +670,7 @@ namespace ZenlaNix.SpotLight.View
                             mainRect = new Rect(attachOffsetX, attachOffsetX, mainWindow.Width, mainWindow.Height);
                             // Excluding a rect from itself yields an empty geometry, so nothing is
                             // masked until drawRect is cut out further down.
-                            mainPath.Data = Geometry.Combine(mainRect, mainRect, GeometryCombineMode.Exclude, null);
+                            mainPath.Data = Geometry.Combine(new RectangleGeometry(mainRect), new RectangleGeometry(mainRect), GeometryCombineMode.Exclude, null);
                             mainCanvas.SetValue(Canvas.TopProperty, -attachOffsetX);
                             mainCanvas.SetValue(Canvas.LeftProperty, -attachOffsetX);
                             var size = VisualHelper.GetAbsoluteWindowSizeFromWindow(rootCanvas);
@@ -698,8 +699,8 @@ namespace ZenlaNix.SpotLight.View
                             rootCanvas.Height = mainWindow.Height;
                             mainRect.Width = mainWindow.Width;
                             mainRect.Height = mainWindow.Height;
-                            mainPath.Data = Geometry.Combine(mainRect,
-                                                    mainRect,
+                            mainPath.Data = Geometry.Combine(new RectangleGeometry(mainRect),
+                                                    new RectangleGeometry(mainRect),
                                                     GeometryCombineMode.Exclude,
                                                               null);
 
@@ -727,10 +728,10 @@ namespace ZenlaNix.SpotLight.View
                             // A union of mainRect with itself is just the full mask area as a
                             // Geometry; the visible hole comes only from excluding drawRect from
                             // it.
-                            oriRectGeometry = Geometry.Combine(mainRect,
-                                                   mainRect,
+                            oriRectGeometry = new RectangleGeometry(Geometry.Combine(new RectangleGeometry(mainRect),
+                                                   new RectangleGeometry(mainRect),
                                                    GeometryCombineMode.Union,
-                                                             null);
+                                                             null).Bounds);
 
                             mainPath.Data = Geometry.Combine(oriRectGeometry,
                                                                     drawRect,
@@ -757,10 +758,10 @@ namespace ZenlaNix.SpotLight.View
                                         drawRectStartPoint.Y + mainCanvas.Height
                                         );
                             drawRect.Rect = new Rect(drawRectStartPoint, drawRectEndPoint);
-                            oriRectGeometry = Geometry.Combine(mainRect,
-                                                   mainRect,
+                            oriRectGeometry = new RectangleGeometry(Geometry.Combine(new RectangleGeometry(mainRect),
+                                                   new RectangleGeometry(mainRect),
                                                    GeometryCombineMode.Union,
-                                                             null);
+                                                             null).Bounds);
 
 
                             mainPath.Data = Geometry.Combine(oriRectGeometry,

@@ -1,13 +1,9 @@
 using SELMELIO.Controls;
-using SELMELIO.Controls.Utils;
 using SELMELIO.Enums;
 using SELMELIO.Models;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
-using SELMELIO.Windows.Helpers;
-using ZenlaNix.SpotLight.Service;
 using ZenlaNix.SpotLight.ViewModel;
-using ZenlaNix.Utils;
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -22,16 +18,9 @@ using System.Windows.Media.Animation;
 using System.Timers;
 using System.Windows.Interactivity;
 using SELMELIO.Windows.View;
-using ZenlaNix.SpotLight.Texttistle;
-using ZenlaNix.UnsafeModel;
 using SELMELIO.Logs;
-using SELMELIO.Logs.LogContext;
-using SELMELIO.Logs.Service;
 using ZenlaNix.SpotLight.UserControls;
-using SELMELIO.ThirdParty.MessageBox;
 using SELMELIO.DataAnalytics;
-using ZenlaNix.SpotLight.Models;
-using ZenlaNix.SpotLight.AddShadow;
 
 namespace ZenlaNix.SpotLight.View
 {

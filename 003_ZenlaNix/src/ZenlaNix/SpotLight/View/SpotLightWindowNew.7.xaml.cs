@@ -19,6 +19,7 @@ using SELMELIO.Controls;
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Controls.CustomControl;
 using SELMELIO.Controls.UserControls;
+using SELMELIO.CaptureLib.CustomControl;
 using SELMELIO.Enums;
 using SELMELIO.Models;
 using SELMELIO.Utilities;
@@ -26,6 +27,9 @@ using SELMELIO.Utilities;
 using ZenlaNix.SpotLight.UserControls;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;
+using SELMELIO.DataAnalytics;
+using SELMELIO.SpotLightLib.SpotLight.UserControls;
+using UserDrawOpreateType = SELMELIO.Enums.UserDrawOpreateType;
 
 namespace ZenlaNix.SpotLight.View
 {
@@ -35,7 +39,83 @@ namespace ZenlaNix.SpotLight.View
     public partial class SpotLightWindowNew : FrameworkBaseWindow
     {
         static object PolygonLocker = new object();
-        static object orderLocker = new object();
+        object orderLocker = new object();
+
+        // 选区的八个控制点
+        PointControl pointControlLeftTop, pointControlTop, pointControlRightTop, pointControlRight, pointControlBottomRight, pointControlBottom, pointControlBottomLeft, pointControlLeft;
+        // 加载的遮罩数据是否以演示模式显示，加载完成后的回调
+        private bool isShowModel;
+        private Action loadCompleted;
+        public bool IsLoadComplete { get; set; }
+        public bool RefreshTooBarPosionWhenMove { get; set; } = true;
+        private OperationRecordTimeConsume ortc;
+
+        /// <summary>
+        /// 当前选区
+        /// </summary>
+        public Rect DrawRect => drawRect.Rect;
+
+        // 加载遮罩数据（IniData）时的窗体、遮罩区域、封面图大小和缩放
+        private Window mainWindow => this;
+        private Canvas buttonCanvas => rootCanvas;
+        private Rect mainRect;
+        private double attachOffsetX;
+        private double attachOffsetY;
+        private Size ImageRealSize;
+        private double dpiW;
+        private double dpiH;
+        private double svgScale = 1;
+
+        /// <summary>
+        /// 发给宿主的消息（例如 isnotshowsaveprocess：加载完成，不显示保存进度）
+        /// </summary>
+        public Action<object, ReciveMsgEventArgs> SendAction;
+
+        /// <summary>
+        /// 运行环境：临时文件目录
+        /// </summary>
+        private static class env
+        {
+            internal static class AgentInfo
+            {
+                internal static string TmpPath => Path.GetTempPath();
+            }
+        }
+
+        /// <summary>
+        /// 按封面图适配窗口的比例缩放画布
+        /// </summary>
+        private void DrawSvgToCanvas()
+        {
+            mainCanvas.RenderTransform = new ScaleTransform(svgScale, svgScale);
+        }
+
+        /// <summary>
+        /// 还原保存的墨迹和图形
+        /// </summary>
+        private void ShowUserPaintObject(FillRectDataRoot fillRectData)
+        {
+            maskViewModel.FillRectData = fillRectData;
+            SetFillData();
+        }
+
+        /// <summary>
+        /// 在后台写日志，写日志出错不影响界面
+        /// </summary>
+        private static void WriteLogInfo(Action write)
+        {
+            Task.Factory.StartNew(() =>
+            {
+                try
+                {
+                    write();
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Instance.Error(ex);
+                }
+            });
+        }
 
         internal Canvas rootCanvas;
         internal System.Windows.Shapes.Path mainPath;

@@ -20,12 +20,10 @@ using System.Windows.Threading;
 using SELMELIO.Logs;
 using System.Threading.Tasks;
 using System.Windows.Shell;
-using SELMELIO.Windows.Utils;
 using System.Windows.Interactivity;
 using System.Windows.Media.Effects;
 using SELMELIO.DataAnalytics;
 using SELMELIO.Windows.View;
-using SELMELIO.Controls.PopupBox;
 
 namespace ZenlaNix.SpotLight.View
 {
@@ -38,6 +36,7 @@ namespace ZenlaNix.SpotLight.View
         /// </summary>
         public void ShowWindow(FillRectDataRoot fillRectData, bool isShowModel)
         {
+            this.isShowModel = isShowModel;
             using (ortc = new OperationRecordTimeConsume("继续截图", true, true))
             {
                 ortc.BaseIDList = fillRectData.BaseIDList;
@@ -344,6 +343,8 @@ namespace ZenlaNix.SpotLight.View
                         mainCanvas.Background = Resources["ParentMainBackgroundMove"] as SolidColorBrush;
 
                         bgImageSource = null;
+                        // 还原保存的墨迹和图形
+                        ShowUserPaintObject(fillRectData);
                         // This queues an empty item at Render priority. It runs only once the
                         // queued work above Render priority has been processed.
                         mainCanvas.Dispatcher.BeginInvoke(new Action(() =>

@@ -15,7 +15,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using SELMELIO.Controls.Adorners;
-using SELMELIO.Controls.Extensions;
 using SELMELIO.Enums;
 using SELMELIO.Logs;
 using SELMELIO.Models;

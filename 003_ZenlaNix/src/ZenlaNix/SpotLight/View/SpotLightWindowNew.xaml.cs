@@ -14,24 +14,22 @@ using System.Windows.Interactivity;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using ZenlaNix.SpotLight.UserControls;
+using ZenlaNix.SpotLight.Common;
 using SELMELIO.Controls;
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Controls.CustomControl;
 using SELMELIO.Enums;
 using SELMELIO.Logs;
-using SELMELIO.Windows.Extensions;
 using SELMELIO.Windows.View;
 using SELMELIO.Utilities;
 using ZenlaNix.SpotLight.ViewModel;
 using SELMELIO.SpotLightLib.SpotLight.UserControls;
+using UserDrawOpreateType = SELMELIO.Enums.UserDrawOpreateType;
 using SELMELIO.SpotLightLib.SpotLight.View;
-using SELMELIO.Windows.UserControls;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Threading;
 using System.Windows.Shell;
-using SELMELIO.Windows.UserHandlers;
 using SELMELIO.DataAnalytics;
-using SELMELIO.HttpProxy.DownLoadLogs;
 using Point = System.Windows.Point;
 using SELMELIO.Models;
 using Size = System.Windows.Size;
@@ -63,8 +61,8 @@ namespace ZenlaNix.SpotLight.View
 
         public int CurrentPageIndex { get; set; } = 0;//page1 当前索引
         public int RightPageIndex { get; set; } = 0;//page1 当前索引
-        public EventHandler<FullScreenEventArgs>? WhenUserClickZoomInHandler;//ZoomIn事件
-        public EventHandler<FullScreenEventArgs>? WhenUserClickZoomOutHandler;//ZoomOut事件
+        public System.EventHandler<FullScreenEventArgs>? WhenUserClickZoomInHandler;//ZoomIn事件
+        public System.EventHandler<FullScreenEventArgs>? WhenUserClickZoomOutHandler;//ZoomOut事件
 
         public Action<Point, Point, SpotLightWindowNew>? MoveCenterHandler; //当窗体缩放时，添加一个移动居中的事件，由外层调用
         public Action<bool, bool>? ReOpenMaskWindowHandler;
@@ -137,7 +135,6 @@ namespace ZenlaNix.SpotLight.View
         private Vector longShootDragMoveStart;
         private Vector dragMoverStart;
         private bool isClearBg;
-        private bool _disposed;
 
         public Point DrawRectStartPoint
         {

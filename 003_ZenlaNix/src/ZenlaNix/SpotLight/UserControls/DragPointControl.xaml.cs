@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace SELMELIO.Magnifier.SpotLight.UserControls {
+namespace ZenlaNix.SpotLight.UserControls {
     /// <summary>
     /// Interaction logic for DragPointControl.xaml
     /// </summary>

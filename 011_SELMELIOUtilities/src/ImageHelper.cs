@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+
+namespace SELMELIO.Utilities
+{
+    /// <summary>
+    /// Image sizes and merging with System.Drawing.
+    /// </summary>
+    public static class ImageHelper
+    {
+        /// <summary>
+        /// The pixel size of an image file, read from its header.
+        /// </summary>
+        public static Size GetDimensions(string path)
+        {
+            using (var stream = File.OpenRead(path))
+            {
+                var info = GetBitmapInfo(stream);
+                return new Size(info.PixelWidth, info.PixelHeight);
+            }
+        }
+
+        /// <summary>
+        /// The pixel size of the image in the stream (read from its header) and the stream's length.
+        /// </summary>
+        public static BitmapInfo GetBitmapInfo(Stream stream)
+        {
+            using (var image = Image.FromStream(stream, false, false))
+            {
+                return new BitmapInfo { PixelWidth = image.Width, PixelHeight = image.Height, FileSize = stream.Length };
+            }
+        }
+
+        /// <summary>
+        /// Stacks the images top to bottom, left aligned on white, into one JPEG at savePath.
+        /// </summary>
+        public static void VerticalMergeImages(List<string> imagePaths, string savePath)
+        {
+            var images = imagePaths.Select(p => Image.FromFile(p)).ToList();
+            try
+            {
+                using (var merged = new Bitmap(images.Max(i => i.Width), images.Sum(i => i.Height)))
+                {
+                    using (var graphics = Graphics.FromImage(merged))
+                    {
+                        graphics.Clear(Color.White);
+                        var top = 0;
+                        foreach (var image in images)
+                        {
+                            graphics.DrawImage(image, new Rectangle(0, top, image.Width, image.Height));
+                            top += image.Height;
+                        }
+                    }
+                    merged.Save(savePath, ImageFormat.Jpeg);
+                }
+            }
+            finally
+            {
+                images.ForEach(i => i.Dispose());
+            }
+        }
+    }
+}

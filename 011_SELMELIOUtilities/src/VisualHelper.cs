@@ -1,0 +1,63 @@
+using System.IO;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace SELMELIO.Utilities
+{
+    /// <summary>
+    /// Device transforms, mouse capture and saving of visuals.
+    /// </summary>
+    public static class VisualHelper
+    {
+        /// <summary>
+        /// Device pixels to device-independent units for the visual's screen (identity before the
+        /// visual is shown).
+        /// </summary>
+        public static Matrix GetTransformFromDevice(this Visual visual)
+        {
+            var source = PresentationSource.FromVisual(visual);
+            return source?.CompositionTarget?.TransformFromDevice ?? Matrix.Identity;
+        }
+
+        /// <summary>
+        /// Device-independent units to device pixels for the visual's screen (identity before the
+        /// visual is shown).
+        /// </summary>
+        public static Matrix GetTransformToDevice(Visual visual)
+        {
+            var source = PresentationSource.FromVisual(visual);
+            return source?.CompositionTarget?.TransformToDevice ?? Matrix.Identity;
+        }
+
+        /// <summary>
+        /// The element's size in device pixels.
+        /// </summary>
+        public static Size GetAbsoluteWindowSizeFromWindow(FrameworkElement element)
+        {
+            var matrix = GetTransformToDevice(element);
+            return new Size(element.ActualWidth * matrix.M11, element.ActualHeight * matrix.M22);
+        }
+
+        /// <summary>
+        /// Lets go of a mouse capture left behind inside the element once the buttons are up, so
+        /// the next click reaches its target.
+        /// </summary>
+        public static void CorrectMouseCapture(UIElement element)
+        {
+            var captured = Mouse.Captured as DependencyObject;
+            if (captured == null || Mouse.LeftButton == MouseButtonState.Pressed)
+                return;
+            if (captured == element || (captured is Visual v && element.IsAncestorOf(v)))
+                Mouse.Capture(null);
+        }
+
+        /// <summary>
+        /// Writes the bitmap to the stream as PNG.
+        /// </summary>
+        public static void SaveAsPng(System.Drawing.Bitmap bitmap, Stream stream)
+        {
+            bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+        }
+    }
+}
