@@ -3,25 +3,17 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Media.Effects;
-using Xilium.CefGlue.Common.Handlers;
 using Xilium.CefGlue.WindowsForms;
 using Xilium.CefGlue;
 using System.Resources;
 using SELMELIO.Logs;
-using Microsoft.Win32;
-using WpfAnimatedGif;
 using SELMELIO.Player.CefWebPlayer;
-using SELMELIO.Controls.ServiceProxy;
+using Microsoft.Win32;
 using SELMELIO.Controls;
 using System.Windows.Interop;
-using SELMELIO.Bean;
 using SELMELIO.Utilities;
-using Mp.NET.Net4;
 using SELMELIO.HttpProxy;
-using SELMELIO.Net.Bean;
 using System.Windows.Markup;
-using RequestCookie;
-using SELMELIO.Player.PlayWindowComponents;
 
 namespace SELMELIO.Player.Players
 {

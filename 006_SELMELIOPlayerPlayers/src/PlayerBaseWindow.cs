@@ -14,6 +14,8 @@ using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using System.Runtime.InteropServices;
 using Xilium.CefGlue.WindowsForms;
+using SELMELIO.Player.PlayWindowComponents;
+using SELMELIO.Player.Web;
 
 namespace SELMELIO.Player.Players
 {
@@ -55,6 +57,21 @@ namespace SELMELIO.Player.Players
         }
         #endregion
 
+        /// <summary>
+        /// True until the document's first page has loaded.
+        /// </summary>
+        protected bool isLoadingFirstFrame = true;
+
+        /// <summary>
+        /// Which way the last rotate command turned: true to the right.
+        /// </summary>
+        protected bool IsRotatePage;
+
+        /// <summary>
+        /// The page's callbacks (page numbers, page count, activation, GeoGebra saves).
+        /// </summary>
+        protected readonly PlayerJsEvent mJsEvent;
+
         #region constructor
         protected PlayersOverlay mPlayerOverLay;
         public PlayerBaseWindow()
@@ -63,6 +80,13 @@ namespace SELMELIO.Player.Players
             this.Loaded += PlayerBaseWindow_Loaded;
             this.Closed += PlayerBaseWindow_Closed;
             this.StateChanged += PlayerBaseWindow_StateChanged;
+            mJsEvent = new PlayerJsEvent
+            {
+                PageNumChanged = page => (FindName("ComboxPage") as PageComboBox)?.SetCurPage(page),
+                LoadFinished = (type, pageCount) => (FindName("ComboxPage") as PageComboBox)?.SetPageCount(pageCount),
+                Activated = () => Activate(),
+                GGBSaved = GGBSave,
+            };
         }
 
         private void PlayerBaseWindow_Loaded(object sender, RoutedEventArgs e)
@@ -70,12 +94,57 @@ namespace SELMELIO.Player.Players
             // The overlay is built on Loaded so derived players can rely on the template and
             // placement target being in place.
             InitOverLay();
+            // The page reaches mJsEvent through the browser's message router.
+            var browser = FindName("cefBrowser") as CefWebBrowser;
+            if (browser != null)
+            {
+                browser.NativeBrowser.MessageRouter.AddHandler(new XCMessageHandler(mJsEvent), false);
+            }
         }
 
         /// <summary>
-        /// 初始化浮动层
+        /// 初始化浮动层: the overlay is made once and shown over the placement target (or the
+        /// window's content) once the window is up.
         /// </summary>
-        protected virtual void InitOverLay() { }
+        protected virtual void InitOverLay()
+        {
+            if (mPlayerOverLay == null)
+            {
+                mPlayerOverLay = new PlayersOverlay();
+            }
+            if (IsLoaded && !mPlayerOverLay.IsVisible)
+            {
+                mPlayerOverLay.PlacementTarget = OverLayPlacementTarget ?? Content as FrameworkElement;
+                mPlayerOverLay.Show();
+            }
+        }
+
+        /// <summary>
+        /// 显示加载等待
+        /// </summary>
+        protected void ShowLoadingWaiting()
+        {
+            if (mPlayerOverLay != null)
+            {
+                mPlayerOverLay.ucWaiing.Visibility = Visibility.Visible;
+            }
+        }
+
+        /// <summary>
+        /// 隐藏加载等待: the document is up, so its status bar takes commands.
+        /// </summary>
+        protected void HiddenLoadingWaiting()
+        {
+            if (mPlayerOverLay != null)
+            {
+                mPlayerOverLay.ucWaiing.Visibility = Visibility.Collapsed;
+            }
+            var statusBar = FindName("MyStatusBar") as UIElement;
+            if (statusBar != null)
+            {
+                statusBar.IsEnabled = true;
+            }
+        }
         #endregion
         #region method
         /// <summary>

@@ -1,8 +1,4 @@
-using SELMELIO.Models.ClassModule;
-using SELMELIO.Models.Models.ModelConver;
 using SELMELIO.Player.ViewModel;
-using SELMELIO.Utilities.Helper;
-using WpfAnimatedGif;
 using System;
 using System.Collections.Generic;
 using System.Media;

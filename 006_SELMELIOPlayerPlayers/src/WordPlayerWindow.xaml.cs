@@ -1,5 +1,3 @@
-using Mp.NET.Net4;
-using RequestCookie;
 using System;
 using System.Windows;
 using System.Windows.Automation;
@@ -7,30 +5,30 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
-using Xilium.CefGlue.Common.Handlers;
 using SELMELIO.Controls;
 using SELMELIO.Log;
 using SELMELIO.Logs;
-using SELMELIO.Model.Bean;
-using SELMELIO.Net.Bean;
-using SELMELIO.Threading;
-using SELMELIO.Utils;
+using SELMELIO.Player.CefWebPlayer;
 using SELMELIO.WinAPI;
-using SELMELIO.Controls.ServiceProxy;
 using SELMELIO.HttpProxy;
-using SELMELIO.Controls.Windows;
 using SELMELIO.Utilities;
-using SELMELIO.Model;
-using SELMELIO.Bean;
 using System.Windows.Markup;
-using SELMELIO.Player.PlayWindowComponents;
-using SELMELIO.Player.TestWindow;
 
 namespace SELMELIO.Player.Players
 {
 	public partial class WordPlayerWindow : PlayerBaseWindow
 	{
 		private int mTotalPageNum = 0;
+
+		private System.Windows.Controls.Primitives.Popup m_popToolsGroup;
+
+		/// <summary>
+		/// The hosted browser, whose wheel events reach the zoom.
+		/// </summary>
+		private System.Windows.Forms.Control mForm
+		{
+			get { return cefBrowser; }
+		}
 
 		public WordPlayerWindow(string url, int pageNum)
 		{
@@ -136,6 +134,50 @@ namespace SELMELIO.Player.Players
 		{
 			IsRotatePage = false;
 			ReaderHelper.SendBrowserMessage(cefBrowser, "word_msg_rotate_right", "1", false);
+		}
+
+		/// <summary>
+		/// Ctrl with the wheel zooms the document in or out.
+		/// </summary>
+		private void SetZoomStep(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			if ((System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Control) == 0)
+			{
+				return;
+			}
+			if (e.Delta > 0)
+			{
+				btnZoomin_Click(sender, e);
+			}
+			else if (e.Delta < 0)
+			{
+				btnZoomout_Click(sender, e);
+			}
+		}
+
+		/// <summary>
+		/// Tells the user when the document has not come up, so the command could not reach it.
+		/// </summary>
+		private void CheckWordIsNotSupport()
+		{
+			if (isLoadingFirstFrame)
+			{
+				SELMELIO.Windows.MsgToast.Show("文档尚未加载完成，暂不支持此操作");
+			}
+		}
+
+		private void BtnFullScreen_Click(object sender, RoutedEventArgs e)
+		{
+			if (this.WindowState == WindowState.Maximized && this.WindowStyle == WindowStyle.None)
+			{
+				this.WindowStyle = WindowStyle.SingleBorderWindow;
+				this.WindowState = WindowState.Normal;
+			}
+			else
+			{
+				this.WindowStyle = WindowStyle.None;
+				this.WindowState = WindowState.Maximized;
+			}
 		}
 
 		private void btnShowCataLog_Click(object sender, RoutedEventArgs e)

@@ -1,6 +1,5 @@
 #region
 
-using WeldeRo.Base;
 using WeldeRo.Util;
 using NLog;
 using System;

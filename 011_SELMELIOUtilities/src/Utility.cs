@@ -12,5 +12,13 @@ namespace SELMELIO.Utilities
         {
             return text?.Replace(oldValue, newValue);
         }
+
+        /// <summary>
+        /// Whether the graphics card renders WPF in hardware (rendering tier 2).
+        /// </summary>
+        public static bool IsSupportHardwareRendering()
+        {
+            return (System.Windows.Media.RenderCapability.Tier >> 16) >= 2;
+        }
     }
 }

@@ -55,7 +55,9 @@ namespace SELMELIO.Cef
 
         protected override CefBrowserProcessHandler GetBrowserProcessHandler()
         {
-            return null;
+            return browserProcessHandler;
         }
+
+        private readonly BrowserProcessHandler browserProcessHandler = new BrowserProcessHandler();
     }
 }

@@ -35,6 +35,7 @@ namespace SELMELIO.Cef
                 try
                 {
                     bool cfr = CefRuntime.Initialize(new CefMainArgs(new string[] { "" }), cefSettings, application, IntPtr.Zero);
+                    RegisterMessageRouter();
                     result = 1;
                 }
                 catch (Exception ex)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using Xilium.CefGlue;
 
@@ -20,22 +21,35 @@ namespace SELMELIO.Cef
     public sealed class RenderProcessApp: CefApp
     {
         /// <summary>
-        /// Filled by MEF composition; it stays null until a container composes this instance.
+        /// Filled by MEF composition in <see cref="SettingSubHandlers"/>.
         /// </summary>
         [ImportMany(typeof(RenderProcessHandler))]
         private List<RenderProcessHandler> renderHandlers;
         private InternalRenderProcessHandler internalHanlder;
-        
-        /// <summary>
-        /// This method sets subhandler from MEF.
-        /// </summary>
-        internal void SettingSubHandlers()
+
+        public RenderProcessApp()
         {
+            SettingSubHandlers();
         }
 
         /// <summary>
-        /// Returns null until internalHanlder is assigned, and then no renderer callbacks reach the
-        /// sub handlers.
+        /// This method sets subhandler from MEF: every RenderProcessHandler exported (as
+        /// [Export(typeof(RenderProcessHandler))]) by an assembly in this assembly's folder.
+        /// </summary>
+        internal void SettingSubHandlers()
+        {
+            using (var catalog = new DirectoryCatalog(System.IO.Path.GetDirectoryName(typeof(RenderProcessApp).Assembly.Location)))
+            {
+                using (var container = new CompositionContainer(catalog))
+                {
+                    container.SatisfyImportsOnce(this);
+                }
+            }
+            this.internalHanlder = new InternalRenderProcessHandler { SubHandlers = renderHandlers ?? new List<RenderProcessHandler>() };
+        }
+
+        /// <summary>
+        /// The handler that hands the renderer callbacks on to the sub handlers.
         /// </summary>
         protected override CefRenderProcessHandler GetRenderProcessHandler()
         {

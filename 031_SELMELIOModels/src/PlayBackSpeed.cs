@@ -29,6 +29,16 @@ namespace SELMELIO.Models
             }
         }
 
+        public PlayBackSpeed()
+        {
+        }
+
+        public PlayBackSpeed(double value, string caption)
+        {
+            _value = value;
+            _caption = caption;
+        }
+
         public bool IsSelected
         {
             get => _isSelected;

@@ -64,6 +64,21 @@ namespace SELMELIO.Models
         /// 是否显示关闭窗口按钮
         /// </summary>
         public bool IsShowCloseBtn { get; set; } = true; 
+
+        /// <summary>
+        /// 播放速度, as the speed list shows it (for example "1.0X")
+        /// </summary>
+        public string PlaybackSpeed { get; set; }
+
+        /// <summary>
+        /// 是否内置媒体: the clip comes with the book, so the edit result is handed back after the click
+        /// </summary>
+        public bool IsBuildInMedia { get; set; }
+
+        /// <summary>
+        /// 是否双击或剪辑进入编辑
+        /// </summary>
+        public bool IsDoubleClickOrCutForEdit { get; set; }
         #endregion
     }
 }

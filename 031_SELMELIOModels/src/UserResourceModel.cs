@@ -635,6 +635,16 @@ namespace SELMELIO.Models
             set { mBookChapterInfo = value; }
         }
 
+        /// <summary>
+        /// 上传来源 ("eci" for documents converted by the conversion service), held in memory.
+        /// </summary>
+        public string UploadSource { get; set; }
+
+        /// <summary>
+        /// 资源数据 (for example a GeoGebra file as Base64), held in memory like TbImage.
+        /// </summary>
+        public string ResData { get; set; }
+
         private string mTbImage;
         public string TbImage
         {

@@ -134,5 +134,23 @@ namespace SELMELIO.Models
         /// </summary>
         [Newtonsoft.Json.JsonProperty("complete")]
         public int Complete { get; set; }
+
+        /// <summary>
+        /// 转换状态: "2" converted, "3" failed, anything else still converting
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty("finished")]
+        public string Finished { get; set; }
+
+        /// <summary>
+        /// 转换结果所在目录 ("P" under the user data directory)
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty("resPath")]
+        public string ResPath { get; set; }
+
+        /// <summary>
+        /// 资源名称
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty("resName")]
+        public string ResName { get; set; }
     }
 }

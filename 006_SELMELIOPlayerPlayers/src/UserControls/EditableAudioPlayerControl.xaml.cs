@@ -122,7 +122,7 @@ namespace SELMELIO.Player.Players.UserControls
         private void InitPlayer()
         {
             DisposeMedia();
-            if (mPlayerPara == null || string.IsNullOrEmpty(mPlayerPara.Source))
+            if (mPlayerPara == null || string.IsNullOrEmpty(mPlayerPara.FilePath))
             {
                 return;
             }
@@ -143,7 +143,7 @@ namespace SELMELIO.Player.Players.UserControls
             // mMuteVol holds the volume in effect at load, which is 100 here.
             mMuteVol = (int)sliderVolumeLine.Value;
             sliderTimeLine.Value = 0.0;
-            mPlayer.Load(mPlayerPara.Source);
+            mPlayer.Load(mPlayerPara.FilePath);
             StartPlay();
         }
 
@@ -230,6 +230,7 @@ namespace SELMELIO.Player.Players.UserControls
 
         private void thumb_MouseEnter(object sender, MouseEventArgs e)
         {
+            ToolTipService.SetPlacement((DependencyObject)sender, System.Windows.Controls.Primitives.PlacementMode.Top);
         }
 
         private void sliderTimeLine_DragCompleted(object sender, DragCompletedEventArgs e)
@@ -264,10 +265,13 @@ namespace SELMELIO.Player.Players.UserControls
 
         private void Player_MediaEndedBuffering(object sender, EventArgs e)
         {
+            // Mpv raises this on its own thread.
+            base.Dispatcher.BeginInvoke(new Action(() => tbCache.Text = string.Empty));
         }
 
         private void Player_MediaStartedBuffering(object sender, EventArgs e)
         {
+            base.Dispatcher.BeginInvoke(new Action(() => tbCache.Text = "缓冲中..."));
         }
 
         private void Player_LogMessage(object sender, MpvLogMessageEventArgs e)

@@ -8,10 +8,9 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using SELMELIO.Models;
 using SELMELIO.Players.Extensions;
-using SELMELIO.Utilities;
-using SELMELIO.Utilities.Extensions;
-using SELMELIO.Windows;
 using SELMELIO.Windows.Enums;
+using SELMELIO.Utilities;
+using SELMELIO.Windows;
 using Mpv.NET.API;
 using Mpv.NET.Player;
 using System.ComponentModel;
@@ -228,8 +227,8 @@ namespace SELMELIO.Player.Players.UserControls
             media.Player.LogMessage += new System.EventHandler<MpvLogMessageEventArgs>(this.Player_LogMessage);
             media.Player.PositionChanged += new System.EventHandler<MpvPlayerPositionChangedEventArgs>(this.Player_PositionChanged);
             sliderTimeLine.ValueChanged += new RoutedPropertyChangedEventHandler<double>(this.sliderTimeLine_ValueChanged);
-            sliderTimeLine.DragStarted += new DragStartedEventHandler(this.sliderTimeLine_DragStarted);
-            sliderTimeLine.DragCompleted += new DragCompletedEventHandler(this.sliderTimeLine_DragCompleted);
+            sliderTimeLine.AddHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(this.sliderTimeLine_DragStarted));
+            sliderTimeLine.AddHandler(Thumb.DragCompletedEvent, new DragCompletedEventHandler(this.sliderTimeLine_DragCompleted));
             sliderVolumeLine.ValueChanged += new RoutedPropertyChangedEventHandler<double>(sliderVolumeLine_ValueChanged);
             this.PreviewKeyDown += new KeyEventHandler(Player_KeyDown);
         }
@@ -378,7 +377,7 @@ namespace SELMELIO.Player.Players.UserControls
         private void SetPlayerSpeed()
         {
             popSpeed.IsOpen = false;
-            media.Player.SetPropertyDouble("speed", Speed.PlaybackSpeed);
+            media.Player.SetPropertyDouble("speed", Speed.Value);
         }
 
         private void btnPlay_Click(object sender, RoutedEventArgs e)
@@ -406,7 +405,7 @@ namespace SELMELIO.Player.Players.UserControls
         {
             media.Player.Volume = DEFAULT_VOL;
             media.Player.Mute = false;
-            media.Player.Open(this.mPlayerPara.MediaURL);
+            media.Player.Open(this.mPlayerPara.FilePath);
             media.Player.Play();
         }
 
@@ -434,10 +433,10 @@ namespace SELMELIO.Player.Players.UserControls
                 {
                     if (OnOkClick != null)
                     {
-                        mPlayerPara.EditStart = this.mRangeStart.ToString();
-                        mPlayerPara.EditEnd = this.mRangeEnd.ToString();
+                        mPlayerPara.StartTime = this.mRangeStart.ToString();
+                        mPlayerPara.EndTime = this.mRangeEnd.ToString();
                         if (this.Speed != null)
-                            mPlayerPara.PlaybackSpeed = this.Speed.CnValue;
+                            mPlayerPara.PlaybackSpeed = this.Speed.Caption;
                         OnOkClick(this.GetType(), this.mPlayerPara);
                     }
                 }));
@@ -446,10 +445,10 @@ namespace SELMELIO.Player.Players.UserControls
             {
                 if (OnOkClick != null)
                 {
-                    mPlayerPara.EditStart = this.mRangeStart.ToString();
-                    mPlayerPara.EditEnd = this.mRangeEnd.ToString();
+                    mPlayerPara.StartTime = this.mRangeStart.ToString();
+                    mPlayerPara.EndTime = this.mRangeEnd.ToString();
                     if (this.Speed != null)
-                        mPlayerPara.PlaybackSpeed = this.Speed.CnValue;
+                        mPlayerPara.PlaybackSpeed = this.Speed.Caption;
                     OnOkClick(this.GetType(), this.mPlayerPara);
                 }
             }
@@ -459,8 +458,8 @@ namespace SELMELIO.Player.Players.UserControls
                 // whatever PlaybackSpeed it passed in.
                 if (OnOkClick != null)
                 {
-                    mPlayerPara.EditStart = this.mRangeStart.ToString();
-                    mPlayerPara.EditEnd = this.mRangeEnd.ToString();
+                    mPlayerPara.StartTime = this.mRangeStart.ToString();
+                    mPlayerPara.EndTime = this.mRangeEnd.ToString();
                     OnOkClick(this.GetType(), this.mPlayerPara);
                 }
             }
@@ -559,7 +558,7 @@ namespace SELMELIO.Player.Players.UserControls
 
         private void thumb_MouseEnter(object sender, MouseEventArgs e)
         {
-            SELMELIO.Windows.MiscWindowResources.MyToolTip.ToPlacementMode = System.Windows.Controls.Primitives.PlacementMode.Top;
+            ToolTipService.SetPlacement((DependencyObject)sender, System.Windows.Controls.Primitives.PlacementMode.Top);
         }
 
         /// <summary>

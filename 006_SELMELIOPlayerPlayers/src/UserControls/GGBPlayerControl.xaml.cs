@@ -5,7 +5,6 @@ namespace SELMELIO.Player.Players.UserControls
     using SELMELIO.Models;
     using SELMELIO.Service.Bll;
     using SELMELIO.Service.Interface;
-    using SELMELIO.Utilities.Extensions;
     using System;
     using System.Windows;
     using System.Windows.Controls;
@@ -22,6 +21,8 @@ namespace SELMELIO.Player.Players.UserControls
         public GGBPlayerControl()
         {
             this.InitializeComponent();
+            this.PlayerToolBar = this.ucToolBar;
+            this.CefBrowser = this.cefBrowser;
         }
 
         public void Init(string playUrl, bool showSavebtn, bool showCloseBtn = true, bool showMinimizeBtn = true)
@@ -52,6 +53,11 @@ namespace SELMELIO.Player.Players.UserControls
             this.cefBrowser.ExecuteJavaScript("getGGBBase64()", this.cefBrowser.GetMainFrame().GetUrl(), 0);
         }
 
+        private void host1_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.cefBrowser.Focus();
+        }
+
         public override void GGBSave(string ggbBase64, string pngBase64)
         {
             if (this.mUserRes == null || this.SaveCallBack == null)
@@ -62,13 +68,13 @@ namespace SELMELIO.Player.Players.UserControls
             {
                 IUserService bll = new UserService();
                 UserResourceModel item = this.mUserRes;
-                item.ResCreateDate = new DateTime?(DateTime.Now);
+                item.CreateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 item.ResData = ggbBase64;
-                item.ResImgUrl = pngBase64;
-                item.TagNames = item.TagNames.Trim().Replace(" ", "|");
-                if (item.ResID == Guid.Empty)
+                item.TbImage = pngBase64;
+                item.Keywords = (item.Keywords ?? string.Empty).Trim().Replace(" ", "|");
+                if (string.IsNullOrEmpty(item.ID))
                 {
-                    item.ResID = Guid.NewGuid();
+                    item.ID = Guid.NewGuid().ToString();
                     bll.AsyncAddUserResource(item, delegate {
                         Action<string, string, UserResourceModel, Window> saveCallBack = this.SaveCallBack;
                         if (saveCallBack != null)

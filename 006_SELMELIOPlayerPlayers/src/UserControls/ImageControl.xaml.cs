@@ -14,9 +14,6 @@ namespace SELMELIO.Player.Players.UserControls
     using SELMELIO.Logs;
     using SELMELIO.Utilities;
     using SELMELIO.Windows;
-    using SELMELIO.Windows.Controls;
-    using Mpv.NET.WPF.Controls;
-    using Keyboard = SELMELIO.Windows.Keyboard;
 
     /// <summary>
     /// ImageControl.xaml 的交互逻辑
@@ -123,13 +120,12 @@ namespace SELMELIO.Player.Players.UserControls
             DependencyProperty.Register(nameof(ShowMinimize), typeof(bool), typeof(ImageControl), new PropertyMetadata(true));
 
         /// <summary>
-        /// The XAML binds to ShowPrevProperty, so values returned or accepted here do not reach the
-        /// bindings.
+        /// 【上一个】按钮
         /// </summary>
         public bool ShowPrev
         {
-            get { return true; }
-            set { }
+            get { return (bool)GetValue(ShowPrevProperty); }
+            set { SetValue(ShowPrevProperty, value); }
         }
 
         /// <summary>
@@ -137,8 +133,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         public bool ShowNext
         {
-            get { return true; }
-            set { }
+            get { return (bool)GetValue(ShowNextProperty); }
+            set { SetValue(ShowNextProperty, value); }
         }
 
         /// <summary>
@@ -146,8 +142,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         public double ImageWidth
         {
-            get { return 0; }
-            set { }
+            get { return (double)GetValue(ImageWidthProperty); }
+            set { SetValue(ImageWidthProperty, value); }
         }
 
         /// <summary>
@@ -155,8 +151,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         public double ImageHeight
         {
-            get { return 0; }
-            set { }
+            get { return (double)GetValue(ImageHeightProperty); }
+            set { SetValue(ImageHeightProperty, value); }
         }
 
         /// <summary>
@@ -164,8 +160,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         public BitmapImage PictureSource
         {
-            get { return null; }
-            set { }
+            get { return (BitmapImage)GetValue(PictureSourceProperty); }
+            set { SetValue(PictureSourceProperty, value); }
         }
 
         /// <summary>
@@ -173,8 +169,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         public bool IsLeftExpanded
         {
-            get { return true; }
-            set { }
+            get { return mIsLeftExpanded; }
+            set { mIsLeftExpanded = value; OnPropertyRaised(nameof(IsLeftExpanded)); }
         }
 
         /// <summary>
@@ -185,8 +181,8 @@ namespace SELMELIO.Player.Players.UserControls
             // The right-side StackPanel's Visibility binds to IsRightExpanded. No dependency
             // property is registered for it, so the binding relies on this CLR property and
             // PropertyChanged.
-            get { return true; }
-            set { }
+            get { return mIsRightExpanded; }
+            set { mIsRightExpanded = value; OnPropertyRaised(nameof(IsRightExpanded)); }
         }
 
         /// <summary>
@@ -194,8 +190,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         public bool ShowClose
         {
-            get { return true; }
-            set { }
+            get { return (bool)GetValue(ShowCloseProperty); }
+            set { SetValue(ShowCloseProperty, value); }
         }
 
         /// <summary>
@@ -203,8 +199,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         public bool ShowMinimize
         {
-            get { return true; }
-            set { }
+            get { return (bool)GetValue(ShowMinimizeProperty); }
+            set { SetValue(ShowMinimizeProperty, value); }
         }
 
         /// <summary>
@@ -219,6 +215,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="propertyname">The propertyname.</param>
         private void OnPropertyRaised(string propertyname)
         {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyname));
         }
 
         /// <summary>
@@ -226,6 +223,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         public ImageControl()
         {
+            InitializeComponent();
         }
 
         /// <summary>
@@ -233,6 +231,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         protected override void InitToolBar()
         {
+            // The image viewer carries its own buttons; it has no player toolbar.
         }
         
         /// <summary>
@@ -241,6 +240,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         private void root_Unloaded(object sender, RoutedEventArgs e)
         {
+            PictureSource = null;
+            mlstBitmap?.Clear();
         }
 
         /// <summary>
@@ -250,6 +251,11 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
         private void btnPrev_Click(object sender, RoutedEventArgs e)
         {
+            if (HasPrevious())
+            {
+                mPicIndex--;
+                ShowPicture();
+            }
         }
 
         /// <summary>
@@ -258,6 +264,11 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         private void btnNext_Click(object sender, RoutedEventArgs e)
         {
+            if (HasNext())
+            {
+                mPicIndex++;
+                ShowPicture();
+            }
         }
 
         /// <summary>
@@ -266,6 +277,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         private void btnMore_Click(object sender, RoutedEventArgs e)
         {
+            pop.PlacementTarget = sender as UIElement;
+            pop.IsOpen = true;
         }
 
         /// <summary>
@@ -274,6 +287,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         private void ContentControl_MouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
+            ChangImgSize(e.Delta > 0);
+            e.Handled = true;
         }
         
         /// <summary>
@@ -283,6 +298,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
         public void btnRatio_Click(object sender, RoutedEventArgs e)
         {
+            ChangeRatio();
         }
 
         /// <summary>
@@ -292,6 +308,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
         private void btnEnlarge_Click(object sender, RoutedEventArgs e)
         {
+            ChangImgSize(true);
         }
 
         /// <summary>
@@ -301,6 +318,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
         private void btnLessen_Click(object sender, RoutedEventArgs e)
         {
+            ChangImgSize(false);
         }
 
         /// <summary>
@@ -310,6 +328,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
         private void btnLeftRotation_Click(object sender, RoutedEventArgs e)
         {
+            Rotate(-90);
         }
 
         /// <summary>
@@ -319,6 +338,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
         private void btnRightRotation_Click(object sender, RoutedEventArgs e)
         {
+            Rotate(90);
         }
 
         /// <summary>
@@ -328,6 +348,14 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
+            if (CloseCallback != null)
+            {
+                CloseCallback();
+            }
+            else
+            {
+                Visibility = Visibility.Collapsed;
+            }
         }
 
         /// <summary>
@@ -337,6 +365,12 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
         private void btnMinimized_Click(object sender, RoutedEventArgs e)
         {
+            pop.IsOpen = false;
+            mOwnerWin = mOwnerWin ?? System.Windows.Window.GetWindow(this);
+            if (mOwnerWin != null)
+            {
+                mOwnerWin.WindowState = WindowState.Minimized;
+            }
         }
 
         /// <summary>
@@ -344,6 +378,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         private void InitCenterPoint()
         {
+            mPicCenterPoint = new Point(mViewRectWidth / 2, mViewRectHeight / 2);
         }
 
         /// <summary>
@@ -353,9 +388,12 @@ namespace SELMELIO.Player.Players.UserControls
         /// <returns>偏移量</returns>
         private Point GetWindowOffset(System.Windows.Media.Visual reference)
         {
-            // This returns (0,0), so callers that add this offset leave their coordinates
-            // unchanged.
-            return default(Point);
+            var window = System.Windows.Window.GetWindow(this);
+            if (window == null || reference == null || !window.IsAncestorOf(reference))
+            {
+                return default(Point);
+            }
+            return reference.TransformToAncestor(window).Transform(new Point(0, 0));
         }
 
         /// <summary>
@@ -363,6 +401,19 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         internal void ChangeRatio()
         {
+            // The picture at its own size, or shrunk to fit the view when it is larger.
+            var picture = PictureSource;
+            if (picture == null)
+            {
+                return;
+            }
+            double scale = 1;
+            if (mViewRectWidth > 0 && mViewRectHeight > 0)
+            {
+                scale = System.Math.Min(1, System.Math.Min(mViewRectWidth / picture.Width, mViewRectHeight / picture.Height));
+            }
+            ImageWidth = picture.Width * scale;
+            ImageHeight = picture.Height * scale;
         }
 
         /// <summary>
@@ -371,6 +422,9 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="big">if set to <c>true</c> [big].</param>
         private void ChangImgSize(bool big)
         {
+            double factor = big ? 1.2 : 1 / 1.2;
+            ImageWidth *= factor;
+            ImageHeight *= factor;
         }
 
         /// <summary>
@@ -379,8 +433,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// <returns>如果超出为true，其他返回false</returns>
         public bool CheckRenderIsOverScreen()
         {
-            // This always returns true.
-            return true;
+            return ImageWidth > mViewRectWidth || ImageHeight > mViewRectHeight;
         }
 
         /// <summary>
@@ -390,8 +443,21 @@ namespace SELMELIO.Player.Players.UserControls
         /// <returns>是否成功</returns>
         private bool AddBitmap(List<string> lstPicPath)
         {
-            // This always returns true, whatever the list holds, including an empty or null list.
-            return true;
+            foreach (var path in lstPicPath ?? new List<string>())
+            {
+                if (!System.IO.File.Exists(path))
+                {
+                    LogHelper.Instance.Warn("图片不存在:" + path);
+                    continue;
+                }
+                var bitmap = new BitmapImage();
+                bitmap.BeginInit();
+                bitmap.CacheOption = BitmapCacheOption.OnLoad;
+                bitmap.UriSource = new System.Uri(System.IO.Path.GetFullPath(path));
+                bitmap.EndInit();
+                mlstBitmap.Add(bitmap);
+            }
+            return mlstBitmap.Count > 0;
         }
 
         /// <summary>
@@ -401,8 +467,15 @@ namespace SELMELIO.Player.Players.UserControls
         /// <returns>if add = true</returns>
         private bool AddOnlineFile(List<string> picUrls)
         {
-            // This always returns true.
-            return true;
+            foreach (var url in picUrls ?? new List<string>())
+            {
+                System.Uri uri;
+                if (System.Uri.TryCreate(url, System.UriKind.Absolute, out uri))
+                {
+                    mlstBitmap.Add(new BitmapImage(uri));
+                }
+            }
+            return mlstBitmap.Count > 0;
         }
 
         /// <summary>
@@ -418,8 +491,19 @@ namespace SELMELIO.Player.Players.UserControls
         public bool InitData(List<string> lstPicPath, bool isOnline, double rectWidth, double rectHeight, bool showCloseBtn = true,
             bool showMinimizeBtn = true)
         {
-            // This always returns true, so callers cannot detect a failed initialisation from the
-            // result.
+            mViewRectWidth = rectWidth;
+            mViewRectHeight = rectHeight;
+            ShowClose = showCloseBtn;
+            ShowMinimize = showMinimizeBtn;
+            mlstBitmap = new List<BitmapImage>();
+            bool added = isOnline ? AddOnlineFile(lstPicPath) : AddBitmap(lstPicPath);
+            if (!added)
+            {
+                return false;
+            }
+            mPicIndex = 1;
+            InitCenterPoint();
+            ShowPicture();
             return true;
         }
 
@@ -429,8 +513,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// <returns>是否存在下一个，存在返回true</returns>
         public bool HasNext()
         {
-            // This always returns true, so a caller looping on HasNext would never stop.
-            return true;
+            return mlstBitmap != null && mPicIndex < mlstBitmap.Count;
         }
 
         /// <summary>
@@ -439,8 +522,25 @@ namespace SELMELIO.Player.Players.UserControls
         /// <returns>是否存在上一个，存在返回true</returns>
         public bool HasPrevious()
         {
-            // This always returns true.
-            return true;
+            return mlstBitmap != null && mPicIndex > 1;
+        }
+
+        /// <summary>
+        /// Shows the picture at mPicIndex (1-based) at its fitted size, upright.
+        /// </summary>
+        private void ShowPicture()
+        {
+            PictureSource = mlstBitmap[mPicIndex - 1];
+            mImage.RenderTransform = Transform.Identity;
+            ChangeRatio();
+            SetButtonState();
+        }
+
+        private void Rotate(double angle)
+        {
+            var rotate = mImage.RenderTransform as RotateTransform ?? new RotateTransform();
+            rotate.Angle = (rotate.Angle + angle) % 360;
+            mImage.RenderTransform = rotate;
         }
 
         /// <summary>
@@ -448,6 +548,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         private void SetButtonState()
         {
+            ShowPrev = HasPrevious();
+            ShowNext = HasNext();
         }
 
         /// <summary>
@@ -456,6 +558,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         private void gridLeft_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            IsLeftExpanded = !IsLeftExpanded;
         }
 
         /// <summary>
@@ -464,6 +567,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         private void gridRight_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            IsRightExpanded = !IsRightExpanded;
         }
     }
 }

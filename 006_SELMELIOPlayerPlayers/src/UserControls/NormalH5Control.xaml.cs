@@ -27,6 +27,8 @@ namespace SELMELIO.Player.Players.UserControls
         public NormalH5Control()
         {  
             InitializeComponent();
+            this.PlayerToolBar = this.ucToolBar;
+            this.CefBrowser = this.cefBrowser;
         }
 
 
@@ -41,6 +43,7 @@ namespace SELMELIO.Player.Players.UserControls
             mStarturl = url;
             mDelTepdir = delTempDir;
             ucToolBar.ToolBarShow(showCloseBtn, showMinimizeBtn);
+            cefBrowser.LoadUrl(url);
         }
 
         protected override void InitToolBar()
@@ -65,6 +68,11 @@ namespace SELMELIO.Player.Players.UserControls
             return true;
         }
         
+        private void cefBrowser_OnAcceptStderrData(object sender, StderrDataEventArgs e)
+        {
+            Logger.Info(e.Data);
+        }
+
         private void CefBrowser_Disposed(object sender, EventArgs e)
         {
             // Runs when the browser is disposed, as wired in the XAML, and only when Init received
@@ -90,7 +98,7 @@ namespace SELMELIO.Player.Players.UserControls
                 {
                     // Delete failures are only logged, so disposing the browser never throws from
                     // here.
-                    Logger.Exception(ex);
+                    Logger.Error(ex);
                 }
             }
         }
@@ -99,12 +107,21 @@ namespace SELMELIO.Player.Players.UserControls
 
         #region 数据交换对象处理
 
+        /// <summary>
+        /// The page's subject data goes to the host that asked for it.
+        /// </summary>
         public override void LantevanSubjectSave(string jsonData)
         {
+            AppToolDataSaveCallback?.Invoke(jsonData, mOwnerWin);
         }
 
+        /// <summary>
+        /// Shows the signed link in this player; the toolbar keeps the page to go back to.
+        /// </summary>
         public override void GetSignaurl(string url)
         {
+            ucToolBar.BackUrl = cefBrowser.GetMainFrame().GetUrl();
+            cefBrowser.LoadUrl(url);
         }
         #endregion
     }

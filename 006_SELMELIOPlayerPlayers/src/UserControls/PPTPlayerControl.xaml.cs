@@ -27,6 +27,8 @@ namespace SELMELIO.Player.Players.UserControls
         public PPTPlayerControl()
         {
             this.InitializeComponent();
+            this.PlayerToolBar = this.ucToolBar;
+            this.CefBrowser = this.cefBrowser;
         }
 
         public void Init(string url, int pageNum, string pptFile, string indexUrl, bool showCloseBtn = true, bool showMinimizeBtn = true)
@@ -41,11 +43,11 @@ namespace SELMELIO.Player.Players.UserControls
             if (string.IsNullOrEmpty(this.mPPtFile))
             {
                 this.PageSelectionChanged(pageNum);
-                this.mWindowPanel.ShowPPt(false);
+                this.winPanel.ShowPPt(false);
             }
             else
             {
-                this.mWindowPanel.ShowPPt(true);
+                this.winPanel.ShowPPt(true);
             }
             string str = string.Empty;
             // Soft rendering is asked for in the query only when hardware rendering is not
@@ -58,9 +60,9 @@ namespace SELMELIO.Player.Players.UserControls
             // visible space.
             if (!string.IsNullOrEmpty(pptFile))
             {
-                this.mWindowPanel.PPtParentPanel.Visibility = Visibility.Hidden;
-                this.mWindowPanel.PPtParentPanel.Width = 1;
-                this.mWindowPanel.PPtParentPanel.Height = 1;
+                this.winPanel.PPtParentPanel.Visibility = Visibility.Hidden;
+                this.winPanel.PPtParentPanel.Width = 1;
+                this.winPanel.PPtParentPanel.Height = 1;
             }
             // The file name is URL-encoded, then "+" is swapped for "%20" because
             // HttpUtility.UrlEncode writes spaces as "+". A name like "a b.ppt" becomes
@@ -84,7 +86,7 @@ namespace SELMELIO.Player.Players.UserControls
         {
             // The toolbar page count is collapsed only when the panel reports that it handled the
             // count.
-            if (this.mWindowPanel.SetPageCount(nPageCount, true))
+            if (this.winPanel.SetPageCount(nPageCount, true))
             {
                 this.ucToolBar.SetPageCountVisibility(Visibility.Collapsed);
             }
@@ -92,7 +94,7 @@ namespace SELMELIO.Player.Players.UserControls
 
         private void PageSelectionChanged(int pageNum)
         {
-            if (this.mWindowPanel.PageSelectionChanged(pageNum))
+            if (this.winPanel.PageSelectionChanged(pageNum))
             {
                 this.ucToolBar.SetPageCountVisibility(Visibility.Collapsed);
             }
@@ -102,11 +104,11 @@ namespace SELMELIO.Player.Players.UserControls
         {
             if (this.mPPtFile.Contains("http://"))
             {
-                UrlUtil.OpenUrlInDefaultBrowser(this.mPPtFile);
+                System.Diagnostics.Process.Start(this.mPPtFile);
             }
             else
             {
-                App.Current.OpenServerResource(this.mPPtFile, out string str);
+                System.Diagnostics.Process.Start(this.mPPtFile);
             }
         }
 
@@ -129,7 +131,7 @@ namespace SELMELIO.Player.Players.UserControls
 
         public int GetCurPageNum()
         {
-            return this.mWindowPanel.GetCurPageNum();
+            return this.winPanel.GetCurPageNum();
         }
 
         public override void SwitchMessages(string msg)

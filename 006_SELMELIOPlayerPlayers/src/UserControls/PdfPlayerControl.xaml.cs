@@ -17,6 +17,8 @@ namespace SELMELIO.Player.Players.UserControls
         public PdfPlayerControl()
         {
             InitializeComponent();
+            this.PlayerToolBar = this.ucToolBar;
+            this.CefBrowser = this.cefBrowser;
         }
 
         #region 初始化
@@ -27,12 +29,15 @@ namespace SELMELIO.Player.Players.UserControls
             mPdfPath = url;
             
             ucToolBar.ToolBarShow(showCloseBtn, showMinimizeBtn);
+            cefBrowser.LoadUrl(url);
         }
         protected override void InitToolBar()
         {
             // Sets mInitCtrl before loading the toolbar icons.
             this.mInitCtrl = true;
             ucToolBar.InitIcon();
+            ucToolBar.ZoominClick = btnZoomin_Click;
+            ucToolBar.ZoomoutClick = btnZoomout_Click;
         }
         /// <summary>
         /// 缩小
@@ -63,7 +68,18 @@ namespace SELMELIO.Player.Players.UserControls
         }
         #endregion
 
+        /// <summary>
+        /// Scales the page by a quarter for each level above 1 (and shrinks it below).
+        /// </summary>
+        private void ZoomPdf()
+        {
+            var scale = Math.Pow(1.25, InitZoomLevel - 1).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            cefBrowser.ExecuteJavaScript("document.body.style.zoom='" + scale + "';", cefBrowser.GetMainFrame().GetUrl(), 0);
+        }
 
-
+        private void cefBrowser_OnAcceptStderrData(object sender, Xilium.CefGlue.WindowsForms.StderrDataEventArgs e)
+        {
+            SELMELIO.Logs.Logger.Info(e.Data);
+        }
     }
 }

@@ -1,7 +1,5 @@
-using SELMELIO.DB;
-using SELMELIO.Reader;
 using SELMELIO.Models;
-using SELMELIO.Utility;
+using SELMELIO.ResourceDownload;
 using SELMELIO.Windows;
 using SELMELIO.Logs;
 using System;
@@ -12,7 +10,6 @@ using System.Windows.Controls;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
 using System.Timers;
-using SELMELIO.ResourceDownload;
 
 namespace SELMELIO.Player.Players.UserControls
 {
@@ -34,6 +31,32 @@ namespace SELMELIO.Player.Players.UserControls
         public bool mShowMinimize;
 
         public Func<string, YZPageModel> GetYzConvertStateCallback { get; set; }
+
+        //资源内容URL
+        public string mContentUrl;
+        //工具栏是否已初始化
+        public bool mInitCtrl;
+
+        /// <summary>
+        /// 加载等待控件 (the toolbar's)
+        /// </summary>
+        public FrameworkElement LoadingControl
+        {
+            get { return PlayerToolBar == null ? null : PlayerToolBar.LoadingControl; }
+        }
+
+        /// <summary>
+        /// Takes the player's browser and opens the address in it.
+        /// </summary>
+        protected void InitCefBrowser(CefWebBrowser browser, CefWindowsFormsHost host, string url, string resourcesDirectory)
+        {
+            this.CefBrowser = browser;
+            if (!string.IsNullOrEmpty(resourcesDirectory))
+            {
+                browser.ResourcesDirectoryPath = resourcesDirectory;
+            }
+            browser.Load(url);
+        }
 
         /// <summary>
         /// 易子转码工具返回
@@ -103,6 +126,11 @@ namespace SELMELIO.Player.Players.UserControls
             {
                 mOwnerWin = Window.GetWindow(this);
                 InitToolBar();
+                // The image viewer has no browser and no player toolbar.
+                if (this.CefBrowser == null || this.PlayerToolBar == null)
+                {
+                    return;
+                }
 
                 //是否是易子资源
                 if (string.Equals(this.PlayerToolBar.mResource.UploadSource, "eci", StringComparison.OrdinalIgnoreCase))
@@ -119,18 +147,18 @@ namespace SELMELIO.Player.Players.UserControls
                 this.CefBrowser.LivesInRenderProcess = true;
                 // The message router handler receives the window.jscallnative calls that the
                 // bridge script, injected in CefBrowser_LoadEnd, sends from the page.
-                this.CefBrowser.NativeBrowser.MessageRouter.AddHandler(new XCMessageHandler(), false);
+                this.CefBrowser.NativeBrowser.MessageRouter.AddHandler(new XCMessageHandler(this), false);
                 this.CefBrowser.LoadEnd += CefBrowser_LoadEnd;
                 this.CefBrowser.LoadError += CefBrowser_LoadError;
 
                 //小工具栏事件设置
                 this.PlayerToolBar.CloseClick += PlayerToolBar_CloseClick;
                 this.PlayerToolBar.MinimizedClick += PlayerToolBar_MinimizedClick;
-                this.PlayerToolBar.KeyboarClick += PlayerToolBar_KeyboarClick;
+                this.PlayerToolBar.KeybordClick += PlayerToolBar_KeyboarClick;
             }
             catch (Exception err)
             {
-                TraceLog.WriteError("PlayerBaseControl_Loaded:" + err.Message);
+                LogHelper.Instance.Error("PlayerBaseControl_Loaded:" + err.Message);
             }
 
         }
@@ -194,7 +222,7 @@ namespace SELMELIO.Player.Players.UserControls
                             }
                             catch (Exception ex)
                             {
-                                TraceLog.WriteError($"回收P文件夹文件失败，失败原因:{ex.Message}");
+                                LogHelper.Instance.Error($"回收P文件夹文件失败，失败原因:{ex.Message}");
                             }
                         }
                     }
@@ -231,8 +259,12 @@ namespace SELMELIO.Player.Players.UserControls
             }
             //清理播放资源、文件
 
-            this.CefBrowser.LoadEnd -= CefBrowser_LoadEnd;
-            this.CefBrowser.LoadError -= CefBrowser_LoadError;
+            // The image viewer has no browser.
+            if (this.CefBrowser != null)
+            {
+                this.CefBrowser.LoadEnd -= CefBrowser_LoadEnd;
+                this.CefBrowser.LoadError -= CefBrowser_LoadError;
+            }
             // 清理js脚本和js依赖
             JavascriptExecuter.Clear();
         }
@@ -409,7 +441,7 @@ namespace SELMELIO.Player.Players.UserControls
             }
             catch (Exception ex)
             {
-                TraceLog.WriteError("[PlayerBaseControl]StartCheckConvertStatus Err:" + ex.Message);
+                LogHelper.Instance.Error("[PlayerBaseControl]StartCheckConvertStatus Err:" + ex.Message);
             }
         }
 
@@ -500,7 +532,7 @@ namespace SELMELIO.Player.Players.UserControls
             }
             catch (Exception ex)
             {
-                TraceLog.WriteError("[PlayerBaseControl]MConvertTimer_Elapsed Err:" + ex.Message);
+                LogHelper.Instance.Error("[PlayerBaseControl]MConvertTimer_Elapsed Err:" + ex.Message);
             }
         }
 

@@ -8,7 +8,10 @@ using System.Windows.Input;
 using System.Windows.Input.StylusPlugIns;
 using System.Runtime.CompilerServices;
 using System.Windows.Ink;
+using System.IO;
+using SELMELIO.Models;
 using SELMELIO.Player.ViewModel;
+using SELMELIO.Players.Extensions;
 
 namespace SELMELIO.Player.Players.UserControls
 {
@@ -198,12 +201,12 @@ namespace SELMELIO.Player.Players.UserControls
             // The collection is cleared and refilled rather than replaced, so the ItemsSource
             // bindings stay attached. Clearing drops the current selection, which raises
             // SelectionChanged with no added items.
-            mPlayerToolBarVM.ComboxPageCollection.Clear();
+            mPlayerToolBarVM.LstPageInfo.Clear();
             for (int i = 0; i < allPageNum; i++)
             {
                 // PageNum is 1-based. For allPageNum 3 the names are "1/3页", "2/3页" and "3/3页".
                 // Zero or a negative count leaves the list empty.
-                mPlayerToolBarVM.ComboxPageCollection.Add(new PageInfoModel() { PageNum = i + 1, PageName = (i + 1) + "/" + allPageNum + "页" });
+                mPlayerToolBarVM.LstPageInfo.Add(new PageInfoModel() { PageNum = i + 1, PageName = (i + 1) + "/" + allPageNum + "页" });
             }
         }
 
@@ -214,11 +217,11 @@ namespace SELMELIO.Player.Players.UserControls
         {
             if (mPlayerToolBarVM == null)
                 return;
-            if (mPlayerToolBarVM.ComboxPageCollection == null)
+            if (mPlayerToolBarVM.LstPageInfo == null)
                 return;
             // Pages are matched by PageNum, so page runs from 1 to the page count. An out-of-range
             // page leaves the selection as it was.
-            var pageInfo = mPlayerToolBarVM.ComboxPageCollection.Where(a => a.PageNum == page).FirstOrDefault();
+            var pageInfo = mPlayerToolBarVM.LstPageInfo.Where(a => a.PageNum == page).FirstOrDefault();
             if (pageInfo != null)
             {
                 // Setting the selection here raises ComboxPage_SelectionChanged, so
@@ -235,9 +238,9 @@ namespace SELMELIO.Player.Players.UserControls
         {
             if (mPlayerToolBarVM == null)
                 return 0;
-            if (mPlayerToolBarVM.ComboxPageCollection == null)
+            if (mPlayerToolBarVM.LstPageInfo == null)
                 return 0;
-            return mPlayerToolBarVM.ComboxPageCollection.Count;
+            return mPlayerToolBarVM.LstPageInfo.Count;
         }
 
         /// <summary>
@@ -420,6 +423,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// <param name="e"></param>
         private void btnMore_Click(object sender, RoutedEventArgs e)
         {
+            pop.PlacementTarget = sender as UIElement;
+            pop.IsOpen = true;
         }
 
         /// <summary>
@@ -489,6 +494,157 @@ namespace SELMELIO.Player.Players.UserControls
 
         private void gridRight_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+        }
+        #endregion
+
+        #region 播放器调用
+        private ToolBarType mToolBarType;
+        private PlayerBaseControl mDocViewer;
+        private ToolBarButton mBtnSave;
+        private ToolBarButton mBtnZoomin;
+        private ToolBarButton mBtnZoomout;
+
+        /// <summary>
+        /// 当前播放的资源
+        /// </summary>
+        public UserResourceModel mResource = new UserResourceModel();
+
+        /// <summary>
+        /// 网页后退时返回的地址
+        /// </summary>
+        public string BackUrl { get; set; }
+
+        /// <summary>
+        /// 加载等待控件
+        /// </summary>
+        public FrameworkElement LoadingControl
+        {
+            get { return ucWaiing; }
+        }
+
+        public ToolBarButton BtnSave
+        {
+            get { return mBtnSave ?? (mBtnSave = new ToolBarButton(btnSave, btnSave1)); }
+        }
+
+        public ToolBarButton BtnZoomin
+        {
+            get { return mBtnZoomin ?? (mBtnZoomin = new ToolBarButton(btnZoomin, btnZoomin1)); }
+        }
+
+        public ToolBarButton BtnZoomout
+        {
+            get { return mBtnZoomout ?? (mBtnZoomout = new ToolBarButton(btnZoomout, btnZoomout1)); }
+        }
+
+        public Visibility MinimizedVisibility
+        {
+            get { return btnMinimized.Visibility; }
+            set { btnMinimized.Visibility = value; }
+        }
+
+        public Visibility CloseVisibility
+        {
+            get { return btnClose.Visibility; }
+            set { btnClose.Visibility = btnClose1.Visibility = value; }
+        }
+
+        /// <summary>
+        /// The player this toolbar serves and the kind of document it shows.
+        /// </summary>
+        public void SetDocViewer(PlayerBaseControl docViewer, ToolBarType toolBarType)
+        {
+            mDocViewer = docViewer;
+            mToolBarType = toolBarType;
+        }
+
+        /// <summary>
+        /// Lays the toolbar out for its document kind, with the viewer's close and minimize flags.
+        /// </summary>
+        public void InitToolBar()
+        {
+            bool showClose = mDocViewer == null || mDocViewer.mShowClose;
+            bool showMinimize = mDocViewer == null || mDocViewer.mShowMinimize;
+            switch (mToolBarType)
+            {
+                case ToolBarType.PPTView: InitPPtToolBar(true, showClose, showMinimize); break;
+                case ToolBarType.WordView: InitWordToolBar(showClose, showMinimize); break;
+                case ToolBarType.ExcelView: InitExcelToolBar(showClose, showMinimize); break;
+                case ToolBarType.PdfView: InitPdfToolBar(showClose, showMinimize); break;
+                case ToolBarType.PdfFoxitView: InitPdfFoxitToolBar(showClose, showMinimize); break;
+                case ToolBarType.ClassActivityView: InitClassActivityToolBar(false, showClose, showMinimize); break;
+                case ToolBarType.NormalH5View: InitNormalH5ToolBar(showClose, showMinimize); break;
+            }
+        }
+
+        /// <summary>
+        /// The source-PPT, previous, next and catalogue handlers of a document player.
+        /// </summary>
+        public void RegistEvent(EventHandler pptClick, EventHandler prevPageClick, EventHandler nextPageClick, EventHandler cataLogClick)
+        {
+            PPtClick = pptClick;
+            PrevPageClick = prevPageClick;
+            NextPageClick = nextPageClick;
+            CataLogClick = cataLogClick;
+        }
+
+        /// <summary>
+        /// A toolbar with only the close and minimize buttons (H5 and PDF pages): shown when either is.
+        /// </summary>
+        public void ToolBarShow(bool showClose, bool showMinimize)
+        {
+            InitNormalH5ToolBar(showClose, showMinimize);
+            Visibility = showClose || showMinimize ? Visibility.Visible : Visibility.Hidden;
+        }
+
+        /// <summary>
+        /// Leaves the page pickers and page buttons out: a web page has no pages.
+        /// </summary>
+        public void InitIcon()
+        {
+            SetPageCountVisibility(Visibility.Collapsed);
+            btnPrevPage.Visibility = btnPrevPage1.Visibility = Visibility.Collapsed;
+            btnNextPage.Visibility = btnNextPage1.Visibility = Visibility.Collapsed;
+        }
+
+        public void Init(bool showClose, bool showMinimize)
+        {
+            InitExcelToolBar(showClose, showMinimize);
+        }
+
+        public void Init(bool showSave, bool showClose, bool showMinimize)
+        {
+            InitClassActivityToolBar(showSave, showClose, showMinimize);
+            BtnSave.Visibility = showSave ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        public void SetPageCountVisibility(Visibility visibility)
+        {
+            ComboxPage.Visibility = ComboxPage1.Visibility = visibility;
+        }
+
+        /// <summary>
+        /// 清理工具条上插件: drops the eraser's undo data of the page that was shown.
+        /// </summary>
+        public void ClearPlugin()
+        {
+            lstRedoData?.Clear();
+        }
+
+        /// <summary>
+        /// 设置资源访问信息: the converted documents' folder, where the conversion leaves its output.
+        /// </summary>
+        public void YZSetProjAccessInfo()
+        {
+            Directory.CreateDirectory(Path.Combine(SELMELIO.OSPlatform.SystemPath.UserDataDirecotry, "P"));
+        }
+
+        /// <summary>
+        /// 生成索引: true when the shared index scripts of converted documents are in place.
+        /// </summary>
+        public bool YZMakeIndex()
+        {
+            return File.Exists(Path.Combine(SELMELIO.OSPlatform.SystemPath.IndexJSDirectory, "page_index.js"));
         }
         #endregion
     }

@@ -13,7 +13,7 @@ using System.Windows.Media.Imaging;
 using SELMELIO.Models;
 using SELMELIO.Utilities;
 using SELMELIO.WinAPI;
-using LogManager = SELMELIO.Logs.LogManager;
+using LogManager = NLog.LogManager;
 
 namespace SELMELIO.Player.Players.UserControls
 {
@@ -45,7 +45,7 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary> 
         private PlayerPara mPlayerPara;
 
-        public SELMELIO.Utilities.EventHandler<PlayerPara> OnOkClick;
+        public SELMELIO.Utilities.EventHandler<bool> OnOkClick;
 
         /// <summary>
         /// 控制栏定时器
@@ -82,7 +82,7 @@ namespace SELMELIO.Player.Players.UserControls
 
         private PlayBackSpeed mSpeed;
 
-        public PlayBackSpeed Speed { get { return mSpeed; } set { OnSpeedChanging(); mSpeed = value; } }
+        public PlayBackSpeed Speed { get { return mSpeed; } set { mSpeed = value; SetPlayerSpeed(); OnPropertyChanged(); } }
 
         #endregion
 
@@ -174,7 +174,7 @@ namespace SELMELIO.Player.Players.UserControls
                 media.MediaStartedBuffering += Player_MediaStartedBuffering;
                 media.MediaEndedBuffering += Player_MediaEndedBuffering;
                 media.LogMessage += Player_LogMessage;
-                media.LoadAndPlay(mPlayerPara.FileName);
+                media.LoadAndPlay(mPlayerPara.FilePath);
             }
         }
 
@@ -430,6 +430,13 @@ namespace SELMELIO.Player.Players.UserControls
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        private void Thumb_DragDelta(object sender, DragDeltaEventArgs e)
+        {
+            // While the thumb is dragged the passed time follows it.
+            tbPassedTime.Text = TimeSpan.FromMilliseconds(sliderTimeLine.Value).ToString(@"hh\:mm\:ss");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         private void sliderTimeLine_DragCompleted(object sender, DragCompletedEventArgs e)
         {
             if (media.MediaState == MpvPlayerState.Playing || media.MediaState == MpvPlayerState.Paused || media.MediaState == MpvPlayerState.Ready)
@@ -572,7 +579,7 @@ namespace SELMELIO.Player.Players.UserControls
             // The speed is only pushed to the player in the Playing, Paused or Ready states.
             if (media.MediaState == MpvPlayerState.Playing || media.MediaState == MpvPlayerState.Paused || media.MediaState == MpvPlayerState.Ready)
             {
-                media.Speed = Speed.Speed;
+                media.Speed = Speed.Value;
             }
         }
         #endregion
@@ -640,12 +647,12 @@ namespace SELMELIO.Player.Players.UserControls
             // 需要使用线程调度器
             Dispatcher.Invoke(new Action(() =>
             {
-                tbPassedTime.Text = TimeSpan.FromMilliseconds(e.NewPosition).ToString(@"hh\:mm\:ss");
+                tbPassedTime.Text = e.NewPosition.ToString(@"hh\:mm\:ss");
 
                 // Within the last 200 ms of the duration the slider value is no longer moved; the
                 // passed-time text reads 00:00:00 unless the player is paused. SelectionEnd is
                 // still updated, so the selected range always follows the position.
-                if (e.NewPosition > mMediaDuration - 200)
+                if (e.NewPosition.TotalMilliseconds > mMediaDuration - 200)
                 {
                     if (media.MediaState != MpvPlayerState.Paused)
                     {
@@ -654,9 +661,9 @@ namespace SELMELIO.Player.Players.UserControls
                 }
                 else
                 {
-                    sliderTimeLine.Value = e.NewPosition;
+                    sliderTimeLine.Value = e.NewPosition.TotalMilliseconds;
                 }
-                sliderTimeLine.SelectionEnd = e.NewPosition;
+                sliderTimeLine.SelectionEnd = e.NewPosition.TotalMilliseconds;
             }));
         }
 

@@ -40,92 +40,92 @@ namespace SELMELIO.Player.ViewModel
         /// This lock object is not used by any code in this class.
         /// </summary>
         private object objLock = new object();
-        private ObservableCollection<PageInfoModel> mLstPageInfo;
+        private ObservableCollection<PageInfoModel> mLstPageInfo = new ObservableCollection<PageInfoModel>();
         #endregion
 
         #region property
         public string PrevPageContent
         {
             get { return mPrevPageContent; }
-            set { mPrevPageContent = value; RaisePropertyChanged("PrevPageContent"); }
+            set { mPrevPageContent = value; OnPropertyChanged("PrevPageContent"); }
         }
 
         public string NextPageContent
         {
             get { return mNextPageContent; }
-            set { mNextPageContent = value; RaisePropertyChanged("NextPageContent"); }
+            set { mNextPageContent = value; OnPropertyChanged("NextPageContent"); }
         }
 
         public bool ShowPrevPage
         {
             get { return mShowPrevPage; }
-            set { mShowPrevPage = value; RaisePropertyChanged("ShowPrevPage"); }
+            set { mShowPrevPage = value; OnPropertyChanged("ShowPrevPage"); }
         }
 
         public bool ShowPageInfo
         {
             get { return mShowPageInfo; }
-            set { mShowPageInfo = value; RaisePropertyChanged("ShowPageInfo"); }
+            set { mShowPageInfo = value; OnPropertyChanged("ShowPageInfo"); }
         }
 
         public bool ShowNextPage
         {
             get { return mShowNextPage; }
-            set { mShowNextPage = value; RaisePropertyChanged("ShowNextPage"); }
+            set { mShowNextPage = value; OnPropertyChanged("ShowNextPage"); }
         }
 
         public bool ShowCataLog
         {
             get { return mShowCataLog; }
-            set { mShowCataLog = value; RaisePropertyChanged("ShowCataLog"); }
+            set { mShowCataLog = value; OnPropertyChanged("ShowCataLog"); }
         }
 
         public bool ShowPPt
         {
             get { return mShowPPt; }
-            set { mShowPPt = value; RaisePropertyChanged("ShowPPt"); }
+            set { mShowPPt = value; OnPropertyChanged("ShowPPt"); }
         }
 
         public bool ShowRestore
         {
             get { return mShowRestore; }
-            set { mShowRestore = value; RaisePropertyChanged("ShowRestore"); }
+            set { mShowRestore = value; OnPropertyChanged("ShowRestore"); }
         }
 
         public bool ShowZoomout
         {
             get { return mShowZoomout; }
-            set { mShowZoomout = value; RaisePropertyChanged("ShowZoomout"); }
+            set { mShowZoomout = value; OnPropertyChanged("ShowZoomout"); }
         }
 
         public bool ShowZoomin
         {
             get { return mShowZoomin; }
-            set { mShowZoomin = value; RaisePropertyChanged("ShowZoomin"); }
+            set { mShowZoomin = value; OnPropertyChanged("ShowZoomin"); }
         }
 
         public bool ShowSave
         {
             get { return mShowSave; }
-            set { mShowSave = value; RaisePropertyChanged("ShowSave"); }
+            set { mShowSave = value; OnPropertyChanged("ShowSave"); }
         }
 
         public bool ShowKeybord
         {
             get { return mShowKeybord; }
-            set { mShowKeybord = value; RaisePropertyChanged("ShowKeybord"); }
+            set { mShowKeybord = value; OnPropertyChanged("ShowKeybord"); }
         }
 
         public bool IsLeftExpanded
         {
             get { return mIsLeftExpanded; }
-            set { mIsLeftExpanded = value; RaisePropertyChanged("IsLeftExpanded"); }
+            set { mIsLeftExpanded = value; OnPropertyChanged("IsLeftExpanded"); }
         }
 
         public bool IsRightExpanded
         {
             get { return mIsRightExpanded; }
-            set { mIsRightExpanded = value; RaisePropertyChanged("IsRightExpanded"); }
+            set { mIsRightExpanded = value; OnPropertyChanged("IsRightExpanded"); }
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace SELMELIO.Player.ViewModel
             set
             {
                 mLstPageInfo = value;
-                RaisePropertyChanged("LstPageInfo");
+                OnPropertyChanged("LstPageInfo");
             }
         }
 
@@ -157,31 +157,31 @@ namespace SELMELIO.Player.ViewModel
         public PageInfoModel SelectPageInfo
         {
             get { return mSelectPageInfo; }
-            set { mSelectPageInfo = value; RaisePropertyChanged("SelectPageInfo"); }
+            set { mSelectPageInfo = value; OnPropertyChanged("SelectPageInfo"); }
         }
 
         public bool ShowClose
         {
             get { return mShowClose; }
-            set { mShowClose = value; RaisePropertyChanged("ShowClose"); }
+            set { mShowClose = value; OnPropertyChanged("ShowClose"); }
         }
 
         public bool ShowMinimize
         {
             get { return mShowMinimize; }
-            set { mShowMinimize = value; RaisePropertyChanged("ShowMinimize"); }
+            set { mShowMinimize = value; OnPropertyChanged("ShowMinimize"); }
         }
 
         public bool ShowMore
         {
             get { return mShowMore; }
-            set { mShowMore = value; RaisePropertyChanged("ShowMore"); }
+            set { mShowMore = value; OnPropertyChanged("ShowMore"); }
         }
 
         public bool ShowFold
         {
             get { return mShowFold; }
-            set { mShowFold = value; RaisePropertyChanged("ShowFold"); }
+            set { mShowFold = value; OnPropertyChanged("ShowFold"); }
         }
 
         #endregion

@@ -32,79 +32,79 @@ namespace SELMELIO.Player.ViewModel
         public string PrevPageContent
         {
             get { return mPrevPageContent; }
-            set { mPrevPageContent = value; RaisePropertyChanged("PrevPageContent"); }
+            set { mPrevPageContent = value; OnPropertyChanged("PrevPageContent"); }
         }
 
         public string NextPageContent
         {
             get { return mNextPageContent; }
-            set { mNextPageContent = value; RaisePropertyChanged("NextPageContent"); }
+            set { mNextPageContent = value; OnPropertyChanged("NextPageContent"); }
         }
 
         public bool ShowPrevPage
         {
             get { return mShowPrevPage; }
-            set { mShowPrevPage = value; RaisePropertyChanged("ShowPrevPage"); }
+            set { mShowPrevPage = value; OnPropertyChanged("ShowPrevPage"); }
         }
 
         public bool ShowPageInfo
         {
             get { return mShowPageInfo; }
-            set { mShowPageInfo = value; RaisePropertyChanged("ShowPageInfo"); }
+            set { mShowPageInfo = value; OnPropertyChanged("ShowPageInfo"); }
         }
 
         public bool ShowNextPage
         {
             get { return mShowNextPage; }
-            set { mShowNextPage = value; RaisePropertyChanged("ShowNextPage"); }
+            set { mShowNextPage = value; OnPropertyChanged("ShowNextPage"); }
         }
 
         public bool ShowCataLog
         {
             get { return mShowCataLog; }
-            set { mShowCataLog = value; RaisePropertyChanged("ShowCataLog"); }
+            set { mShowCataLog = value; OnPropertyChanged("ShowCataLog"); }
         }
 
         public bool ShowPPt
         {
             get { return mShowPPt; }
-            set { mShowPPt = value; RaisePropertyChanged("ShowPPt"); }
+            set { mShowPPt = value; OnPropertyChanged("ShowPPt"); }
         }
 
         public bool ShowRestore
         {
             get { return mShowRestore; }
-            set { mShowRestore = value; RaisePropertyChanged("ShowRestore"); }
+            set { mShowRestore = value; OnPropertyChanged("ShowRestore"); }
         }
 
         public bool ShowZoomout
         {
             get { return mShowZoomout; }
-            set { mShowZoomout = value; RaisePropertyChanged("ShowZoomout"); }
+            set { mShowZoomout = value; OnPropertyChanged("ShowZoomout"); }
         }
 
         public bool ShowZoomin
         {
             get { return mShowZoomin; }
-            set { mShowZoomin = value; RaisePropertyChanged("ShowZoomin"); }
+            set { mShowZoomin = value; OnPropertyChanged("ShowZoomin"); }
         }
 
         public bool ShowSave
         {
             get { return mShowSave; }
-            set { mShowSave = value; RaisePropertyChanged("ShowSave"); }
+            set { mShowSave = value; OnPropertyChanged("ShowSave"); }
         }
 
         public bool IsLeftExpanded
         {
             get { return mIsLeftExpanded; }
-            set { mIsLeftExpanded = value; RaisePropertyChanged("IsLeftExpanded"); }
+            set { mIsLeftExpanded = value; OnPropertyChanged("IsLeftExpanded"); }
         }
 
         public bool IsRightExpanded
         {
             get { return mIsRightExpanded; }
-            set { mIsRightExpanded = value; RaisePropertyChanged("IsRightExpanded"); }
+            set { mIsRightExpanded = value; OnPropertyChanged("IsRightExpanded"); }
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace SELMELIO.Player.ViewModel
             set
             {
                 mLstPage = value;
-                RaisePropertyChanged("LstPage");
+                OnPropertyChanged("LstPage");
             }
         }
 
@@ -136,7 +136,7 @@ namespace SELMELIO.Player.ViewModel
         public int SelectPage
         {
             get { return mSelectPage; }
-            set { mSelectPage = value; RaisePropertyChanged("SelectPage"); }
+            set { mSelectPage = value; OnPropertyChanged("SelectPage"); }
         }
 
         /// <summary>

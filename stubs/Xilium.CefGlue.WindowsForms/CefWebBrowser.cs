@@ -1,0 +1,133 @@
+// Stand-in for Xilium.CefGlue.WindowsForms (the WinForms browser control of Xilium.CefGlue, not
+// served by any registry here): a plain stand-in with no browser engine. Loading an address sets
+// the main frame's address and raises the load events at once; nothing is drawn and no script
+// runs (a frame only keeps the scripts it was asked to run).
+using System;
+using System.Windows.Forms;
+using Xilium.CefGlue.Wrapper;
+
+namespace Xilium.CefGlue.WindowsForms
+{
+    public enum CefRenderMode
+    {
+        Default,
+        OnTimer,
+    }
+
+    public class LoadStartEventArgs : EventArgs
+    {
+        public LoadStartEventArgs(CefFrame frame)
+        {
+            Frame = frame;
+        }
+
+        public CefFrame Frame { get; }
+    }
+
+    public class LoadEndEventArgs : EventArgs
+    {
+        public LoadEndEventArgs(CefFrame frame, int httpStatusCode)
+        {
+            Frame = frame;
+            HttpStatusCode = httpStatusCode;
+        }
+
+        public CefFrame Frame { get; }
+        public int HttpStatusCode { get; }
+    }
+
+    public class LoadErrorEventArgs : EventArgs
+    {
+        public LoadErrorEventArgs(CefFrame frame, int errorCode, string errorText, string failedUrl)
+        {
+            Frame = frame;
+            ErrorCode = errorCode;
+            ErrorText = errorText;
+            FailedUrl = failedUrl;
+        }
+
+        public CefFrame Frame { get; }
+        public int ErrorCode { get; }
+        public string ErrorText { get; }
+        public string FailedUrl { get; }
+    }
+
+    public class StderrDataEventArgs : EventArgs
+    {
+        public StderrDataEventArgs(string data)
+        {
+            Data = data;
+        }
+
+        public string Data { get; }
+    }
+
+    /// <summary>The browser behind the control and the router its pages' queries reach.</summary>
+    public sealed class NativeBrowser
+    {
+        internal NativeBrowser(CefBrowser browser)
+        {
+            Browser = browser;
+            MessageRouter = new CefMessageRouterBrowserSide(new CefMessageRouterConfig());
+        }
+
+        public CefBrowser Browser { get; }
+        public CefMessageRouterBrowserSide MessageRouter { get; }
+    }
+
+    public class CefWebBrowser : Control
+    {
+        private readonly CefBrowser mBrowser = new CefBrowser();
+
+        public CefWebBrowser()
+        {
+            NativeBrowser = new NativeBrowser(mBrowser);
+        }
+
+        public event EventHandler<LoadStartEventArgs> FrameLoadStart;
+        public event EventHandler<LoadEndEventArgs> FrameLoadEnd;
+        public event EventHandler<LoadEndEventArgs> LoadEnd;
+        public event EventHandler<LoadErrorEventArgs> LoadError;
+        public event EventHandler<StderrDataEventArgs> OnAcceptStderrData;
+
+        public NativeBrowser NativeBrowser { get; }
+        public CefRenderMode RenderMode { get; set; }
+        public bool LivesInRenderProcess { get; set; }
+        public string ResourcesDirectoryPath { get; set; }
+
+        public System.Windows.Visibility Visibility
+        {
+            get { return Visible ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden; }
+            set { Visible = value == System.Windows.Visibility.Visible; }
+        }
+
+        public CefBrowser GetBrowser()
+        {
+            return mBrowser;
+        }
+
+        public CefFrame GetMainFrame()
+        {
+            return mBrowser.MainFrame;
+        }
+
+        public void Load(string url)
+        {
+            var frame = mBrowser.MainFrame;
+            frame.Url = url;
+            FrameLoadStart?.Invoke(this, new LoadStartEventArgs(frame));
+            FrameLoadEnd?.Invoke(this, new LoadEndEventArgs(frame, 200));
+            LoadEnd?.Invoke(this, new LoadEndEventArgs(frame, 200));
+        }
+
+        public void LoadUrl(string url)
+        {
+            Load(url);
+        }
+
+        public void ExecuteJavaScript(string code, string url, int line)
+        {
+            mBrowser.MainFrame.ExecuteJavaScript(code, url, line);
+        }
+    }
+}
