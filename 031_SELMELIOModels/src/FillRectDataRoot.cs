@@ -10,10 +10,9 @@ namespace SELMELIO.Models
     public class FillRectDataRoot
     {
         /// <summary>
-        /// A public field rather than a property, but Newtonsoft.Json still serializes it; it stays
-        /// null until assigned.
+        /// A public field rather than a property, but Newtonsoft.Json still serializes it.
         /// </summary>
-        public List<FillRectDataModel> DataList;
+        public List<FillRectDataModel> DataList = new List<FillRectDataModel>();
 
         /// <summary>
         /// Defaults to true, so data saved without this key loads as a two-page spread.

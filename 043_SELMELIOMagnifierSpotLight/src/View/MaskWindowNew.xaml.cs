@@ -30,7 +30,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
     /// </summary>
     public partial class MaskWindowNew : FrameworkBaseWindow,IDisposable,ICardPlayer
     {
-        private MaskViewModel maskViewModel = new MaskViewModel();
+        private MaskViewModelNew maskViewModel = new MaskViewModelNew();
         public bool IsNeedScalPDF { get; set; }
         public bool IsPagePointHasValue { get; set; }
         public double PageLeftPointX { get; set; }

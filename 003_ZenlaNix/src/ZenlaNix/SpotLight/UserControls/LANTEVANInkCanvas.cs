@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using SELMELIO.HttpProxy.Files;
 
 namespace ZenlaNix.SpotLight.UserControls
 {
@@ -33,6 +36,31 @@ namespace ZenlaNix.SpotLight.UserControls
         /// Reads saved mask documents handed to the canvas.
         /// </summary>
         public DavinciAssetLoader davinci { get; } = new DavinciAssetLoader();
+
+        /// <summary>
+        /// 封面图已画到画布上
+        /// </summary>
+        public bool isDrawOk { get; set; }
+
+        /// <summary>
+        /// 把封面图（受保护的文件经解密读出）按 width x height 画成画布的背景
+        /// </summary>
+        public void DrawFillData(string coverImage, double width, double height)
+        {
+            var bitmap = new BitmapImage();
+            using (var stream = new FileDecryptedStream(File.OpenRead(coverImage)))
+            {
+                bitmap.BeginInit();
+                bitmap.StreamSource = stream;
+                bitmap.CacheOption = BitmapCacheOption.OnLoad;
+                bitmap.DecodePixelWidth = (int)width;
+                bitmap.DecodePixelHeight = (int)height;
+                bitmap.EndInit();
+                bitmap.Freeze();
+            }
+            Background = new ImageBrush(bitmap);
+            isDrawOk = true;
+        }
 
         public LANTEVANInkCanvas()
         {

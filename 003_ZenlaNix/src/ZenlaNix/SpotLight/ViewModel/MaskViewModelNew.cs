@@ -5,9 +5,9 @@ namespace ZenlaNix.SpotLight.ViewModel
     /// </summary>
     public class MaskViewModelNew : MaskViewModel
     {
-        private bool isLightChecked;
+        private bool isLightChecked = true;
         /// <summary>
-        /// 关灯（遮罩变暗）
+        /// 灯开着（遮罩不变暗）
         /// </summary>
         public bool IsLightChecked
         {

@@ -19,14 +19,13 @@ using SELMELIO.Logs;
 using ZenlaNix.SpotLight.ViewModel;
 using SELMELIO.Utilities;
 
-namespace ZenlaNix.SpotLight.View
+namespace SELMELIO.Magnifier.SpotLight.View
 {
     /// <summary>
     /// Interaction logic for MaskWindowNew.xaml
     /// </summary>
-    public partial class MaskWindowNew : Window, IDisposable
+    public partial class MaskWindowNew : IDisposable
     {
-        private static object PolygonLocker = new object();
         private static object orderLocker = new object();
 
         #region 使用自定义方式覆盖文件内容
@@ -192,6 +191,9 @@ namespace ZenlaNix.SpotLight.View
                     // The window is restored to normal state while the draw is still pending on
                     // the timer.
                     this.WindowState = WindowState.Normal;//恢复原状
+                    // The region, the cover (full screen) and the saved ink and shapes are laid
+                    // out where the task above put them (targetScreenX/Y, width96 by height96).
+                    SetMaskWindowNewPosition(fillRectData, isFullScreen, width96, height96);
                 }));
             });
         }

@@ -14,12 +14,12 @@ using SELMELIO.Models;
 using SELMELIO.Enums;
 using SELMELIO.Controls.Adorners;
 
-namespace ZenlaNix.SpotLight.View
+namespace SELMELIO.Magnifier.SpotLight.View
 {
     /// <summary>
     /// MaskWindowNew.xaml 的交互逻辑
     /// </summary>
-    public partial class MaskWindowNew : Window, IDisposable
+    public partial class MaskWindowNew : IDisposable
     {
         /// <summary>
         /// 设置遮罩区域位置
@@ -30,8 +30,7 @@ namespace ZenlaNix.SpotLight.View
         /// <param name="height96"></param>
         public void SetMaskWindowNewPosition(FillRectDataRoot fillRectData, bool isFullScreen, double width96, double height96)
         {
-            // The whole restore runs in this delegate; the shown method only builds it and never
-            // invokes it, so nothing happens unless the delegate is run elsewhere.
+            // The whole restore runs in this delegate, on the window's thread.
             Action action = () =>
             {
                 // The mouse-move handler is detached while the saved highlight is rebuilt and is
@@ -497,6 +496,7 @@ namespace ZenlaNix.SpotLight.View
                         });
                     }), DispatcherPriority.Render, null);
             };
+            Dispatcher.Invoke(action);
         }
     }
 }
