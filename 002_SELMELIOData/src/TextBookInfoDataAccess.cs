@@ -68,6 +68,22 @@ namespace SELMELIO.Data
             return (string)db.ExecuteScalar(sqlInf, null);
         }
 
+        /// <summary>
+        /// The stored books with these ids (deleted ones too).
+        /// </summary>
+        public List<TextBookInfoModel> GetModel(List<string> bookIds)
+        {
+            return SQLiteHelper.SqliteConn.Table<TextBookInfoModel>().ToList().Where(b => bookIds.Contains(b.Id)).ToList();
+        }
+
+        /// <summary>
+        /// Stores the book, replacing a stored one with its id; true when a row was written.
+        /// </summary>
+        public bool Save(TextBookInfoModel book)
+        {
+            return SQLiteHelper.SqliteConn.InsertOrReplace(book) > 0;
+        }
+
         public TextBookInfoModel GetTextBookInfo(string bookid)
         {
             return this.GetModel<TextBookInfoModel>((x1, o) => { return String.Compare(x1.Id, o.Id); }, x => { return x.Id == bookid; });

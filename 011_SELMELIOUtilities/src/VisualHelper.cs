@@ -14,6 +14,16 @@ namespace SELMELIO.Utilities
         /// Device pixels to device-independent units for the visual's screen (identity before the
         /// visual is shown).
         /// </summary>
+        /// <summary>
+        /// The element itself or its nearest visual ancestor of type T; null when there is none.
+        /// </summary>
+        public static DependencyObject VisualUpwardSearch<T>(DependencyObject source) where T : DependencyObject
+        {
+            while (source != null && !(source is T))
+                source = VisualTreeHelper.GetParent(source);
+            return source;
+        }
+
         public static Matrix GetTransformFromDevice(this Visual visual)
         {
             var source = PresentationSource.FromVisual(visual);

@@ -292,6 +292,42 @@ namespace SELMELIO.Utilities
             }
         }
 
+        /// <summary>
+        /// Unzips the archive fileName in the folder path into destDir: 0 when done, -1 when the
+        /// archive is missing or unreadable.
+        /// </summary>
+        public int UnZip(string path, string destDir, string fileName)
+        {
+            string zipFile = Path.Combine(path, fileName);
+            try
+            {
+                using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(zipFile))
+                {
+                    foreach (ZipEntry entry in zip)
+                    {
+                        string entryPath = GetEntryPathInDirectory(destDir, entry.Name);
+                        if (entry.IsDirectory)
+                        {
+                            Directory.CreateDirectory(entryPath);
+                            continue;
+                        }
+                        Directory.CreateDirectory(Path.GetDirectoryName(entryPath));
+                        using (var input = zip.GetInputStream(entry))
+                        using (var output = File.Create(entryPath))
+                        {
+                            input.CopyTo(output);
+                        }
+                    }
+                }
+                return 0;
+            }
+            catch (Exception e)
+            {
+                LogHelper.Instance.Error("UnZip " + zipFile + ": " + e.Message);
+                return -1;
+            }
+        }
+
         //解凍パスなしモード
         public void UnZipFile(string zipFilePath, string strDirPath)
         {

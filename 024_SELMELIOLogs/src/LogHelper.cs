@@ -185,6 +185,32 @@ namespace SELMELIO.Logs
         }
 
         /// <summary>
+        /// The usage-tracking ("buried point") switch of the SDK windows.
+        /// </summary>
+        public static BuriedPoint BuriedPointObj { get; } = new BuriedPoint();
+
+        /// <summary>
+        /// A tracked error or warning event: written to the log with its key and level.
+        /// </summary>
+        public static void TrackError(string eventKey, string data, Enum level)
+        {
+            Instance.Warn(string.Format("[track {0}] {1} {2}", level, eventKey, data));
+        }
+
+        /// <summary>
+        /// A tracked event: written to the log with its level.
+        /// </summary>
+        public static void TrackEvents(string data, Enum level)
+        {
+            Instance.Info(string.Format("[track {0}] {1}", level, data));
+        }
+
+        public static void WriteError(string source, Exception ex)
+        {
+            Instance.Error(source + ": " + ex);
+        }
+
+        /// <summary>
         /// Cleanup on a background thread, same as the one started at init.
         /// </summary>
         public static void DeleteExpiredLogFilesAsync()

@@ -17,6 +17,14 @@ namespace SELMELIO.Logs
             LogHelper.Instance.Error(message);
         }
 
+        /// <summary>
+        /// An error of a module within a category, as "[category/module] message".
+        /// </summary>
+        public static void Error(string category, string module, string message)
+        {
+            LogHelper.Instance.Error(string.Format("[{0}/{1}] {2}", category, module, message));
+        }
+
         public static void Info(string message)
         {
             LogHelper.Instance.Info(message);

@@ -12,6 +12,13 @@ namespace SELMELIO.Models
         CentralResources = 1,
         CentralUserResource = 2,
         CentralImage = 3,
-        ResourceUploader = 4
+        ResourceUploader = 4,
+
+        /// <summary>
+        /// The device SelvaRa uploads go to, and the virtual (cloud) resource server its
+        /// thumbnails come from.
+        /// </summary>
+        Main_Device = 5,
+        Virtual = 6
     }
 }

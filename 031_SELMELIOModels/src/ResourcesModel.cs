@@ -579,5 +579,25 @@ namespace SELMELIO.Models
         {
             return null;
         }
+
+        // The names the SelvaRa textbook helpers (lantevan.sdk.utility) read these columns by.
+
+        [JsonIgnore]
+        public int ResourcePageIndex { get { return PageNum; } set { PageNum = value; } }
+
+        /// <summary>
+        /// The file type: document, flash, picture, video, audio, md5 ...
+        /// </summary>
+        [JsonIgnore]
+        public string Type { get { return Dzwjlx; } set { Dzwjlx = value; } }
+
+        [JsonIgnore]
+        public string ResourcePath { get { return FilePath; } set { FilePath = value; } }
+
+        [JsonIgnore]
+        public string ResourceFileName { get { return FilePathLocal; } set { FilePathLocal = value; } }
+
+        [JsonIgnore]
+        public string ResourceName { get { return Title; } set { Title = value; } }
     }
 }

@@ -135,5 +135,14 @@ namespace SELMELIO.Models
         [Column("Status")]
         [Default(0)]
         public int Status { get; set; }
+
+        /// <summary>
+        /// Id and Name under the names the SelvaRa textbook info (lantevan.sdk.utility) uses.
+        /// </summary>
+        [JsonIgnore]
+        public string TextBookId { get { return Id; } set { Id = value; } }
+
+        [JsonIgnore]
+        public string BookName { get { return Name; } set { Name = value; } }
     }
 }

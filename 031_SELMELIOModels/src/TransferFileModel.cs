@@ -453,6 +453,72 @@ namespace SELMELIO.Models
             get { return this.mIsUnZipState; }
             set { this.mIsUnZipState = value; }
         }
+
+        // The SelvaRa transfer helpers (lantevan.sdk.utility) read and write these: the names
+        // they use for the members above, and the upload's own details.
+
+        /// <summary>
+        /// The address the file is downloaded from or uploaded to (the same as UrlPathName).
+        /// </summary>
+        public string TransferUrl { get { return UrlPathName; } set { UrlPathName = value; } }
+
+        /// <summary>
+        /// Where the file goes: the local file of a download, the server path of an upload (the
+        /// same as DestFullName and FullDestFilePath).
+        /// </summary>
+        public string SavePath { get { return DestFullName; } set { DestFullName = value; } }
+
+        public string FullDestFilePath { get { return DestFullName; } set { DestFullName = value; } }
+
+        /// <summary>
+        /// The local file an upload reads (the same as SrcFullName and SourceFilePath).
+        /// </summary>
+        public string SourceFile { get { return SrcFullName; } set { SrcFullName = value; } }
+
+        public string SourceFilePath { get { return SrcFullName; } set { SrcFullName = value; } }
+
+        public string TraFileName { get { return FileName; } set { FileName = value; } }
+
+        public string TraFileExt { get { return FileFormat; } set { FileFormat = value; } }
+
+        public long Size { get { return FileSize; } set { FileSize = value; } }
+
+        public DeviceFlags TransFlags { get { return DeviceFlag; } set { DeviceFlag = value; } }
+
+        public bool IsNeedOverride { get { return IsOverride; } set { IsOverride = value; } }
+
+        public NotifyInfo Notify { get { return NotifyChangeCallBack; } set { NotifyChangeCallBack = value; } }
+
+        public TransferState State { get { return TransState; } set { TransState = value; } }
+
+        public string FileId { get; set; }
+
+        /// <summary>
+        /// The id of the resource the transfer is for.
+        /// </summary>
+        public string ResId { get; set; }
+
+        /// <summary>
+        /// Percent done, 0 to 100.
+        /// </summary>
+        public double Progress { get; set; }
+
+        public bool IsDest { get; set; }
+
+        public string IpAddress { get; set; }
+
+        public bool IsPush { get; set; }
+
+        public bool IsSync { get; set; }
+
+        public DeviceType DestDeviceType { get; set; }
+
+        private TransferDetailInfo mTransDetailInfo;
+
+        public TransferDetailInfo TransDetailInfo
+        {
+            get { return mTransDetailInfo ?? (mTransDetailInfo = new TransferDetailInfo(this)); }
+        }
     }
 
     #endregion

@@ -13,6 +13,8 @@ namespace SELMELIO.Models
     {
         Upload,
         Download,
-        File
+        File,
+        UserTrans,
+        UserPhotoTrans
     }
 }

@@ -65,6 +65,11 @@ namespace SELMELIO.Models
         }
 
         /// <summary>
+        /// Which remembered position this is, in the user's chapter file (not a column).
+        /// </summary>
+        public SELMELIO.Enums.UserSelectChapterType ChapterType { get; set; }
+
+        /// <summary>
         /// 教材名字、id拼接的列表
         /// </summary>
         [Column("booklist")]

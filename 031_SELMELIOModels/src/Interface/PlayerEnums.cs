@@ -16,7 +16,12 @@ namespace SELMELIO.Models.Interface
         Navigation = 1,
         Zoom = 2,
         Rotation = 4,
-        BookOperation = 8
+        BookOperation = 8,
+
+        /// <summary>
+        /// The players' usual toolbar: page navigation, zoom and rotation.
+        /// </summary>
+        Default = Navigation | Zoom | Rotation
     }
 
     /// <summary>

@@ -13,6 +13,7 @@ using SELMELIO.LantevanUtility;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.SelvaRa.View
 {

@@ -10,6 +10,7 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -116,7 +117,7 @@ namespace SELMELIO.SelvaRa.Common
             }
             catch (Exception ex)
             {
-                SELMELIO.Window.MessageAlert.Show(ex.Message);
+                SELMELIO.Windows.MessageAlert.Show(ex.Message);
                 SELMELIO.Logs.FileLogger.WriteLog(string.Format("Error:{0}->{1}", strUrl, ex.ToString()), "Sys_HttpHelp");
             }
 
@@ -199,7 +200,7 @@ namespace SELMELIO.SelvaRa.Common
                 }
                 catch (Exception ex)
                 {
-                    SELMELIO.Window.MessageAlert.Show(ex.Message);
+                    SELMELIO.Windows.MessageAlert.Show(ex.Message);
                     SELMELIO.Logs.FileLogger.WriteLog(string.Format("Error:{0}->{1}", strUrl, ex.ToString()), "Sys_HttpHelp");
                 }
                 return content;
@@ -312,7 +313,7 @@ namespace SELMELIO.SelvaRa.Common
                 }
                 catch (Exception ex)
                 {
-                    SELMELIO.Window.MessageAlert.Show(ex.Message);
+                    SELMELIO.Windows.MessageAlert.Show(ex.Message);
                     SELMELIO.Logs.FileLogger.WriteLog(string.Format("Error:{0} Request parameters->{1}", strUrl, ex.ToString()), "Sys_HttpHelp");
                 }
                 return content;
@@ -369,7 +370,7 @@ namespace SELMELIO.SelvaRa.Common
                 }
                 catch (Exception ex)
                 {
-                    SELMELIO.Window.MessageAlert.Show(ex.Message);
+                    SELMELIO.Windows.MessageAlert.Show(ex.Message);
                     SELMELIO.Logs.FileLogger.WriteLog(string.Format("Error:{0} Request parameters->{1}", strUrl, ex.ToString()), "Sys_HttpHelp");
                 }
                 return content;
@@ -456,7 +457,7 @@ namespace SELMELIO.SelvaRa.Common
                 string queryString =
                     string.Format("isLog={0}&message=&messageTime={1}&sign=", 1, DateTime.Now.ToString("yyyyMMddHHmmss"));
                 queryString = HttpHelper.AppendTokenInfo(queryString, null, true, keyValues);
-                HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(transFile.TransferUrl + "&" + queryString);
+                HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(transFile.TransferUrl + (transFile.TransferUrl.Contains("?") ? "&" : "?") + queryString);
                 {
                     request.CookieContainer = GetCookieContainer();
                     request.UserAgent = HttpHelper.USER_AGENT;
@@ -659,6 +660,12 @@ namespace SELMELIO.SelvaRa.Common
                                         if (fileLength < loverStart)
                                         {
                                             File.Delete(transFile.SavePath);
+                                            isDownSuccess = false;
+                                        }
+                                        else if (loverStart < fileLength)
+                                        {
+                                            // The connection ended early: the part stays for the
+                                            // next call to continue from.
                                             isDownSuccess = false;
                                         }
                                     }
@@ -1024,7 +1031,7 @@ namespace SELMELIO.SelvaRa.Common
                                 if (result) //上传成功
                                 {
                                     filePartCount++;
-                                    transInfo.CurrentFileState.FinishPosition = (1024*filePartCount) +(readPartSize>0? readPartSize-tmepSendData.Length:readPartSize);
+                                    transInfo.CurrentFileState.FinishPosition = (long)filePartSize * (filePartCount - 1) + tmepSendData.Length;
                                     sm?.Invoke(pci.CacheFileName, transInfo.CurrentFileState.FinishPosition, fileLength);
                                     break;
                                 }
@@ -1159,7 +1166,7 @@ namespace SELMELIO.SelvaRa.Common
                     TransportAddFileResponse tr = null;
                     byte[] tempBytes = filePartBytes;
                     tr = TransportService.Instance.AddSendFileData(transFile, tempBytes, ref filePartNum);
-                    return null;
+                    return filePartNum > 0 ? filePartNum + "" : null;
                 }
             }
             return "";
@@ -1275,7 +1282,7 @@ namespace SELMELIO.SelvaRa.Common
             string strParameter = string.Format("{0}&sign={1}", param.ToUrlParameters(), param.GetSortMD5(strUrlSplit[0], isAdd));
             if (param.Count > 0)
             {
-                strParameter = string.Format("{0}&{1}", param.ToUrlParameters(), EventBackConstant.HttpHelper.MESSAGETIME + "=" + param[EventBackConstant.HttpHelper.MESSAGETIME]);
+                strParameter = string.Format("{0}&{1}", strParameter, EventBackConstant.HttpHelper.MESSAGETIME + "=" + param[EventBackConstant.HttpHelper.MESSAGETIME]);
 
             }
             else

@@ -6,9 +6,8 @@ using SELMELIO.Models;
 using SELMELIO.Utilities;
 using lantevan.sdk.models;
 using System.Threading.Tasks.Dataflow;
-using lantevan.user.models.CloudPersonalization;
-using lantevan.user.login;
 using lantevan.sdk.models.Textbooks;
+using SELMELIO.Data;
 
 namespace SELMELIO.SelvaRa.Common
 {
@@ -18,8 +17,8 @@ namespace SELMELIO.SelvaRa.Common
     public class TextBookInfoDataHelper
     {
         /// <summary>
-        /// The worker, JSON helper and cache queue are never assigned here, so the server branch of
-        /// GetActivatedBooks depends on them being set elsewhere before use.
+        /// The JSON helper holds the server's reply; the cache queue stores the books of each
+        /// successful reply one after another. The worker is not used.
         /// </summary>
         private BackgroundWorker mWorkerUpdate;
         private JsonHelper mJsHelper;
@@ -37,7 +36,11 @@ namespace SELMELIO.SelvaRa.Common
             }
         }
 
-        public TextBookInfoDataHelper() { }   
+        public TextBookInfoDataHelper()
+        {
+            mJsHelper = new JsonHelper();
+            mCacheBookInfoQueue = new ActionBlock<ActivatedBookModel>(book => InternalCacheTextBookInfo(book));
+        }   
 
         /// <summary>
         /// 缓存教材信息到本地数据库
@@ -117,15 +120,14 @@ namespace SELMELIO.SelvaRa.Common
                 {
                     // The request is sent at most twice; an exception from the retry leaves this
                     // method.
-                    HttpProxyClient.HttpProxySend(calHttpRequest, "GET", string.Empty, access_token: FxLogin.Token);
+                    mJsHelper.M_ReturnResult = HttpProxyClient.HttpProxySend(calHttpRequest, "GET", string.Empty, access_token: FxLogin.Token);
                 }
                 catch (Exception)
                 {
                     //失败重试
-                    HttpProxyClient.HttpProxySend(calHttpRequest, "GET", string.Empty, access_token: FxLogin.Token);
+                    mJsHelper.M_ReturnResult = HttpProxyClient.HttpProxySend(calHttpRequest, "GET", string.Empty, access_token: FxLogin.Token);
                 }
-                // The response is read from mJsHelper, not from the send call, so it has to be
-                // filled there by the proxy.
+                // The reply of the send call is kept in mJsHelper.
                 string pReturn = mJsHelper.M_ReturnResult;
                 // Any response containing the text "error_code" is treated as failure and
                 // bookResult stays null, even if the code is zero.

@@ -11,7 +11,7 @@ namespace SELMELIO.SelvaRa.Common
 {
     /// <summary>
     /// Holds every queued transfer and runs them on a fixed set of background threads. Once no
-    /// entry is in the Transing state, it reports back on the UI thread.
+    /// entry is waiting or in the Transing state, it reports back on the UI thread.
     /// </summary>
     public class TransferListHelper
     {
@@ -46,6 +46,14 @@ namespace SELMELIO.SelvaRa.Common
 
         public delegate void AllIsFinished();
         public AllIsFinished AllIsFinishedCallBack = null;
+
+        /// <summary>
+        /// Called on the worker when one file is done (SingleIsFinishedCallBack) or failed
+        /// (SingleFailedCallback).
+        /// </summary>
+        public delegate void SingleIsFinished(TransferFileModel transFile);
+        public SingleIsFinished SingleIsFinishedCallBack = null;
+        public SingleIsFinished SingleFailedCallback = null;
 
 
         public TransferListHelper()
@@ -82,6 +90,8 @@ namespace SELMELIO.SelvaRa.Common
 
         public void StartTrans(TransferFileModel transFile)
         {
+            // Waiting before it is listed, so the watcher started below counts it.
+            transFile.TransDetailInfo.TransState = TransferState.Wait;
             lock (objLock)
             {
                 // In this class entries are only ever added, never removed, so the list grows with
@@ -89,27 +99,50 @@ namespace SELMELIO.SelvaRa.Common
                 mTransFilesList.Add(transFile);
             }
             // The watcher is started only when it is not already running. It stops once it sees no
-            // Transing entry.
+            // waiting or Transing entry.
             if (!mIsAllFinishworker.IsBusy)
             {
                 mIsAllFinishworker.RunWorkerAsync();
             }
-            transFile.TransDetailInfo.TransState =  TransferState.Wait;
         }
 
+        /// <summary>
+        /// Holds a waiting file back (Pause) until ResumeTrans; one already transferring goes on.
+        /// </summary>
         public void SuspendTrans(TransferFileModel transFile)
         {
-
+            lock (objLock)
+            {
+                if (transFile.TransDetailInfo.TransState == TransferState.Wait)
+                    transFile.TransDetailInfo.TransState = TransferState.Pause;
+            }
         }
 
+        /// <summary>
+        /// Puts a held-back file in the queue again, in its place.
+        /// </summary>
         public void ResumeTrans(TransferFileModel transFile)
         {
-
+            lock (objLock)
+            {
+                if (transFile.TransDetailInfo.TransState == TransferState.Pause)
+                    transFile.TransDetailInfo.TransState = TransferState.Wait;
+            }
         }
 
+        /// <summary>
+        /// Takes a waiting or held-back file off the list (Canceled).
+        /// </summary>
         public void AbortTrans(TransferFileModel transFile)
         {
-
+            lock (objLock)
+            {
+                if (transFile.TransDetailInfo.TransState == TransferState.Wait || transFile.TransDetailInfo.TransState == TransferState.Pause)
+                {
+                    transFile.TransDetailInfo.TransState = TransferState.Canceled;
+                    mTransFilesList.Remove(transFile);
+                }
+            }
         }
 
 
@@ -131,7 +164,13 @@ namespace SELMELIO.SelvaRa.Common
                 }
                 if (transFile != null)
                 {
-                    transFile.TransFuncAsync();
+                    if (transFile.TransFuncAsync())
+                    {
+                        if (transFile.TransDetailInfo.TransState == TransferState.Failed)
+                            SingleFailedCallback?.Invoke(transFile);
+                        else
+                            SingleIsFinishedCallBack?.Invoke(transFile);
+                    }
                 }
                 else
                 {
@@ -155,6 +194,7 @@ namespace SELMELIO.SelvaRa.Common
                     // held while the result is checked.
                     curWorkingList = mTransFilesList.Where(t =>
                         t.TransDetailInfo.TransState == TransferState.Transing
+                        || t.TransDetailInfo.TransState == TransferState.Wait
                         ).ToList();
                 }
                 if (curWorkingList.Count == 0)
@@ -171,6 +211,7 @@ namespace SELMELIO.SelvaRa.Common
                     }
                     break;
                 }
+                Thread.Sleep(200);
             }
         }
     }

@@ -4,7 +4,9 @@ namespace SELMELIO.SelvaRa.Common
     {
         Ok,
         NoInternet,
-        InvalidToken
+        InvalidToken,
+        Internet,
+        Not
     }
 }
 namespace SELMELIO.SelvaRa.Paramter
@@ -61,6 +63,15 @@ namespace lantevan.sdk.utility
         DownLoadJournalFinish,
         TokenInvalid,
         AuditBookDetailResult,
-        SetDelBookFileStatus
+        SetDelBookFileStatus,
+        BookSelected,
+        TextbookitemSelected,
+        AuditResult,
+        StartToAudit,
+        AppOffline,
+        ClearUserData,
+        CommandConsoleCall,
+        LogUser,
+        LoginDownloadBookFinish
     }
 }

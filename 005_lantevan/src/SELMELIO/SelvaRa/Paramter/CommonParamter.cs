@@ -11,14 +11,14 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using lantevan.sdk.models;
-using lantevan.sdk.utility.Tools;
 using System.Security.Cryptography;
 using System.Windows.Media.Animation;
 using SELMELIO.SelvaRa.Paramter;
-using lantevan.sdk.utility.Book;
 using SELMELIO.Threading;
 using SELMELIO.Windows;
 using System.Windows.Interop;
+using System.Configuration;
+using SELMELIO.SelvaRa.Common;
 using lantevan.sdk.utility.View;
 
 namespace SELMELIO.SelvaRa.Paramter
@@ -29,17 +29,16 @@ namespace SELMELIO.SelvaRa.Paramter
     public class CommonParamter : BaseModel
     {
         /// <summary>
-        /// Built once per CommonParamter instance; DataExChangeType hands out this same reference
-        /// on every read.
+        /// The data exchange mode (DataExChangeType); None until one is set.
         /// </summary>
-        private ExChangeEnum number = new ExChangeEnum();
+        private ExChangeEnum number = ExChangeEnum.None;
+        private TimeSpan mServerTime;
+
 
         public ExChangeEnum DataExChangeType
         {
             get { return number; }
-            // The setter discards its value, so DataExChangeType always returns the ExChangeEnum
-            // instance created when this object is constructed.
-            set { }
+            set { number = value; }
         }
 
         /// <summary>
@@ -50,16 +49,23 @@ namespace SELMELIO.SelvaRa.Paramter
         #region <单例方式公共类>
         private static CommonParamter uniqueInstance;
 
-        private static Object _lock;
+        private static Object _lock = new object();
 
         public static CommonParamter Instance
         {
             get
             {
-                // Instance always returns null here; uniqueInstance and _lock are never assigned,
-                // so any caller that dereferences CommonParamter.Instance gets a
-                // NullReferenceException.
-                return null;
+                if (uniqueInstance == null)
+                {
+                    lock (_lock)
+                    {
+                        if (uniqueInstance == null)
+                        {
+                            uniqueInstance = new CommonParamter();
+                        }
+                    }
+                }
+                return uniqueInstance;
             }
         }
         #endregion
@@ -73,19 +79,18 @@ namespace SELMELIO.SelvaRa.Paramter
 
         /// <summary>
         /// A public constructor exists alongside the singleton region, so separate instances can be
-        /// created. None of them holds state, because the setters discard values.
+        /// created; each holds its own values.
         /// </summary>
         public CommonParamter() { }
 
         #region <Properties>
 
         /// <summary>
-        /// None of these backing fields is read or written by the properties below, which return
-        /// fixed defaults.
+        /// The values of the properties below.
         /// </summary>
         private bool mResSwitch;
         private bool mIsExportAnnot;
-        private List<ActivatedBookModel> mActivatedBooks;
+        private List<ActivatedBookModel> mActivatedBooks = new List<ActivatedBookModel>();
         private string mClientVersion;
         private string mClientId;
         private string mProductId;
@@ -141,12 +146,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public List<ActivatedBookModel> ActivatedBooks
         {
-            // Returns null, not an empty list, so callers must null-check before enumerating or
-            // calling Add. Assignments are dropped.
-            get { return null; }
-            set
-            {
-            }
+            get { return mActivatedBooks; }
+            set { mActivatedBooks = value; }
         }
 
         /// <summary>
@@ -154,11 +155,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string ClientId
         {
-            get { return null; }
-            set
-            {
-
-            }
+            get { return mClientId; }
+            set { mClientId = value; }
         }
 
         /// <summary>
@@ -166,27 +164,14 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string ProductId
         {
-            get
-            {
-                // Every string property in this class returns null, not string.Empty. Use
-                // string.IsNullOrEmpty rather than comparing to "".
-                return null;
-            }
-            set
-            {
-
-            }
+            get { return mProductId; }
+            set { mProductId = value; }
         }
 
         public string ClientVersion
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mClientVersion; }
+            set { mClientVersion = value; }
         }
 
         /// <summary>
@@ -194,14 +179,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public AccessTokenModel AccToken
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-
-            }
+            get { return mAccToken; }
+            set { mAccToken = value; }
         }
 
         /// <summary>
@@ -209,14 +188,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string LoginUserId
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-
-            }
+            get { return mLoginUserId; }
+            set { mLoginUserId = value; }
         }
 
         /// <summary>
@@ -224,14 +197,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string CurrentUserId
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-
-            }
+            get { return mCurrentUserId; }
+            set { mCurrentUserId = value; }
         }
 
         private string mLoginUserName;
@@ -240,13 +207,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string LoginUserName
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mLoginUserName; }
+            set { mLoginUserName = value; }
         }
 
         private string mLoginPsw;
@@ -255,14 +217,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string LoginPsw
         {
-            get
-            {
-                // Always null, and the assigned password is not stored.
-                return null;
-            }
-            set
-            {
-            }
+            get { return mLoginPsw; }
+            set { mLoginPsw = value; }
         }
 
         /// <summary>
@@ -270,14 +226,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string OrgsPath
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-
-            }
+            get { return mOrgsPath; }
+            set { mOrgsPath = value; }
         }
 
         /// <summary>
@@ -285,14 +235,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string OrgID
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-
-            }
+            get { return mOrgID; }
+            set { mOrgID = value; }
         }
 
         /// <summary>
@@ -300,11 +244,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string OrgName
         {
-            get { return null; }
-            set
-            {
-
-            }
+            get { return mOrgName; }
+            set { mOrgName = value; }
         }
 
         /// <summary>
@@ -312,13 +253,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsDoubleSheet
         {
-            // IsTeacher and IsStudent both return true together, so code that branches on role
-            // sees a user who is both. Check the order of those tests before relying on either.
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsDoubleSheet; }
+            set { mIsDoubleSheet = value; }
         }
 
         /// <summary>
@@ -326,13 +262,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsTeacher
         {
-            // Always true, whatever is assigned. This is also true at the same moment as IsStudent
-            // and IsVisitorLogin.
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsTeacher; }
+            set { mIsTeacher = value; }
         }
 
         /// <summary>
@@ -340,12 +271,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsStudent
         {
-            // Always true, even while IsTeacher is also true.
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsStudent; }
+            set { mIsStudent = value; }
         }
 
         /// <summary>
@@ -353,11 +280,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string UserRole
         {
-            get { return null; }
-            set
-            {
-
-            }
+            get { return mUserRole; }
+            set { mUserRole = value; }
         }
 
         /// <summary>
@@ -365,14 +289,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string PhoneNumber
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-
-            }
+            get { return mPhoneNumber; }
+            set { mPhoneNumber = value; }
         }
 
         /// <summary>
@@ -380,11 +298,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool ResSwitch
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mResSwitch; }
+            set { mResSwitch = value; }
         }
 
         /// <summary>
@@ -392,8 +307,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool HotZoneSwitch
         {
-            get { return true; }
-            set { }
+            get { return mHotZoneSwitch; }
+            set { mHotZoneSwitch = value; }
         }
 
         /// <summary>
@@ -401,11 +316,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsSeeMyBook
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsSeeMyBook; }
+            set { mIsSeeMyBook = value; }
         }
 
         /// <summary>
@@ -413,12 +325,7 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool GetInternetState
         {
-            get
-            {
-                // Reports a connection without probing the network, so offline paths gated on this
-                // getter never run.
-                return true;
-            }
+            get { return NetworkInterface.GetIsNetworkAvailable(); }
         }
 
         /// <summary>
@@ -426,17 +333,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string UserPhotoPathName
         {
-            get
-            {
-
-                return null;
-            }
-
-            set
-            {
-
-
-            }
+            get { return mUserPhotoPathName; }
+            set { mUserPhotoPathName = value; }
         }
 
         /// <summary>
@@ -444,14 +342,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string UserShowName
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-
-            }
+            get { return mUserShowName; }
+            set { mUserShowName = value; }
         }
 
         /// <summary>
@@ -459,11 +351,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string UserPhoto
         {
-            get { return null; }
-            set
-            {
-
-            }
+            get { return mUserPhoto; }
+            set { mUserPhoto = value; }
         }
 
         /// <summary>
@@ -471,11 +360,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public System.Windows.Media.ImageSource UserDefaultPhoto
         {
-            get { return null; }
-            set
-            {
-
-            }
+            get { return mUserDefaultPhoto; }
+            set { mUserDefaultPhoto = value; }
         }
 
         /// <summary>
@@ -483,14 +369,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string LoginStatus
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-
-            }
+            get { return mLoginStatus; }
+            set { mLoginStatus = value; }
         }
 
         /// <summary>
@@ -498,11 +378,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsBindPhone
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsBindPhone; }
+            set { mIsBindPhone = value; }
         }
 
         /// <summary>
@@ -510,11 +387,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsLogin
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsLogin; }
+            set { mIsLogin = value; }
         }
 
         /// <summary>
@@ -523,11 +397,8 @@ namespace SELMELIO.SelvaRa.Paramter
 
         public bool IsInClass
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsInClass; }
+            set { mIsInClass = value; }
         }
 
         /// <summary>
@@ -535,14 +406,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string CurrentSubscribedName
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-
-            }
+            get { return mCurrentSubscribedName; }
+            set { mCurrentSubscribedName = value; }
         }
 
         /// <summary>
@@ -550,9 +415,7 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsTokenExist
         {
-            // Reports a token present even though AccToken returns null. Checking this flag does
-            // not make AccToken safe to dereference.
-            get { return true; }
+            get { return !string.IsNullOrEmpty(AccToken?.Token); }
         }
 
         /// <summary>
@@ -562,8 +425,8 @@ namespace SELMELIO.SelvaRa.Paramter
         {
             get
             {
-                // Always 0, whatever the download state.
-                return 0;
+                int value;
+                return int.TryParse(ConfigurationManager.AppSettings["ResourceDownload"], out value) ? value : 0;
             }
         }
 
@@ -572,14 +435,12 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string BookDir
         {
-            // Null, so building paths from BookDir with Path.Combine or string concatenation will
-            // throw or yield a partial path.
-            get { return null; }
+            get { return System.IO.Path.Combine(SystemDomains.ResourcesPath, SELMELIO.SelvaRa.Common.Utilities.GetLantevanMainFolderPath()); }
         }
 
         public string BookDir53
         {
-            get { return null; }
+            get { return ConfigurationManager.AppSettings["BookDir53"] ?? BookDir; }
         }
 
         /// <summary>
@@ -587,11 +448,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsNeedQrCode
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsNeedQrCode; }
+            set { mIsNeedQrCode = value; }
         }
 
         /// <summary>
@@ -599,7 +457,7 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsJournalEnable
         {
-            get { return true; }
+            get { return ConfigurationManager.AppSettings["IsJournalEnable"] == "true"; }
         }
 
         /// <summary>
@@ -607,11 +465,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsVisitorLogin
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsVisitorLogin; }
+            set { mIsVisitorLogin = value; }
         }
 
         /// <summary>
@@ -619,11 +474,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsSdk
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsSdk; }
+            set { mIsSdk = value; }
         }
 
         /// <summary>
@@ -631,9 +483,10 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsInterfaceUsable(string interfaceName)
         {
-            // Every interface name, including null or empty, is reported usable, and the argument
-            // is never read.
-            return true;
+            // A service is usable for a signed-in user (with a token) while the tenant's service
+            // has not ended by the server's clock; with no end time known it has.
+            return !string.IsNullOrEmpty(interfaceName) && IsTokenExist
+                && DateTime.Now.Add(ServerTime) <= ServerEndTime;
         }
 
         /// <summary>
@@ -641,11 +494,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsEnableAudit
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsEnableAudit; }
+            set { mIsEnableAudit = value; }
         }
 
         /// <summary>
@@ -653,7 +503,7 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsInternalUse
         {
-            get { return true; }
+            get { return ConfigurationManager.AppSettings["IsInternalUse"] == "true"; }
         }
 
         /// <summary>
@@ -661,11 +511,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string SelectChapterId
         {
-            get { return null; }
-            set
-            {
-
-            }
+            get { return mSelectChapterId; }
+            set { mSelectChapterId = value; }
         }
 
         #region <补充说明>
@@ -676,13 +523,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsAutoCloseResWindowWhenTokenInvalid
         {
-            // Both token-invalid flags are fixed true. A caller that checks auto-close first will
-            // close the resource window, even though opening is also allowed.
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsAutoCloseResWindowWhenTokenInvalid; }
+            set { mIsAutoCloseResWindowWhenTokenInvalid = value; }
         }
 
         /// <summary>
@@ -690,11 +532,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsAllow2OpenResWindowWhenTokenInvalid
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsAllow2OpenResWindowWhenTokenInvalid; }
+            set { mIsAllow2OpenResWindowWhenTokenInvalid = value; }
         }
 
         #endregion
@@ -705,15 +544,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsPackageOpen
         {
-            get
-            {
-                return true;
-            }
-
-            set
-            {
-
-            }
+            get { return mIsPackageOpen; }
+            set { mIsPackageOpen = value; }
         }
 
         /// <summary>
@@ -721,15 +553,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string PackageFilePath
         {
-            get
-            {
-                return null;
-            }
-
-            set
-            {
-
-            }
+            get { return mPackageFilePath; }
+            set { mPackageFilePath = value; }
         }
 
         /// <summary>
@@ -737,15 +562,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsTeaching
         {
-            get
-            {
-                return true;
-            }
-
-            set
-            {
-
-            }
+            get { return mIsTeaching; }
+            set { mIsTeaching = value; }
         }
 
         /// <summary>
@@ -753,15 +571,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsDynamicClipsWindowOpened
         {
-            get
-            {
-                return true;
-            }
-
-            set
-            {
-
-            }
+            get { return mIsDynamicClipsWindowOpened; }
+            set { mIsDynamicClipsWindowOpened = value; }
         }
 
         /// <summary>
@@ -769,11 +580,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string AuditServerHost
         {
-            get { return null; }
-            set
-            {
-
-            }
+            get { return mAuditServerHost; }
+            set { mAuditServerHost = value; }
         }
 
         /// <summary>
@@ -783,16 +591,12 @@ namespace SELMELIO.SelvaRa.Paramter
         {
             get
             {
-                // The two DateTime.Now reads happen a moment apart, so this difference is zero or
-                // a few ticks. It is not a real offset to the server clock.
-                return DateTime.Now - DateTime.Now;
+                // The server clock's lead over this machine's, from the last server time fetched
+                // (HttpHelper.GetServerTime); the value set last when none was fetched.
+                DateTime serverNow;
+                return DateTime.TryParse(BaseDataHelper.CURRENTSERVERDATETIME, out serverNow) ? serverNow - DateTime.Now : mServerTime;
             }
-            // The setter is internal and ignores its value, so code outside this assembly cannot
-            // change ServerTime, and code inside it has no effect.
-            internal set
-            {
-
-            }
+            internal set { mServerTime = value; }
         }
 
         /// <summary>
@@ -800,11 +604,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsAllPower
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsAllPower; }
+            set { mIsAllPower = value; }
         }
 
         /// <summary>
@@ -812,8 +613,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsModifyUserInfoAuthor
         {
-            get { return true; }
-            set { }
+            get { return mIsModifyUserInfoAuthor; }
+            set { mIsModifyUserInfoAuthor = value; }
         }
         #endregion
 
@@ -822,19 +623,16 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsUseApp
         {
-            get { return true; }
-            set { }
+            get { return mIsUseApp; }
+            set { mIsUseApp = value; }
         }
         /// <summary>
         /// 租户ID
         /// </summary>
         public string TenantId
         {
-            get { return null; }
-            set
-            {
-
-            }
+            get { return mTenantId; }
+            set { mTenantId = value; }
         }
 
         /// <summary>
@@ -842,16 +640,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public DateTime ServerEndTime
         {
-            get
-            {
-                // default(DateTime) is 0001-01-01 00:00:00. Comparing "now" against it always
-                // finds the end time already passed.
-                return default(DateTime);
-            }
-            set
-            {
-
-            }
+            get { return mServerEndTime; }
+            set { mServerEndTime = value; }
         }
 
         /// <summary>
@@ -859,10 +649,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string UserXD
         {
-            get { return null; }
-            set
-            {
-            }
+            get { return mUserXD; }
+            set { mUserXD = value; }
         }
 
         /// <summary>
@@ -870,10 +658,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public string UserXK
         {
-            get { return null; }
-            set
-            {
-            }
+            get { return mUserXK; }
+            set { mUserXK = value; }
         }
 
         /// <summary>
@@ -887,12 +673,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public List<string> lstAuthorizeXD
         {
-            // Each authorisation list (XD, XK, publisher, book ids, TsIds) returns null, and
-            // assigned lists are not kept.
-            get { return null; }
-            set
-            {
-            }
+            get { return mLstAuthorizeXD; }
+            set { mLstAuthorizeXD = value; }
         }
 
         /// <summary>
@@ -900,10 +682,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public List<string> lstAuthorizeXK
         {
-            get { return null; }
-            set
-            {
-            }
+            get { return mLstAuthorizeXK; }
+            set { mLstAuthorizeXK = value; }
         }
 
         /// <summary>
@@ -911,10 +691,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public List<string> lstAuthorizePublisher
         {
-            get { return null; }
-            set
-            {
-            }
+            get { return mLstAuthorizePublisher; }
+            set { mLstAuthorizePublisher = value; }
         }
 
         /// <summary>
@@ -922,15 +700,12 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public List<string> lstAuthorizeBookIds
         {
-            get { return null; }
-            set
-            {
-            }
+            get { return mLstAuthorizeBookIds; }
+            set { mLstAuthorizeBookIds = value; }
         }
 
         /// <summary>
-        /// These backing fields and mIsOnlyBooksUser are initialised but never read. NoteWidth and
-        /// NoteHeight return literal 0.
+        /// The note size and the books-only flag of the properties below.
         /// </summary>
         private double mNoteWidth = 0d;
         private double mNoteHeight = 0d;
@@ -941,24 +716,14 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public double NoteWidth
         {
-            get
-            {
-                return 0;
-            }
-            set
-            {
-            }
+            get { return mNoteWidth; }
+            set { mNoteWidth = value; }
         }
 
         public double NoteHeight
         {
-            get
-            {
-                return 0;
-            }
-            set
-            {
-            }
+            get { return mNoteHeight; }
+            set { mNoteHeight = value; }
         }
         /// <summary>
         /// A public field, not a property, so setting it raises no change notification through
@@ -970,12 +735,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool IsOnlyBooksUser
         {
-            // Always true, while the authorisation lists it describes are null.
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mIsOnlyBooksUser; }
+            set { mIsOnlyBooksUser = value; }
         }
 
         private List<string> mLstAuthorizeTsIds;
@@ -984,13 +745,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public List<string> lstAuthorizeTsIds
         {
-            get
-            {
-                return null;
-            }
-            set
-            {
-            }
+            get { return mLstAuthorizeTsIds; }
+            set { mLstAuthorizeTsIds = value; }
         }
 
 
@@ -1000,11 +756,8 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public bool ShowCloseBookCheckInfo
         {
-            get { return true; }
-            set
-            {
-
-            }
+            get { return mShowCloseBookCheckInfo; }
+            set { mShowCloseBookCheckInfo = value; }
         }
 
         /// <summary>
@@ -1029,13 +782,8 @@ namespace SELMELIO.SelvaRa.Paramter
 
         public IBaseTextBookBase TextBookBase
         {
-            // Null; callers must check before using the textbook instance. Assignments are
-            // ignored.
-            get { return null; }
-            set
-            {
-
-            }
+            get { return mTextBookBase; }
+            set { mTextBookBase = value; }
         }
     }
     #endregion

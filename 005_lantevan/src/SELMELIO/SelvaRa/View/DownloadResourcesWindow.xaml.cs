@@ -1,10 +1,7 @@
 using SELMELIO.Cef;
 using SELMELIO.HttpProxy;
 using SELMELIO.Logs;
-using SELMELIO.SelvaRa.BLLFactory;
-using SELMELIO.SelvaRa.DataAccess;
 using SELMELIO.SelvaRa.Model;
-using SELMELIO.SelvaRa.Model.Config;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using System;
@@ -16,25 +13,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Threading;
-using static SELMELIO.SelvaRa.WinUI.Common.TranslateCommon;
-using SELMELIO.SelvaRa.WinUI.Common;
 using SELMELIO.Models;
 using SELMELIO.Enums;
-using SELMELIO.Http;
-using static SELMELIO.Http.HttpRequest;
 using SELMELIO.Configuration;
-using SELMELIO.SelvaRa.WinUI.WinPanel;
 using System.Diagnostics;
 using SELMELIO.WmTouchDevice;
 using SELMELIO.Threading;
 using System.Windows.Input;
-using SELMELIO.SelvaRa.HttpProxy;
 using lantevan.sdk.models;
 using System.ComponentModel;
 using SELMELIO.DataAnalytics;
-using SELMELIO.SelvaRa.WinUI.Constant;
-using SELMELIO.SelvaRa.Model.Enum;
-using SELMELIO.SelvaRa.Model.OthersModel;
 
 namespace SELMELIO.SelvaRa.View
 {

@@ -83,6 +83,15 @@ namespace lantevan.sdk.models
                 _resultCode = value;
             }
         }
+
+        // The device books reply (the SelvaRa textbook info, lantevan.sdk.utility): success,
+        // its code, and the books.
+
+        public bool success { get; set; }
+
+        public int error_code { get; set; }
+
+        public List<lantevan.sdk.models.Textbooks.TextBookInfoResult> BookInfo { get; set; }
     }
 
     /// <summary>
@@ -262,6 +271,20 @@ namespace lantevan.sdk.models
         {
             get { return _pageCount; }
             set { _pageCount = value; }
+        }
+
+        // As the device books reply (GET DeviceBooks/GetBooksByDevice): its code and books.
+
+        public int error_code { get; set; }
+
+        public List<lantevan.sdk.models.Textbooks.TextBookInfoResult> BookInfo { get; set; }
+
+        /// <summary>
+        /// The reply as a result: success when its code is 0.
+        /// </summary>
+        public ActivatedBookResult ConvertToBookResult()
+        {
+            return new ActivatedBookResult { success = error_code == 0, error_code = error_code, BookInfo = BookInfo };
         }
 
     }

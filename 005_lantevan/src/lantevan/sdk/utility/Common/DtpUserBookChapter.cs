@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using SELMELIO.Constant;
 using SELMELIO.Models;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.Utilities;

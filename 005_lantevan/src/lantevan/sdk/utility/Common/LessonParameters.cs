@@ -1,12 +1,8 @@
 using System;
 using System.Linq;
 
-using lantevan.sdk.models.Models;
-using lantevan.sdk.utility.Services;
 using SELMELIO.Models;
-using SELMELIO.Net;
 using SELMELIO.Utilities;
-using lantevan.sdk.utility.Reporting;
 
 namespace lantevan.sdk.utility.Common
 {

@@ -12,9 +12,6 @@ using System.Threading.Tasks.Dataflow;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.LocalDB;
 
-using SELMELIO.SelvaRa.Common.ZX;
-using SELMELIO.SelvaRa.Common.ZX.Base;
-using SELMELIO.LocalDB.Empty;
 using SELMELIO.WmTouchDevice;
 
 namespace lantevan.sdk.utility.Common

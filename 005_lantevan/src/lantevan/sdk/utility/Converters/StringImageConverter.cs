@@ -105,5 +105,18 @@ namespace lantevan.sdk.utility.Converters
         {
             return null;
         }
+
+        /// <summary>
+        /// A device a binding shows by the icon of the application it runs.
+        /// </summary>
+        public class DeviceFlags
+        {
+            public RunningApplicationInfo RunningApplication { get; set; }
+        }
+
+        public class RunningApplicationInfo
+        {
+            public string Path { get; set; }
+        }
     }
 }

@@ -15,6 +15,9 @@ namespace lantevan.sdk.utility.Paramter
         ShareRes,
         SyncRes,
         MyRes,
-        CourseRes
+        CourseRes,
+        collection,
+        lesson,
+        resource
     }
 }

@@ -6,10 +6,6 @@ namespace lantevan.sdk.utility.View
     using SELMELIO.Utilities;
     using SELMELIO.Windows;
     using Newtonsoft.Json.Linq;
-    using lantevan.sdk.models.LiveLog;
-    using lantevan.sdk.utility.Core;
-    using lantevan.sdk.utility.Core.Task;
-    using lantevan.sdk.utility.WindowForms;
     using System;
     using System.Windows;
     using System.Windows.Input;
@@ -214,6 +210,22 @@ namespace lantevan.sdk.utility.View
                 }
 			}
         }
+
+		/// <summary>
+		/// Runs the close callbacks for the stage: ExcuteMethodOnClosing while closing; once
+		/// closed, marks the window closed and runs ExcuteMethodOnClosed and OnClosedCallBack.
+		/// </summary>
+		private void IsEndCallback(string stage)
+		{
+			if (stage == nameof(OnClosing))
+			{
+				this.ExcuteMethodOnClosing?.Invoke();
+				return;
+			}
+			this.IsClosed = true;
+			this.ExcuteMethodOnClosed?.Invoke();
+			this.OnClosedCallBack?.Invoke(this);
+		}
 
 		/// <summary>
 		/// The callback runs before the base call, so it sees the window before the Closed event is

@@ -190,7 +190,11 @@ namespace lantevan.sdk.utility.View
     {
         Normal,
         ModeWindow,
-        HideWindow
+        HideWindow,
+        None,
+        AutoUpdate,
+        Login,
+        NonModal
     }
     public enum WindowObjectType
     {
@@ -204,6 +208,15 @@ namespace lantevan.sdk.utility.View
         Tool,
         KeJian,
         CloudRes,
-        CommonRes
+        CommonRes,
+        Embedded,
+        LocalRes,
+        QuestTipWindow,
+        BrowserMath,
+        CurListenRevise,
+        DemoTool,
+        Global,
+        Normal,
+        NormalRes
     }
 }

@@ -1,0 +1,32 @@
+using SELMELIO.Models;
+
+namespace SELMELIO.SelvaRa.Common
+{
+    /// <summary>
+    /// Queues downloads of user resources on its transfer list.
+    /// </summary>
+    public class DownloadHelper
+    {
+        public TransferListHelper TransferOperList { get; set; } = new TransferListHelper(3);
+
+        /// <summary>
+        /// Downloads fileUrl into the folder savePath (under the resource's file name), reporting
+        /// progress through notifyChange.
+        /// </summary>
+        public void DownLoadFile2Path(string fileUrl, string savePath, UserResourceModel userRm, bool isOverride = true,
+            DeviceFlags deviceFlg = DeviceFlags.CentralUserResource, NotifyInfo notifyChange = null)
+        {
+            TransferFileModel transFile = new TransferFileModel();
+            transFile.DeviceFlag = deviceFlg;
+            transFile.UserRm = userRm;
+            transFile.TransferUrl = fileUrl;
+            transFile.UrlPathName = fileUrl;
+            transFile.DestPath = savePath;
+            transFile.Title = userRm?.Title;
+            transFile.IsOverride = isOverride;
+            transFile.Notify = notifyChange;
+            transFile.TransDetailInfo.InitializeTypeAndState(TransferType.Download, TransferState.Registing);
+            TransferOperList.StartTrans(transFile);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SELMELIO.SelvaRa.Common
+{
+    public class FxLoginUser
+    {
+        public string Account { get; set; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace SELMELIO.SelvaRa.Common
+{
+    public delegate void TransportFileHandler(object sender, TransportFileEventArgs e);
+}

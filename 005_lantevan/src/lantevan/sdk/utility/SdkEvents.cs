@@ -1,0 +1,8 @@
+namespace lantevan.sdk.utility
+{
+    public enum SdkEvents
+    {
+        None,
+        StateChanged
+    }
+}

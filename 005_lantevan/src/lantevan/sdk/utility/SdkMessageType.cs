@@ -1,0 +1,9 @@
+namespace lantevan.sdk.utility
+{
+    public enum SdkMessageType
+    {
+        Event,
+        Warning,
+        Error
+    }
+}

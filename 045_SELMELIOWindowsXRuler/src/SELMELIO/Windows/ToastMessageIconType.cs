@@ -1,0 +1,10 @@
+namespace SELMELIO.Windows
+{
+    public enum ToastMessageIconType
+    {
+        Info,
+        Success,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Concurrent;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using SELMELIO.Models;
+using SELMELIO.Security;
+using SELMELIO.SelvaRa.Common;
+using Xunit;
+
+namespace lantevan.sdk.utility.Tests
+{
+    public class UploadTests : IClassFixture<LocalServer>
+    {
+        private readonly LocalServer mServer;
+        private readonly ConcurrentDictionary<string, ConcurrentDictionary<int, byte[]>> mFiles = new ConcurrentDictionary<string, ConcurrentDictionary<int, byte[]>>();
+        private readonly ConcurrentQueue<string> mStarted = new ConcurrentQueue<string>();
+
+        public UploadTests(LocalServer server)
+        {
+            mServer = server;
+            // The upload server: each part is kept by the file's path and its part number; the
+            // first part (1, or -1 for a file sent whole) comes XXTEA-encrypted with the secret key.
+            mServer.Handlers["/upload"] = c =>
+            {
+                string path = c.Request.QueryString["path"];
+                int part = int.Parse(c.Request.QueryString["part"]);
+                byte[] body = LocalServer.ReadBody(c);
+                if (part <= 1)
+                {
+                    body = XxteaHelper.Decrypt(body, ConfigurationManager.AppSettings["DataTransmissionSecretKey"]);
+                    mStarted.Enqueue(c.Request.QueryString["name"]);
+                }
+                mFiles.GetOrAdd(path, _ => new ConcurrentDictionary<int, byte[]>())[Math.Abs(part)] = body;
+            };
+        }
+
+        private byte[] Reassembled(string path)
+        {
+            var parts = mFiles[path];
+            return parts.Keys.OrderBy(k => k).SelectMany(k => parts[k]).ToArray();
+        }
+
+        private static string NewFile(int size, string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            string path = Path.Combine(dir, name);
+            File.WriteAllBytes(path, Enumerable.Range(0, size).Select(i => (byte)(i * 13 + size)).ToArray());
+            return path;
+        }
+
+        [Fact]
+        public void ChunkedUploadIsReassembledOnTheServer()
+        {
+            string src = NewFile(2600, "notes.pdf");
+            var file = new TransferFileModel { SourceFile = src, TransferUrl = mServer.Url + "upload", SavePath = "/res/u1/notes.pdf" };
+
+            Assert.True(new HttpHelper().HttpPostFile(file, 1));
+
+            Assert.Equal(3, mFiles["/res/u1/notes.pdf"].Count);
+            Assert.Equal(File.ReadAllBytes(src), Reassembled("/res/u1/notes.pdf"));
+        }
+
+        [Fact]
+        public void UploadQueueSendsFilesInTheOrderTheyWereQueued()
+        {
+            TransFileCommonHelper.DataTransmissionUrl = mServer.Url + "upload";
+            var uploader = new UpLoadHelper();
+            var files = new[] { "a.txt", "b.txt", "c.txt" }.Select(n => NewFile(3000, n)).ToList();
+            var models = new ConcurrentQueue<TransferFileModel>();
+            NotifyInfo notify = m => { if (m.TransState == TransferState.Uploaded) models.Enqueue(m); };
+
+            foreach (string path in files)
+                uploader.UpLoadFile("q", path, new UserResourceModel(), true, notify);
+            for (int i = 0; i < 200 && models.Count < 3; i++)
+                Thread.Sleep(50);
+
+            Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, mStarted.Where(n => n.EndsWith(".txt")).ToArray());
+            foreach (string path in files)
+                Assert.Equal(File.ReadAllBytes(path), Reassembled(@"q\" + Path.GetFileName(path)));
+        }
+    }
+}
