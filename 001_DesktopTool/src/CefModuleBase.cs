@@ -1,4 +1,5 @@
 using System;
+using SystemPlugin;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -24,7 +25,7 @@ using DigiBook;
 using DigiBook.Entity;
 using DigiBook.SDK.Context;
 using WeldeRo;
-using VirtualWhiteboard.WBDataContext;
+using static VirtualWhiteboard.WBDataContext;
 using Rostrum.Controls;
 using System.Threading.Tasks;
 using SELMELIO.Utilities;
@@ -34,7 +35,6 @@ using Clipboard = System.Windows.Clipboard;
 using Application = System.Windows.Application;
 using UserControl = System.Windows.Controls.UserControl;
 using Rostrum.BusinessContext;
-using gep.sdk.dataTrack;
 
 namespace DesktopTool
 {
@@ -391,7 +391,7 @@ namespace DesktopTool
                     {
                         if (obj.content == "0")
                         {
-                            CommonHelper.Hook_Clear();
+                            VirtualWhiteboard.ViewModels.HelperMethod.Hook_Clear();
 
                             if (GlobalData.Prlist.Find(c => c == hWndSource.Handle.ToString()) != null)
                             {
@@ -415,7 +415,7 @@ namespace DesktopTool
                                 GlobalData.Hwnd = hWndSource.Handle.ToString();
                             }
 
-                            CommonHelper.Hook_Start();
+                            VirtualWhiteboard.ViewModels.HelperMethod.Hook_Start();
                         }
                     }
                     else if (CefMethod.IsMatch(CefMethod.CefMethods.openBrowUrl, obj.tag))
@@ -602,7 +602,7 @@ namespace DesktopTool
             if (GlobalData.Prlist.Find(c => c == hWndSource.Handle.ToString()) != null)
             {
                 GlobalData.Prlist.Remove(hWndSource.Handle.ToString());
-                CommonHelper.Hook_Clear();
+                VirtualWhiteboard.ViewModels.HelperMethod.Hook_Clear();
             }
         }
         /// <summary>

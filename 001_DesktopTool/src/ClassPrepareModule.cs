@@ -3,20 +3,13 @@ using Xilium.CefGlue;
 using System.Runtime.InteropServices;
 using System.Windows;
 using Rostrum.Entity;
-using DesktopTool.HrefLink;
-using Rostrum.Entity.Lesson;
-using GEP;
 using MyMessageHub;
 using Newtonsoft.Json;
 using Rostrum.Controls;
 using Rostrum.Entity.Account;
-using Rostrum.Entity.WorkBench;
 using System.Windows.Controls;
 using Util.DB;
-using GPPlayer;
-using DigiBook.Util.Util;
 using DigiBook.Entity;
-using GPSmartStore;
 using DigiBook.SDK.Context;
 using Rostrum.Util;
 using Util.DB.Entity;
@@ -38,13 +31,13 @@ namespace DesktopTool
         public ClassPrepareModule(string startUpSite)
             : base(startUpSite)
         {
-            MessageHub.MessageHub.Register("RemoveLessonSession", o =>
+            MyMessageHub.MessageHub.Register("RemoveLessonSession", o =>
             {
                 browser.ExecuteJavaScript("removeLessonSession()", browser?.Browser?.GetFocusedFrame().Url, 0);
 
                 return true;
             });
-            MessageHub.MessageHub.Register("SaveParentWin", o =>
+            MyMessageHub.MessageHub.Register("SaveParentWin", o =>
             {
                 string js = string.Format("SaveParentWin()");
                 if (o.Length > 0)
@@ -59,7 +52,7 @@ namespace DesktopTool
                 }
                 return true;
             });
-            MessageHub.MessageHub.Register("SetAIpreparation", o =>
+            MyMessageHub.MessageHub.Register("SetAIpreparation", o =>
             {
                 string js = string.Format("SetAIpreparation('{0}')", GlobalData.AIpreparationURL);
                 browser.ExecuteJavaScript(js, browser?.Browser?.GetFocusedFrame().Url, 0);
@@ -112,7 +105,7 @@ namespace DesktopTool
                     if (tagContent.tag == "On_Class".ToLower())
                     {
                         //a1.1:传领课码
-                        MessageHub.MessageHub.Execute("OnClassNav", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("OnClassNav", tagContent.content);
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag == "extractlessonplan")
@@ -125,12 +118,12 @@ namespace DesktopTool
                     }
                     else if (tagContent.tag == "ToCreate".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("ToCreateInteractiveTool", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("ToCreateInteractiveTool", tagContent.content);
                         return IntPtr.Zero;
                     }
                     else if (CefMethod.IsMatch(CefMethod.CefMethods.OpenWordsStudyWin, tagContent.tag))
                     {
-                        MessageHub.MessageHub.Execute("OpenWordsStudyWindow", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("OpenWordsStudyWindow", tagContent.content);
                         return IntPtr.Zero;
                     }
                     else if (CefMethod.IsMatch(CefMethod.CefMethods.DownloadBook, tagContent.tag))
@@ -141,23 +134,23 @@ namespace DesktopTool
                     }
                     else if (tagContent.tag == "OpenPreview".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("OpenPreview", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("OpenPreview", tagContent.content);
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag == "ClosePreview".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("ClosePreview");
+                        MyMessageHub.MessageHub.Execute("ClosePreview");
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag == "OpenCase".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("OpenInteractiveTool", tagContent.content, true);
+                        MyMessageHub.MessageHub.Execute("OpenInteractiveTool", tagContent.content, true);
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag == "EditCase".ToLower())
                     {
                         //打开课件编辑工具：timeFlag标识唯一课件
-                        MessageHub.MessageHub.Execute("OpenEditWin", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("OpenEditWin", tagContent.content);
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag.ToLower() == "SetClipboard".ToLower() || tagContent.tag.ToLower() == "SetClipboardV1".ToLower())
@@ -183,17 +176,17 @@ namespace DesktopTool
                         logger.Info("打开教材：" + tagContent.content);
                         var model = JsonConvert.DeserializeObject<TeachInfoModel>(tagContent.content);
                         //候课
-                        MessageHub.MessageHub.Execute("SwitchBookShelf", model, DigiBook.Entity.OpenWay.TeachPrepare);
+                        MyMessageHub.MessageHub.Execute("SwitchBookShelf", model, DigiBook.Entity.OpenWay.TeachPrepare);
 
                         return IntPtr.Zero;
                     }
                     else if (CefMethod.IsMatch(CefMethod.CefMethods.StartAIpreparation, tagContent.tag))
                     {
-                        MessageHub.MessageHub.Execute("openAIpreparation");
+                        MyMessageHub.MessageHub.Execute("openAIpreparation");
                     }
                     else if (CefMethod.IsMatch(CefMethod.CefMethods.EndAIpreparation, tagContent.tag) && GlobalData.IsOpenAIpreparation)
                     {
-                        MessageHub.MessageHub.Execute("SetAIpreparation");
+                        MyMessageHub.MessageHub.Execute("SetAIpreparation");
                     }
                 }
                 base.MainWindowProc(hwnd, msg, wParam, lParam, ref handled);

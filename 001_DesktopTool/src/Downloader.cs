@@ -7,25 +7,6 @@ using Xilium.CefGlue;
 namespace DesktopTool
 {
     /// <summary>
-    /// 文件下载操作状态
-    /// </summary>
-    public enum OperationFlag
-    {
-        /// <summary>
-        /// Values start at 1. Stoped and Paused are set from outside and read by the download loop.
-        /// </summary>
-        NotStart = 1,  //未开始
-        Downloading = 2,//下载中
-        Stoped = 3,    //终止
-        Paused = 4,    //暂停
-    }
-
-    /// <summary>
-    /// 下载状态报告
-    /// </summary>
-    public delegate void StatusReport(OperationFlag flag);
-
-    /// <summary>
     /// 复合文件下载类
     /// </summary>
     public class FileDownload

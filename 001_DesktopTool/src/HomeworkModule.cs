@@ -5,7 +5,6 @@ using Rostrum.Entity;
 using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
-using Xilium.CefGlue.WPF;
 using Xilium.CefGlue.WindowsForms;
 
 using System;

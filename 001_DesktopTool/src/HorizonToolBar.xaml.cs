@@ -1,5 +1,5 @@
-using GEPService;
 using MyMessageHub;
+using Rostrum.Controls;
 using Rostrum.Util;
 using System;
 using System.Windows;

@@ -1,4 +1,5 @@
 using DesktopTool.Commands;
+using VirtualWhiteboard.Model.Command;
 using Rostrum.Controls;
 using Rostrum.Entity;
 using System.Collections.Generic;

@@ -5,12 +5,12 @@ using Rostrum.Entity;
 using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
-using Xilium.CefGlue.WPF;
 using Xilium.CefGlue.WindowsForms;
 
 using System;
 using System.Windows;
 using DesktopTool.Commands;
+using DesktopTool.Controls;
 
 namespace DesktopTool
 {

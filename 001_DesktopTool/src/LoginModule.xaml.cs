@@ -1,5 +1,3 @@
-using GPPlayer;
-using GPSmartStore;
 using Newtonsoft.Json;
 using Rostrum.Entity;
 using Rostrum.Entity.Account;
@@ -34,25 +32,25 @@ namespace DesktopTool
                     tagContent.tag = tagContent.tag.Trim().ToLower();
                     if (tagContent.tag.ToLower() == "infomodified")
                     {
-                        MessageHub.MessageHub.Execute("CompleteUserInfo", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("CompleteUserInfo", tagContent.content);
                     }
                     else if (tagContent.tag == "reopenapp".ToLower())
                     { }
                     else if (tagContent.tag == "reopenpep".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("CompleteUserInfo", "1");
+                        MyMessageHub.MessageHub.Execute("CompleteUserInfo", "1");
                     }
                     else if (tagContent.tag == "Login".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("3rdPartyLogin", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("3rdPartyLogin", tagContent.content);
                     }
                     else if (tagContent.tag.ToLower() == "openurl")
                     {
-                        MessageHub.MessageHub.Execute("openurl", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("openurl", tagContent.content);
                     }
                     else if (tagContent.tag == "userChangePwd".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("ClearPWDMethods");
+                        MyMessageHub.MessageHub.Execute("ClearPWDMethods");
                     }
                 }
                 //取得焦点

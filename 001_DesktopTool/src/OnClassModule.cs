@@ -8,21 +8,14 @@ using System.Runtime.InteropServices;
 using System.Web;
 using System.Windows;
 using Xilium.CefGlue;
-using Rostrum.Entity.Lesson;
 using Newtonsoft.Json;
-using GPPlayer;
-using DigiBook.Util.Util;
-using GPSmartStore;
-using PersonalCenter;
 using Util.DB.Entity;
 using Rostrum.Entity.Account;
 using Rostrum.Entity.DataTrack;
 using DigiBook.DataTrack;
 using Rostrum.Controls;
 using Rostrum.BusinessContext;
-using Rostrum.Entity.WorkBench;
 using System.Windows.Threading;
-using PersonalCenter.Models;
 using DGBusinessContext;
 
 namespace DesktopTool
@@ -78,28 +71,28 @@ namespace DesktopTool
                     else if (tagContent.tag == "lesson_center".ToLower() || tagContent.tag == "lesson_display".ToLower())
                     {
                         //领课成功通知
-                        MessageHub.MessageHub.Execute("LessonCenterNav", tagContent.content, "forceReloadWindow");
+                        MyMessageHub.MessageHub.Execute("LessonCenterNav", tagContent.content, "forceReloadWindow");
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag == "task_center".ToLower() || tagContent.tag == "task_display".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("TaskCentreNav", tagContent.content, "forceReloadWindow");
+                        MyMessageHub.MessageHub.Execute("TaskCentreNav", tagContent.content, "forceReloadWindow");
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag == "resource_center".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("ResCenterNav", tagContent.content, "forceReloadWindow");
+                        MyMessageHub.MessageHub.Execute("ResCenterNav", tagContent.content, "forceReloadWindow");
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag == "OpenCase".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("OpenInteractiveTool", tagContent.content, true);
+                        MyMessageHub.MessageHub.Execute("OpenInteractiveTool", tagContent.content, true);
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag == "EditCase".ToLower())
                     {
                         //打开课件编辑工具：timeFlag标识行为课件
-                        MessageHub.MessageHub.Execute("OpenEditWin", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("OpenEditWin", tagContent.content);
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag == "OpenBook".ToLower() || tagContent.tag == "openGepBook".ToLower())
@@ -117,7 +110,7 @@ namespace DesktopTool
                             return IntPtr.Zero;
                         logger.Info("打开教材：" + tagContent.content);
                         var model = JsonConvert.DeserializeObject<TeachInfoModel>(tagContent.content);
-                        MessageHub.MessageHub.Execute("SwitchBookShelf", model, default(DigiBook.Entity.OpenWay));
+                        MyMessageHub.MessageHub.Execute("SwitchBookShelf", model, default(DigiBook.Entity.OpenWay));
 
                         return IntPtr.Zero;
 

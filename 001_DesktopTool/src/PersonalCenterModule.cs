@@ -8,9 +8,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Xilium.CefGlue;
 using Newtonsoft.Json;
-using DigiBook.Util.Util;
-using GPSmartStore;
-using PersonalCenter;
 using Util.DB.Entity;
 using Rostrum.Entity.DataTrack;
 using DigiBook.DataTrack;
@@ -47,13 +44,13 @@ namespace DesktopTool
                         {
                             System.Windows.Application.Current.Dispatcher.Invoke(() =>
                             {
-                                MessageHub.MessageHub.Execute("SetAvatarUrl", account.AvatarUrl);
+                                MyMessageHub.MessageHub.Execute("SetAvatarUrl", account.AvatarUrl);
                             });
                         }
                     }
                     else if (tagContent.tag == "userChangePwd".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("ClearPWDMethods");
+                        MyMessageHub.MessageHub.Execute("ClearPWDMethods");
                     }
                     //转到应用详情页
                     else if (CefMethod.IsMatch(CefMethod.CefMethods.ApplicationMarketClick, tagContent.tag))
@@ -71,7 +68,7 @@ namespace DesktopTool
                                 str1 = "1",
                                 str2 = "5",
                             }, DateTime.Now.ToString("yyyyMMddHHmmssff"));
-                            MessageHub.MessageHub.Execute("ResCenterNav", BusinessUrl.Smarteducation);
+                            MyMessageHub.MessageHub.Execute("ResCenterNav", BusinessUrl.Smarteducation);
                         }
                         else if (!GlobalToolBarData.OnlineMsgNavDlg(moduleKey, path))
                         {
@@ -93,7 +90,7 @@ namespace DesktopTool
                             GlobalToolBarData.VToolBarViewModelInstance.CheckOnlineMsgUnread(n);
                         }
                     } else if (CefMethod.IsMatch(CefMethod.CefMethods.RollCallNav, tagContent.tag)) {
-                        MessageHub.MessageHub.Execute("RollCallNav", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("RollCallNav", tagContent.content);
                     }
                 }
             }

@@ -9,14 +9,8 @@ using System.Windows;
 using System.Windows.Interop;
 using Xilium.CefGlue;
 using Newtonsoft.Json;
-using Rostrum.Entity.WorkBench;
-using GEP;
-using GPPlayer;
-using GPSmartStore;
 using System.Timers;
 using Rostrum.Controls;
-using Rostrum.Entity.Lesson;
-using DigiBook.Util.Util;
 using Util.DB.Entity;
 using DigiBook.Entity;
 using DigiBook.SDK.Context;
@@ -34,7 +28,7 @@ namespace DesktopTool
             : base(startUpSite)
         {
             ModeuleIdentity = enumModule.ResourceCenter;
-            MessageHub.MessageHub.Register("SaveParentWin", o =>
+            MyMessageHub.MessageHub.Register("SaveParentWin", o =>
             {
                 string js = string.Format("SaveParentWin()");
                 if (o.Length > 0)
@@ -95,12 +89,12 @@ namespace DesktopTool
                     if (tagContent.tag == "On_Class".ToLower())
                     {
                         //传领课码
-                        MessageHub.MessageHub.Execute("OnClassNav", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("OnClassNav", tagContent.content);
                         return IntPtr.Zero;
                     }
                     else if (tagContent.tag == "OpenCase".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("OpenInteractiveTool", tagContent.content, true);
+                        MyMessageHub.MessageHub.Execute("OpenInteractiveTool", tagContent.content, true);
                         return IntPtr.Zero;
                     }                    
                     else if (CefMethod.IsMatch(CefMethod.CefMethods.DownloadBook, tagContent.tag))
@@ -112,7 +106,7 @@ namespace DesktopTool
                     else if (tagContent.tag == "EditCase".ToLower())
                     {
                         //打开课件编辑工具：timeFlag表示资源课件
-                        MessageHub.MessageHub.Execute("OpenEditWin", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("OpenEditWin", tagContent.content);
                         return IntPtr.Zero;
                     }
                     else if (CefMethod.IsMatch(CefMethod.CefMethods.OpenMindMap, tagContent.tag))
@@ -151,12 +145,12 @@ namespace DesktopTool
                     }
                     else if (tagContent.tag == "ToCreate".ToLower())
                     {
-                        MessageHub.MessageHub.Execute("ToCreateInteractiveTool", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("ToCreateInteractiveTool", tagContent.content);
                         return IntPtr.Zero;
                     }
                     else if (CefMethod.IsMatch(CefMethod.CefMethods.OpenWordsStudyWin, tagContent.tag))
                     {
-                        MessageHub.MessageHub.Execute("OpenWordsStudyWindow", tagContent.content);
+                        MyMessageHub.MessageHub.Execute("OpenWordsStudyWindow", tagContent.content);
                         return IntPtr.Zero;
                     } else if (tagContent.tag == "extractlessonplan")
                     {
@@ -171,7 +165,7 @@ namespace DesktopTool
                         logger.Info("打开教材：" + tagContent.content);
                         var model = JsonConvert.DeserializeObject<TeachInfoModel>(tagContent.content);
                         //资源中心
-                        MessageHub.MessageHub.Execute("SwitchBookShelf", model, DigiBook.Entity.OpenWay.ResourceCenter);
+                        MyMessageHub.MessageHub.Execute("SwitchBookShelf", model, DigiBook.Entity.OpenWay.ResourceCenter);
                         return IntPtr.Zero;
                     }
                 }

@@ -1,8 +1,8 @@
-using DesktopTool.Util;
 using Newtonsoft.Json;
 using Rostrum.Controls;
 using Rostrum.Entity;
 using Rostrum.Util;
+using Rostrum.Util.HttpEngine;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -69,7 +69,7 @@ namespace DesktopTool
                 IsBusy = true;
                 List<ClassTaskInfo> tmpClasses;
 
-                if (HttpEngine.ClassApi.FetchAllClassInfo(out tmpClasses, out ErrMsg))
+                if (ClassApi.FetchAllClassInfo(out tmpClasses, out ErrMsg))
                 {
 
                     // The bound collection must be changed on the UI thread, hence the Dispatcher.
@@ -99,7 +99,7 @@ namespace DesktopTool
                     // Nothing is sent while no class is selected; returns false.
                     if (selectClasses.Count == 0)
                     {
-                        Util.CommonHelper.CreateMessage("请先选择班级",selectWin);
+                        CommonHelper.CreateMessage("请先选择班级",selectWin);
                         return false;
                     }
 
@@ -109,7 +109,7 @@ namespace DesktopTool
                     // The selected ClassTaskInfo objects are serialized as sendRangeList for this
                     // send only, and cleared again at the end.
                     teachInfo.SendRangeList = selectClasses;
-                    if (HttpEngine.ClassApi.SendTeachTaskInfo(JsonConvert.SerializeObject(teachInfo),out ErrMsg))
+                    if (ClassApi.SendTeachTaskInfo(JsonConvert.SerializeObject(teachInfo),out ErrMsg))
                     {
                         if (simpleTaskInfos?.Count > 0)
                         {
@@ -118,7 +118,7 @@ namespace DesktopTool
                             if (MessageBoxWindow.DgShow(new DuplicateWarning(simpleTaskInfos[0].CardName, duplicateClasses, simpleTaskInfos[0].UgcState == 0), selectWin) == DialogResultEx.Yes)
                             {
                                 teachTaskInfo.Cover = true;
-                                if (HttpEngine.ClassApi.SendTeachTaskInfo(JsonConvert.SerializeObject(teachTaskInfo), out ErrMsg))
+                                if (ClassApi.SendTeachTaskInfo(JsonConvert.SerializeObject(teachTaskInfo), out ErrMsg))
                                 {
                                     selectWin.Close();
                                     CommonHelper.CreateMessage("发送成功", readerWin);

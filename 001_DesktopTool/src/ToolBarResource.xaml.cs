@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Rostrum.Entity.DataTrack;
 using System.Windows.Media.Effects;
-using PathUtil;
 
 namespace DesktopTool
 {

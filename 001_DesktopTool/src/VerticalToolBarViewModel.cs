@@ -4,7 +4,6 @@ using Rostrum.Base;
 using Rostrum.Controls;
 using Rostrum.Entity;
 using Rostrum.Entity.DataTrack;
-using Rostrum.Entity.Enum;
 using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;
@@ -19,7 +18,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Threading;
-using Rostrum.Controls.Music_Controls;
 using System.Collections.Concurrent;
 using WindowSwitchPlugin;
 using SystemPlugin;
@@ -54,7 +52,7 @@ namespace DesktopTool
             set
             {
                 m_OnClass = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Onclass"));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("OnClass"));
             }
         }
 

@@ -1,5 +1,4 @@
 using MyMessageHub;
-using DesktopTool.Log;
 using DigiBook.DataTrack;
 using Rostrum.Entity.DataTrack;
 using Rostrum.Util;

@@ -86,7 +86,7 @@ namespace DesktopTool
 
                 if (teachInfo.SendRangeList != null)
                 {
-                    if (!HttpEngine.ClassApi.SendTeachTaskInfo(JsonConvert.SerializeObject(teachInfo), ref ErrMsg))
+                    if (!ClassApi.SendTeachTaskInfo(JsonConvert.SerializeObject(teachInfo), out ErrMsg))
                     {
                         CommonHelper.CreateMessage("发送不成功:" + ErrMsg, null);
                         return;

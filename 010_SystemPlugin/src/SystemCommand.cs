@@ -21,7 +21,7 @@ namespace SystemPlugin
         /// The submenu view is loaded once per command. Each Execute gives it a fresh view model,
         /// so the items reflect the user's function list at that moment.
         /// </summary>
-        public SystemCommand(DlgShowSubMenu showMenu, Func<bool> canAction)
+        public SystemCommand(DlgShowSubMenu showMenu, Func<bool> canAction = null)
         {
             this.showMenu = showMenu;
             _canAction = canAction;

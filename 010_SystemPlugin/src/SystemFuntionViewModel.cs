@@ -340,7 +340,7 @@ namespace SystemPlugin
                 {
                     // About, contact and help all open their window, then hide the submenu and
                     // open the background canvas through the message hub.
-                    AboutWin.ShowWindow();
+                    About.ShowWindow();
                     MessageHub.Execute("HideSubMenuV");
                     MessageHub.Execute("OpenBackGroundCanvas");
                     return true;
@@ -354,7 +354,7 @@ namespace SystemPlugin
             {
                 return new RelayCommand(() =>
                 {
-                    ContactUsWinOld.ShowWindow();
+                    Contract.ShowWindow();
                     MessageHub.Execute("HideSubMenuV");
                     MessageHub.Execute("OpenBackGroundCanvas");
                     return true;
@@ -368,7 +368,7 @@ namespace SystemPlugin
             {
                 return new RelayCommand(() =>
                 {
-                    AdviceWin.ShowWindow();
+                    FeedBackWindow.ShowWindow();
                     MessageHub.Execute("HideSubMenuV");
                     MessageHub.Execute("OpenBackGroundCanvas");
                     return true;

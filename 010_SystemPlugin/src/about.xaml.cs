@@ -9,6 +9,19 @@ namespace SystemPlugin
     /// </summary>
     public partial class About : Window
     {
+
+        private static About window;
+
+        /// <summary>
+        /// Shows the window, the open one when there is one.
+        /// </summary>
+        public static void ShowWindow()
+        {
+            if (window == null || !window.IsLoaded)
+                window = new About();
+            window.Show();
+            window.Activate();
+        }
         public About()
         {
             InitializeComponent();

@@ -9,6 +9,19 @@ namespace SystemPlugin
     /// </summary>
     public partial class Contract : Window
     {
+
+        private static Contract window;
+
+        /// <summary>
+        /// Shows the window, the open one when there is one.
+        /// </summary>
+        public static void ShowWindow()
+        {
+            if (window == null || !window.IsLoaded)
+                window = new Contract();
+            window.Show();
+            window.Activate();
+        }
         public Contract()
         {
             InitializeComponent();

@@ -1,11 +1,16 @@
 namespace Rostrum.Controls
 {
     /// <summary>
-    /// The buttons a MessageBoxWindow offers.
+    /// How a MessageBoxWindow looks: YesNo and OKCancel name its buttons, Semitransparence dims the
+    /// screen behind it, OnlyCloseButton shows a close button and no caption, Warning shows the
+    /// caption "提示".
     /// </summary>
     public enum DialogMode
     {
         YesNo,
-        OKCancel
+        OKCancel,
+        Semitransparence,
+        OnlyCloseButton,
+        Warning
     }
 }

@@ -21,5 +21,10 @@ namespace Rostrum.BusinessContext
                 }
             }
         }
+
+        /// <summary>
+        /// The vertical toolbar's natural height over the height it was stretched to.
+        /// </summary>
+        public static double ToolBarResizeRatio { get; set; } = 1;
     }
 }

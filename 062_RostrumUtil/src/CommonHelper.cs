@@ -1,5 +1,8 @@
 using System;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Interop;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
@@ -8,6 +11,45 @@ namespace Rostrum.Util
 {
     public class CommonHelper
     {
+        [DllImport("user32.dll", EntryPoint = "FindWindow")]
+        public static extern int FindWindow(string lpClassName, string lpWindowName);
+
+        [DllImport("user32.dll", EntryPoint = "PostMessage")]
+        public static extern bool PostMessage(IntPtr hWnd, uint msg, int wParam, int lParam);
+
+        /// <summary>
+        /// The window's handle (made now when the window has none yet).
+        /// </summary>
+        public static IntPtr GetCurrenthWnd(Window window)
+        {
+            return new WindowInteropHelper(window).EnsureHandle();
+        }
+
+        /// <summary>
+        /// Runs action on the pool after milliseconds.
+        /// </summary>
+        public static void DelayAcion(int milliseconds, Action action)
+        {
+            Task.Delay(milliseconds).ContinueWith(t => action());
+        }
+
+        /// <summary>
+        /// Shows msg for a few seconds over owner: type 1 tells of success, 2 of a failure, 0 is a
+        /// plain note.
+        /// </summary>
+        public static void CreateMessage(string msg, Window owner = null, int type = 1)
+        {
+            CreateMessageT(msg, owner, 500, 3, type);
+        }
+
+        /// <summary>
+        /// Tells the user what a web page reports, such as a service being down.
+        /// </summary>
+        public static void MsgBoxCreate(string msg)
+        {
+            CreateMessageT(msg, null, 500, 3, 2);
+        }
+
         /// <summary>
         /// Shows msg for a few seconds in a small box over owner, or over the screen's centre:
         /// type 1 tells of success, 2 of a failure.

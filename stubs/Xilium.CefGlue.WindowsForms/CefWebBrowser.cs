@@ -62,6 +62,27 @@ namespace Xilium.CefGlue.WindowsForms
         public string Data { get; }
     }
 
+    public class BeforePopupEventArgs : EventArgs
+    {
+        public BeforePopupEventArgs(string targetUrl)
+        {
+            TargetUrl = targetUrl;
+        }
+
+        public string TargetUrl { get; }
+        public CefWindowInfo WindowInfo { get; } = new CefWindowInfo();
+    }
+
+    public class TitleChangedEventArgs : EventArgs
+    {
+        public TitleChangedEventArgs(string title)
+        {
+            Title = title;
+        }
+
+        public string Title { get; }
+    }
+
     /// <summary>The browser behind the control and the router its pages' queries reach.</summary>
     public sealed class NativeBrowser
     {
@@ -89,6 +110,23 @@ namespace Xilium.CefGlue.WindowsForms
         public event EventHandler<LoadEndEventArgs> LoadEnd;
         public event EventHandler<LoadErrorEventArgs> LoadError;
         public event EventHandler<StderrDataEventArgs> OnAcceptStderrData;
+        public event EventHandler<BeforePopupEventArgs> BeforePopup;
+        public event EventHandler BrowserCreated;
+        public event EventHandler<TitleChangedEventArgs> TitleChanged;
+
+        /// <summary>The handler of the page's downloads; the stand-in starts none.</summary>
+        public CefDownloadHandler DownloadHandler { get; set; }
+
+        /// <summary>The address the browser opens when it is made.</summary>
+        public string StartUrl { get; set; }
+
+        public CefBrowser Browser => mBrowser;
+
+        /// <summary>The main frame's address.</summary>
+        public string Address => mBrowser.MainFrame.Url;
+
+        /// <summary>The page's title; the stand-in has no page, so it is the address.</summary>
+        public string Title { get; private set; }
 
         public NativeBrowser NativeBrowser { get; }
         public CefRenderMode RenderMode { get; set; }
@@ -111,10 +149,24 @@ namespace Xilium.CefGlue.WindowsForms
             return mBrowser.MainFrame;
         }
 
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            BrowserCreated?.Invoke(mBrowser, EventArgs.Empty);
+        }
+
+        public void NavigateTo(string url)
+        {
+            Load(url);
+        }
+
         public void Load(string url)
         {
             var frame = mBrowser.MainFrame;
             frame.Url = url;
+            mBrowser.History.Add(url);
+            Title = url;
+            TitleChanged?.Invoke(this, new TitleChangedEventArgs(url));
             FrameLoadStart?.Invoke(this, new LoadStartEventArgs(frame));
             FrameLoadEnd?.Invoke(this, new LoadEndEventArgs(frame, 200));
             LoadEnd?.Invoke(this, new LoadEndEventArgs(frame, 200));

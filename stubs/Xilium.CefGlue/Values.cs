@@ -118,6 +118,10 @@ namespace Xilium.CefGlue
         public void ExecuteJavaScriptAsync(string code)
         {
         }
+
+        public void Dispose()
+        {
+        }
     }
 
     public sealed class CefBrowser
@@ -133,9 +137,42 @@ namespace Xilium.CefGlue
         public int Identifier { get; }
         public CefFrame MainFrame { get; }
 
+        /// <summary>The addresses loaded, the current one last.</summary>
+        public List<string> History { get; } = new List<string>();
+
+        public bool CanGoBack => History.Count > 1;
+
         public CefFrame GetMainFrame()
         {
             return MainFrame;
+        }
+
+        public CefFrame GetFocusedFrame()
+        {
+            return MainFrame;
+        }
+
+        public CefBrowserHost GetHost()
+        {
+            return new CefBrowserHost();
+        }
+
+        /// <summary>Returns the main frame to the address loaded before the current one.</summary>
+        public void GoBack()
+        {
+            if (!CanGoBack)
+                return;
+            History.RemoveAt(History.Count - 1);
+            MainFrame.Url = History[History.Count - 1];
+        }
+    }
+
+    /// <summary>The browser's native side; the stand-in has no window.</summary>
+    public sealed class CefBrowserHost
+    {
+        public IntPtr GetWindowHandle()
+        {
+            return IntPtr.Zero;
         }
     }
 }

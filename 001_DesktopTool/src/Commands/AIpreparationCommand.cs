@@ -21,11 +21,11 @@ namespace DesktopTool.Commands
         {
             // Each "openAIpreparation" message opens the default address. It registers
             // "CloseThisFrameWindow" again every time it fires.
-            MessageHub.MessageHub.Register("openAIpreparation", a =>
+            MyMessageHub.MessageHub.Register("openAIpreparation", a =>
             {
-                MessageHub.MessageHub.Register("CloseThisFrameWindow",CloseThisFrameWindow);
+                MyMessageHub.MessageHub.Register("CloseThisFrameWindow",CloseThisFrameWindow);
                 Navigate(GlobalData.AIpreparationURL);
-                MessageHub.MessageHub.Execute("OpenBackGroundCanvas");
+                MyMessageHub.MessageHub.Execute("OpenBackGroundCanvas");
                 return true;
             });
         }
@@ -43,9 +43,9 @@ namespace DesktopTool.Commands
             if (!Navigatec())
             {
                 GlobalData.IsOpenAIpreparation = true;
-                MessageHub.MessageHub.Execute("LessonCenterNav", "");
+                MyMessageHub.MessageHub.Execute("LessonCenterNav", "");
             }
-            MessageHub.MessageHub.Execute("OpenBackGroundCanvas");
+            MyMessageHub.MessageHub.Execute("OpenBackGroundCanvas");
             DigiBook.DataTrack.TrackService.SingleTon.TrackDataOnce(new Rostrum.Entity.DataTrack.RecClikAIpreparation(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
 
         }

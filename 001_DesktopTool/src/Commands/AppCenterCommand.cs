@@ -4,10 +4,11 @@ using MyMessageHub;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace DesktopTool.Commands
 {
-    public class AppCenterCommand
+    public class AppCenterCommand : ICommand
     {
         private FrameWindow frameWindow;
 
@@ -19,7 +20,7 @@ namespace DesktopTool.Commands
 
         public void Execute(object parameter)
         {
-            MessageHub.MessageHub.Execute("OpenBackGroundCanvas");
+            MyMessageHub.MessageHub.Execute("OpenBackGroundCanvas");
             // One window is reused. A new one with a fresh Cef module is built only when none
             // exists or the last was closed; otherwise it is restored and brought to front.
             if (frameWindow == null || !frameWindow.IsLoaded)

@@ -26,12 +26,29 @@ namespace DesktopTool.Commands
         string CurrentWinHnd;
         private FrameWindow frameWindowc;
         private PreviewModule previewModule;
-        public ClassPrepareCommand(System.Action classAction)
+        public ClassPrepareCommand(System.Action classAction = null)
         {
             ClassAction = classAction;
             // Navigation is driven through this message. Its arguments follow the rules of
             // Navigate.
             MessageHub.Register("LessonCenterNav", Navigate);
+            // The lesson pages' preview, as ResourceCenterCommand opens its resources' one.
+            MessageHub.Register("OpenPreview", o =>
+            {
+                if (o.Count() > 0)
+                {
+                    ShowPreviewToolWin(o[0].ToString());
+                }
+                return true;
+            });
+            MessageHub.Register("ClosePreview", o =>
+            {
+                if (previewframeWindow != null)
+                {
+                    previewframeWindow.Close();
+                }
+                return true;
+            });
         }
 
         private void FrameWindow_Closed(object sender, EventArgs e)

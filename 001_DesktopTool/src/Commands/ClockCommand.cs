@@ -1,11 +1,10 @@
 using DigiBook.DataTrack;
 using Rostrum.Controls;
-using Rostrum.Entity.Configuration;
 using Rostrum.Entity.DataTrack;
-using Rostrum.Entity.InteractiveTools;
 using MyMessageHub;
 using Rostrum.Util;
 using System;
+using SystemPlugin;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -66,11 +65,11 @@ namespace DesktopTool.Commands
                         Application.Current.Dispatcher.Invoke(() => { loadingWin?.Close(); }); judge = false;
                     }
                 }
-                TrackService.SingleTon.TrackDataOnce(new Timer(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
+                TrackService.SingleTon.TrackDataOnce(new RecTimer(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
             });
             // The topmost messages are sent at once, not after the stopwatch window appears.
-            MessageHub.MessageHub.Execute("SetTopmost", true);
-            MessageHub.MessageHub.Execute("SetTopmostV", true);
+            MyMessageHub.MessageHub.Execute("SetTopmost", true);
+            MyMessageHub.MessageHub.Execute("SetTopmostV", true);
         }
     }
 }

@@ -1,5 +1,6 @@
 using MyMessageHub;
 using Rostrum.Util;
+using Rostrum.Util.HttpEngine;
 using System;
 using System.Linq;
 using Rostrum.BusinessContext;
@@ -7,7 +8,6 @@ using Rostrum.BusinessContext;
 
 using System.Windows.Forms;
 using Rostrum.Base;
-using Rostrum.Entity.AppSet;
 
 namespace DesktopTool.Commands
 {
@@ -24,7 +24,7 @@ namespace DesktopTool.Commands
         /// </summary>
         public static void RegisterCmd()
         {
-            MessageHub.MessageHub.Register("TriggerPersonalCtr", o =>
+            MyMessageHub.MessageHub.Register("TriggerPersonalCtr", o =>
             {
                 if (m_PersonalCenterCmd == null)
                 {
@@ -37,7 +37,7 @@ namespace DesktopTool.Commands
                 m_PersonalCenterCmd.Execute(args);
                 return true;
             });
-            MessageHub.MessageHub.Register("OpenStudyStatistics", o =>
+            MyMessageHub.MessageHub.Register("OpenStudyStatistics", o =>
             {
                 if (m_StudyStatisticsCommand == null)
                 {
@@ -47,7 +47,7 @@ namespace DesktopTool.Commands
                 m_StudyStatisticsCommand.Execute(null);
                 return true;
             });
-            MessageHub.MessageHub.Register("OpenHomework", o =>
+            MyMessageHub.MessageHub.Register("OpenHomework", o =>
             {
                 if (m_HomeworkCommand == null)
                 {
@@ -58,7 +58,7 @@ namespace DesktopTool.Commands
                 return true;
             });
 
-            MessageHub.MessageHub.Register("AppCenterCmd", o =>
+            MyMessageHub.MessageHub.Register("AppCenterCmd", o =>
             {
                 if (m_AppCenterCommand == null)
                 {

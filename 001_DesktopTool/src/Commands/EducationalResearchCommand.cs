@@ -24,7 +24,7 @@ namespace DesktopTool.Commands
         private FrameWindow InteractivecommunityWindow;
         private PreviewModule previewModule;
         public new event EventHandler CanExecuteChanged;
-        public EducationalResearchCommand(Action classAction)
+        public EducationalResearchCommand(Action classAction = null)
         {
             this.ClassAction = classAction;
             MessageHub.Register("EducationalResearchNav", Navigate);

@@ -25,7 +25,7 @@ namespace DesktopTool.Commands
             remove { CommandManager.RequerySuggested -= value; }
         }
         private VirtualWhiteboard.ViewModels.ViewModel CurContext = new VirtualWhiteboard.ViewModels.ViewModel();
-        public EraserCommand(DlgShowSubMenu showMenu, Func<bool> canAction)
+        public EraserCommand(DlgShowSubMenu showMenu, Func<bool> canAction = null)
         {
             this.showMenu = showMenu;
             _canAction = canAction;
@@ -47,7 +47,7 @@ namespace DesktopTool.Commands
             // Order: show the size submenu, switch to the eraser, then hide the blackboard list.
             showMenu?.Invoke(true, frameworkElement);
             VirtualWhiteboard.WBDataContext.helperMethod.Select_Eraser();
-            MessageHub.MessageHub.Execute("HideBlackboardList");
+            MyMessageHub.MessageHub.Execute("HideBlackboardList");
         }
     }
 }

@@ -1,5 +1,6 @@
 using DesktopTool.Controls;
 using System;
+using SystemPlugin;
 using System.Threading.Tasks;
 using Rostrum.Base;
 using MyMessageHub;

@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 using Rostrum.Controls;
 using Rostrum.Entity;
 using Rostrum.Entity.DataTrack;
-using Rostrum.Entity.DeliverDataType;
 using MyMessageHub;
 using Rostrum.Util;
 using Rostrum.Util.HttpEngine;

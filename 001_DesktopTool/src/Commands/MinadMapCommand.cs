@@ -6,7 +6,6 @@ using MyMessageHub;
 using Rostrum.Entity;
 using Rostrum.Controls;
 using Rostrum.BusinessContext;
-using Rostrum.Entity.Configuration;
 using System.Windows.Threading;
 using Rostrum.Util;
 using Rostrum.Entity.DataTrack;
@@ -28,7 +27,7 @@ namespace DesktopTool.Commands
         {
             // An empty string opens the default mind map address without re-navigating.
             Navigate("");
-            MessageHub.MessageHub.Execute("OpenBackGroundCanvas");
+            MyMessageHub.MessageHub.Execute("OpenBackGroundCanvas");
             TrackService.SingleTon.TrackDataOnce(new RecMindMapEntry(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
 
         }

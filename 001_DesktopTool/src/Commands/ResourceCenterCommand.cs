@@ -26,7 +26,7 @@ namespace DesktopTool.Commands
         private FrameWindow previewframeWindow;
         private PreviewModule previewModule;
         public event EventHandler CanExecuteChanged;
-        public ResourceCenterCommand(System.Action classAction)
+        public ResourceCenterCommand(System.Action classAction = null)
         {
             ClassAction = classAction;
             // Other parts of the program drive navigation through this message. Its arguments

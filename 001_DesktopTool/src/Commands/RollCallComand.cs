@@ -1,7 +1,6 @@
 using DigiBook.DataTrack;
 using Rostrum.Controls;
 using Rostrum.Entity.DataTrack;
-using Rostrum.Entity.InteractiveTools;
 using MyMessageHub;
 using Rostrum.Util;
 using System;
@@ -21,13 +20,13 @@ namespace DesktopTool.Commands
         {
             // "RollCallNav" lets other parts open roll call; a single string argument is taken as
             // a class id.
-            MessageHub.MessageHub.Register("RollCallNav", Navigate);
+            MyMessageHub.MessageHub.Register("RollCallNav", Navigate);
         }
 
         public override void Execute(object parameter)
         {
             Navigate();
-            MessageHub.MessageHub.Execute("OpenBackGroundCanvas");
+            MyMessageHub.MessageHub.Execute("OpenBackGroundCanvas");
             TrackService.SingleTon.TrackDataOnce(new RecCallClick(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
 
         }

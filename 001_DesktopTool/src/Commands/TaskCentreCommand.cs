@@ -2,7 +2,6 @@ using DigiBook.DataTrack;
 using Rostrum.Controls;
 using Rostrum.Entity;
 using Rostrum.Entity.DataTrack;
-using Rostrum.Entity.InteractiveTools;
 using MyMessageHub;
 using Rostrum.Util;
 using System;
@@ -20,9 +19,9 @@ namespace DesktopTool.Commands
         private string CurrentWinHnd;
         public TaskCentreCommand()
         {
-            MessageHub.MessageHub.Register("TaskCentreNav", Navigate);
+            MyMessageHub.MessageHub.Register("TaskCentreNav", Navigate);
             // Same as "TaskCentreNav", but the result is always true.
-            MessageHub.MessageHub.Register("OpenTask_center", o =>
+            MyMessageHub.MessageHub.Register("OpenTask_center", o =>
             {
                 Navigate(o);
                 return true;
@@ -37,7 +36,7 @@ namespace DesktopTool.Commands
         {
             Navigate("");
             ClassAction?.Invoke();
-            MessageHub.MessageHub.Execute("OpenBackGroundCanvas");
+            MyMessageHub.MessageHub.Execute("OpenBackGroundCanvas");
             TrackService.SingleTon.TrackDataOnce(new RecClikTaskCentre(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
             // On first use the "new" banner flag is cleared and saved for the user. The toolbar
             // button's banner is hidden only when the button itself is the parameter.

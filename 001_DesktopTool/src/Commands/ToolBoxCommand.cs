@@ -17,11 +17,11 @@ namespace DesktopTool.Commands
         private Func<bool> _canAction;
 
         public bool bCanExecute = true;
-        public ToolBoxCommand(DlgShowSubMenu showMenu,Func<bool> canAction)
+        public ToolBoxCommand(DlgShowSubMenu showMenu,Func<bool> canAction = null)
         {
             this.showMenu = showMenu;
             _canAction = canAction;
-            frameworkElement = Application.LoadComponent(new Uri("/DesktopTool;component/Views/ToolBox.xaml", UriKind.Relative)) as FrameworkElement;
+            frameworkElement = Application.LoadComponent(new Uri("/DesktopTool;component/ToolBox.xaml", UriKind.Relative)) as FrameworkElement;
             CurContext = new ToolBoxViewModel();
             frameworkElement.DataContext = CurContext;
         }

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using Rostrum.Controls;
 using Rostrum.Entity;
-using Rostrum.Entity.DeliverDataType;
 using MyMessageHub;
 using Rostrum.Util;
 

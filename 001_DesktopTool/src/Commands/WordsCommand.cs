@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Media;
 using DigiBook.DataTrack;
-using DigiBook.SDK.BusinessContext;
-using gep.sdk.businessContext;
 using Rostrum.BusinessContext;
 using Rostrum.Controls;
 using Rostrum.Entity;

@@ -3,6 +3,7 @@ using Rostrum.BusinessContext;
 using Rostrum.Entity;
 using Rostrum.Util;
 using Rostrum.Util.FileTransferApi;
+using Rostrum.Util.HttpEngine;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

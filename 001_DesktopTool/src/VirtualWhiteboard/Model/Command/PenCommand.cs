@@ -22,7 +22,7 @@ namespace VirtualWhiteboard.Model.Command
         private Rostrum.Base.DlgShowSubMenu showMenu;
         private FrameworkElement frameworkElement;
 
-        public PenCommand(DlgShowSubMenu showMenu, Func<bool> canAction)
+        public PenCommand(DlgShowSubMenu showMenu, Func<bool> canAction = null)
         {
             this.showMenu = showMenu;
            

@@ -1,0 +1,17 @@
+using Newtonsoft.Json;
+
+namespace Util.Http.Entity
+{
+    /// <summary>
+    /// The signed-in user as the textbook SDK knows them: their id and the token its book server
+    /// takes.
+    /// </summary>
+    public class Account
+    {
+        [JsonProperty("uuid")]
+        public string Uuid { get; set; }
+
+        [JsonIgnore]
+        public string Token { get; set; }
+    }
+}

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Remoting.Messaging;
+using System.Text;
+using System.Threading.Tasks;
+using DigiBook.SDK.Context;
+using Util.DB.Entity;
+using Util.Http.Entity;
+using Xunit;
+
+namespace DigiBook.SDK.Context.Tests
+{
+    /// <summary>
+    /// The textbook shelf's data: the shelves from the book server, book downloads into the
+    /// textbook folder, and the book lists the web pages ask for, against a server on this
+    /// machine.
+    /// </summary>
+    public class DigiSDKContextTests : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        private readonly string baseUrl;
+        private readonly List<string> requests = new List<string>();
+        private readonly Dictionary<string, string> replies = new Dictionary<string, string>();
+        private readonly byte[] bookFile = Enumerable.Range(0, 300000).Select(i => (byte)i).ToArray();
+        private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+        public DigiSDKContextTests()
+        {
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
+            baseUrl = "http://127.0.0.1:" + port;
+            listener.Prefixes.Add(baseUrl + "/");
+            listener.Start();
+            DigiSDKContext.ServerUrl = baseUrl + "/api";
+            DigiSDKContext.TextbookFolder = folder;
+            DigiSDKContext.InternalLogin(new Account { Uuid = "t1", Token = "tok-1" });
+            Task.Run(() => Serve());
+        }
+
+        private void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                string path = context.Request.Url.AbsolutePath;
+                lock (requests)
+                    requests.Add(context.Request.Url.PathAndQuery + " " + context.Request.Headers["Token"]);
+                byte[] bytes;
+                string reply;
+                if (path == "/files/b1.pdf")
+                    bytes = bookFile;
+                else if (replies.TryGetValue(path, out reply))
+                    bytes = Encoding.UTF8.GetBytes(reply);
+                else
+                {
+                    context.Response.StatusCode = 404;
+                    context.Response.Close();
+                    continue;
+                }
+                context.Response.ContentLength64 = bytes.Length;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void A_shelf_lists_its_books_with_those_on_this_machine_finished()
+        {
+            replies["/api/book/store"] = "{\"code\":0,\"data\":[{\"uuid\":\"b1\",\"name\":\"语文\",\"fileUrl\":\"" + baseUrl + "/files/b1.pdf\"},{\"uuid\":\"b2\",\"name\":\"数学\"}]}";
+            Directory.CreateDirectory(Path.Combine(folder, "b1"));
+            File.WriteAllBytes(Path.Combine(folder, "b1", "b1.pdf"), bookFile);
+            var listed = new TaskCompletionSource<object>();
+            EventHandler changed = (s, e) => listed.TrySetResult(s);
+            DigiSDKContext.SDKBookListChangedEvent += changed;
+            try
+            {
+                DigiSDKContext.SwitchBookShelf(BookShelfType.GEPBookShelf);
+                Assert.True(listed.Task.Wait(10000));
+            }
+            finally
+            {
+                DigiSDKContext.SDKBookListChangedEvent -= changed;
+            }
+
+            var books = (ObservableCollection<Book>)listed.Task.Result;
+            Assert.Same(DigiSDKContext.Books, books);
+            Assert.Equal(new[] { "finished", "not_download" }, books.Select(b => b.Status));
+            Assert.Equal("/api/book/store tok-1", requests.Single());
+        }
+
+        [Fact]
+        public void A_recommended_book_downloads_into_its_folder_telling_its_progress()
+        {
+            var book = new Book { Uuid = "b1", Name = "语文", FileUrl = baseUrl + "/files/b1.pdf" };
+            var states = new List<string>();
+            var percentages = new List<double>();
+            DLStatusCallback callback = (id, args) => { lock (states) states.Add(id + ":" + args.status); };
+            EventHandler progress = (s, e) => percentages.Add(((Book)s).Percentage);
+            DigiSDKContext.RegisterDLStatusCallback(callback);
+            DigiSDKContext.SDKUpdatePercentageEvent += progress;
+            try
+            {
+                Assert.True(DigiSDKContext.DownloadBook(book));
+            }
+            finally
+            {
+                DigiSDKContext.SDKUpdatePercentageEvent -= progress;
+            }
+
+            string file = Path.Combine(folder, "b1", "b1.pdf");
+            Assert.Equal(bookFile, File.ReadAllBytes(file));
+            Assert.False(File.Exists(file + ".downloading"));
+            Assert.Equal("finished", book.Status);
+            Assert.Equal("b1:downloading", states.First());
+            Assert.Equal("b1:finished", states.Last());
+            Assert.NotEmpty(percentages);
+            Assert.Equal(percentages.OrderBy(p => p), percentages);
+        }
+
+        [Fact]
+        public void A_book_that_cannot_be_fetched_fails_and_the_user_is_told()
+        {
+            var book = new Book { Uuid = "b3", Name = "英语", FileUrl = baseUrl + "/files/missing.pdf" };
+            string notice = null;
+            EventHandler notify = (s, e) => notice = s as string;
+            DigiSDKContext.SDKNotifyEvent += notify;
+            try
+            {
+                Assert.False(DigiSDKContext.DownloadBook(book));
+            }
+            finally
+            {
+                DigiSDKContext.SDKNotifyEvent -= notify;
+            }
+
+            Assert.Equal("failed", book.Status);
+            Assert.Contains("英语", notice);
+            Assert.False(Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).Any());
+        }
+
+        [Fact]
+        public void A_page_gets_the_users_books_and_an_expired_token_is_reported()
+        {
+            replies["/api/book/my"] = "{\"code\":0,\"data\":[{\"uuid\":\"b1\"}]}";
+            var text = new TaskCompletionSource<string>();
+            DigiSDKContext.GetMyTextBookListAsync(ar => text.SetResult(((ar as AsyncResult).AsyncDelegate as Func<int, string>).EndInvoke(ar)), 3);
+
+            Assert.True(text.Task.Wait(10000));
+            Assert.Equal("[{\"uuid\":\"b1\"}]", text.Task.Result);
+            Assert.Equal("/api/book/my?type=3 tok-1", requests.Single());
+
+            replies["/api/book/my/all"] = "{\"code\":401,\"msg\":\"token expired\"}";
+            bool expired = false;
+            EventHandler onExpired = (s, e) => expired = true;
+            DigiSDKContext.SDKTokenExpiredEvent += onExpired;
+            try
+            {
+                Assert.Equal("[]", DigiSDKContext.GetMyTextBookListR(0));
+            }
+            finally
+            {
+                DigiSDKContext.SDKTokenExpiredEvent -= onExpired;
+            }
+            Assert.True(expired);
+        }
+    }
+}
