@@ -154,7 +154,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
         {
             // Polygon drawing keeps the background; the clear flag is reset first.
             isClearBg = false;
-            SetModel(false, false, Cursors.Arrow, UserDrawOpreateType.AddPloygon, InkCanvasEditingMode.None, true);
+            SetModel(false, false, Cursors.Arrow, UserDrawOpreateType.DrawRect_Lasso, InkCanvasEditingMode.None, true);
         }
 
         private void longImageScrollBar_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)

@@ -341,7 +341,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                 FrameworkElement content = null;
                 switch (UserOperate)
                 {
-                    case UserDrawOpreateType.DrawLine:
+                    case UserDrawOpreateType.DrawRect:
                         visualObjectModel.IsUseFillBrush = false;
                         visualObjectModel.Brush = maskViewModel.SelectPenColor;
                         visualObjectModel.StrokeBrush = maskViewModel.SelectPenColor;
@@ -610,13 +610,13 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
         /// <summary>
         /// Removes the border and selection from rectangle items that are shown and selected and
-        /// are not text items. The rectangle whose Name equals name is left as is.
+        /// are not eraser items. The rectangle whose Name equals name is left as is.
         /// </summary>
         private void ClearRectBorder(string name = "")
         {
             foreach (var v in UserPaintObjects)
             {
-                if (v.UserOperate != UserDrawOpreateType.DrawText
+                if (v.UserOperate != UserDrawOpreateType.Eraser
                     && v.UserOperate != UserDrawOpreateType.TextBoxWithMask && v.IsShowRect && v.IsSelected)
                     if ((v.Content as Rectangle) != null)
                     {
@@ -642,12 +642,12 @@ namespace SELMELIO.Magnifier.SpotLight.View
             var height = 0d;
             mainCanvas.Dispatcher.BeginInvoke(new Action(() =>
             {
-                // Text, stroke and polygon items are skipped. Polygons keep item-local points
+                // Eraser, stroke and polygon items are skipped. Polygons keep item-local points
                 // relative to Left/Top instead.
                 foreach (var item in UserPaintObjects)
                 {
                     //设置item
-                    if (item.IsRemoved || item.UserOperate == UserDrawOpreateType.DrawText
+                    if (item.IsRemoved || item.UserOperate == UserDrawOpreateType.Eraser
                                        || item.UserOperate == UserDrawOpreateType.TextBoxWithMask || item.IsStroke
                                        || item.UserOperate == UserDrawOpreateType.DrawIrregularPolygon
                                        || item.OriUserOperate == UserDrawOpreateType.DrawIrregularPolygon)

@@ -383,7 +383,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
         /// <summary>
         /// Sets the toolbar check state and the brush to match a restored tool. Without a brush,
-        /// pen and text tools default to red, while SpotLight and Polygon default to white. The
+        /// pen and text tools default to red, while masks and polygons default to white. The
         /// chained assignment gives both view-model properties the same brush instance.
         /// </summary>
         private void ReSetSelectOperate(UserDrawOpreateType userDrawOpreate,System.Windows.Media.Brush brush=null)
@@ -435,7 +435,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     break;
                 case UserDrawOpreateType.Magnifier:
                     break;
-                case UserDrawOpreateType.SpotLight:
+                case UserDrawOpreateType.Mosaic:
                     this.maskViewModel.IsOperateChecked = true;
                     // isClearBg decides which of the first two options is checked, so exactly one
                     // of them is on.

@@ -407,7 +407,7 @@ namespace ZenlaNix.SpotLight.View
                 // canvas or the history for them.
                 switch (UserOperate)
                 {
-                    case UserDrawOpreateType.Pencil:
+                    case UserDrawOpreateType.DrawRect:
                         visualObjectModel.IsUseFillBrush = false;
                         visualObjectModel.Brush = maskViewModel.SelectPenColor;
                         visualObjectModel.StrokeBrush = maskViewModel.SelectPenColor;

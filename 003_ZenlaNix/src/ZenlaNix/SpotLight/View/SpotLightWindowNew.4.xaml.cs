@@ -151,7 +151,7 @@ namespace ZenlaNix.SpotLight.View
                             sp.Stroke = m.StrokeBrush;
                             break;
                         case UserDrawOpreateType.Arrow:
-                        case UserDrawOpreateType.DashLine:
+                        case UserDrawOpreateType.StraightLine:
                         case UserDrawOpreateType.AutoLineCameraLight:
                             sp.Stroke = m.StrokeBrush;
                             sp.Fill = m.StrokeBrush;
@@ -669,7 +669,7 @@ namespace ZenlaNix.SpotLight.View
         /// <param name="e"></param>
         private void btn_lineStyle_Click(object sender, RoutedEventArgs e)
         {
-            SetModel(false, false, Cursors.Arrow, UserDrawOpreateType.DashLine,
+            SetModel(false, false, Cursors.Arrow, UserDrawOpreateType.StraightLine,
                 InkCanvasEditingMode.None, true);
         }
         /// <summary>

@@ -308,7 +308,7 @@ namespace ZenlaNix.SpotLight.View
                         // The continue skips the shared block after the switch, because this
                         // branch already adds, positions and registers the line itself.
                         continue;
-                    case UserDrawOpreateType.Rect:
+                    case UserDrawOpreateType.Polygon:
                         gangId++;
                         var path1 = new System.Windows.Shapes.Path()
                         {

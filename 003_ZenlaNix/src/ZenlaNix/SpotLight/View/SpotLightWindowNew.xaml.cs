@@ -471,7 +471,7 @@ namespace ZenlaNix.SpotLight.View
                     this.maskViewModel.IsDrawChecked = true;
                     this.maskViewModel.StrokeBrush = this.maskViewModel.SelectPenColor = brush == null ? new SolidColorBrush(Colors.Red) : brush;
                     break;
-                case UserDrawOpreateType.Draw:
+                case UserDrawOpreateType.DrawRect:
                     this.maskViewModel.IsDrawRectChecked = true;
                     this.maskViewModel.IsDrawChecked = true;
                     this.maskViewModel.StrokeBrush = this.maskViewModel.SelectPenColor = brush == null ? new SolidColorBrush(Colors.Red) : brush;
