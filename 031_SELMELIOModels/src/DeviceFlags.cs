@@ -19,6 +19,11 @@ namespace SELMELIO.Models
         /// thumbnails come from.
         /// </summary>
         Main_Device = 5,
-        Virtual = 6
+        Virtual = 6,
+
+        /// <summary>
+        /// The cloud server the tool packages and their list come from.
+        /// </summary>
+        Cloud = 7
     }
 }

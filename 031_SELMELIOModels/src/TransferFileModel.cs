@@ -498,10 +498,39 @@ namespace SELMELIO.Models
         /// </summary>
         public string ResId { get; set; }
 
+        private double mProgress;
         /// <summary>
-        /// Percent done, 0 to 100.
+        /// Percent done, 0 to 100; the manager window's progress bar follows it.
         /// </summary>
-        public double Progress { get; set; }
+        public double Progress
+        {
+            get { return mProgress; }
+            set { ChkAndSet(ref mProgress, value); }
+        }
+
+        /// <summary>
+        /// The speed as the manager window shows it (the same as TransSpeed).
+        /// </summary>
+        public string TransferSpeed { get { return TransSpeed; } set { TransSpeed = value; } }
+
+        /// <summary>
+        /// The local picture of the file (the same as TbImage) and, loaded, the picture itself.
+        /// </summary>
+        public string AbsoLocalImgPath { get { return TbImage; } set { TbImage = value; } }
+
+        public object Icon { get; set; }
+
+        /// <summary>
+        /// The icon of the file's type (its path).
+        /// </summary>
+        public string FileTypeImage { get; set; }
+
+        /// <summary>
+        /// When the transfer was last (re)started and when it finished.
+        /// </summary>
+        public System.DateTime TransferTime { get; set; }
+
+        public System.DateTime? FinishedTime { get; set; }
 
         public bool IsDest { get; set; }
 

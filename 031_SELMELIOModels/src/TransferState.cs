@@ -38,6 +38,19 @@ namespace SELMELIO.Models
         Transing = 18,
         Uploaded = 19,
         Edited = 20,
-        Deleted = 21
+        Deleted = 21,
+
+        /// <summary>
+        /// The names the upload/download manager window (lantevan.sdk.utility's
+        /// DownloadResourcesWindow) gives the queue's states: a file in the queue shows as
+        /// transferring until it is done, and pausing holds it back (TransferListHelper's
+        /// SuspendTrans/ResumeTrans); waiting is a file set back before it is queued again.
+        /// </summary>
+        等待传输 = Registing,
+        正在传输 = Wait,
+        暂停 = Pause,
+        停止 = Abort,
+        传输完成 = Completed,
+        已删除 = Deleted
     }
 }

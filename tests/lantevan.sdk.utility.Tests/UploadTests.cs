@@ -16,6 +16,7 @@ namespace lantevan.sdk.utility.Tests
         private readonly LocalServer mServer;
         private readonly ConcurrentDictionary<string, ConcurrentDictionary<int, byte[]>> mFiles = new ConcurrentDictionary<string, ConcurrentDictionary<int, byte[]>>();
         private readonly ConcurrentQueue<string> mStarted = new ConcurrentQueue<string>();
+        private readonly ManualResetEventSlim mGate = new ManualResetEventSlim(true);
 
         public UploadTests(LocalServer server)
         {
@@ -27,6 +28,8 @@ namespace lantevan.sdk.utility.Tests
                 string path = c.Request.QueryString["path"];
                 int part = int.Parse(c.Request.QueryString["part"]);
                 byte[] body = LocalServer.ReadBody(c);
+                if (c.Request.QueryString["name"] == "slow.txt")
+                    mGate.Wait(20000);
                 if (part <= 1)
                 {
                     body = XxteaHelper.Decrypt(body, ConfigurationManager.AppSettings["DataTransmissionSecretKey"]);
@@ -70,7 +73,7 @@ namespace lantevan.sdk.utility.Tests
             var uploader = new UpLoadHelper();
             var files = new[] { "a.txt", "b.txt", "c.txt" }.Select(n => NewFile(3000, n)).ToList();
             var models = new ConcurrentQueue<TransferFileModel>();
-            NotifyInfo notify = m => { if (m.TransState == TransferState.Uploaded) models.Enqueue(m); };
+            NotifyInfo notify = m => { if (m.TransState == TransferState.传输完成) models.Enqueue(m); };
 
             foreach (string path in files)
                 uploader.UpLoadFile("q", path, new UserResourceModel(), true, notify);
@@ -80,6 +83,42 @@ namespace lantevan.sdk.utility.Tests
             Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, mStarted.Where(n => n.EndsWith(".txt")).ToArray());
             foreach (string path in files)
                 Assert.Equal(File.ReadAllBytes(path), Reassembled(@"q\" + Path.GetFileName(path)));
+        }
+    
+        [Fact]
+        public void AFilePausedInTheManagerWindowWaitsUntilItIsStartedAgain()
+        {
+            TransFileCommonHelper.DataTransmissionUrl = mServer.Url + "upload";
+            var queue = new TransferListHelper(1);
+            var uploader = new UpLoadHelper { TransferList = queue };
+            var done = new ConcurrentQueue<TransferFileModel>();
+            NotifyInfo notify = m => { if (m.TransState == TransferState.传输完成) done.Enqueue(m); };
+            mGate.Reset();
+
+            uploader.UpLoadFile("p", NewFile(3000, "slow.txt"), new UserResourceModel { ID = "r1" }, true, notify);
+            uploader.UpLoadFile("p", NewFile(3000, "held.txt"), new UserResourceModel { ID = "r2" }, true, notify);
+            // The window's pause-all: files shown as transferring (queued) are paused.
+            var held = queue.TransList.Single(f => f.ResId == "r2");
+            Assert.Equal(TransferState.正在传输, held.TransState);
+            held.TransState = TransferState.暂停;
+            mGate.Set();
+            for (int i = 0; i < 200 && done.Count < 1; i++)
+                Thread.Sleep(50);
+            Thread.Sleep(1500);
+
+            Assert.Single(done);
+            Assert.DoesNotContain("held.txt", mStarted);
+
+            // The window's start-all: marked transferring again and handed to the queue.
+            held.TransState = TransferState.正在传输;
+            queue.StartTrans(held);
+            for (int i = 0; i < 200 && done.Count < 2; i++)
+                Thread.Sleep(50);
+
+            Assert.Equal(2, done.Count);
+            Assert.Equal(100, held.Progress);
+            Assert.Equal("r2", held.UserRm.ID);
+            Assert.Equal(2, queue.TransList.Count);
         }
     }
 }

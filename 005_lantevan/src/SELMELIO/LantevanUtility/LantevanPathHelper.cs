@@ -15,5 +15,19 @@ namespace SELMELIO.LantevanUtility
         {
             return Path.Combine(SystemPath.UserDataDirecotry, "ServerInfo", "server.json");
         }
+
+        /// <summary>
+        /// The tools folder, apptools under SdkConstants.SdkTool7DataDirectory: one folder a tool,
+        /// named by its id (GetAppToolPath), holding its package and what it unpacks to.
+        /// </summary>
+        public static string GetToolDir()
+        {
+            return Path.Combine(SdkConstants.SdkTool7DataDirectory, "apptools");
+        }
+
+        public static string GetAppToolPath(string appId)
+        {
+            return Path.Combine(GetToolDir(), appId);
+        }
     }
 }

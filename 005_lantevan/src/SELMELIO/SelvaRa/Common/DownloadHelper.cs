@@ -19,10 +19,12 @@ namespace SELMELIO.SelvaRa.Common
             TransferFileModel transFile = new TransferFileModel();
             transFile.DeviceFlag = deviceFlg;
             transFile.UserRm = userRm;
+            transFile.ResId = userRm?.ID;
             transFile.TransferUrl = fileUrl;
             transFile.UrlPathName = fileUrl;
             transFile.DestPath = savePath;
             transFile.Title = userRm?.Title;
+            transFile.FileName = System.IO.Path.GetFileName(fileUrl.Split('?')[0]);
             transFile.IsOverride = isOverride;
             transFile.Notify = notifyChange;
             transFile.TransDetailInfo.InitializeTypeAndState(TransferType.Download, TransferState.Registing);

@@ -39,18 +39,36 @@ namespace SELMELIO.SelvaRa.Common
         }
 
         /// <summary>
-        /// Downloads the file's TransferUrl into its SavePath (the DestPath folder and the file's
-        /// name when no SavePath is set), continuing a part already there when IsOverride.
+        /// Downloads the file's TransferUrl (a path on its device's server, see GetResUrl) into its
+        /// SavePath (the DestPath folder and the file's name when no SavePath is set), continuing
+        /// a part already there when IsOverride.
         /// </summary>
         public bool DownloadFile(TransferFileModel transFile, TransportInfo transInfo)
         {
+            transFile.TransferUrl = GetResUrl(transFile.DeviceFlag, transFile.TransferUrl);
             if (string.IsNullOrEmpty(transFile.SavePath))
             {
                 string name = !string.IsNullOrEmpty(transFile.NewName) ? transFile.NewName
                     : Path.GetFileName(new Uri(transFile.TransferUrl).LocalPath);
                 transFile.SavePath = Path.Combine(transFile.DestPath ?? "", name);
             }
-            return new HttpHelper().HttpDownFile(transFile, transInfo);
+            return NewHttpHelper(transFile).HttpDownFile(transFile, transInfo);
+        }
+
+        /// <summary>
+        /// An HttpHelper that keeps the file's bytes done, size and percent as the transfer goes.
+        /// </summary>
+        private static HttpHelper NewHttpHelper(TransferFileModel transFile)
+        {
+            return new HttpHelper
+            {
+                TransportFinishSizeCallBack = (key, finishedSize, totalSize) =>
+                {
+                    transFile.TransSize = finishedSize;
+                    transFile.Size = totalSize;
+                    transFile.Progress = totalSize > 0 ? Math.Round(finishedSize * 100.0 / totalSize, 2) : 0;
+                }
+            };
         }
 
         /// <summary>
@@ -73,7 +91,7 @@ namespace SELMELIO.SelvaRa.Common
             int partSizeK;
             if (!int.TryParse(ConfigurationManager.AppSettings["DataTransmissionPartSizeK"], out partSizeK))
                 partSizeK = 1024;
-            bool result = !string.IsNullOrEmpty(transFile.TransferUrl) && new HttpHelper().HttpPostFile(transFile, partSizeK);
+            bool result = !string.IsNullOrEmpty(transFile.TransferUrl) && NewHttpHelper(transFile).HttpPostFile(transFile, partSizeK);
             transFile.TransState = result ? TransferState.Uploaded : TransferState.Failed;
             return result;
         }

@@ -8,7 +8,7 @@ namespace SELMELIO.SelvaRa.Common
     {
         /// <summary>
         /// Carries out a queued transfer on the calling worker: a download (TransType Download)
-        /// or an upload, from Wait to Transing, then Completed/Uploaded or Failed, telling Notify
+        /// or an upload, from Wait to Transing, then Completed or Failed, telling Notify
         /// at each change. Another worker that picks the same file waits for it and finds it done.
         /// True when this call carried the transfer out.
         /// </summary>
@@ -37,9 +37,11 @@ namespace SELMELIO.SelvaRa.Common
                 {
                     transFile.Progress = 100;
                     transFile.FinishedSize = transFile.FileSize;
+                    transFile.TransSize = transFile.FileSize;
+                    transFile.FinishedTime = DateTime.Now;
                 }
-                transFile.TransState = !result ? TransferState.Failed
-                    : transFile.TransType == TransferType.Download ? TransferState.Completed : TransferState.Uploaded;
+                // Done is one state for both ways, the one the manager window counts as finished.
+                transFile.TransState = result ? TransferState.传输完成 : TransferState.Failed;
                 transFile.Notify?.Invoke(transFile);
                 return true;
             }

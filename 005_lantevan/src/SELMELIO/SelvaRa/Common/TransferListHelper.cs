@@ -36,6 +36,26 @@ namespace SELMELIO.SelvaRa.Common
             }
         }
 
+        /// <summary>
+        /// Every file on the list, whatever its state (a snapshot of the same model objects); the
+        /// manager window shows them.
+        /// </summary>
+        public TransferFileModelList TransList
+        {
+            get
+            {
+                var list = new TransferFileModelList();
+                lock (objLock)
+                {
+                    foreach (var t in mTransFilesList)
+                    {
+                        list.Add(t);
+                    }
+                }
+                return list;
+            }
+        }
+
         //线程队列，最多100个线程，管理从开始到完成的传输过程
         private int mMaxThreadCount = 100;
 
@@ -94,9 +114,10 @@ namespace SELMELIO.SelvaRa.Common
             transFile.TransDetailInfo.TransState = TransferState.Wait;
             lock (objLock)
             {
-                // In this class entries are only ever added, never removed, so the list grows with
-                // every call.
-                mTransFilesList.Add(transFile);
+                // A file already listed (one started again) is not listed twice; only AbortTrans
+                // removes entries.
+                if (!mTransFilesList.Contains(transFile))
+                    mTransFilesList.Add(transFile);
             }
             // The watcher is started only when it is not already running. It stops once it sees no
             // waiting or Transing entry.

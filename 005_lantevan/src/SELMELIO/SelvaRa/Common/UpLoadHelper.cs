@@ -44,6 +44,10 @@ namespace SELMELIO.SelvaRa.Common
             transFile.Notify = notifyChange;
             transFile.IsNeedOverride = isOverride;
             transFile.DestDeviceType = DeviceType.COMPUTER;
+            // The resource goes with the file: the finished upload saves it to the server, and
+            // the manager window finds the file by the resource's id.
+            transFile.UserRm = userRm;
+            transFile.ResId = userRm?.ID;
 
             // The entry starts as Registing. StartTrans then sets it to Wait, which is when
             // workers can pick it up.

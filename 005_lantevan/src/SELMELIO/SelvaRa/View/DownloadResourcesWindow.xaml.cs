@@ -1,7 +1,10 @@
 using SELMELIO.Cef;
 using SELMELIO.HttpProxy;
 using SELMELIO.Logs;
+using SELMELIO.SelvaRa.Common;
+using SELMELIO.SelvaRa.DataAccess;
 using SELMELIO.SelvaRa.Model;
+using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using System;
@@ -141,10 +144,8 @@ namespace SELMELIO.SelvaRa.View
             this.FinishedResourcesList = new ObservableCollection<TaskResultModel>();
 
             this.WindowStartupLocation = WindowStartupLocation.Manual;
-            this.Left = Screen.SWidth - 600;
+            this.Left = SystemParameters.PrimaryScreenWidth - 600;
             this.Top = 50;
-
-            this.Closed += Win_Closed;
 
             // Lets WPF bindings accept collection changes made on other threads, provided those
             // changes hold objLock.
@@ -224,28 +225,6 @@ namespace SELMELIO.SelvaRa.View
         }
 
         /// <summary>
-        /// 窗口被关闭出发的事件
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        private void Win_Closed(object sender, EventArgs e)
-        {
-            // Closing the window shuts the shared database connections. Any error is only logged,
-            // so closing always completes.
-            try
-            {                
-                // 关闭数据库连接
-                TaskResultDataAccess.GetInstance().Dispose();
-                TransferFileDataAccess.GetInstance().Dispose();
-            }
-            catch (Exception ex)
-            {
-                SELMELIO.Logs.LogsHelper.Debug("关闭资源列表窗口时出错:"+ex.Message);
-                SELMELIO.Logs.LogsHelper.Debug(ex.StackTrace);
-            }            
-        }
-
-        /// <summary>
         /// 刷新显示数据
         /// 用于更新数据库数据
         /// </summary>
@@ -258,22 +237,21 @@ namespace SELMELIO.SelvaRa.View
             {
                 DBResult = mTaskResultOperator.GetAllTaskResults();
 
-                DBDTransferFile = new TransferFileDataAccess().GetDownloadFiles();
-                DBUTransferFile = new TransferFileDataAccess().GetUploadFiles();
+                DBDTransferFile = SyncResourcesManager.Instance.LstDownloadUserRes.TransferOperList.TransList.ToList();
+                DBUTransferFile = SyncResourcesManager.Instance.LstUploadUserRes.TransferList.TransList.ToList();
 
                 if (DBUTransferFile != null)
                 {
                     foreach (TransferFileModel item in DBUTransferFile)
                     {
-                        // The database rows are fresh objects, so the icon and type image are
-                        // always reloaded here. These rows only feed the pruning below and are not
-                        // added to the shown lists.
+                        // These are the queue's files, the ones shown, so the icon, type image
+                        // and percent are reloaded for the list; they also feed the pruning below.
                         if (!string.IsNullOrWhiteSpace(item.AbsoLocalImgPath))
                         {
-                            item.Icon = BaseCommon.LoadImage(item.AbsoLocalImgPath);
+                            item.Icon = BitmapHelper.LoadImage(item.AbsoLocalImgPath);
 
                         }
-                        item.FileTypeImage = CommonMethod.GetFileTypeImage(item.FileName);
+                        item.FileTypeImage = ResourcesHelper.GetResIconByExtension(Path.GetExtension(item.FileName));
 
                         if (item.Size != 0)
                         {
@@ -297,10 +275,10 @@ namespace SELMELIO.SelvaRa.View
                     {
                         if (!string.IsNullOrWhiteSpace(item.AbsoLocalImgPath))
                         {
-                            item.Icon = BaseCommon.LoadImage(item.AbsoLocalImgPath);
+                            item.Icon = BitmapHelper.LoadImage(item.AbsoLocalImgPath);
                         }
 
-                        item.FileTypeImage = CommonMethod.GetFileTypeImage(item.FileName);
+                        item.FileTypeImage = ResourcesHelper.GetResIconByExtension(Path.GetExtension(item.FileName));
 
                         if (item.Size != 0)
                         {
@@ -339,7 +317,7 @@ namespace SELMELIO.SelvaRa.View
                             {
                                 if (!string.IsNullOrWhiteSpace(res.ResIconPath) && res.Icon == null)
                                 {
-                                    res.Icon = BaseCommon.LoadImage(res.ResIconPath);
+                                    res.Icon = BitmapHelper.LoadImage(res.ResIconPath);
                                 }
                             }
                         }
@@ -361,7 +339,7 @@ namespace SELMELIO.SelvaRa.View
                                 {
                                     if (!string.IsNullOrWhiteSpace(res.ResIconPath) && res.Icon == null)
                                     {
-                                        res.Icon = BaseCommon.LoadImage(res.ResIconPath);
+                                        res.Icon = BitmapHelper.LoadImage(res.ResIconPath);
                                     }
                                 }
                             }
@@ -402,8 +380,8 @@ namespace SELMELIO.SelvaRa.View
             lock (syncLock)
             {
                 DBResult = mTaskResultOperator.GetAllTaskResults();
-                DBDTransferFile = new TransferFileDataAccess().GetDownloadFiles();
-                DBUTransferFile = new TransferFileDataAccess().GetUploadFiles();
+                DBDTransferFile = SyncResourcesManager.Instance.LstDownloadUserRes.TransferOperList.TransList.ToList();
+                DBUTransferFile = SyncResourcesManager.Instance.LstUploadUserRes.TransferList.TransList.ToList();
 
                 if (DBUTransferFile != null)
                 {
@@ -413,12 +391,12 @@ namespace SELMELIO.SelvaRa.View
                         // it never adds or removes items in the shown collections.
                         if (!string.IsNullOrWhiteSpace(item.AbsoLocalImgPath) && item.Icon == null)
                         {
-                            item.Icon = BaseCommon.LoadImage(item.AbsoLocalImgPath);
+                            item.Icon = BitmapHelper.LoadImage(item.AbsoLocalImgPath);
 
                         }
                         if (item.FileTypeImage == null)
                         {
-                            item.FileTypeImage = CommonMethod.GetFileTypeImage(item.FileName);
+                            item.FileTypeImage = ResourcesHelper.GetResIconByExtension(Path.GetExtension(item.FileName));
                         }
 
                         if (item.Size != 0)
@@ -440,11 +418,11 @@ namespace SELMELIO.SelvaRa.View
                     {
                         if (!string.IsNullOrWhiteSpace(item.AbsoLocalImgPath) && item.Icon == null)
                         {
-                            item.Icon = BaseCommon.LoadImage(item.AbsoLocalImgPath);
+                            item.Icon = BitmapHelper.LoadImage(item.AbsoLocalImgPath);
                         }
                         if (item.FileTypeImage == null)
                         {
-                            item.FileTypeImage = CommonMethod.GetFileTypeImage(item.FileName);
+                            item.FileTypeImage = ResourcesHelper.GetResIconByExtension(Path.GetExtension(item.FileName));
                         }
 
                         if (item.Size != 0)
@@ -472,7 +450,7 @@ namespace SELMELIO.SelvaRa.View
                         {
                             if (!string.IsNullOrWhiteSpace(res.ResIconPath) && res.Icon == null)
                             {
-                                res.Icon = BaseCommon.LoadImage(res.ResIconPath);
+                                res.Icon = BitmapHelper.LoadImage(res.ResIconPath);
                             }
                         }
                     }
@@ -488,28 +466,19 @@ namespace SELMELIO.SelvaRa.View
         public void InitDownloadData()
         {
             //声明
-            var downloadList = new BLLFactory.Transfer.DownloadService().GetDownloadList(ResourceType.Unknown);
+            var downloadList = SyncResourcesManager.Instance.LstDownloadUserRes.TransferOperList.TransList;
             //遍历
             foreach (var item in downloadList)
             {
-                // Items loaded from the service always start in the paused state. The name falls
-                // back to the local file name when FileName is empty.
-                var tfModelItem = new TransferFileModel()
+                // The queue's own files are shown, so their state and progress are the queue's;
+                // a file shown already stays as it is.
+                if (this.DownloadList.Contains(item))
                 {
-                    TransferStartTime = item.CreateTime,
-                    Icon = null,
-                    ResId = item.ResId,
-                    FileName = !string.IsNullOrEmpty(item.FileName) ? item.FileName : Path.GetFileName(item.LocalPath),
-                    Size = item.ResSize,
-                    AbsoOnlineImgPath = item.ThumbnailUrl,
-                    AbsoLocalImgPath = item.ResIconPath,
-                    TransState = TransferState.暂停,
-                    FileTypeImage = CommonMethod.GetFileTypeImage(!string.IsNullOrEmpty(item.FileName) ?
-                    item.FileName : Path.GetFileName(item.LocalPath)),
-                    Resource = item
-                };
+                    continue;
+                }
+                item.FileTypeImage = ResourcesHelper.GetResIconByExtension(Path.GetExtension(item.FileName));
 
-                this.DownloadList.Add(tfModelItem);
+                this.DownloadList.Add(item);
             }
         }
 
@@ -518,40 +487,21 @@ namespace SELMELIO.SelvaRa.View
         /// </summary>
         public void InitUploadData()
         {
-            SELMELIO.Logs.LogsHelper.Debug("----得到上传队列");
+            SELMELIO.Logs.LogHelper.Instance.Debug("----得到上传队列");
             //获取上传队列
-            var uploadList = new BLLFactory.Transfer.UploadService().GetRecordList();
+            var uploadList = SyncResourcesManager.Instance.LstUploadUserRes.TransferList.TransList;
 
             //得到上传数据
             foreach (var item in uploadList)
             {
-                // Null records from the upload service are skipped.
-                if (item == null)
+                if (this.UploadList.Contains(item))
                 {
                     continue;
                 }
-                //更改共享状态
-                item.ShareState = item.IsShared == true ? ShareState.ShareSuccess : ShareState.DontShare;
-                //用于显示的上传文件模型
-                var tfModelItem = new TransferFileModel()
-                {
-                    TransferStartTime = item.TransferStartTime,
-                    Icon = null,
-                    ResId = item.ResId,
-                    FileName = !string.IsNullOrEmpty(item.FileName) ? item.FileName : Path.GetFileName(item.LocalPath),
-                    Size = item.ResSize,
-                    AbsoOnlineImgPath = item.ThumbnailUrl,
-                    AbsoLocalImgPath = item.ResIconPath,
-                    TransState = TransferState.暂停,
-                    IsSharedTo = item.IsSharedTo,
-                    FileTypeImage = CommonMethod.GetFileTypeImage(!string.IsNullOrEmpty(item.FileName) ? item.FileName :
-                    Path.GetFileName(item.LocalPath)),
-                    Resource = item
-                };
-                SELMELIO.Logs.LogsHelper.Debug("----生成上传模型");
+                item.FileTypeImage = ResourcesHelper.GetResIconByExtension(Path.GetExtension(item.FileName));
                 //添加到队列中
-                this.UploadList.Add(tfModelItem);
-                SELMELIO.Logs.LogsHelper.Debug("----:" + this.UploadList.Count);
+                this.UploadList.Add(item);
+                SELMELIO.Logs.LogHelper.Instance.Debug("----:" + this.UploadList.Count);
             }
         }
 
@@ -626,6 +576,7 @@ namespace SELMELIO.SelvaRa.View
         /// <param name="transFile"></param>
         public void NotifyDownloadIsFinished1(TransferFileModel transFile)
         {
+            AddTaskResult(transFile);
             RefreshDataList();
         }
 
@@ -635,7 +586,61 @@ namespace SELMELIO.SelvaRa.View
         /// <param name="transFile"></param>
         public void NotifyUploadIsFinished(TransferFileModel transFile)
         {
+            AddTaskResult(transFile);
             RefreshDataList();
+        }
+
+        /// <summary>
+        /// A finished file is kept as a record of the finished list.
+        /// </summary>
+        private void AddTaskResult(TransferFileModel transFile)
+        {
+            if (transFile == null || transFile.TransState != TransferState.传输完成)
+            {
+                return;
+            }
+            mTaskResultOperator.InsertTaskResult(new TaskResultModel
+            {
+                ResultID = Guid.NewGuid().ToString(),
+                UserID = CommonParamter.Instance.LoginUserId,
+                Title = string.IsNullOrEmpty(transFile.Title) ? transFile.FileName : transFile.Title,
+                FileFormat = Path.GetExtension(transFile.FileName),
+                Result = "2",
+                FinishTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")
+            });
+        }
+
+        /// <summary>
+        /// The queue's word on one of its files (its NotifyInfo): the file is shown in its list,
+        /// and the list's totals follow.
+        /// </summary>
+        public void NotifyChange(TransferFileModel transFile)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (transFile.TransType == TransferType.Download)
+                {
+                    InitDownloadData();
+                    SetTotalProcessBarState(this.DownloadList, false);
+                }
+                else
+                {
+                    InitUploadData();
+                    SetTotalProcessBarState(this.UploadList, true);
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Hands the files marked transferring to their queue, which runs them and reports when
+        /// all are done.
+        /// </summary>
+        private static void StartTaskForQueue(IEnumerable<TransferFileModel> lst, TransferListHelper queue)
+        {
+            foreach (TransferFileModel item in lst.Where(t => t.TransState == TransferState.正在传输).ToList())
+            {
+                queue.StartTrans(item);
+            }
         }
 
         #region 上传相关功能
@@ -688,7 +693,7 @@ namespace SELMELIO.SelvaRa.View
                 this.alluploadbtn.Content = "全部暂停";
 
                 SetSuspendOrStartFlg(true, this.UploadList, true);
-                DonwUpload.GetInstance().StartUploadTaskForDb();
+                StartTaskForQueue(this.UploadList, SyncResourcesManager.Instance.LstUploadUserRes.TransferList);
             }
         }
 
@@ -759,16 +764,12 @@ namespace SELMELIO.SelvaRa.View
                 item.TransferSpeed = "0B/S";
                 item.TransSize = 0;
                 item.TransState = TransferState.正在传输;
-                //获取当前上传管理器
-                Upload uploadMgr = Upload.GetInstance();
-
                 //上传管理器需要对应这个项
-                uploadMgr.Enqueue(item);
+                SyncResourcesManager.Instance.LstUploadUserRes.TransferList.StartTrans(item);
 
                 //刷新数据
                 RefreshDataList();
                 SetTotalProcessBarState(this.UploadList, true);
-                DonwUpload.GetInstance().StartUploadTaskForDb();
             }
         }
 
@@ -868,7 +869,7 @@ namespace SELMELIO.SelvaRa.View
                 this.alldownloadbtn.Content = "全部暂停";
 
                 SetSuspendOrStartFlg(true, this.DownloadList, false);
-                DonwUpload.GetInstance().StartDownloadTaskForDb();
+                StartTaskForQueue(this.DownloadList, SyncResourcesManager.Instance.LstDownloadUserRes.TransferOperList);
             }
         }
         /// <summary>
@@ -948,13 +949,11 @@ namespace SELMELIO.SelvaRa.View
                 // The transfer time restarts from now for the retried download.
                 item.TransferTime = DateTime.Now;
                 //加入重试队列
-                Download downloadMgr = Download.GetInstance();
-                downloadMgr.Enqueue(item);
+                SyncResourcesManager.Instance.LstDownloadUserRes.TransferOperList.StartTrans(item);
 
                 //刷新数据
                 RefreshDataList();
                 SetTotalProcessBarState(this.DownloadList, false);
-                DonwUpload.GetInstance().StartDownloadTaskForDb();
             }
         }
 
@@ -1021,7 +1020,7 @@ namespace SELMELIO.SelvaRa.View
                 return;
             }
 
-            LogsHelper.Debug("点击窗口关闭-DownloadResWind_Closing");
+            LogHelper.Instance.Debug("点击窗口关闭-DownloadResWind_Closing");
 
             // Cancelling keeps the singleton window alive and only hides it through
             // BtnClose_Click, which also pauses everything. When the window is already hidden,
@@ -1040,18 +1039,18 @@ namespace SELMELIO.SelvaRa.View
         {
             try
             {
-                SELMELIO.Logs.LogsHelper.Debug("进入[DownloadResourcesWindow.Window_MouseDown]");
+                SELMELIO.Logs.LogHelper.Instance.Debug("进入[DownloadResourcesWindow.Window_MouseDown]");
                 // DragMove throws unless the left button is down, so it is only called in that
                 // state. Any other failure is logged below.
                 if (Mouse.LeftButton == MouseButtonState.Pressed)
                 {
-                    SELMELIO.Logs.LogsHelper.Debug("输出[MouseButtonState]");
+                    SELMELIO.Logs.LogHelper.Instance.Debug("输出[MouseButtonState]");
                     this.DragMove();
                 }
             }
             catch (Exception ex)
             {
-                SELMELIO.Logs.LogsHelper.Error("失败信息：资源窗口拖拽异常：[DownloadResourcesWindow.Window_MouseDown异常]" + ex.Message);
+                SELMELIO.Logs.LogHelper.Instance.Error("失败信息：资源窗口拖拽异常：[DownloadResourcesWindow.Window_MouseDown异常]" + ex.Message);
             }
         }
         #endregion
@@ -1067,7 +1066,7 @@ namespace SELMELIO.SelvaRa.View
         {
             if (FinishedResourcesList == null)
             {
-                SELMELIO.Logs.LogsHelper.Debug("FinishedResourcesList为空");
+                SELMELIO.Logs.LogHelper.Instance.Debug("FinishedResourcesList为空");
                 return;
             }
 
@@ -1133,12 +1132,10 @@ namespace SELMELIO.SelvaRa.View
                 UploadRetry(tfModel);
                 //刷新资源列表界面 传输速度和进度数据初始化
                 DownloadResourcesWindow.GetInstance().RefreshDataList();
-                // ResId must parse as an integer. A parse failure is caught and logged below.
-                StatisticRetry(Convert.ToInt32(tfModel.ResId));
             }
             catch (Exception ex)
             {
-                LogsHelper.Error("上传失败任务重试失败：" + ex.Message);
+                LogHelper.Instance.Error("上传失败任务重试失败：" + ex.Message);
             }
 
         }
@@ -1166,9 +1163,6 @@ namespace SELMELIO.SelvaRa.View
 
             //刷新资源列表界面 传输速度和进度数据初始化
             DownloadResourcesWindow.GetInstance().RefreshDataList();
-            // ResId must parse as an integer. This method has no catch, so a parse failure reaches
-            // the caller.
-            StatisticReDownload(Convert.ToInt32(tfModel.ResId));
         }
 
         #endregion

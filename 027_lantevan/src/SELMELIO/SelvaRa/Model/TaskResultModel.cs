@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Newtonsoft.Json;
 using SELMELIO.Attributes;
 using SELMELIO.Models;
@@ -67,5 +68,24 @@ namespace SELMELIO.SelvaRa.Model
 
         // 是否被选中
         public bool IsChecked { get; set; }
+
+        /// <summary>
+        /// The record's id and its tick as the transfer manager window names them (ResultID,
+        /// IsChecked); the tick is shown, so it tells when it changes.
+        /// </summary>
+        public string TaskId { get { return ResultID; } set { ResultID = value; } }
+
+        public bool IsCheck
+        {
+            get { return IsChecked; }
+            set { IsChecked = value; OnPropertyChanged(); }
+        }
+
+        /// <summary>
+        /// The task's files, shown by their icons (not stored).
+        /// </summary>
+        public List<LocalResource> ResourceList { get; set; }
+
+        public List<LocalResource> ResAttachList { get { return ResourceList; } }
     }
 }
