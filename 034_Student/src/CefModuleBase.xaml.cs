@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using NLog;
 using Student.Entity;
 using MyMessageHub;
-using Student.Properties;
 using Student.Util;
 using System;
 using System.ComponentModel;
@@ -16,7 +15,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Xilium.CefGlue;
 using System.Windows.Media.Animation;
-using MessageBox = Student.Common.MessageBox;
 using Window = System.Windows.Window;
 using Xilium.CefGlue.WindowsForms;
 

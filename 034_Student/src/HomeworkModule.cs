@@ -1,15 +1,10 @@
-using BookReader.WPF;
-using DigiBook.SDK;
 using DigiBook.SDK.Context;
-using DigiBook.SDK.OperationCallBack;
-using gep.bookReader;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Practices.ServiceLocation;
 using NLog;
 using Student.Entity;
 using MyMessageHub;
 using Student.Util;
-using Student.Util.Message;
 using System;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;

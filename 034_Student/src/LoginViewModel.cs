@@ -11,6 +11,7 @@ using Student.Util;
 using Student.Util.HttpEngine;
 using System.Configuration;
 using System;
+using WeldeRo;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -24,9 +25,9 @@ using WebSocket4Net;
 using System.Timers;
 using DigiBook.DataTrack;
 using DigiBook.Entity.DataTrack;
-using Student.Properties;
 using System.Text;
 using Account = Util.Http.Entity.Account;
+using FrameWindow = Rostrum.Controls.FrameWindow;
 
 namespace Student
 {
@@ -85,8 +86,8 @@ namespace Student
 			this.QRCodeTimeOutTimer.Interval = new TimeSpan(0, 0, 0, 3);
 			this.QRCodeTimeOutTimer.Tick += new EventHandler(QRCodeTimeOutCycle);
 
-			MessageHub.MessageHub.Register("CheckUpdate", CheckUpdate);
-			MessageHub.MessageHub.Register("ForgetPWD", ForgetPWD);
+			MyMessageHub.MessageHub.Register("CheckUpdate", CheckUpdate);
+			MyMessageHub.MessageHub.Register("ForgetPWD", ForgetPWD);
 		}
 
 		string m_Msg;
@@ -555,7 +556,7 @@ namespace Student
 						// The handler is registered only while the dialog is open, so a
 						// "CompleteUserInfo" message outside this window does not trigger a second
 						// login.
-						MessageHub.MessageHub.Register("CompleteUserInfo", AfterCompleteUserInfo);
+						MyMessageHub.MessageHub.Register("CompleteUserInfo", AfterCompleteUserInfo);
 						InfoModifiedWindow = new FrameWindow(new LoginModule(infoModifyUrl), "完善资料")
 						{
 							WindowState = WindowState.Normal,
@@ -569,7 +570,7 @@ namespace Student
 							RefreshVerifyCode();
 						}
 
-						MessageHub.MessageHub.UnRegister("CompleteUserInfo", AfterCompleteUserInfo);
+						MyMessageHub.MessageHub.UnRegister("CompleteUserInfo", AfterCompleteUserInfo);
 
 					});
 					return false;
@@ -722,7 +723,7 @@ namespace Student
 			{
 				refreshQRCode(null);
 			}
-			else if (ImgQrCode.ToString() == "pack://application:,,,/Resources/Login/qrCodeFailed.png")
+			else if (ImgQrCode.ToString() == "pack://application:,,,/Resources/Images/Login/qrCodeFailed.png")
 			{
 				ErrCodeBtnVisible = true;
 			}
@@ -792,9 +793,9 @@ namespace Student
 							System.Windows.Application.Current.Dispatcher.Invoke(() =>
 							{
 								App.Current.MainWindow.Hide();
-								MessageHub.MessageHub.Register("openurl", OpenUrl);
-								MessageHub.MessageHub.Register("CompleteUserInfo", AfterCompleteUserInfo);
-								MessageHub.MessageHub.Register("3rdPartyLogin", ThirdPartyLogin);
+								MyMessageHub.MessageHub.Register("openurl", OpenUrl);
+								MyMessageHub.MessageHub.Register("CompleteUserInfo", AfterCompleteUserInfo);
+								MyMessageHub.MessageHub.Register("3rdPartyLogin", ThirdPartyLogin);
 								string refreshurl = qRCodeMode == QRCodeMode.Wechat ?
 									string.Format(BusinessContext.BusinessUrl.WXLoginBindUrl, data.openId, data.unionId) :
 									string.Format(BusinessContext.BusinessUrl.QQLoginBindUrl, data.openId, data.unionId);
@@ -820,9 +821,9 @@ namespace Student
 
 								//关闭补充个人信息窗口-比如选择切换账号
 								App.Current.MainWindow.Show();
-								MessageHub.MessageHub.UnRegister("3rdPartyLogin", ThirdPartyLogin);
-								MessageHub.MessageHub.UnRegister("CompleteUserInfo", AfterCompleteUserInfo);
-								MessageHub.MessageHub.UnRegister("openurl", OpenUrl);
+								MyMessageHub.MessageHub.UnRegister("3rdPartyLogin", ThirdPartyLogin);
+								MyMessageHub.MessageHub.UnRegister("CompleteUserInfo", AfterCompleteUserInfo);
+								MyMessageHub.MessageHub.UnRegister("openurl", OpenUrl);
 							});
 						}
 						else
@@ -1580,7 +1581,7 @@ namespace Student
 					}
 					#endregion
 
-					MessageHub.MessageHub.Register("AterForgetPWD", AterForgetPWD);
+					MyMessageHub.MessageHub.Register("AterForgetPWD", AterForgetPWD);
 					ForgetPWDWindow = new FrameWindow(new ShowWindowModule(BusinessUrl.PassWordReset), "忘记密码")
 					{
 						WindowState = WindowState.Normal
@@ -1592,7 +1593,7 @@ namespace Student
 					}
 					App.Current.MainWindow.Show();
 
-					MessageHub.MessageHub.UnRegister("AterForgetPWD", AterForgetPWD);
+					MyMessageHub.MessageHub.UnRegister("AterForgetPWD", AterForgetPWD);
 				});
 			}
 		}
@@ -1621,7 +1622,7 @@ namespace Student
 			}
 			#endregion
 
-			MessageHub.MessageHub.Register("AterForgetPWD", AterForgetPWD);
+			MyMessageHub.MessageHub.Register("AterForgetPWD", AterForgetPWD);
 			ForgetPWDWindow = new FrameWindow(new ShowWindowModule(BusinessUrl.PassWordReset), "忘记密码")
 			{
 				WindowState = WindowState.Normal
@@ -1633,7 +1634,7 @@ namespace Student
 			}
 			App.Current.MainWindow.Show();
 
-			MessageHub.MessageHub.UnRegister("AterForgetPWD", AterForgetPWD);
+			MyMessageHub.MessageHub.UnRegister("AterForgetPWD", AterForgetPWD);
 			return true;
 		}
 
@@ -1807,7 +1808,7 @@ namespace Student
 						ErrInfo = "";
 					}
 
-					MessageHub.MessageHub.Execute("ClearucNewUser");//清空绑定信息
+					MyMessageHub.MessageHub.Execute("ClearucNewUser");//清空绑定信息
 
 					// The main window is restored here only when the dialog was closed with its
 					// close button.

@@ -1,16 +1,15 @@
 using DigiBook;
 using DigiBook.DataTrack;
 using DigiBook.SDK.Context;
-using DigiBook.Utils;
-using gep.sdk.dataTrack;
-using gep.util;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
+using Student.Dialog;
 using Student.Entity;
 using Student.Entity.DataTrack;
 using MyMessageHub;
 using Student.Util.HttpEngine;
 using System;
+using WeldeRo;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -465,7 +464,7 @@ namespace Student
             DigiBook.SDK.Context.DigiSDKContext.RegisterDLStatusCallback(DownloadStatusChangeHandler);
             // The first argument must be a BookShelfType. SwitchMenu matches it by its ToString
             // name against the command names.
-            MessageHub.MessageHub.Register("SwitchBookShelf", type =>
+            MyMessageHub.MessageHub.Register("SwitchBookShelf", type =>
             {
                 CurrentPage = ApplicationPage.BookShelf;
                 SwitchMenu((DigiBook.BookShelfType)type[0]);
@@ -862,7 +861,7 @@ namespace Student
                 case "Main":
                     if (CurrentMyCenterPage == MyCenterPage.Help)
                     {
-                        MessageHub.MessageHub.Execute("ClearucHelpInfo");
+                        MyMessageHub.MessageHub.Execute("ClearucHelpInfo");
 
                     }
                     CurrentPage = ApplicationPage.Menu;
@@ -1040,7 +1039,7 @@ namespace Student
                     CurrentMyCenterPage = MyCenterPage.Help;
                     MyCenterTitle = "帮助与反馈";
                     IsShowSubMenu = true;
-                    MessageHub.MessageHub.Execute("ClearucHelpInfo");
+                    MyMessageHub.MessageHub.Execute("ClearucHelpInfo");
                     myCenterItem = MyCenterMenuList.FirstOrDefault(p => p.CmdPar == par.ToString());
                     if (myCenterItem != null)
                     {

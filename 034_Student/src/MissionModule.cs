@@ -1,8 +1,5 @@
-using BookReader.WPF;
-using DigiBook.SDK;
+using DigiBook.Entity;
 using DigiBook.SDK.Context;
-using DigiBook.SDK.OperationCallBack;
-using gep.bookReader;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Practices.ServiceLocation;
 using NLog;
@@ -10,7 +7,6 @@ using Student.Entity;
 using MyMessageHub;
 using Student.Util;
 using Student.Util.HttpEngine;
-using Student.Util.Message;
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.Remoting.Messaging;

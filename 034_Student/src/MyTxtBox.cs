@@ -1,4 +1,5 @@
 using System;
+using WeldeRo;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -1,15 +1,10 @@
-using BookReader.WPF;
-using DigiBook.SDK;
 using DigiBook.SDK.Context;
-using DigiBook.SDK.OperationCallBack;
-using gep.bookReader;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Practices.ServiceLocation;
 using NLog;
 using Student.Entity;
 using MyMessageHub;
 using Student.Util;
-using Student.Util.Message;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
@@ -58,14 +53,14 @@ namespace Student
                     if (data.tag.ToLower() == "infomodified")
                     {
                         // The page content is forwarded on the CompleteUserInfoNewS channel.
-                        MessageHub.MessageHub.Execute("CompleteUserInfoNewS", new object[] { data.content });
+                        MyMessageHub.MessageHub.Execute("CompleteUserInfoNewS", new object[] { data.content });
                         logger.Info("CompleteUserInfo:" + data.content);
                     }
                     else if (data.tag == "goBack".ToLower())
                     {
                         // goBack sends "0" on the same channel, so subscribers see it exactly like
                         // infomodified with content "0".
-                        MessageHub.MessageHub.Execute("CompleteUserInfoNewS", new object[] { "0" });
+                        MyMessageHub.MessageHub.Execute("CompleteUserInfoNewS", new object[] { "0" });
                     }
                     else if (data.tag == "OutofService".ToLower())
                     {

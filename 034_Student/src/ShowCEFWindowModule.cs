@@ -9,8 +9,8 @@ using System.Runtime.InteropServices;
 using System.Web;
 using System.Windows;
 using System.Windows.Interop;
-using BookReader.WPF;
 using System.Windows.Threading;
+using DigiBook.Entity;
 using DigiBook.SDK.Context;
 using Xilium.CefGlue.WindowsForms;
 using NLog;
@@ -195,7 +195,7 @@ namespace Student
                             logger.Info("统一授权token失效");
                             AppViewModel.ShowInfomationWindow("用户身份信息已过期", AppViewModel.restart, "请重新登录","pack://application:,,,/Student;component/Resources/Images/MainPage/img_duanwang@2x.png", null);
                         } else if (tagContent.content == "1") {
-                            MessageHub.MessageHub.Execute("AterForgetPWD");
+                            MyMessageHub.MessageHub.Execute("AterForgetPWD");
                         }
                     }
                     else if (tagContent.tag == "OutofService".ToLower())

@@ -136,5 +136,13 @@ namespace Student
         {
 
         }
+
+        /// <summary>
+        /// Picking an account of the history fills it in (the view model reads the list).
+        /// </summary>
+        private void UserList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            AppViewModel.Login.UserListSelectionChangedCmd.Execute(sender);
+        }
     }
 }

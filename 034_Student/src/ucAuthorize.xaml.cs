@@ -1,5 +1,5 @@
+using Student.Dialog;
 using Student.Entity;
-using Student.LocalResource;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -17,12 +17,22 @@ namespace Student
 
         private void btnCancelClick(object sender, RoutedEventArgs e)
         {
-     
+            Answer(false);
         }
 
         private void btnYesClick(object sender, RoutedEventArgs e)
         {
-     
+            Answer(true);
+        }
+
+        private void Answer(bool yes)
+        {
+            var window = Window.GetWindow(this) as WinucAuthorize;
+            if (window != null)
+            {
+                window.result = yes;
+                window.Close();
+            }
         }
     }
 }

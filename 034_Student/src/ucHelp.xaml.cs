@@ -1,7 +1,5 @@
-using gep.sdk.entity;
 using Student.Entity;
 using Student.Entity.EN;
-using Student.Entity.ServiceContext;
 using Student.Util;
 using System.Windows;
 using System.Windows.Controls;

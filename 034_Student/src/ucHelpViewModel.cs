@@ -8,6 +8,7 @@ using Student.Util;
 using Student.Util.Download;
 using Student.Util.Download.Entity;
 using System;
+using WeldeRo;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
@@ -33,7 +34,7 @@ namespace Student
         public ucHelpViewModel()
         {
             // Lets other code reset the form by sending the "ClearucHelpInfo" message.
-            MessageHub.MessageHub.Register("ClearucHelpInfo", ClearucHelpInfo);
+            MyMessageHub.MessageHub.Register("ClearucHelpInfo", ClearucHelpInfo);
         }
 
         public ICommand FeedbackTypeCmd
@@ -90,6 +91,14 @@ namespace Student
                     // completion handler or by timeCycle.
                     AppViewModel.Main.IsBusy = true;
                     AppViewModel.Main.LoadingMsg = "日志上传中...";
+                    // Past the upload's own time limit (100 s), a feedback still busy has failed.
+                    var timer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(120) };
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Stop();
+                        timeCycle(s, e);
+                    };
+                    timer.Start();
                     this.UpLoadLog();
                 });
             }

@@ -1,9 +1,8 @@
-using DigiBook.Helper;
-using gep.sdk.entity;
+using DigiBook.Entity;
+using DigiBook.SDK.Context;
 using Student.Entity;
-using Student.Entity.StudentInfoService;
-using Student.Entity.TaskCenterService;
-using Student.Entity.SuggestSystemService;
+using System.Threading.Tasks;
+using Util.DB.Entity;
 using Student.Util;
 using System.Windows;
 using System.Windows.Controls;
@@ -39,17 +38,34 @@ namespace Student
             }
         }
 
+        /// <summary>
+        /// A downloaded book opens in the reader; another is downloaded.
+        /// </summary>
         private void BookCover_BookCoverBtnClick(object sender, RoutedEventArgs e)
         {
-    
+            var book = (sender as FrameworkElement).DataContext as Book;
+            if (book.Status == "finished")
+            {
+                Window reader;
+                DigiSDKContext.OpenBook(book.Uuid, null, out reader, OpenWay.Normal);
+            }
+            else
+            {
+                Task.Run(() => DigiSDKContext.DownloadBook(book));
+            }
         }
 
         private void Progressbar_CircleProgressClick(object sender, RoutedEventArgs e)
         {
         }
 
+        /// <summary>
+        /// A recommended book is downloaded.
+        /// </summary>
         private void bookCover_RecommendBtnClick(object sender, RoutedEventArgs e)
         {
+            var book = (sender as FrameworkElement).DataContext as Book;
+            Task.Run(() => DigiSDKContext.DownloadBook(book));
         }
 
         /// <summary>

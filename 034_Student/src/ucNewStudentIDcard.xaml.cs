@@ -1,6 +1,4 @@
-using gep.sdk.entity;
 using Student.Entity;
-using Student.Entity.StudentInfoService;
 using Student.Util;
 using System.Windows.Controls;
 

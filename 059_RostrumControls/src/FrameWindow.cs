@@ -36,7 +36,11 @@ namespace Rostrum.Controls
             var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
             buttons.Children.Add(TitleButton("—", (s, e) => WindowState = WindowState.Minimized));
             buttons.Children.Add(TitleButton("□", (s, e) => WindowState = WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized));
-            buttons.Children.Add(TitleButton("×", (s, e) => Close()));
+            buttons.Children.Add(TitleButton("×", (s, e) =>
+            {
+                IsClickClose = true;
+                Close();
+            }));
             var bar = new Grid();
             bar.Children.Add(leftTitle);
             bar.Children.Add(this.centerTitle);
@@ -56,6 +60,11 @@ namespace Rostrum.Controls
                 root.Children.Add(content);
             Content = root;
         }
+
+        /// <summary>
+        /// The user closed the window with its close button (not the module, by code).
+        /// </summary>
+        public bool IsClickClose { get; private set; }
 
         public string LeftTitle
         {

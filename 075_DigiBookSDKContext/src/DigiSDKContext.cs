@@ -45,6 +45,17 @@ namespace DigiBook.SDK.Context
         public static string Token { get; private set; }
 
         /// <summary>
+        /// The signed-in account is a machine-test account (the student client sets it for UserType
+        /// 5).
+        /// </summary>
+        public static bool IsTestLogin { get; set; }
+
+        /// <summary>
+        /// The type of books the user's own shelf lists (GET /book/my?type=); 0 lists them all.
+        /// </summary>
+        public static int MySelfType { get; set; }
+
+        /// <summary>
         /// The shelf shown now.
         /// </summary>
         public static BookShelfType CurrentShelf { get; private set; }
@@ -136,6 +147,14 @@ namespace DigiBook.SDK.Context
         }
 
         /// <summary>
+        /// Puts the own shelf's option back to its default, all the user's books.
+        /// </summary>
+        public static void ResetMySelfOption()
+        {
+            MySelfType = 0;
+        }
+
+        /// <summary>
         /// Loads the current shelf's books (the user's from /book/my, the store's from /book/store)
         /// with their state on this machine, then raises SDKBookListChangedEvent.
         /// </summary>
@@ -145,7 +164,7 @@ namespace DigiBook.SDK.Context
             return Task.Run(() =>
             {
                 bool mine = shelf == BookShelfType.MyBookShelf || shelf == BookShelfType.SYSTEM_SELF;
-                JToken data = Send(mine ? "/book/my?type=0" : "/book/store");
+                JToken data = Send(mine ? "/book/my?type=" + MySelfType : "/book/store");
                 var books = new ObservableCollection<Book>(data?.ToObject<List<Book>>() ?? new List<Book>());
                 foreach (Book book in books)
                 {

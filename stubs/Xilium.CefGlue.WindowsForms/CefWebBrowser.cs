@@ -38,7 +38,7 @@ namespace Xilium.CefGlue.WindowsForms
 
     public class LoadErrorEventArgs : EventArgs
     {
-        public LoadErrorEventArgs(CefFrame frame, int errorCode, string errorText, string failedUrl)
+        public LoadErrorEventArgs(CefFrame frame, CefErrorCode errorCode, string errorText, string failedUrl)
         {
             Frame = frame;
             ErrorCode = errorCode;
@@ -47,7 +47,7 @@ namespace Xilium.CefGlue.WindowsForms
         }
 
         public CefFrame Frame { get; }
-        public int ErrorCode { get; }
+        public CefErrorCode ErrorCode { get; }
         public string ErrorText { get; }
         public string FailedUrl { get; }
     }

@@ -157,6 +157,11 @@ namespace Xilium.CefGlue
             return new CefBrowserHost();
         }
 
+        /// <summary>Loads the page again past the cache; the stand-in has no page to load.</summary>
+        public void ReloadIgnoreCache()
+        {
+        }
+
         /// <summary>Returns the main frame to the address loaded before the current one.</summary>
         public void GoBack()
         {
@@ -165,6 +170,14 @@ namespace Xilium.CefGlue
             History.RemoveAt(History.Count - 1);
             MainFrame.Url = History[History.Count - 1];
         }
+    }
+
+    /// <summary>Why a load failed (the network error numbers CEF uses).</summary>
+    public enum CefErrorCode
+    {
+        None = 0,
+        Failed = -2,
+        Aborted = -3
     }
 
     /// <summary>The browser's native side; the stand-in has no window.</summary>

@@ -58,5 +58,9 @@ namespace Student.BusinessContext
         public static string Report => WebPageUrl + "/report";
         public static string PersonalInfo => WebPageUrl + "/personal";
         public static string QPHomworkWeb => WebPageUrl + "/homework";
+        /// <summary>
+        /// The new student's page after the ID card check; {0} the token, {1} bindPhone.
+        /// </summary>
+        public static string NewStudentInfo => WebPageUrl + "/new-student?token={0}&bindPhone={1}";
     }
 }

@@ -34,6 +34,12 @@ namespace Util.DB.Entity
         [JsonProperty("fileUrl")]
         public string FileUrl { get; set; }
 
+        /// <summary>
+        /// The server recommends the book to the user (the student client's home page marks it).
+        /// </summary>
+        [JsonProperty("isRecommend")]
+        public bool IsRecommend { get; set; }
+
         [JsonIgnore]
         public string Status
         {

@@ -13,5 +13,17 @@ namespace Util.Http.Entity
 
         [JsonIgnore]
         public string Token { get; set; }
+
+        /// <summary>
+        /// The role the user signed in as (the student client sets it from the current role).
+        /// </summary>
+        [JsonIgnore]
+        public string UserRole { get; set; }
+
+        /// <summary>
+        /// The subject of that role.
+        /// </summary>
+        [JsonIgnore]
+        public string Subject { get; set; }
     }
 }

@@ -1,0 +1,12 @@
+namespace Student
+{
+    /// <summary>
+    /// Which module a web page in the main window belongs to: the page's state parameter carries
+    /// the number, and the page sends it back as wParam. None = -1 is no module.
+    /// </summary>
+    public enum enumModule
+    {
+        None = -1,
+        ClassPrepare = 1
+    }
+}
