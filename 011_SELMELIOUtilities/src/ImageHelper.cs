@@ -62,5 +62,30 @@ namespace SELMELIO.Utilities
                 images.ForEach(i => i.Dispose());
             }
         }
+
+        /// <summary>
+        /// A frozen bitmap read whole from the file, so the file is not kept open.
+        /// </summary>
+        public static System.Windows.Media.Imaging.BitmapImage CreateBitmapImage(string path)
+        {
+            using (var stream = File.OpenRead(path))
+            {
+                return CreateBitmapImage(stream);
+            }
+        }
+
+        /// <summary>
+        /// A frozen bitmap read whole from the stream.
+        /// </summary>
+        public static System.Windows.Media.Imaging.BitmapImage CreateBitmapImage(Stream stream)
+        {
+            var image = new System.Windows.Media.Imaging.BitmapImage();
+            image.BeginInit();
+            image.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+            image.StreamSource = stream;
+            image.EndInit();
+            image.Freeze();
+            return image;
+        }
     }
 }

@@ -1,4 +1,8 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace SELMELIO.Utilities
 {
@@ -22,14 +26,6 @@ namespace SELMELIO.Utilities
         public string ScriptSerialize(object obj)
         {
             return JsonConvert.SerializeObject(obj);
-        }
-
-        /// <summary>
-        /// The object the JSON text holds; default(T) for empty text.
-        /// </summary>
-        public T JsonsDeserialize<T>(string json)
-        {
-            return DeserializeJsonToObject<T>(json);
         }
 
         public static string ToJsonString(object obj)
@@ -63,6 +59,72 @@ namespace SELMELIO.Utilities
         public static T Deserializable<T>(string json)
         {
             return JsonConvert.DeserializeObject<T>(json);
+        }
+
+        /// <summary>
+        /// JSON text to an object; null or empty text gives the type's default.
+        /// </summary>
+        public T JsonsDeserialize<T>(string json)
+        {
+            return string.IsNullOrEmpty(json) ? default(T) : JsonConvert.DeserializeObject<T>(json);
+        }
+
+        public List<T> JSONStringToList<T>(string json)
+        {
+            return JsonsDeserialize<List<T>>(json);
+        }
+
+        public string ListToJson<T>(IEnumerable<T> list)
+        {
+            return JsonConvert.SerializeObject(list);
+        }
+
+        public string ObservableCollectionToJson<T>(ObservableCollection<T> collection)
+        {
+            return JsonConvert.SerializeObject(collection);
+        }
+
+        public string ScriptSerialize<T>(T obj)
+        {
+            return JsonConvert.SerializeObject(obj);
+        }
+
+        /// <summary>
+        /// A JSON object as a Hashtable, nested objects as Hashtables and arrays as ArrayLists;
+        /// with ignoreCase the keys are compared without regard to case.
+        /// </summary>
+        public Hashtable MapJson2Hashtable(string json, bool ignoreCase)
+        {
+            var token = string.IsNullOrEmpty(json) ? null : JToken.Parse(json) as JObject;
+            return token == null ? NewTable(ignoreCase) : (Hashtable)ToObject(token, ignoreCase);
+        }
+
+        private static object ToObject(JToken token, bool ignoreCase)
+        {
+            switch (token.Type)
+            {
+                case JTokenType.Object:
+                    var table = NewTable(ignoreCase);
+                    foreach (var property in (JObject)token)
+                    {
+                        table[property.Key] = ToObject(property.Value, ignoreCase);
+                    }
+                    return table;
+                case JTokenType.Array:
+                    var list = new ArrayList();
+                    foreach (var item in (JArray)token)
+                    {
+                        list.Add(ToObject(item, ignoreCase));
+                    }
+                    return list;
+                default:
+                    return ((JValue)token).Value;
+            }
+        }
+
+        private static Hashtable NewTable(bool ignoreCase)
+        {
+            return ignoreCase ? new Hashtable(System.StringComparer.OrdinalIgnoreCase) : new Hashtable();
         }
     }
 }

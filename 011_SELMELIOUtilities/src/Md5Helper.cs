@@ -1,3 +1,4 @@
+using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -16,6 +17,23 @@ namespace SELMELIO.Utilities
             {
                 var sb = new StringBuilder();
                 foreach (var b in md5.ComputeHash(Encoding.UTF8.GetBytes(value)))
+                    sb.Append(b.ToString("x2"));
+                return sb.ToString();
+            }
+        }
+
+        /// <summary>
+        /// The MD5 of the file's bytes as 32 lower-case hex digits; empty when the file is missing.
+        /// </summary>
+        public string GetFileMd5Value(string filePath)
+        {
+            if (string.IsNullOrEmpty(filePath) || !File.Exists(filePath))
+                return string.Empty;
+            using (var md5 = MD5.Create())
+            using (var stream = File.OpenRead(filePath))
+            {
+                var sb = new StringBuilder();
+                foreach (var b in md5.ComputeHash(stream))
                     sb.Append(b.ToString("x2"));
                 return sb.ToString();
             }

@@ -14,16 +14,6 @@ namespace SELMELIO.Utilities
         /// Device pixels to device-independent units for the visual's screen (identity before the
         /// visual is shown).
         /// </summary>
-        /// <summary>
-        /// The element itself or its nearest visual ancestor of type T; null when there is none.
-        /// </summary>
-        public static DependencyObject VisualUpwardSearch<T>(DependencyObject source) where T : DependencyObject
-        {
-            while (source != null && !(source is T))
-                source = VisualTreeHelper.GetParent(source);
-            return source;
-        }
-
         public static Matrix GetTransformFromDevice(this Visual visual)
         {
             var source = PresentationSource.FromVisual(visual);
@@ -68,6 +58,41 @@ namespace SELMELIO.Utilities
         public static void SaveAsPng(System.Drawing.Bitmap bitmap, Stream stream)
         {
             bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+        }
+
+        /// <summary>
+        /// The element itself or its nearest ancestor of type T (through the visual tree, or the
+        /// logical tree where an element has no visual parent); null when there is none.
+        /// </summary>
+        public static DependencyObject VisualUpwardSearch<T>(this DependencyObject source) where T : DependencyObject
+        {
+            while (source != null && !(source is T))
+            {
+                var parent = source is Visual || source is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetParent(source) : null;
+                source = parent ?? LogicalTreeHelper.GetParent(source);
+            }
+            return source;
+        }
+
+        /// <summary>
+        /// The first descendant of type T whose name is name (any name when name is empty),
+        /// searched depth first; null when there is none.
+        /// </summary>
+        public static T FindFirstVisualChild<T>(DependencyObject parent, string name) where T : DependencyObject
+        {
+            if (parent == null)
+                return null;
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
+            {
+                var child = VisualTreeHelper.GetChild(parent, i);
+                var element = child as T;
+                if (element != null && (string.IsNullOrEmpty(name) || (element as FrameworkElement)?.Name == name))
+                    return element;
+                var found = FindFirstVisualChild<T>(child, name);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
     }
 }

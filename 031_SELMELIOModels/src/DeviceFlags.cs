@@ -13,17 +13,34 @@ namespace SELMELIO.Models
         CentralUserResource = 2,
         CentralImage = 3,
         ResourceUploader = 4,
+        // The flags the point-read client (044) reads devices under; a login reply lists devices
+        // by these numbers (the list's index is the flag).
+        UserResSrv = 5,
+        WebResUpload = 6,
+        UploadFlag = 7,
+        InternalStorage = 8,
+        ExternalStorage = 9,
+        Thumb = 10,
+        Lp = 11,
+        FlgZj = 12,
+        COMB = 13,
+        School = 14,
+        Resource = 15,
+        PptDownLoad = 16,
+        DTOrRJ = 17,
+        DVTOrOther = 18,
+        播放历史 = 19,
 
         /// <summary>
         /// The device SelvaRa uploads go to, and the virtual (cloud) resource server its
         /// thumbnails come from.
         /// </summary>
-        Main_Device = 5,
-        Virtual = 6,
+        Main_Device = 20,
+        Virtual = 21,
 
         /// <summary>
         /// The cloud server the tool packages and their list come from.
         /// </summary>
-        Cloud = 7
+        Cloud = 22
     }
 }

@@ -126,6 +126,13 @@ namespace SELMELIO.Models
         [JsonProperty(PropertyName = "s_type")]
         public string UserAuthority { get; set; }
 
+        /// <summary>
+        /// 验证状态（如身份已变更，须重新登录）
+        /// </summary>
+        [JsonProperty(PropertyName = "is_verify")]
+        [Column("is_verify")]
+        public string IsVerify { get; set; }
+
         [JsonProperty(PropertyName = "userAuthorizationInfo")]
         public UserAuthorizeModel UserAuthorizeInfo { get; set; }
 

@@ -3,15 +3,9 @@ using SELMELIO.Logs;
 using System;
 using System.Windows;
 using System.Threading;
-using Prism.Desktop;
-using SELMELIO.LantevanReader.UserControls;
 using SELMELIO.Threading;
 using System.Diagnostics;
-using SELMELIO.LantevanReader;
 using SELMELIO.Data;
-using SELMELIO.LantevanReader.UserSettings;
-using SELMELIO.LantevanReader.Models;
-using SELMELIO.LantevanUtility;
 using System.Security;
 using System.Security.Permissions;
 using System.Runtime.ExceptionServices;
@@ -23,7 +17,7 @@ using SELMELIO.ZalreMex.Web;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
-using SELMELIO.LantevanReader.Logs;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex {
     /// <summary>
@@ -110,12 +104,17 @@ namespace SELMELIO.ZalreMex {
                 return 0;
             }
 
+            // One client at a time: a second start ends here (CEF sub-processes returned above).
+            if(HasRunningApp()) {
+                return 0;
+            }
+
             var startResult = AppStartContext.Instance.OnStart(args);
             if(startResult != 0) {
                 return startResult;
             }
 
-            if(Environment.OSVersion.IsLessThan(OsVersion.Windows_10)) {
+            if(Environment.OSVersion.IsLessThan(OsVersion.Windows10)) {
                 RenderOptions.ProcessRenderMode = RenderMode.SoftwareOnly;
             }
 

@@ -42,7 +42,7 @@ namespace SELMELIO.ZalreMex
 
             //---------------------------------------------Switch菜单事件---------------------------------------------------------------------
             //Switch 弹窗绑定被点击的元素
-            SwitchPopup switchPopup = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.switchPopup;
+            Popup switchPopup = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.switchPopup;
             // PlacementTarget anchors the popup to its toolbar button, so the popup opens next to
             // the button that was clicked.
             switchPopup.PlacementTarget = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnSwitch;
@@ -58,7 +58,7 @@ namespace SELMELIO.ZalreMex
 
             //---------------------------------------------YsSwitchLeft菜单事件-----------------------------------------------------------------
             //YsSwitch 弹窗绑定被点击的元素 左
-            YsSwitchPopup ysSwitchPopupLeft = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.ysSwitchPopupLeft;
+            Popup ysSwitchPopupLeft = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.ysSwitchPopupLeft;
             ysSwitchPopupLeft.PlacementTarget = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnYsSwitchLeft;
 
 
@@ -71,7 +71,7 @@ namespace SELMELIO.ZalreMex
 
             //---------------------------------------------YsSwitchRight菜单事件---------------------------------------------------------------
             //YsSwitch 弹窗绑定被点击的元素 右
-            YsSwitchPopup ysSwitchPopupRight = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.ysSwitchPopupRight;
+            Popup ysSwitchPopupRight = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.ysSwitchPopupRight;
             ysSwitchPopupRight.PlacementTarget = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnYsSwitchRight;
 
             //先注销
@@ -120,7 +120,7 @@ namespace SELMELIO.ZalreMex
             TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnResSwitch.Click += ImgBtnResSwitch_Click;
             //---------------------------------------------Transfor菜单事件---------------------------------------------------------------------
             //Transfor 弹窗绑定被点击的元素
-            TransforPopup transforPopup = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.transforPopup;
+            Popup transforPopup = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.transforPopup;
             transforPopup.PlacementTarget = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnTransfor;
 
             //先注销
@@ -142,7 +142,7 @@ namespace SELMELIO.ZalreMex
             TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnOutput.Click += ImgBtnOutput_Click;
             //---------------------------------------------share菜单事件---------------------------------------------------------------------
             //share 弹窗绑定被点击的元素
-            SharePopup sharePopup = TextBookOperatorWin.SingleInstance().sharePopup;
+            Popup sharePopup = TextBookOperatorWin.SingleInstance().sharePopup;
             sharePopup.PlacementTarget = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnShare;
 
 
@@ -402,15 +402,15 @@ namespace SELMELIO.ZalreMex
                             // Only items of the yys module type are matched against YsResUrls, and
                             // the match is by MD5. An MD5 that was already matched is not searched
                             // again, so duplicate items cost one scan at most.
-                            if (uploadItem.MODULENAME == yysModuleType)
+                            if (uploadItem.SourceApp == yysModuleType)
                             {
-                                if (!parsedMd5.Contains(uploadItem.MD5))
+                                if (!parsedMd5.Contains(uploadItem.FileMd5))
                                 {
                                     foreach (YResourcesModel yModel in YsResUrls)
                                     {
-                                        if (uploadItem.MD5 == yModel.MD5)
+                                        if (uploadItem.FileMd5 == yModel.FileMd5)
                                         {
-                                            parsedMd5.Add(yModel.MD5);
+                                            parsedMd5.Add(yModel.FileMd5);
                                             // MD5 is treated as unique in YsResUrls, so the search
                                             // stops at the first match.
                                             break;

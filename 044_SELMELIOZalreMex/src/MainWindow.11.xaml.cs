@@ -1,4 +1,3 @@
-using SELMELIO.LantevanUtility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,33 +18,23 @@ using SELMELIO.CaptureLib;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using Xceed.Wpf.Toolkit;
-using SELMELIO.SpotLight;
 using SELMELIO.Utilities;
 using System.ComponentModel;
 using SELMELIO.ZalreMex.Model;
-using SELMELIO.ZalreMex.ManagerProxy;
 using Area = System.Windows.Shapes.Path;
 using Path = System.IO.Path;
 using System.Drawing.Drawing2D;
 using SELMELIO.ZalreMex.Controls;
-using SELMELIO.ZalreMex.Controls.Inking;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.Enums;
-using SELMELIO.Events;
 using System.Diagnostics;
 using SELMELIO.ZalreMex.View.UserControls;
-using SELMELIO.ZalreMex.Events;
-using SELMELIO.Common.Annotation;
-using SELMELIO.Common.Attribute;
-using SELMELIO.LantevanAudio;
-using Prism.Events;
 using SELMELIO.ZalreMex.View;
-using SELMELIO.Log.Operator;
-using SELMELIO.Sound;
-using SELMELIO.Common.AudioControl;
 using SELMELIO.Logs;
 using System.IO;
 using System.Windows.Resources;
+using SELMELIO.ZaldeNix;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.ZalreMex
 {
@@ -441,7 +430,7 @@ namespace SELMELIO.ZalreMex
                 if (!Directory.Exists(resPath))
                 {
                     LogHelper.Instance.Info(@"找不到文件夹资源:" + resPath);
-                    SELMELIO.Windows.CustomMessageBox.Info(LantevanUtility.AppResource.ApplicationConsts.MSG_RES_LOST, LantevanUtility.AppResource.ApplicationConsts.TEXT_CONFIRM, "");
+                    SELMELIO.Windows.CustomMessageBox.Info(ZaldeNix.ApplicationConsts.MSG_RES_LOST, ZaldeNix.ApplicationConsts.TEXT_CONFIRM, "");
                     return;
                 }
                 fileExtension = ".jpg";
@@ -464,7 +453,7 @@ namespace SELMELIO.ZalreMex
                 if (!File.Exists(resPath))
                 {
                     LogHelper.Instance.Info(@"找不到文件资源:" + resPath);
-                    SELMELIO.Windows.CustomMessageBox.Info(LantevanUtility.AppResource.ApplicationConsts.MSG_RES_LOST, LantevanUtility.AppResource.ApplicationConsts.TEXT_CONFIRM, "");
+                    SELMELIO.Windows.CustomMessageBox.Info(ZaldeNix.ApplicationConsts.MSG_RES_LOST, ZaldeNix.ApplicationConsts.TEXT_CONFIRM, "");
                     return;
                 }
 
@@ -662,7 +651,7 @@ namespace SELMELIO.ZalreMex
                 {
                     System.Windows.Media.Color cl = System.Windows.Media.Color.FromArgb(255, (byte)(103), (byte)(239), (byte)(201));
                     TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnHotSwitch.Foreground = new SolidColorBrush(cl);
-                    Track = DataAnalytics.GetStarting.DesignATracker.HotspotsOn;
+                    Track = DataAnalytics.GetStarting.DesignATracker.HotspotsON;
                 }
                 else
                 {
@@ -694,7 +683,7 @@ namespace SELMELIO.ZalreMex
             // A second usage event is recorded here under the AddHotspots position, in addition to
             // the one sent from the click handler.
             string key = CommonParamter.Instance.HotZoneSwitch ? DataAnalytics.GetStarting.DesignATracker.HotspotsON
-                    : DataAnalytics.GetStarting.DesignATracker.HotspotsOff;
+                    : DataAnalytics.GetStarting.DesignATracker.HotspotsOFF;
             DataAnalytics.Bootstrap.TrackerManager.Tracker.OnEvent(new DataAnalytics.Activity.EventActivity
             {
                 ActionId = key,

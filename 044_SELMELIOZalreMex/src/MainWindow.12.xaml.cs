@@ -2,29 +2,20 @@ namespace SELMELIO.ZalreMex
 {
     using IxlaNia;
     using SELMELIO.DataAnalytics.Activity;
-    using SELMELIO.DataAnalytics.Analytics;
     using SELMELIO.DataAnalytics.Bootstrap;
     using SELMELIO.LocalDB;
     using SELMELIO.Logs;
     using SELMELIO.Models;
     using SELMELIO.CalveNix;
-    using SELMELIO.LantevanModels;
-    using SELMELIO.LantevanModels.DB;
-    using SELMELIO.LantevanModels.DB.OPT;
     using SELMELIO.ZalreMex.Common;
     using SELMELIO.ZalreMex.Enums;
+    using SELMELIO.ZalreMex.HotZone;
     using SELMELIO.ZalreMex.Model;
     using SELMELIO.ZalreMex.PackPorts;
     using SELMELIO.ZalreMex.Paramter;
     using SELMELIO.ZalreMex.View;
     using SELMELIO.ZalreMex.View.UserControls;
     using SELMELIO.ZalreMex.ViewModel;
-    using SELMELIO.ZalreMex.ViewModule;
-    using SELMELIO.LantevanUtility;
-    using SELMELIO.LantevanUtility.Common;
-    using SELMELIO.LantevanUtility.SktRpc;
-    using SELMELIO.LantevanUtility.SktRpc.RpcModel;
-    using SELMELIO.LantevanUtility.Utils;
     using SELMELIO.Threading;
     using SELMELIO.Utilities;
     using SELMELIO.Windows;
@@ -50,6 +41,15 @@ namespace SELMELIO.ZalreMex
     /// </summary>
     public partial class MainWindow : Window, IComponentConnector
     {
+        private readonly PageAnnotsHandler mPageAnnotsHandler = new PageAnnotsHandler();
+        private readonly ModelOperator mModelOpt = new ModelOperator();
+        private readonly ASServerHandler mASServerHandler = new ASServerHandler();
+
+        private static string HexStringConvertToString(string hex)
+        {
+            return ModelOperator.HexStringConvertToString(hex);
+        }
+
         private void SetHotZnoeSwitch(int pageIndex, bool isSwitch)
         {
             try
@@ -360,8 +360,8 @@ namespace SELMELIO.ZalreMex
                 SyncResourcesManager.Instance.LstUploadUserRes.TransferList.AllIsFinishedCallBack = new TransferListHelper.AllIsFinished(ResUploadAllFinished);
                 foreach (var userResourceInfo in lstUserResMdl)
                 {
-                    string serverFilePath = PathHelper.GetServerSaveDir(userResourceInfo.FilePath);             
-                    string localFilePath = PathHelper.GetConvertPath(userResourceInfo.FullPath);
+                    string serverFilePath = SELMELIO.ZaldeNix.PathHelper.GetServerSaveDir(userResourceInfo.FilePath);             
+                    string localFilePath = SELMELIO.ZaldeNix.PathHelper.GetConvertPath(userResourceInfo.FullPath);
 
                     // A resource that is already uploading is skipped, so repeated syncs do not
                     // queue it twice; the badge was still counted for it.
@@ -485,7 +485,7 @@ namespace SELMELIO.ZalreMex
                     var localUserResPath = result.Item3;
                     var chapDevice = result.Item4;
                     // A file already downloading to the same local path is skipped.
-                    if (CommonHandle.CheckIsDownloading(Path.Combine(localUserResPath, Path.GetFileName(PathHelper.GetConvertPath(userRes.FilePath)))))
+                    if (CommonHandle.CheckIsDownloading(Path.Combine(localUserResPath, Path.GetFileName(SELMELIO.ZaldeNix.PathHelper.GetConvertPath(userRes.FilePath)))))
                     {
                         continue;
                     }

@@ -1,3 +1,4 @@
+using SELMELIO.ZalreMex.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,8 +19,6 @@ using SELMELIO.Logs;
 using SELMELIO.DataAnalytics.Bootstrap;
 using System.IO;
 using SELMELIO.DataAnalytics.Activity;
-using SELMELIO.DataAnalytics.Common;
-using SELMELIO.DataAnalytics.Enum;
 using SELMELIO.Windows;
 using SELMELIO.Models;
 using System.Windows.Threading;
@@ -32,25 +31,19 @@ using System.Net.Http;
 using System.Net.NetworkInformation;
 using System.Management;
 using System.Threading.Tasks;
-using SELMELIO.ZalreMex.Helper;
-using SELMELIO.Cef.WPF;
 using System.Web;
 using System.Drawing.Imaging;
 using System.Drawing;
 using SELMELIO.Threading;
 using System.Windows.Interop;
 using SELMELIO.OsInfo;
-using SELMELIO.Reader.Helper;
-using SELMELIO.Models.Model;
-using SELMELIO.Reader.View.DragDrop;
-using SELMELIO.LocalDB.Core;
 using ZenlaNix;
-using Prism.Modularity;
 using SELMELIO.DragHelper;
 using System.Threading;
 using SELMELIO.HttpProxy;
 using SELMELIO.DataAnalytics;
 using SELMELIO.WmTouchDevice;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex
 {
@@ -129,17 +122,17 @@ namespace SELMELIO.ZalreMex
                     //初始化后台线程
                     if (mImportResWorker != null)
                     {
-                        mImportResWorker.DoWork -= mPortBookOper.DoImportWork;
-                        mImportResWorker.ProgressChanged -= mPortBookOper.ImportProgressChanged;
-                        mImportResWorker.RunWorkerCompleted -= mPortBookOper.ImportRunWorkerCompleted;
+                        mImportResWorker.DoWork -= MImportResWorker_DoWork;
+                        mImportResWorker.RunWorkerCompleted -= MImportResWorker_RunWorkerCompleted;
                         mImportResWorker = null;
                     }
                     mImportResWorker = new BackgroundWorker();
                     mImportResWorker.WorkerReportsProgress = true;
                     mImportResWorker.WorkerSupportsCancellation = true;
-                    mImportResWorker.DoWork += mPortBookOper.DoImportWork;
-                    mImportResWorker.ProgressChanged += mPortBookOper.ImportProgressChanged;
-                    mImportResWorker.RunWorkerCompleted += mPortBookOper.ImportRunWorkerCompleted;
+                    // The window's handlers run the import (MainWindow.12) and report progress
+                    // through the manager's SetProcessValueCallBack.
+                    mImportResWorker.DoWork += MImportResWorker_DoWork;
+                    mImportResWorker.RunWorkerCompleted += MImportResWorker_RunWorkerCompleted;
                 });
             }
         }
@@ -181,7 +174,7 @@ namespace SELMELIO.ZalreMex
             // a worker thread call this and wait for the user.
             this.Dispatcher.Invoke(new Action(() =>
             {
-                result = CustomMessageBox.Question(strMessage, "提示:", "是", "取消", null);
+                result = CustomMessageBox.Question(strMessage, "是", "取消", this);
             }));
             return result;
         }
@@ -347,7 +340,7 @@ namespace SELMELIO.ZalreMex
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
                     //设置资源管理选中后，再次点击没反应
-                    var owner = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnResManage.DataContext as ImageTextButtonModel;
+                    var owner = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnNewResource.DataContext as ImageTextButtonModel;
                     if (owner != null)
                     {
                         owner.IsSelected = false;
@@ -820,7 +813,7 @@ namespace SELMELIO.ZalreMex
                 TrackerManager.Tracker.OnEvent(new EventActivity
                 {
                     ActionId = ActionEnum.UserResourceLoading.ToString(),
-                    Passive = string.Join(",", lstUserReses.Select(ii => ii.Id)),
+                    Passive = string.Join(",", lstUserReses.Select(ii => ii.ID)),
                     FromPos = ControlEvents.Q_WINTOOLBAR_LOADUSERRESOURCE
                 });
             }

@@ -13,27 +13,19 @@ using SELMELIO.CalveNix;
 using SELMELIO.ZalreMex.Common;
 using System.IO;
 using System.Web;
-using SelmelioSpotLight;
 
-using SELMELIO.ZalreMex.NoteBook;
-using SELMELIO.ZalreMex.Helpers;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.View;
+using SELMELIO.ZalreMex.View.UserControls;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.TextbookUtils;
 using SELMELIO.ZalreMex.ViewModel;
 using SELMELIO.ZalreMex.DataAccess;
-using SELMELIO.LantevanReader.Mode;
 using SELMELIO.Utilities;
-using SELMELIO.Utilities.Extension;
 using SELMELIO.Enums;
 using SELMELIO.Windows;
-using SELMELIO.LantevanReader.View.UserControls;
 
-using Prism.Events;
 using SELMELIO.Models;
-using SELMELIO.LantevanUtility;
-using Prism.Commands;
 using SELMELIO.Data;
 using System.Windows.Interop;
 using SELMELIO.CaptureLib;
@@ -41,12 +33,11 @@ using SELMELIO.Reader.View.UserControls;
 using System.Web.UI;
 using System.Windows.Shell;
 
-using SELMELIO.LantevanUtility.PhysXCoder;
 using SELMELIO.ZalreMex.ApplyCenter;
 using System.Runtime.CompilerServices;
 using IxlaNia;
-using SELMELIO.LantevanReader.Utility;
 using Xilium.CefGlue.WindowsForms;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex
 {
@@ -55,8 +46,7 @@ namespace SELMELIO.ZalreMex
     /// </summary>
     public partial class MainWindow : Window
     {
-        private static InternalWindow mInnerReaderWindow = null;
-        private static InternalWindow mYzSotre = null;
+        private static View.InnerReaderControl.InnerReaderWindow mInnerReaderWindow = null;
 
         private static object cs = new object();
 
@@ -622,7 +612,7 @@ namespace SELMELIO.ZalreMex
             this.notifyIcon = new System.Windows.Forms.NotifyIcon();
             this.notifyIcon.BalloonTipText = "悦思点读APP";
             this.notifyIcon.Text = "悦思点读APP";
-            this.notifyIcon.Icon = new System.Drawing.Icon(@"pack://application:,,,/SELMELIO.ZalreMex.Theme;component/assets/diandu.ico");
+            this.notifyIcon.Icon = new System.Drawing.Icon(Application.GetResourceStream(new Uri(@"pack://application:,,,/SELMELIO.ZalreMex.Theme;component/assets/diandu.ico")).Stream);
             // The tray icon starts hidden; a balloon tip shown while it is hidden is not
             // displayed.
             this.notifyIcon.Visible = false;

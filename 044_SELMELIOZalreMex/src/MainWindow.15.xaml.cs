@@ -6,9 +6,6 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 using SELMELIO.Reader;
 using System.IO;
-using SELMELIO.LantevanUtility;
-using SELMELIO.CalveNix.DB.Mapping;
-using SELMELIO.CalveNix.Access.E;
 using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.Security.Principal;
@@ -24,13 +21,10 @@ using SELMELIO.Models;
 using System.Windows.Forms;
 using SELMELIO.ZalreMex.View.UserControls;
 using System.ComponentModel;
-using SELMELIO.ZalreMex.Extention;
 using SELMELIO.DataAnalytics.Bootstrap;
-using SELMELIO.DataAnalytics.ClickStream;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.Attributes;
-using SELMELIO.ZalreMex.Resource.Constants;
 using SELMELIO.ZalreMex.View;
 using SELMELIO.WmTouchDevice;
 using SELMELIO.OsInfo;
@@ -41,24 +35,13 @@ using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
 using static SELMELIO.ZalreMex.View.UserControls.BeautifulReciteControl;
 using System.Windows.Media.Animation;
-using SELMELIO.Controller;
 using Form = System.Windows.Forms;
 using Point = System.Windows.Point;
 using SELMELIO.Cef;
 using SELMELIO.Utilities;
-using SELMELIO.LantevanReader.Resource.Constants;
-using SELMELIO.ZalreMex.Training.View.Recite;
 using SELMELIO.ZalreMex.Model;
-using SELMELIO.LantevanReader.View.UserControls;
-using SELMELIO.ZalreMex.View.PDFReader;
 using SELMELIO.ZalreMex.View.PDFPageTurn;
-using SELMELIO.LantevanReader.html;
-using SELMELIO.ZalreMex.View.DownLoad;
-using BeautifulReciteService = SELMELIO.ZalreMex.Business.BeautifulReciteService;
-using SELMELIO.ZalreMex.Model.TrainingModel;
-using SELMELIO.ZalreMex.Training.ViewModel.Recite;
-using SELMELIO.ZalreMex.Training.Service;
-using SELMELIO.MediaPlayerAudio;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.ZalreMex
 {
@@ -67,6 +50,31 @@ namespace SELMELIO.ZalreMex
     /// </summary>
     public partial class MainWindow : Window
     { 
+        #region 常量
+
+        /// <summary>
+        /// Field layout for the Win32 MINMAXINFO message data. Sequential layout and the field
+        /// order must stay as they are, because the window procedure reads this struct straight
+        /// from unmanaged memory; reordering or adding fields would shift every offset.
+        /// </summary>
+        private const int WM_GETMINMAXINFO = 0x0024;
+
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct MINMAXINFO
+        {
+            public POINT ptReserved;
+
+            public POINT ptMaxSize;
+
+            public POINT ptMaxPosition;
+
+            public POINT ptMinTrackSize;
+
+            public POINT ptMaxTrackSize;
+        }
+
+        #endregion
+
 
         #region 事件
 

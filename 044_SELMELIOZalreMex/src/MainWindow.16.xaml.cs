@@ -25,28 +25,18 @@ namespace SELMELIO.ZalreMex
     using IxlaNia;
     using SELMELIO.Attributes;
     using SELMELIO.Data;
-    using SELMELIO.Data.Context;
-    using SELMELIO.Data.DBModel;
     using SELMELIO.Enums;
     using SELMELIO.Logs;
     using SELMELIO.Models;
-    using SELMELIO.Networks.Http;
-    using SELMELIO.CalveNix.Controls.UserAnnot;
-    using SELMELIO.ZalreMex.CefControls;
     using SELMELIO.ZalreMex.Common;
     using SELMELIO.ZalreMex.Paramter;
-    using SELMELIO.ZalreMex.Proxy;
     using SELMELIO.ZalreMex.View;
     using SELMELIO.ZalreMex.ViewModel;
-    using SELMELIO.ZalreMexModel.ViewModels;
-    using SELMELIO.PelroMex.Interface;
-    using SELMELIO.PelroMex.Model;
     using SELMELIO.ZaldeNix;
     using SELMELIO.Threading;
     using SELMELIO.Utilities;
     using SELMELIO.Windows;
 
-    using Microsoft.Expression.Controls;
 
     #endregion
 
@@ -55,28 +45,6 @@ namespace SELMELIO.ZalreMex
     /// </summary>
     public partial class MainWindow : Window
     {
-        #region 常量
-
-        /// <summary>
-        /// Field layout for the Win32 MINMAXINFO message data. Sequential layout and the field
-        /// order must stay as they are, because the window procedure reads this struct straight
-        /// from unmanaged memory; reordering or adding fields would shift every offset.
-        /// </summary>
-        [StructLayout(LayoutKind.Sequential)]
-        internal struct MINMAXINFO
-        {
-            public POINT ptReserved;
-
-            public POINT ptMaxSize;
-
-            public POINT ptMaxPosition;
-
-            public POINT ptMinTrackSize;
-
-            public POINT ptMaxTrackSize;
-        }
-
-        #endregion
 
         #region 其他子控件单击事件
 
@@ -1001,16 +969,4 @@ namespace SELMELIO.ZalreMex
         #endregion
     }
 
-    /// <summary>
-    /// CEF client with no handlers of its own, so the CefClient defaults apply.
-    /// </summary>
-    public class DevToolsWebClient : Xilium.CefGlue.CefClient
-    {
-        #region 构造函数
-
-        public DevToolsWebClient()
-        { }
-
-        #endregion
-    }
 }

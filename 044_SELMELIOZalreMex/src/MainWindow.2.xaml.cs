@@ -11,7 +11,6 @@ using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.View;
 using SELMELIO.ZalreMex.View.UserControls;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using System;
@@ -25,6 +24,7 @@ using System.Runtime.InteropServices;
 using System.IO;
 using System.Windows.Controls;
 using CfgHelper = SELMELIO.ZalreMex.Common.ConfigHelper;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex
 {   

@@ -1,3 +1,4 @@
+using SELMELIO.ZalreMex.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Management;
@@ -12,49 +13,31 @@ using System.IO;
 using SELMELIO.Logs;
 using System.Drawing;
 using Xilium.CefGlue.WindowsForms;
-using SELMELIO.PelroMex.Control;
 using Xilium.CefGlue;
 using System.Threading;
-using SELMELIO.PelroMex;
-using SELMELIO.ZalreMex.View.MyBookTag;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.ZalreMex.JsController;
-using Xilium.CefGlue.Common;
 using System.Runtime.InteropServices;
-using SELMELIO.CalveNix.DataEntity;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Timers;
 using AxIxlaNia;
 using SELMELIO.ZalreMex.Model;
 using System.Collections;
-using SELMELIO.PelroMex.View.UserControls;
 using System.Windows.Controls;
 using System.Web.Script.Serialization;
 using SELMELIO.Data;
-using SELMELIO.PelroMex.View.IxriNo;
-using SELMELIO.PelroMex.View.Pages.NotePanel;
-using SELMELIO.PelroMex.View.UserControls.BookTag;
-using SELMELIO.PelroMex.JsController;
 using ZenlaNix;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.DataAnalytics.Activity;
-using SELMELIO.ZalreMex.View.CourseModel;
 using SELMELIO.ZaldeNix;
 using SELMELIO.WmTouchDevice;
 using SELMELIO.ZalreMex.View.InnerReaderControl;
 using SELMELIO.Enums;
-using SELMELIO.PelroMex.Models;
-using SELMELIO.ZalreMex.View.ResourcesControls;
-using SelmelioRectSelectionLib;
-using ResourcesLib.Common;
 using SELMELIO.DragHelper;
 using System.Net.Sockets;
 using SELMELIO.Threading;
-using SELMELIO.PelroMex.Handle;
-using SELMELIO.PelroMex.View.Controls;
-using SELMELIO.PelroMex.View;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex
 {
@@ -249,7 +232,7 @@ namespace SELMELIO.ZalreMex
                 bool isOk = mUploadOper.UploadUserPhoto(photoName, uploadPath, fileNewname);
                 if (!isOk)
                 {
-                    var deviceInfos = new DevicesDataAccess().GetDeviceInfo((int)DeviceType.DownLoad);
+                    var deviceInfos = new DevicesDataAccess().GetDeviceInfo((int)Enums.DeviceType.DownLoad);
                     // The fallback needs at least three device entries. The path is built as
                     // \\entry0\entry1entry2, with no separator between the last two.
                     if (deviceInfos == null || deviceInfos.Count < 3)
@@ -306,15 +289,7 @@ namespace SELMELIO.ZalreMex
                         this.Activate();
 
                     // The handle is only read here and never used.
-                    IntPtr handle;
-                    if (ucTBReader.ucReader.InnerWindow != null)
-                    {
-                        handle = ucTBReader.ucReader.InnerWindow.Handle;
-                    }
-                    else
-                    {
-                        handle = ucTBReader.ucReader.cefBrowser.Handle;
-                    }
+                    IntPtr handle = ucTBReader.ucReader.ReaderWnd;
                 }));
 
             }

@@ -1,3 +1,5 @@
+using SELMELIO.ZalreMex.Extensions;
+using SELMELIO.ZalreMex.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,13 +15,10 @@ using SELMELIO.ZalreMex.ViewModel;
 using SELMELIO.Logs;
 using SELMELIO.ZalreMex.View;
 using SELMELIO.Utilities;
-using SELMELIO.LantevanReader.Model;
-using SELMELIO.ZalreMex.Utility;
 using SELMELIO.HttpProxy;
 using SELMELIO.Reader.View.UserControls;
 using SELMELIO.Reader.Wrapper;
 using SELMELIO.CaptureLib;
-using SELMELIO.Cef.CefFormProxy;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.CalveNix;
 using System.Diagnostics.CodeAnalysis;
@@ -28,10 +27,8 @@ using System.Data;
 using SELMELIO.Data;
 using SELMELIO.ZalreMex.Common;
 using System.Net.NetworkInformation;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Threading;
 using AxIxlaNia;
-using SELMELIO.LantevanReader.Util;
 using IxlaNia;
 using System.Diagnostics.Tracing;
 using SELMELIO.ZalreMex.Transfer;
@@ -44,6 +41,7 @@ using SELMELIO.DataAnalytics;
 using System.ComponentModel;
 using SELMELIO.ZalreMex.Model;
 using System.Runtime.CompilerServices;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex
 {
@@ -362,8 +360,6 @@ namespace SELMELIO.ZalreMex
                 //取消锁屏
                 this.ucLock.Visibility = Visibility.Hidden;
                 this.ucLock.LoadingEnd();
-                // The title bar is re-activated on every outcome, including errors.
-                mBookTitleBar?.Activate();
             }
         }
 
@@ -418,20 +414,25 @@ namespace SELMELIO.ZalreMex
                 }
 
                 //2、记录打开书的操作历史（浏览模式、显示比例、当前页等）
-                //设置显示比例
-                this.ucTBReader.ucReader.SetZoomLevel(bookHistoryInfo.ZoomLevel);
+                //设置显示比例: the history table (textbook_open_history) keeps no zoom, so the
+                // reader keeps its default zoom.
                 //记录当前页
-                int pageIndExpect = this.mDicIndexByPageNnum[bookHistoryInfo.Page];
+                int pageIndExpect;
                 // The saved history holds a page number, which is translated to a page index
-                // through the map built while opening.
-                this.ucTBReader.ucReader.ScrollToPageByPageIndex(pageIndExpect);
+                // through the map built while opening; an unknown page leaves the reader where it is.
+                if (this.mDicIndexByPageNnum.TryGetValue(bookHistoryInfo.PageNum, out pageIndExpect))
+                {
+                    this.ucTBReader.ucReader.ScrollToPageByPageIndex(pageIndExpect);
+                }
                 //记录附属资料开关状态（切换到该图书的时候生效）
                 CommonParamter.Instance.ResSwitch = bookHistoryInfo.ResSwitch;
                 //设置到附属资料
                 ToolbarButtonSelected? selectedBtnName = null;
                 // A value that cannot be parsed selects the BestIdea menu; any parsed value goes
                 // to the resource toolbar selection.
-                SelectedMainMenu.TryParse(bookHistoryInfo.LastSelectedResType, out selectedBtnName);
+                // The history table keeps no last selected resource type either, so this is empty.
+                string lastSelectedResType = null;
+                SelectedMainMenu.TryParse(lastSelectedResType, out selectedBtnName);
                 if (null == selectedBtnName)
                 {
                     MessageBus.Default.Send(new NotificationMessage<BaseModel>(null, CommonEnum.SwitchResMenuType.BestIdea.ToString()), "SwitchResMenu");
@@ -492,7 +493,7 @@ namespace SELMELIO.ZalreMex
 
                 // ToDictionary throws on a duplicate ChapterId. The catch below then clears all
                 // status for the book.
-                var dicTrans = tcml.ToDictionary(xx => xx.ChapterId, xx => xx.ID);
+                var dicTrans = tcml.ToDictionary(xx => xx.ChapterId, xx => xx.TransState);
                 int nStartPageNum = -1;
                 int nEndPageNum = -1;
                 foreach (var vv in mDicPageNumByIndex.Keys)
@@ -500,8 +501,8 @@ namespace SELMELIO.ZalreMex
                     var tmpPageNum = vv;
                     // When chapters overlap, the one starting latest that still contains the page
                     // is chosen.
-                    var searched1 = cml.Where(tt => tt.PageNumStart <= tmpPageNum && tmpPageNum <= tt.PageNumEnd)
-                        .OrderByDescending(xx => xx.PageNumStart);
+                    var searched1 = cml.Where(tt => tt.BookPageS <= tmpPageNum && tmpPageNum <= tt.BookPageE)
+                        .OrderByDescending(xx => xx.BookPageS);
 
                     ChaptersModel cm = searched1.FirstOrDefault();
 
@@ -580,17 +581,19 @@ namespace SELMELIO.ZalreMex
         }
 
         #region Annot Modified Create Delete
+        private bool mFdfEditFlg;
+
         public bool FdfEditFlg
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return ke;
+                return mFdfEditFlg;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                ke = value;
+                mFdfEditFlg = value;
             }
         }
         #endregion
@@ -624,6 +627,7 @@ namespace SELMELIO.ZalreMex
             ucTBReader.ucReader.OnAnnotLButtonDbClick += UcTBReader_OnAnnotLButtonDbClick;
             ucTBReader.ucReader.SDKPreviewKeyDown += UcTBReader_SDKPreviewKeyDown;
             ucTBReader.ucReader.OnErrorOccured += UcTBReader_OnErrorOccured;
+            ucTBReader.ucReader.OnPageChange += UcTBReader_OnPageChange;
 
             // Mouse and draw events.
             ucTBReader.ucReader.OnReaderMouseMove += UcReader_OnReaderMouseMove;

@@ -6,37 +6,25 @@ using System.Runtime.CompilerServices;
 using AxIxlaNia;
 using IxlaNia;
 using SELMELIO.CalveNix;
-using SELMELIO.LantevanReader.View.UserControls;
 using SELMELIO.Reader.View.UserControls;
 using SELMELIO.Models;
-using SELMELIO.LocalDB.Dao;
 using SELMELIO.Logs;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.ViewModel;
 using SELMELIO.Utilities;
-using SELMELIO.ZalreMex.Constants;
-using SELMELIO.PpeReciteModel;
 using SELMELIO.Threading;
 using System.Windows.Forms;
 using SELMELIO.ZalreMex.View;
-using SELMELIO.ZalreMex.Util;
 using System.Windows.Threading;
-using SELMELIO.ZalreMex.Download;
 using System.Windows.Media;
-using SELMELIO.Controls.Utility;
 using System.Windows.Controls;
-using SELMELIO.Enums.Statistics;
-using SELMELIO.LantevanReader;
-using SELMELIO.Windows.Utility;
 using SELMELIO.OsInfo;
 using SELMELIO.DataAnalytics;
 using SELMELIO.DataAnalytics.Bootstrap;
-using SELMELIO.DataAnalytics.Report;
 using SELMELIO.Windows;
-using SELMELIO.LantevanUtility;
-using SELMELIO.Utility;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex
 {
@@ -386,7 +374,7 @@ namespace SELMELIO.ZalreMex
 
                             ucTBReader.ucReader.SetHandTool();
 
-                            TrackerManager.Tracker.OnEvent(new Activity.EventActivity
+                            TrackerManager.Tracker.OnEvent(new DataAnalytics.Activity.EventActivity
                             {
                                 ActionId = ActivityType.AR_UserResource,
                                 Passive = annotModel?.Id,
@@ -549,7 +537,7 @@ namespace SELMELIO.ZalreMex
                     return;
                 }
                 //Track - 删除批注
-                TrackerManager.Tracker.OnEvent(new Activity.EventActivity
+                TrackerManager.Tracker.OnEvent(new DataAnalytics.Activity.EventActivity
                 {
                     ActionId = ActivityType.AR_DelCom,
                     Passive = userResModel.ID,
@@ -629,7 +617,7 @@ namespace SELMELIO.ZalreMex
 
                     // The success event is recorded only after removal from the reader and the
                     // storage update.
-                    TrackerManager.Tracker.OnEvent(new Activity.EventActivity
+                    TrackerManager.Tracker.OnEvent(new DataAnalytics.Activity.EventActivity
                     {
                         ActionId = ActivityType.AR_DelComSuc,
                         Passive = userResModel.ID,
@@ -680,7 +668,7 @@ namespace SELMELIO.ZalreMex
                 {
                     return;
                 }
-                TrackerManager.Tracker.OnEvent(new Activity.EventActivity
+                TrackerManager.Tracker.OnEvent(new DataAnalytics.Activity.EventActivity
                 {
                     ActionId = ActivityType.AR_ReName,
                     Passive = userResModel.ID,
@@ -721,7 +709,7 @@ namespace SELMELIO.ZalreMex
                 {
                     tooltip.Title = newTitleName;
                 }
-                TrackerManager.Tracker.OnEvent(new Activity.EventActivity
+                TrackerManager.Tracker.OnEvent(new DataAnalytics.Activity.EventActivity
                 {
                     ActionId = ActivityType.AR_ReNameSuc,
                     Passive = userResModel.ID,
@@ -765,7 +753,7 @@ namespace SELMELIO.ZalreMex
                 {
                     return;
                 }
-                TrackerManager.Tracker.OnEvent(new Activity.EventActivity
+                TrackerManager.Tracker.OnEvent(new DataAnalytics.Activity.EventActivity
                 {
                     ActionId = ActivityType.AR_Download,
                     Passive = curFdfId,

@@ -1,3 +1,4 @@
+using SELMELIO.ZalreMex.Extensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -25,49 +26,24 @@ using SELMELIO.CalveNix;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.DataAccess;
 using SELMELIO.ZalreMex.Enums;
-using SELMELIO.ZalreMex.Models;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.View;
 using SELMELIO.ZalreMex.View.UserControls;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.LantevanReader.View.UserControls;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Reader.Wrapper;
 using SELMELIO.Windows;
-using SELMELIO.Windows.Commands;
-using nVLC.Declarations;
 using SELMELIO.Reader.Model;
 using SELMELIO.Data;
-using SELMELIO.Cef.Module;
-using SELMELIO.Cef.Bridge;
-using SELMELIO.Cef.BB.Module;
-using SELMELIO.Cef.Handler.Loaders;
-using SELMELIO.Cef.Handler;
-using SELMELIO.Cef.Bridge.Analyze;
 using System.Windows.Resources;
 using Newtonsoft.Json.Linq;
-using SELMELIO.ZalreMex.Utility;
-using SELMELIO.ZalreMex.View.GuidePage;
-using SELMELIO.ZalreMex.View.UserControls.TextbookCatalog;
-using Xilium.CefGlue.WPF;
-using SELMELIO.LantevanUtility.Constant;
 using Xilium.CefGlue;
 using SELMELIO.Cef;
-using SELMELIO.ZalreMex.Utility.UpdateAndCrash;
 using SELMELIO.Reader.View.UserControls;
-using SELMELIO.Utilities.AppUtility;
 using System.Xml.Linq;
-using SELMELIO.ZalreMex.Utility.CaptureHelper;
 using System.Management;
 using System.Net.Http;
-using SELMELIO.ZalreMex.LearningReport;
 using SELMELIO.Networks;
-using SELMELIO.Utilities.Control;
-using CallbackList = System.Collections.Generic.List<System.Func<SELMELIO.ZalreMex.View.UserControls.IcoBlockStatus>>;
-using SELMELIO.WmTouchDevices;
-using SELMELIO.Windows.Controls.UnitedWin;
-using SELMELIO.CalveNix.Models;
-using SELMELIO.Reader.View.UserControls.ImageReaderUC;
+using SELMELIO.ZaldeNix;
 namespace SELMELIO.ZalreMex
 {
     /// <summary>
@@ -476,7 +452,7 @@ namespace SELMELIO.ZalreMex
             SetResNotDownloadPopStatus();
             SetCurPageHotZoneSwitch();
             // 对期刊和其他修改过的，外部界面需要刷新右侧播放器栏，可能因为点击教材目录 而页码没有变动造成的右侧栏不刷新的问题
-            kf?.Invoke(this, null);
+            OnPageIndexChanged?.Invoke(this, null);
 
         }
 
@@ -486,7 +462,7 @@ namespace SELMELIO.ZalreMex
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UcTBReader_OnErrorOccured(object sender, AxIxlaNia._DFoxitPDFSDKEvents_OnErrorOccurredEvent e)
         {
-            LogHelper.Instance.Error(string.Format("Foxit Reader Error, ErrorCode: {0}, ErrorMsg: {1}", e?.errorCode, e?.errMsg));
+            LogHelper.Instance.Error(string.Format("Foxit Reader Error, ErrorMsg: {0}", e?.errorMsg));
         }
 
         #endregion
@@ -508,9 +484,6 @@ namespace SELMELIO.ZalreMex
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UcReader_OnDocumentClose(object sender, string e)
         {
-            mBookTitleBar?.Close();
-            mBookTitleBar = null;
-
             CloseBookThumbWin();
         }
 

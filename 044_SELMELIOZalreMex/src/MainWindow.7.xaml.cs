@@ -4,9 +4,7 @@ namespace SELMELIO.ZalreMex
     using SELMELIO.Attributes;
     using SELMELIO.Cef;
     using SELMELIO.Controls;
-    using SELMELIO.CustomTitle;
     using SELMELIO.DataAnalytics.Bootstrap;
-    using SELMELIO.DataAnalytics.Performance;
     using SELMELIO.Enums;
     using SELMELIO.HttpProxy;
     using SELMELIO.LocalDB;
@@ -17,19 +15,14 @@ namespace SELMELIO.ZalreMex
     using SELMELIO.DataAnalytics.Activity;
     using SELMELIO.CalveNix;
     using SELMELIO.ZalreMex;
+    using SELMELIO.ZalreMex.Common;
     using SELMELIO.ZalreMex.Paramter;
     using SELMELIO.ZalreMex.ViewModel;
-    using SELMELIO.LantevanReader.Service.Events.Token;
-    using SELMELIO.LantevanReader.View.UserControls;
-    using SELMELIO.LantevanReader.Wrapper.Dao;
-    using SELMELIO.LantevanUtility;
     using SELMELIO.Reader.View.UserControls;
     using SELMELIO.Reader.Wrapper;
     using SELMELIO.Threading;
     using SELMELIO.Utilities;
     using SELMELIO.WmTouchDevice;
-    using Microsoft.Practices.Prism.PubSubEvents;
-    using nVLC.Implementation;
     using System;
     using System.IO;
     using System.Media;
@@ -45,8 +38,8 @@ namespace SELMELIO.ZalreMex
     using System.Windows.Interop;
     using System.Windows.Media;
     using System.Windows.Media.Animation;
-    using Xceed.Wpf.Toolkit.Core.Input;
-    using ZawSoft;
+    using SELMELIO.ZaldeNix;
+    using SELMELIO.ZalreMex.Enums;
 
     /// <summary>
     /// MainWindow.xaml 的交互逻辑
@@ -230,7 +223,7 @@ namespace SELMELIO.ZalreMex
                 this.mAnnotDragSPage = -1;
                 this.mAnnotContentDragInstance = null;
                 // If the Pan tool is still active after the drag, the hand tool is selected again.
-                if (this.ucTBReader.ucReader.GetCurTool() == ZawSoft.LantevanReader.ToolType.Pan)
+                if (this.ucTBReader.ucReader.GetCurTool() == CommonConst.HandTool)
                 {
                     this.ucTBReader.ucReader.SetHandTool();
                 }

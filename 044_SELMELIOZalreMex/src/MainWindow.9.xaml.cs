@@ -8,56 +8,28 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Media;
 using SELMELIO.CaptureLib;
-using SELMELIO.DataAnalytics.AccessPrivilege;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.Logs;
 using SELMELIO.Networks;
 using SELMELIO.OsInfo;
-using SELMELIO.Paraments.TextBook;
-using SELMELIO.CalveNix.Common;
-using SELMELIO.CalveNix.Converter;
-using SELMELIO.CalveNix.Entity;
-using SELMELIO.ZalreMex.Engine;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.ZalreMex.Player;
 using SELMELIO.ZalreMex.View;
 using SELMELIO.ZalreMex.View.UserControls;
-using SELMELIO.PelroMex;
 using SELMELIO.Reader.Wrapper;
-using SELMELIO.Reader.Wrapper.Declarations;
 using SELMELIO.Threading;
 using SELMELIO.Utilities;
-using SELMELIO.Utilities.Tools.GuajiTools;
 using SELMELIO.Windows;
 using System.Drawing;
 using System.Timers;
 using System.Windows.Media.Animation;
 using Xceed.Wpf.Toolkit;
 using ZenlaNix;
-using SELMELIO.Data.ZIP;
-using SELMELIO.CalveNix.Entity.Request;
-using SELMELIO.CloudDownload.Bootstrap;
-using SELMELIO.CloudDownload.Download;
-using SELMELIO.CloudDownload.Model;
-using SELMELIO.CalveNix.Entity.DownloadTask;
-using SELMELIO.WmTouchDeviceLib;
-using SELMELIO.CalveNix.Entity.PHelpResponse;
-using SELMELIO.ZalreMex.View.Import;
 using System.Windows.Resources;
 using System.Windows.Interop;
-using SELMELIO.CalveNix.Entity.PHelpInfo;
-using SELMELIO.CalveNix.Entity.MaterialEntity;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.CalveNix.Entity.PHelpRequest;
 using SELMELIO.Attributes;
-using SELMELIO.CalveNix.Entity.Monitor;
-using SELMELIO.CalveNix.Entity.ConfigEntity;
-using SELMELIO.Paraments.Common;
-using SELMELIO.CalveNix.Common.Constant;
-using SELMELIO.CalveNix.Entity.Analysis;
-using SELMELIO.Paraments.Menu;
-using SELMELIO.CalveNix.Engine;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.ZalreMex
 {
@@ -453,7 +425,7 @@ namespace SELMELIO.ZalreMex
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                this.PagesOutlet.ShowResDownloadPage();
+                this.ShowResDownloadPage();
                 this.HideResNotDownloadPop();
             }));
         }
@@ -668,7 +640,7 @@ namespace SELMELIO.ZalreMex
 
             this.mBookThumbWin.Dispatcher.BeginInvoke(new Action(() =>
                  {
-                     this.mBookThumbWin.SetThumbPreviewLayer(thumbRect);
+                     this.mBookThumbWin.MoveRect(thumbRect);
                  }));
         }
 
@@ -728,7 +700,7 @@ namespace SELMELIO.ZalreMex
                 // done. After that the temporary PNG can be deleted.
                 this.mBookThumbWin?.Dispatcher.Invoke(new Action(() =>
                 {
-                    this.mBookThumbWin.SetThumbPreviewImage(png);
+                    this.mBookThumbWin.UpdateThumbImg(png);
                 }));
 
                 File.Delete(png);

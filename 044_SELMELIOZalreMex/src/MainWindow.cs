@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using SELMELIO.Utilities;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.ZalreMex
 {
     public partial class MainWindow
     {
-        public Dictionary<int, int> DicPageNumByIndex { get; set; }
-        public string TextbookID { get; set; }
 
-        private CalveNix.UserResourceDataAccess mUserResDAOper = null;
 
-        private bool bChangePageCloseResWinFlg = false;
 
         private View.H5ViewPalyer mH5ViewPalyer = null;
         private View.H5ViewCloseWin mH5ViewClose = null;
@@ -24,6 +21,18 @@ namespace SELMELIO.ZalreMex
         private string mResId = "";
         private bool mIsNQFlg = false;
         protected TextbookUtils.BookResHelper mBookResHelper = null;
+
+        private const string UTILITY_TEXTBOOK_FOLDER = Common.FolderConsts.DATA_FOLDER_NAME;
+        private const string UTILITY_INFORMATION_CAPTION = "提示";
+        private const string UTILITY_READER_TEXT_MESSAGE = ZaldeNix.ApplicationConsts.MSG_RES_LOST;
+        private const string FILE_ZIP_EXT = ZaldeNix.ApplicationConsts.ZIP_SUFFIX;
+        private const string FILE_H5F_EXT = Common.FileFormat.RESREPEAT_FILETYPE;
+        private const string FILE_FOLDER_EXT = Common.FileFormat.DirectoryFlag;
+        private const string FILE_GGB_EXT = Common.FileFormat.G;
+        /// <summary>
+        /// 图库（文件夹中的图片）
+        /// </summary>
+        private const string FILE_SD_EXT = ".sd";
 
         public void OpenNQRes(Models.AnnotContentModel annotContent)
         {
@@ -521,6 +530,18 @@ namespace SELMELIO.ZalreMex
         /// <summary>
         /// Closing the close-prompt window also closes the H5 player it belongs to.
         /// </summary>
+        /// <summary>
+        /// 默认程序打开的资源关闭时，与资源窗口关闭一样记录
+        /// </summary>
+        private void NewProcess_Exited(object sender, EventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                mOtherProcess = null;
+                ResWin_Closed(sender, e);
+            }));
+        }
+
         private void mH5ViewClose_H5ViewClose(object sender, EventArgs e)
         {
             mH5ViewClose.Close();

@@ -7,18 +7,14 @@ using SELMELIO.HttpProxy;
 using SELMELIO.Models;
 using SELMELIO.OsInfo;
 using SELMELIO.CalveNix;
-using SELMELIO.CalveNix.Enums;
-using SELMELIO.PelroMex.View.UserControls;
 using SELMELIO.ZalreMex.ApplyCenter;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.DataAccess;
 using SELMELIO.ZalreMex.Model;
-using SELMELIO.ZalreMex.Model.Player;
 using SELMELIO.ZalreMex.PackPorts;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.TextbookUtils;
 using SELMELIO.ZalreMex.View;
-using SELMELIO.ZalreMex.View.BRecite;
 using SELMELIO.ZalreMex.View.PDFPageTurn;
 using SELMELIO.ZalreMex.View.UserControls;
 using SELMELIO.ZalreMex.ViewModel;
@@ -28,9 +24,7 @@ using SELMELIO.ZaldeNix;
 using SELMELIO.Threading;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
-using SELMELIORecite.Common;
 using Newtonsoft.Json;
-using Prism.Commands;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -50,12 +44,11 @@ using Window = System.Windows.Window;
 using FSize = System.Windows.Size;
 using SELMELIO.Cef;
 using System.Diagnostics.Eventing.Reader;
-using SELMELIO.Threading.DispatcherHelper;
 using SELMELIO.Networks;
 using SELMELIO.CaptureLib;
 using SELMELIO.Data;
 using System.Net.Http;
-using SELMELIO.Models.Upload;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex
 {
@@ -65,50 +58,22 @@ namespace SELMELIO.ZalreMex
     public partial class MainWindow : Window
     {
         private View.ResMarkWindow mResMarkViewer = null;
-        private UserResourceDataAccess mUserResDAOper;
-        private UserResourcesManager mUserResOper;
-        private AppCenterHelper mAppCenterHelper;
-        public string mSubscribeUserID = null;
 
-        private string currenttbid = null;
         private System.Timers.Timer dispatcherTimer = null;
-        private TextbooksDataAccess tbDA = new TextbooksDataAccess();
-        private object objLock = new object();
 
-        private List<UserResourceModel> TotalUserResourcesList = new List<UserResourceModel>();
         private WebResPreviewWin mResPreviewWebBrowser = null;
-        private UpLoadHelper mUploadOper = null;
-        private ReducedImage mReduceImageOper = null;
         private bool mShowErrInfo = false;
-        private Dictionary<int, int> mDicIndexByPageNnum = new Dictionary<int, int>(); //下标：PDFIndex,值 :正文页码
-        private Dictionary<int, int> mDicPageNumByIndex = new Dictionary<int, int>(); //下标：正文页码, 值：PDFIndex
-        private Dictionary<int, int> mDicPageResourceDownloadStatus = new Dictionary<int, int>(); //下标：PDFIndex, 值：该页资源文件下载状态：0 下完 1 未下完
 
         private BackgroundWorker mOpenTextBook = null; //打开教材线程
         private int mOpenFlg = 0;
         private int InitZoomLevel;
         private BackgroundWorker mSyncUserResWorker;
-        private View.BookTitleBar mBookTitleBar;
         private bool mStateFlag;
         private PDFAnnot mAnnotDragInstance;
         private AnnotContentModel mAnnotContentDragInstance;
-        private int mAnnotDragSPage;
         private string mCurNoteContent;
-        private bool bChangePageCloseResWinFlg;
-        private View.H5ViewPalyer mH5ViewPalyer;
-        private View.H5ViewCloseWin mH5ViewClose;
-        private View.MVPlayer mVideoPlayer;
-        private View.AudioPlayer mAudioPlayer;
-        private View.PicturePreview mPicturePreview;
-        private Process mOtherProcess;
-        private string mResId;
-        private bool mIsNQFlg;
-        protected BookResHelper mBookResHelper;
-        private Model.TextBookTool mTBToolInfo;
         private System.Timers.Timer PageTurnTimer;
         private bool PageTurnRight;
-        private string imagePath;
-        private List<System.Windows.Controls.Image> imagelist;
         private Storyboard storyResNotDownload;
         private View.TextBookThumbWin mBookThumbWin;
         private bool mIsFullScreen;
@@ -119,7 +84,6 @@ namespace SELMELIO.ZalreMex
         private ImportUserResesManager mPortBookOper;
         private View.ProgressBox mPrgBox;
         private List<UserResourceModel> mlstFinishedUpload;
-        private YsResourcesDataAccess ysDA;
         private YResourcesModel mYsResLeft1;
         private YResourcesModel mYsResLeft2;
         private YResourcesModel mYsResLeft3;
@@ -143,7 +107,6 @@ namespace SELMELIO.ZalreMex
         private Common.OperateRecordHelper mRecordOper;
         private static CefWebBrowser mMainBrowser;
         private System.Windows.Forms.NotifyIcon notifyIcon;
-        public View.InnerReaderControl.InnerReaderWindow mInnerReaderWindow;
         public LoginFinish LoginFinishedCallback;
         private SELMELIO.Utilities.EventHandler<object> mObjectEventHandler;
         internal bool mLoadConstant;
@@ -288,11 +251,11 @@ namespace SELMELIO.ZalreMex
                         //身份切换验证
                         var ld = mUserDataOper.GetFirstUser();
                         // A stored user flagged with an identity change must sign in again on
-                        // login tab 1, even though a user record exists.
+                        // the login view, even though a user record exists.
                         if (ld != null && ld.IsVerify == ((int)LoginVerifyEnums.IDChange).ToString())
                         {
                             loginControl.Visibility = Visibility.Visible;
-                            loginControl.tabctlLogin.SelectedIndex = 1;
+                            ((LoginViewModel)loginControl.DataContext).ResetData();
                             return;
                         }
                     }
@@ -304,11 +267,13 @@ namespace SELMELIO.ZalreMex
                         loginControl.Visibility = Visibility.Visible;
                         return;
                     }
-                    // In safe-test mode only the login tab is switched to 3. The menu selection
-                    // and SetUserAuthority are skipped.
+                    // In safe-test mode only the login view is switched to password recovery. The
+                    // menu selection and SetUserAuthority are skipped.
                     if (CommonParamter.Instance.IsTestSafe)
                     {
-                        loginControl.tabctlLogin.SelectedIndex = 3;
+                        var safeTestVm = (LoginViewModel)loginControl.DataContext;
+                        safeTestVm.LoginVisibility = Visibility.Hidden;
+                        safeTestVm.GetTestCodeVisibility = Visibility.Visible;
                         return;
                     }
                     else

@@ -96,6 +96,9 @@ namespace Xilium.CefGlue.WindowsForms
         public CefMessageRouterBrowserSide MessageRouter { get; }
     }
 
+    /// <summary>Asked before the browser goes to an address; false keeps it from going there.</summary>
+    public delegate bool OnBeforeBrowseHandle(string url);
+
     public class CefWebBrowser : Control
     {
         private readonly CefBrowser mBrowser = new CefBrowser();
@@ -139,25 +142,37 @@ namespace Xilium.CefGlue.WindowsForms
             set { Visible = value == System.Windows.Visibility.Visible; }
         }
 
+        public bool IsAllowBrowerBackForworad { get; set; }
+
+        public OnBeforeBrowseHandle OnBeforeBrowseCallBack { get; set; }
+
         public CefBrowser GetBrowser()
         {
             return mBrowser;
         }
 
-        public CefFrame GetMainFrame()
+        /// <summary>Loads the address unless OnBeforeBrowseCallBack refuses it.</summary>
+        public void NavigateTo(string url)
         {
-            return mBrowser.MainFrame;
+            if (OnBeforeBrowseCallBack == null || OnBeforeBrowseCallBack(url))
+            {
+                Load(url);
+            }
         }
 
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
             BrowserCreated?.Invoke(mBrowser, EventArgs.Empty);
+            if (!string.IsNullOrEmpty(StartUrl))
+            {
+                NavigateTo(StartUrl);
+            }
         }
 
-        public void NavigateTo(string url)
+        public CefFrame GetMainFrame()
         {
-            Load(url);
+            return mBrowser.MainFrame;
         }
 
         public void Load(string url)

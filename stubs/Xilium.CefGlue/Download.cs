@@ -43,13 +43,6 @@ namespace Xilium.CefGlue
         {
         }
     }
-
-    /// <summary>How a popup's window is made.</summary>
-    public sealed class CefWindowInfo
-    {
-        public Platform.Windows.WindowStyleEx StyleEx { get; set; }
-        public string Name { get; set; }
-    }
 }
 
 namespace Xilium.CefGlue.Platform.Windows

@@ -48,12 +48,21 @@ namespace Xilium.CefGlue
         public static CefV8Value CreateString(string value) { return new CefV8Value(value); }
         public static CefV8Value CreateObject() { return new CefV8Value(null, isObject: true); }
 
+        /// <summary>An array of the given length whose items start undefined.</summary>
+        public static CefV8Value CreateArray(int length)
+        {
+            var items = new CefV8Value[length];
+            for (int i = 0; i < length; i++) items[i] = CreateUndefined();
+            return new CefV8Value(items);
+        }
+
         public static CefV8Value CreateFunction(string name, CefV8Handler handler)
         {
             return new CefV8Value(null, name, handler, true);
         }
 
         public bool IsUndefined { get { return _value == null && _properties == null; } }
+        public bool IsArray { get { return _value is CefV8Value[]; } }
         public bool IsNull { get { return _value is DBNull; } }
         public bool IsBool { get { return _value is bool; } }
         public bool IsInt { get { return _value is int; } }
@@ -66,6 +75,9 @@ namespace Xilium.CefGlue
         public int GetIntValue() { return Convert.ToInt32(_value); }
         public double GetDoubleValue() { return Convert.ToDouble(_value); }
         public string GetStringValue() { return _value as string; }
+        public int GetArrayLength() { return ((CefV8Value[])_value).Length; }
+        public CefV8Value GetValue(int index) { return ((CefV8Value[])_value)[index]; }
+        public bool SetValue(int index, CefV8Value value) { ((CefV8Value[])_value)[index] = value; return true; }
 
         public bool SetValue(string key, CefV8Value value, CefV8PropertyAttribute attribute)
         {

@@ -152,9 +152,11 @@ namespace Xilium.CefGlue
             return MainFrame;
         }
 
+        private CefBrowserHost mHost;
+
         public CefBrowserHost GetHost()
         {
-            return new CefBrowserHost();
+            return mHost ?? (mHost = new CefBrowserHost(this));
         }
 
         /// <summary>Loads the page again past the cache; the stand-in has no page to load.</summary>
@@ -178,14 +180,5 @@ namespace Xilium.CefGlue
         None = 0,
         Failed = -2,
         Aborted = -3
-    }
-
-    /// <summary>The browser's native side; the stand-in has no window.</summary>
-    public sealed class CefBrowserHost
-    {
-        public IntPtr GetWindowHandle()
-        {
-            return IntPtr.Zero;
-        }
     }
 }

@@ -2,8 +2,6 @@ using SELMELIO.Models;
 using System.Linq;
 using System.IO;
 using SELMELIO.ZalreMex.Model;
-using SELMELIO.ZalreMex.ViewModels.MainViewModel;
-using SELMELIO.LantevanUtility.Utilities;
 using System;
 using SELMELIO.Logs;
 using SELMELIO.CalveNix;
@@ -119,7 +117,7 @@ namespace SELMELIO.ZalreMex.Common
                         a =>
                             !string.IsNullOrEmpty(a.DestPath) &&
                             Path.Combine(a.DestPath, a.NewName).Equals(strLocalPath, StringComparison.CurrentCultureIgnoreCase) &&
-                            a.TransState != TransferState.Cancel && a.TransState != TransferState.Cancelling))
+                            a.TransState != TransferState.Canceled && a.TransState != TransferState.Abort))
             {
                 return true;
             }
@@ -129,7 +127,7 @@ namespace SELMELIO.ZalreMex.Common
                         a =>
                             !string.IsNullOrEmpty(a.DestPath) &&
                             Path.Combine(a.DestPath, a.NewName).Equals(strLocalPath, StringComparison.CurrentCultureIgnoreCase) &&
-                            a.TransState != TransferState.Cancel && a.TransState != TransferState.Cancelling))
+                            a.TransState != TransferState.Canceled && a.TransState != TransferState.Abort))
             {
                 return true;
             }
@@ -148,7 +146,7 @@ namespace SELMELIO.ZalreMex.Common
                         a =>
                             a.UserRm != null &&
                             a.UserRm.ID == id &&
-                            a.TransState != TransferState.Cancel && a.TransState != TransferState.Cancelling))
+                            a.TransState != TransferState.Canceled && a.TransState != TransferState.Abort))
             {
                 return true;
             }

@@ -6,6 +6,16 @@ namespace SELMELIO.ZalreMex.Common
 {
     public class ConstValue
     {
+        /// <summary>
+        /// Address (relative to the web server) that counts one play of a reading item: {0} item
+        /// id, {1} its user id. The address is not in the code; it is read from the appSettings
+        /// key "ReadBookRecordUrl" (empty: nothing is sent).
+        /// </summary>
+        public static string READBOOK_RECORD
+        {
+            get { return System.Configuration.ConfigurationManager.AppSettings["ReadBookRecordUrl"] ?? string.Empty; }
+        }
+
         //播放数据文件目录
         public static string HISTORY_PLAYER_DIRECTORY
         {

@@ -1,10 +1,11 @@
 using System;
 using SELMELIO.Models;
 using System.IO;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Logs;
 using SELMELIO.DataAnalytics;
 using SELMELIO.ZalreMex.Paramter;
+using SELMELIO.ZaldeNix;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex.Common
 {
@@ -73,7 +74,7 @@ namespace SELMELIO.ZalreMex.Common
             tFm.NewName = Path.GetFileName(PathHelper.GetConvertPath(userRm?.FilePath));
 
             tFm.TransType = TransferType.Download;
-            tFm.TransState = TransferState.Ready;
+            tFm.TransState = TransferState.Waiting;
             TransferOperList.StartTrans(tFm);
         }
 
@@ -94,7 +95,7 @@ namespace SELMELIO.ZalreMex.Common
             tFm.AppCenter = appCenter;
             tFm.IsOverride = isOverride;
             tFm.TransType = TransferType.Download;
-            tFm.TransState = TransferState.Ready;
+            tFm.TransState = TransferState.Waiting;
             tFm.IsUnZip = isUnzip;
             // Tool downloads are queued with speed display turned off.
             tFm.ShowSpeedFlg = false;

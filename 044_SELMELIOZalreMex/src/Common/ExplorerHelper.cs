@@ -1,4 +1,3 @@
-using SELMELIO.LocalDB.Access;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.ZalreMex.Model;

@@ -4,7 +4,6 @@ namespace SELMELIO.ZalreMex.Common
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.CalveNix;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 using System;
 using System.Collections.Generic;
@@ -18,6 +17,9 @@ using System.Web;
 
 public class HttpHelper
 {
+    /// <summary>Status text a successful web-service reply ends with (see WebRequestHelper.WebSubmitDataRequest).</summary>
+    public const string HttpSuccess = "200";
+
     #region 定义委托
     public TransportFileHandler HttpDownLoadEvent;
     private TransportFinishSize bft;
@@ -315,14 +317,7 @@ public class HttpHelper
                 // Resume works by reading and discarding the first breakpoint bytes of a fresh
                 // full response, 512 KB at a time, rather than asking the server for a range. The
                 // whole prefix is downloaded again and only skipped locally.
-                while (breakpoint > 524288)
-                {
-                    stream.Read(btArray, 0, 524288);
-                    breakpoint -= 524288;
-                }
-
-                // 读取指定数量的字节到流中
-                stream.Read(btArray, 0, (int)breakpoint);
+                SkipStreamBytes(stream, btArray, breakpoint);
             }
             else
             {
@@ -463,14 +458,7 @@ public class HttpHelper
                 breakpoint = this.mHttpDA.SearchDownFileDataInfo(downFullName, downFullName, savePath, fileLength, username);
                 if (fs.Length == breakpoint)
                 {
-                    while (breakpoint > 524288)
-                    {
-                        stream.Read(btArray, 0, 524288);
-                        breakpoint -= 524288;
-                    }
-
-                    // 读取指定数量的字节到流中
-                    stream.Read(btArray, 0, (int)breakpoint);
+                    SkipStreamBytes(stream, btArray, breakpoint);
                 }
                 else
                 {
@@ -501,7 +489,7 @@ public class HttpHelper
             {
                 // Stop is checked both before and after the pause wait, so a stop issued while
                 // paused ends the loop without writing another block.
-                if (transFile.TransState == TransferState.Stop)
+                if (transFile.TransState == TransferState.Abort)
                 {
                     break;
                 }
@@ -513,7 +501,7 @@ public class HttpHelper
                     transFile.ManualReset.WaitOne();
                 }
 
-                if (transFile.TransState == TransferState.Stop)
+                if (transFile.TransState == TransferState.Abort)
                 {
                     break;
                 }
@@ -535,7 +523,7 @@ public class HttpHelper
             }
 
             // A stopped transfer returns false, so the partial file is not unzipped.
-            if (transFile.TransState != TransferState.Stop)
+            if (transFile.TransState != TransferState.Abort)
             {
                 result = true;
             }
@@ -792,7 +780,7 @@ public class HttpHelper
                 }
 
                 // Stop is checked only for parts that still need sending, after any pause wait.
-                if (transFile.TransState == TransferState.Stop)
+                if (transFile.TransState == TransferState.Abort)
                 {
                     break;
                 }
@@ -919,6 +907,23 @@ public class HttpHelper
     #endregion
 
     #region HTTP类辅助方法
+    /// <summary>
+    /// 读取并丢弃流中的前count个字节: a network stream may hand back fewer bytes than asked for,
+    /// so reading goes on until count bytes are read or the stream ends.
+    /// </summary>
+    private static void SkipStreamBytes(Stream stream, byte[] buffer, long count)
+    {
+        while (count > 0)
+        {
+            int read = stream.Read(buffer, 0, (int)Math.Min(count, buffer.Length));
+            if (read <= 0)
+            {
+                break;
+            }
+            count -= read;
+        }
+    }
+
     /// <summary>
     /// 检测文件是否存在本地
     /// </summary>
@@ -1106,7 +1111,7 @@ public class HttpHelper
                     transFileMdl.ManualReset.WaitOne();
                 }
 
-                if (transFileMdl.TransState == TransferState.Stop)
+                if (transFileMdl.TransState == TransferState.Abort)
                 {
                     break;
                 }

@@ -1,7 +1,6 @@
 using System;
 using Declarations;
 using Declarations.Media;
-using Implementation;
 using SELMELIO.HttpProxy.Bootstrap;
 
 namespace SELMELIO.ZalreMex.Common

@@ -21,6 +21,10 @@ namespace SELMELIO.ZalreMex.Common
         private static List<DeviceModel> mCentralUserResourceDevices = new List<DeviceModel>();
         private static List<DeviceModel> mCentralImageDevices = new List<DeviceModel>();
         private static List<DeviceModel> mResourceUploaderDevices = new List<DeviceModel>();
+
+        // Addresses and devices of the other flags (a login reply's later lists, the upload device).
+        private static Dictionary<DeviceFlags, List<string>> mOtherSrvUrls = new Dictionary<DeviceFlags, List<string>>();
+        private static Dictionary<DeviceFlags, List<DeviceModel>> mOtherDevices = new Dictionary<DeviceFlags, List<DeviceModel>>();
         #endregion
 
         #region 天翼云  获取web服务器集合
@@ -108,8 +112,6 @@ namespace SELMELIO.ZalreMex.Common
         public static void AppendWebSrvUrl(DeviceFlags devFlag, string webSrvUrl)
         {
             List<string> websrvLst = null;
-            // A flag outside the five listed categories leaves websrvLst null, and the address is
-            // then silently ignored.
             switch (devFlag)
             {
                 case DeviceFlags.CentralMaterial:
@@ -137,6 +139,14 @@ namespace SELMELIO.ZalreMex.Common
                         websrvLst = RequestUrls.mResourceUploaderSrvUrls;
                         break;
                     }
+                default:
+                    {
+                        if (!RequestUrls.mOtherSrvUrls.TryGetValue(devFlag, out websrvLst))
+                        {
+                            websrvLst = RequestUrls.mOtherSrvUrls[devFlag] = new List<string>();
+                        }
+                        break;
+                    }
             }
             // Duplicate addresses are skipped, so each list keeps the order in which distinct
             // addresses were first appended.
@@ -154,7 +164,7 @@ namespace SELMELIO.ZalreMex.Common
         /// <returns></returns>
         public static List<string> GetWebSrvUrls(DeviceFlags devFlag, bool isReverse)
         {
-            // The copy is always non-null; an unknown flag yields an empty list.
+            // The copy is always non-null; a flag with no addresses yields an empty list.
             List<string> websrvLst = new List<string>();
             switch (devFlag)
             {
@@ -181,6 +191,15 @@ namespace SELMELIO.ZalreMex.Common
                 case DeviceFlags.ResourceUploader:
                     {
                         websrvLst.AddRange(RequestUrls.mResourceUploaderSrvUrls);
+                        break;
+                    }
+                default:
+                    {
+                        List<string> others;
+                        if (RequestUrls.mOtherSrvUrls.TryGetValue(devFlag, out others))
+                        {
+                            websrvLst.AddRange(others);
+                        }
                         break;
                     }
             }
@@ -227,6 +246,14 @@ namespace SELMELIO.ZalreMex.Common
                         deviceLst = RequestUrls.mResourceUploaderDevices;
                         break;
                     }
+                default:
+                    {
+                        if (!RequestUrls.mOtherDevices.TryGetValue(devFlag, out deviceLst))
+                        {
+                            deviceLst = RequestUrls.mOtherDevices[devFlag] = new List<DeviceModel>();
+                        }
+                        break;
+                    }
             }
             // Contains uses DeviceModel's equality, which is reference equality unless the model
             // overrides Equals, so two equal-looking instances may both be added.
@@ -244,8 +271,8 @@ namespace SELMELIO.ZalreMex.Common
         /// <returns></returns>
         public static List<DeviceModel> GetWebDevices(DeviceFlags devFlag, bool isReverse)
         {
-            // As with the address lists, this returns a fresh copy, and an unknown flag gives an
-            // empty list.
+            // As with the address lists, this returns a fresh copy, and a flag with no devices
+            // gives an empty list.
             List<DeviceModel> deviceLst = new List<DeviceModel>();
             switch (devFlag)
             {
@@ -272,6 +299,15 @@ namespace SELMELIO.ZalreMex.Common
                 case DeviceFlags.ResourceUploader:
                     {
                         deviceLst.AddRange(RequestUrls.mResourceUploaderDevices);
+                        break;
+                    }
+                default:
+                    {
+                        List<DeviceModel> others;
+                        if (RequestUrls.mOtherDevices.TryGetValue(devFlag, out others))
+                        {
+                            deviceLst.AddRange(others);
+                        }
                         break;
                     }
             }

@@ -5,9 +5,9 @@ using SELMELIO.Models;
 using SELMELIO.Controls;
 using SELMELIO.Logs;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.LantevanUtility;
 using SELMELIO.HttpProxy;
 using SELMELIO.DataAnalytics;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex.Common
 {

@@ -1,4 +1,3 @@
-using IWshRuntimeLibrary;
 using SELMELIO.Logs;
 using System;
 using System.IO;

@@ -1,7 +1,6 @@
 using SELMELIO.Data;
 using SELMELIO.Logs;
 using SELMELIO.ZalreMex.Model;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 using System;
 using System.Collections.Generic;
@@ -91,23 +90,23 @@ namespace SELMELIO.ZalreMex.Common
 
         public void DeleteThumbnail(string tbId)
         {
-            ExplorerHelper.DeleteDir(SELMELIO.LantevanUtility.UtilityHelper.GetDataFolderPath("Thumbnail", tbId));
+            ExplorerHelper.DeleteDir(SELMELIO.ZaldeNix.UtilityHelper.GetDataFolderPath("Thumbnail", tbId));
         }
 
         public void DeleteTextBookPages(string tbId)
         {
-            ExplorerHelper.DeleteDir(SELMELIO.LantevanUtility.UtilityHelper.GetAesEncPath("Pages", tbId));
-            ExplorerHelper.DeleteDir(SELMELIO.LantevanUtility.UtilityHelper.GetAesEncPath("VirtualPages", tbId));
+            ExplorerHelper.DeleteDir(SELMELIO.ZaldeNix.UtilityHelper.GetAesEncPath("Pages", tbId));
+            ExplorerHelper.DeleteDir(SELMELIO.ZaldeNix.UtilityHelper.GetAesEncPath("VirtualPages", tbId));
         }
 
         public void DeleteEmbeddedResources(string tbId)
         {
-            ExplorerHelper.DeleteDir(SELMELIO.LantevanUtility.UtilityHelper.GetAesEncPath("EmbededRes", tbId));
+            ExplorerHelper.DeleteDir(SELMELIO.ZaldeNix.UtilityHelper.GetAesEncPath("EmbededRes", tbId));
         }
 
         public void DeletePresetResources(string tbId)
         {
-            ExplorerHelper.DeleteDir(SELMELIO.LantevanUtility.UtilityHelper.GetAesEncPath("BuiltRes", tbId));
+            ExplorerHelper.DeleteDir(SELMELIO.ZaldeNix.UtilityHelper.GetAesEncPath("BuiltRes", tbId));
         }
     }
 }

@@ -3,16 +3,16 @@ using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.CalveNix;
-using SELMELIO.LantevanUtility;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.View;
 using SELMELIO.Utilities;
-using SELMELIO.Windows.Common;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using SELMELIO.ZaldeNix;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex.Common
 {

@@ -8,6 +8,7 @@ using SELMELIO.Enums;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.ZalreMex.Paramter;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex.Common
 {
@@ -62,6 +63,16 @@ namespace SELMELIO.ZalreMex.Common
 
         #region === 构造函数 ===
 
+        /// <summary>Files moved at the same time when no count is given.</summary>
+        public const int DefaultThreadCount = 3;
+
+        /// <summary>
+        /// 初始化构造函数 with DefaultThreadCount threads.
+        /// </summary>
+        public TransferListHelper() : this(DefaultThreadCount)
+        {
+        }
+
         /// <summary>
         /// 带参初始化构造函数
         /// </summary>
@@ -101,7 +112,7 @@ namespace SELMELIO.ZalreMex.Common
             // Every call re-queues the file as waiting, so calling this again for a file that
             // failed or is suspended makes it eligible for a worker again; the Contains check
             // keeps a file from being listed twice.
-            transFile.TransState = TransferState.TransWaiting;
+            transFile.TransState = TransferState.Waiting;
             if (mTransFilesList.Contains(transFile) == false)
             {
                 mTransFilesList.Add(transFile);
@@ -135,14 +146,14 @@ namespace SELMELIO.ZalreMex.Common
         /// <param name="transFile"></param>
         public void SuspendTrans(TransferFileModel transFile)
         {
-            if (transFile != null && (transFile.TransState == TransferState.TransBeginning || transFile.TransState == TransferState.TransDoing))
+            if (transFile != null && (transFile.TransState == TransferState.Downloading || transFile.TransState == TransferState.Uploading))
             {
                 // Resetting the event is what holds the transfer; the worker is expected to wait
                 // on ManualReset between chunks. Setting the timer period to 0 stops the speed
                 // ticks.
                 transFile.ManualReset?.Reset();
                 transFile?.TransTimer?.Change(0, 0);
-                transFile.TransState = TransferState.TransSuspending;
+                transFile.TransState = TransferState.Pause;
             }
         }
 
@@ -152,7 +163,7 @@ namespace SELMELIO.ZalreMex.Common
         /// <param name="transFile"></param>
         public void ResumeTrans(TransferFileModel transFile)
         {
-            if (transFile.TransState == TransferState.TransSuspending)
+            if (transFile.TransState == TransferState.Pause)
             {
                 transFile.ManualReset?.Set();
                 if (transFile.ShowSpeedFlg)
@@ -165,11 +176,11 @@ namespace SELMELIO.ZalreMex.Common
                 // TransFileFunc assigns when it claims a file.
                 switch (transFile.TransType)
                 {
-                    case TransferType.TransTypeUpload:
-                        transFile.TransState = TransferState.TransDoing;
+                    case TransferType.Upload:
+                        transFile.TransState = TransferState.Uploading;
                         break;
-                    case TransferType.TransTypeDownload:
-                        transFile.TransState = TransferState.TransBeginning;
+                    case TransferType.Download:
+                        transFile.TransState = TransferState.Downloading;
                         break;
                 }
             }
@@ -181,12 +192,12 @@ namespace SELMELIO.ZalreMex.Common
         /// <param name="transFile"></param>
         public void AbortTrans(TransferFileModel transFile)
         {
-            if (transFile == null || transFile.TransState == TransferState.TransFinished)
+            if (transFile == null || transFile.TransState == TransferState.Completed)
                 return;
 
             // The state is set first, and the file is dropped from the list, so no worker claims
             // it again and the watcher stops counting it.
-            transFile.TransState = TransferState.TransAborted;
+            transFile.TransState = TransferState.Abort;
             if (mTransFilesList.Contains(transFile))
             {
                 mTransFilesList.Remove(transFile);
@@ -241,7 +252,7 @@ namespace SELMELIO.ZalreMex.Common
                 // can never take the same waiting file.
                 lock (objLock)
                 {
-                    transFile = mTransFilesList.FirstOrDefault(p => p.TransState == TransferState.TransWaiting);
+                    transFile = mTransFilesList.FirstOrDefault(p => p.TransState == TransferState.Waiting);
                     // 如果暂时没有文件了，线程就停止了
                     if (transFile == null)
                     {
@@ -257,11 +268,11 @@ namespace SELMELIO.ZalreMex.Common
                     {
                         switch (transFile.TransType)
                         {
-                            case TransferType.TransTypeUpload:
-                                transFile.TransState = TransferState.TransDoing;
+                            case TransferType.Upload:
+                                transFile.TransState = TransferState.Uploading;
                                 break;
-                            case TransferType.TransTypeDownload:
-                                transFile.TransState = TransferState.TransBeginning;
+                            case TransferType.Download:
+                                transFile.TransState = TransferState.Downloading;
                                 break;
                         }
                     }
@@ -272,11 +283,11 @@ namespace SELMELIO.ZalreMex.Common
                 {
                     switch (transFile.TransType)
                     {
-                        case TransferType.TransTypeUpload:
+                        case TransferType.Upload:
                             isOk = UploadFileFunc(transFile);
                             break;
 
-                        case TransferType.TransTypeDownload:
+                        case TransferType.Download:
                             isOk = DownloadFileFunc(transFile);
                             break;
                     }
@@ -297,7 +308,7 @@ namespace SELMELIO.ZalreMex.Common
                         // inside the handler the file still shows a running state.
                         SingleIsFinishedCallBack(transFile);
                     }
-                    transFile.TransState = TransferState.TransFinished;
+                    transFile.TransState = TransferState.Completed;
                     if (mTransFilesList.Contains(transFile))
                     {
                         mTransFilesList.Remove(transFile);
@@ -310,7 +321,7 @@ namespace SELMELIO.ZalreMex.Common
                         SingleFailedCallback(transFile);
                     }
 
-                    transFile.TransState = TransferState.TransFailed;
+                    transFile.TransState = TransferState.Failed;
                 }
                 transFile.DealFileThread = null;
             }// while(true)
@@ -334,8 +345,8 @@ namespace SELMELIO.ZalreMex.Common
                 while (true)
                 {
                     Thread.Sleep(500);
-                    var waitfile = this.mTransFilesList.Where<TransferFileModel>(x => x.TransState == TransferState.TransWaiting).FirstOrDefault<TransferFileModel>();
-                    var transingfile = this.mTransFilesList.Where<TransferFileModel>(t => t.TransState == TransferState.TransWaiting || t.TransState == TransferState.TransBeginning || t.TransState == TransferState.TransDoing || t.TransState == TransferState.TransSuspending).FirstOrDefault<TransferFileModel>();
+                    var waitfile = this.mTransFilesList.Where<TransferFileModel>(x => x.TransState == TransferState.Waiting).FirstOrDefault<TransferFileModel>();
+                    var transingfile = this.mTransFilesList.Where<TransferFileModel>(t => t.TransState == TransferState.Waiting || t.TransState == TransferState.Downloading || t.TransState == TransferState.Uploading || t.TransState == TransferState.Pause).FirstOrDefault<TransferFileModel>();
 
                     if (waitfile == null && transingfile == null)
                     {

@@ -5,6 +5,7 @@ using SELMELIO.Models;
 using SELMELIO.ZalreMex.Paramter;
 using System.IO;
 using SELMELIO.Logs;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex.Common
 {
@@ -35,8 +36,8 @@ namespace SELMELIO.ZalreMex.Common
             transFileMdl.FileName = Path.GetFileName(fileUrl);
             transFileMdl.UploadSubjoinPath = filePath;
             transFileMdl.IsOverride = isOverride;
-            transFileMdl.TransType = TransferType.TransTypeUpload;
-            transFileMdl.TransState = TransferState.TransWaiting;
+            transFileMdl.TransType = TransferType.Upload;
+            transFileMdl.TransState = TransferState.Waiting;
             transFileMdl.FileFormat = userRm.FileFormat;
             TransferList.StartTrans(transFileMdl);
         }
@@ -52,7 +53,7 @@ namespace SELMELIO.ZalreMex.Common
             transFileMdl.FileName = Path.GetFileName(fileUrl);
             transFileMdl.UploadSubjoinPath = filePath;
             transFileMdl.IsOverride = isOverride;
-            transFileMdl.TransType = TransferType.TransTypeUpload;
+            transFileMdl.TransType = TransferType.Upload;
             TransferList.StartTrans(transFileMdl);
         }
 
@@ -68,14 +69,14 @@ namespace SELMELIO.ZalreMex.Common
             transFileMdl.FileName = Path.GetFileName(fileUrl);
             transFileMdl.UploadSubjoinPath = filePath;
             transFileMdl.IsOverride = isOverride;
-            transFileMdl.TransType = TransferType.TransTypeUpload;
+            transFileMdl.TransType = TransferType.Upload;
             bool flag = TransferList.UploadFileFunc(transFileMdl);
             if (flag)
             {
-                transFileMdl.TransState = TransferState.TransFinished;
+                transFileMdl.TransState = TransferState.Completed;
                 return flag;
             }
-            transFileMdl.TransState = TransferState.TransFailed;
+            transFileMdl.TransState = TransferState.Failed;
             return flag;
         }
 
@@ -104,11 +105,11 @@ namespace SELMELIO.ZalreMex.Common
             bool flag = UploadFile(transFileMdl, userResDev);
             if (flag)
             {
-                transFileMdl.TransState = TransferState.TransFinished;
+                transFileMdl.TransState = TransferState.Completed;
             }
             else
             {
-                transFileMdl.TransState = TransferState.TransFailed;
+                transFileMdl.TransState = TransferState.Failed;
                 // On failure, progress is reset to 0 so the UI does not show a partial upload.
                 transFileMdl.FinishedSize = 0;
             }
@@ -127,11 +128,11 @@ namespace SELMELIO.ZalreMex.Common
             bool flag = UploadFile(transFileMdl, dev);
             if (flag)
             {
-                transFileMdl.TransState = TransferState.TransFinished;
+                transFileMdl.TransState = TransferState.Completed;
             }
             else
             {
-                transFileMdl.TransState = TransferState.TransFailed;
+                transFileMdl.TransState = TransferState.Failed;
                 transFileMdl.FinishedSize = 0;
             }
 

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using SELMELIO.LantevanUtility.Extensions;
 
 namespace SELMELIO.ZalreMex.Controls
 {

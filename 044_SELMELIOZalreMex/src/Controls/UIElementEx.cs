@@ -1,4 +1,3 @@
-using SELMELIO.ZalreMex.Helpers;
 using System;
 using System.Linq;
 using System.Windows;

@@ -17,7 +17,7 @@ namespace SELMELIO.ZalreMex.Converters
         public object Convert(object value, Type targetType, object parameter,
             System.Globalization.CultureInfo culture)
         {
-            if (((TransferState)value) != TransferState.传输失败)
+            if (((TransferState)value) != TransferState.Failed)
                 return Visibility.Hidden;
             return Visibility.Visible;
         }

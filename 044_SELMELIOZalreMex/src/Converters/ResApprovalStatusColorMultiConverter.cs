@@ -1,3 +1,4 @@
+using SELMELIO.ZalreMex.Common;
 using SELMELIO.Models;
 using System;
 using System.Windows.Data;
@@ -25,29 +26,29 @@ namespace SELMELIO.ZalreMex.Converters
             string state = values[2].ToString();//资源状态
             // As in the text converter, exempt wins over range and type, so the colour matches the
             // "免审" label.
-            if (state == UserResourceModel.NO_APPROVAL_STATUS_STR) //空值(-90免审)
+            if (state == UserResourceStatus.NO_APPROVAL_STATUS_STR) //空值(-90免审)
             {
                 color = new SolidColorBrush(Color.FromArgb(255, 254, 139, 144));
                 return color;
             }
             // Hidden statuses keep the default green, though they show no text.
-            if (rangeType == UserResourceModel.RangeType_Myself || posType == SELMELIO.Enums.ResFileTypeEnum.录音.ToString("d"))
+            if (rangeType == UserResourceStatus.RangeType_Myself || posType == SELMELIO.Enums.ResFileTypeEnum.录音.ToString("d"))
             {
                 return color;
             }
             switch (state)
             {
                 //免审
-                case UserResourceModel.NO_APPROVAL_STATUS_STR:
+                case UserResourceStatus.NO_APPROVAL_STATUS_STR:
                     color = new SolidColorBrush(Color.FromArgb(255, 254, 139, 144));
                     break;
                 //送审
-                case UserResourceModel.TO_APPROVAL_STATUS_STR:
-                case UserResourceModel.TO_APPROVAL_AGAIN_STR:
+                case UserResourceStatus.TO_APPROVAL_STATUS_STR:
+                case UserResourceStatus.TO_APPROVAL_AGAIN_STR:
                     color = new SolidColorBrush(Color.FromArgb(255, 26, 132, 89));
                     break;
                 //已批准
-                case UserResourceModel.ALLOWED_STATUS_STR:
+                case UserResourceStatus.ALLOWED_STATUS_STR:
                     //已批准的资源据说不会显示
                     break;
             }

@@ -1,3 +1,4 @@
+using SELMELIO.ZalreMex.Common;
 using SELMELIO.Models;
 using System;
 using System.Windows.Data;
@@ -23,7 +24,7 @@ namespace SELMELIO.ZalreMex.Converters
             UserResourceModel resource = (UserResourceModel)value;
             // Resources with the Myself range, referenced resources (PosType 1) and fraction-title
             // resources show no status.
-            if (resource.RangeType == UserResourceModel.RangeType_Myself || resource.PosType == 1 || resource.Ex1 == UserResourceModel.FractionTitle)
+            if (resource.RangeType == UserResourceStatus.RangeType_Myself || resource.PosType == 1 || resource.Ex1 == UserResourceStatus.FractionTitle)
             {
                 return string.Empty;
             }
@@ -31,16 +32,16 @@ namespace SELMELIO.ZalreMex.Converters
             switch (resource.State)
             {
                 //免审
-                case UserResourceModel.NO_APPROVAL_STATUS:
+                case UserResourceStatus.NO_APPROVAL_STATUS:
                     status = "免审";
                     break;
                 //送审
-                case UserResourceModel.TO_APPROVAL_STATUS:
-                case UserResourceModel.TO_APPROVAL_AGAIN:
+                case UserResourceStatus.TO_APPROVAL_STATUS:
+                case UserResourceStatus.TO_APPROVAL_AGAIN:
                     status = "送审";
                     break;
                 //已批准
-                case UserResourceModel.ALLOWED_STATUS:
+                case UserResourceStatus.ALLOWED_STATUS:
                     //已批准的资源据说不会显示
                     break;
             }

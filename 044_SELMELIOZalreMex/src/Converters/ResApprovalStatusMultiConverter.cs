@@ -1,3 +1,4 @@
+using SELMELIO.ZalreMex.Common;
 using SELMELIO.Models;
 using System;
 using System.Windows.Data;
@@ -25,12 +26,12 @@ namespace SELMELIO.ZalreMex.Converters
             string posType = values[1].ToString();//是否是引用资源
             string state = values[2].ToString();//资源状态
             // Exempt state is checked before the range check, so even Myself resources show "免审".
-            if (state == UserResourceModel.NO_APPROVAL_STATUS_STR) //空值(-90免审)
+            if (state == UserResourceStatus.NO_APPROVAL_STATUS_STR) //空值(-90免审)
             {
                 return "免审";
             }
             // The recording enum is compared as its numeric string, as produced by ToString("d").
-            if (rangeType == UserResourceModel.RangeType_Myself || posType == SELMELIO.Enums.ResFileTypeEnum.录音.ToString("d"))
+            if (rangeType == UserResourceStatus.RangeType_Myself || posType == SELMELIO.Enums.ResFileTypeEnum.录音.ToString("d"))
             {
                 return status;
             }
@@ -39,16 +40,16 @@ namespace SELMELIO.ZalreMex.Converters
             switch (state)
             {
                 //免审
-                case UserResourceModel.NO_APPROVAL_STATUS_STR:
+                case UserResourceStatus.NO_APPROVAL_STATUS_STR:
                     status = "免审";
                     break;
                 //送审
-                case UserResourceModel.TO_APPROVAL_STATUS_STR:
-                case UserResourceModel.TO_APPROVAL_AGAIN_STR:
+                case UserResourceStatus.TO_APPROVAL_STATUS_STR:
+                case UserResourceStatus.TO_APPROVAL_AGAIN_STR:
                     status = "送审";
                     break;
                 //已批准
-                case UserResourceModel.ALLOWED_STATUS_STR:
+                case UserResourceStatus.ALLOWED_STATUS_STR:
                     //已批准的资源据说不会显示
                     break;
             }

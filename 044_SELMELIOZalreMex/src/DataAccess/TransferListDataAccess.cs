@@ -4,13 +4,13 @@ using SELMELIO.Models;
 using SELMELIO.CalveNix;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.DataAccess
 {
@@ -409,7 +409,7 @@ namespace SELMELIO.ZalreMex.DataAccess
 
             //平板目录下Fdf文件目录
             string localBaseFolder
-                    = SELMELIO.LantevanUtility.UtilityHelper.GetAnnotFolderPath(
+                    = SELMELIO.ZaldeNix.UtilityHelper.GetAnnotFolderPath(
                         userid,
                         tbid);
 
@@ -537,7 +537,7 @@ namespace SELMELIO.ZalreMex.DataAccess
             //平板Json文件目录
             string localJsonPath =
                 Path.Combine(
-                    SELMELIO.LantevanUtility.UtilityHelper.GetAnnotFolderPath(
+                    SELMELIO.ZaldeNix.UtilityHelper.GetAnnotFolderPath(
                     userid,
                     tbid),
                      mTextBookMarkFileName);

@@ -1,4 +1,3 @@
-using SELMELIO.ZaldeNix.Extensions;
 using MusicPlayer.Models;
 using System;
 using System.Collections.Generic;

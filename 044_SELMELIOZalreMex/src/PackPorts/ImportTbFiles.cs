@@ -8,8 +8,8 @@ using SELMELIO.CalveNix;
 using SELMELIO.Models;
 using SELMELIO.Data;
 using SELMELIO.Attributes;
-using SELMELIO.LantevanUtility;
 using SELMELIO.ZalreMex.Paramter;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.PackPorts
 {

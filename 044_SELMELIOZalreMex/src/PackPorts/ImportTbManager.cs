@@ -3,9 +3,9 @@ using System.IO;
 using System.ComponentModel;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Models;
 using SELMELIO.ZalreMex.Model;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.PackPorts
 {

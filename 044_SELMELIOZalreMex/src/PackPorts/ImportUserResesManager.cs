@@ -4,11 +4,11 @@ namespace SELMELIO.ZalreMex.PackPorts
     using SELMELIO.Models;
     using SELMELIO.CalveNix;
     using SELMELIO.ZalreMex.Common;
-    using SELMELIO.LantevanUtility;
     using System;
     using System.ComponentModel;
     using System.IO;
     using System.Runtime.CompilerServices;
+    using SELMELIO.ZaldeNix;
 
     /// <summary>
     /// Imports one user resource package for the current book and user. Errors go back as a

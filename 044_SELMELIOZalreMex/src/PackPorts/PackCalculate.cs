@@ -1,8 +1,8 @@
 namespace SELMELIO.ZalreMex.PackPorts
 {
     using SELMELIO.ZalreMex.Common;
-    using SELMELIO.LantevanUtility;
     using System.Runtime.CompilerServices;
+    using SELMELIO.ZaldeNix;
 
     /// <summary>
     /// Works out byte sizes of the data that goes into a textbook export.

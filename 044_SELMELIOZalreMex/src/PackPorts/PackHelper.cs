@@ -17,14 +17,14 @@ namespace SELMELIO.ZalreMex.PackPorts
         public readonly string ChaptersJson;
         public readonly string ChaptersStateJson;
         private EncryptorHelper mCryptorOper;
-        private ZipHelper mZipOper;
+        private SELMELIO.ReleaseUpdate.ZipHelper mZipOper;
         public readonly string ResourcesJson;
         public readonly string TextbookCatalogAnnotsJson;
         public readonly string UserResourcesJson;
 
-        public event ZipProgressHandle ZipProgressEvent;
+        public event SELMELIO.ReleaseUpdate.ZipProgressHandle ZipProgressEvent;
 
-        public event UnZipProgressHandle UnZipProgressEvent;
+        public event SELMELIO.ReleaseUpdate.UnZipProgressHandle UnZipProgressEvent;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PackHelper()
@@ -37,9 +37,9 @@ namespace SELMELIO.ZalreMex.PackPorts
             this.UserResourcesJson = "USERRESOURCES";
             this.TextbookCatalogAnnotsJson = "TEXTBOOKCATALOGANNOTS";
             this.mCryptorOper = new EncryptorHelper();
-            this.mZipOper = new ZipHelper();
-            this.mZipOper.ZipProgressEvent += new ZipProgressHandle(this.MZipOper_ZipProgressEvent);
-            this.mZipOper.UnZipProgressEvent += new UnZipProgressHandle(this.MZipOper_UnZipProgressEvent);
+            this.mZipOper = new SELMELIO.ReleaseUpdate.ZipHelper();
+            this.mZipOper.ZipProgressEvent += new SELMELIO.ReleaseUpdate.ZipProgressHandle(this.MZipOper_ZipProgressEvent);
+            this.mZipOper.UnZipProgressEvent += new SELMELIO.ReleaseUpdate.UnZipProgressHandle(this.MZipOper_UnZipProgressEvent);
         }
 
         /// <summary>
@@ -139,7 +139,8 @@ namespace SELMELIO.ZalreMex.PackPorts
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ZipDirectory(string dirPath, string zipFullName)
         {
-            // The third argument is passed to the zip helper as false.
+            // The package's zip helper (SELMELIO.ReleaseUpdate) takes every file under the folder,
+            // sub-folders included; false keeps the entry names relative to the folder itself.
             this.mZipOper.CreateZipFile(dirPath, zipFullName, false);
         }
     }

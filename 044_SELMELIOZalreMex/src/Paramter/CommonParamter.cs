@@ -225,6 +225,93 @@ namespace SELMELIO.ZalreMex.Paramter
             }
         }
 
+        #region 设置与会话
+        /// <summary>
+        /// 光盘版登录（appSettings IfByCd）
+        /// </summary>
+        public bool IfByCd
+        {
+            get { return ConfigHelper.GetKeyValue("IfByCd") == bool.TrueString; }
+        }
+
+        /// <summary>
+        /// 本地调试（appSettings IsLocalTest）: 不联网，直接显示本地资料
+        /// </summary>
+        public bool IsLocalTest
+        {
+            get { return ConfigHelper.GetKeyValue("IsLocalTest") == bool.TrueString; }
+        }
+
+        /// <summary>
+        /// 安全测试（appSettings IsTestSafe）: 登录后停在登录页的第4页
+        /// </summary>
+        public bool IsTestSafe
+        {
+            get { return ConfigHelper.GetKeyValue("IsTestSafe") == bool.TrueString; }
+        }
+
+        /// <summary>
+        /// 正在返回上一个页面
+        /// </summary>
+        public bool IsBackNavigating { get; set; }
+
+        /// <summary>
+        /// 返回时要显示的页面名
+        /// </summary>
+        public string BackControlName { get; set; }
+
+        /// <summary>
+        /// 登录的用户（本地保存的用户记录）
+        /// </summary>
+        public SELMELIO.Models.UserModel UserInfo
+        {
+            get { return new SELMELIO.Data.UserDataAccess().GetFirstUser(); }
+        }
+
+        /// <summary>
+        /// 私有对象存储签名地址的有效期（秒）
+        /// </summary>
+        public string strOssExtLongTime { get; set; } = "3600";
+        #endregion
+
+        #region 常量
+        /// <summary>
+        /// 用户资源接口的路径，相对于WebServerUrl
+        /// </summary>
+        public const string AppName = "api/User";
+
+        /// <summary>
+        /// 接口返回的成功值
+        /// </summary>
+        public const string BOOLTRUE = "true";
+
+        private const string IMAGE_ROOT = "pack://application:,,,/SELMELIO.ZalreMex.Theme;component/assets/";
+        public const string SPAEKER_IMAGE = IMAGE_ROOT + "menu/speaker.png";
+        public const string SPAEKER_IMAGE_PRESS = IMAGE_ROOT + "menu/speaker_press.png";
+        public const string PICTURE_IMAGE = IMAGE_ROOT + "menu/picture.png";
+        public const string PICTURE_IMAGE_PRESS = IMAGE_ROOT + "menu/picture_press.png";
+        public const string VIDEO_IMAGE = IMAGE_ROOT + "menu/video.png";
+        public const string VIDEO_IMAGE_PRESS = IMAGE_ROOT + "menu/video_press.png";
+        public const string DOCUMENT_IMAGE = IMAGE_ROOT + "menu/document.png";
+        public const string DOCUMENT_IMAGE_PRESS = IMAGE_ROOT + "menu/document_press.png";
+        public const string OTHER_IMAGE = IMAGE_ROOT + "menu/other.png";
+        public const string OTHER_IMAGE_PRESS = IMAGE_ROOT + "menu/other_press.png";
+        public const string FAVOURITE_IMAGE = IMAGE_ROOT + "menu/favourite.png";
+        public const string FAVOURITE_IMAGE_PRESS = IMAGE_ROOT + "menu/favourite_press.png";
+        public const string MEDIA_IMAGE = IMAGE_ROOT + "menu/media.png";
+        public const string MEDIA_IMAGE_PRESS = IMAGE_ROOT + "menu/media_press.png";
+        public const string GAME_IMAGE = IMAGE_ROOT + "menu/game.png";
+        public const string GAME_IMAGE_PRESS = IMAGE_ROOT + "menu/game_press.png";
+        public const string INTERLOCUTION_IMAGE = IMAGE_ROOT + "menu/interlocution.png";
+        public const string INTERLOCUTION_IMAGE_PRESS = IMAGE_ROOT + "menu/interlocution_press.png";
+        public const string CONTROL_PALY_NORMAL = IMAGE_ROOT + "player/play.png";
+        public const string CONTROL_PALY_HOVER = IMAGE_ROOT + "player/play_hover.png";
+        public const string CONTROL_SOUND_NORMAL = IMAGE_ROOT + "player/sound.png";
+        public const string CONTROL_SOUND_HOVER = IMAGE_ROOT + "player/sound_hover.png";
+        public const string CONTROL_MAXWND = IMAGE_ROOT + "player/maxwnd.png";
+        public const string CONTROL_MAXWND_HOVER = IMAGE_ROOT + "player/maxwnd_hover.png";
+        #endregion
+
         #region 构造函数
         /// <summary>
         /// The constructor is public, so code that calls new gets a separate object whose state is

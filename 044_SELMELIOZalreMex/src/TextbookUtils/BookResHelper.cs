@@ -4,7 +4,8 @@ using System.Windows;
 using SELMELIO.Threading;
 using System.IO;
 using SELMELIO.Utilities;
-using SELMELIO.LantevanUtility;
+using SELMELIO.ZalreMex.Common;
+using SELMELIO.ZaldeNix;
 
 
 namespace SELMELIO.ZalreMex.TextbookUtils

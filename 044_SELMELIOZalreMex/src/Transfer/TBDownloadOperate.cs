@@ -15,12 +15,11 @@ using SELMELIO.Threading;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.Enums;
 using SELMELIO.DataAnalytics.Activity;
-using SELMELIO.DataAnalytics.Event;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.Windows;
-using SELMELIO.ZalreMex.Common.Event;
 using SELMELIO.Utilities;
-using SELMELIO.LantevanUtility;
+using SELMELIO.ZaldeNix;
+using SELMELIO.DataAnalytics.Cmd;
 
 namespace SELMELIO.ZalreMex.Transfer
 {
@@ -103,17 +102,17 @@ namespace SELMELIO.ZalreMex.Transfer
             try
             {
                 mIsCancel = false;
-                if (mTransState != SELMELIO.Models.TransferState.waiting)
+                if (mTransState != SELMELIO.Models.TransferState.Waiting)
                 {
                     return;
                 }
                 lock (objLock)
                 {
-                    if (mTransState != SELMELIO.Models.TransferState.waiting)
+                    if (mTransState != SELMELIO.Models.TransferState.Waiting)
                     {
                         return;
                     }
-                    this.mTransState = SELMELIO.Models.TransferState.transferring;
+                    this.mTransState = SELMELIO.Models.TransferState.Transfering;
                 }
                 LogHelper.Instance.Debug($"保存教材资源信息，教材ID：{mTextBookID}");
                 if (!SaveResourcesInfo(mTextBookID))
@@ -165,7 +164,7 @@ namespace SELMELIO.ZalreMex.Transfer
                 return;
             }
             Int64 TotalSize = textBook.Size1;
-            String strZipPath = String.Format("{0}{1}", tbId, SELMELIO.LantevanUtility.ApplicationConsts.PDF_SUFFIX);
+            String strZipPath = String.Format("{0}{1}", tbId, SELMELIO.ZaldeNix.ApplicationConsts.PDF_SUFFIX);
             String strPath = Path.Combine(this.TbZipPath, strZipPath);
             String strDesPath = UtilityHelper.GetAesEncPath("XAesEnc", tbId);
             if (!Directory.Exists(strDesPath))
@@ -181,7 +180,7 @@ namespace SELMELIO.ZalreMex.Transfer
             transFile.IsUnZip = false;
             transFile.IsOverride = false;
             transFile.DeviceFlag = SELMELIO.Models.DeviceFlags.InternalStorage;
-            transFile.TransType = SELMELIO.Models.TransferType.download;
+            transFile.TransType = SELMELIO.Models.TransferType.Download;
             transFile.ShowSpeedFlg = false;
             this.mTransFileOper.StartTrans(transFile);
         }
@@ -282,7 +281,7 @@ namespace SELMELIO.ZalreMex.Transfer
                         transFile.NewName = rely;
                         transFile.DestPath = strDataPath;
                         transFile.IsOverride = false;
-                        transFile.TransType = SELMELIO.Models.TransferType.download;
+                        transFile.TransType = SELMELIO.Models.TransferType.Download;
                         String strUrlPathName = Path.Combine(strWebPath, rely);
                         transFile.UrlPathName = strUrlPathName;
                         transFile.FileName = rely;
@@ -380,7 +379,7 @@ namespace SELMELIO.ZalreMex.Transfer
                     transFile.IsOverride = false;
                     transFile.DeviceFlag = SELMELIO.Models.DeviceFlags.ExternalStorage;
                     transFile.ChapterMdl = chapterModel;
-                    transFile.TransType = SELMELIO.Models.TransferType.download;
+                    transFile.TransType = SELMELIO.Models.TransferType.Download;
                     transFile.ShowSpeedFlg = false;
                     String ext = Path.GetExtension(transFile.NewName) ?? string.Empty;
                     if (FileFormat.ExtensionMap.ContainsKey(ext))
@@ -413,7 +412,7 @@ namespace SELMELIO.ZalreMex.Transfer
                     }
                 }
             }
-            if (mTransFileOper.LstTransFiles.Where(o => o.TransState != SELMELIO.Models.TransferState.transFinished
+            if (mTransFileOper.LstTransFiles.Where(o => o.TransState != SELMELIO.Models.TransferState.Completed
                 && o.ChapterMdl == chapterModel).Count() > 0)
             {
                 return false;
@@ -481,7 +480,7 @@ namespace SELMELIO.ZalreMex.Transfer
             transFile.NewName = Path.GetFileName(strUrlPathName);
             transFile.DestPath = strPath;
             transFile.IsOverride = false;
-            transFile.TransType = SELMELIO.Models.TransferType.download;
+            transFile.TransType = SELMELIO.Models.TransferType.Download;
             transFile.UrlPathName = strUrlPathName;
             transFile.ShowSpeedFlg = false;
             transFile.DeviceFlag = DeviceFlags.Lp | DeviceFlags.Thumb;
@@ -536,7 +535,7 @@ namespace SELMELIO.ZalreMex.Transfer
             bool bRemoveFlg = false;
             if (mIsCancel)
             {
-                this.mTransState = SELMELIO.Models.TransferState.transPause;
+                this.mTransState = SELMELIO.Models.TransferState.Pause;
                 LogHelper.Instance.Debug($"取消下载，退出下载");
             }
             else
@@ -571,7 +570,7 @@ namespace SELMELIO.ZalreMex.Transfer
                 {
                     mTransTbDAOper.UpdateTransStateTypeByID(strUserId, mTextBookID, nTransType, this.mTransTB.TransType, this.mTransProgress, 1);
                 }
-                this.mTransState = SELMELIO.Models.TransferState.transFinished;
+                this.mTransState = SELMELIO.Models.TransferState.Completed;
                 mTansBookRecordsOper.RemoveDownloadTB(this.mTextBookID);
             }
             if (100 == mTransProgress || mIsCancel)
@@ -597,7 +596,7 @@ namespace SELMELIO.ZalreMex.Transfer
         private void RetryDownload()
         {
             this.mTransFileOper = new TransFileList();
-            this.mTransState = SELMELIO.Models.TransferState.waiting;
+            this.mTransState = SELMELIO.Models.TransferState.Waiting;
             if (null != this.mTransTB)
             {
                 this.mTransTB.TransProgress = 0;
@@ -623,8 +622,8 @@ namespace SELMELIO.ZalreMex.Transfer
             {
                 return false;
             }
-            var records = this.mTransFileOper.LstTransFiles.Where(o => o.TransState == SELMELIO.Models.TransferState.waiting
-                 || o.TransState == SELMELIO.Models.TransferState.transferring || o.TransState == SELMELIO.Models.TransferState.transSuspend);
+            var records = this.mTransFileOper.LstTransFiles.Where(o => o.TransState == SELMELIO.Models.TransferState.Waiting
+                 || o.TransState == SELMELIO.Models.TransferState.Transfering || o.TransState == SELMELIO.Models.TransferState.Pause);
             if (records != null && records.Count() > 0)
             {
                 return false;
@@ -647,7 +646,7 @@ namespace SELMELIO.ZalreMex.Transfer
         private bool IsExistsFailed()
         {
             bool bFlag = false;
-            var records = this.mTransFileOper.LstTransFiles.Where(o => o.TransState == SELMELIO.Models.TransferState.transFailed);
+            var records = this.mTransFileOper.LstTransFiles.Where(o => o.TransState == SELMELIO.Models.TransferState.Failed);
             if (records != null && records.Count() > 0)
             {
                 bFlag = true;
@@ -658,7 +657,7 @@ namespace SELMELIO.ZalreMex.Transfer
         private Int32 CountTransFailedFiles()
         {
             Int32 nCount = 0;
-            var records = this.mTransFileOper.LstTransFiles.Where(o => o.TransState == SELMELIO.Models.TransferState.transFailed && o.SpecialFlg == 0);
+            var records = this.mTransFileOper.LstTransFiles.Where(o => o.TransState == SELMELIO.Models.TransferState.Failed && o.SpecialFlg == 0);
             if (records != null)
             {
                 nCount = records.Count();
@@ -672,7 +671,7 @@ namespace SELMELIO.ZalreMex.Transfer
             {
                 return false;
             }
-            var records = this.mTransFileOper.LstTransFiles.Where(o => o.TransState == SELMELIO.Models.TransferState.transFinished && o.SpecialFlg == 1);
+            var records = this.mTransFileOper.LstTransFiles.Where(o => o.TransState == SELMELIO.Models.TransferState.Completed && o.SpecialFlg == 1);
             if (records != null && records.Count() > 0)
             {
                 return true;
@@ -760,7 +759,7 @@ namespace SELMELIO.ZalreMex.Transfer
             mTransFileOper.IsAbort = true;
             var records = mTransFileOper.LstTransFiles;
             mTransFileOper.AbortTrans();
-            this.mTransState = SELMELIO.Models.TransferState.transPause;
+            this.mTransState = SELMELIO.Models.TransferState.Pause;
             return true;
         }
 
@@ -769,7 +768,7 @@ namespace SELMELIO.ZalreMex.Transfer
             TBDownloadOperate nextOper = null;
             if (this.mTansBookRecordsOper.DownloadTBsCollection.Count() > 0)
             {
-                nextOper = this.mTansBookRecordsOper.DownloadTBsCollection.Values.FirstOrDefault(o => o.TransState == SELMELIO.Models.TransferState.waiting);
+                nextOper = this.mTansBookRecordsOper.DownloadTBsCollection.Values.FirstOrDefault(o => o.TransState == SELMELIO.Models.TransferState.Waiting);
             }
             return nextOper;
         }
@@ -804,7 +803,7 @@ namespace SELMELIO.ZalreMex.Transfer
         /// </summary>
         public void CheckAndRevertBackupData()
         {
-            string targetTbId = string.Format("{0}{1}", mTextBookID, SELMELIO.LantevanUtility.ApplicationConsts.SELMELIO_BACKUP_SUFFIX);
+            string targetTbId = string.Format("{0}{1}", mTextBookID, SELMELIO.ZaldeNix.ApplicationConsts.SELMELIO_BACKUP_SUFFIX);
             if (!CheckIsUpdate())
             {
                 return;
@@ -848,7 +847,7 @@ namespace SELMELIO.ZalreMex.Transfer
 
         public bool CheckIsUpdate()
         {
-            string targetTbId = string.Format("{0}{1}", mTextBookID, SELMELIO.LantevanUtility.ApplicationConsts.SELMELIO_BACKUP_SUFFIX);
+            string targetTbId = string.Format("{0}{1}", mTextBookID, SELMELIO.ZaldeNix.ApplicationConsts.SELMELIO_BACKUP_SUFFIX);
             return (new TextbooksDataAccess()).CheckBookExistByID(targetTbId);
         }
 
@@ -917,7 +916,7 @@ namespace SELMELIO.ZalreMex.Transfer
 
         private void CheckAndRemoveBackupDataSub()
         {
-            string targetTbId = string.Format("{0}{1}", mTextBookID, SELMELIO.LantevanUtility.ApplicationConsts.SELMELIO_BACKUP_SUFFIX);
+            string targetTbId = string.Format("{0}{1}", mTextBookID, SELMELIO.ZaldeNix.ApplicationConsts.SELMELIO_BACKUP_SUFFIX);
             if (!CheckIsUpdate())
             {
                 return;

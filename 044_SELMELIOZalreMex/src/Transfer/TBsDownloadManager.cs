@@ -9,13 +9,13 @@ using SELMELIO.Models;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.CalveNix;
-using SELMELIO.LantevanUtility;
 using SELMELIO.ZalreMex.ViewModel;
 using SELMELIO.Windows;
 using SELMELIO.Logs;
 using SELMELIO.Utilities;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.DataAnalytics.Activity;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.Transfer
 {
@@ -173,7 +173,7 @@ namespace SELMELIO.ZalreMex.Transfer
             // A book already in the records blocks a new start unless its state is Published. In
             // that case the user gets a toast and nothing is saved or tracked.
             if (this.mTransTBsRecords.IsDownloadTBsContainsTB(tbId) &&
-                this.mTransTBsRecords.DownloadTBsCollection[tbId].TransState != TransferState.Published)
+                this.mTransTBsRecords.DownloadTBsCollection[tbId].TransState != TransferState.Completed)
             {
                 MessageBus.Default.Send<ToastInfo>(new ToastInfo
                 {

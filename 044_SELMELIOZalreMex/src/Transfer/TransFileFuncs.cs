@@ -11,9 +11,7 @@ using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.CalveNix;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.LantevanReader.Paramter;
 using SELMELIO.Data;
-using SELMELIO.LocalDB.Utilities;
 
 
 namespace SELMELIO.ZalreMex.Transfer
@@ -136,7 +134,7 @@ namespace SELMELIO.ZalreMex.Transfer
                 // once the file is transferred.
                 if (downloadRes)
                 {
-                    transFileMdl.TransState = TransferState.Transfered;
+                    transFileMdl.TransState = TransferState.Completed;
                     break;
                 }
             }
@@ -144,7 +142,7 @@ namespace SELMELIO.ZalreMex.Transfer
             // Reached only when no device succeeded, including when the device list is empty.
             if (!downloadRes)
             {
-                transFileMdl.TransState = TransferState.TransError;
+                transFileMdl.TransState = TransferState.Failed;
                 LogHelper.Instance.Error("所有服务器下载文件失败 -> " + transFileMdl.UrlPathName);
             }
 
@@ -229,14 +227,14 @@ namespace SELMELIO.ZalreMex.Transfer
 
                 if (uploadRes)
                 {
-                    transFileMdl.TransState = TransferState.Transfered;
+                    transFileMdl.TransState = TransferState.Completed;
                     break;
                 }
             }
 
             if (!uploadRes)
             {
-                transFileMdl.TransState = TransferState.TransError;
+                transFileMdl.TransState = TransferState.Failed;
                 LogHelper.Instance.Error("所有服务器上传文件失败 -> " + transFileMdl.UrlPathName);
             }
 

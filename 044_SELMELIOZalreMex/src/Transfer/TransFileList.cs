@@ -78,6 +78,16 @@ namespace SELMELIO.ZalreMex.Transfer
         #endregion
         #region 构造函数
 
+        /// <summary>Files a textbook download moves at the same time when no count is given.</summary>
+        public const int DefaultThreadCount = 3;
+
+        /// <summary>
+        /// 构造函数 with DefaultThreadCount threads.
+        /// </summary>
+        public TransFileList() : this(DefaultThreadCount)
+        {
+        }
+
         /// <summary>
         /// 构造函数
         /// </summary>
@@ -107,7 +117,7 @@ namespace SELMELIO.ZalreMex.Transfer
         {
             // The state is reset to Waitting even for a model already in the list, so a Finished
             // or Failed item is queued again by calling StartTrans once more.
-            transFile.TransState = TransferState.Waitting;
+            transFile.TransState = TransferState.Waiting;
             if(mLstTransFiles.Contains(transFile) == false)
             {
                 mLstTransFiles.Add(transFile);
@@ -146,7 +156,7 @@ namespace SELMELIO.ZalreMex.Transfer
                     transFile.ManualReset?.Reset();
                     // Change(0, 0) stops the periodic speed timer while the item is paused.
                     transFile.TransTimer?.Change(0, 0);
-                    transFile.TransState = TransferState.Suspended;
+                    transFile.TransState = TransferState.Pause;
                 }
             }
         }
@@ -162,7 +172,7 @@ namespace SELMELIO.ZalreMex.Transfer
             {
                 // Only items paused by SuspendTrans are resumed; the state goes back to
                 // Downloading or Uploading according to TransType.
-                var transFile = mLstTransFiles.FirstOrDefault(a => a.DealFileThread == transThread && a.TransState == TransferState.Suspended);
+                var transFile = mLstTransFiles.FirstOrDefault(a => a.DealFileThread == transThread && a.TransState == TransferState.Pause);
                 if (transFile != null)
                 {
                     transFile.ManualReset?.Set();
@@ -199,10 +209,10 @@ namespace SELMELIO.ZalreMex.Transfer
             while (mWorkThreads.Count > 0)
             {
                 var transThread = mWorkThreads[0];
-                var transFile = mLstTransFiles.FirstOrDefault(a => a.DealFileThread == transThread && (a.TransState == TransferState.Downloading || a.TransState == TransferState.Uploading || a.TransState == TransferState.Suspended));
+                var transFile = mLstTransFiles.FirstOrDefault(a => a.DealFileThread == transThread && (a.TransState == TransferState.Downloading || a.TransState == TransferState.Uploading || a.TransState == TransferState.Pause));
                 if (transFile != null)
                 {
-                    transFile.TransState = TransferState.Aborted;
+                    transFile.TransState = TransferState.Abort;
                 }
                 // The try also swallows the NullReferenceException raised when a worker has no
                 // active item, so the loop still removes and aborts that thread.
@@ -241,7 +251,7 @@ namespace SELMELIO.ZalreMex.Transfer
                 lock (objLock)
                 {
                     var currThread = Thread.CurrentThread;
-                    transFileMdl = mLstTransFiles.FirstOrDefault(a => a.TransState == TransferState.Waitting);
+                    transFileMdl = mLstTransFiles.FirstOrDefault(a => a.TransState == TransferState.Waiting);
                     // 任务已做完
                     if (transFileMdl == null)
                     {
@@ -325,7 +335,7 @@ namespace SELMELIO.ZalreMex.Transfer
                     {
                         OnTransFileFinished(null, transFileMdl);
                     }
-                    transFileMdl.TransState = TransferState.Finished;
+                    transFileMdl.TransState = TransferState.Completed;
                 }
                 else
                 {

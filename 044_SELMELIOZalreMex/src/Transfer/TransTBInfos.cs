@@ -12,7 +12,6 @@ using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.CalveNix;
 using SELMELIO.Data;
-using SELMELIO.LocalDB.Utilities;
 using System.Windows;
 
 namespace SELMELIO.ZalreMex.Transfer

@@ -13,19 +13,12 @@ using System.Windows.Controls.Primitives;
 
 using SELMELIO.ZalreMex.ViewModel;
 using SELMELIO.ZalreMex.Common;
-using SELMELIO.CalveNix.Functions;
 using SELMELIO.Logs;
-using SELMELIO.ZalreMex.Common.Values;
-using SELMELIO.Data.DataSource.Model;
 using Declarations.Players;
 using Declarations.Events;
 using Declarations.Media;
 using System.IO;
-using SELMELIO.ZalreMex.BaseView;
 using SELMELIO.Threading;
-using SELMELIO.Managed;
-using SELMELIO.Windows.Controls;
-using SELMELIO.Core;
 
 namespace SELMELIO.ZalreMex.View
 {

@@ -15,8 +15,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using SELMELIO.DataAnalytics;
 using SELMELIO.DataAnalytics.Bootstrap;
-using SELMELIO.Models.ZalreMexAPI;
 using SELMELIO.Enums;
+using SELMELIO.ZalreMex.Common;
 namespace SELMELIO.ZalreMex.View
 {
     /// <summary>

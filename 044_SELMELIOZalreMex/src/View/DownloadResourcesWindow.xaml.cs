@@ -5,7 +5,6 @@ using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.DataAccess;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Threading;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
@@ -19,7 +18,7 @@ using System.Linq.Expressions;
 using System.Windows.Input;
 using SELMELIO.Enums;
 using SELMELIO.Networks;
-using SELMELIO.LantevanReader;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.View
 {
@@ -277,9 +276,9 @@ namespace SELMELIO.ZalreMex.View
                 // Only waiting, paused, active and failed items are shown. Items in any other
                 // state, such as finished ones, stay out of the queue view.
                 if (item.TransState == TransferState.Waiting ||
-                    item.TransState == TransferState.Paused ||
+                    item.TransState == TransferState.Pause ||
                     item.TransState == TransferState.Downloading ||
-                    item.TransState == TransferState.Failure)
+                    item.TransState == TransferState.Failed)
                 {
                     // Init clears the list and refills it from both download queues.
                     // LoadDownloadData instead merges into the current list.
@@ -289,9 +288,9 @@ namespace SELMELIO.ZalreMex.View
             foreach (var item in UserResourcesManager.Instance.CenterDownloadUserRes.TransferOperList.WaitTransList)
             {
                 if (item.TransState == TransferState.Waiting ||
-                    item.TransState == TransferState.Paused ||
+                    item.TransState == TransferState.Pause ||
                     item.TransState == TransferState.Downloading ||
-                    item.TransState == TransferState.Failure)
+                    item.TransState == TransferState.Failed)
                 {
                     DownloadList.Add(item);
                 }
@@ -325,8 +324,8 @@ namespace SELMELIO.ZalreMex.View
             {
                 if (item.TransState == TransferState.Waiting ||
                     item.TransState == TransferState.Uploading ||
-                    item.TransState == TransferState.Paused ||
-                    item.TransState == TransferState.Failure)
+                    item.TransState == TransferState.Pause ||
+                    item.TransState == TransferState.Failed)
                 {
                     UploadList.Add(item);
                 }
@@ -351,9 +350,9 @@ namespace SELMELIO.ZalreMex.View
             foreach (var item in SyncResourcesManager.Instance.LstDownloadUserRes.TransferOperList.WaitTransList)
             {
                 if (item.TransState == TransferState.Waiting ||
-                    item.TransState == TransferState.Paused ||
+                    item.TransState == TransferState.Pause ||
                     item.TransState == TransferState.Downloading ||
-                    item.TransState == TransferState.Failure)
+                    item.TransState == TransferState.Failed)
                 {
                     // Contains keeps an item from being added twice when the list is refreshed
                     // without clearing.
@@ -366,9 +365,9 @@ namespace SELMELIO.ZalreMex.View
             foreach (var item in UserResourcesManager.Instance.CenterDownloadUserRes.TransferOperList.WaitTransList)
             {
                 if (item.TransState == TransferState.Waiting ||
-                    item.TransState == TransferState.Paused ||
+                    item.TransState == TransferState.Pause ||
                     item.TransState == TransferState.Downloading ||
-                    item.TransState == TransferState.Failure)
+                    item.TransState == TransferState.Failed)
                 {
                     if (!DownloadList.Contains(item))
                     {
@@ -397,8 +396,8 @@ namespace SELMELIO.ZalreMex.View
             {
                 if (item.TransState == TransferState.Waiting ||
                     item.TransState == TransferState.Uploading ||
-                    item.TransState == TransferState.Paused ||
-                    item.TransState == TransferState.Failure)
+                    item.TransState == TransferState.Pause ||
+                    item.TransState == TransferState.Failed)
                 {
                     if (!UploadList.Contains(item))
                     {
@@ -730,7 +729,7 @@ namespace SELMELIO.ZalreMex.View
                 // Failed transfers are left out of select-all, so their checkboxes are neither
                 // ticked nor cleared. Changing IsSelected on the other rows moves their bound
                 // checkboxes, whose Checked/Unchecked handlers suspend or resume the transfer.
-                if (item.TransState != TransferState.Failure)
+                if (item.TransState != TransferState.Failed)
                 {
                     if (setFlg)
                     {

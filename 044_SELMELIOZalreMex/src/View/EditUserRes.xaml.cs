@@ -1,17 +1,10 @@
-using SELMELIO.LocalDB.DemoManager;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.Networks;
 using SELMELIO.CalveNix;
-using SELMELIO.ZalreMex.DataHelper;
-using SELMELIO.ZalreMex.Entities;
-using SELMELIO.ZalreMex.ExternalInterface;
-using SELMELIO.ZalreMex.Helper;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.View.UserControls;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.LantevanUtility;
-using SELMELIO.PpeReciteModel;
 using SELMELIO.Windows;
 using System;
 using System.ComponentModel;
@@ -22,6 +15,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.ZalreMex.View
 {

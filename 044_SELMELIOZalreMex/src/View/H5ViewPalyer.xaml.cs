@@ -1,7 +1,6 @@
 using SELMELIO.Data;
 using SELMELIO.Logs;
 using SELMELIO.OsInfo;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Threading;
 using SELMELIO.WmTouchDevice;
 using System;
@@ -17,6 +16,7 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.View
 {

@@ -13,7 +13,7 @@ using System.Windows.Forms.Integration;
 using Declarations;
 using SELMELIO.Threading;
 using SELMELIO.OsInfo;
-using SELMELIO.Utilities;
+
 
 namespace SELMELIO.ZalreMex.View
 {
@@ -460,15 +460,15 @@ namespace SELMELIO.ZalreMex.View
                 // touched on the dispatcher.
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (MouseMonitorHelper.HaveUsedTo() == false)
+                    if (SELMELIO.Utilities.MouseMonitorHelper.HaveUsedTo() == false)
                     {
-                        MouseMonitorHelper.CheckCount = MouseMonitorHelper.CheckCount + 1;
+                        SELMELIO.Utilities.MouseMonitorHelper.CheckCount = SELMELIO.Utilities.MouseMonitorHelper.CheckCount + 1;
                         // The timer ticks every 1000 ms, so three idle ticks in a row, about 3
                         // seconds, hide the controls and the cursor. Any mouse use resets the
                         // count.
-                        if (MouseMonitorHelper.CheckCount == 3)
+                        if (SELMELIO.Utilities.MouseMonitorHelper.CheckCount == 3)
                         {
-                            MouseMonitorHelper.CheckCount = 0;
+                            SELMELIO.Utilities.MouseMonitorHelper.CheckCount = 0;
                             mPlayerOverlay.gridControl.Visibility = Visibility.Collapsed;
                             mPlayerOverlay.gridTitle.Visibility = Visibility.Collapsed;
                             Mouse.OverrideCursor = System.Windows.Input.Cursors.None;
@@ -476,7 +476,7 @@ namespace SELMELIO.ZalreMex.View
                     }
                     else
                     {
-                        MouseMonitorHelper.CheckCount = 0;
+                        SELMELIO.Utilities.MouseMonitorHelper.CheckCount = 0;
                     }
                 }));
             }

@@ -1,9 +1,7 @@
 using SELMELIO.Logs;
 using SELMELIO.Models;
-using SELMELIO.CalveNix.Repositories;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using System;
@@ -12,6 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.View
 {
@@ -263,7 +262,7 @@ namespace SELMELIO.ZalreMex.View
             {
                 // This assumes the row holds a DataGridCellsPresenter; if not, presenter is null
                 // and the next line throws.
-                DataGridCellsPresenter presenter = this.GetVisualChild<DataGridCellsPresenter>(row);
+                System.Windows.Controls.Primitives.DataGridCellsPresenter presenter = this.GetVisualChild<System.Windows.Controls.Primitives.DataGridCellsPresenter>(row);
 
                 // try to get the cell but it may possibly be virtualized
                 DataGridCell cell = presenter.ItemContainerGenerator.ContainerFromIndex(columnIndex) as DataGridCell;

@@ -7,17 +7,12 @@ namespace SELMELIO.ZalreMex.View
     using System.Windows.Input;
     using System.Windows.Markup;
     using SELMELIO.ZalreMex.ViewModel;
-    using SELMELIO.ZalreMex.ViewModel.Comm;
     using SELMELIO.Models;
-    using SELMELIO.ZalreMex.Service;
     using SELMELIO.LocalDB;
     using SELMELIO.Utilities;
-    using SELMELIO.Models.Paramters;
-    using SELMELIO.ZalreMex.Service.DataInterface;
     using System.Windows.Controls.Primitives;
     using SELMELIO.Windows;
     using SELMELIO.ZalreMex.Paramter;
-    using SELMELIO.ZalreMex.UserControls;
 
     /// <summary>
     /// TextBookNotes.xaml 的交互逻辑

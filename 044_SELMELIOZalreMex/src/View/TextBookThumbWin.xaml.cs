@@ -9,7 +9,6 @@ using Point = System.Windows.Point;
 using System.Drawing;
 using SELMELIO.LocalDB;
 using SELMELIO.Logs;
-using SELMELIO.PpeReciteModel;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
 

@@ -6,7 +6,6 @@ using System.Windows;
 using SELMELIO.Models;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.CalveNix;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 using System.IO;
 using System.Diagnostics;
@@ -14,11 +13,11 @@ using System.Threading;
 using SELMELIO.ZalreMex.Paramter;
 using System.Windows.Forms;
 using SELMELIO.Logs;
-using Prism.Commands;
 using SELMELIO.DataAnalytics.Bootstrap;
 using System.ComponentModel;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.DataAnalytics.Activity;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.ViewModel
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SELMELIO.Models;
-using SELMELIO.LantevanUtility;
 using SELMELIO.CalveNix;
 using System.Windows;
 using System.Windows.Threading;
@@ -13,6 +12,7 @@ using SELMELIO.Logs;
 using System.Runtime.CompilerServices;
 using SELMELIO.Utilities;
 using SELMELIO.ZalreMex.Common;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.ViewModel
 {

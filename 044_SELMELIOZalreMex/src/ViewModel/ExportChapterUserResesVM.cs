@@ -4,7 +4,6 @@ using System.Linq;
 using SELMELIO.Models;
 using SELMELIO.Logs;
 using System.IO;
-using SELMELIO.LantevanUtility;
 using System.ComponentModel;
 using SELMELIO.CalveNix;
 using SELMELIO.ZalreMex.Common;
@@ -13,6 +12,7 @@ using System.Windows.Forms;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using SELMELIO.ZalreMex.PackPorts;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.ViewModel
 {

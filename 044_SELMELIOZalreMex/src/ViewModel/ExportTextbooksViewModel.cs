@@ -2,13 +2,13 @@ using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.PackPorts;
-using SELMELIO.LantevanUtility;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.ViewModel
 {

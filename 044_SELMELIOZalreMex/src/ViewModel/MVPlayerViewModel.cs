@@ -1,10 +1,7 @@
 using SELMELIO.Models;
 using SELMELIO.Networks;
-using SELMELIO.ZalreMexModel.Model.Textbooks;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.LantevanReader;
 using SELMELIO.ZalreMex.Common;
-using SELMELIO.LantevanUtility;
 using System;
 using SELMELIO.CalveNix;
 using System.Windows;

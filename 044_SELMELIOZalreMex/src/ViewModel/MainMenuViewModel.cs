@@ -3,7 +3,6 @@ using SELMELIO.Models;
 using SELMELIO.Enums;
 using SELMELIO.ZalreMex.Paramter;
 
-using SELMELIO.ZalreMexModel.Model.Textbooks;
 using SELMELIO.ZalreMex.Model;
 
 namespace SELMELIO.ZalreMex.ViewModel

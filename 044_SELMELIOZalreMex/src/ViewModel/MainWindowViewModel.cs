@@ -1,16 +1,15 @@
 using SELMELIO.Models;
 using SELMELIO.Networks;
-using SELMELIO.ZalreMexModel.Model.Textbooks;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.LantevanReader;
 using SELMELIO.ZalreMex.Common;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Enums;
 using System;
 using SELMELIO.CalveNix;
 using System.Windows;
 using SELMELIO.Utilities;
 using System.IO;
+using SELMELIO.ZaldeNix;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex.ViewModel
 {
@@ -216,6 +215,38 @@ namespace SELMELIO.ZalreMex.ViewModel
                 mReaderVisible = value;
                 OnPropertyChanged(() => ReaderVisible);
             }
+        }
+
+        private Visibility mSubScibedIconVisi = Visibility.Collapsed;
+        /// <summary>The "subscribed" mark of the open textbook.</summary>
+        public Visibility SubScibedIconVisi
+        {
+            get { return mSubScibedIconVisi; }
+            set { mSubScibedIconVisi = value; OnPropertyChanged(() => SubScibedIconVisi); }
+        }
+
+        private int mResToolbarSelIndex = -1;
+        /// <summary>Selected tab of the reader's resource toolbar (-1 none).</summary>
+        public int ResToolbarSelIndex
+        {
+            get { return mResToolbarSelIndex; }
+            set { mResToolbarSelIndex = value; OnPropertyChanged(() => ResToolbarSelIndex); }
+        }
+
+        /// <summary>Asks the resource menu to show the BestIdea tile, as a book with no history does.</summary>
+        public void ShowBestlideaAsDefault()
+        {
+            MessageBus.Default.Send(new NotificationMessage<BaseModel>(null, CommonEnum.SwitchResMenuType.BestIdea.ToString()), "SwitchResMenu");
+        }
+
+        /// <summary>
+        /// Starts the download of a textbook (downType 0: whole book, 1: chosen chapters) in the
+        /// "my textbooks" list of the main window.
+        /// </summary>
+        public void TextBookDownload(string tbId, int downType)
+        {
+            var mainWin = Application.Current?.MainWindow as MainWindow;
+            mainWin?.ucMyTextBooks.AddNewDownloadTB(tbId, downType);
         }
     }
 }

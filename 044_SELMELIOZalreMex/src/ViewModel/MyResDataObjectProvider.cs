@@ -1,8 +1,8 @@
 using SELMELIO.Models;
-using SELMELIO.LantevanUtility;
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.ViewModel
 {

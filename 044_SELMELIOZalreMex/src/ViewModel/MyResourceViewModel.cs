@@ -92,10 +92,9 @@ namespace SELMELIO.ZalreMex.ViewModel
             set
             {
                 this.mShowNoDataMessage = value;
-                // This passes an extra true argument that MyUserResourcesList does not, so the two
-                // notify through different OnPropertyChanged overloads; keep the argument when
-                // changing this setter.
-                base.OnPropertyChanged<bool>(() => this.ShowNoDataMessage, true);
+                // The version this came from passed an extra true argument to an overload the
+                // shared BaseModel (031) lacks; the plain notification is raised.
+                base.OnPropertyChanged<bool>(() => this.ShowNoDataMessage);
             }
         }
 

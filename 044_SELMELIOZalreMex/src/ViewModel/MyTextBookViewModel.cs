@@ -21,11 +21,11 @@ using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.Transfer;
 using SELMELIO.ZalreMex.View.UserControls;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Threading;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using Newtonsoft.Json;
+using SELMELIO.ZaldeNix;
 
 #endregion
 

@@ -1,5 +1,6 @@
 using SELMELIO.Models;
 using System.Windows.Media.Imaging;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.ZalreMex.ViewModel
 {

@@ -8,7 +8,6 @@ using SELMELIO.ZalreMex.ViewModel.BRecite;
 using SELMELIO.ZalreMex.Model.BRecite;
 using System.Windows.Input;
 using SELMELIO.ZalreMex.ViewModel.Player;
-using SELMELIO.ZalreMex.Enum;
 using SELMELIO.ZalreMex.Model.Series;
 using Microsoft.Practices.Prism;
 using MusicPlayer.Models;

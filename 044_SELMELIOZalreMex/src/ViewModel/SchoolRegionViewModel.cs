@@ -11,8 +11,6 @@ using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.Enums;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.LantevanReader;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Models;
 using SELMELIO.Utilities;
 using SELMELIO.CalveNix;
@@ -23,7 +21,7 @@ using Newtonsoft.Json;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using SELMELIO.HttpProxy.Bootstrap;
-using SELMELIO.ZalreMex.Service;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.ViewModel {
 	public class SchoolRegionViewModel : BaseModel {

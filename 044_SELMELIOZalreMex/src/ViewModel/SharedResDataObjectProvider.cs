@@ -1,14 +1,9 @@
 using SELMELIO.Controls;
-using SELMELIO.Controls.Attributes;
 using SELMELIO.LocalDB;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.ZalreMex.Model;
-using SELMELIO.ZalreMex.Util;
 using SELMELIO.ZalreMex.View;
-using SELMELIO.ZalreMex.White;
-using SELMELIO.LantevanUtility;
-using SELMELIO.LantevanUtility.CalveNix;
 using SELMELIO.Threading;
 using SELMELIO.Utilities;
 using System;
@@ -16,6 +11,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Documents;
+using SELMELIO.ZaldeNix;
 
 
 namespace SELMELIO.ZalreMex.ViewModel

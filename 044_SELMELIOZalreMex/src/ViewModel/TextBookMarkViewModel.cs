@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SELMELIO.Models;
-using SELMELIO.MVVM.Commands;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.Data;
 using SELMELIO.Utilities;
-using SELMELIO.LantevanUtility;
 using System.Collections;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.ZalreMex.ViewModel
 {

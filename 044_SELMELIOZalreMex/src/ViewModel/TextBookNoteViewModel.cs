@@ -5,12 +5,9 @@ using System.Linq;
 using SELMELIO.Data;
 using SELMELIO.Logs;
 using SELMELIO.Models;
-using SELMELIO.MVVM.Commands;
 using SELMELIO.CalveNix;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.LantevanReader.ViewModel;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 
 namespace SELMELIO.ZalreMex.ViewModel

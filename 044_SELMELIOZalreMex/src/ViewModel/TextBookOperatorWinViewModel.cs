@@ -129,11 +129,11 @@ namespace SELMELIO.ZalreMex.ViewModel
             // The reader starts hidden rather than collapsed, so it keeps its layout space; the
             // other visibility fields keep the enum default, Visible.
             this.mReaderVisible = System.Windows.Visibility.Hidden;
-            // Captions come from configuration keys StateKeys.H1, H3 and H5; whatever GetValue
-            // returns is stored unchecked.
-            this.mResSwitchText = SELMELIO.ConfigHelper.HelpConfig.GetValue("StateKeys.H1");
-            this.mLayoutImageText = SELMELIO.ConfigHelper.HelpConfig.GetValue("StateKeys.H3");
-            this.mFullScreenImageText = SELMELIO.ConfigHelper.HelpConfig.GetValue("StateKeys.H5");
+            // Captions come from the settings store keys StateKeys.H1, H3 and H5; whatever it returns
+            // is stored unchecked.
+            this.mResSwitchText = SELMELIO.Configuration.ConfigManager.AppSettings.GetValueOrDefault("StateKeys.H1", "资源切换");
+            this.mLayoutImageText = SELMELIO.Configuration.ConfigManager.AppSettings.GetValueOrDefault("StateKeys.H3", "双页");
+            this.mFullScreenImageText = SELMELIO.Configuration.ConfigManager.AppSettings.GetValueOrDefault("StateKeys.H5", "全屏");
         }
     }
 }

@@ -14,7 +14,6 @@ using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.DataAccess;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.ZalreMex.ViewModel.Common;
 using SELMELIO.Logs;
 using SELMELIO.Threading;
 using SELMELIO.Windows;
@@ -24,10 +23,10 @@ using SELMELIO.Data;
 using SELMELIO.ZaldeNix;
 using SELMELIO.Models;
 using SELMELIO.ZalreMex.View.UserControls;
-using SELMELIO.ZalreMex.View.InnerReader;
 using System.IO;
 using System.CodeDom;
 using System.CodeDom.Compiler;
+using SELMELIO.ZalreMex.Enums;
 
 
 #endregion
@@ -478,7 +477,7 @@ namespace SELMELIO.ZalreMex.View.InnerReaderControl
 
                 dcTemp["jbr_id"] = mUserID;
 
-                dcTemp[SELMELIO.ZalreMex.Common.ApplicationConsts.CLASS_RES_TYPE_COLUMN] = ApplicationConsts.CLASS_RES_TYPE;
+                dcTemp[ApplicationConsts.CLASS_RES_TYPE_COLUMN] = ApplicationConsts.CLASS_RES_TYPE;
                 dcTemp[Constant.RJResourceResId] = model.ResId;
                 string strRestype = ApplicationConsts.SHARED_RES_TYPE;
 

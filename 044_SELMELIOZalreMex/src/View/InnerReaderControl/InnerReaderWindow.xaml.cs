@@ -4,8 +4,6 @@ using SELMELIO.Enums;
 using SELMELIO.Models;
 using SELMELIO.CalveNix;
 using SELMELIO.ZalreMex.Common;
-using SELMELIO.ZalreMex.Controller;
-using SELMELIO.ZalreMex.Helper;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.View.UserControls;
@@ -275,7 +273,7 @@ namespace SELMELIO.ZalreMex.View.InnerReaderControl
                     ShowMyResources();
                     SELMELIO.DataAnalytics.Bootstrap.TrackerManager.Tracker.OnEvent(new SELMELIO.DataAnalytics.Activity.EventActivity
                     {
-                        ActionId = ActionType.LOAD_RES_M_RES,
+                        ActionId = ReaderActionType.LOAD_RES_M_RES,
                         Passive = TextBookID,
                         FromPos = "R"
                     });
@@ -284,7 +282,7 @@ namespace SELMELIO.ZalreMex.View.InnerReaderControl
                     ShowMySubscribes();
                     SELMELIO.DataAnalytics.Bootstrap.TrackerManager.Tracker.OnEvent(new SELMELIO.DataAnalytics.Activity.EventActivity
                     {
-                        ActionId = ActionType.LOAD_RES_M_SUBS,
+                        ActionId = ReaderActionType.LOAD_RES_M_SUBS,
                         Passive = TextBookID,
                         FromPos = "R"
                     });
@@ -293,7 +291,7 @@ namespace SELMELIO.ZalreMex.View.InnerReaderControl
                     this.ShowSharedResources();
                     SELMELIO.DataAnalytics.Bootstrap.TrackerManager.Tracker.OnEvent(new SELMELIO.DataAnalytics.Activity.EventActivity
                     {
-                        ActionId = ActionType.LOAD_RES_M_LESSON,
+                        ActionId = ReaderActionType.LOAD_RES_M_LESSON,
                         Passive = TextBookID,
                         FromPos = "R"
                     });
@@ -302,7 +300,7 @@ namespace SELMELIO.ZalreMex.View.InnerReaderControl
                     this.ShowSharedTextBooks();
                     SELMELIO.DataAnalytics.Bootstrap.TrackerManager.Tracker.OnEvent(new SELMELIO.DataAnalytics.Activity.EventActivity
                     {
-                        ActionId = ActionType.LOAD_RES_M_COURSE,
+                        ActionId = ReaderActionType.LOAD_RES_M_COURSE,
                         Passive = TextBookID,
                         FromPos = "R"
                     });

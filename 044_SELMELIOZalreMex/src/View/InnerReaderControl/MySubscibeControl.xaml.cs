@@ -1,20 +1,18 @@
-using SELMELIO.CaptureLib.Wpf;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;
-using SELMELIO.DataAnalytics.Collector;
 using SELMELIO.Logs;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
-using SELMELIO.Windows.Dialogs;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using SELMELIO.ZalreMex.Common;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex.View.InnerReaderControl
 {

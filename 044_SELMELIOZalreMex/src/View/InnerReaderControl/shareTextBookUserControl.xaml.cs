@@ -7,26 +7,20 @@ using SELMELIO.Windows;
 using SELMELIO.Logs;
 using SELMELIO.Data;
 using SELMELIO.Utilities;
-using SELMELIO.ZalreMex.Control;
 using System.Windows.Controls;
 using SELMELIO.ZalreMex.Paramter;
 using System.Windows;
 using System.Windows.Input;
 using SELMELIO.DataAnalytics;
 using SELMELIO.DataAnalytics.Activity;
-using SELMELIO.DataAnalytics.Attributes;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.ZalreMex.View;
 using SELMELIO.ZalreMex.View.UserControls;
+using SELMELIO.ZalreMex.Common;
+using SELMELIO.ZalreMex.Enums;
 
 namespace SELMELIO.ZalreMex.View.InnerReaderControl
 {
-    /// <summary>
-    /// Callback the host supplies to show a toast, such as the warnings raised when a user acts on
-    /// their own share.
-    /// </summary>
-    public delegate void ShowInfo(ToastInfo toast);
-
     /// <summary>
     /// shareTextBookUserControl.xaml 的交互逻辑
     /// </summary>

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using IxlaNia;
-using SELMELIO.Controls.CustomUI;
-using SELMELIO.EventAggregator.Events;
-using SELMELIO.EventAggregator.Utilities;
 using SELMELIO.ZalreMex.ViewModel.BRecite;
 
 

@@ -23,7 +23,7 @@ namespace SELMELIO.ZalreMex.View.UserControls
             {
                 // A missing file or an image that is not a Bitmap is logged rather than thrown, so
                 // the lock screen still shows without animation.
-                System.Drawing.Image img = System.Drawing.Image.FromFile(SELMELIO.LantevanUtility.LantevanLocalPath.GetLoadingImagePath());
+                System.Drawing.Image img = System.Drawing.Image.FromFile(SELMELIO.ZaldeNix.LantevanLocalPath.GetLoadingImagePath());
                 gifLoading.AnimatedBitmap = (System.Drawing.Bitmap)(img);
                 return;
             }

@@ -13,13 +13,12 @@ using SELMELIO.Models;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.ZalreMex.Service;
 using SELMELIO.ZalreMex.Web;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.ZalreMex.Service.Operate;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using System.Text.RegularExpressions;
+using SELMELIO.ZalreMex.Enums;
 using WebBrowser = SELMELIO.ZalreMex.Web.WebBrowser;
 
 namespace SELMELIO.ZalreMex.View.UserControls

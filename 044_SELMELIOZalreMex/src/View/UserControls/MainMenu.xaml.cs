@@ -8,7 +8,6 @@ namespace SELMELIO.ZalreMex.View.UserControls {
     using System.Windows.Media.Animation;
     using SELMELIO.Enums;
     using SELMELIO.ZalreMex.Model;
-    using SELMELIO.Windows.UserControls;
     using System.Collections.ObjectModel;
     using System.Linq;
     using SELMELIO.ZalreMex.ViewModel;

@@ -4,6 +4,9 @@ using System.Windows.Media.Animation;
 
 namespace SELMELIO.ZalreMex.View.UserControls
 {
+    /// <summary>
+    /// This is used by the main tools that carry no sub-option: Capture, Bookmark and Spotlight.
+    /// </summary>
     public delegate void TextBookMainMenusEventHandler();
 
     /// <summary>

@@ -19,10 +19,10 @@ using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.View.InnerReaderControl;
 using SELMELIO.ZalreMex.ViewModel;
-using SELMELIO.LantevanUtility;
 using SELMELIO.Threading;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
+using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.View.UserControls
 {
@@ -125,7 +125,7 @@ namespace SELMELIO.ZalreMex.View.UserControls
             }
         }
 
-        public void InitData(bool isOnLine, MyResourceParamter myResParamter)
+        public void InitData(bool isOnLine, MyResourceParamter myResParamter = null)
         {
             // Without a logged-in user, nothing is reset or loaded.
             if (string.IsNullOrEmpty(CommonParamter.Instance.LoginUserId))
@@ -902,7 +902,7 @@ namespace SELMELIO.ZalreMex.View.UserControls
                     if (findres != null && findres.Count() > 0)
                     {
                         var finditem = findres.FirstOrDefault();
-                        LantevanUtility.UtilityHelper.CopyTo<UserResourceModel>(userResMdl, finditem);
+                        ZaldeNix.UtilityHelper.CopyTo<UserResourceModel>(userResMdl, finditem);
                     }
                 }));
 

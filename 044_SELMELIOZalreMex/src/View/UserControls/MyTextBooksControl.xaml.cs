@@ -4,10 +4,6 @@ using SELMELIO.HttpProxy;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.CalveNix;
-using SELMELIO.CalveNix.Dictionary;
-using SELMELIO.CalveNix.Dictionary.LocalDB;
-using SELMELIO.CalveNix.DomainService;
-using SELMELIO.CalveNix.TextBook;
 using SELMELIO.ZalreMex.PackPorts;
 using SELMELIO.ZalreMex.ViewModel;
 using SELMELIO.Threading;
@@ -75,6 +71,15 @@ namespace SELMELIO.ZalreMex.View.UserControls
         #endregion//ccbeconstructor
 
         #region ccbmethod
+
+        /// <summary>
+        /// 显示我的教材: the list is read again each time the page is shown.
+        /// </summary>
+        public void InitData(bool isOnLine)
+        {
+            Init();
+            mTBViewModel.Refresh();
+        }
 
         private void MyTextBooks_Loaded(object sender, RoutedEventArgs e)
         {
@@ -552,6 +557,14 @@ namespace SELMELIO.ZalreMex.View.UserControls
         {
             mTBViewModel.StartDownloadTextBookById(tbId, downType);
         }
+        /// <summary>
+        /// 选择章节下载: opens the chapter tree of a textbook to download more of its chapters.
+        /// </summary>
+        public void SelectChapters(string tbId)
+        {
+            mTBViewModel?.SelectChapters(tbId);
+        }
+
         /// <summary>
         /// 重排列表
         /// </summary>

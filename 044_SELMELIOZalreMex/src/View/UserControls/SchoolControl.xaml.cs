@@ -20,6 +20,14 @@ namespace SELMELIO.ZalreMex.View.UserControls
         /// <summary>
         /// 加载数据
         /// </summary>
+        /// <summary>
+        /// 进入学校专区: the school list is loaded each time the page is shown.
+        /// </summary>
+        public void InitData(bool isOnline)
+        {
+            LoadedData();
+        }
+
         public void LoadedData()
         {
             // DataContext is expected to be a SchoolRegionViewModel; the hard cast throws for any

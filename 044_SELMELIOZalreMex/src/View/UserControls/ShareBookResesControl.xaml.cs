@@ -4,7 +4,6 @@ using SELMELIO.Logs;
 using SELMELIO.ZalreMex.Enums;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
-using SELMELIO.ZalreMex.Utility;
 using SELMELIO.ZalreMex.ViewModel;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;

@@ -6,9 +6,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using Microsoft.Expression.Shapes;
-using SELMELIO.LantevanReader.UserControls;
 using Xceed.Wpf.Toolkit;
-using SELMELIO.ZalreMex.Utilities;
 using System.Threading;
 using SELMELIO.ZalreMex.View;
 using SELMELIO.Utilities;
@@ -16,16 +14,6 @@ using SELMELIO.Utilities;
 
 namespace SELMELIO.ZalreMex.View.UserControls
 {
-    //事件
-    public delegate void TextBookSubManusEventHandler(MainMenusTypes menuType);
-
-    /// <summary>
-    /// This is used by the main tools that carry no sub-option: Capture, Bookmark and Spotlight.
-    /// </summary>
-    public delegate void TextBookMainMenusEventHandler();
-
-    public delegate void LogoEventHandelre();
-
     /// <summary>
     /// Interaction logic for TextBookOperator.xaml
     /// </summary>
@@ -872,6 +860,14 @@ namespace SELMELIO.ZalreMex.View.UserControls
         #endregion
 
         #region 显示及操作菜单事件
+
+        /// <summary>
+        /// 展开主菜单: shows the ring of main arcs.
+        /// </summary>
+        public void ShowOperator()
+        {
+            gridArc.Visibility = Visibility.Visible;
+        }
 
         /// <summary>
         /// 显示主菜单的点击鼠标事件

@@ -75,7 +75,7 @@ public class TextBookToolBar : UserControl, IComponentConnector
 
 	internal Popup transforPopup;
 
-	internal Button imgBtnSync;
+	internal SELMELIO.ZalreMex.Controls.BadgeButton imgBtnSync;
 
 	internal Button imgBtnInput;
 
@@ -213,7 +213,7 @@ public class TextBookToolBar : UserControl, IComponentConnector
 			transforPopup = (Popup)target;
 			break;
 		case 33:
-			imgBtnSync = (Button)target;
+			imgBtnSync = (SELMELIO.ZalreMex.Controls.BadgeButton)target;
 			break;
 		case 34:
 			imgBtnInput = (Button)target;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using System.Linq;
 using SELMELIO.ZalreMex.Model;
-using SELMELIO.LantevanUtility;
 using SELMELIO.ZalreMex.ViewModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
@@ -16,6 +15,7 @@ using System.IO;
 using System.Windows.Baml2006;
 using System.Windows.Markup;
 using System.Windows.Shapes;
+using SELMELIO.ZaldeNix;
 namespace SELMELIO.ZalreMex.View.UserControls;
 public class ToolControl : UserControl, IComponentConnector, IStyleConnector
 {

@@ -1,11 +1,8 @@
 using System.Windows;
 using SELMELIO.ZalreMex.Model.BRecite;
 using SELMELIO.Networks;
-using SELMELIO.ZalreMex.Procedures;
-using SELMELIO.LantevanUtility.Robot;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
-using SELMELIO.ZalreMex.View.Recite;
 using Newtonsoft.Json;
 using SELMELIO.ZalreMex.ViewModel.BeautifulReciteItems;
 using SELMELIO.ZalreMex.ViewModel.Player;

@@ -2,20 +2,18 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.CollectionExtensions;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.ViewModel;
 using SELMELIO.ZalreMex.ViewModel.BRecite;
 using System.Windows.Input;
 using System.Windows;
-using SELMELIO.VeryCD.Paramter;
-using SELMELIO.VeryCD.Commands;
-using SELMELIO.VeryCD.Activity;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.Commands;
 using SELMELIO.Models;
 using MusicPlayer.Models;
 using SELMELIO.ZalreMex.ViewModel.Player;
 using SELMELIO.ZalreMex.Extensions;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.ZalreMex.ViewModel.BeautifulReciteItems
 {

@@ -2,13 +2,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.CollectionExtensions;
+using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.ViewModel;
 using SELMELIO.ZalreMex.ViewModel.BRecite;
 using SELMELIO.ZalreMex.Model.BRecite;
 using SELMELIO.ZalreMex.Commands;
-using SELMELIO.VeryCD.Commands;
-using SELMELIO.VeryCD.Paramter;
 using SELMELIO.ZalreMex.ViewModel.Series;
 using SELMELIO.ZalreMex.Paramter;
 using System.Windows;
@@ -107,10 +105,10 @@ namespace SELMELIO.ZalreMex.ViewModel.BeautifulReciteItems
             // selected FirstOrDefault returns null and throws.
             mHotSeriesList = new ObservableCollection<HotSeriesViewModel> 
             {
-                new HotSeriesViewModel{ TypeId = 1, Title = "英语热歌榜", Selected = true},
-                new HotSeriesViewModel{ TypeId = 2, Title = "小学五年级上"},
-                new HotSeriesViewModel{ TypeId = 4714, Title = "人教版新课程-三年级上"},
-                new HotSeriesViewModel{ TypeId = 59662, Title = "人教版PEP"},
+                new HotSeriesViewModel{ TypeId = "1", Title = "英语热歌榜", Selected = true},
+                new HotSeriesViewModel{ TypeId = "2", Title = "小学五年级上"},
+                new HotSeriesViewModel{ TypeId = "4714", Title = "人教版新课程-三年级上"},
+                new HotSeriesViewModel{ TypeId = "59662", Title = "人教版PEP"},
             };
             _currentPage = 1;
             _pageCount = 1;
@@ -128,7 +126,7 @@ namespace SELMELIO.ZalreMex.ViewModel.BeautifulReciteItems
             HotResList.Clear();
 
             //计算Id
-            int id = HotSeriesList.FirstOrDefault(t => t.Selected).TypeId;
+            string id = HotSeriesList.FirstOrDefault(t => t.Selected).TypeId;
 
             //获取请求的资源
             BResResultModel result = BeautifulReciteCommand.HotResource(id, CurrentPage, 12);

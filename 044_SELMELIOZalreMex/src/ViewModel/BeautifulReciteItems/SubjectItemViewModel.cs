@@ -4,8 +4,6 @@ using SELMELIO.ZalreMex.ViewModel.BRecite;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.ViewModel;
 using SELMELIO.ZalreMex.Commands;
-using SELMELIO.ZalreMex.Proxy;
-using SELMELIO.ZalreMex.Service;
 using SELMELIO.ZalreMex.Extensions;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.ViewModel.Player;
@@ -13,6 +11,7 @@ using System.Collections.ObjectModel;
 using Microsoft.Practices.Prism.Commands;
 using SELMELIO.ZalreMex.ViewModel.BeautifulReciteItems;
 using System.Windows;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.ZalreMex.ViewModel.BeautifulReciteItems
 {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using SELMELIO.LantevanUtility.Extensions;
 using SELMELIO.ZalreMex.Extensions;
 using MusicPlayer.Models;
 using Microsoft.Practices.Prism.ViewModel;

@@ -218,8 +218,11 @@ namespace SELMELIO.ZalreMex.ViewModel.Player
             ShowPlayer();
             // Each switch to a new item reports one play through READBOOK_RECORD with the item's
             // Id and UsrId; this runs even when PlaySong found no file.
-            WebRequestHelper.HttpGetRequest(
-                string.Format(ConstValue.READBOOK_RECORD, this.CurrentPlaying.Id, this.CurrentPlaying.UsrId));
+            if (!string.IsNullOrEmpty(ConstValue.READBOOK_RECORD))
+            {
+                WebRequestHelper.HttpGetRequest(
+                    string.Format(ConstValue.READBOOK_RECORD, this.CurrentPlaying.Id, this.CurrentPlaying.UsrId));
+            }
         }
 
         /// <summary>

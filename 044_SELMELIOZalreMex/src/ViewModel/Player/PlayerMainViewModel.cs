@@ -6,7 +6,6 @@ using Microsoft.Practices.Prism.ViewModel;
 using NAudio.Wave;
 using System.IO;
 using System.Linq;
-using SELMELIO.LantevanUtility.Extensions;
 using SELMELIO.ZalreMex.Extensions;
 using System.Collections.Generic;
 using SELMELIO.Logs;

@@ -4,7 +4,6 @@ using System.Linq;
 
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.Model.Series;
-using SELMELIO.LantevanUtility.Extensions;
 
 using Newtonsoft.Json;
 

@@ -62,17 +62,17 @@ namespace SELMELIO.Windows
                 overlay.mMainWindow.LocationChanged += overlay.MainWindow_LocationChanged;
                 overlay.mMainWindow.StateChanged += overlay.MainWindow_StateChanged;
             }
-            overlay.UpdatePosition();
+            overlay.RefreshPosition();
         }
 
         private void Target_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            UpdatePosition();
+            RefreshPosition();
         }
 
         private void MainWindow_LocationChanged(object sender, EventArgs e)
         {
-            UpdatePosition();
+            RefreshPosition();
         }
 
         /// <summary>
@@ -80,13 +80,13 @@ namespace SELMELIO.Windows
         /// </summary>
         protected virtual void MainWindow_StateChanged(object sender, EventArgs e)
         {
-            UpdatePosition();
+            RefreshPosition();
         }
 
         /// <summary>
         /// Lays the overlay over the target's bounds on the screen, in device-independent units.
         /// </summary>
-        protected void UpdatePosition()
+        protected virtual void RefreshPosition()
         {
             var target = PlacementTarget;
             var source = target == null ? null : PresentationSource.FromVisual(target);

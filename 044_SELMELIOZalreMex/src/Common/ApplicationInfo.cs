@@ -1,0 +1,10 @@
+namespace SELMELIO.ZalreMex.Common
+{
+    /// <summary>
+    /// 产品信息
+    /// </summary>
+    public static class ApplicationInfo
+    {
+        public const string ProductName = "悦思点读";
+    }
+}

@@ -1,0 +1,11 @@
+namespace SELMELIO.ZalreMex.Enums
+{
+    /// <summary>
+    /// 用户资源的位置（UserResourceModel.PosType）
+    /// </summary>
+    public enum ResourcePosType
+    {
+        Local = 1,
+        Cloud = 3
+    }
+}

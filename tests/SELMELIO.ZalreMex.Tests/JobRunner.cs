@@ -1,0 +1,49 @@
+using System;
+using System.Linq;
+using System.Threading;
+using SELMELIO.CalveNix;
+using SELMELIO.LocalDB;
+using SELMELIO.ZalreMex.Common;
+using SELMELIO.ZalreMex.DataAccess;
+using SELMELIO.ZaldeNix;
+
+namespace SELMELIO.ZalreMex.Tests
+{
+    /// <summary>Runs the web-asking jobs inside a ConfiguredDomain, on the given database file.</summary>
+    public class JobRunner : MarshalByRefObject
+    {
+        /// <summary>The upload ids, the download ids and the ids left in the local store.</summary>
+        public string[][] CloudSyncLists(string dbPath, string userId, string tbId)
+        {
+            using (var conn = new SQLiteConnection(dbPath))
+            {
+                SQLiteHelper.SqliteConn = conn;
+                var lists = new TransferListDataAccess().GetUserResList(userId, tbId);
+                var left = new UserResourceDataAccess().GetUserResourcesByUserID(userId);
+                return new[]
+                {
+                    lists.Item1.Select(r => r.ID).OrderBy(i => i).ToArray(),
+                    lists.Item2.Select(r => r.ID).OrderBy(i => i).ToArray(),
+                    left.Select(r => r.ID).OrderBy(i => i).ToArray()
+                };
+            }
+        }
+
+        /// <summary>Starts the refresh and waits until constant 3 and the new content of 1 are stored; the contents of 1, 2 and 3.</summary>
+        public string[] RefreshConstants(string dbPath, string dataDir)
+        {
+            using (var conn = new SQLiteConnection(dbPath))
+            {
+                SQLiteHelper.SqliteConn = conn;
+                UtilityHelper.DataDirectory = dataDir;
+                new ConstDatasHelper().UpdateConstsAsync();
+                var constants = new ConstantsDataAccess();
+                for (int i = 0; i < 200 && (constants.GetConstantsByID(3) == null || constants.GetConstantsByID(1).Content != "new"); i++)
+                {
+                    Thread.Sleep(50);
+                }
+                return new[] { 1, 2, 3 }.Select(id => constants.GetConstantsByID(id)?.Content).ToArray();
+            }
+        }
+    }
+}

@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using SELMELIO.CalveNix;
+using SELMELIO.Data;
+using SELMELIO.LocalDB;
+using SELMELIO.Models;
+using SELMELIO.ZalreMex.Common;
+using SELMELIO.ZalreMex.DataAccess;
+using SELMELIO.ZalreMex.PackPorts;
+using SELMELIO.ZalreMex.Paramter;
+using SELMELIO.ZalreMex.Transfer;
+using SELMELIO.ZalreMex.ViewModel;
+using SELMELIO.ZaldeNix;
+using Xunit;
+
+namespace SELMELIO.ZalreMex.Tests
+{
+    /// <summary>
+    /// The plain jobs of the client, each against a new SQLite file, temporary folders and a web
+    /// server on 127.0.0.1 that WebServerUrl (App.config) is pointed at. One class: the settings,
+    /// the device lists and the logged-in user are static.
+    /// </summary>
+    public class ZalreMexTests : IDisposable
+    {
+        private readonly string mDbPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".s3db");
+        private readonly string mDir = Path.Combine(Path.GetTempPath(), "zm_" + Guid.NewGuid().ToString("N"));
+        private readonly SQLiteConnection mConn;
+        private readonly LocalServer mServer = new LocalServer();
+
+        public ZalreMexTests()
+        {
+            mConn = new SQLiteConnection(mDbPath);
+            SQLiteHelper.SqliteConn = mConn;
+            Directory.CreateDirectory(mDir);
+            UtilityHelper.DataDirectory = Path.Combine(mDir, "Data");
+        }
+
+        public void Dispose()
+        {
+            mServer.Dispose();
+            mConn.Close();
+            SQLiteHelper.SqliteConn = null;
+            File.Delete(mDbPath);
+            Directory.Delete(mDir, true);
+        }
+
+        private static byte[] Bytes(int length, int seed)
+        {
+            var bytes = new byte[length];
+            new Random(seed).NextBytes(bytes);
+            return bytes;
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+                Thread.Sleep(50);
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void DownloadResumesAfterTheStoredBreakpointAndClearsIt()
+        {
+            byte[] content = Bytes(300000, 1);
+            mServer.Files["/books/a.pdf"] = content;
+            string url = mServer.Url + "books/a.pdf";
+            // An earlier run stopped after 100000 bytes and kept the breakpoint.
+            File.WriteAllBytes(Path.Combine(mDir, "a.pdf"), content.Take(100000).ToArray());
+            var httpDA = new HttpDataAccess();
+            httpDA.InsertDownFileDataInfo(url, url, mDir, content.Length, string.Empty, 100000);
+
+            Assert.True(new HttpHelper().HttpDownFile(url, mDir));
+
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(mDir, "a.pdf")));
+            Assert.Equal(0, httpDA.SearchDownFileDataInfo(url, url, mDir, content.Length, string.Empty));
+        }
+
+        [Fact]
+        public void ChunkedUploadSendsOnlyTheMissingPartsOnTheNextCall()
+        {
+            byte[] content = Bytes(2500, 2);
+            string src = Path.Combine(mDir, "note.png");
+            File.WriteAllBytes(src, content);
+            var parts = new Dictionary<int, byte[]>();
+            var sent = new List<int>();
+            bool failPartOne = true;
+            mServer.Upload = (request, body) =>
+            {
+                int num = int.Parse(request.Headers["FilePartNum"]);
+                lock (parts)
+                {
+                    sent.Add(num);
+                    Assert.Equal("3", request.Headers["FilePartCount"]);
+                    Assert.Equal("note", request.Headers["FileName"]);
+                    if (num == 1 && failPartOne)
+                    {
+                        failPartOne = false;
+                        return "ERR";
+                    }
+                    parts[num] = body;
+                }
+                return "OK";
+            };
+            string url = mServer.Url + "upload";
+
+            // 1 KB parts: the second is refused, so the upload is not done yet.
+            Assert.False(new HttpHelper().HttpPostFile(url, src, "u1/res", string.Empty, 1));
+            Assert.True(new HttpHelper().HttpPostFile(url, src, "u1/res", string.Empty, 1));
+
+            Assert.Equal(new[] { 0, 1, 2, 1 }, sent.ToArray());
+            Assert.Equal(content, parts.OrderBy(p => p.Key).SelectMany(p => p.Value).ToArray());
+        }
+
+        [Fact]
+        public void DownloadEngineFetchesAQueuedFileFromTheBookServer()
+        {
+            byte[] content = Bytes(70000, 3);
+            mServer.Files["/material/tb1/book.pdf"] = content;
+            RequestUrls.AppendWebDevice(DeviceFlags.CentralMaterial,
+                new DeviceModel { Host = "127.0.0.1", Port = mServer.Port, RootUrl = "/material", ServiceType = 0 });
+            var file = new TransferFileModel
+            {
+                UrlPathName = "/tb1/book.pdf",
+                DestPath = mDir,
+                DeviceFlag = DeviceFlags.CentralMaterial,
+                TransType = TransferType.Download,
+                IsOverride = true
+            };
+
+            new TransFileList(1).StartTrans(file);
+
+            WaitFor(() => file.TransState == TransferState.Completed || file.TransState == TransferState.Failed);
+            Assert.Equal(TransferState.Completed, file.TransState);
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(mDir, "book.pdf")));
+        }
+
+        [Fact]
+        public void CloudSyncListsUploadLocalOnlyAndDownloadCloudResources()
+        {
+            string Res(string id) => "{\"id\":\"" + id + "\",\"tb_id\":\"tb1\",\"title\":\"" + id + "\",\"s_modify_time\":\"2021-01-01 00:00:00\"}";
+            mServer.SetText("/data/userresources/appgetuserresources/u1/tb1/t",
+                "{\"_APP_RESULT_OPT_CODE\":\"true\",\"resList\":[" + Res("placed-not-downloaded") + "," + Res("cloud-only") + "]}");
+            mServer.SetText("/data/userresources/appgetuserresources/u1/tb1/s", "{\"_APP_RESULT_OPT_CODE\":\"true\",\"resList\":[]}");
+            var userResDA = new UserResourceDataAccess();
+            // Position 2: placed on the page, file still in the cloud; 3: its file is lost.
+            // (A resource on both sides otherwise goes through the MD5 check, which reads the
+            // logged-in user: a WPF-bound path.)
+            userResDA.InsertUserResurce(new UserResourceModel { ID = "placed-not-downloaded", Tbid = "tb1", Creator = "u1", PosType = 2 });
+            userResDA.InsertUserResurce(new UserResourceModel { ID = "local-only", Tbid = "tb1", Creator = "u1", PosType = 1 });
+            userResDA.InsertUserResurce(new UserResourceModel { ID = "lost-file", Tbid = "tb1", Creator = "u1", PosType = 3 });
+            mConn.Close();
+
+            string[][] lists;
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                lists = domain.Create<JobRunner>().CloudSyncLists(mDbPath, "u1", "tb1");
+            }
+
+            Assert.Equal(new[] { "local-only" }, lists[0]);
+            Assert.Equal(new[] { "cloud-only", "placed-not-downloaded" }, lists[1]);
+            Assert.Equal(new[] { "local-only", "placed-not-downloaded" }, lists[2]);
+        }
+
+        [Fact]
+        public void ResourcePackageOfTheSameUserAndBookImportsItsPageAnnotations()
+        {
+            // A package as the export writes it: the book state, the page FDFs, zipped and
+            // encrypted (the user-resource records need the logged-in user, a WPF-bound path).
+            var pack = new PackHelper();
+            string staging = Path.Combine(mDir, "tb1");
+            pack.SaveJson2File("{\"user_id\":\"u1\",\"textbook_id\":\"tb1\"}", Path.Combine(staging, pack.BookStateJson));
+            pack.SaveJson2File("fdf", Path.Combine(staging, ExplorerHelper.PackFdfDir, "3.fdf"));
+            pack.SaveJson2File("fdf", Path.Combine(staging, ExplorerHelper.PackFdfDir, "notes.txt"));
+            string zip = Path.Combine(mDir, "book.zip");
+            pack.ZipDirectory(staging, zip);
+            string package = Path.Combine(mDir, pack.CreatePackageName("语文", ".pru"));
+            pack.EncryptPackage(zip, package);
+
+            var importedPages = new List<int>();
+            var progress = new List<int>();
+            var importer = new ImportUserResesManager
+            {
+                DoWorkerArg = new DoWorkEventArgs(null),
+                ImportFDFCallBack = (page, path) => { importedPages.Add(page); return File.ReadAllText(path) == "fdf"; },
+                SetProcessValueCallBack = value => progress.Add(value)
+            };
+            importer.ImportBookUserRes(package, "tb1", "u1");
+
+            Assert.Null(importer.DoWorkerArg.Result);
+            Assert.Equal(new[] { 3 }, importedPages.ToArray());
+            Assert.Equal(100, progress.Last());
+
+            // The same package is refused for another user and for another book.
+            importer = new ImportUserResesManager { DoWorkerArg = new DoWorkEventArgs(null) };
+            importer.ImportBookUserRes(package, "tb1", "someone-else");
+            Assert.Equal("错误代码:" + 0xff88, importer.DoWorkerArg.Result);
+            importer = new ImportUserResesManager { DoWorkerArg = new DoWorkEventArgs(null) };
+            importer.ImportBookUserRes(package, "tb2", "u1");
+            Assert.Equal("错误代码:" + 0xffa6, importer.DoWorkerArg.Result);
+        }
+
+        [Fact]
+        public void ReferenceDataRefreshInsertsNewAndUpdatesChangedConstants()
+        {
+            var constants = new ConstantsDataAccess();
+            constants.InsertLocalConstant(new List<ConstantsModel>
+            {
+                new ConstantsModel { ID = 1, Name = "xd", Content = "old", ModifyTime = "1", Update_Time = "1" },
+                new ConstantsModel { ID = 2, Name = "xk", Content = "same", ModifyTime = "1", Update_Time = "1" },
+            });
+            mServer.SetText("/ResourcesManager/SYS_CONSTANTS_GET_XD_CASCADE_VERTION", "{\"_APP_RESULT_OPT_CODE\":120}");
+            mServer.SetText("/ResourcesManager/SYS_CONSTANTS_GET_XD_CASCADE", "{\"_APP_RESULT_OPT_CODE\":120}");
+            mServer.SetText("/ResourcesManager/SYS_CONSTANTS_GET_IDS",
+                "{\"conList\":[{\"ID\":1,\"s_modify_time\":\"2\"},{\"ID\":2,\"s_modify_time\":\"1\"},{\"ID\":3,\"s_modify_time\":\"1\"}]}");
+            mServer.SetText("/ResourcesManager/SYS_CONSTANTS_GET_LIST_BY_IDS",
+                "{\"conList\":[{\"ID\":1,\"Name\":\"xd\",\"Content\":\"new\",\"s_modify_time\":\"2\",\"Update_Time\":\"2\"},"
+                + "{\"ID\":3,\"Name\":\"zylx\",\"Content\":\"added\",\"s_modify_time\":\"1\",\"Update_Time\":\"1\"}]}");
+
+            mConn.Close();
+
+            string[] contents;
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                contents = domain.Create<JobRunner>().RefreshConstants(mDbPath, Path.Combine(mDir, "Data"));
+            }
+
+            Assert.Equal(new[] { "new", "same", "added" }, contents);
+        }
+
+        [Fact]
+        public void UsageIsCountedPerItemAndUserWhileOffline()
+        {
+            var records = new OperateRecordHelper();
+
+            records.SaveRecord("tb1", "u1", "textbook");
+            records.SaveRecord("tb1", "u1", "textbook");
+            records.SaveRecord("tb1", "u2", "textbook");
+
+            Assert.Equal(2, records.GetRecordClickCount("tb1", "u1"));
+            Assert.Equal(1, records.GetRecordClickCount("tb1", "u2"));
+            records.DeleteRecord("tb1", "u1");
+            Assert.False(records.IsExist("tb1", "u1"));
+        }
+    }
+}
