@@ -11,6 +11,38 @@ namespace SELMELIO.Utilities
     /// </summary>
     public static class ImageHelper
     {
+        /// <summary>A frozen WPF bitmap of an image file, read whole (the file is not kept open).</summary>
+        public static System.Windows.Media.Imaging.BitmapImage CreateBitmapImage(string path)
+        {
+            using (var stream = File.OpenRead(path))
+            {
+                return CreateBitmapImage(stream, 0, 0);
+            }
+        }
+
+        /// <summary>
+        /// A frozen WPF bitmap of an image stream, read whole; decoded to <paramref name="width"/> by
+        /// <paramref name="height"/> pixels when they are above 0 (one of them keeps the aspect ratio).
+        /// </summary>
+        public static System.Windows.Media.Imaging.BitmapImage CreateBitmapImage(Stream stream, int width, int height)
+        {
+            var image = new System.Windows.Media.Imaging.BitmapImage();
+            image.BeginInit();
+            image.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+            image.StreamSource = stream;
+            if (width > 0)
+            {
+                image.DecodePixelWidth = width;
+            }
+            if (height > 0)
+            {
+                image.DecodePixelHeight = height;
+            }
+            image.EndInit();
+            image.Freeze();
+            return image;
+        }
+
         /// <summary>
         /// The pixel size of an image file, read from its header.
         /// </summary>
@@ -64,28 +96,11 @@ namespace SELMELIO.Utilities
         }
 
         /// <summary>
-        /// A frozen bitmap read whole from the file, so the file is not kept open.
-        /// </summary>
-        public static System.Windows.Media.Imaging.BitmapImage CreateBitmapImage(string path)
-        {
-            using (var stream = File.OpenRead(path))
-            {
-                return CreateBitmapImage(stream);
-            }
-        }
-
-        /// <summary>
         /// A frozen bitmap read whole from the stream.
         /// </summary>
         public static System.Windows.Media.Imaging.BitmapImage CreateBitmapImage(Stream stream)
         {
-            var image = new System.Windows.Media.Imaging.BitmapImage();
-            image.BeginInit();
-            image.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
-            image.StreamSource = stream;
-            image.EndInit();
-            image.Freeze();
-            return image;
+            return CreateBitmapImage(stream, 0, 0);
         }
     }
 }

@@ -22,15 +22,21 @@ namespace SELMELIO.Utilities
             }
         }
 
-        /// <summary>
-        /// The MD5 of the file's bytes as 32 lower-case hex digits; empty when the file is missing.
-        /// </summary>
-        public string GetFileMd5Value(string filePath)
+        /// <summary>The MD5 of a file's bytes (as GetFileMd5).</summary>
+        public string GetFileMd5Value(string path)
         {
-            if (string.IsNullOrEmpty(filePath) || !File.Exists(filePath))
+            return GetFileMd5(path);
+        }
+
+        /// <summary>
+        /// The MD5 of a file's bytes as 32 lower-case hex digits; empty when the file does not exist.
+        /// </summary>
+        public static string GetFileMd5(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
                 return string.Empty;
             using (var md5 = MD5.Create())
-            using (var stream = File.OpenRead(filePath))
+            using (var stream = File.OpenRead(path))
             {
                 var sb = new StringBuilder();
                 foreach (var b in md5.ComputeHash(stream))

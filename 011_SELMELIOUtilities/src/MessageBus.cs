@@ -29,9 +29,17 @@ namespace SELMELIO.Utilities
             Add<T>(recipient, null, action, receiveDerivedMessagesToo);
         }
 
-        public void Register<T>(object recipient, object token, Action<T> action)
+        public void Register<T>(object recipient, object token, Action<T> action, bool keepTargetAlive = false)
         {
             Add<T>(recipient, token, action, false);
+        }
+
+        public void Unregister(object recipient)
+        {
+            lock (mLock)
+            {
+                mRegistrations.RemoveAll(r => r.Recipient == recipient);
+            }
         }
 
         public void Unregister<T>(object recipient)
@@ -39,6 +47,14 @@ namespace SELMELIO.Utilities
             lock (mLock)
             {
                 mRegistrations.RemoveAll(r => r.Recipient == recipient && r.MessageType == typeof(T));
+            }
+        }
+
+        public void Unregister<T>(object recipient, object token)
+        {
+            lock (mLock)
+            {
+                mRegistrations.RemoveAll(r => r.Recipient == recipient && r.MessageType == typeof(T) && Equals(r.Token, token));
             }
         }
 

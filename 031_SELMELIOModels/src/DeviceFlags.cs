@@ -41,6 +41,23 @@ namespace SELMELIO.Models
         /// <summary>
         /// The cloud server the tool packages and their list come from.
         /// </summary>
-        Cloud = 22
+        Cloud = 22,
+
+        /// <summary>
+        /// The servers the reader (048) reaches resources on: each has its address in the setting
+        /// ResUrl.&lt;name&gt; (TransFileCommonHelper.GetResUrl); it also uses DVTOrOther, DTOrRJ and Cloud.
+        /// </summary>
+        MyCloundDisk = 23,
+        PubCloundDisk = 24,
+        CLOUDFILE = 25,
+        CloudRes = 26,
+        File = 27,
+        Local = 28,
+        Res = 29,
+        Server = 30,
+        TKpad = 31,
+        Touch = 32,
+        WebViewer = 33,
+        ReadMachine = 34
     }
 }

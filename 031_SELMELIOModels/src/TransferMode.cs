@@ -15,6 +15,12 @@ namespace SELMELIO.Models
         Download,
         File,
         UserTrans,
-        UserPhotoTrans
+        UserPhotoTrans,
+
+        /// <summary>The reader's downloads of a book's shared resources (048's package export).</summary>
+        CloudRes,
+
+        /// <summary>The favourites' downloads (048's MyCollectionViewModel), as Download.</summary>
+        DOWNLOAD = Download
     }
 }

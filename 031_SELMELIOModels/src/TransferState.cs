@@ -51,6 +51,19 @@ namespace SELMELIO.Models
         暂停 = Pause,
         停止 = Abort,
         传输完成 = Completed,
-        已删除 = Deleted
+        已删除 = Deleted,
+
+        /// <summary>
+        /// The states of the reader's book download (048's TBDownloadOperate) and its transfer
+        /// checks: nothing under way, running, suspended, cancelled or being cancelled, and done
+        /// (with success or not).
+        /// </summary>
+        None = 22,
+        Processing = 23,
+        Suspend = 24,
+        Cancel = 25,
+        Cancelling = 26,
+        Done = 27,
+        Success = 28
     }
 }

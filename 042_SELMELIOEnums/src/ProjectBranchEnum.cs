@@ -42,6 +42,16 @@ namespace SELMELIO.Enums
         字典词典,
         广西,
         武汉,
-        英语
+        英语,
+
+        // The branches the reader (048) also tells apart.
+        HeBei,
+        HuBei,
+        LANTEVAN,
+        LLT,
+        PebCampus,
+        PebClass,
+        PebEnglish,
+        ShaanXi
     }
 }

@@ -26,9 +26,9 @@ namespace SELMELIO.ZalreMex
         private const string UTILITY_INFORMATION_CAPTION = "提示";
         private const string UTILITY_READER_TEXT_MESSAGE = ZaldeNix.ApplicationConsts.MSG_RES_LOST;
         private const string FILE_ZIP_EXT = ZaldeNix.ApplicationConsts.ZIP_SUFFIX;
-        private const string FILE_H5F_EXT = Common.FileFormat.RESREPEAT_FILETYPE;
-        private const string FILE_FOLDER_EXT = Common.FileFormat.DirectoryFlag;
-        private const string FILE_GGB_EXT = Common.FileFormat.G;
+        private const string FILE_H5F_EXT = FileFormat.RESREPEAT_FILETYPE;
+        private const string FILE_FOLDER_EXT = FileFormat.DirectoryFlag;
+        private const string FILE_GGB_EXT = FileFormat.G;
         /// <summary>
         /// 图库（文件夹中的图片）
         /// </summary>

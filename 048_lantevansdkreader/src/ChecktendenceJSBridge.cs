@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using lantevan.sdk.reader.View.FormulaEditor;
 using System;
 
 namespace lantevan.sdk.reader

@@ -86,5 +86,81 @@ namespace SELMELIO.WinAPI
 
         [DllImport("shell32.dll")]
         public static extern IntPtr SHAppBarMessage(AppBarMessages dwMessage, ref APPBARDATA pData);
+
+        /// <summary>A window procedure (for subclassing a window with SetWindowLong).</summary>
+        public delegate IntPtr WndProc(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+        /// <summary>The data of a WM_COPYDATA message whose payload is a string.</summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        public struct CopyDataStruct
+        {
+            public IntPtr dwData;
+            public int cbData;
+            [MarshalAs(UnmanagedType.LPWStr)]
+            public string lpData;
+        }
+
+        [DllImport("user32.dll")]
+        public static extern bool SetForegroundWindow(IntPtr hWnd);
+
+        [DllImport("user32.dll", EntryPoint = "SetWindowLong")]
+        public static extern IntPtr SetWindowLong(IntPtr hWnd, int nIndex, IntPtr dwNewLong);
+
+        [DllImport("user32.dll", EntryPoint = "SetWindowLong")]
+        public static extern IntPtr SetWindowLong(IntPtr hWnd, int nIndex, WndProc dwNewLong);
+
+        [DllImport("user32.dll")]
+        public static extern IntPtr CallWindowProc(IntPtr lpPrevWndFunc, IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+        [DllImport("user32.dll")]
+        private static extern int GetWindowLong(IntPtr hWnd, int nIndex);
+
+        private const int GWL_STYLE = -16;
+        private const int WS_HSCROLL = 0x00100000;
+        private const int WS_VSCROLL = 0x00200000;
+
+        /// <summary>Which scroll bars the window shows (from its style).</summary>
+        public static System.Windows.Forms.ScrollBars GetVisibleScrollbars(IntPtr hWnd)
+        {
+            int style = GetWindowLong(hWnd, GWL_STYLE);
+            bool h = (style & WS_HSCROLL) != 0;
+            bool v = (style & WS_VSCROLL) != 0;
+            return h && v ? System.Windows.Forms.ScrollBars.Both : h ? System.Windows.Forms.ScrollBars.Horizontal : v ? System.Windows.Forms.ScrollBars.Vertical : System.Windows.Forms.ScrollBars.None;
+        }
+
+        /// <summary>Finds a descendant window of a parent by its title.</summary>
+        public class FindWindowInfo
+        {
+            private delegate bool EnumWindowProc(IntPtr hWnd, IntPtr lParam);
+
+            [DllImport("user32.dll")]
+            private static extern bool EnumChildWindows(IntPtr hWndParent, EnumWindowProc lpEnumFunc, IntPtr lParam);
+
+            [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+            private static extern int GetWindowText(IntPtr hWnd, System.Text.StringBuilder lpString, int nMaxCount);
+
+            /// <summary>The window found (Handle is zero when none has the title).</summary>
+            public System.Windows.Forms.IWin32Window GetChildWinByTitle(IntPtr parent, string title)
+            {
+                var found = new FoundWindow();
+                EnumChildWindows(parent, (hWnd, l) =>
+                {
+                    var text = new System.Text.StringBuilder(256);
+                    GetWindowText(hWnd, text, text.Capacity);
+                    if (text.ToString() == title)
+                    {
+                        found.Handle = hWnd;
+                        return false;
+                    }
+                    return true;
+                }, IntPtr.Zero);
+                return found;
+            }
+
+            private sealed class FoundWindow : System.Windows.Forms.IWin32Window
+            {
+                public IntPtr Handle { get; set; }
+            }
+        }
     }
 }

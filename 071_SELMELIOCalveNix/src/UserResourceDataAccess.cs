@@ -8,10 +8,14 @@ namespace SELMELIO.CalveNix
 {
     /// <summary>
     /// 用户资源数据访问: the userresources table. A user's resources are the rows they created
-    /// (s_creator); notes are the rows whose pvt_biz_type is PvtbizType.PRIVATE_NOTE.
+    /// (s_creator); notes are the rows whose pvt_biz_type is PvtbizType.PRIVATE_NOTE, the reader's
+    /// (048) notes those whose pvt_biz_type is NoteResType.
     /// </summary>
     public class UserResourceDataAccess
     {
+        /// <summary>The pvt_biz_type of the reader's notes.</summary>
+        public const string NoteResType = "1";
+
         private static readonly Comparison<UserResourceModel> ByPage =
             (a, b) => a.PageNum != b.PageNum ? a.PageNum.CompareTo(b.PageNum) : string.CompareOrdinal(a.CreateTime, b.CreateTime);
 
@@ -59,6 +63,19 @@ namespace SELMELIO.CalveNix
         public UserResourceModel GetUserResourcesById(string id)
         {
             return this.GetModel<UserResourceModel>(ByPage, x => x.ID == id);
+        }
+
+        /// <summary>The resource with the id, or null (as GetUserResourcesById).</summary>
+        public UserResourceModel GetUserResByID(string id)
+        {
+            return GetUserResourcesById(id);
+        }
+
+        /// <summary>The user's resources placed in a chapter of a book (with <paramref name="withNotes"/>, the reader's notes too).</summary>
+        public List<UserResourceModel> GetChapterUserResources(string userId, string bookId, string chapterId, bool withNotes)
+        {
+            return this.GetModels<UserResourceModel>(ByPage, x => x.Creator == userId && x.Tbid == bookId && x.OriTreeCode == chapterId)
+                .Where(x => withNotes || x.PvtbizType != NoteResType).ToList();
         }
 
         /// <summary>

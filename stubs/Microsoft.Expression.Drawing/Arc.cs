@@ -1,29 +1,24 @@
-// Stand-in for Microsoft.Expression.Drawing (Blend's shapes, not served by any registry here):
-// the arc shape, with the members this code base uses.
+// Stand-in for Blend's Microsoft.Expression.Drawing (not served by any registry here): a small working
+// arc shape, the ring sector between StartAngle and EndAngle (degrees clockwise from 12 o'clock)
+// that is ArcThickness thick, inside the shape's box.
 using System;
 using System.Windows;
-using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Shapes;
-
-[assembly: XmlnsDefinition("http://schemas.microsoft.com/expression/2010/drawing", "Microsoft.Expression.Shapes")]
+using Microsoft.Expression.Media;
 
 namespace Microsoft.Expression.Shapes
 {
-    /// <summary>
-    /// A ring segment from StartAngle to EndAngle (degrees, clockwise from 12 o'clock), ArcThickness
-    /// wide, inside the shape's bounds.
-    /// </summary>
-    public class Arc : Shape
+    public sealed class Arc : Shape
     {
-        public static readonly DependencyProperty StartAngleProperty = DependencyProperty.Register(
-            "StartAngle", typeof(double), typeof(Arc), new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.AffectsRender));
-
-        public static readonly DependencyProperty EndAngleProperty = DependencyProperty.Register(
-            "EndAngle", typeof(double), typeof(Arc), new FrameworkPropertyMetadata(90d, FrameworkPropertyMetadataOptions.AffectsRender));
-
-        public static readonly DependencyProperty ArcThicknessProperty = DependencyProperty.Register(
-            "ArcThickness", typeof(double), typeof(Arc), new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.AffectsRender));
+        public static readonly DependencyProperty StartAngleProperty = DependencyProperty.Register(nameof(StartAngle), typeof(double), typeof(Arc),
+            new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.AffectsRender));
+        public static readonly DependencyProperty EndAngleProperty = DependencyProperty.Register(nameof(EndAngle), typeof(double), typeof(Arc),
+            new FrameworkPropertyMetadata(90d, FrameworkPropertyMetadataOptions.AffectsRender));
+        public static readonly DependencyProperty ArcThicknessProperty = DependencyProperty.Register(nameof(ArcThickness), typeof(double), typeof(Arc),
+            new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.AffectsRender));
+        public static readonly DependencyProperty ArcThicknessUnitProperty = DependencyProperty.Register(nameof(ArcThicknessUnit), typeof(UnitType), typeof(Arc),
+            new FrameworkPropertyMetadata(UnitType.Pixel, FrameworkPropertyMetadataOptions.AffectsRender));
 
         public double StartAngle
         {
@@ -43,6 +38,12 @@ namespace Microsoft.Expression.Shapes
             set { SetValue(ArcThicknessProperty, value); }
         }
 
+        public UnitType ArcThicknessUnit
+        {
+            get { return (UnitType)GetValue(ArcThicknessUnitProperty); }
+            set { SetValue(ArcThicknessUnitProperty, value); }
+        }
+
         protected override Size MeasureOverride(Size constraint)
         {
             return new Size(double.IsInfinity(constraint.Width) ? 0 : constraint.Width, double.IsInfinity(constraint.Height) ? 0 : constraint.Height);
@@ -52,40 +53,40 @@ namespace Microsoft.Expression.Shapes
         {
             get
             {
-                var rx = ActualWidth / 2;
-                var ry = ActualHeight / 2;
-                if (rx <= 0 || ry <= 0)
+                double w = double.IsNaN(Width) ? ActualWidth : Width;
+                double h = double.IsNaN(Height) ? ActualHeight : Height;
+                if (w <= 0 || h <= 0)
                 {
                     return Geometry.Empty;
                 }
-                var center = new Point(rx, ry);
-                var inner = Math.Max(0, Math.Min(rx, ry) - ArcThickness);
-                var sweep = EndAngle - StartAngle;
-                var large = Math.Abs(sweep) > 180;
-                var geometry = new StreamGeometry();
-                using (var ctx = geometry.Open())
+                var center = new Point(w / 2, h / 2);
+                double outer = Math.Min(w, h) / 2;
+                double thickness = ArcThicknessUnit == UnitType.Percent ? ArcThickness * outer : ArcThickness;
+                double inner = Math.Max(0, outer - thickness);
+                double sweep = Math.Min(360, Math.Abs(EndAngle - StartAngle));
+                double start = Math.Min(StartAngle, EndAngle);
+                if (sweep >= 360)
                 {
-                    ctx.BeginFigure(At(center, rx, ry, StartAngle), true, true);
-                    ctx.ArcTo(At(center, rx, ry, EndAngle), new Size(rx, ry), 0, large, SweepDirection.Clockwise, true, false);
-                    if (ArcThickness > 0 && inner > 0)
-                    {
-                        ctx.LineTo(At(center, inner, inner, EndAngle), true, false);
-                        ctx.ArcTo(At(center, inner, inner, StartAngle), new Size(inner, inner), 0, large, SweepDirection.Counterclockwise, true, false);
-                    }
-                    else
-                    {
-                        ctx.LineTo(center, true, false);
-                    }
+                    var ring = new CombinedGeometry(GeometryCombineMode.Exclude,
+                        new EllipseGeometry(center, outer, outer), new EllipseGeometry(center, inner, inner));
+                    ring.Freeze();
+                    return ring;
                 }
+                bool large = sweep > 180;
+                var figure = new PathFigure { StartPoint = PointAt(center, outer, start), IsClosed = true };
+                figure.Segments.Add(new ArcSegment(PointAt(center, outer, start + sweep), new Size(outer, outer), 0, large, SweepDirection.Clockwise, true));
+                figure.Segments.Add(new LineSegment(PointAt(center, inner, start + sweep), true));
+                figure.Segments.Add(new ArcSegment(PointAt(center, inner, start), new Size(inner, inner), 0, large, SweepDirection.Counterclockwise, true));
+                var geometry = new PathGeometry(new[] { figure });
                 geometry.Freeze();
                 return geometry;
             }
         }
 
-        private static Point At(Point center, double rx, double ry, double degrees)
+        private static Point PointAt(Point center, double radius, double angle)
         {
-            var radians = degrees * Math.PI / 180;
-            return new Point(center.X + rx * Math.Sin(radians), center.Y - ry * Math.Cos(radians));
+            double rad = angle * Math.PI / 180;
+            return new Point(center.X + radius * Math.Sin(rad), center.Y - radius * Math.Cos(rad));
         }
     }
 }

@@ -83,6 +83,32 @@ namespace Xilium.CefGlue.WindowsForms
         public string Title { get; }
     }
 
+    /// <summary>The loading state of the page changed.</summary>
+    public class LoadingStateChangeEventArgs : EventArgs
+    {
+        public LoadingStateChangeEventArgs(bool isLoading, bool canGoBack, bool canGoForward)
+        {
+            IsLoading = isLoading;
+            CanGoBack = canGoBack;
+            CanGoForward = canGoForward;
+        }
+
+        public bool IsLoading { get; }
+        public bool CanGoBack { get; }
+        public bool CanGoForward { get; }
+    }
+
+    /// <summary>A key the page got (the reader closes its players on Escape).</summary>
+    public class CefKeyboradEvent : EventArgs
+    {
+        public CefKeyboradEvent(CefKeyEvent keyEvent)
+        {
+            CefKeyEvent = keyEvent;
+        }
+
+        public CefKeyEvent CefKeyEvent { get; }
+    }
+
     /// <summary>The browser behind the control and the router its pages' queries reach.</summary>
     public sealed class NativeBrowser
     {
@@ -96,7 +122,8 @@ namespace Xilium.CefGlue.WindowsForms
         public CefMessageRouterBrowserSide MessageRouter { get; }
     }
 
-    /// <summary>Asked before the browser goes to an address; false keeps it from going there.</summary>
+    /// <summary>Asked before the browser goes to an address; true cancels the navigation (the page's
+    /// call is handled by the caller).</summary>
     public delegate bool OnBeforeBrowseHandle(string url);
 
     public class CefWebBrowser : Control
@@ -116,6 +143,9 @@ namespace Xilium.CefGlue.WindowsForms
         public event EventHandler<BeforePopupEventArgs> BeforePopup;
         public event EventHandler BrowserCreated;
         public event EventHandler<TitleChangedEventArgs> TitleChanged;
+        public event EventHandler<LoadStartEventArgs> LoadStarted;
+        public event EventHandler<LoadingStateChangeEventArgs> LoadingStateChange;
+        public event EventHandler<CefKeyboradEvent> CefKeyboardHandler;
 
         /// <summary>The handler of the page's downloads; the stand-in starts none.</summary>
         public CefDownloadHandler DownloadHandler { get; set; }
@@ -123,7 +153,16 @@ namespace Xilium.CefGlue.WindowsForms
         /// <summary>The address the browser opens when it is made.</summary>
         public string StartUrl { get; set; }
 
+        /// <summary>The browser (with no engine, it exists as soon as the control does).</summary>
         public CefBrowser Browser => mBrowser;
+
+        /// <summary>Whether the browser was made.</summary>
+        public bool Created => true;
+
+        public CefRequestHandler RequestHandler { get; set; }
+
+        /// <summary>Asked for an address whether touches there are turned into mouse events.</summary>
+        public Func<string, bool> MapTouchToMouse { get; set; }
 
         /// <summary>The main frame's address.</summary>
         public string Address => mBrowser.MainFrame.Url;
@@ -151,13 +190,18 @@ namespace Xilium.CefGlue.WindowsForms
             return mBrowser;
         }
 
-        /// <summary>Loads the address unless OnBeforeBrowseCallBack refuses it.</summary>
+        /// <summary>Loads an address (StartUrl when empty) unless OnBeforeBrowseCallBack cancels it.</summary>
         public void NavigateTo(string url)
         {
-            if (OnBeforeBrowseCallBack == null || OnBeforeBrowseCallBack(url))
+            url = string.IsNullOrEmpty(url) ? StartUrl : url;
+            if (string.IsNullOrEmpty(url) || (OnBeforeBrowseCallBack?.Invoke(url) ?? false))
             {
-                Load(url);
+                return;
             }
+            LoadStarted?.Invoke(this, new LoadStartEventArgs(mBrowser.MainFrame));
+            LoadingStateChange?.Invoke(this, new LoadingStateChangeEventArgs(true, false, false));
+            Load(url);
+            LoadingStateChange?.Invoke(this, new LoadingStateChangeEventArgs(false, false, false));
         }
 
         protected override void OnHandleCreated(EventArgs e)

@@ -1,5 +1,6 @@
-// Stand-in for nVLC (the libVLC .NET wrapper, not served by any registry here): the event
-// arguments and event sources of media and players, with the members this code base uses.
+// Stand-in for nVLC (the libVLC .NET wrapper with its WPF control, not served by any registry here;
+// one assembly, nVLC.WpfControl, as the XAML names it): the event arguments and event sources of
+// media and players, with the members this code base uses.
 using System;
 
 namespace Declarations.Events
@@ -25,6 +26,8 @@ namespace Declarations.Events
 
         /// <summary>Percent filled.</summary>
         public float NewCache { get; private set; }
+
+        public float Cache { get { return NewCache; } }
     }
 
     public class MediaPlayerPositionChanged : EventArgs
@@ -41,6 +44,8 @@ namespace Declarations.Events
 
         /// <summary>Milliseconds.</summary>
         public long NewTime { get; private set; }
+
+        public long Time { get { return NewTime; } }
     }
 
     public interface IMediaEvents

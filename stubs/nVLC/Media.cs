@@ -14,6 +14,27 @@ namespace Declarations
         Text
     }
 
+    public enum MetaDataType
+    {
+        Title,
+        Artist,
+        Genre,
+        Copyright,
+        Album,
+        TrackNumber,
+        Description,
+        Rating,
+        Date,
+        Setting,
+        URL,
+        Language,
+        NowPlaying,
+        Publisher,
+        EncodedBy,
+        ArtworkURL,
+        TrackID
+    }
+
     public class MediaTrackInfo
     {
         public TrackType TrackType { get; set; }
@@ -33,11 +54,16 @@ namespace Declarations.Media
     {
         string Input { get; }
 
+        /// <summary>Milliseconds; -1 while unknown.</summary>
+        long Duration { get; }
+
         IMediaEvents Events { get; }
 
         IEnumerable<MediaTrackInfo> TracksInfoEx { get; }
 
         void Parse(bool synchronous);
+
+        string Meta(MetaDataType type);
     }
 
     public interface IMediaFromFile : IMedia
@@ -53,13 +79,22 @@ namespace Declarations.Media
 
         public string Input { get; private set; }
 
+        public long Duration { get; private set; } = -1;
+
         public IMediaEvents Events { get { return this; } }
 
         public IEnumerable<MediaTrackInfo> TracksInfoEx { get { return new MediaTrackInfo[0]; } }
 
         public void Parse(bool synchronous)
         {
+            Duration = 0;
             DurationChanged?.Invoke(this, new MediaDurationChange(0));
+        }
+
+        /// <summary>Nothing is decoded, so a media has no metadata.</summary>
+        public string Meta(MetaDataType type)
+        {
+            return null;
         }
 
         internal void SetState(MediaState state)

@@ -76,7 +76,7 @@ namespace lantevan.sdk.utility.Tests
             NotifyInfo notify = m => { if (m.TransState == TransferState.传输完成) models.Enqueue(m); };
 
             foreach (string path in files)
-                uploader.UpLoadFile("q", path, new UserResourceModel(), true, notify);
+                uploader.UpLoadFile(path, "q", new UserResourceModel(), true, notify);
             for (int i = 0; i < 200 && models.Count < 3; i++)
                 Thread.Sleep(50);
 
@@ -95,8 +95,8 @@ namespace lantevan.sdk.utility.Tests
             NotifyInfo notify = m => { if (m.TransState == TransferState.传输完成) done.Enqueue(m); };
             mGate.Reset();
 
-            uploader.UpLoadFile("p", NewFile(3000, "slow.txt"), new UserResourceModel { ID = "r1" }, true, notify);
-            uploader.UpLoadFile("p", NewFile(3000, "held.txt"), new UserResourceModel { ID = "r2" }, true, notify);
+            uploader.UpLoadFile(NewFile(3000, "slow.txt"), "p", new UserResourceModel { ID = "r1" }, true, notify);
+            uploader.UpLoadFile(NewFile(3000, "held.txt"), "p", new UserResourceModel { ID = "r2" }, true, notify);
             // The window's pause-all: files shown as transferring (queued) are paused.
             var held = queue.TransList.Single(f => f.ResId == "r2");
             Assert.Equal(TransferState.正在传输, held.TransState);

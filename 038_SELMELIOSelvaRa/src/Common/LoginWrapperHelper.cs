@@ -1,6 +1,7 @@
 using SELMELIO.Logs;
 using SELMELIO.LantevanLr.Common;
 using SELMELIO.LantevanUtility;
+using UtilityHelper = SELMELIO.LantevanLr.Common.UtilityHelper;
 using SELMELIO.Utilities;
 using System;
 using System.IO;

@@ -1,4 +1,5 @@
 using System.IO;
+using SELMELIO.Utilities;
 using SELMELIO.ZaldeNix;
 using SELMELIO.ZalreMex.Enums;
 

@@ -1,3 +1,4 @@
+using SELMELIO.ZalreMex.Common;
 using SELMELIO.Enums;
 using SELMELIO.HttpProxy.Files;
 using SELMELIO.LocalDB;

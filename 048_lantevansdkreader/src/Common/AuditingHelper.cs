@@ -46,7 +46,7 @@ namespace lantevan.sdk.reader.Common
     class AuditingHelper
     {
         public static readonly int SUCCESS_CODE = 110;
-        internal static EventHandler<AuditingEventArgs> AuditingResultEvnetHandler = null;
+        internal static System.EventHandler<AuditingEventArgs> AuditingResultEvnetHandler = null;
         internal static Action<bool,string> AuditingAllPagePassResultEvnetHandler = null;
         internal static void AuditingRes(AuditModel auditingModel)
         {
@@ -100,7 +100,7 @@ namespace lantevan.sdk.reader.Common
                 data.Add("terminal_type", "0");
 
                 var uri = string.Format("{0}{1}", WebApiConstants.AuditHost, auditingModel.State == 1 ? WebApiConstants.SubAuditResult : WebApiConstants.SubQuestionUrl);
-                var res = HttpHelper.HttpPost(uri, data, securityKey: SecurityConst.SecurityKey, useProxy: true);
+                var res = HttpHelper.HttpPost(uri, data, skey: SecurityConst.SecurityKey);
                 if (string.IsNullOrEmpty(res))
                 {
                     auditingModel.Msg = "error";
@@ -139,7 +139,7 @@ namespace lantevan.sdk.reader.Common
                 data.Add("tb_id", textbookId);
                 data.Add("terminal_type", "0");
                 var uri = string.Format("{0}{1}", WebApiConstants.AuditHost, WebApiConstants.REVIEW_ALL_PAGE_PASS);
-                var res = HttpHelper.HttpPost(uri, data, securityKey: SecurityConst.SecurityKey, useProxy: true);
+                var res = HttpHelper.HttpPost(uri, data, skey: SecurityConst.SecurityKey);
                 if (string.IsNullOrEmpty(res))
                 {
                     AuditingAllPagePassResultEvnetHandler?.Invoke(false, "操作失败，请重试");
@@ -170,7 +170,7 @@ namespace lantevan.sdk.reader.Common
             data.Add("chapter_id", ChapterId);
             data.Add("terminal_type", "0");
             var uri = string.Format("{0}{1}", WebApiConstants.AuditHost, WebApiConstants.GET_TEXTBOOK_SIDEBAR_AUDIT_STATE);
-            var res = HttpHelper.HttpPost(uri, data, securityKey: SecurityConst.SecurityKey, useProxy: true);
+            var res = HttpHelper.HttpPost(uri, data, skey: SecurityConst.SecurityKey);
             if (!string.IsNullOrEmpty(res))
             {
                 sbar = JsonHelper.Instance.JsonsDeserialize<SideBarAuditDataRoot>(res);               

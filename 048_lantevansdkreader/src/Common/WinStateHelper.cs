@@ -1,3 +1,4 @@
+using lantevan.sdk.models;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using lantevan.sdk.models;
 using System.Windows;
 using System.Windows.Controls;
 

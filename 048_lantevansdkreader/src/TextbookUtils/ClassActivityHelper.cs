@@ -5,18 +5,13 @@ using System.IO;
 using SELMELIO.Models;
 using lantevan.sdk.utility;
 using System.Windows.Threading;
-using lantevan.sdk.utility.Events;
 using SELMELIO.Logs;
 using System.Windows.Forms;
-using lantevan.sdk.utility.Commands;
 using SELMELIO.LocalDB;
 using SELMELIO.Utilities;
-using lantevan.sdk.utility.WPF.Controls;
 using SELMELIO.DataAnalytics;
 using SELMELIO.WinAPI;
 using lantevan.sdk.utility.Interfaces;
-using lantevan.sdk.reader.Ggb_Controls;
-using lantevan.sdk.utility.Behaviors;
 
 namespace lantevan.sdk.reader.TextbookUtils
 {

@@ -1,3 +1,4 @@
+using lantevan.sdk.models;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -56,7 +57,7 @@ namespace lantevan.sdk.reader.TextbookUtils
             int pageIndex = 0;
             // The page comes from the current pointer position, so this must run while the pointer
             // is over the resource's page.
-            if (!ucReader.GetPageMousePoint(ref pageMousePoint, ref pageIndex))
+            if (!ucReader.GetPageMousePoint(out pageMousePoint, out pageIndex))
             {
                 LogHelper.Instance.Error("[内嵌播放]未找到页码");
                 return;

@@ -2,7 +2,6 @@ using SELMELIO.DataAnalytics;
 using SELMELIO.LocalDB;
 using SELMELIO.Utilities;
 using lantevan.sdk.utility.Interfaces;
-using lantevan.sdk.utility.WPF.Controls;
 using System.Collections.Generic;
 using System.Windows;
 

@@ -7,7 +7,6 @@ using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.LantevanUtility;
-using SELMELIO.Reader.Utilities;
 using SELMELIO.Reader.View.UserControls;
 using SELMELIO.Utilities;
 using System;

@@ -1,3 +1,5 @@
+using SELMELIO.ZalreMex.Common;
+using SELMELIO.SelvaRa.Transfer;
 using SELMELIO.Data;
 using SELMELIO.Enums;
 using SELMELIO.HttpProxy.Files;

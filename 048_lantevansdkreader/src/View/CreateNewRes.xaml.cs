@@ -1,3 +1,5 @@
+using SELMELIO.ZalreMex.Paramter;
+using SELMELIO.SelvaRa.View;
 namespace lantevan.sdk.reader.View
 {
 	using lantevan.sdk.reader.View.UserControls;
@@ -8,7 +10,6 @@ namespace lantevan.sdk.reader.View
 	using SELMELIO.DataAnalytics.Activity;
 	using SELMELIO.Logs;
 	using SELMELIO.Models;
-	using SELMELIO.Transitionals.Enums;
 	using SELMELIO.Utilities;
 	using SELMELIO.Windows;
 	using SELMELIO.SelvaRa.Paramter;

@@ -1,3 +1,4 @@
+using SELMELIO.ZalreMex.Paramter;
 using System;
 using System.Diagnostics;
 using System.Linq;

@@ -1,4 +1,3 @@
-using lantevan.sdk.utility.LogUtility;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
 

@@ -6,8 +6,6 @@ using lantevan.sdk.reader.View;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Interop;
-using lantevan.sdk.reader.Code.DataAccess;
-using lantevan.sdk.reader.Code.SpeechEvaluator;
 using SELMELIO.Logs;
 using SELMELIO.Reader;
 using SELMELIO.Enums;

@@ -1,6 +1,6 @@
+using Microsoft.Practices.Prism.Commands;
 using SELMELIO.Utilities;
 
-using Microsoft.Practices.Prism.Commands;
 
 using lantevan.sdk.models;
 using lantevan.sdk.reader.View.Textbook;

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using lantevan.sdk.reader.ViewModel;
-using lantevan.sdk.reader.CommLib;
 using lantevan.sdk.reader.View.UserControls;
 using SELMELIO.Logs;
 using System.Text.RegularExpressions;

@@ -1,6 +1,5 @@
 using SELMELIO.Logs;
 using SELMELIO.Threading;
-using lantevan.sdk.reader.Core.Common;
 using lantevan.sdk.utility;
 using lantevan.sdk.utility.Common;
 using lantevan.sdk.utility.View;

@@ -1,11 +1,9 @@
 using SELMELIO.Logs;
 using SELMELIO.SelvaRa.Model;
 using SELMELIO.SelvaRa.Paramter;
-using SELMELIO.SelvaRa.Services;
 using SELMELIO.Reader;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
-using SELMELIO.Windows.Controls;
 using lantevan.sdk.reader.ViewModel;
 using System;
 using System.Collections.Generic;

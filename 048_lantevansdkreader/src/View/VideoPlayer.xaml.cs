@@ -12,14 +12,9 @@ using System.Windows.Media.Effects;
 using Declarations;
 using Declarations.Events;
 using Declarations.Media;
-using Declarations.Players;
-using SELMELIO.NVlcPlayer;
 using SELMELIO.OsInfo;
 using SELMELIO.SelvaRa.Common;
-using SELMELIO.SelvaRa.Localization;
-using SELMELIO.SelvaRa.Logs;
 using SELMELIO.SelvaRa.ViewModel;
-using SELMELIO.WinAPI.Win32;
 using Image = System.Windows.Controls.Image;
 using Timer = System.Timers.Timer;
 

@@ -1,4 +1,3 @@
-using lantevan.sdk.models.Business;
 using lantevan.sdk.reader.View.UserControls;
 using System;
 using System.Windows;

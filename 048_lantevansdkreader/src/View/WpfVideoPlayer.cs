@@ -1,3 +1,4 @@
+using SELMELIO.Logs;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,8 +18,6 @@ using Declarations;
 using Declarations.Events;
 using Declarations.Media;
 using lantevan.sdk.utility;
-using lantevan.sdk.utility.Events;
-using lantevan.sdk.utility.Events.Args;
 using lantevan.sdk.utility.View;
 using SELMELIO.Windows;
 using Screen = System.Windows.Forms.Screen;

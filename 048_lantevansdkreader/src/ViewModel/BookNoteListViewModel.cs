@@ -8,9 +8,9 @@ namespace lantevan.sdk.reader.ViewModel
     using System.Windows.Media;
     using System.Text;
     using SELMELIO.Models;
+    using SELMELIO.CalveNix;
     using SELMELIO.Data;   
     using SELMELIO.SelvaRa.Paramter;
-    using SELMELIO.Controls.ViewModel;
 
     public class BookNoteListViewModel : BaseModel
     {

@@ -1,3 +1,5 @@
+using SELMELIO.ZalreMex.Paramter;
+using SELMELIO.ZalreMex.Common;
 namespace lantevan.sdk.reader.ViewModel
 {
     using System;

@@ -1,3 +1,4 @@
+using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -7,7 +8,6 @@ using System.Text;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using Microsoft.Practices.Prism;
-using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using lantevan.sdk.models;
 using SELMELIO.SelvaRa.Common;

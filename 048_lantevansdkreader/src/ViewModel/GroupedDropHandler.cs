@@ -1,3 +1,5 @@
+using GongSolutions.Wpf.DragDrop.Utilities;
+using GongSolutions.Wpf.DragDrop;
 #region
 
 using System;
@@ -5,8 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using GongSolutions.Wpf.DragDrop;
-using GongSolutions.Wpf.DragDrop.Utilities;
 using SELMELIO.Models;
 using SELMELIO.CalveNix;
 using SELMELIO.LantevanUtility;

@@ -1,3 +1,4 @@
+using SELMELIO.ZalreMex.Common;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

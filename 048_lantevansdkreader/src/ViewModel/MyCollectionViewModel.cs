@@ -1,3 +1,6 @@
+using Microsoft.Practices.Prism.Commands;
+using lantevan.sdk.models;
+using lantevan.sdk.reader.Lesson.Behaviors;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.Models.Interface;
@@ -8,11 +11,11 @@ using SELMELIO.LantevanUtility;
 using SELMELIO.Threading;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
-using Microsoft.Practices.Prism.Commands;
 using Newtonsoft.Json;
 using lantevan.sdk.models.LessonData;
 using lantevan.sdk.reader.Lesson.Extensions;
 using lantevan.sdk.reader.Lesson.Prepare.Models;
+using ChaptersInfo = lantevan.sdk.reader.Lesson.Prepare.Models.ChaptersInfo;
 using lantevan.sdk.reader.Lesson.Prepare.Views;
 using lantevan.sdk.reader.TextbookUtils;
 using lantevan.sdk.reader.View;
@@ -164,7 +167,7 @@ namespace lantevan.sdk.reader.ViewModel
             }
         }
 
-        private SELMELIO.Data.UserResourceDataAccess userResDA = new SELMELIO.Data.UserResourceDataAccess();
+        private SELMELIO.CalveNix.UserResourceDataAccess userResDA = new SELMELIO.CalveNix.UserResourceDataAccess();
 
         private SELMELIO.CalveNix.ResourcesDataAccess resourcesDataAccess = new SELMELIO.CalveNix.ResourcesDataAccess();
 

@@ -1,13 +1,12 @@
+using SELMELIO.CalveNix;
 using SELMELIO.Data;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.SelvaRa.Paramter;
-using SELMELIO.SelvaRa.Services;
 using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 using lantevan.sdk.utility;
-using Prism.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,5 @@
 using SELMELIO.Data;
 using SELMELIO.Models;
-using lantevan.sdk.reader.Models;
 using lantevan.sdk.utility;
 using lantevan.sdk.utility.Paramter;
 using System;

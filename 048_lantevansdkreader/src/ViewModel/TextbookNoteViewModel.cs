@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SELMELIO.CalveNix;
 using SELMELIO.Data;
 using SELMELIO.Logs;
 using System.Collections.ObjectModel;

@@ -1,7 +1,7 @@
+using Microsoft.Practices.Prism.Commands;
 using SELMELIO.Models;
 using SELMELIO.Models.Interface;
 using SELMELIO.Windows;
-using Microsoft.Practices.Prism.Commands;
 using lantevan.sdk.reader.View.Textbook;
 using System.Windows.Input;
 

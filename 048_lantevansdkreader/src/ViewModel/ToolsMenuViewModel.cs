@@ -1,9 +1,7 @@
+using SELMELIO.Models;
 using SELMELIO.SelvaRa.Common;
-using SELMELIO.SelvaRa.Common.Bll;
-using SELMELIO.SelvaRa.Enums;
 using SELMELIO.SelvaRa.Model;
 using SELMELIO.SelvaRa.Paramter;
-using lantevan.sdk.dao.Util;
 using lantevan.sdk.reader.Common;
 using System.Windows;
 

@@ -1,3 +1,4 @@
+using SELMELIO.CalveNix;
 using SELMELIO.Data;
 using SELMELIO.Logs;
 using SELMELIO.Models;

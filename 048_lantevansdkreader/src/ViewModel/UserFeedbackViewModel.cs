@@ -1,7 +1,7 @@
+using Microsoft.Practices.Prism.Commands;
 using SELMELIO.Models;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
-using Microsoft.Practices.Prism.Commands;
 using Microsoft.Win32;
 using lantevan.sdk.models;
 using lantevan.sdk.reader.Common;

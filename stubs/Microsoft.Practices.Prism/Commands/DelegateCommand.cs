@@ -61,5 +61,10 @@ namespace Microsoft.Practices.Prism.Commands
         {
             Execute(null);
         }
+
+        public bool CanExecute()
+        {
+            return CanExecute(null);
+        }
     }
 }

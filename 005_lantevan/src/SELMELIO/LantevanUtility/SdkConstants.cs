@@ -146,6 +146,12 @@ namespace SELMELIO.LantevanUtility
         public static readonly string ThirdLib_ffmpeg = ThirdLibBase + "ffmpeg";
 
         public static readonly string PDF_SUFFIX = ".pipdf";
+
+        /// <summary>The data kind (file-server folder) of a book's embedded media resources.</summary>
+        public const string MEDIA = "21";
+
+        /// <summary>The state of a resource deleted on the server.</summary>
+        public const int DELETED = 70;
         public static readonly string H5_PACKAGE_SUFFIX = ".js";
 
         /// <summary>

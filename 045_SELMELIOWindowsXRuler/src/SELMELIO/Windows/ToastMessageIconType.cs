@@ -10,6 +10,19 @@ namespace SELMELIO.Windows
         Warning,
         Error,
         FAIL = Error,
-        Clear
+        Clear,
+
+        // The icons the reader's toasts (048) name: the same four under other names, and its own
+        // PopDotPointed.
+        Failed = Error,
+        Information = Info,
+        Tips = Info,
+        OK = Success,
+        Ok = Success,
+        Succeed = Success,
+        Done = Success,
+        WARNING = Warning,
+        Warn = Warning,
+        PopDotPointed
     }
 }

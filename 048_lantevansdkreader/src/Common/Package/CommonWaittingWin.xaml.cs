@@ -1,3 +1,4 @@
+using lantevan.sdk.utility.Package;
 using SELMELIO.Logs;
 using SELMELIO.Threading;
 using SELMELIO.Windows;

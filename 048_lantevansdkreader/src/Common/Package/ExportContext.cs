@@ -1,3 +1,4 @@
+using lantevan.sdk.utility.Package;
 using SELMELIO.Data;
 using SELMELIO.Logs;
 using SELMELIO.Models;
@@ -7,11 +8,9 @@ using SELMELIO.LantevanUtility;
 using SELMELIO.Threading;
 using SELMELIO.Utilities;
 using lantevan.sdk.models.LessonData;
-using lantevan.sdk.reader.Controllers;
 using lantevan.sdk.reader.Lesson.Services;
 using lantevan.sdk.reader.View.Textbook;
 using lantevan.sdk.reader.ViewModel;
-using lantevan.sdk.utility.Package;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,3 +1,4 @@
+using lantevan.sdk.utility.Package;
 using SELMELIO.Windows;
 using System;
 using System.Collections.Generic;

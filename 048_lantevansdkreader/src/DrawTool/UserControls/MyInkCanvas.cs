@@ -1,5 +1,4 @@
 using SELMELIO.Controls.Adorners;
-using SELMELIO.DbModels;
 using SELMELIO.Enums;
 using SELMELIO.Extensions;
 using SELMELIO.Models;

@@ -1,5 +1,5 @@
-using GongSolutions.Wpf.DragDrop;
 using GongSolutions.Wpf.DragDrop.Utilities;
+using GongSolutions.Wpf.DragDrop;
 using lantevan.sdk.models.LessonData;
 using lantevan.sdk.reader.Lesson.Extensions;
 using lantevan.sdk.reader.Lesson.Prepare.Models;

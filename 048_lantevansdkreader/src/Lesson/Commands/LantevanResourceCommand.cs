@@ -8,15 +8,12 @@ using SELMELIO.Enums;
 using SELMELIO.Models;
 using SELMELIO.CalveNix;
 using SELMELIO.SelvaRa.Common;
-using SELMELIO.SelvaRa.Enums;
 using SELMELIO.SelvaRa.Model;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.SelvaRa.View;
 using SELMELIO.LantevanUtility;
 
-using SELMELIO.LantevanUtility.Paramter;
 using SELMELIO.Windows;
-using SELMELIO.Windows.ControlHelper;
 using Newtonsoft.Json;
 using lantevan.sdk.models;
 using lantevan.sdk.reader.Lesson.Prepare.Models;

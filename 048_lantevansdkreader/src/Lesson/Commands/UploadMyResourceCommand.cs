@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
+using SELMELIO.CalveNix;
 using SELMELIO.Data;
 using SELMELIO.Logs;
 using SELMELIO.Models;

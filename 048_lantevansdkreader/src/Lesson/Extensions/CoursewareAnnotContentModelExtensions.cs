@@ -1,12 +1,10 @@
 using System;
 using System.IO;
 using SELMELIO.HttpProxy.Bootstrap;
-using SELMELIO.HttpProxy.Interfaces;
 using SELMELIO.Models;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.LantevanUtility;
 using lantevan.sdk.models.LessonData;
-using lantevan.sdk.reader.Lesson.Core.Models;
 
 namespace lantevan.sdk.reader.Lesson.Extensions
 {

@@ -6,20 +6,16 @@ using System.Text;
 using System.Threading.Tasks;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.DataAnalytics.Tracker;
-using SELMELIO.DataAnalytics.Tracker.TransContent;
-using SELMELIO.DataAnalytics.Tracker.TransContent.Render;
 using SELMELIO.Logs;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.Utilities;
-using SELMELIO.Utilities.ImageHelper;
 using lantevan.sdk.models.LessonData;
 using Newtonsoft.Json;
 using lantevan.sdk.reader.Common;
 using lantevan.sdk.reader.Enums;
 using lantevan.sdk.reader.View.Textbook;
 using Point = System.Drawing.Point;
-using ZipUtility = SELMELIO.Utilities.ZipUtility;
 
 namespace lantevan.sdk.reader.Lesson.Extensions
 {

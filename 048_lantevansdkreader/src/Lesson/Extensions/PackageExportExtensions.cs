@@ -1,3 +1,4 @@
+using SELMELIO.HttpProxy;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -5,7 +5,6 @@ using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.DataAnalytics.Tracker;
 using SELMELIO.Utilities;
 using lantevan.sdk.reader.Enums;
-using lantevan.sdk.reader.Lesson.Play;
 
 namespace lantevan.sdk.reader.Lesson.Extensions
 {

@@ -1,3 +1,4 @@
+using SELMELIO.ZalreMex.Common;
 using System;
 using System.Linq;
 using System.Web;
@@ -10,7 +11,6 @@ using lantevan.sdk.utility.Paramter;
 using SELMELIO.Models;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.SelvaRa.Paramter;
-using SELMELIO.Reader.Common;
 using SELMELIO.WinAPI;
 
 namespace lantevan.sdk.reader.Lesson.Services

@@ -1,45 +1,24 @@
+using SELMELIO.HttpProxy;
 using SELMELIO.DataAnalytics.Bootstrap;
-using SELMELIO.DataAnalytics.Client;
-using SELMELIO.DataAnalytics.Source;
 using SELMELIO.Data;
 using SELMELIO.Logs;
-using SELMELIO.Logs.Models;
 using SELMELIO.Models;
-using SELMELIO.Models.Responses;
 using SELMELIO.CalveNix;
 using SELMELIO.SelvaRa.Common;
-using SELMELIO.SelvaRa.Extension;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.LantevanUtility;
 using SELMELIO.Threading;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
-using SELMELIO.WpfConverters;
 using Microsoft.VisualBasic.Devices;
-using nVLC.Implementation.LibVLC;
-using Prism.Events;
 using lantevan.sdk.models;
-using lantevan.sdk.models.Journal;
-using lantevan.sdk.models.Textbook.Service;
-using lantevan.sdk.models.Textbook.TextbookService;
-using lantevan.sdk.reader.Common.Helpers;
-using lantevan.sdk.reader.Const;
 using lantevan.sdk.reader.Converters;
-using lantevan.sdk.reader.Extensions;
-using lantevan.sdk.reader.Lesson.Extension;
 using lantevan.sdk.reader.Lesson.Prepare.Views;
-using lantevan.sdk.reader.Lesson.Student.ViewModel;
-using lantevan.sdk.reader.Models;
-using lantevan.sdk.reader.Notes;
-using lantevan.sdk.reader.Paramter;
-using lantevan.sdk.reader.Servcie;
 using lantevan.sdk.reader.TextbookUtils;
 using lantevan.sdk.reader.View.UserControls;
 using lantevan.sdk.reader.ViewModel;
-using lantevan.sdk.reader.ZDWordFilter;
 using lantevan.sdk.dao;
 using lantevan.sdk.utility.Interfaces;
-using lantevan.sdk.utility.Provider;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -1009,14 +988,11 @@ namespace lantevan.sdk.reader.View.Textbook
 
         #region 事件
 
-        public delegate void NavigateToMenue(string courseId);
         public StartClass StartClassCallback { get; set; }
         public NavigateToMenue NavigateToMenueCallBack { get; set; }
 
-        public delegate void ExitReaderSyncData(Action onCompleted);
         public ExitReaderSyncData ExitReaderSyncDataCallBack { get; set; }
 
-        public delegate void ExitReaderSaveAnswerData(string bookId, Action onCompleted);
         public ExitReaderSaveAnswerData ExitReaderSaveAnswerDataCallBack { get; set; }
         #endregion
     }

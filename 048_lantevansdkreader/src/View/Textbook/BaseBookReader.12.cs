@@ -1,3 +1,4 @@
+using SELMELIO.Models;
 namespace lantevan.sdk.reader.View.Textbook
 {
     using Common;
@@ -7,7 +8,6 @@ namespace lantevan.sdk.reader.View.Textbook
     using SELMELIO.HttpProxy;
     using SELMELIO.Logs;
     using SELMELIO.SelvaRa.Common;
-    using SELMELIO.SelvaRa.PackPorts;
     using SELMELIO.SelvaRa.Paramter;
     using SELMELIO.SelvaRa.View;
     using SELMELIO.SelvaRa.ViewModel;
@@ -17,13 +17,7 @@ namespace lantevan.sdk.reader.View.Textbook
     using SELMELIO.Windows;
     using Microsoft.Win32;
     using Newtonsoft.Json;
-    using lantevan.sdk.model.Paramter;
-    using lantevan.sdk.reader.BookMark;
-    using lantevan.sdk.reader.BookMarkService;
     using lantevan.sdk.reader.Common;
-    using lantevan.sdk.reader.View.Audio;
-    using lantevan.sdk.reader.View.ImageMagnifierView;
-    using lantevan.sdk.reader.View.ImageView;
     using lantevan.sdk.reader.ViewModel;
     using System;
     using System.Collections.Generic;

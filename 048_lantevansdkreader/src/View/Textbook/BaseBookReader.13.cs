@@ -1,3 +1,5 @@
+using SELMELIO.ZalreMex.Paramter;
+using lantevan.sdk.models;
 using IxlaNia;
 using SELMELIO.CaptureLib;
 using SELMELIO.DataAnalytics.Activity;

@@ -14,7 +14,6 @@ using SELMELIO.Models;
 using SELMELIO.Utilities;
 using SELMELIO.SelvaRa.Paramter;
 using lantevan.sdk.reader.Common;
-using lantevan.sdk.reader.Models;
 using lantevan.sdk.reader.ViewModel;
 using lantevan.sdk.reader.TextbookUtils;
 using lantevan.sdk.utility;

@@ -1,12 +1,11 @@
+using lantevan.sdk.models;
 using System;
 using System.IO;
 using System.Windows;
 using SELMELIO.Windows;
-using Prism.Regions;
 using lantevan.sdk.reader.TextbookUtils;
 using lantevan.sdk.reader.ViewModel;
 using System.Collections.Generic;
-using lantevan.sdk.hostd;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.Models;

@@ -1,5 +1,5 @@
-using SELMELIO.CaptureLib;
 using SELMELIO.Controls.Enums;
+using SELMELIO.CaptureLib;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.Enums;

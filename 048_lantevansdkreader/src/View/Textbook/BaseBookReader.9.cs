@@ -1,3 +1,4 @@
+using lantevan.sdk.models;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,7 +10,6 @@ using SELMELIO.Models.Interface;
 using System.IO;
 using SELMELIO.Utilities;
 using SELMELIO.Logs;
-using lantevan.sdk.reader.View.Resources;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.SelvaRa.Common;
 using System.Windows.Interop;
@@ -19,18 +19,14 @@ using SELMELIO.DataAnalytics.Bootstrap;
 using lantevan.sdk.utility.View;
 using lantevan.sdk.reader.Common;
 using SELMELIO.Enums;
-using lantevan.sdk.dao.Helper;
 using lantevan.sdk.models.LessonData;
 using lantevan.sdk.reader.View.UserControls;
 using lantevan.sdk.reader.ViewModel;
 using System.Windows.Controls;
-using lantevan.sdk.reader.TextbookUtils.Event;
-using lantevan.sdk.reader.TextbookUtils.Helper;
 using SELMELIO.CalveNix;
 using lantevan.sdk.reader.Lesson;
 using lantevan.sdk.reader.Lesson.Prepare.Models;
 using SELMELIO.DataAnalytics.Activity;
-using lantevan.sdk.reader.View.Resources.DictAndTranslate;
 using SELMELIO.LantevanUtility;
 
 

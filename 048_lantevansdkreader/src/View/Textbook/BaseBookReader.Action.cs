@@ -1,3 +1,5 @@
+using lantevan.sdk.models;
+using ZenlaNix.SpotLight.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,32 +14,26 @@ using lantevan.sdk.reader.ViewModel;
 using lantevan.sdk.reader.Lesson.Prepare.Models;
 using lantevan.sdk.reader.Common;
 using SELMELIO.Enums;
-using SELMELIO.Enums.Constants;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.Utilities;
 using lantevan.sdk.reader;
 using SELMELIO.Windows;
 using SELMELIO.Windows.BaseConstants;
-using SELMELIO.Magnifier.SpotLight.Utilities;
 using lantevan.sdk.utility.Interfaces;
 using SELMELIO.Magnifier.SpotLight.View;
 using SELMELIO.Magnifier.SpotLight.ViewModels;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.DataAnalytics.Activity;
-using SELMELIO.DataAnalytics.Model;
 using SELMELIO.Attributes;
 using SELMELIO.LantevanUtility;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.LocalDB;
-using SELMELIO.Reader.BusinessDataAdapter.BusinessData;
-using SELMELIO.Reader.BusinessDataAdapter.QueryAction;
 using SELMELIO.CaptureLib;
 using System.Windows.Threading;
 using System.Windows.Interop;
 using SELMELIO.Controls.Adorners;
 using SELMELIO.Controls;
-using lantevan.sdk.hostd.RuntimeExtendEntity;
 
 namespace lantevan.sdk.reader.View.Textbook
 {

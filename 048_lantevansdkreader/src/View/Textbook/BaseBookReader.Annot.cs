@@ -1,3 +1,4 @@
+using SELMELIO.LantevanUtility;
 using IxlaNia;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;

@@ -1,38 +1,25 @@
-using IxlaNia;
 using SELMELIO.Controls.Enums;
+using IxlaNia;
 using SELMELIO.Data;
 using SELMELIO.Enums;
 using SELMELIO.Logs;
 using SELMELIO.Models;
-using SELMELIO.Models.LantevanModel;
 using SELMELIO.CalveNix;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.SelvaRa.Model;
-using SELMELIO.SelvaRa.PackPorts;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.SelvaRa.View;
-using SELMELIO.SelvaRa.View.Prepare;
 using SELMELIO.LantevanUtility;
-using SELMELIO.LantevanUtility.Common;
 using SELMELIO.Threading;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
-using SELMELIO.WpfConverters;
-using lantevan.sdk.dao.Common;
-using lantevan.sdk.hostd;
 using lantevan.sdk.models;
 using lantevan.sdk.reader.Common;
-using lantevan.sdk.reader.Common.DataStatics;
 using lantevan.sdk.reader.Common.Package;
-using lantevan.sdk.reader.Common.Web;
 using lantevan.sdk.reader.Lesson.Prepare.Models;
-using lantevan.sdk.reader.Lesson.Prepare.Services;
-using lantevan.sdk.reader.Review;
-using lantevan.sdk.reader.TaskResource.View;
+using ChaptersInfo = lantevan.sdk.reader.Lesson.Prepare.Models.ChaptersInfo;
 using lantevan.sdk.reader.TextbookUtils;
-using lantevan.sdk.reader.TextbookUtils.LessonComment.Models;
 using lantevan.sdk.reader.TextbookUtils.PdfComment;
-using lantevan.sdk.reader.View.BookResource;
 using lantevan.sdk.reader.View.TextbookAnswer;
 using lantevan.sdk.reader.View.UserControls;
 using lantevan.sdk.reader.ViewModel;
@@ -40,7 +27,6 @@ using lantevan.sdk.utility;
 using lantevan.sdk.utility.Common;
 using lantevan.sdk.utility.Interfaces;
 using lantevan.sdk.utility.View;
-using Prism.Mvvm;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -67,6 +53,9 @@ namespace lantevan.sdk.reader.View.Textbook {
 		private static BaseBookReader mTextBookReader;
 
 		protected TextbookCore mTextbookCore;
+
+		/// <summary>The PDF view inside mTextbookCore (set by InitBookContent).</summary>
+		public SELMELIO.Reader.View.UserControls.Reader ucReader;
 
 		public TextbookViewModel mTextBookReaderVM;
 
@@ -148,9 +137,9 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		private PaintBrushInfo mPaintBrushInfo;
 
-		private Dictionary<string, PdfComment.CommentProperty> mDefaultProperties;
+		private Dictionary<string, TextbookUtils.PdfComment.CommentProperty> mDefaultProperties;
 
-		private Dictionary<string, PdfComment.CommentProperty> mBackupProperteis;
+		private Dictionary<string, TextbookUtils.PdfComment.CommentProperty> mBackupProperteis;
 
 		protected WhiteBoardWin mWhiteBoardWin;
 

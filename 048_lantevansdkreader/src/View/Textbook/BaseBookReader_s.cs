@@ -14,37 +14,16 @@ using SELMELIO.Models;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.Reader.View.UserControls;
 using SELMELIO.Reader.Wrapper;
-using SELMELIO.ResourceUtil;
-using SELMELIO.Transitionals;
 using SELMELIO.Utilities;
-using SELMELIO.Transitionals.Login;
 using System.Windows.Media;
-using lantevan.sdk.tunning.VM;
-using lantevan.sdk.utility.Utils;
-using lantevan.sdk.dao.PDF;
 using lantevan.sdk.reader.TextbookUtils;
-using lantevan.sdk.reader.TreeView;
-using lantevan.sdk.reader.View.Handup;
 using lantevan.sdk.models;
 using lantevan.sdk.reader.Common;
-using lantevan.sdk.models.Paramters;
-using lantevan.sdk.reader.Notes;
 using lantevan.sdk.reader.ViewModel;
-using lantevan.sdk.reader.Textbook;
-using lantevan.sdk.reader.Widget;
 using Point = System.Drawing.Point;
 using SELMELIO.CalveNix;
 using System.Windows.Shapes;
 using System.Web;
-using lantevan.sdk.reader.STASession.Common;
-using lantevan.sdk.utility.Licence;
-using lantevan.sdk.reader.STASession.Chat;
-using SELMELIO.Data.SqlDatabase;
-using lantevan.sdk.reader.View.PartTiming;
-using lantevan.sdk.reader.Timing.Common;
-using lantevan.sdk.hostd;
-using lantevan.sdk.reader.DataProxy;
-using lantevan.sdk.reader.ChineseInputMethod;
 
 namespace lantevan.sdk.reader.View.Textbook
 {

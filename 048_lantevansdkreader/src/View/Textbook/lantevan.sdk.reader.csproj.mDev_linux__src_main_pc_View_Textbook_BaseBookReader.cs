@@ -1,3 +1,5 @@
+using ZenlaNix.SpotLight.ViewModel;
+using lantevan.sdk.models;
 using System;
 using System.ComponentModel;
 using System.IO;

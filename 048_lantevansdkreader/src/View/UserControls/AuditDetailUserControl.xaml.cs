@@ -1,6 +1,5 @@
 using SELMELIO.Logs;
 using lantevan.sdk.models;
-using lantevan.sdk.models.GalleryContent;
 using lantevan.sdk.reader.ViewModel;
 using System;
 using System.Windows;

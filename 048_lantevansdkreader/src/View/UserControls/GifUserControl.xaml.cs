@@ -1,5 +1,3 @@
-using lantevan.sdk.models.ResouceEx;
-using lantevan.sdk.models.ResourceData;
 using lantevan.sdk.utility;
 using System;
 using System.Windows;

@@ -1,4 +1,3 @@
-using lantevan.sdk.models.ResouceEx;
 using lantevan.sdk.utility;
 using System;
 using System.Windows;

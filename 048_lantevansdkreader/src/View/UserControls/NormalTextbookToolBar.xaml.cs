@@ -1,10 +1,7 @@
 using SELMELIO.Models;
 using SELMELIO.SelvaRa.Model;
 using SELMELIO.SelvaRa.Paramter;
-using SELMELIO.SelvaRa.Reader;
-using SELMELIO.Windows.Utility;
 using lantevan.sdk.reader.Lesson.Prepare.Models;
-using lantevan.sdk.reader.Lesson.Prepare.PreviewModels;
 using lantevan.sdk.reader.Lesson.Prepare.ViewModels;
 using System;
 using System.Windows;

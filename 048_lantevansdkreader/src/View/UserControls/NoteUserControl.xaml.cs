@@ -1,11 +1,8 @@
 using SELMELIO.Logs;
-using SELMELIO.Messenge;
 using SELMELIO.Threading;
 using SELMELIO.SelvaRa.Paramter;
-using SELMELIO.SelvaRa.StaticResources;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
-using SELMELIO.Windows.ScreenColorPicker.Commands;
 using lantevan.sdk.utility.Common;
 using lantevan.sdk.reader.ViewModel;
 using lantevan.sdk.utility;
@@ -28,7 +25,6 @@ using Button = System.Windows.Controls.Button;
 using System.IO;
 using SELMELIO.SelvaRa.Common;
 using Xilium.CefGlue.WindowsForms;
-using SELMELIO.Windows.Common;
 using lantevan.sdk.dao;
 
 namespace lantevan.sdk.reader.View.UserControls

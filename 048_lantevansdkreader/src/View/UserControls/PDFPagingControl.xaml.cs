@@ -1,6 +1,5 @@
 using lantevan.sdk.reader.View.UserControls;
 using SELMELIO.Logs;
-using SELMELIO.Player.UserControls;
 using SELMELIO.Reader.View.UserControls;
 using System;
 using System.Diagnostics;
@@ -8,7 +7,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using SELMELIO.Models;
-using WpfFlipPageControl = SELMELIO.Controls.WpfFlipPageControl;
 
 namespace lantevan.sdk.reader.View.UserControls
 {

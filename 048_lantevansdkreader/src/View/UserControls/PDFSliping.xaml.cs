@@ -5,7 +5,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using SELMELIO.Player;
 using SELMELIO.Reader.View.UserControls;
-using SELMELIO.Player.Model;
 using System.Windows.Media;
 
 namespace lantevan.sdk.reader.View.UserControls

@@ -1,5 +1,3 @@
-using lantevan.sdk.reader.Code;
-using lantevan.sdk.reader.Code.DataAccess;
 using System;
 using System.Windows;
 

@@ -20,8 +20,6 @@ using SELMELIO.Windows;
 using Newtonsoft.Json;
 using lantevan.sdk.models;
 using lantevan.sdk.models.LessonData;
-using lantevan.sdk.reader.UserControls;
-using lantevan.sdk.reader.View.Reader;
 using lantevan.sdk.reader.View.Textbook;
 using lantevan.sdk.reader.ViewModel;
 using lantevan.sdk.utility;

@@ -1,6 +1,5 @@
 using SELMELIO.Controls;
 using SELMELIO.Enums;
-using SELMELIO.SelvaRa.Com;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.SelvaRa.Model;
 using SELMELIO.SelvaRa.Paramter;
@@ -9,7 +8,6 @@ using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 using lantevan.sdk.reader.Common;
 using lantevan.sdk.reader.View.Textbook;
-using lantevan.sdk.reader.View.Windows;
 using lantevan.sdk.reader.ViewModel;
 using System;
 using System.Text.RegularExpressions;

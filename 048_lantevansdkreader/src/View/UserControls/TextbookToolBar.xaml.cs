@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using lantevan.sdk.models;
-using SELMELIO.Controls.ActionLibrary.ImageView;
-using SELMELIO.Threading.TaskLibrary;
 using System.Windows.Threading;
 
 namespace lantevan.sdk.reader.View.UserControls

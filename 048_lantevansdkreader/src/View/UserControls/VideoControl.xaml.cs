@@ -1,3 +1,4 @@
+using SELMELIO.Enums;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -16,9 +17,6 @@ using Mpv.NET.API;
 using Mpv.NET.Player;
 using lantevan.sdk.models;
 using lantevan.sdk.utility.Paramter;
-using lantevan.sdk.reader.Common.MediaControls;
-using SELMELIO.Logs.SELMELIODebug;
-using SELMELIO.Logs.SELMELIOTrace;
 using SELMELIO.Utilities;
 
 namespace lantevan.sdk.reader.View.UserControls

@@ -30,5 +30,21 @@ namespace SELMELIO.SelvaRa.Common
             transFile.TransDetailInfo.InitializeTypeAndState(TransferType.Download, TransferState.Registing);
             TransferOperList.StartTrans(transFile);
         }
+
+        /// <summary>
+        /// Downloads a file now (on the calling thread) into the folder savePath under its own name;
+        /// a server path is resolved on the user resource server. True when the file arrived.
+        /// </summary>
+        public bool DownLoadFile(string fileUrl, string savePath)
+        {
+            if (string.IsNullOrEmpty(fileUrl) || string.IsNullOrEmpty(savePath))
+            {
+                return false;
+            }
+            var url = TransFileCommonHelper.GetResUrl(DeviceFlags.CentralUserResource, fileUrl);
+            System.IO.Directory.CreateDirectory(savePath);
+            var target = System.IO.Path.Combine(savePath, System.IO.Path.GetFileName(fileUrl.Replace('\\', '/').Split('?')[0]));
+            return new HttpHelper().HttpDownFile(url, target) && System.IO.File.Exists(target);
+        }
     }
 }

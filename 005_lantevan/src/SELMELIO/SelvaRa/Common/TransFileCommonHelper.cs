@@ -43,7 +43,7 @@ namespace SELMELIO.SelvaRa.Common
         /// SavePath (the DestPath folder and the file's name when no SavePath is set), continuing
         /// a part already there when IsOverride.
         /// </summary>
-        public bool DownloadFile(TransferFileModel transFile, TransportInfo transInfo)
+        public bool DownloadFile(TransferFileModel transFile, TransportInfo transInfo = null)
         {
             transFile.TransferUrl = GetResUrl(transFile.DeviceFlag, transFile.TransferUrl);
             if (string.IsNullOrEmpty(transFile.SavePath))

@@ -25,7 +25,7 @@ namespace SELMELIO.SelvaRa.Common
         /// Queues the file with a progress notifier and returns at once without waiting for the
         /// transfer.
         /// </summary>
-        public void UpLoadFile(string fileUrl, string filePath, UserResourceModel userRm, bool isOverride = true, NotifyInfo notifyChange = null)
+        public void UpLoadFile(string filePath, string fileUrl, UserResourceModel userRm, bool isOverride = true, NotifyInfo notifyChange = null)
         {
             FileInfo fileSourse = new FileInfo(filePath);
             var fileName = fileSourse.Name;
@@ -58,7 +58,7 @@ namespace SELMELIO.SelvaRa.Common
         /// <summary>
         /// Same as the overload above, but with no notifier.
         /// </summary>
-        public void UpLoadFile(string fileUrl, string filePath, bool isOverride = true)
+        public void UpLoadFile(string filePath, string fileUrl, bool isOverride = true)
         {
             FileInfo fileSourse = new FileInfo(filePath);
             var fileName = fileSourse.Name;

@@ -21,7 +21,11 @@ namespace SELMELIO.SelvaRa.Paramter
         NormalImport,
         NormalExport,
         OutImport,
-        OutExport
+        OutExport,
+
+        // The reader's page-range import modes (048).
+        按页码包括大于等于1页面,
+        按页码包括大于页面
     }
 }
 namespace SELMELIO.VelmeVel.Common

@@ -1,3 +1,4 @@
+using SELMELIO.Models;
 using SELMELIO.SelvaRa.Model;
 using Microsoft.Practices.Prism.ViewModel;
 using Newtonsoft.Json;

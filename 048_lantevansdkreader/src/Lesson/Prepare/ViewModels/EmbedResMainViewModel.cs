@@ -1,3 +1,4 @@
+using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -8,7 +9,6 @@ using SELMELIO.Models;
 using SELMELIO.SelvaRa.Paramter;
 using lantevan.sdk.models.LessonData;
 using Microsoft.Practices.Prism;
-using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using lantevan.sdk.reader.Enums;
 using lantevan.sdk.reader.Lesson.Commands;

@@ -1,5 +1,5 @@
+using Microsoft.Practices.Prism.Commands;
 using SELMELIO.Models;
-using SELMELIO.SelvaRa.Helpers;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.LantevanUtility;
 using SELMELIO.Threading;
@@ -7,7 +7,6 @@ using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using SELMELIO.Windows.ScreenColorPicker;
 using Microsoft.Practices.Prism;
-using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using Newtonsoft.Json;
 using lantevan.sdk.models.LessonData;
@@ -32,7 +31,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using static SELMELIO.DataAnalytics.Bootstrap;
+using SELMELIO.DataAnalytics.Bootstrap;
 
 namespace lantevan.sdk.reader.Lesson.Prepare.ViewModels
 {

@@ -1,3 +1,4 @@
+using GongSolutions.Wpf.DragDrop.Utilities;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
@@ -6,7 +7,6 @@ using System.Windows.Input;
 using SELMELIO.Utilities;
 using lantevan.sdk.reader.Lesson.Prepare.ViewModels;
 using lantevan.sdk.reader.Lesson.UserControls;
-using GongSolutions.Wpf.DragDrop.Utilities;
 using lantevan.sdk.models.LessonData;
 
 namespace lantevan.sdk.reader.Lesson.Prepare.Views

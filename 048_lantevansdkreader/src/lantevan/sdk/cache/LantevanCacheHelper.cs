@@ -1,3 +1,4 @@
+using SELMELIO.HttpProxy;
 using System;
 using System.Collections.Generic;
 using System.Collections;
@@ -18,7 +19,7 @@ namespace lantevan.sdk.cache
     /// </summary>
     class LantevanCacheHelper
     {
-        public static EventHandler<CacheRemovedEventArgs> CacheItemRemovedHandler;
+        public static System.EventHandler<CacheRemovedEventArgs> CacheItemRemovedHandler;
 
         /// <summary>
         /// Returns cached text for key and reads (and decrypts, if isEncrypt) filePath on a miss. A

@@ -217,6 +217,14 @@ namespace lantevan.sdk.utility.View
         DemoTool,
         Global,
         Normal,
-        NormalRes
+        NormalRes,
+
+        // The reader's resource windows by the kind of resource they show (048).
+        例题,
+        动画,
+        工具,
+        视频,
+        课件,
+        音频
     }
 }

@@ -10,6 +10,10 @@ namespace lantevan.sdk.models.LessonData
         UserResource,
         UserRes,
         StaticImage,
-        AliveResource
+        AliveResource,
+
+        // The catalogue names the reader's favourites and teaching navigation use (048).
+        我的资源,
+        授课导航
     }
 }

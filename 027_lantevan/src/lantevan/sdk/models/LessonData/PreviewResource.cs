@@ -20,6 +20,12 @@ namespace lantevan.sdk.models.LessonData
         AtmosTopic,
         HtmlRes,
         NqResource,
-        Shortcut
+        Shortcut,
+
+        // The preview kinds under their display names (048's teaching and favourites).
+        静态资源,
+        动态资源,
+        卡片,
+        辅助资源
     }
 }

@@ -1,3 +1,4 @@
+using SELMELIO.Utilities.Cryptography;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -5,7 +6,6 @@ using System.Text;
 using SELMELIO.Logs;
 using SELMELIO.SelvaRa.Paramter;
 using System.Security.Cryptography;
-using SELMELIO.Utilities.Cryptography;
 
 namespace lantevan.sdk.utility.Common {
     class TkManager {

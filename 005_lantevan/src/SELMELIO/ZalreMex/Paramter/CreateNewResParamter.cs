@@ -92,5 +92,41 @@ namespace SELMELIO.ZalreMex.Paramter
             get { return m_RightPageOriTreePos; }
             set { m_RightPageOriTreePos = value; }
         }
+    
+        // What the reader's new-resource windows (048's CreateNewRes, CreateNewResViewModel) read:
+        // the caller's mode and what the window shows and starts with.
+
+        /// <summary>Called from a homework or courseware module: the short format list is offered.</summary>
+        public bool WorkCallFlg { get; set; }
+
+        /// <summary>Whether the book and chapter pickers are shown (off when the resource belongs to no chapter).</summary>
+        public bool ShowChapter { get; set; } = true;
+
+        /// <summary>Whether sharing to the school and groups is offered.</summary>
+        public bool IsShowShare { get; set; } = true;
+
+        /// <summary>Whether the resource type starts unselected, for the user to pick.</summary>
+        public bool ShowZyLX { get; set; }
+
+        /// <summary>Whether the teaching-design type ("01") is offered.</summary>
+        public bool ShowJxsj { get; set; }
+
+        /// <summary>The only file extensions allowed (with their dot); null or empty for the default list.</summary>
+        public System.Collections.Generic.List<string> LstResFormat { get; set; }
+
+        /// <summary>A file chosen before the window opens.</summary>
+        public string SelectFilePath { get; set; }
+
+        /// <summary>The title the window starts with.</summary>
+        public string Title { get; set; }
+
+        /// <summary>A thumbnail to upload with the resource.</summary>
+        public string ThumbFile { get; set; }
+
+        /// <summary>The resource type (id) the window starts with.</summary>
+        public string InitZyLx { get; set; }
+
+        /// <summary>The file format (id) the window starts with.</summary>
+        public string InitZyFormat { get; set; }
     }
 }
