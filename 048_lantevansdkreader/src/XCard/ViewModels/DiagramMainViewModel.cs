@@ -18,6 +18,9 @@ using lantevan.sdk.models.LessonData;
 using lantevan.sdk.models.LessonData.Card;
 using lantevan.sdk.models.LessonData.Card.Animations;
 using lantevan.sdk.reader.TextbookUtils;
+using lantevan.sdk.reader.XCard.Commands;
+using lantevan.sdk.reader.XCard.Extensions;
+using lantevan.sdk.reader.XCard.Helpers;
 using lantevan.sdk.reader.XCard.Items;
 using lantevan.sdk.reader.XCard.Items.GeometryItem;
 using lantevan.sdk.reader.XCard.Models;
@@ -684,7 +687,7 @@ namespace lantevan.sdk.reader.XCard.ViewModels
         /// </summary>
         private void DoInsertPolygon()
         {
-            RegularPolgyonDragItem component = new RegularPolgyonDragItem();
+            RegularPolygonDragItem component = new RegularPolygonDragItem();
             InsertComponent(component);
         }
 

@@ -2,11 +2,13 @@ using Microsoft.Practices.Prism.Commands;
 using DiagramDesigner.RotateCard;
 using SELMELIO.Windows;
 using Microsoft.Practices.Prism.ViewModel;
+using lantevan.sdk.reader.XCard.Extensions;
 using lantevan.sdk.reader.XCard.Items;
 using lantevan.sdk.reader.XCard.Models;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
+using YATE;
 
 namespace lantevan.sdk.reader.XCard.ViewModels
 {

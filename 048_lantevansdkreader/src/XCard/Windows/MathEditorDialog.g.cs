@@ -164,7 +164,7 @@ namespace lantevan.sdk.reader.XCard.Windows {
                 this.Dispatcher.Invoke(new Action(() =>
                 {
                     var json = Encoding.UTF8.GetString(Convert.FromBase64String(funcParams[0]));
-                    var decodeJson = SELMELIO.Utilities.HttpUtility.UrlDecode(json);
+                    var decodeJson = System.Web.HttpUtility.UrlDecode(json);
 
                     this.Data = JsonConvert.DeserializeObject<lantevan.sdk.models.LessonData.Card.FormulaData>(json);
                     this.Data.BookId = this._bookId;

@@ -6,6 +6,10 @@ namespace lantevan.sdk.enums.LessonData
     public enum EventType
     {
         None,
-        PageOut
+        PageOut,
+        /// <summary>
+        /// An element's entrance (the default of a new AnimationSettings).
+        /// </summary>
+        PageIn
     }
 }

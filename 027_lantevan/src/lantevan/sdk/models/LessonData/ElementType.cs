@@ -16,6 +16,14 @@ namespace lantevan.sdk.models.LessonData
         Chemical,
         Comparison,
         RegularPolygon,
-        SubCard
+        /// <summary>
+        /// A card inside a card (content: CardData). The exporter names it Comparison and the
+        /// player SubCard: one kind under two names.
+        /// </summary>
+        SubCard = Comparison,
+        // Card editor items with no resource of their own.
+        Text = 12,
+        Table,
+        RegularMask
     }
 }

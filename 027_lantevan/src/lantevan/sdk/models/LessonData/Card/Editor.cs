@@ -68,9 +68,15 @@ namespace lantevan.sdk.models.LessonData.Card
                 data.Item = new List<EditorItem>();
                 foreach (var item in Item)
                 {
-                    // The copy constructor does not copy AnimationSettingList, so cloned elements
-                    // lose their per-element animation settings.
-                    data.Item.Add(new EditorItem(item));
+                    // The copy constructor copies the interface fields only; the element's
+                    // animations go into a list of the copy's own, or the play list of the copy
+                    // would name animations that no element has.
+                    var copy = new EditorItem(item);
+                    if (item.AnimationSettingList != null)
+                    {
+                        copy.AnimationSettingList = new System.Collections.ObjectModel.ObservableCollection<AnimationSettings>(item.AnimationSettingList);
+                    }
+                    data.Item.Add(copy);
                 }
             }
             // A null list stays null in the copy, and with NullValueHandling.Ignore it is then

@@ -17,7 +17,7 @@ namespace lantevan.sdk.models.LessonData.Card.Animations {
         /// Serialized as "Animations", so renaming this property does not change the JSON.
         /// </summary>
         [JsonProperty("Animations")]
-        public List<AnimationComponent> WithItemAnimations { get; set; }
+        public List<AnimationComponent> WithItemAnimations { get; set; } = new List<AnimationComponent>();
 
         /// <summary>
         /// A copy through a JSON round trip, sharing no component with this item.

@@ -61,5 +61,21 @@ namespace lantevan.sdk.models.LessonData.Card.Animations {
         /// Trigger that starts the animation.
         /// </summary>
         public EventType Event { get; set; }
+
+        /// <summary>
+        /// A new animation: its own id, a one-second fade in of the whole element (from
+        /// SourceOpacity to Opacity) at its turn. Saved values replace these on load.
+        /// </summary>
+        public AnimationSettings()
+        {
+            Id = System.Guid.NewGuid().ToString("n");
+            Kind = AnimationKind.CommonFade;
+            Duration = 1;
+            Opacity = 1;
+            SourceOpacity = 1;
+            ScaleX = 1;
+            ScaleY = 1;
+            Event = EventType.PageIn;
+        }
     }
 }
