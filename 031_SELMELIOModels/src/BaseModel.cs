@@ -58,6 +58,21 @@ namespace SELMELIO.Models
 
         [JsonIgnore]
         public bool IsEditAvailable { get; set; } = true;
+
+        /// <summary>Raises PropertyChanged for the named property (the reader's view models).</summary>
+        public void RaisePropertyChanged(string propertyName)
+        {
+            OnPropertyChanged(propertyName);
+        }
+
+        /// <summary>
+        /// Stores the value and raises PropertyChanged when it differs from the stored one (the
+        /// reader's models); same as ChkAndSet.
+        /// </summary>
+        public bool UpdateProperties<T>(ref T storage, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
+        {
+            return ChkAndSet(ref storage, value, propertyName);
+        }
     }
 
 }

@@ -51,6 +51,12 @@ namespace Mpv.NET.API
         {
             get { return LogMessage.Text; }
         }
+
+        /// <summary>The message, under the name the reader's audio player reads.</summary>
+        public MpvLogMessage Message
+        {
+            get { return LogMessage; }
+        }
     }
 
     /// <summary>The property interface of a player: values kept by name.</summary>
@@ -66,6 +72,14 @@ namespace Mpv.NET.API
         public void SetStrProperty(string name, string value)
         {
             SetPropertyString(name, value);
+        }
+
+        /// <summary>Log messages of the player at or above its LogLevel.</summary>
+        public event EventHandler<MpvLogMessageEventArgs> LogMessage;
+
+        internal void RaiseLogMessage(MpvLogMessage message)
+        {
+            LogMessage?.Invoke(this, new MpvLogMessageEventArgs(message));
         }
     }
 }
@@ -187,6 +201,23 @@ namespace Mpv.NET.Player
         {
             State = MpvPlayerState.Idle;
             Source = null;
+        }
+
+        /// <summary>Lowest level of the messages API.LogMessage reports; None reports none.</summary>
+        public MpvLogLevel LogLevel { get; set; } = MpvLogLevel.None;
+
+        /// <summary>Loads the media; force reloads a source already loaded.</summary>
+        public void Load(string path, bool force)
+        {
+            if (!force && IsMediaLoaded && Source == path)
+            {
+                return;
+            }
+            Load(path);
+            if (LogLevel != MpvLogLevel.None && LogLevel >= MpvLogLevel.Info)
+            {
+                API.RaiseLogMessage(new MpvLogMessage(MpvLogLevel.Info, "stand-in", "loaded " + path));
+            }
         }
     }
 }

@@ -159,6 +159,20 @@ namespace lantevan.sdk.reader.View
         {
             DisposeMedia( );
         }
+
+        /// <summary>
+        /// Stops following the position and releases the player; reached on close.
+        /// </summary>
+        private void DisposeMedia()
+        {
+            if (mPlayer == null)
+            {
+                return;
+            }
+            mPlayer.PositionChanged -= this.Player_PositionChanged;
+            mPlayer.Stop();
+            mPlayer.Dispose();
+        }
         #endregion
         #region 关闭播放器命令
         private void btnClose_Click(object sender, RoutedEventArgs e)
