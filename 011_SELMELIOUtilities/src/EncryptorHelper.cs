@@ -95,5 +95,52 @@ namespace SELMELIO.Utilities
                 dest.Write(buffer, 0, count);
             }
         }
+
+        /// <summary>
+        /// The text form of the same scheme: Base64 of the five-byte header and the UTF-8 text
+        /// XORed with its key (packages keep their password in their head this way).
+        /// </summary>
+        public string StringEncrypt(string plainString)
+        {
+            using (var src = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(plainString ?? string.Empty)))
+            using (var dest = new MemoryStream())
+            {
+                byte[] key = new byte[1];
+                using (var rng = RandomNumberGenerator.Create())
+                {
+                    do
+                    {
+                        rng.GetBytes(key);
+                    } while (key[0] == 0);
+                }
+                dest.Write(new byte[] { MAGIC, SCHEME, key[0], 0, 0 }, 0, 5);
+                Copy(src, dest, key[0]);
+                return Convert.ToBase64String(dest.ToArray());
+            }
+        }
+
+        /// <summary>The text StringEncrypt protected; any other text comes back as it is.</summary>
+        public string StringDecrypt(string cipherString)
+        {
+            byte[] data;
+            try
+            {
+                data = Convert.FromBase64String(cipherString ?? string.Empty);
+            }
+            catch (FormatException)
+            {
+                return cipherString;
+            }
+            if (data.Length < 5 || data[0] != MAGIC || data[1] != SCHEME)
+            {
+                return cipherString;
+            }
+            using (var src = new MemoryStream(data, 5, data.Length - 5))
+            using (var dest = new MemoryStream())
+            {
+                Copy(src, dest, data[2]);
+                return System.Text.Encoding.UTF8.GetString(dest.ToArray());
+            }
+        }
     }
 }

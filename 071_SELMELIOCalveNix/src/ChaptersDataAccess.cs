@@ -65,5 +65,11 @@ namespace SELMELIO.CalveNix
             var set = new HashSet<string>(tbIds ?? Enumerable.Empty<string>());
             return set.Count == 0 ? 0 : this.Delete<ChaptersModel>(x => set.Contains(x.TbId));
         }
+
+        /// <summary>The chapters of a book (GetChaptersByTbId) as a plain list.</summary>
+        public List<ChaptersModel> GetLstChaptersByTbId(string tbId)
+        {
+            return GetChaptersByTbId(tbId).ToList();
+        }
     }
 }

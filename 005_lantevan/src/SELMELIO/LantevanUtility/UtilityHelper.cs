@@ -112,7 +112,7 @@ namespace SELMELIO.LantevanUtility
         /// lesson folder (in its common subfolder when <paramref name="isCommonFolder"/>). Addresses
         /// already on a server are kept.
         /// </summary>
-        public static string GetCloudThumb(string path, string bookId, bool isCommonFolder)
+        public static string GetCloudThumb(this string path, string bookId, bool isCommonFolder = true)
         {
             if (string.IsNullOrEmpty(path))
             {
@@ -126,7 +126,7 @@ namespace SELMELIO.LantevanUtility
         }
 
         /// <summary>Where a favourite's cover picture is kept on the personal cloud (below <paramref name="subFolder"/> of the book's lesson folder).</summary>
-        public static string ToImgFileCloud(string path, string bookId, string subFolder)
+        public static string ToImgFileCloud(this string path, string bookId, string subFolder = "")
         {
             if (string.IsNullOrEmpty(path) || path.StartsWith("http", StringComparison.OrdinalIgnoreCase) || path.StartsWith("/my_cloud") || path.StartsWith("/pub_cloud"))
             {

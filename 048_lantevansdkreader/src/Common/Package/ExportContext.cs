@@ -201,10 +201,10 @@ namespace lantevan.sdk.reader.Common.Package
                 {
                     var json = File.ReadAllText(chapterPath);
                     var list = JsonHelper.Instance.JsonsDeserialize<List<CoursewarePageData>>(json);
-                    // Keeps only pages whose type equals exactly the combined Annoation and
-                    // Chapter flags and whose content is an annotation model.
-                    var lstAnnotZip = list.Where(item => item.PreviewResourceType == (ResourceType.Annoation | ResourceType.Chapter) && item.Content is AnnotContentModel).Select(item => ((AnnotContentModel)item.Content).Id);                    
-                    resInfo = this.mUserResDa.GetChapterUserResources(CommonParamter.Instance.LoginUserId, bookId, chapter).ToList();
+                    // Keeps only the embedded-resource pages (PreviewResource.AnnotContent) whose
+                    // content is an annotation model.
+                    var lstAnnotZip = list.Where(item => item.PreviewResourceType == PreviewResource.AnnotContent && item.Content is AnnotContentModel).Select(item => ((AnnotContentModel)item.Content).Id);                    
+                    resInfo = this.mUserResDa.GetChapterUserResources(CommonParamter.Instance.LoginUserId, bookId, chapter, true).ToList();
                     foreach (var item in lstAnnotZip)
                     {
                         if(LantevanService.EmbedResInfo(item,true)?.ResInfo!=null)

@@ -64,16 +64,32 @@ namespace lantevan.sdk.reader.Lesson.Extensions
         /// <param name="lantevanOfficialCoursewareFile">官方课件文件.</param>
         /// <param name="result">结果.</param>
         /// <returns></returns>
-        public static bool TryLoadOfficial(string lantevanOfficialCoursewareFile, out CoursewareMainData result)
+        public static bool TryLoadOfficial(this string lantevanOfficialCoursewareFile, out CoursewareMainData result)
         {
             result = null;
+            try
+            {
+                // A chapter without official courseware downloads nothing: true with a null
+                // result, so the caller keeps what it has and shows no error.
+                result = LoadOfficial(lantevanOfficialCoursewareFile);
+                if (result != null)
+                {
+                    IniAuditState(result);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Instance.Error($"边栏数据[官方]加载时出现问题.{ex}");
+            }
+
             return false;
         }
 
         /// <summary>
         /// Any read or parse error is logged and returns false with a null result.
         /// </summary>
-        public static bool TryLoad(string calbeVanwareFile, out CoursewareMainData result)
+        public static bool TryLoad(this string calbeVanwareFile, out CoursewareMainData result)
         {
             result = null;
             try
@@ -165,6 +181,7 @@ namespace lantevan.sdk.reader.Lesson.Extensions
                     var json = webClient.DownloadString($"{url}&client_id={CommonParamter.Instance.ClientId}");
                     // The file is written only after the whole download succeeds. Any error
                     // returns false and keeps the existing file.
+                    Directory.CreateDirectory(Path.GetDirectoryName(saveAs));
                     File.WriteAllText(saveAs, json,new UTF8Encoding(false));
                 }
             }

@@ -1,4 +1,5 @@
 using SELMELIO.HttpProxy;
+using EncryptorHelper = SELMELIO.Utilities.EncryptorHelper;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -56,5 +56,26 @@ namespace lantevan.sdk.reader.Lesson.Services
                 return null;
             }
         }
+
+        /// <summary>
+        /// 查询资源: one page of the resources matching the search (the parameters' JSON names in
+        /// the query of resuser/shareRes.json). An empty list when the server can't be asked or
+        /// answers nothing readable.
+        /// </summary>
+        public static EmbedResourceReponse SharedResourcesService(ShareResParam param)
+        {
+            try
+            {
+                var query = string.Join("&", JObject.FromObject(param).Properties()
+                    .Select(p => p.Name + "=" + HttpUtility.UrlEncode((string)p.Value ?? string.Empty)));
+                var json = HttpHelper.HttpGet(ConfigHelper.WebServerUrl + "resuser/shareRes.json?" + query, null, true, SecurityConst.SecurityKey);
+                return JsonConvert.DeserializeObject<EmbedResourceReponse>(json ?? string.Empty) ?? new EmbedResourceReponse();
+            }
+            catch (Exception ex)
+            {
+                SELMELIO.Logs.LogHelper.Instance.Error("查询资源失败:" + ex);
+                return new EmbedResourceReponse();
+            }
+        }
     }
 }

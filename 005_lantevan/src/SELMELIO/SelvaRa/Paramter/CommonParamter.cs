@@ -110,7 +110,9 @@ namespace SELMELIO.SelvaRa.Paramter
         private string mUserPhotoPathName;
         private string mUserShowName;
         private string mUserPhoto;
-        private ImageSource mUserDefaultPhoto;
+        // Kept as object so the parameters load where WPF does not (Mono runs the SDK's plain
+        // jobs); the property below is the picture.
+        private object mUserDefaultPhoto;
         private string mLoginStatus;
         private bool mIsBindPhone;
         private bool mIsLogin;
@@ -360,7 +362,7 @@ namespace SELMELIO.SelvaRa.Paramter
         /// </summary>
         public System.Windows.Media.ImageSource UserDefaultPhoto
         {
-            get { return mUserDefaultPhoto; }
+            get { return (System.Windows.Media.ImageSource)mUserDefaultPhoto; }
             set { mUserDefaultPhoto = value; }
         }
 

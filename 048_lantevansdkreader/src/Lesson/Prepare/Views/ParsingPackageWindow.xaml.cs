@@ -2,9 +2,14 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
+using System.Linq;
+using SELMELIO.CalveNix;
+using SELMELIO.Logs;
 using SELMELIO.Models;
+using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.Windows;
 using lantevan.sdk.models.LessonData;
+using lantevan.sdk.reader.Lesson.Extensions;
 using lantevan.sdk.utility.View;
 
 namespace lantevan.sdk.reader.Lesson.Prepare.Views
@@ -19,13 +24,21 @@ namespace lantevan.sdk.reader.Lesson.Prepare.Views
         private string mChapterId = string.Empty;
 
         private BackgroundWorker inportWorker = new BackgroundWorker();
+        private string mPackagePath;
 
         public ParsingPackageWindow()
         {
             InitializeComponent();
 
             Loaded += ParsingPackageWindow_Loaded;
+            inportWorker.DoWork += InportWorker_DoWork;
             inportWorker.RunWorkerCompleted += InportWorker_RunWorkerCompleted;
+        }
+
+        /// <summary>Parses the courseware package at packagePath once the window is loaded.</summary>
+        public ParsingPackageWindow(string packagePath) : this()
+        {
+            mPackagePath = packagePath;
         }
 
         private void ParsingPackageWindow_Loaded(object sender, RoutedEventArgs e)
@@ -35,8 +48,34 @@ namespace lantevan.sdk.reader.Lesson.Prepare.Views
             inportWorker.RunWorkerAsync();
         }
 
+        /// <summary>
+        /// Unpacks the package into the local store and the user's courseware of its chapter, then
+        /// finds that chapter among the book's local chapters (null when the book is not here).
+        /// </summary>
+        private void InportWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            ProgressBarValueAdd();
+            var data = PackageImportExtensions.Import(mPackagePath, CommonParamter.Instance.LoginUserId, decompressionAction);
+            mTextBookId = data.TextbookId;
+            mChapterId = data.ChapterId;
+            courseWareResources = data.CourseWareResources;
+            ProgressBarValueAdd();
+            chaptersModel = new ChaptersDataAccess().GetChaptersByTbId(mTextBookId).FirstOrDefault(item => item.ID == mChapterId);
+            ProgressBarValueAdd();
+        }
+
+        /// <summary>
+        /// Tells WhenParsingCompletedHandler the outcome with the package's book and chapter, and
+        /// closes the window.
+        /// </summary>
         private void InportWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                LogHelper.Instance.Error("解析课程包失败！" + e.Error);
+            }
+            WhenParsingCompletedHandler?.Invoke(e.Error == null, mTextBookId, chaptersModel);
+            Close();
         }
 
         #region 启动解析文件包
