@@ -21,5 +21,11 @@ namespace SELMELIO.Utilities
         /// The size of the file.
         /// </summary>
         public long FileSize;
+
+        /// <summary>No image was read (no pixels).</summary>
+        public bool IsEmpty()
+        {
+            return PixelWidth <= 0 || PixelHeight <= 0;
+        }
     }
 }

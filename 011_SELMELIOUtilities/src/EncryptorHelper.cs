@@ -142,5 +142,15 @@ namespace SELMELIO.Utilities
                 return System.Text.Encoding.UTF8.GetString(dest.ToArray());
             }
         }
+
+        /// <summary>
+        /// The password of a book's PDF (encryption type "00"). How it is derived from the book is
+        /// one of the product's hidden secrets: none is derived here, so such a book opens only
+        /// when its PDF has no password (see the README, hidden strings).
+        /// </summary>
+        public string GetTextBookPwd(string bookId)
+        {
+            return string.Empty;
+        }
     }
 }

@@ -102,5 +102,23 @@ namespace SELMELIO.Utilities
         {
             return CreateBitmapImage(stream, 0, 0);
         }
+
+        /// <summary>
+        /// The pixel size and length of an image file; empty when the file is no image.
+        /// </summary>
+        public static BitmapInfo GetBitmapInfo(string path)
+        {
+            try
+            {
+                using (var stream = File.OpenRead(path))
+                {
+                    return GetBitmapInfo(stream);
+                }
+            }
+            catch (System.ArgumentException)
+            {
+                return new BitmapInfo();
+            }
+        }
     }
 }

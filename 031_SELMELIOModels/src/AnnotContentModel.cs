@@ -125,6 +125,14 @@ namespace SELMELIO.Models
 
         public int LinkPageNum { get => linkPageNum; set => linkPageNum = value; }
 
+        /// <summary>The resource a question tip refers to (the tip's window stands for it).</summary>
+        public string RefId { get; set; }
+
+        /// <summary>The marker's size on the page (page units), when its content gives one.</summary>
+        public float Width { get; set; }
+
+        public float Height { get; set; }
+
         /// <summary>
         ///克隆一个相同的对象
         /// </summary>

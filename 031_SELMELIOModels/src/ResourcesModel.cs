@@ -591,6 +591,10 @@ namespace SELMELIO.Models
         [JsonIgnore]
         public string Type { get { return Dzwjlx; } set { Dzwjlx = value; } }
 
+        /// <summary>The resource type code (as Type), sent with the reader's commentary page.</summary>
+        [JsonIgnore]
+        public string ResType { get { return Dzwjlx; } set { Dzwjlx = value; } }
+
         [JsonIgnore]
         public string ResourcePath { get { return FilePath; } set { FilePath = value; } }
 

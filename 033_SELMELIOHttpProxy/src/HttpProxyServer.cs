@@ -12,6 +12,11 @@ namespace SELMELIO.HttpProxy
         private static readonly Lazy<HttpProxyManager> mManager =
             new Lazy<HttpProxyManager>(() => new HttpProxyManager(new CacheSetting()));
 
+        public static HttpProxyManager Manager
+        {
+            get { return mManager.Value; }
+        }
+
         /// <summary>
         /// The proxy address of a resource address; an empty one stays as it is.
         /// </summary>

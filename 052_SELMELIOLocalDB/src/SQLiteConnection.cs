@@ -140,6 +140,14 @@ namespace SELMELIO.LocalDB
             return Insert(obj, "insert or replace");
         }
 
+        /// <summary>
+        /// As InsertOrReplace, into the table of objType (a derived model into its base's table).
+        /// </summary>
+        public int InsertOrReplace(object obj, Type objType)
+        {
+            return Insert(obj, "insert or replace", objType);
+        }
+
         public int InsertAll(IEnumerable objects, bool runInTransaction = true)
         {
             return ForAll(objects, runInTransaction, Insert);
@@ -294,10 +302,10 @@ namespace SELMELIO.LocalDB
             }
         }
 
-        private int Insert(object obj, string verb)
+        private int Insert(object obj, string verb, Type objType = null)
         {
             if (obj == null) return 0;
-            var map = GetMapping(obj.GetType());
+            var map = GetMapping(objType ?? obj.GetType());
             var cols = map.Columns.Where(c => c.GetValue(obj) != null).ToList();
             string sql = cols.Count == 0
                 ? verb + " into " + TableMapping.Quote(map.TableName) + " default values"

@@ -21,7 +21,7 @@ namespace SELMELIO.CalveNix
 
         public int InsertTextbooksInfo(TextbookModel model)
         {
-            return model == null ? 0 : SQLiteHelper.SqliteConn.InsertOrReplace(model);
+            return model == null ? 0 : SQLiteHelper.SqliteConn.InsertOrReplace(model, typeof(TextbookModel));
         }
 
         /// <summary>
@@ -33,7 +33,8 @@ namespace SELMELIO.CalveNix
             {
                 return 0;
             }
-            return SQLiteHelper.SqliteConn.InsertOrReplace(model);
+            // A download's book info (a TransferTextbookModel) goes to the textbooks table too.
+            return SQLiteHelper.SqliteConn.InsertOrReplace(model, typeof(TextbookModel));
         }
 
         public int DeleteLocalTextbooks(string tbId)

@@ -19,9 +19,10 @@ namespace IxlaNia
         uint TextColor { get; set; }
         uint BackgroundColor { get; set; }
         bool IsHidden { get; set; }
-        int BorderStyle { get; set; }
+        string BorderStyle { get; set; }
         int BorderWidth { get; set; }
         void SetBorderColor(uint color);
+        void SetBorderColor(string colorSpace, float c1, float c2, float c3, float c4);
         float GetRectLeft();
         float GetRectTop();
         float GetRectRight();

@@ -23,6 +23,8 @@ namespace lantevan.sdk.reader.TextbookUtils
     {
         ResourcesDataAccess mResDA;
 
+        Reader ucReader;
+
         AnnotRectF mCurAnnotRect;
         int mCurPageIndex;
         List<Window> mCurPlayerWinList;

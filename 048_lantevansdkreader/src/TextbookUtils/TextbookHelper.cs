@@ -27,6 +27,7 @@ namespace lantevan.sdk.reader.TextbookUtils
         private bool mIsOnAction = false;
         internal Dictionary<int, List<string>> TopicResourceKVs = new Dictionary<int, List<string>>();
         private string mTextbookId;
+        private Reader ucReader;
 
         public Dictionary<int, int> DicIndexByPageNum { get; private set; }
 

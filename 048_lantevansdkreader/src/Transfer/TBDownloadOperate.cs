@@ -1668,7 +1668,7 @@ namespace lantevan.sdk.reader.Transfer
             }
             //页面作答数据
             var pageAnswerDir = SELMELIO.LantevanUtility.LantevanPathHelper.GetDataPageAnswerFolder(this.mTextBookID);
-            var pageAnswerDirBackup = dataSmallDir + SELMELIO.LantevanUtility.SdkConstants.SELMELIO_BACKUP_SUFFIX;
+            var pageAnswerDirBackup = pageAnswerDir + SELMELIO.LantevanUtility.SdkConstants.SELMELIO_BACKUP_SUFFIX;
             SELMELIO.SelvaRa.Common.ExplorerHelper.DeleteDir(pageAnswerDir);
             if (Directory.Exists(pageAnswerDirBackup))
             {

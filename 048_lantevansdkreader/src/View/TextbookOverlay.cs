@@ -604,6 +604,15 @@ namespace lantevan.sdk.reader.View
             }
         }
 
+        private void leftPageControl_MouseEnter(object sender, MouseEventArgs e)
+        {
+            if (sender is System.Windows.Controls.Grid)
+            {
+                (sender as System.Windows.Controls.Grid).Background = base.Resources["chapterHoverBg"] as SolidColorBrush;
+                isEnter = true;
+            }
+        }
+
         private void leftPageControl_MouseLeave(object sender, MouseEventArgs e)
         {
             if (sender is System.Windows.Controls.Grid)

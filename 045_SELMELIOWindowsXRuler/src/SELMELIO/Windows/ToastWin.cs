@@ -58,6 +58,7 @@ namespace SELMELIO.Windows
                 return;
             }
             mText.Text = info.Content;
+            mText.FontSize = info.BigSize ? 20 : 12;
             Show();
             UpdateLayout();
             var source = PresentationSource.FromVisual(mTarget);
@@ -68,7 +69,26 @@ namespace SELMELIO.Windows
                 Top = topLeft.Y;
             }
             mTimer.Stop();
+            mTimer.Interval = info.Duration ?? TimeSpan.FromSeconds(3);
             mTimer.Start();
+        }
+
+        /// <summary>
+        /// Shows the toast over the target from any thread (queued on the target's dispatcher).
+        /// </summary>
+        public static void ShowAsyncToaster(FrameworkElement target, ToastInfo info, bool topmost)
+        {
+            target.Dispatcher.BeginInvoke(new Action(() => GetToaster(target, topmost).ShowInfo(info)));
+        }
+
+        /// <summary>Hides the toasts that show.</summary>
+        public static void CloseOpenedInfos()
+        {
+            foreach (var toaster in mToasters.Values)
+            {
+                toaster.mTimer.Stop();
+                toaster.Hide();
+            }
         }
     }
 }

@@ -467,7 +467,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 return false;
             }
             //在异步线程里执行
-            EncryptorHelper encrypotorHelper = new EncryptorHelper();
+            SELMELIO.Utilities.EncryptorHelper encrypotorHelper = new SELMELIO.Utilities.EncryptorHelper();
 
             switch (encrpytionType)
             {
@@ -880,7 +880,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 // appending.
                 mDicPageHotPoint.Clear();
                 ResourcesDataAccess resDA = new ResourcesDataAccess();
-                ResourcesModelList list = resDA.GetResourcesInfoByTbid(bookid);
+                var list = resDA.GetResourcesInfoByTbid(bookid);
                 if (list == null || list.Count == 0)
                 {
                     return;
@@ -934,7 +934,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 return;
             }
             ResourcesDataAccess resDA = new ResourcesDataAccess();
-            ResourcesModelList list = resDA.GetResourcesInfoByTbid(bookid);
+            var list = resDA.GetResourcesInfoByTbid(bookid);
             if (list == null || list.Count == 0)
             {
                 return;

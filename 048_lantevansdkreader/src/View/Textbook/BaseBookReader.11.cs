@@ -72,12 +72,12 @@ namespace lantevan.sdk.reader.View.Textbook
                 // Page coordinates have their origin at the bottom, so a y of SinglePageHeight
                 // gives the top edge on screen and y of 0 the bottom edge; the variable names
                 // follow that flipped sense.
-                ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new Point(0, ucReader.SinglePageHeight), ref x, ref y);
+                ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new System.Drawing.Point(0, ucReader.SinglePageHeight), ref x, ref y);
                 var leftDownPoint = this.ucReader.PointToScreen(new System.Drawing.Point(x, y));
 
                 // 左页右上
                 x = 0; y = 0;
-                ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new Point(0, 0), ref x, ref y);
+                ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new System.Drawing.Point(0, 0), ref x, ref y);
                 var leftUpPoint = this.ucReader.PointToScreen(new System.Drawing.Point(x, y));
 
                 // 右页左上
@@ -98,12 +98,12 @@ namespace lantevan.sdk.reader.View.Textbook
                     x = 0; y = 0;
                     // In double layout both pages are measured from the left page, so the right
                     // page's outer edge sits at twice the single page width.
-                    ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new Point(ucReader.SinglePageWidth * 2, ucReader.SinglePageHeight), ref x, ref y);
+                    ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new System.Drawing.Point(ucReader.SinglePageWidth * 2, ucReader.SinglePageHeight), ref x, ref y);
                     rightDownPoint = this.ucReader.PointToScreen(new System.Drawing.Point(x, y));
 
                     // 右页右上
                     x = 0; y = 0;
-                    ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new Point(ucReader.SinglePageWidth * 2, 0), ref x, ref y);
+                    ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new System.Drawing.Point(ucReader.SinglePageWidth * 2, 0), ref x, ref y);
                     rightUpPoint = this.ucReader.PointToScreen(new System.Drawing.Point(x, y));
 
                 }
@@ -115,12 +115,12 @@ namespace lantevan.sdk.reader.View.Textbook
                     x = 0; y = 0;
                     // In single layout the "right" corners are simply the right edge of the only
                     // page, so the overlay still receives four points.
-                    ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new Point(ucReader.SinglePageWidth, ucReader.SinglePageHeight), ref x, ref y);
+                    ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new System.Drawing.Point(ucReader.SinglePageWidth, ucReader.SinglePageHeight), ref x, ref y);
                     rightDownPoint = this.ucReader.PointToScreen(new System.Drawing.Point(x, y));
 
                     // 右页右上
                     x = 0; y = 0;
-                    ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new Point(ucReader.SinglePageWidth, 0), ref x, ref y);
+                    ucReader.ConvertPageCoordToClientCoord(ucReader.CurLeftPage, new System.Drawing.Point(ucReader.SinglePageWidth, 0), ref x, ref y);
                     rightUpPoint = this.ucReader.PointToScreen(new System.Drawing.Point(x, y));
                 }
                 // Ratio of current zoom to the default; for example a current scale of 1.5 over a
@@ -738,7 +738,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     return;
                 }
                 //获取资源下载状态集合
-                ResourcesModelList resList = mResDA.GetResourcesInfoByTbid(strBookID);
+                var resList = mResDA.GetResourcesInfoByTbid(strBookID);
                 if (resList == null || resList.Count == 0)
                 {
                     return;

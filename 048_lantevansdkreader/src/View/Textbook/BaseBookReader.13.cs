@@ -85,7 +85,7 @@ namespace lantevan.sdk.reader.View.Textbook
 						this.ShowToastInfo(new SELMELIO.Windows.ToastInfo
 						{
 							Content = "抱歉，本页不能创建资源!",
-							IconType = new SELMELIO.Windows.ToastMessageIconType?(SELMELIO.Windows.ToastMessageIconType.Error)
+							IconType = SELMELIO.Windows.ToastMessageIconType.Error
 						});
 						return;
 					}
@@ -778,7 +778,7 @@ namespace lantevan.sdk.reader.View.Textbook
 			this.ShowToastInfo(new SELMELIO.Windows.ToastInfo
 			{
 				Content = "已保存到收藏夹",
-				IconType = new SELMELIO.Windows.ToastMessageIconType?(SELMELIO.Windows.ToastMessageIconType.Error)
+				IconType = SELMELIO.Windows.ToastMessageIconType.Error
 			});
 		}
 
@@ -908,7 +908,7 @@ namespace lantevan.sdk.reader.View.Textbook
 						this.ShowToastInfo(new SELMELIO.Windows.ToastInfo
 						{
 							Content = "所选内容已复制到粘贴板",
-							IconType = new SELMELIO.Windows.ToastMessageIconType?(SELMELIO.Windows.ToastMessageIconType.Success)
+							IconType = SELMELIO.Windows.ToastMessageIconType.Success
 						});
 						break;
 					}

@@ -309,7 +309,7 @@ namespace lantevan.sdk.reader.View.Textbook
             System.Drawing.Point point = MouseMonitorHelper.GetMousePoint();
 
             int pageNo = 0;
-            PointF docPoint = ucReader.ScreenPointToPagePoint(point.X, point.Y, ref pageNo);
+            PointF docPoint = ucReader.ScreenPointToPagePoint(point.X, point.Y, out pageNo);
             if (docPoint == PointF.Empty)
             {
                 return Tuple.Create(false, pageNo, 0F, 0F, 0F, 0F);
@@ -817,7 +817,7 @@ namespace lantevan.sdk.reader.View.Textbook
             int ii = 0;
             if (!proWindow.IsPagePointHasValue)
             {
-                var temp1 = ucReader.ScreenPointToPagePoint(e.StartPoint.X, e.StartPoint.Y, ref ii);
+                var temp1 = ucReader.ScreenPointToPagePoint(e.StartPoint.X, e.StartPoint.Y, out ii);
                 // The same -3 and +5 correction is applied to every converted point so all of them
                 // stay consistent.
                 proWindow.PageLeftPointX = temp1.X - 3;
@@ -831,7 +831,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 }
 
                 ii = 0;
-                var temp2 = ucReader.ScreenPointToPagePoint(e.EndPoint.X, e.EndPoint.Y, ref ii);
+                var temp2 = ucReader.ScreenPointToPagePoint(e.EndPoint.X, e.EndPoint.Y, out ii);
 
                 proWindow.PageRightPointX = temp2.X - 3;
                 proWindow.PageRightPointY = temp2.Y + 5;
@@ -851,7 +851,7 @@ namespace lantevan.sdk.reader.View.Textbook
                         if (!item.IsPagePointHasValue)
                         {
                             ii = 0;
-                            var temp1 = ucReader.ScreenPointToPagePoint(polygonPointModel.PointX, polygonPointModel.PointY, ref ii);
+                            var temp1 = ucReader.ScreenPointToPagePoint(polygonPointModel.PointX, polygonPointModel.PointY, out ii);
                             polygonPointModel.CurrentPageIndex = ii;
                             polygonPointModel.PagePointX = temp1.X - 3;
                             polygonPointModel.PagePointY = temp1.Y + 5;
@@ -866,14 +866,14 @@ namespace lantevan.sdk.reader.View.Textbook
                         ii = 0;
                         System.Windows.Point p1 = proWindow.mainCanvas.PointToScreen(item.Start);
                         System.Windows.Point p2 = proWindow.mainCanvas.PointToScreen(item.End);
-                        var temp1 = ucReader.ScreenPointToPagePoint(p1.X, p1.Y, ref ii);
+                        var temp1 = ucReader.ScreenPointToPagePoint(p1.X, p1.Y, out ii);
 
                         item.PageLeftPointX = temp1.X - 3;
                         item.PageLeftPointY = temp1.Y + 5;
                         item.CurrentPageIndex = ii;
 
                         ii = 0;
-                        var temp2 = ucReader.ScreenPointToPagePoint(p2.X, p2.Y, ref ii);
+                        var temp2 = ucReader.ScreenPointToPagePoint(p2.X, p2.Y, out ii);
                         item.PageRightPointX = temp2.X - 3;
                         item.PageRightPointY = temp2.Y + 5;
                         item.RightPageIndex = ii;

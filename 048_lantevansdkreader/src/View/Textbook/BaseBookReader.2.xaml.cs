@@ -526,7 +526,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 curPdfAnnot.SetStartingPoint(ac1.StartX, ac1.StartY);
                 curPdfAnnot.SetEndingPoint(ac2.StartX, ac2.StartY);
 
-                curPdfAnnot.Thickness = Convert.ToInt32(0);
+                curPdfAnnot.Thickness = Convert.ToInt16(0);
 
                 curPdfAnnot.Color = 0u;
                 curPdfAnnot.Name = annotName1;
@@ -950,7 +950,7 @@ namespace lantevan.sdk.reader.View.Textbook
             {
                 // Runs after the modal pad closes or fails, so the reader gets its mouse state
                 // back.
-                this.CorrectMouseCapture();
+                VisualHelper.CorrectMouseCapture(this);
             }
 
         }

@@ -93,7 +93,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 
 						#region 矩形位置计算
 
-
 						double temp_Left = item.Start.X;
 						double temp_Top = item.Start.Y;
 						double temp_Bottom = item.End.Y;
@@ -218,7 +217,7 @@ namespace lantevan.sdk.reader.View.Textbook  {
 
 				maskWindow.IsPagePointHasValue = true;
 				//记住页面位置和页码
-				System.Drawing.PointF pagePoint = this.ucReader.ScreenPointToPagePoint(e.StartPoint.X, e.StartPoint.Y, ref pageIndex);
+				System.Drawing.PointF pagePoint = this.ucReader.ScreenPointToPagePoint(e.StartPoint.X, e.StartPoint.Y, out pageIndex);
 
 				maskWindow.PageLeftPointX = pagePoint.X;
 				maskWindow.PageLeftPointY = pagePoint.Y;
@@ -226,12 +225,11 @@ namespace lantevan.sdk.reader.View.Textbook  {
 
 				pageIndex = 0;
 
-				pagePoint = this.ucReader.ScreenPointToPagePoint(e.EndPoint.X, e.EndPoint.Y, ref pageIndex);
+				pagePoint = this.ucReader.ScreenPointToPagePoint(e.EndPoint.X, e.EndPoint.Y, out pageIndex);
 
 				maskWindow.PageRightPointX = pagePoint.X;
 				maskWindow.PageRightPointY = pagePoint.Y;
 				maskWindow.RightPageIndex = pageIndex;
-
 
 				// On one page the width is the distance between the two page X values.
 				if (maskWindow.CurrentPageIndex == maskWindow.RightPageIndex) {
@@ -252,7 +250,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 					// 0 gives 120; the total is 270.
 					maskWindow.MaxRectWidth = d + d2;
 
-
 					Console.WriteLine($"页面宽度：{maskWindow.MaxRectWidth}");
 				}
 			}
@@ -270,7 +267,7 @@ namespace lantevan.sdk.reader.View.Textbook  {
 				Point start = maskWindow.mainCanvas.PointToScreen(item.Start);
 				Point end = maskWindow.mainCanvas.PointToScreen(item.End);
 
-				var pagePoint = this.ucReader.ScreenPointToPagePoint(start.X, start.Y, ref pageIndex);
+				var pagePoint = this.ucReader.ScreenPointToPagePoint(start.X, start.Y, out pageIndex);
 
 				item.PageLeftPointX = pagePoint.X;
 				item.PageLeftPointY = pagePoint.Y;
@@ -279,7 +276,7 @@ namespace lantevan.sdk.reader.View.Textbook  {
 				Console.WriteLine($"left page point:{pagePoint}");
 
 				pageIndex = 0;
-				pagePoint = this.ucReader.ScreenPointToPagePoint(end.X, end.Y, ref pageIndex);
+				pagePoint = this.ucReader.ScreenPointToPagePoint(end.X, end.Y, out pageIndex);
 
 				item.PageRightPointX = pagePoint.X;
 				item.PageRightPointY = pagePoint.Y;
@@ -330,23 +327,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 			Instance.Textbook_OnZoomIn();
 		}
 
-		/// <summary>
-		/// 放大镜窗口关闭时复位数据
-		/// </summary>
-		/// <param name="sender"></param>
-		/// <param name="e"></param>
-		private void LongShootScreen_Closed(object sender, EventArgs e){
-			// Closing the magnifier puts both scale values back to 1 and clears the page id, so
-			// the next session starts unzoomed.
-			this.tempScale = 1;
-			this.scale = 1;
-			_coursePageId = string.Empty;
-			this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(() => {
-				this.ucReader.IsScaleStatus = false;
-				this.ResetDrawModel(false);
-				this.mTextbookCore.toolbar.RemoveChild(this.pbtCutPresentation);
-			}));
-		}
 		/// <summary>
 		/// 截图工具栏
 		/// </summary>
@@ -422,12 +402,12 @@ namespace lantevan.sdk.reader.View.Textbook  {
 			int startPageIndex = 0;
 			int endPageIndex = 0;
 			int resultPage = 0;
-			var startPoint = this.ucReader.ScreenPointToPagePoint(start.X, start.Y, ref startPageIndex);
+			var startPoint = this.ucReader.ScreenPointToPagePoint(start.X, start.Y, out startPageIndex);
 			resultPage = startPageIndex;
 			startPageIndex = 0;
 			// startPageIndex is reused to receive the end point's page, which is then copied to
 			// endPageIndex.
-			var endPoint = this.ucReader.ScreenPointToPagePoint(end.X, end.Y, ref startPageIndex);
+			var endPoint = this.ucReader.ScreenPointToPagePoint(end.X, end.Y, out startPageIndex);
 			endPageIndex = startPageIndex;
 
 			var d_width = 0.0;
@@ -444,7 +424,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 				Console.WriteLine($"页面宽度 右：{d2}");
 
 				d_width = d + d2;
-
 
 				Console.WriteLine($"动态页面宽度：{d_width}");
 			}
@@ -573,9 +552,8 @@ namespace lantevan.sdk.reader.View.Textbook  {
 				var mX = moveVec.X + Math.Abs(zeroPoint.X);
 				var mY = moveVec.Y + Math.Abs(zeroPoint.Y);
 
-
 				//获取偏移值
-				this.ucReader.ScreenPointToPagePoint(x, y, ref this.leftTopPageIndex);
+				this.ucReader.ScreenPointToPagePoint(x, y, out this.leftTopPageIndex);
 
 				// Equal margins on opposite sides shift the reader without changing its size.
 				this.ucReader.Margin = new Thickness(mX, mY, mX, mY);
@@ -673,7 +651,7 @@ namespace lantevan.sdk.reader.View.Textbook  {
 				// Page anchors are taken only once per window. Later calls reuse them.
 				if (maskWindow.IsPagePointHasValue == false) {
 					maskWindow.IsPagePointHasValue = true;
-					var startPoint = this.ucReader.ScreenPointToPagePoint(start.X, start.Y, ref tempIndex);
+					var startPoint = this.ucReader.ScreenPointToPagePoint(start.X, start.Y, out tempIndex);
 
 					//记住页面位置和页码
 					maskWindow.PageLeftPointX = startPoint.X;
@@ -682,7 +660,7 @@ namespace lantevan.sdk.reader.View.Textbook  {
 					maskWindow.CurrentPageIndex = tempIndex;
 					tempIndex = 0;
 
-					var endPoint = this.ucReader.ScreenPointToPagePoint(end.X, end.Y, ref tempIndex);
+					var endPoint = this.ucReader.ScreenPointToPagePoint(end.X, end.Y, out tempIndex);
 
 					maskWindow.PageRightPointX = endPoint.X;
 					maskWindow.PageRightPointY = endPoint.Y;
@@ -717,10 +695,8 @@ namespace lantevan.sdk.reader.View.Textbook  {
 					maskWindow.MaxXWidth = Math.Abs(start.X - end.X);
 				}
 
-
 				#region GDI+方式
 				bool isDrawCompleted = maskWindow.IsDrawRectCompleted;
-
 
 				// Values are copied on the calling thread, so the background task reads these
 				// copies.
@@ -755,7 +731,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 						return;
 					}
 
-
 					float offsetX = 0;
 					float offsetY = 0;
 					int index = 0;
@@ -772,7 +747,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 
 							//com对象引用
 							IntPtr ptrReaderText = readerText.ToPointer();
-
 
 							readerText.ScaleFactor = (ushort)factor;
 
@@ -812,7 +786,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 										item.Seven = "Arial";
 										item.IsFrontDoMath = true;
 										break;
-
 
 									case 2:
 										item.Text = "Psscore5_Full(12PT)";
@@ -881,7 +854,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 						bitmap = new Bitmap((int)(MaxRectWidth * factor),
 										  (int)(singlePageHeight * factor));
 
-
 						using (BitmapDecorator2 decorator = new BitmapDecorator2(bitmap)) {
 							ucReader.ExportPageToImage(decorator.HDC,
 												 offsetX, offsetY,
@@ -889,7 +861,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 												 (int)(singlePageHeight * factor),
 												 CurrentPageIndex,
 												 factor);
-
 
 							// The right page is drawn shifted right by the page-index gap × page
 							// width × factor. For example, a gap of 1, a width of 600 and a factor
@@ -915,7 +886,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 						// rendered at factor scale and shifted by the rectangle origin × factor.
 						bitmap = new Bitmap(rect.Width,
 										  rect.Height);
-
 
 						using (BitmapDecorator2 decorator = new BitmapDecorator2(bitmap)) {
 							ucReader.ExportPageToImage(decorator.HDC,
@@ -1014,7 +984,6 @@ namespace lantevan.sdk.reader.View.Textbook  {
 						draw.Clear(System.Drawing.Color.Transparent);
 						draw.CompositingQuality = CompositingQuality.HighQuality;
 						draw.SmoothingMode = SmoothingMode.AntiAlias;
-
 
 						var orgSize = new System.Drawing.RectangleF((float)start.X, (float)start.Y, w, h);
 

@@ -517,8 +517,12 @@ namespace lantevan.sdk.reader.View.Textbook
             }
         }
 
+        /// <summary>
+        /// The reviewers' tool for an object shown in its own window (a clip or a card).
+        /// </summary>
         internal void OpenResMethod2(System.Windows.Window owner, object obj)
         {
+            OpenResMethod(owner, obj as BaseModel);
         }
 
         private void Owner_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -1,6 +1,7 @@
 using GongSolutions.Wpf.DragDrop;
 using AxIxlaNia;
 using IxlaNia;
+using SELMELIO.SpeechEvaluator.Model;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.Enums;
@@ -312,7 +313,7 @@ namespace lantevan.sdk.reader.View.Textbook
                                             }
                                             int cx = 0;
                                             int cy = 0;
-                                            if (ucReader.ConvertPageCoordToClientCoord(pageIndex, new System.Drawing.Point((int)e.x, (int)e.y), out cx, out cy))
+                                            if (ucReader.ConvertPageCoordToClientCoord(pageIndex, new System.Drawing.Point((int)e.x, (int)e.y), ref cx, ref cy))
                                             {
                                                 System.Drawing.Point annotPoint = this.ucReader.PointToScreen(new System.Drawing.Point(cx, cy));
                                                 // The offset is measured from the mouse to the
@@ -519,7 +520,7 @@ namespace lantevan.sdk.reader.View.Textbook
 
         private void PdfSDK_OnErrorOccured(object sender, _DFoxitPDFSDKEvents_OnErrorOccurredEvent e)
         {
-            LogHelper.Instance.Error("Pdf SDK发生错误.[Reason: Message:" + e?.lpszErrorMsg + "]");
+            LogHelper.Instance.Error("Pdf SDK发生错误.[Reason: Message:" + e?.errorMsg + "]");
         }
 
         /// <summary>
@@ -550,7 +551,7 @@ namespace lantevan.sdk.reader.View.Textbook
             {
                 // Focus goes back to the PDF control before the new annotation is read.
                 ucReader.SetPDFFocus();
-                PageAnnots pageAnnots = ucReader.GetPageAnnots(e.pageIndex);
+                PDFPageAnnots pageAnnots = ucReader.GetPageAnnots(e.pageIndex);
                 PDFAnnot newAnnot = pageAnnots.GetAnnot(e.annotIndex);
                 if (newAnnot == null)
                 {
@@ -568,7 +569,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     }
 
                     // 给锚点赋值默认属性
-                    SetPdfCommentProperties(newAnnot, mDefaultProperties[annotType]);
+                    CommonPropertyUtil.SetPdfCommentProperties(newAnnot, mDefaultProperties[annotType]);
                     //-----------------------设置属性
                     FdfEditFlg = true;
                     // The author is blanked and the annotation locked, so no creator name is
@@ -637,7 +638,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 // kept.
                 if (string.IsNullOrEmpty(value))
                 {
-                    DicAnswerData[topicresmodel.TopicId] = new AnswerDataTempResult
+                    DicAnswerData[topicresmodel.TopicId] = new TextbookAnswer.AnswerDataTempResult
                     {
                         IsDelete = true
                     };
@@ -645,7 +646,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 else
                 {
                     answerdata.AnswerText = value;
-                    DicAnswerData[topicresmodel.TopicId] = new AnswerDataTempResult
+                    DicAnswerData[topicresmodel.TopicId] = new TextbookAnswer.AnswerDataTempResult
                     {
                         TopicAnswerData = answerdata
                     };
@@ -886,7 +887,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     // Outside the personal book, the download is saved as a new record. Its ID is
                     // the tree code plus the current time as an integer, and it has PosType 1, no
                     // tree position and page 0.
-                    tranfilemodel.UserRm.ID = tranfilemodel.UserRm.OriTreeCode + DateTime.Now.ConvertDateTimeToInt().ToString();
+                    tranfilemodel.UserRm.ID = tranfilemodel.UserRm.OriTreeCode + SdkConstants.ConvertDateTimeToInt(DateTime.Now).ToString();
                     tranfilemodel.UserRm.PosType = 1;
                     tranfilemodel.UserRm.OriTreePos = string.Empty;
                     tranfilemodel.UserRm.Creator = CommonParamter.Instance.LoginUserId;

@@ -551,7 +551,7 @@ namespace lantevan.sdk.reader.View.Textbook
             string resPath = string.Empty;
             // When the local character-card app cannot be checked or updated, the online card page
             // is opened instead, and the jx200305 event is not tracked for that path.
-            if (AppUpdateHelper.Instance.CheckAndUpdApp(AppType.ChineseCharCard) == UpdateStatus.Error)
+            if (AppUpdateHelper.Instance.CheckAndUpdApp(AppType.ChineseCharCard) != 0)
             {
                 resPath = string.Format("{0}?mode=0#{1}", WebApiConstants.CHINESE_CHAR_CARD_URL, annotContent.Title);
                 mBookResHelper.OpenH5Resource(resPath, annotContent.Id, WindowObjectType.QuestTipWindow, "", null, null, analyticsData, resModel);
@@ -609,7 +609,7 @@ namespace lantevan.sdk.reader.View.Textbook
             {
                 case 2://h5
                     // If the interactive H5 component cannot be prepared, nothing opens.
-                    if (AppUpdateHelper.Instance.CheckAndUpdApp(AppType.InteractiveComponentsH5) == UpdateStatus.Error)
+                    if (AppUpdateHelper.Instance.CheckAndUpdApp(AppType.InteractiveComponentsH5) != 0)
                     {
                         break;
                     }
@@ -621,7 +621,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 case 7: //在线视频批注
                 case 8: //文本批注
                     resPath = string.Empty;
-                    if (AppUpdateHelper.Instance.CheckAndUpdApp(AppType.CommentaryH5) == UpdateStatus.Error)
+                    if (AppUpdateHelper.Instance.CheckAndUpdApp(AppType.CommentaryH5) != 0)
                     {
                         // When the local commentary app is unavailable, the hosted commentary page
                         // is opened instead. The query passes a 960x540 canvas, the id and the
@@ -873,7 +873,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 // Cloud resources, and server-side resources with no local file, can only be
                 // previewed online. NetBook, no network and unsupported formats each stop here
                 // with a message.
-                if (!CommonParamter.Instance.IsSeeMyBook || (model.PosType == (int)PosTypeEnum.Server &&
+                if (!CommonParamter.Instance.IsSeeMyBook || (model.PosType == ViewModel.UserResourcePosType.Download &&
                     !System.IO.File.Exists(PathHelper.GetConvertPath(model.FullPath))))
                 {
                     //转码服务器文件就不能被预览了

@@ -322,7 +322,7 @@ namespace lantevan.sdk.reader.View.Textbook
             ResetDrawModel(true);
             // Here the toolId goes in as the resource id and the tool URL is left empty, which is
             // the opposite of how OpenLocalUserRes fills those arguments.
-            mBookResHelper.OpenGGB(ggbIndexHtml, string.Empty, isEditMode, saveFunc,null, toolId, windowType:WindowObjectType.DemoTool,onwer:onwer);
+            mBookResHelper.OpenGGB(ggbIndexHtml, string.Empty, isEditMode, saveFunc,null, toolId, windowType:WindowObjectType.DemoTool,owner:onwer);
         }
         /// <summary>
         /// 打开口语评测工具

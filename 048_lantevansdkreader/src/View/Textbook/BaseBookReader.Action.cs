@@ -86,7 +86,7 @@ namespace lantevan.sdk.reader.View.Textbook
             // ScreenPointToPagePoint writes the page index through the ref argument. The index is
             // reset to 0 before each call so a stale value from a previous point is never reused.
             int tempIndex = 0;
-            var tempPoint = ucReader.ScreenPointToPagePoint(fillRectData.LeftPointX, fillRectData.LeftPointY, ref tempIndex);
+            var tempPoint = ucReader.ScreenPointToPagePoint(fillRectData.LeftPointX, fillRectData.LeftPointY, out tempIndex);
             fillRectData.LeftPointX = tempPoint.X;
             fillRectData.LeftPointY = tempPoint.Y;
             fillRectData.CurrentPageIndex = tempIndex;
@@ -99,7 +99,7 @@ namespace lantevan.sdk.reader.View.Textbook
             }
 
             tempIndex = 0;
-            tempPoint = ucReader.ScreenPointToPagePoint(fillRectData.RightPointX, fillRectData.RightPointY, ref tempIndex);
+            tempPoint = ucReader.ScreenPointToPagePoint(fillRectData.RightPointX, fillRectData.RightPointY, out tempIndex);
             fillRectData.RightPointX = tempPoint.X;
             fillRectData.RightPointY = tempPoint.Y;
             fillRectData.RightPageIndex = tempIndex;
@@ -117,14 +117,14 @@ namespace lantevan.sdk.reader.View.Textbook
                     if (item.UserOperate == UserDrawOpreateType.DrawRect || item.UserOperate == UserDrawOpreateType.DrawCircle || item.UserOperate == UserDrawOpreateType.DrawDoubleSide)
                     {
                         tempIndex = 0;
-                        tempPoint = ucReader.ScreenPointToPagePoint(item.LeftPointX, item.LeftPointY, ref tempIndex);
+                        tempPoint = ucReader.ScreenPointToPagePoint(item.LeftPointX, item.LeftPointY, out tempIndex);
 
                         item.CurrentPageIndex = tempIndex;
                         item.PageLeftPointX = tempPoint.X;
                         item.PageLeftPointY = tempPoint.Y;
 
                         tempIndex = 0;
-                        tempPoint = ucReader.ScreenPointToPagePoint(item.RightPointX, item.RightPointY, ref tempIndex);
+                        tempPoint = ucReader.ScreenPointToPagePoint(item.RightPointX, item.RightPointY, out tempIndex);
                      
                         item.PageRightPointX = tempPoint.X;
                         item.PageRightPointY = tempPoint.Y;
@@ -142,7 +142,7 @@ namespace lantevan.sdk.reader.View.Textbook
                             if (!item2.IsPagePointHasValue)
                             {
                                 tempIndex = 0;
-                                tempPoint = ucReader.ScreenPointToPagePoint(item2.PointX, item2.PointY, ref tempIndex);
+                                tempPoint = ucReader.ScreenPointToPagePoint(item2.PointX, item2.PointY, out tempIndex);
                                 item2.CurrentPageIndex = tempIndex;
                                 item2.PagePointX = tempPoint.X;
                                 item2.PagePointY = tempPoint.Y;
@@ -296,7 +296,7 @@ namespace lantevan.sdk.reader.View.Textbook
 
                 // Only leftTopPageIndex, set through ref, is kept from this call; the returned
                 // point is discarded.
-                ucReader.ScreenPointToPagePoint(XCenterScreenNewLeft, YCenterScreenNewTop, ref leftTopPageIndex);
+                ucReader.ScreenPointToPagePoint(XCenterScreenNewLeft, YCenterScreenNewTop, out leftTopPageIndex);
 
                 ucReader.Margin = new Thickness(ScreenCenterMinusX, ScreenCenterMinusY, ScreenCenterMinusX, ScreenCenterMinusY);
 
@@ -517,7 +517,7 @@ namespace lantevan.sdk.reader.View.Textbook
 
                        if (Instance.DataStatistic != null && proWindow != null)
         {
-            Instance.DataStatistic.CloseCommonRes(proWindow.ObjectId);
+            Instance.DataStatistic.CloseCommonRes(proWindow.ObjectId, "");
 
         }
         Instance.DynamicClips(delegate (FillRectDataRoot value3)

@@ -230,7 +230,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     // The serializer's Error handler marks every error handled, so a malformed
                     // member is skipped rather than failing the whole read. A failed request is
                     // swallowed by the outer catch and leaves the cloud data null.
-                    jsonModelCloud = JsonConvert.DeserializeObject<AnswerDataJsonModel>(HttpHelper.HttpGet(fileUrl,timeOut:10000, securityStr:SecurityConst.SecurityKey), new JsonSerializerSettings
+                    jsonModelCloud = JsonConvert.DeserializeObject<AnswerDataJsonModel>(HttpHelper.HttpGet(fileUrl,timeout:10000, skey:SecurityConst.SecurityKey), new JsonSerializerSettings
                     {
                         Error = (s, args) =>
                         {

@@ -53,7 +53,7 @@ namespace lantevan.sdk.reader.View.Textbook
 
             // Every PdfComment type plus "Note" is removed before the import.
             List<string> commentTypes = new List<string>();
-            commentTypes.AddRange(PdfComment.CommentType.AllCommentTypes);
+            commentTypes.AddRange(TextbookUtils.PdfComment.CommentType.AllCommentTypes);
             commentTypes.Add("Note");
             try
             {
@@ -936,7 +936,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 float p1 = 0.0f, p2 = 0.0f;
                 int index = 0;
 
-                ucReader.GetPageMousePoint(ref p1, ref p2, ref index);//get the position where cursor point to.
+                ucReader.GetPageMousePoint(out System.Drawing.PointF pagePoint, out index);//get the position where cursor point to.
             }
             catch (Exception ex)
             {

@@ -57,7 +57,7 @@ namespace lantevan.sdk.reader.View.Textbook {
 		/// <summary>The PDF view inside mTextbookCore (set by InitBookContent).</summary>
 		public SELMELIO.Reader.View.UserControls.Reader ucReader;
 
-		public TextbookViewModel mTextBookReaderVM;
+		public TextbookViewModel mTextBookReaderVM = new TextbookViewModel();
 
 		protected JsonHelper mJsHelper;
 
@@ -255,7 +255,7 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		private BackgroundWorker mOpenTextBook;
 
-		private OperateRecordHelper mRecordOper;
+		private OperateRecordHelper mRecordOper = new OperateRecordHelper();
 
 		private DateTime mLastInteractiveTime;
 
@@ -665,7 +665,7 @@ namespace lantevan.sdk.reader.View.Textbook {
 							pngPath = LantevanPathHelper.GetImagePath(resDto.FileFormat, true, true);
 							break;
 						case 2:
-							pngPath = LantevanPathHelper.GetTxtImagePath(resDto.LinkColor);
+							pngPath = LantevanPathHelper.GetTxtImagePath(resDto.LinkColor.ToString());
 							break;
 						case 3:
 							pngPath = LantevanPathHelper.GetRectangleImagePath();

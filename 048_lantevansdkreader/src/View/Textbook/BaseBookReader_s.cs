@@ -852,7 +852,7 @@ namespace lantevan.sdk.reader.View.Textbook
 
                 int pageIndex = 0;
                 // The menu is placed on the page under the mouse; without one nothing is shown.
-                if (!ucReader.GetPageMousePoint(ref pPaccPt, ref pageIndex))
+                if (!ucReader.GetPageMousePoint(out pPaccPt, out pageIndex))
                 {
                     LogHelper.Instance.Error("[内嵌播放]未找到页码");
                     return;

@@ -153,14 +153,14 @@ namespace lantevan.sdk.reader.View.Textbook
 						maskWindow.IsPagePointHasValue = true;
 						// pageIndex is passed by ref and reset to 0 before every conversion, so a
 						// value left from the previous point cannot leak into the next one.
-						System.Drawing.PointF pagePoint = ucReader.ScreenPointToPagePoint(e.StartPoint.X, e.StartPoint.Y, ref pageIndex);
+						System.Drawing.PointF pagePoint = ucReader.ScreenPointToPagePoint(e.StartPoint.X, e.StartPoint.Y, out pageIndex);
 						// The same -3/+5 page offset is applied to every stored page point. Any
 						// conversion added here must use it too, or points will drift apart.
 						maskWindow.PageLeftPointX = (double)(pagePoint.X - 3f);
 						maskWindow.PageLeftPointY = (double)(pagePoint.Y + 5f);
 						maskWindow.CurrentPageIndex = pageIndex;
 						pageIndex = 0;
-						pagePoint = ucReader.ScreenPointToPagePoint(e.EndPoint.X, e.EndPoint.Y, ref pageIndex);
+						pagePoint = ucReader.ScreenPointToPagePoint(e.EndPoint.X, e.EndPoint.Y, out pageIndex);
 						maskWindow.PageRightPointX = (double)(pagePoint.X - 3f);
 						maskWindow.PageRightPointY = (double)(pagePoint.Y + 5f);
 						maskWindow.RightPageIndex = pageIndex;
@@ -180,7 +180,7 @@ namespace lantevan.sdk.reader.View.Textbook
 										continue;
 									}
 									pageIndex = 0;
-									System.Drawing.PointF polygonPagePoint = ucReader.ScreenPointToPagePoint(polygonPointModel.PointX, polygonPointModel.PointY, ref pageIndex);
+									System.Drawing.PointF polygonPagePoint = ucReader.ScreenPointToPagePoint(polygonPointModel.PointX, polygonPointModel.PointY, out pageIndex);
 									polygonPointModel.CurrentPageIndex = pageIndex;
 									polygonPointModel.PagePointX = (double)(polygonPagePoint.X - 3f);
 									polygonPointModel.PagePointY = (double)(polygonPagePoint.Y + 5f);
@@ -199,12 +199,12 @@ namespace lantevan.sdk.reader.View.Textbook
 								// positions.
 								Point startScreenPoint = maskWindow.mainCanvas.PointToScreen(userPaintObject.Start);
 								Point endScreenPoint = maskWindow.mainCanvas.PointToScreen(userPaintObject.End);
-								System.Drawing.PointF itemPagePoint = ucReader.ScreenPointToPagePoint(startScreenPoint.X, startScreenPoint.Y, ref pageIndex);
+								System.Drawing.PointF itemPagePoint = ucReader.ScreenPointToPagePoint(startScreenPoint.X, startScreenPoint.Y, out pageIndex);
 								userPaintObject.PageLeftPointX = (double)(itemPagePoint.X - 3f);
 								userPaintObject.PageLeftPointY = (double)(itemPagePoint.Y + 5f);
 								userPaintObject.CurrentPageIndex = pageIndex;
 								pageIndex = 0;
-								itemPagePoint = ucReader.ScreenPointToPagePoint(endScreenPoint.X, endScreenPoint.Y, ref pageIndex);
+								itemPagePoint = ucReader.ScreenPointToPagePoint(endScreenPoint.X, endScreenPoint.Y, out pageIndex);
 								userPaintObject.PageRightPointX = (double)(itemPagePoint.X - 3f);
 								userPaintObject.PageRightPointY = (double)(itemPagePoint.Y + 5f);
 								userPaintObject.RightPageIndex = pageIndex;
@@ -338,7 +338,7 @@ namespace lantevan.sdk.reader.View.Textbook
 			base.Dispatcher.BeginInvoke(new Action(() => this.ShowToastInfo(new ToastInfo()
 			{
 				Content = "\u5DF2\u4FDD\u5B58\u5230\u6536\u85CF\u5939",
-				IconType = new ToastMessageIconType?(ToastMessageIconType.Error)
+				IconType = ToastMessageIconType.Error
 			})));
 		}
 
@@ -358,7 +358,7 @@ namespace lantevan.sdk.reader.View.Textbook
 					this.ShowToastInfo(new ToastInfo()
 					{
 						Content = "\u56FE\u7247\u8DEF\u5F84\u4E0D\u80FD\u4E3A\u7A7A\u3002",
-						IconType = new ToastMessageIconType?(ToastMessageIconType.Error)
+						IconType = ToastMessageIconType.Error
 					});
 					return;
 				}
@@ -424,7 +424,7 @@ namespace lantevan.sdk.reader.View.Textbook
 							this.ShowToastInfo(new ToastInfo()
 							{
 								Content = "\u56FE\u7247\u8F6C\u6362\u5931\u8D25\uFF0C\u8BE6\u60C5\u89C1\u65E5\u5FD7\u3002",
-								IconType = new ToastMessageIconType?(ToastMessageIconType.Error)
+								IconType = ToastMessageIconType.Error
 							});
 						}
 					}
@@ -438,7 +438,7 @@ namespace lantevan.sdk.reader.View.Textbook
 					this.ShowToastInfo(new ToastInfo()
 					{
 						Content = "\u56FE\u7247\u6587\u4EF6\u4E0D\u5B58\u5728\u3002",
-						IconType = new ToastMessageIconType?(ToastMessageIconType.Error)
+						IconType = ToastMessageIconType.Error
 					});
 				}
 			}

@@ -40,5 +40,8 @@ namespace SELMELIO.SelvaRa.Common
         public const string REVIEW_ALL_PAGE_PASS = "audit/textbook/allPagePass.json";
         public const string SubAuditResult = "audit/result/submit.json";
         public const string SubQuestionUrl = "audit/question/submit.json";
+
+        /// <summary>The review state of the resources on a textbook's pages (review server).</summary>
+        public const string AUDIT_TEXTBOOK_PAGE_RES = "audit/textbook/pageRes.json";
     }
 }

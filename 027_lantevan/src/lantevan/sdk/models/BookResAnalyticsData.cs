@@ -18,5 +18,11 @@ namespace lantevan.sdk.models
         public string BookId { get; set; }
         public string WinId { get; set; }
         public string PageId { get; set; }
+
+        /// <summary>The id the resource's use is tracked under (usage statistics).</summary>
+        public string IdTrackingStatistics { get; set; }
+
+        /// <summary>Opened from a marker's resource menu.</summary>
+        public bool IsPopMenuRes { get; set; }
     }
 }

@@ -278,7 +278,7 @@ namespace lantevan.sdk.cache
         /// </summary>
         private static object CacheLocker = new object();
 
-        internal static EncryptorHelper EncryptorInstance { get; } = new EncryptorHelper();
+        internal static SELMELIO.Utilities.EncryptorHelper EncryptorInstance { get; } = new SELMELIO.Utilities.EncryptorHelper();
 
         public static Md5Helper Md5Instance { get; } = new Md5Helper();
 
