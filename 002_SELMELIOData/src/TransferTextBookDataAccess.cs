@@ -272,6 +272,51 @@ namespace SELMELIO.Data
 
         #endregion
 
+        #region 书本打开记录
+
+        /// <summary>
+        /// The book's row of textbook_transfer, or null.
+        /// </summary>
+        public TransferTextbookEntity QueryTextbookInfoByIdObj(string tbId)
+        {
+            return this.GetModel<TransferTextbookEntity>((x, o) => 0, x => x.TextbookId == tbId);
+        }
+
+        /// <summary>
+        /// Keeps the book's last synced data of a type (FDF) and whether it is synced.
+        /// </summary>
+        public void UpdateOtherData(string tbId, string data, int sync, string type)
+        {
+            UpdateTextbookEntity(tbId, e =>
+            {
+                e.OtherType = type;
+                e.OtherData = data;
+                e.OtherSync = sync;
+            });
+        }
+
+        public void UpdateResVersion(string tbId, string resVersion)
+        {
+            UpdateTextbookEntity(tbId, e => e.ResVersion = resVersion);
+        }
+
+        public void UpdateBookState(string tbId, string state)
+        {
+            UpdateTextbookEntity(tbId, e => e.State = state);
+        }
+
+        /// <summary>
+        /// Changes the book's row, adding it when absent.
+        /// </summary>
+        private void UpdateTextbookEntity(string tbId, Action<TransferTextbookEntity> change)
+        {
+            TransferTextbookEntity entity = QueryTextbookInfoByIdObj(tbId) ?? new TransferTextbookEntity { TextbookId = tbId };
+            change(entity);
+            this.Update(entity, x => x.TextbookId == tbId);
+        }
+
+        #endregion
+
         private static TransferTextbookModelList ToList(List<TransferTextbookModel> models)
         {
             TransferTextbookModelList list = new TransferTextbookModelList();

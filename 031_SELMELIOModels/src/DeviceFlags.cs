@@ -58,6 +58,11 @@ namespace SELMELIO.Models
         TKpad = 31,
         Touch = 32,
         WebViewer = 33,
-        ReadMachine = 34
+        ReadMachine = 34,
+
+        /// <summary>
+        /// A bit of a resource's device type (the book centre's download button tests it).
+        /// </summary>
+        DIF_Sw2p2 = 64
     }
 }

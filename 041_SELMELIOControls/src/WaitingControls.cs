@@ -19,5 +19,15 @@ namespace SELMELIO.Controls
                 VerticalAlignment = VerticalAlignment.Center,
             };
         }
+
+        public void StartWaiting()
+        {
+            ((ProgressBar)Content).IsIndeterminate = true;
+        }
+
+        public void StopWaiting()
+        {
+            ((ProgressBar)Content).IsIndeterminate = false;
+        }
     }
 }

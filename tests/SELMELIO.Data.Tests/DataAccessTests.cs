@@ -331,5 +331,23 @@ namespace SELMELIO.Data.Tests
             Assert.Null(chapters.GetUserChapterInfo("u1", "1"));
             Assert.Equal("c3", chapters.GetUserChapterInfo("u1", "2").ChapterId);
         }
+
+        [Fact]
+        public void BookOpenRecordIsAddedOnFirstChangeAndKeepsItsOtherColumns()
+        {
+            var da = new TransferTextBookDataAccess();
+            Assert.Null(da.QueryTextbookInfoByIdObj("b1"));
+
+            da.UpdateBookState("b1", "0");
+            da.UpdateResVersion("b1", "{\"TBFilePath\":\"b1.pdf\"}");
+            da.UpdateOtherData("b1", "%FDF", 1, "FDF");
+            da.UpdateBookState("b2", "0");
+
+            var entity = da.QueryTextbookInfoByIdObj("b1");
+            Assert.Equal("0", entity.State);
+            Assert.Equal("{\"TBFilePath\":\"b1.pdf\"}", entity.ResVersion);
+            Assert.Equal(new object[] { "FDF", "%FDF", 1 }, new object[] { entity.OtherType, entity.OtherData, entity.OtherSync });
+            Assert.Null(da.QueryTextbookInfoByIdObj("b2").ResVersion);
+        }
     }
 }

@@ -1,8 +1,6 @@
-using Common;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using lantevan.sdk.models;
-using Model;
 using lantevan.sdk.journal.Model;
 using System;
 
@@ -31,28 +29,28 @@ namespace lantevan.sdk.dao
         /// <param name="textbooks"></param>
         public void UpdateJournalsAllInfo(JournalModel textbooks)
         {
-            journal.journalHelper.Instance.UpdateJournalsAllInfo(textbooks);
+            JournalHelper.Instance.UpdateJournalsAllInfo(textbooks);
 
         }
 
         public void InsertJournalsInfo(JournalModel textbooks)
         {
-            journal.journalHelper.Instance.LocalInsertJournalsInfo(textbooks);
+            JournalHelper.Instance.LocalInsertJournalsInfo(textbooks);
         }
 
         public void InsertJournalModeList(JournalModelList journalModelList)
         {
-            journal.journalHelper.Instance.LocalInsertJournalModeList(journalModelList);
+            JournalHelper.Instance.LocalInsertJournalModeList(journalModelList);
         }
 
         public void DeleteLocalJournals(string ID)
         {
-            journal.journalHelper.Instance.LocalDeleteJournals(ID);
+            JournalHelper.Instance.LocalDeleteJournals(ID);
         }
 
         public void DeleteLocalJournalsAll()
         {
-            journal.journalHelper.Instance.LocalDeleteJournalsAll();
+            JournalHelper.Instance.LocalDeleteJournalsAll();
 
         }
 
@@ -68,12 +66,12 @@ namespace lantevan.sdk.dao
             if (!CheckBookExistByID(textbook.ID.ToString()))
             {
                 //不存在了 
-                LogHelper.Info("Client->BookDataAccess->SaveTextbook->CheckBookExistByID=false->ID:"+textbook.ID);
+                LogHelper.Instance.Info("Client->BookDataAccess->SaveTextbook->CheckBookExistByID=false->ID:"+textbook.ID);
             }
             else
             {
                 //存在了
-                LogHelper.Info("Client->BookDataAccess->SaveTextbook->CheckBookExistByID=true:" + textbook.ID);
+                LogHelper.Instance.Info("Client->BookDataAccess->SaveTextbook->CheckBookExistByID=true:" + textbook.ID);
             }
             // A missing record is always inserted. An existing one is updated only when bSetInfo
             // is true; with false it is left as is.
@@ -95,7 +93,7 @@ namespace lantevan.sdk.dao
         /// </summary>
         public bool CheckBookExistByID(String strID)
         {
-            bool flg = journal.journalHelper.Instance.LocalCheckJournalExistByID(strID);
+            bool flg = JournalHelper.Instance.LocalCheckJournalExistByID(strID);
             return flg;
         }
 
@@ -106,7 +104,7 @@ namespace lantevan.sdk.dao
         /// <returns></returns>
         public int GetStateByID(string strID)
         {
-            int nState = journal.journalHelper.Instance.LocalGetStateByID(strID);
+            int nState = JournalHelper.Instance.LocalGetStateByID(strID);
             return nState;
         }
 
@@ -116,7 +114,7 @@ namespace lantevan.sdk.dao
         /// <param name="nState">状态</param>
         public void UpdateStateByID(int nState, string strID)
         {
-            journal.journalHelper.Instance.UpdateState(nState, strID);
+            JournalHelper.Instance.UpdateState(nState, strID);
         }
 
         /// <summary>
@@ -126,7 +124,7 @@ namespace lantevan.sdk.dao
         /// <returns></returns>
         public JournalModel GetJournalsInfoByID(String strID)
         {
-            JournalModel book = journal.journalHelper.Instance.GetJournalsInfoByID(strID);
+            JournalModel book = JournalHelper.Instance.GetJournalsInfoByID(strID);
 
             return book;
         }
@@ -136,7 +134,7 @@ namespace lantevan.sdk.dao
         /// </summary>
         public void ResetJournalID(string strOldID, string strNewID)
         {
-            journal.journalHelper.Instance.ResetJournalID(strOldID, strNewID);
+            JournalHelper.Instance.ResetJournalID(strOldID, strNewID);
         }
     }
 }

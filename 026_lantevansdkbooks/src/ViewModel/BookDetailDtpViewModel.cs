@@ -10,10 +10,14 @@ using System.IO;
 using System.Threading;
 using System.Windows;
 using Newtonsoft.Json.Linq;
+using lantevan.sdk.books.Common;
+using lantevan.sdk.books.Model;
+using SELMELIO.Logs;
+using App = System.Windows.Application;
 
 namespace lantevan.sdk.books.ViewModel
 {
-    public class BookDetailDtpViewModel  : BaseModel
+    public partial class BookDetailDtpViewModel  : BaseModel
     {
         #region Properties
 
@@ -350,7 +354,7 @@ namespace lantevan.sdk.books.ViewModel
                                     }
                                     catch (Exception ex)
                                     {
-                                        BaseLogger.LogException(ex);
+                                        LogHelper.Instance.Error(ex);
                                     }
                                 }
                                 else
@@ -402,7 +406,7 @@ namespace lantevan.sdk.books.ViewModel
                     }
                     catch (Exception ex)
                     {
-                        BaseLogger.LogException(ex);
+                        LogHelper.Instance.Error(ex);
                     }
                     finally
                     {
@@ -508,7 +512,7 @@ namespace lantevan.sdk.books.ViewModel
                 catch (Exception ex)
                 {
                     #region 记录异常日志
-                    BaseLogger.LogException(ex);
+                    LogHelper.Instance.Error(ex);
                     #endregion
                 }
                 #endregion

@@ -1,5 +1,3 @@
-using Common.Paramter;
-
 namespace lantevan.sdk.journal.Common
 {
     /// <summary>

@@ -1,6 +1,3 @@
-using Common.CommonUtility;
-using Common.Paramter;
-using Common.Security;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using lantevan.sdk.utility;

@@ -1,4 +1,3 @@
-using Common.CommonUtility;
 using System;
 using System.Windows;
 using System.Windows.Data;

@@ -42,7 +42,7 @@ namespace lantevan.sdk.journal.UserControls
 
         private void BookCenterControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            HwxDispatcher.UIMessageDispatcher.Robot.MessageCommand -= HandleSdkMessage;
+            SELMELIO.Utilities.MessageBus.Default.Unregister<SdkMessage>(this);
             SELMELIO.Windows.WindowTool.CleanToastEvent();
         }
 
@@ -52,7 +52,7 @@ namespace lantevan.sdk.journal.UserControls
             {
                 if (info.Data != null)
                 {
-                    if (info.Info == Helpers.EnumHelper.ToDescription(ToastType.PDFRead))
+                    if (info.Info == SELMELIO.LantevanUtility.UtilityHelper.GetEnumDescription(ToastType.PDFRead))
                     {
                         var userInfo = info.Data as UserToastInfo;
                         if (userInfo == null || string.IsNullOrWhiteSpace(userInfo.textbookId))
@@ -73,7 +73,7 @@ namespace lantevan.sdk.journal.UserControls
                             }
                         }
                     }
-                    else if (info.Info == Helpers.EnumHelper.ToDescription(ToastType.DownloadChangeStatus))
+                    else if (info.Info == SELMELIO.LantevanUtility.UtilityHelper.GetEnumDescription(ToastType.DownloadChangeStatus))
                     {
                         var userInfo = info.Data as UserToastInfo;
                         if (userInfo == null || string.IsNullOrWhiteSpace(userInfo.textbookId))
@@ -98,7 +98,7 @@ namespace lantevan.sdk.journal.UserControls
             }
             catch (Exception ex)
             {
-                SELMELIO.Logs.Warn.W(ex, "error");
+                SELMELIO.Logs.LogHelper.Instance.Warn("error" + ex);
             }
         }
 
@@ -125,7 +125,7 @@ namespace lantevan.sdk.journal.UserControls
         /// </summary>
         private void BookCenterControl_Loaded(object sender, RoutedEventArgs e)
         {
-            HwxDispatcher.UIMessageDispatcher.Robot.MessageCommand += HandleSdkMessage;
+            SELMELIO.Utilities.MessageBus.Default.Register<SdkMessage>(this, HandleSdkMessage);
             WindowTool.StartReceiveToastEvent(this.ReceiveToastInfo);
 
             Init();
@@ -205,6 +205,7 @@ namespace lantevan.sdk.journal.UserControls
             this.TBViewModel.SelectPage = 1;
             this.TBViewModel.bookName = "参考杂志";
             this.TBViewModel.Paging();
+            lstbMyTextBooks.ItemsSource = this.TBViewModel.CurrentPageData;
             SetPagingData();
 
             this.TBViewModel.RefreshAlarmInfo();
@@ -230,7 +231,7 @@ namespace lantevan.sdk.journal.UserControls
                     this.SetSelectItem(firstData);
                     // The trailing false is passed with the selection message; the handler decides
                     // what it means.
-                    HwxDispatcher.UIMessageDispatcher.Robot.SendToRobot(new SdkMessage()
+                    SELMELIO.Utilities.MessageBus.Default.Send(new SdkMessage()
                     {
                         Command = SdkCommand.BookSelected,
                         Parameters = new List<dynamic>() { firstData, false }
@@ -312,8 +313,20 @@ namespace lantevan.sdk.journal.UserControls
         {
         }
 
+        /// <summary>
+        /// Asks the host to download the selected journal (SdkCommand.DownLoadJournal), when
+        /// downloads are allowed.
+        /// </summary>
         private void BtnDownload_Click(object sender, RoutedEventArgs e)
         {
+            var journal = this.GetSelectItem();
+            if (journal == null || !this.TBViewModel.IsHasDownloadAccess || !journal.IsHasDownloadAccess)
+                return;
+            SELMELIO.Utilities.MessageBus.Default.Send(new SdkMessage()
+            {
+                Command = SdkCommand.DownLoadJournal,
+                Parameters = new List<dynamic>() { journal }
+            });
         }
 
     }

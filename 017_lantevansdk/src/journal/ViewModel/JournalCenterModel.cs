@@ -26,6 +26,33 @@ namespace lantevan.sdk.journal.ViewModel
             }
         }
 
+        /// <summary>
+        /// The journal's id, under the name the list control matches its initial journal by.
+        /// </summary>
+        public string Uid
+        {
+            get { return ID; }
+        }
+
+        private string chapterName;
+        /// <summary>
+        /// The text under the cover: the journal's name, or the chapter last read in it.
+        /// </summary>
+        public string ChapterName
+        {
+            get { return chapterName; }
+            set { chapterName = value; OnPropertyChanged(); }
+        }
+
+        private string chapterDescription;
+        /// <summary>
+        /// The journal's download state as text; emptied to be read again.
+        /// </summary>
+        public string ChapterDescription
+        {
+            get { return chapterDescription; }
+            set { chapterDescription = value; OnPropertyChanged(); }
+        }
     }
 
 

@@ -21,12 +21,14 @@ namespace lantevan.sdk.journal.ViewModel
     using lantevan.sdk.models;
     using lantevan.sdk.utility;
     using lantevan.sdk.journal.Common;
-    using lantevan.sdk.reader.BookHistory;
-    using lantevan.sdk.reader.model;
+    using lantevan.sdk.reader.View.Controls;
+    using lantevan.sdk.dao;
+    using SELMELIO.Data;
+    using SELMELIO.SelvaRa.Paramter;
     using SELMELIO.LocalDB;
-    using System.Windows.Forms;
+    using System;
+    using System.Linq;
 
-    using SELMELIO.LocalDB.DAO.Download;
     using SELMELIO.Enums;
 
     internal partial class JournalListViewModel : BaseModel
@@ -73,11 +75,12 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return mSetPagingControlCallBack;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                mSetPagingControlCallBack = value;
             }
         }
 
@@ -86,11 +89,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return yearsObservableCollection;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                yearsObservableCollection = value;
+                OnPropertyChanged();
             }
         }
         public Visibility ShowNoDataMessage
@@ -98,11 +103,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Visibility);
+                return mShowNoDataMessage;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                mShowNoDataMessage = value;
+                OnPropertyChanged();
             }
         }
         public Visibility ShowWaitingControl
@@ -110,11 +117,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Visibility);
+                return mShowWaitingControl;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                mShowWaitingControl = value;
+                OnPropertyChanged();
             }
         }
         public int CurPageNum
@@ -122,11 +131,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return mCurPageNum;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                mCurPageNum = value;
+                OnPropertyChanged();
             }
         }
         public int TotlePage
@@ -134,11 +145,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return mTotlePage;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                mTotlePage = value;
+                OnPropertyChanged();
             }
         }
         public ObservableCollection<JournalCenterModel> BookLst
@@ -146,11 +159,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return mBookLst;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                mBookLst = value;
+                OnPropertyChanged();
             }
         }
         public JournalCenterModel SelectBookInfo
@@ -158,11 +173,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return mSelectBookInfo as JournalCenterModel;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                mSelectBookInfo = value;
+                OnPropertyChanged();
             }
         }
 
@@ -171,11 +188,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return keyword as string;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                keyword = value;
+                OnPropertyChanged();
             }
         }
 
@@ -184,12 +203,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // Returns true here, so bindings on this flag see download access as granted.
-                return true;
+                return isHasDownloadAccess;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                isHasDownloadAccess = value;
+                OnPropertyChanged();
             }
         }
         public bool IsShowBookList
@@ -197,12 +217,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // Returns true here, so bindings on this flag see the list as shown.
-                return true;
+                return isShowBookList;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                isShowBookList = value;
+                OnPropertyChanged();
             }
         }
 
@@ -215,11 +236,13 @@ namespace lantevan.sdk.journal.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return selectYear as string;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                selectYear = value;
+                OnPropertyChanged();
             }
         }
         #endregion
@@ -227,16 +250,53 @@ namespace lantevan.sdk.journal.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public JournalListViewModel()
         {
+            PAGESIZE = 12;
+            mCurPageNum = 1;
+            mBookLst = new ObservableCollection<JournalCenterModel>();
+            yearsObservableCollection = new ObservableCollection<string>();
+            AllTypeData = new List<JournalCenterModel>();
+            CurrentTypeData = AllTypeData;
+            isHasDownloadAccess = true;
+            isShowBookList = true;
+            mShowNoDataMessage = Visibility.Collapsed;
+            mShowWaitingControl = Visibility.Hidden;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitData()
         {
+            ReloadAllData();
+            InitTextbookData(SelectYear, Keyword);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitJournalListData()
         {
+            JournalsDataAccess journalsDA = new JournalsDataAccess();
+            JournalModelList journals = journalsDA.GetAllJournalsInfo();
+            if (journals == null || journals.Count == 0)
+            {
+                ClearBookList();
+                return;
+            }
+            List<JournalCenterModel> all = new List<JournalCenterModel>();
+            foreach (JournalModel journal in journals)
+            {
+                // The stored state is kept when the server's record replaces the stored one.
+                journal.State = journalsDA.GetStateByID(journal.ID);
+                journalsDA.SaveJournal(journal);
+                JournalCenterModel model = Newtonsoft.Json.JsonConvert.DeserializeObject<JournalCenterModel>(Newtonsoft.Json.JsonConvert.SerializeObject(journal));
+                model.ChapterName = journal.Name;
+                all.Add(model);
+            }
+            AllTypeData = all;
+            CurrentTypeData = all;
+
+            // The journal opened last is the one selected first.
+            string userId = CommonParamter.Instance.LoginUserId;
+            TransferJournalModel lastOpened = string.IsNullOrEmpty(userId) ? null : new TransferJournalDataAccess().GetUserDownloadedJournals(userId)
+                .Where(j => !string.IsNullOrEmpty(j.OpenTextBookTime)).OrderByDescending(j => j.OpenTextBookTime).FirstOrDefault();
+            InitTextbookId = lastOpened?.ID;
         }
 
         /// <summary>
@@ -245,6 +305,11 @@ namespace lantevan.sdk.journal.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitComboxData(string selectedYear = "")
         {
+            List<string> years = AllTypeData.Select(j => j.PeriodicalYear).Where(y => !string.IsNullOrEmpty(y))
+                .Distinct().OrderByDescending(y => y).ToList();
+            years.Insert(0, ALLYEARS);
+            YearsObservableCollection = new ObservableCollection<string>(years);
+            SelectYear = years.Contains(selectedYear) ? selectedYear : ALLYEARS;
         }
 
         /// <summary>
@@ -255,6 +320,11 @@ namespace lantevan.sdk.journal.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void InitTextbookData(string year = "", string keyword = "", int pageNum = 1, int pageSize = 12)
         {
+            SelectYear = year;
+            Keyword = keyword;
+            LoadData();
+            SelectPage = pageNum;
+            Paging(pageSize);
         }
 
         /// <summary>
@@ -263,6 +333,10 @@ namespace lantevan.sdk.journal.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearBookList(string keyStr = "")
         {
+            LogHelper.Instance.Info("期刊列表为空" + keyStr);
+            AllTypeData = new List<JournalCenterModel>();
+            CurrentTypeData = AllTypeData;
+            ShowNoDataMessage = Visibility.Visible;
         }
     }
 }

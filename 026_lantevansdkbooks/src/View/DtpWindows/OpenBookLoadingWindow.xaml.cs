@@ -1,5 +1,6 @@
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.SelvaRa.Transfer;
+using lantevan.sdk.transfer;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -14,5 +14,15 @@ namespace SELMELIO.Windows
 
         /// <summary>How long the toast shows (the toaster's default when not set).</summary>
         public System.TimeSpan? Duration { get; set; }
+
+        /// <summary>
+        /// What the toast reports, for receivers that act on it (a ToastType description).
+        /// </summary>
+        public string Info { get; set; }
+
+        /// <summary>
+        /// The data of what the toast reports.
+        /// </summary>
+        public object Data { get; set; }
     }
 }

@@ -1,8 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using System.Net;
 using System.Threading;
+using SELMELIO.Data;
+using SELMELIO.LantevanUtility;
 using SELMELIO.Models;
+using SELMELIO.SelvaRa.Paramter;
+using SELMELIO.Utilities;
+using SELMELIO.ZalreMex.Common;
 
 namespace SELMELIO.SelvaRa.Common
 {
@@ -94,6 +101,81 @@ namespace SELMELIO.SelvaRa.Common
             bool result = !string.IsNullOrEmpty(transFile.TransferUrl) && NewHttpHelper(transFile).HttpPostFile(transFile, partSizeK);
             transFile.TransState = result ? TransferState.Uploaded : TransferState.Failed;
             return result;
+        }
+
+        /// <summary>
+        /// Syncs the signed-in user's FDF data (annotations) of a book: with syncNet the server copy
+        /// (/my_cloud/&lt;org&gt;/&lt;user&gt;/sys/annot/&lt;book&gt;/&lt;book&gt;.fdf on MyCloundDisk) replaces the
+        /// local one first; the data is handed to saveFdf (data, address, 1 when it came from the
+        /// server) and returned.
+        /// </summary>
+        public FdfSyncResult Sync2019FdfData(string tbId, Action<string, string, int> saveFdf, bool syncNet = false)
+        {
+            var result = new FdfSyncResult();
+            string userId = CommonParamter.Instance.LoginUserId;
+            string fdfName = LantevanPathHelper.GetFDFName(tbId);
+            string localFile = Path.Combine(LantevanPathHelper.GetAnnotFolderPath(userId, tbId), fdfName);
+            string serverPath = "/my_cloud/" + (CommonParamter.Instance.OrgsPath ?? string.Empty).Trim('/') + "/" + userId + "/sys/annot/" + tbId + "/" + fdfName;
+            bool downloaded = false;
+            if (syncNet)
+            {
+                // Downloaded beside the local copy, which it replaces only once it is whole.
+                string downloadFile = localFile + ".download";
+                var transInfo = new TransportInfo();
+                try
+                {
+                    downloaded = DownloadFile(new TransferFileModel { DeviceFlag = DeviceFlags.MyCloundDisk, TransferUrl = serverPath, SavePath = downloadFile }, transInfo);
+                    if (downloaded)
+                        File.Copy(downloadFile, localFile, true);
+                }
+                catch (WebException ex)
+                {
+                    SELMELIO.Logs.LogHelper.Instance.Warn("FDF下载失败：" + tbId + " " + ex.Message);
+                }
+                finally
+                {
+                    File.Delete(downloadFile);
+                }
+                result.IsCancel = transInfo.TransferCancelled;
+                if (result.IsCancel)
+                    return result;
+            }
+            result.IsSuccess = !syncNet || downloaded || File.Exists(localFile);
+            if (result.IsSuccess)
+            {
+                result.FdfContent = File.Exists(localFile) ? File.ReadAllText(localFile) : string.Empty;
+                result.IsSucceedCombineFdf = true;
+                saveFdf?.Invoke(result.FdfContent, GetResUrl(DeviceFlags.MyCloundDisk, serverPath), downloaded ? 1 : 0);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Tells the server that a book failed to load (POST {WebServerUrl}feedback/bookloading.json).
+        /// </summary>
+        public bool SendBookLoadingAbnormalFeedback(string tbId)
+        {
+            string reply = HttpHelper.HttpPost(ConfigHelper.WebServerUrl + "feedback/bookloading.json", new Dictionary<string, string>
+            {
+                { "bookId", tbId },
+                { "userId", CommonParamter.Instance.LoginUserId }
+            });
+            return !string.IsNullOrEmpty(reply);
+        }
+
+        /// <summary>
+        /// 0 when the signed-in user's book file is on disk and matches its MD5; 1 when the book or
+        /// its file is not there; 2 when the file does not match.
+        /// </summary>
+        public int CheckBookFlag(string tbId)
+        {
+            TransferTextbookModel book = new TransferTextBookDataAccess().GetUserDownloadedbookData(CommonParamter.Instance.LoginUserId, tbId);
+            if (book == null || string.IsNullOrEmpty(book.LocalPath) || string.IsNullOrEmpty(book.FilePath1))
+                return 1;
+            string file = Path.Combine(book.LocalPath, Path.GetFileName(book.FilePath1));
+            if (!File.Exists(file))
+                return 1;
+            return string.IsNullOrEmpty(book.Md5_1) || string.Equals(Md5Helper.GetFileMd5(file), book.Md5_1, StringComparison.OrdinalIgnoreCase) ? 0 : 2;
         }
     }
 }

@@ -48,6 +48,14 @@ namespace lantevan.sdk.transfer
         }
 
         /// <summary>
+        /// The download manager (the one the last TransferHelper made).
+        /// </summary>
+        internal static TBsDownloadManager DownloadManager
+        {
+            get { return mDownloadManager; }
+        }
+
+        /// <summary>
         /// This is a snapshot from mTextBookDA. StartDownloadTextBookById reloads it, replacing the
         /// model instances that other code may still hold.
         /// </summary>

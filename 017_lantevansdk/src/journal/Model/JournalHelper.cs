@@ -1,0 +1,111 @@
+using System.Linq;
+using lantevan.sdk.journal.Common;
+using lantevan.sdk.journal.ViewModel;
+using Newtonsoft.Json;
+using SELMELIO.LocalDB;
+using SELMELIO.Logs;
+using SELMELIO.Models;
+using SELMELIO.SelvaRa.Common;
+using SELMELIO.ZalreMex.Common;
+
+namespace lantevan.sdk.journal.Model
+{
+    /// <summary>
+    /// 期刊帮助类: the journal list from the server, and the journal records of the local database
+    /// (table journal, keyed by the journal's id).
+    /// </summary>
+    public class JournalHelper
+    {
+        public static JournalHelper Instance { get; } = new JournalHelper();
+
+        /// <summary>
+        /// The journals the server lists (GET {WebServerUrl}journal/list.json, a QueryRootobject
+        /// reply); null when the request fails or the server answers an error.
+        /// </summary>
+        public JournalModelList GetNetJournalsList()
+        {
+            string json = HttpHelper.HttpGet(ConfigHelper.WebServerUrl + Constant.Url_JournalList, null, false);
+            QueryRootobject reply = string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<QueryRootobject>(json);
+            if (reply == null || reply.ErrorNo != "0" || reply.Data == null)
+            {
+                LogHelper.Instance.Error("期刊列表获取失败:" + (reply == null ? json : reply.ErrorMsg));
+                return null;
+            }
+            JournalModelList list = new JournalModelList();
+            foreach (BooksList book in reply.Data.BookList ?? new BooksList[0])
+            {
+                list.Add(new JournalModel
+                {
+                    ID = book.ID,
+                    Name = book.Name,
+                    ImageSource = book.CoverImgUrl,
+                    PeriodicalYear = book.Detail?.PeriodicalYear,
+                    PeriodicalMonth = book.Detail?.PeriodicalMonth,
+                    PeriodicalAmount = book.Detail?.PeriodicalAmount ?? 0,
+                    PeriodicalPublicationDate = book.Detail?.PeriodicalPublicationDate
+                });
+            }
+            return list;
+        }
+
+        public void UpdateJournalsAllInfo(JournalModel journal)
+        {
+            this.Update(journal, x => x.ID == journal.ID);
+        }
+
+        public void LocalInsertJournalsInfo(JournalModel journal)
+        {
+            this.Insert(journal);
+        }
+
+        public void LocalInsertJournalModeList(JournalModelList journalModelList)
+        {
+            this.InsertAllData(journalModelList.ToList());
+        }
+
+        public void LocalDeleteJournals(string id)
+        {
+            this.Delete<JournalModel>(x => x.ID == id);
+        }
+
+        public void LocalDeleteJournalsAll()
+        {
+            this.Delete<JournalModel>(x => true);
+        }
+
+        public bool LocalCheckJournalExistByID(string id)
+        {
+            return GetJournalsInfoByID(id) != null;
+        }
+
+        /// <summary>
+        /// The stored state of the journal; 0 when it is not stored.
+        /// </summary>
+        public int LocalGetStateByID(string id)
+        {
+            return this.GetValue<int, JournalModel>(x => x.State, (x, o) => 0, x => x.ID == id);
+        }
+
+        public void UpdateState(int state, string id)
+        {
+            JournalModel journal = GetJournalsInfoByID(id);
+            if (journal != null)
+            {
+                journal.State = state;
+                UpdateJournalsAllInfo(journal);
+            }
+        }
+
+        public JournalModel GetJournalsInfoByID(string id)
+        {
+            return this.GetModel<JournalModel>((x, o) => 0, x => x.ID == id);
+        }
+
+        public void ResetJournalID(string oldId, string newId)
+        {
+            SQLiteConnection conn = SQLiteHelper.SqliteConn;
+            conn.GetMapping<JournalModel>();
+            conn.Execute("update journal set id = ? where id = ?", newId, oldId);
+        }
+    }
+}
