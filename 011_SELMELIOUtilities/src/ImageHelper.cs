@@ -120,5 +120,30 @@ namespace SELMELIO.Utilities
                 return new BitmapInfo();
             }
         }
+    
+
+        /// <summary>Saves a WPF bitmap as a file in a System.Drawing format; false when it failed.</summary>
+        public static bool SaveBitmapToFile(System.Windows.Media.Imaging.BitmapSource source, string path, ImageFormat format)
+        {
+            try
+            {
+                var encoder = new System.Windows.Media.Imaging.PngBitmapEncoder();
+                encoder.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(source));
+                using (var stream = new MemoryStream())
+                {
+                    encoder.Save(stream);
+                    stream.Position = 0;
+                    using (var image = Image.FromStream(stream))
+                    {
+                        image.Save(path, format);
+                    }
+                }
+                return true;
+            }
+            catch (System.Exception)
+            {
+                return false;
+            }
+        }
     }
 }

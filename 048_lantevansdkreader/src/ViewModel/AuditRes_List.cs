@@ -34,5 +34,8 @@ namespace lantevan.sdk.reader.ViewModel
         {
             get { return !string.IsNullOrEmpty(id) && id == parent_id; }
         }
+
+        /// <summary>Above 1 for highlights joined by a line break (TextbookOverlay stacks them by it).</summary>
+        public int ex_linksort { get; set; }
     }
 }

@@ -177,5 +177,19 @@ namespace SELMELIO.LantevanUtility
         {
             return true;
         }
+    
+
+        /// <summary>An image file as Base64 text in a format; empty when there is no such file.</summary>
+        public static string ImgToBase64String(string imagePath, ImageFormat format)
+        {
+            if (string.IsNullOrEmpty(imagePath) || !File.Exists(imagePath))
+            {
+                return string.Empty;
+            }
+            using (var image = Image.FromFile(imagePath))
+            {
+                return ImgToBase64String(image, format);
+            }
+        }
     }
 }

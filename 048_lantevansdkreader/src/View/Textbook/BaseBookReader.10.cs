@@ -979,7 +979,7 @@ namespace lantevan.sdk.reader.View.Textbook
             // Posted to the dispatcher so callers on worker threads can use it.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                var parsingWin = new ParsingPackageWindow();
+                var parsingWin = new ParsingPackageWindow(filePath);
                 parsingWin.Show();
                 parsingWin.Activate();
 

@@ -1,4 +1,6 @@
 using lantevan.sdk.utility.Package;
+using Microsoft.WindowsAPICodePack.Dialogs;
+using SELMELIO.Extensions;
 using SELMELIO.Threading;
 using lantevan.sdk.models;
 using lantevan.sdk.reader.Common;

@@ -144,18 +144,10 @@ namespace lantevan.sdk.reader.View.Textbook
                     return;
                 }
 
-                ExportChapterUserReses instWinExport = new ExportChapterUserReses
-                {
-                    WindowStartupLocation = WindowStartupLocation.CenterOwner,
-                    ExportFDFByIndexCallBack = mTextbookHelper.ExportFdf,
-                    DownnloadUserResCallBack = UserResourceDownload,
-                    IsOnLine = this.IsOnline,
-                    Owner = this
-                };
-                instWinExport.GetTextBookInfo(this.TextbookID, this.DicPageNumByIndex);
-                // ShowDialog blocks until the export window closes, so everything after it runs
-                // only once the export is finished or abandoned.
-                instWinExport.ShowDialog();
+                // The chapters' data package is exported as the toolbar's download does: chapters
+                // picked in ChaptersSelectionWin, a save dialog, then ExportWin. It returns once the
+                // export is finished or abandoned.
+                DownloadClassZip();
 
                 // Queued with BeginInvoke so mouse capture is corrected after the modal dialog has
                 // fully closed and the dispatcher has processed its pending input.

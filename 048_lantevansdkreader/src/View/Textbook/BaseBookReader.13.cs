@@ -2,6 +2,7 @@ using SELMELIO.ZalreMex.Paramter;
 using lantevan.sdk.models;
 using IxlaNia;
 using SELMELIO.CaptureLib;
+using SELMELIO.CaptureLib;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.Logs;

@@ -91,7 +91,7 @@ namespace lantevan.sdk.reader.View.Textbook
                             {
                                 //设置1024*768的分辨率时在打开的本地svg动画中，只能看到一个。
                                 //设置成小窗体之后才能看到
-                                if (subWin is EditableAudioPlayer || subWin is AudioPlayer)
+                                if (subWin is EditableAudioPlayer)
                                     continue;
                                 // Windows for the resource are made small and moved to the
                                 // top-left corner at Loaded priority, after they have been laid

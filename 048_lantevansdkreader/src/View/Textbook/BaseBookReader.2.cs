@@ -735,7 +735,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 mTextbookOverlay.SetPageButtonVisible(false);
                 ucReader.SetHandTool();
                 MaskProWindowNew proWindow = new MaskProWindowNew();
-                proWindow.SaveAction = SaveDynamicClipsData;
+                proWindow.SaveAction = (data, window) => SaveDynamicClipsData(data, window);
                 proWindow.Owner = mTextbookOverlay;
 
                 proWindow.WhenUserClickZoomInHandler += (s, e) =>
@@ -766,9 +766,9 @@ namespace lantevan.sdk.reader.View.Textbook
         }
 
         /// <summary>
-        /// The first close request is cancelled so the clip can be saved in the background; the
-        /// window closes itself only if saving succeeded, and that second close passes straight
-        /// through via isUserClose.
+        /// The first close request of a window holding a clip is cancelled so the clip is saved
+        /// first (on the dispatcher); the save closes the window, and that second close passes
+        /// straight through via isUserClose. A window never saved closes at once.
         /// </summary>
         private void ProWindow_Closing(object sender, CancelEventArgs e)
         {
@@ -790,17 +790,24 @@ namespace lantevan.sdk.reader.View.Textbook
                 ClosedDynamicClips((sender as Window)?.GetAData());
             }
 
-            System.Threading.Tasks.Task.Factory.StartNew(() =>
+            var proWindow = sender as MaskProWindowNew;
+            // A window whose clip was never saved closes at once.
+            if (proWindow?.FillRect == null)
             {
-                if (SaveDynamicClipsData((sender as MaskProWindowNew).FillRect, (sender as MaskProWindowNew)))
+                isUserClose = false;
+                e.Cancel = false;
+                return;
+            }
+            // The save maps screen points through the reader control, so it runs on the UI thread;
+            // it closes the window itself when it saved.
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (!SaveDynamicClipsData(proWindow.FillRect, proWindow))
                 {
-                    BaseBookReader.Instance.Dispatcher.BeginInvoke(new Action(() =>
-                    {
-                        this.Close();
-                    }));
+                    isUserClose = true;
+                    proWindow.Close();
                 }
-
-            }).ContinueWith(task => { BaseBookReader.Instance.mTextbookCore.UnLockReaderCore(); });
+            }));
         }
 
 

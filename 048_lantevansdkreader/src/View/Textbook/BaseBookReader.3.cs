@@ -35,6 +35,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Point = System.Windows.Point;
 using Matrix = System.Windows.Media.Matrix;
+using ChaptersInfo = lantevan.sdk.reader.Lesson.Prepare.Models.ChaptersInfo;
 namespace lantevan.sdk.reader.View.Textbook  {
 	/// <summary>
 	/// 教材基类窗口
@@ -714,187 +715,50 @@ namespace lantevan.sdk.reader.View.Textbook  {
 				int CurrentPageIndex = maskWindow.CurrentPageIndex;
 				int RightPageIndex = maskWindow.RightPageIndex;
 
+				string exportFolder = Path.Combine(Path.GetTempPath(), "longshoot");
+				Directory.CreateDirectory(exportFolder);
+				float leftPageHeight = this.ucReader.GetPageHeight(CurrentPageIndex);
+				float rightPageHeight = this.ucReader.GetPageHeight(RightPageIndex);
+
 				Task.Factory.StartNew(() => {
 					// Once the rectangle is marked completed, the task returns without producing
 					// an image.
-					if (!isDrawCompleted) {
-						PageLeftPointY = this.ucReader.m_pdfLib.PageViewCoordToPageCoord(PageLeftPointY, false);
-						if (isCross2Page) {
-							PageLeftPointY2 = this.ucReader.m_pdfLib.PageViewCoordToPageCoord(PageLeftPointY2, false);
-
-							PageRightPointY = this.ucReader.m_pdfLib.PageViewCoordToPageCoord(PageRightPointY, false);
-							PageRightPointY2 = this.ucReader.m_pdfLib.PageViewCoordToPageCoord(PageRightPointY2, false);
-						} else {
-							PageRightPointY = this.ucReader.m_pdfLib.PageViewCoordToPageCoord(PageRightPointY, false);
-						}
-					} else {
+					if (isDrawCompleted) {
 						return;
-					}
-
-					float offsetX = 0;
-					float offsetY = 0;
-					int index = 0;
-
-					// Font parsing runs only when both second-part left coordinates are non-zero.
-					// Otherwise offsetX and offsetY stay 0.
-					if (PageLeftPointX2 != 0 && PageLeftPointY2 != 0) {
-						#region 获得当前页指定字体下，字符数量&坐标
-
-						IReaderTextPath readerText = this.ucReader.GetTextsAtPage(CurrentPageIndex);
-
-						if (readerText != null) {
-							int psCount = 0;
-
-							//com对象引用
-							IntPtr ptrReaderText = readerText.ToPointer();
-
-							readerText.ScaleFactor = (ushort)factor;
-
-							// A 64-bit process registers all four config items, covering both page
-							// parts. A 32-bit process registers only the first two.
-							if (Environment.Is64BitProcess) {
-								psCount = 4;
-							} else {
-								psCount = 2;
-							}
-
-							for (int psTextIndex = 0; psTextIndex < psCount; psTextIndex++) {
-								FontParseCfgItem item = new FontParseCfgItem();
-								switch (psTextIndex) {
-									case 0:
-
-										item.Text = "Psscore5_Full(12PT)";
-										item.First = 0;
-										item.Second = PageLeftPointX;
-										item.Third = PageLeftPointY;
-										item.Fourth = singlePageWidth;
-										item.Five = singlePageHeight;
-										item.Six = Font.PdfFnStdDefault;
-
-										item.Seven = "Arial";
-
-										item.IsFrontDoMath = true;
-										break;
-									case 1:
-										item.Text = "PingFangSC-Regular";
-										item.First = 0;
-										item.Second = PageLeftPointX;
-										item.Third = PageLeftPointY;
-										item.Fourth = singlePageWidth;
-										item.Five = singlePageHeight;
-										item.Six = Font.PdfFnStdDefault;
-										item.Seven = "Arial";
-										item.IsFrontDoMath = true;
-										break;
-
-									case 2:
-										item.Text = "Psscore5_Full(12PT)";
-										item.First = 0;
-										item.Second = PageLeftPointX2;
-										item.Third = PageLeftPointY2;
-										item.Fourth = PageRightPointX2;
-										item.Five = PageRightPointY2;
-										item.Six = Font.PdfFnStdDefault;
-										item.Seven = "Arial";
-										item.IsFrontDoMath = true;
-										break;
-									case 3:
-										item.Text = "PingFangSC-Regular";
-										item.First = 0;
-										item.Second = PageLeftPointX2;
-										item.Third = PageLeftPointY2;
-										item.Fourth = PageRightPointX2;
-										item.Five = PageRightPointY2;
-										item.Six = Font.PdfFnStdDefault;
-										item.Seven = "Arial";
-										item.IsFrontDoMath = true;
-										break;
-								}
-								readerText.SetFontParseCfgItem(index, item);
-								index++;
-							}
-
-							readerText.FontParseCfgItemCount = psCount;
-
-							if (readerText != null) {
-								readerText.Parse();
-
-								// The offsets come from the first parsed character. With no
-								// characters they stay 0.
-								if (readerText.Count >= 1) {
-									readerText.GetCharFontDetail(
-										0,
-										ref index,
-										ref offsetX,
-										ref offsetY
-										);
-									Console.WriteLine($"字符数据：{index}");
-								}
-
-								readerText.Dispose();
-							}
-						}
-						#endregion
 					}
 
 					#region 截图
 
+					// Each page is rendered at factor scale (022's ExportPdfToPng) and the part
+					// inside the rectangle is cut out. Page coordinates grow upwards from the
+					// bottom edge, image rows downwards from the top.
 					Bitmap bitmap = null;
 					if (isCross2Page) {
 						//跨页面的发送的是夸页的截图，而不是整页的
-						System.Drawing.Rectangle rect = new System.Drawing.Rectangle(
-								(int)maskWindow.PageLeftPointX,
-								(int)maskWindow.PageLeftPointY,
-								(int)singlePageWidth,
-								(int)singlePageHeight
-						   );
-
-						// A cross-page bitmap is the combined page width times factor. For
-						// example, 270 × 5 gives 1350 px wide.
-						bitmap = new Bitmap((int)(MaxRectWidth * factor),
-										  (int)(singlePageHeight * factor));
-
-						using (BitmapDecorator2 decorator = new BitmapDecorator2(bitmap)) {
-							ucReader.ExportPageToImage(decorator.HDC,
-												 offsetX, offsetY,
-												 (int)(singlePageWidth * factor),
-												 (int)(singlePageHeight * factor),
-												 CurrentPageIndex,
-												 factor);
-
-							// The right page is drawn shifted right by the page-index gap × page
-							// width × factor. For example, a gap of 1, a width of 600 and a factor
-							// of 5 give 3000.
-							ucReader.ExportPageToImage(decorator.HDC,
-												 (RightPageIndex - CurrentPageIndex) * singlePageWidth * factor,
-												 offsetY,
-												 (int)((singlePageWidth * factor) + rect.X * factor),
-												 (int)(singlePageHeight * factor),
-												 RightPageIndex,
-												 factor);
-
+						double top = Math.Max(PageLeftPointY, PageRightPointY);
+						double bottom = Math.Min(PageLeftPointY, PageRightPointY);
+						int height = Math.Max(1, (int)((top - bottom) * factor));
+						int leftWidth = Math.Max(1, (int)((PageRightPointX2 - PageLeftPointX) * factor));
+						int rightWidth = Math.Max(1, (int)(PageRightPointX * factor));
+						bitmap = new Bitmap(leftWidth + rightWidth, height);
+						using (Graphics g = Graphics.FromImage(bitmap))
+						using (var leftPage = new Bitmap(this.ucReader.ExportPdfToPng(CurrentPageIndex, exportFolder, factor)))
+						using (var rightPage = new Bitmap(this.ucReader.ExportPdfToPng(RightPageIndex, exportFolder, factor))) {
+							g.DrawImage(leftPage, new Rectangle(0, 0, leftWidth, height),
+								new Rectangle((int)(PageLeftPointX * factor), (int)((leftPageHeight - top) * factor), leftWidth, height), GraphicsUnit.Pixel);
+							g.DrawImage(rightPage, new Rectangle(leftWidth, 0, rightWidth, height),
+								new Rectangle(0, (int)((rightPageHeight - top) * factor), rightWidth, height), GraphicsUnit.Pixel);
 						}
 					} else {
-						System.Drawing.Rectangle rect = new System.Drawing.Rectangle(
-								(int)maskWindow.PageLeftPointX,
-								(int)maskWindow.PageLeftPointY,
-								Math.Abs((int)(maskWindow.PageRightPointX - maskWindow.PageLeftPointX)),
-								Math.Abs((int)(maskWindow.PageRightPointY - maskWindow.PageLeftPointY))
-							);
-
-						// A single-page bitmap has the unscaled rectangle size, while the page is
-						// rendered at factor scale and shifted by the rectangle origin × factor.
-						bitmap = new Bitmap(rect.Width,
-										  rect.Height);
-
-						using (BitmapDecorator2 decorator = new BitmapDecorator2(bitmap)) {
-							ucReader.ExportPageToImage(decorator.HDC,
-												 (int)(offsetX - (rect.X * factor)),
-												 (int)(offsetY - (rect.Y * factor)),
-												 (int)(singlePageWidth * factor),
-												 (int)(singlePageHeight * factor),
-												 maskWindow.CurrentPageIndex,
-												 factor);
+						double left = Math.Min(PageLeftPointX, PageRightPointX);
+						double top = Math.Max(PageLeftPointY, PageRightPointY);
+						int width = Math.Max(1, (int)(Math.Abs(PageRightPointX - PageLeftPointX) * factor));
+						int height = Math.Max(1, (int)(Math.Abs(PageRightPointY - PageLeftPointY) * factor));
+						bitmap = new Bitmap(width, height);
+						using (Graphics g = Graphics.FromImage(bitmap))
+						using (var page = new Bitmap(this.ucReader.ExportPdfToPng(CurrentPageIndex, exportFolder, factor))) {
+							g.DrawImage(page, new Rectangle(0, 0, width, height),
+								new Rectangle((int)(left * factor), (int)((leftPageHeight - top) * factor), width, height), GraphicsUnit.Pixel);
 						}
 					}
 
@@ -919,35 +783,16 @@ namespace lantevan.sdk.reader.View.Textbook  {
 					#endregion
 
 					#region 记录埋点
-					// The lesson analytics record is sent only for resource type 1020, and only
-					// when layout, class and resource data are all present.
-					if (LayoutInfo.Instance != null && ClassInfo != null && ResourceData != null) {
-						if (ResourceData.ResType2 == "1020") {
-							//语文课堂教材页长截图埋点
-							BookResAnalyticsData log = new BookResAnalyticsData(ClassInfo);
-							log.EventType = OptType.Z;
-							log.ResourceId = ResourceData.VersionID;
-							log.ResourceType = ResourceData.ResType2;
-							log.PageNumber = Convert.ToInt32(LayoutInfo.PageNum);
-							log.TextbookId = LayoutInfo.Instance.TextbookUuid;
-							log.OptTime = DateTime.Now;
-							log.ParentId = ResourceData.VersionID;
-							log.ResourceContent = ResourceData.ResourceName;
-							log.MediaType = ResourceData.MediaType;
-							ClosedStaticClips?.Invoke(log);
-						}
-					}
-
 					if (maskWindow != null) {
 						// Cross-page and single-page captures are tracked as separate actions.
 						if (maskWindow.IsCross2Page) {
 							SELMELIO.DataAnalytics.Bootstrap.TrackerManager.OnEvent(
 								ActionType.JX370013,
-								ucReader.GetCurrSingePageIndex(maskWindow.DrawRectStartPoint));
+								maskWindow.CurrentPageIndex);
 						} else {
 							SELMELIO.DataAnalytics.Bootstrap.TrackerManager.OnEvent(
 								ActionType.JX370014,
-								ucReader.GetCurrSingePageIndex(maskWindow.DrawRectStartPoint));
+								maskWindow.CurrentPageIndex);
 						}
 					}
 					#endregion

@@ -1,3 +1,4 @@
+using SELMELIO.CaptureLib;
 using SELMELIO.Controls.Enums;
 using SELMELIO.CaptureLib;
 using SELMELIO.DataAnalytics.Activity;

@@ -599,11 +599,8 @@ namespace lantevan.sdk.reader.View.Textbook
                 BookId = TextbookID,
                 IdTrackingStatistics= annotContent.Id
             };
-            mResPopWidnow.BookId = TextbookID;
-            mResPopWidnow.ResId = annotContent.Id;
-            // The pop-menu flag is recorded in both the analytics data and the resource window, so
-            // they stay consistent.
-            analyticsData.IsPopMenuRes = mResPopWidnow.IsPopMenuRes = isPopMenuRes;
+            // The pop-menu flag travels with the analytics data to the resource window.
+            analyticsData.IsPopMenuRes = isPopMenuRes;
             var resModel = mResourcesDataAccess.GetResInfoByResId(annotContent.Id);
             switch (annotContent.ResType)
             {
@@ -635,97 +632,31 @@ namespace lantevan.sdk.reader.View.Textbook
 
                     resPath = Path.Combine(LantevanPathHelper.GetAppToolPath(AppType.CommentaryH5.ToString()), "commentary.html");
                     resPath = string.Format("{0}////?cw=960&ch=540&id={1}&resType={2}", resPath, annotContent.Id, resModel.ResType);
-                    lantevanHttpServer ResTemp = new lantevanHttpServer();
-                    ResTemp.ResourcePath = resPath;
                     SaveDrawData();
                     ResetDrawModel(true);
                     mBookResHelper.OpenH5Resource(resPath, annotContent.Id, WindowObjectType.QuestTipWindow, "", null, annotContent.RefId, analyticsData, resModel);
                     break;
                 case 11:
-                    if (CommonParamter.Instance.DataOperationMode == DataOperationMode.Cloud)
                     {
-                        string strVideoUrl = await UtilityHelper.GetResPropertyToken(CommonParamter.Instance.LoginUserId, mResourcesDataAccess, annotContent.Id);
-
-                        var gotoPageIndex = -1;
-                        // A positive GotoPageIndex is an offset from the note's page. For example,
-                        // PageNum 12 with offset 3 targets page 15, and zero or less means no
-                        // jump.
-                        if (annotContent.GotoPageIndex > 0)
+                        // Video: online it streams through the local proxy, as other media do;
+                        // offline the downloaded file is served by the proxy.
+                        string strVideoUrl = IsOnline ? GetMediaUrl(annotContent.Id) : await mResourcesDataAccess.GetModeResPropertyAsync(0, "downloadpath", annotContent.Id);
+                        if (string.IsNullOrWhiteSpace(strVideoUrl))
                         {
-                            gotoPageIndex = annotContent.PageNum + annotContent.GotoPageIndex;
+                            break;
+                        }
+                        if (!IsOnline)
+                        {
+                            strVideoUrl = MediaPlayerHelper.ResProxy.CreateProxyUrl(new HttpProxyParas() { Src = strVideoUrl });
                         }
                         SaveDrawData();
-                        mResPopWidnow.IsPopMenuRes = isPopMenuRes;
-                        mVideoControlWindow = new VideoControlWindow(VideoControlWindow.WINDOWID);
-                        mVideoControlWindow.Owner = this;
-                        mVideoControlWindow.playVideoPanel.PlayVideo(strVideoUrl, annotContent.Title, annotContent.TurnPageInfo, gotoPageIndex,analyticsData);
-                    }
-                    else
-                    {
-                        string key = annotContent.Id;
-                        // Any previously decrypted video file for this resource is deleted before
-                        // a new one is produced.
-                        if(LrcDat.ContainsKey(key) && File.Exists(LrcDat[key]))
+                        var playerPara = new PlayerPara()
                         {
-                            File.Delete(LrcDat[key]);
-                        }
-                        var gotoPageIndex = -1;
-                        if (annotContent.GotoPageIndex > 0)
-                        {
-                            gotoPageIndex = annotContent.PageNum + annotContent.GotoPageIndex;
-                        }
-                        string strVideoUrl = await mResourcesDataAccess.GetModeResPropertyAsync(0, "downloadpath", annotContent.Id);
-
-                        // The decrypted output keeps the source name with its extension replaced.
-                        // For example, "a\\v.abc" becomes "a\\v.mp4.dat".
-                        var decryFile = strVideoUrl.Remove(strVideoUrl.LastIndexOf('.')) + ".mp4.dat";
-                        
-                        if(Common.OSInfoHelper.Instance.OsVersion == OsVersionType.Win7)
-                        {
-                            // Conversion happens only when the stored file's MD5 differs from the
-                            // record's. When it matches, decryFile keeps the computed name.
-                            if (new Md5Helper().GetFileMd5Value(strVideoUrl) != resModel.FileMd5)
-                            {
-                                LodSpace(5000000);
-
-                                if (VideoNoDecryptions(strVideoUrl, decryFile,gotoPageIndex,annotContent,analyticsData))
-                                {
-                                    decryFile = HelperUtility.GetMaxNumFolder("./");
-                                }
-                            }
-                        }
-                        else
-                        {
-                            if (new Md5Helper().GetFileMd5Value(strVideoUrl) != resModel.FileMd5)
-                            {
-                                LodSpace(5000000);
-                                mMp4toFlv.Flv(strVideoUrl, decryFile);
-
-                                if (string.IsNullOrWhiteSpace(decryFile))
-                                {
-                                    return;
-                                }
-
-                                decryFile = HelperUtility.GetMaxNumFolder("./");
-
-                            }
-                        }
-
-                        _ = decryFile.Remove(0, 2);
-                        // The video path is resolved against the current working directory, not
-                        // the application base directory.
-                        var newLocal = Path.Combine(Directory.GetCurrentDirectory(), decryFile);
-
-
-
-                        if (!string.IsNullOrWhiteSpace(strVideoUrl))
-                        {
-                            SaveDrawData();
-                            mResPopWidnow.IsPopMenuRes = isPopMenuRes;
-                            mVideoControlWindow = new VideoControlWindow(VideoControlWindow.WINDOWID);
-                            mVideoControlWindow.Owner = this;
-                            mVideoControlWindow.playVideoPanel.PlayVideo(newLocal, annotContent.Title, annotContent.TurnPageInfo, gotoPageIndex, analyticsData);
-                        }
+                            FilePath = strVideoUrl,
+                            Title = annotContent.Title,
+                            PlayerMode = PlayerMode.Normal
+                        };
+                        mBookResHelper.OpenVideoResource(playerPara, analyticsData, annotContent.Id, resource: resModel, isPopMenuRes: isPopMenuRes);
                     }
                     break;
             }

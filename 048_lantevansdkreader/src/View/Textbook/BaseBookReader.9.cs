@@ -30,6 +30,7 @@ using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.LantevanUtility;
 
 
+using ChaptersInfo = lantevan.sdk.reader.Lesson.Prepare.Models.ChaptersInfo;
 namespace lantevan.sdk.reader.View.Textbook
 {
     /// <summary>

@@ -77,8 +77,13 @@ namespace lantevan.sdk.reader.View.Textbook
         #region Magnifier动态资源
         
 
-        private void SaveDynamicClipsData(FillRectDataRoot fillRectData, MaskProWindowNew proWindow)
+        private bool SaveDynamicClipsData(FillRectDataRoot fillRectData, MaskProWindowNew proWindow)
         {
+            // Nothing was saved in the window yet (its Save button sets FillRect).
+            if (fillRectData == null)
+            {
+                return false;
+            }
             // The layout is recorded so a reopened clip can switch the reader back to single or
             // double page before its page coordinates are mapped to the screen again.
             fillRectData.IsDoubleSheet = ucReader.IsDoubleSheet();
@@ -160,6 +165,8 @@ namespace lantevan.sdk.reader.View.Textbook
             SavedDynamicClips?.Invoke(fillRectData, chaptersInfo);
             // The overlay is closed after the callback has been given the page-space data, and
             // this close triggers MaskProWindow_Closed, which clears SavedDynamicClips.
+            // The close that follows a save passes through ProWindow_Closing without saving again.
+            isUserClose = true;
             proWindow?.Close();
 
             TrackerManager.Tracker.OnEvent(new EventActivity()
@@ -181,6 +188,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     ShowToastInfo(new ToastInfo() { Content = "已保存到收藏夹", IconType = ToastMessageIconType.Succeed });
                 }));
             }
+            return true;
         }
 
         /// <summary>
@@ -497,39 +505,14 @@ namespace lantevan.sdk.reader.View.Textbook
                    {
                        WinStateHelper.SetAData(proWindow, new BookResAnalyticsData() { BookId = TextbookID, PageId = pageId });
                    }
-                   proWindow.SaveAction = SaveDynamicClipsData;
+                   proWindow.SaveAction = (data, window) => SaveDynamicClipsData(data, window);
                    proWindow.Owner = mTextbookOverlay;
                    // Zooming in reopens the clip through DynamicClips with a fresh copy of the
                    // saved data. The current non-image shapes are kept in TransitionDrawItem for
                    // the change of view.
-                   proWindow.WhenUserClickZoomInHandler += delegate (object o, FullScreenEventArgs a) 
+                   proWindow.WhenUserClickZoomInHandler += (o, a) =>
                    {
-                       string str3 = JsonHelper.Instance.SerializeString(fillRectData);
-                       var value2 = JsonHelper.Instance.JsonsDeserialize<FillRectDataRoot>(str3);
-                       proWindow.mainCanvas.Dispatcher.Invoke(new Action(() =>
-                       {
-                           proWindow.mainCanvas.TransitionDrawItem.Clear();
-                           proWindow.mainCanvas.TransitionDrawItem.AddRange((from m in proWindow.mainCanvas.Drawing.Children.OfType<UIElement>()
-                                                                             where !(m is Image)
-                                                                             select m).ToList());
-
-                       }));
-
-                       if (Instance.DataStatistic != null && proWindow != null)
-        {
-            Instance.DataStatistic.CloseCommonRes(proWindow.ObjectId, "");
-
-        }
-        Instance.DynamicClips(delegate (FillRectDataRoot value3)
-        {
-            var screenPoint = Instance.ScreenPointToPagePoint(value2.LeftPointX, value2.LeftPointY);
-            // When the saved top-left point does not resolve to a page, the reader's current left
-            // page is used.
-            value3.CurrentPageIndex = ((screenPoint != null) ? screenPoint.CurrentPage : ucReader.CurLeftPage);
-            value3.ScaleInfo.CurrentScale = tempScale;
-        }, null, value2);
-
-   
+                       ScaleDynamicClips(proWindow, a);
                    };
                    proWindow.Closing += ProWindow_Closing;
                    proWindow.Closed += MaskProWindow_Closed;

@@ -132,77 +132,24 @@ namespace lantevan.sdk.reader.View.Textbook
                 int nPageNum = DicPageNumByIndex[pageIndex];
                 Dispatcher.BeginInvoke(() => mBookResHelper.CloseMaskWin());
 
-                bool isModify = false;
                 var annots = ucReader.GetPageAnnots(nPageNum);
                 if (annots == null)
                 {
                     return;
                 }
-                // The annotation scan runs as a background task, so this method returns before the
-                // marker is updated. An exception thrown inside the task does not reach the catch
-                // below.
+                // A user resource's marker is the image annotation named after the resource id
+                // (AddImageAnnot); its picture becomes the local file's once the file is there. The
+                // update runs as a background task, so this method returns before it is done.
                 Task.Factory.StartNew(() =>
                 {
-                    int nCount = annots.GetAnnotsCount();
-                    for (int i = 0; i < nCount; i++)
+                    var annot = annots.GetAnnotByName(userResModel.ID);
+                    if (annot == null)
                     {
-                        var annot = annots.GetLTAnnot(i);
-                        if (annot == null || annot.GetSubType() != "Square")
-                        {
-                            continue;
-                        }
-
-                        IUserResourceAnnot userResAnnot = annot.AsUserResourceAnnot();
-                        var tempResModel = userResAnnot.GetUserResourceInfo();
-                        if (tempResModel == null || string.IsNullOrEmpty(tempResModel.Tbid) || string.IsNullOrEmpty(tempResModel.ID) || tempResModel.Tbid != TextbookID)
-                        {
-                            continue;
-                        }
-                        if (tempResModel.ID != userResModel.ID)
-                        {
-                            continue;
-                        }
-                        if (tempResModel.PvtbizType == "1")
-                        {
-                            continue;
-                        }
-
-                        // Only the first matching Square marker is updated. The loop breaks right
-                        // after writing it.
-                        if (isModify)
-                        {
-                            annots.ReleaseLTAnnot(annot);
-                            break;
-                        }
-                        isModify = true;
-
-                        tempResModel.Name = userResModel.Name;
-                        tempResModel.Content = userResModel.Content;
-                        tempResModel.Summary = userResModel.Summary;
-                        tempResModel.PosType = userResModel.PosType;
-                        annot.SetTypeName(tempResModel.PosType);
-                        //切换教材导致宿主id为空ID
-                        if (!string.IsNullOrEmpty(SELMELIO.SelvaRa.Paramter.CommonParamter.Instance.HostID))
-                        {
-                            tempResModel.Hostid = SELMELIO.SelvaRa.Paramter.CommonParamter.Instance.HostID;
-                        }
-                        tempResModel.FilePath = userResModel.FilePath;
-                        tempResModel.GenerateOption = userResModel.GenerateOption;
-                        tempResModel.MiniType = userResModel.MiniType;
-                        tempResModel.PercentX = userResModel.PercentX;
-                        tempResModel.PercentY = userResModel.PercentY;
-
-                        var localRect = annot.GetRect();
-
-                        if (File.Exists(tempResModel.FilePath) && isSetLocalIco)
-                        {
-                            // The icon is drawn at the marker's top-left. Its width is scaled by
-                            // the larger percent; for example, width 40 with 0.5 and 0.8 gives 32.
-                            userResAnnot.DrawJpegPic(tempResModel.FilePath, localRect.Left, localRect.Top, localRect.Width * Math.Max(tempResModel.PercentX, tempResModel.PercentY));
-                        }
-                        userResAnnot.SetUserResourceInfo(tempResModel);
-                        annots.ReleaseLTAnnot(annot);
-                        break;
+                        return;
+                    }
+                    if (File.Exists(userResModel.FullPath) && isSetLocalIco)
+                    {
+                        annot.SetImage(userResModel.FullPath);
                     }
                 });
             }

@@ -827,7 +827,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     var resInfo = mResourcesDataAccess.GetResInfoByResId(item.AnnotContent.Id);
                     if (resInfo != null)
                     {
-                        item.ResFileName = resInfo.ResFileName;
+                        item.Header = resInfo.Title;
                     }
                 }
             }

@@ -613,24 +613,11 @@ namespace lantevan.sdk.reader.View.Textbook
                 mBookToolBar.SetPageLayoutBtnText(false);
             }
 
-            // Queued on the dispatcher, so it runs after this method returns. Sidebar state is set
-            // before PaintJson(true) repaints.
+            // Queued on the dispatcher, so it runs after this method returns: after class the
+            // side-bar toggle follows whether the favourites side bar is shown.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                /*优质书课厅，下课后，自动打开右侧面板*/
-                if (CommonParamter.Instance.IsHighQualityLesson)
-                {
-                    mBookToolBar.RightSideMenuIsChecked = true;
-                    // Passes the opposite of the current SideBarIsLeft value.
-                    this.ChangeSidebarLocation(!this.SideBarIsLeft);
-                }
-                else
-                {
-                    // Otherwise the toggle follows whether the collection window is docked as a
-                    // side bar.
-                    mBookToolBar.RightSideMenuIsChecked = MyCollectWindow.Instance.IsSideBar;
-                }
-                PaintJson(true);
+                mBookToolBar.ToolsViewModel.IsSideBarChecked = MyCollectionViewModel.Instance.IsShow;
             }));
         }
 

@@ -29,6 +29,7 @@ using lantevan.sdk.reader.View.UserControls;
 using lantevan.sdk.reader.ViewModel;
 using lantevan.sdk.utility.Interfaces;
 
+using ChaptersInfo = lantevan.sdk.reader.Lesson.Prepare.Models.ChaptersInfo;
 namespace lantevan.sdk.reader.View.Textbook
 {
 	public partial class BaseBookReader : Window

@@ -220,5 +220,76 @@ namespace ZenlaNix.SpotLight.ViewModel
             get { return isDrawArrowChecked; }
             set { ChkAndSet(ref isDrawArrowChecked, value); }
         }
+    
+
+        private Visibility scaleVisibility = Visibility.Visible;
+        /// <summary>
+        /// 放大按钮
+        /// </summary>
+        public Visibility ScaleVisibility
+        {
+            get { return scaleVisibility; }
+            set { ChkAndSet(ref scaleVisibility, value); }
+        }
+
+        private Visibility rubberVisibility = Visibility.Visible;
+        /// <summary>
+        /// 橡皮按钮
+        /// </summary>
+        public Visibility RubberVisibility
+        {
+            get { return rubberVisibility; }
+            set { ChkAndSet(ref rubberVisibility, value); }
+        }
+
+        private Visibility textBoxVisibility = Visibility.Visible;
+        /// <summary>
+        /// 文字按钮
+        /// </summary>
+        public Visibility TextBoxVisibility
+        {
+            get { return textBoxVisibility; }
+            set { ChkAndSet(ref textBoxVisibility, value); }
+        }
+
+        private Visibility shapeVisibility = Visibility.Visible;
+        /// <summary>
+        /// 画笔与形状按钮
+        /// </summary>
+        public Visibility ShapeVisibility
+        {
+            get { return shapeVisibility; }
+            set { ChkAndSet(ref shapeVisibility, value); }
+        }
+
+        private Visibility revertVisibility = Visibility.Visible;
+        /// <summary>
+        /// 撤销按钮
+        /// </summary>
+        public Visibility RevertVisibility
+        {
+            get { return revertVisibility; }
+            set { ChkAndSet(ref revertVisibility, value); }
+        }
+
+        private Visibility textbookControlVisibility = Visibility.Visible;
+        /// <summary>
+        /// 移动教材按钮
+        /// </summary>
+        public Visibility TextbookControlVisibility
+        {
+            get { return textbookControlVisibility; }
+            set { ChkAndSet(ref textbookControlVisibility, value); }
+        }
+
+        private Visibility toolbarOperateVisibility = Visibility.Visible;
+        /// <summary>
+        /// 遮罩操作按钮
+        /// </summary>
+        public Visibility ToolbarOperateVisibility
+        {
+            get { return toolbarOperateVisibility; }
+            set { ChkAndSet(ref toolbarOperateVisibility, value); }
+        }
     }
 }

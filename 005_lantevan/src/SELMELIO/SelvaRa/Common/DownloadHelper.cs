@@ -46,5 +46,26 @@ namespace SELMELIO.SelvaRa.Common
             var target = System.IO.Path.Combine(savePath, System.IO.Path.GetFileName(fileUrl.Replace('\\', '/').Split('?')[0]));
             return new HttpHelper().HttpDownFile(url, target) && System.IO.File.Exists(target);
         }
+    
+
+        /// <summary>
+        /// Queues a download of fileUrl from the user resource server into the folder savePath;
+        /// the file gets <paramref name="lastWriteTime"/> as its write time. The outcome is reported
+        /// through TransferOperList.
+        /// </summary>
+        public void DownLoadFile2Path(string fileUrl, string savePath, string lastWriteTime, bool isOverride = true, bool isUnzip = false)
+        {
+            TransferFileModel transFile = new TransferFileModel();
+            transFile.DeviceFlag = DeviceFlags.UserResSrv;
+            transFile.TransferUrl = fileUrl;
+            transFile.UrlPathName = fileUrl;
+            transFile.DestPath = savePath;
+            transFile.FileName = System.IO.Path.GetFileName(fileUrl.Split('?')[0]);
+            transFile.LastWirteTime = lastWriteTime;
+            transFile.IsOverride = isOverride;
+            transFile.IsUnZip = isUnzip;
+            transFile.TransDetailInfo.InitializeTypeAndState(TransferType.Download, TransferState.Registing);
+            TransferOperList.StartTrans(transFile);
+        }
     }
 }

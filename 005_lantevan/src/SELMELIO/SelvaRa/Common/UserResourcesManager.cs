@@ -171,5 +171,143 @@ namespace SELMELIO.SelvaRa.Common
                 return false;
             }
         }
+    
+
+        /// <summary>
+        /// Stores a copy of a user resource as a new one of the logged-in user: new id when
+        /// <paramref name="isCreateNewId"/>, its place in the book cleared when
+        /// <paramref name="isClearPosInfo"/>, its file copied into the user's resource folder when
+        /// <paramref name="isCopyFile"/>.
+        /// </summary>
+        public void SaveNewUserRes(UserResourceModel userRes, bool isCopyFile, bool isClearPosInfo, bool isCreateNewId)
+        {
+            try
+            {
+                if (userRes == null)
+                {
+                    return;
+                }
+                // A copy, so the caller's model keeps its values.
+                UserResourceModel newUserRes = userRes.Clone();
+                string loginUserId = SELMELIO.SelvaRa.Paramter.CommonParamter.Instance.LoginUserId;
+                string loginUserName = SELMELIO.SelvaRa.Paramter.CommonParamter.Instance.UserShowName;
+                string now = DateTime.Now.ToString(SdkConstants.DATE_TIME_FORMATE);
+                newUserRes.Creator = newUserRes.Modifier = loginUserId;
+                newUserRes.CreatorName = newUserRes.ModifierName = loginUserName;
+                newUserRes.CreateTime = newUserRes.ModifyTime = now;
+                newUserRes.PosType = 1;
+                if (isCreateNewId)
+                {
+                    newUserRes.ID = userRes.OriTreeCode + SdkConstants.ConvertDateTimeToInt(DateTime.Now);
+                }
+                newUserRes.State = 100;
+                newUserRes.GroupIds = string.Empty;
+                newUserRes.RangeType = "1";
+                if (isClearPosInfo)
+                {
+                    newUserRes.OriTreePos = string.Empty;
+                    newUserRes.PageNum = 0;
+                }
+                if (!string.IsNullOrEmpty(newUserRes.FullPath) && File.Exists(newUserRes.FullPath))
+                {
+                    if (isCopyFile)
+                    {
+                        // The copy gets a new name, so it does not overwrite the source; the server
+                        // path keeps its folder and takes the new name.
+                        string folder = LantevanPathHelper.GetResUserFolder(loginUserId);
+                        Directory.CreateDirectory(folder);
+                        string newName = Guid.NewGuid().ToString("N") + Path.GetExtension(newUserRes.FullPath);
+                        string target = Path.Combine(folder, newName);
+                        File.Copy(newUserRes.FullPath, target, true);
+                        newUserRes.FullPath = target;
+                        if (!string.IsNullOrEmpty(newUserRes.FilePath))
+                        {
+                            int slash = newUserRes.FilePath.Replace('\\', '/').LastIndexOf('/');
+                            newUserRes.FilePath = (slash < 0 ? string.Empty : newUserRes.FilePath.Substring(0, slash + 1)) + newName;
+                        }
+                    }
+                    newUserRes.FileMd5 = new SELMELIO.Utilities.Md5Helper().GetFileMd5Value(newUserRes.FullPath);
+                }
+                mUserResDAOper.SaveUserRes(newUserRes);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Instance.Error("新建个人资源时错误：" + ex);
+            }
+        }
+
+        /// <summary>Saves a user resource's record on the server (resuser/save.json); true when the server took it.</summary>
+        public bool UpdSvrUserData(UserResourceModel model)
+        {
+            if (model == null)
+            {
+                return false;
+            }
+            var parameters = new Dictionary<string, string>
+            {
+                { "resList", JsonConvert.SerializeObject(new List<UserResourceModel> { model }) }
+            };
+            var reply = WebRequestHelper.HttpPostRequest(WebApiConstants.SAVE_RESOURCE_URL, parameters, 30000, 0, false, true);
+            if (string.IsNullOrEmpty(reply))
+            {
+                return false;
+            }
+            try
+            {
+                return JsonConvert.DeserializeObject<ReturnJsonUserResourcesModel>(reply)?.Result == "110";
+            }
+            catch (JsonException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// A new user resource of the logged-in user made from a book's resource (same book,
+        /// chapter, page, title and kind); its file keeps the resource's file name under the
+        /// user's resource folder on the server.
+        /// </summary>
+        public UserResourceModel CloudResToUserRes(ResourcesModel res)
+        {
+            string loginUserId = SELMELIO.SelvaRa.Paramter.CommonParamter.Instance.LoginUserId;
+            string loginUserName = SELMELIO.SelvaRa.Paramter.CommonParamter.Instance.UserShowName;
+            string now = DateTime.Now.ToString(SdkConstants.DATE_TIME_FORMATE);
+            string fileName = Path.GetFileName((res.FilePath ?? string.Empty).Replace('\\', '/'));
+            if (string.IsNullOrEmpty(fileName))
+            {
+                fileName = Guid.NewGuid().ToString("N") + res.FileFormat;
+            }
+            return new UserResourceModel
+            {
+                ID = res.OriTreeCode + SdkConstants.ConvertDateTimeToInt(DateTime.Now),
+                Tbid = res.TbId,
+                OriTreeCode = res.OriTreeCode,
+                OriTreeName = res.OriTreeName,
+                OriTreePos = res.OriTreePos,
+                PageNum = res.PageNum,
+                Title = res.Title,
+                Keywords = res.Keywords,
+                Resume = res.Resume,
+                Dzwjlx = res.Dzwjlx,
+                DzwjlxName = res.DzwjlxName,
+                Zylx = res.Zylx,
+                ZylxName = res.ZylxName,
+                Yhlx = res.Yhlx,
+                Mtgslx = res.Mtgslx,
+                SourceApp = res.SourceApp,
+                SourceId = res.ResID,
+                FileFormat = string.IsNullOrEmpty(res.FileFormat) ? Path.GetExtension(fileName) : res.FileFormat,
+                FilePath = string.Format("{0}/{1}/lantevan/data/app/reader/resuser/{2}", (SELMELIO.SelvaRa.Paramter.CommonParamter.Instance.OrgsPath ?? string.Empty).TrimEnd('/'), loginUserId, fileName),
+                State = 100,
+                PosType = 1,
+                RangeType = "1",
+                Creator = loginUserId,
+                CreatorName = loginUserName,
+                CreateTime = now,
+                Modifier = loginUserId,
+                ModifierName = loginUserName,
+                ModifyTime = now
+            };
+        }
     }
 }

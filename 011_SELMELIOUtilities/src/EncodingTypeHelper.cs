@@ -3,7 +3,7 @@ using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
 
-namespace SELMELIO.ZalreMex.Extensions
+namespace SELMELIO.Utilities
 {
     /// <summary>
     /// Guesses a text file's encoding from its bytes and BOM, and falls back to Encoding.Default.

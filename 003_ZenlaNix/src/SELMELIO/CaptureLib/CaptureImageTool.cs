@@ -4,7 +4,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using RisCaptureLib;
 
-namespace SELMELIO.ZalreMex.Common
+namespace SELMELIO.CaptureLib
 {
     /// <summary>Receives the picked part of the screen; null when the capture failed.</summary>
     public delegate void GetCaptureImage(System.Drawing.Image image);
@@ -26,6 +26,12 @@ namespace SELMELIO.ZalreMex.Common
 
         public GetCaptureImage GetCaptureImageCallBack { get; set; }
 
+        /// <summary>The window the capture was started from (the capture itself covers the whole screen).</summary>
+        public System.Windows.Window Owner { get; set; }
+
+        /// <summary>Raised when the capture ended (picked or cancelled).</summary>
+        public event EventHandler Closed;
+
         /// <summary>True when a region was picked.</summary>
         public bool? ShowDialog()
         {
@@ -45,6 +51,7 @@ namespace SELMELIO.ZalreMex.Common
             };
             capture.StartCaputre(mTimeOutSeconds, null);
             Dispatcher.PushFrame(frame);
+            Closed?.Invoke(this, EventArgs.Empty);
             return result;
         }
 
