@@ -20,7 +20,11 @@ namespace SELMELIO.Utilities
             /// <summary>
             /// Digits and upper- and lower-case letters.
             /// </summary>
-            Number_UpperCharEn_LowerChatEn
+            Number_UpperCharEn_LowerChatEn,
+            /// <summary>
+            /// Every kind of character: the same as Number_UpperCharEn_LowerChatEn.
+            /// </summary>
+            All = Number_UpperCharEn_LowerChatEn
         }
 
         private const string LETTERS = "ABCDEFGHJKLMNPQRSTUVWXYZabcdefghjkmnpqrstuvwxyz";
@@ -45,6 +49,20 @@ namespace SELMELIO.Utilities
         /// The code the user must type.
         /// </summary>
         public string CheckCode { get; private set; }
+
+        /// <summary>
+        /// Draws <paramref name="code"/> (a code the server gave) in place of the random one: it
+        /// becomes CheckCode.
+        /// </summary>
+        public Stream CreateCheckCodeImage(string code)
+        {
+            if (string.IsNullOrEmpty(code))
+            {
+                return null;
+            }
+            CheckCode = code;
+            return CreateCheckCodeImage();
+        }
 
         /// <summary>
         /// The code drawn with noise lines, as a PNG stream.

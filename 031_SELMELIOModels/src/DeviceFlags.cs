@@ -63,6 +63,9 @@ namespace SELMELIO.Models
         /// <summary>
         /// A bit of a resource's device type (the book centre's download button tests it).
         /// </summary>
-        DIF_Sw2p2 = 64
+        DIF_Sw2p2 = 64,
+
+        /// <summary>The teacher client's (040) name for the users' own files, where its photos are.</summary>
+        MyVideo = MyCloundDisk
     }
 }

@@ -12,8 +12,6 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using SELMELIO.Attributes.Constants;
-using SELMELIO.Attributes.Types;
 using SELMELIO.Cef.Utils;
 using SELMELIO.Controls;
 using SELMELIO.DataAnalytics.Activity;
@@ -24,6 +22,9 @@ using SELMELIO.SelvaRa.Common;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.SelvaRa.View;
 using SELMELIO.LantevanUtility;
+using SELMELIO.ZalreMex.Common;
+using LoginHelper = SELMELIO.LantevanLr.Common.LoginHelper;
+using BaseConstants = SELMELIO.Windows.BaseConstants;
 using miviTo.BooksSlider;
 using miviTo.Properties;
 using miviTo.UserControls;
@@ -37,9 +38,8 @@ using lantevan.sdk.books.View.Books;
 using lantevan.sdk.books.View.TextBooks;
 using lantevan.sdk.books.View.UserControls;
 using lantevan.sdk.context;
+using lantevan.sdk.core.View.TextBookReader;
 using lantevan.sdk.reader.Common.Package;
-using lantevan.sdk.reader.Common.Xml;
-using lantevan.sdk.reader.Notes;
 using lantevan.sdk.reader.View;
 using lantevan.sdk.reader.View.Textbook;
 using lantevan.sdk.sdkContext;
@@ -126,6 +126,11 @@ namespace miviTo
             //书架单击教材中心按钮事件
             ucTeacherTitle.radioBookCenter.Click += Radio_Click;
 
+            // The reader the shell hands its books to (as TALMETIA makes it).
+            if (BaseBookReader.Instance == null || !(BaseBookReader.Instance is TextBookReader))
+            {
+                BaseBookReader.Instance = new TextBookReader();
+            }
             //书籍阅读窗口注册单击用户按钮事件
             lantevan.sdk.reader.View.Textbook.BaseBookReader.Instance.TopTitleUserControl.btnUserName.Click += BtnUserName_Click2;
             //界面最小化或关闭时处理

@@ -90,6 +90,9 @@ namespace SELMELIO.WinAPI
         /// <summary>A window procedure (for subclassing a window with SetWindowLong).</summary>
         public delegate IntPtr WndProc(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
+        /// <summary>The message that carries a CopyDataStruct to another process's window.</summary>
+        public const int WM_COPYDATA = 0x004A;
+
         /// <summary>The data of a WM_COPYDATA message whose payload is a string.</summary>
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct CopyDataStruct

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using SELMELIO.Logs;
@@ -56,6 +57,37 @@ namespace SELMELIO.LantevanLr.Common
                 LogHelper.Instance.Error("从指定文件中获取加密后的内容并解密:" + ex.Message);
                 return null;
             }
+        }
+
+        /// <summary>
+        /// 把用户登录信息保存到文件: "user&amp;password&amp;autoLogin" in LoginRacRec.txt (encrypted) in
+        /// the folder of the encrypted files.
+        /// </summary>
+        public void SaveLoginInfo(string username, string pwd, bool isAutoLogin)
+        {
+            string aesEncDir = UtilityHelper.GetAesEncDir();
+            SaveEncryptFile(Path.Combine(aesEncDir, "LoginRec.txt"), Path.Combine(aesEncDir, "LoginRacRec.txt"), username + "&" + pwd + "&" + isAutoLogin);
+        }
+
+        /// <summary>
+        /// 从文件中获取用户登录信息: [user, password, autoLogin] as saved (empty fields dropped);
+        /// null when nothing is saved or it does not decrypt.
+        /// </summary>
+        public List<string> GetLoginInfoFromLocal()
+        {
+            string aesEncDir = UtilityHelper.GetAesEncDir();
+            string content = GetDecryptFileContent(Path.Combine(aesEncDir, "LoginRacRec.txt"), Path.Combine(aesEncDir, "LoginRec.txt"));
+            if (string.IsNullOrEmpty(content))
+            {
+                return null;
+            }
+            return new List<string>(content.Split(new[] { "&" }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        /// <summary>删除登录文件.</summary>
+        public void DeleteLoginFile()
+        {
+            ExplorerHelper.DeleteFile(Path.Combine(UtilityHelper.GetAesEncDir(), "LoginRacRec.txt"));
         }
     }
 }

@@ -164,6 +164,11 @@ namespace Xilium.CefGlue
         {
         }
 
+        /// <summary>Loads the page again; the stand-in has no page to load.</summary>
+        public void Reload()
+        {
+        }
+
         /// <summary>Returns the main frame to the address loaded before the current one.</summary>
         public void GoBack()
         {

@@ -37,6 +37,12 @@ namespace SELMELIO.Utilities.Cryptography
             return Convert.ToBase64String(mProvider.Encrypt(Encoding.UTF8.GetBytes(text), false));
         }
 
+        /// <summary>The name the account calls (miviTo) use for Encrypt.</summary>
+        public string Encode(string text)
+        {
+            return Encrypt(text);
+        }
+
         private static RSAParameters ReadSubjectPublicKeyInfo(byte[] der)
         {
             using (var reader = new BinaryReader(new MemoryStream(der)))

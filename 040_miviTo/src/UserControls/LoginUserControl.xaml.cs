@@ -2,8 +2,8 @@ using SELMELIO.Attributes;
 using SELMELIO.Controls;
 using SELMELIO.DataAnalytics;
 using SELMELIO.Logs;
-using MiviTo.util;
 using SELMELIO.SelvaRa.Common;
+using SELMELIO.ZalreMex.Common;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.LantevanUtility;
 using SELMELIO.Threading;
@@ -46,9 +46,9 @@ namespace miviTo.UserControls
         /// 登录失败回调
         /// </summary>
         public Action<string> LoginFailCallback;
-        public event EventHandler<EventArgs> OnLoginBackClick;
+        public event System.EventHandler<EventArgs> OnLoginBackClick;
         DemoLoginModel mDemoLoginModel = null;
-        public event EventHandler<EventArgs> OnLoginMiniClick;
+        public event System.EventHandler<EventArgs> OnLoginMiniClick;
         public LoginViewModel LoginViewModel { get => loginViewModel; set => loginViewModel = value; }
         private LoginViewModel loginViewModel = new LoginViewModel();
 
@@ -669,10 +669,12 @@ namespace miviTo.UserControls
                         }
                         if (isLocalLoginCode)
                         {
+                            this.imageLocalValidCode.Source = System.Windows.Media.Imaging.BitmapFrame.Create(btm);
                             loginViewModel.LocalImageValidCode = validCode.CheckCode;
                         }
                         else
                         {
+                            this.imageValidCode.Source = System.Windows.Media.Imaging.BitmapFrame.Create(btm);
                             loginViewModel.CurValidCode = validCode.CheckCode;
                         }
                     }), DispatcherPriority.Render);
@@ -783,11 +785,11 @@ namespace miviTo.UserControls
 
             try
             {
-                SELMELIO.SelvaRa.Common.ConfigHelper.UpdateKeyValue("AuthoriseType", channelModel.AuthoriseType, false);
-                SELMELIO.SelvaRa.Common.ConfigHelper.UpdateKeyValue("AppKey", channelModel.ClientId, false);
-                SELMELIO.SelvaRa.Common.ConfigHelper.UpdateKeyValue("ChannelName", channelModel.ChannelName, false);
-                SELMELIO.SelvaRa.Common.ConfigHelper.UpdateKeyValue("IsEditable", (channelModel.IsEdit == "1" ? "true" : "false"), false);
-                SELMELIO.SelvaRa.Common.ConfigHelper.UpdateKeyValue("IsShowVisitor", (channelModel.IsShowVisitor == "1" ? "true" : "false"), false);
+                ConfigHelper.UpdateKeyValue("AuthoriseType", channelModel.AuthoriseType, false);
+                ConfigHelper.UpdateKeyValue("AppKey", channelModel.ClientId, false);
+                ConfigHelper.UpdateKeyValue("ChannelName", channelModel.ChannelName, false);
+                ConfigHelper.UpdateKeyValue("IsEditable", (channelModel.IsEdit == "1" ? "true" : "false"), false);
+                ConfigHelper.UpdateKeyValue("IsShowVisitor", (channelModel.IsShowVisitor == "1" ? "true" : "false"), false);
             }
             catch (Exception)
             {

@@ -1,6 +1,6 @@
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.SelvaRa.Paramter;
-using miviTo.Common;
+using SELMELIO.ZalreMex.Common;
 using miviTo.ViewModel;
 using log4net.Core;
 using Microsoft.WindowsAPICodePack.Dialogs;

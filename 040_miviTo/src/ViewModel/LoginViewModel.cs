@@ -1,6 +1,7 @@
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.SelvaRa.Common;
+using SELMELIO.ZalreMex.Common;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.Utilities;
 using Newtonsoft.Json;
@@ -35,7 +36,7 @@ namespace miviTo.ViewModel
         /// <summary>
         /// Raised once per password login attempt. The argument is null when the attempt threw.
         /// </summary>
-        public EventHandler<LoginResultModelEvent> LoginEventHandler;
+        public System.EventHandler<LoginResultModelEvent> LoginEventHandler;
         private string mGetBackId;
         private string mGetBackIdTip;
         private string mTestCode;

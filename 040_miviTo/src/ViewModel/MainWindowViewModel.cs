@@ -52,6 +52,10 @@ namespace miviTo.ViewModel
         /// </summary>
         SelectBooksSlider,
         /// <summary>
+        /// 期刊的幻灯片集合界面 (where the journals tab returns after sign-in): the same slides
+        /// </summary>
+        SelectJournalSlider,
+        /// <summary>
         /// 选择我的信息界面
         /// </summary>
         SelectMyInfo
@@ -238,6 +242,7 @@ namespace miviTo.ViewModel
 
                         break;
                     case SelectModelEnum.SelectBooksSlider:
+                    case SelectModelEnum.SelectJournalSlider:
                         // Slideshow mode clears every page flag except IsBooksSliderSelected. Like
                         // the other page cases, it leaves the title flags and the button
                         // visibilities as they were.

@@ -1,10 +1,13 @@
+using SELMELIO.Models;
 using SELMELIO.SelvaRa.Common;
+using SELMELIO.ZalreMex.Common;
 using SELMELIO.SelvaRa.Model;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.Utilities;
 using SELMELIO.Utilities.Cryptography;
 using lantevan.sdk.utility;
 using lantevan.sdk.utility.Paramter;
+using lantevan.sdk.sdkContext;
 using System;
 using System.Collections.Generic;
 using System.IO;

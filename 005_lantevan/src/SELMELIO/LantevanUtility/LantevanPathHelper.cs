@@ -21,6 +21,17 @@ namespace SELMELIO.LantevanUtility
             return Path.Combine(SystemPath.UserDataDirecotry, "ServerInfo", "server.json");
         }
 
+        /// <summary>
+        /// The accounts that signed in on this machine, one a line: UserInfo\users.txt in the user
+        /// data folder (the folder is made here).
+        /// </summary>
+        public static string GetUserInfoFilePath()
+        {
+            var dir = Path.Combine(SystemPath.UserDataDirecotry, "UserInfo");
+            Directory.CreateDirectory(dir);
+            return Path.Combine(dir, "users.txt");
+        }
+
         #region Book data
 
         /// <summary>The root of the protected (encrypted) data.</summary>

@@ -21,6 +21,7 @@ namespace SELMELIO.Windows
         Ok = Success,
         Succeed = Success,
         Done = Success,
+        Do = Success,
         WARNING = Warning,
         Warn = Warning,
         PopDotPointed

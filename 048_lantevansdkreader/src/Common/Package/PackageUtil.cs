@@ -8,7 +8,7 @@ using SELMELIO.Attributes;
 
 namespace lantevan.sdk.reader.Common.Package
 {
-    static class PackageUtil
+    public static class PackageUtil
     {
         /// <summary>
         /// Writes obj as JSON in a file named after its table. A List&lt;T&gt; is named after T, so

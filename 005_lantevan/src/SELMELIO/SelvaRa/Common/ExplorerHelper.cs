@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using SELMELIO.Logs;
+using SELMELIO.Models;
 
 namespace SELMELIO.SelvaRa.Common
 {
@@ -67,6 +68,53 @@ namespace SELMELIO.SelvaRa.Common
             catch (Exception exp)
             {
                 LogHelper.Instance.Error("[ExplorerHelper.MoveFile]:" + exp.Message);
+            }
+        }
+
+        /// <summary>
+        /// 保存Cef下载生成本地图片文件全名称: the local copy of the user's photo.
+        /// </summary>
+        public static string LocalPhotoFullName { get; set; }
+
+        /// <summary>The address of a file server.</summary>
+        public static string CreateWebSrvUrlByDev(DeviceModel dev)
+        {
+            return "http://" + dev.Host + ":" + dev.Port + dev.RootUrl;
+        }
+
+        /// <summary>The address of an object-store (bucket) server.</summary>
+        public static string CreateAliyunWebSrvUrl(DeviceModel dev)
+        {
+            return "http://" + dev.Bucket + "." + dev.EndPoint;
+        }
+
+        /// <summary>Writes the text to the file (replacing it, making its folder); false on a failure.</summary>
+        public static bool SaveContentToFile(string strContent, string fileFullName)
+        {
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(fileFullName));
+                File.WriteAllText(fileFullName, strContent);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Instance.Error("[ExplorerHelper.SaveContentToFile]:" + ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>The text of the file; empty when it is missing or can't be read.</summary>
+        public static string GetContentFromFile(string fileFullName)
+        {
+            try
+            {
+                return File.Exists(fileFullName) ? File.ReadAllText(fileFullName) : string.Empty;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Instance.Error("[ExplorerHelper.GetContentFromFile]:" + ex.Message);
+                return string.Empty;
             }
         }
     }

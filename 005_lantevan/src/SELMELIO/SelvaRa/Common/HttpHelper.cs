@@ -138,6 +138,13 @@ namespace SELMELIO.SelvaRa.Common
             {
                 SystemConfigHelper.ResetSystemConfig();
             }
+            // A reply whose statusCode is 501095 or 501096 (Token验证失败) marks the user's token
+            // invalid; the first such reply tells the subscribers of WhenTokenInvalidHandler.
+            else if (System.Text.RegularExpressions.Regex.IsMatch(strContent, "\"statusCode\"\\s*:\\s*\"?50109[56]\\b") && !SELMELIO.LantevanUtility.SdkConstants.IsTokenInvalid)
+            {
+                SELMELIO.LantevanUtility.SdkConstants.IsTokenInvalid = true;
+                SELMELIO.LantevanUtility.SdkConstants.WhenTokenInvalidHandler?.Invoke(null, EventArgs.Empty);
+            }
 
 
         }

@@ -145,6 +145,15 @@ namespace SELMELIO.ZalreMex.Common
         }
 
         /// <summary>
+        /// The form the teacher client (miviTo) calls; its third argument, always false there, does
+        /// not change how the value is written.
+        /// </summary>
+        public static void UpdateKeyValue(string key, string value, bool unused)
+        {
+            UpdateKeyValue(key, value);
+        }
+
+        /// <summary>
         /// 获取配置文件内key节点对应的值
         /// </summary>
         /// <param name="key">节点key</param>

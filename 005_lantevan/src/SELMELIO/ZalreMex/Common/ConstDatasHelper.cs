@@ -8,6 +8,8 @@ using System.ComponentModel;
 using SELMELIO.Logs;
 using System.IO;
 using SELMELIO.ZaldeNix;
+using SELMELIO.SelvaRa.Common;
+using SELMELIO.Utilities;
 
 namespace SELMELIO.ZalreMex.Common
 {
@@ -18,7 +20,6 @@ namespace SELMELIO.ZalreMex.Common
     public class ConstDatasHelper
     {
         private BackgroundWorker mWorkerUpdate;
-        private HttpHelper http;
         private SELMELIO.Utilities.JsonHelper json;
 
         private string mCascadeFileName;
@@ -26,7 +27,6 @@ namespace SELMELIO.ZalreMex.Common
 
         public ConstDatasHelper()
         {
-            http = new HttpHelper();
             json = new SELMELIO.Utilities.JsonHelper();
 
             mCascadeFileName = "LANTEVAN_PXXN_B_KA_A4_XD.JSON";
@@ -129,7 +129,7 @@ namespace SELMELIO.ZalreMex.Common
             // The ID list is built with a leading comma, for example ",3,7", so the comma is
             // trimmed to give "3,7" before it is put into the query string.
             string strRecUrl = string.Format("{0}/ResourcesManager/SYS_CONSTANTS_GET_LIST_BY_IDS?CstIds={1}", strUrl, strUpdateIds.Trim(new char[] { ',' }));
-            string strRecRst = http.HttpGet(strRecUrl);
+            string strRecRst = HttpHelper.HttpGet(strRecUrl);
             return json.JsonsDeserialize<ConstantsModelResult>(strRecRst);
         }
 
@@ -143,7 +143,7 @@ namespace SELMELIO.ZalreMex.Common
 
             string strUrl = ConfigHelper.WebServerUrl;
             string strRecUrl = string.Format("{0}/ResourcesManager/SYS_CONSTANTS_GET_IDS", strUrl);
-            string strRecRst = http.HttpGet(strRecUrl);
+            string strRecRst = HttpHelper.HttpGet(strRecUrl);
 
             ConstantsModelResult serverConstants = json.JsonsDeserialize<ConstantsModelResult>(strRecRst);
 
@@ -188,7 +188,7 @@ namespace SELMELIO.ZalreMex.Common
 
                 //服务端级联数据版本(格式yyyyMMddhhmmss)
                 string strUrl = string.Format("{0}/ResourcesManager/SYS_CONSTANTS_GET_XD_CASCADE_VERTION", ConfigHelper.WebServerUrl);
-                string strRecRst = http.HttpGet(strUrl);
+                string strRecRst = HttpHelper.HttpGet(strUrl);
                 StaticCascadeMetadataResult staticMetaModel = json.JsonsDeserialize<StaticCascadeMetadataResult>(strRecRst);
                 // 110 is the only result code this class treats as a successful server reply.
                 if (staticMetaModel._APP_RESULT_OPT_CODE == 110)
@@ -222,7 +222,7 @@ namespace SELMELIO.ZalreMex.Common
                 return;
 
             string strUrl = string.Format("{0}/ResourcesManager/SYS_CONSTANTS_GET_XD_CASCADE", ConfigHelper.WebServerUrl);
-            string strRecRst = http.HttpGet(strUrl);
+            string strRecRst = HttpHelper.HttpGet(strUrl);
             StaticCascadeMetadataResult staticMetaModel = json.JsonsDeserialize<StaticCascadeMetadataResult>(strRecRst);
             if (staticMetaModel._APP_RESULT_OPT_CODE == 110)
             {
@@ -239,6 +239,33 @@ namespace SELMELIO.ZalreMex.Common
         }
 
         #region 公有属性及方法
+
+        /// <summary>
+        /// The channel's file servers: asks the account server for the devices of channel
+        /// <paramref name="clientId"/> and keeps each under its DeviceFlags in RequestUrls (the
+        /// upload server under WebResUpload). A failed request keeps the devices known before.
+        /// </summary>
+        public void GetDeviceList(string clientId)
+        {
+            string strUrl = AppConstants.SERVER_PERSONAL_HOST + "app/saas/user/getDevice.json?client_id=" + Uri.EscapeDataString(clientId ?? string.Empty);
+            var result = json.JsonsDeserialize<DeviceListResult>(HttpHelper.HttpGet(strUrl));
+            if (result?.data == null)
+            {
+                return;
+            }
+            foreach (DeviceModel dev in result.data)
+            {
+                RequestUrls.AppendWebSrvUrl(dev.DevFlag, dev.ServiceType != 2 ? ExplorerHelper.CreateWebSrvUrlByDev(dev) : ExplorerHelper.CreateAliyunWebSrvUrl(dev));
+                RequestUrls.AppendWebDevice(dev.DevFlag, dev);
+            }
+        }
+
+        /// <summary>The account server's device list: data holds the devices, each with its DevFlag.</summary>
+        private class DeviceListResult
+        {
+            public string statusCode { get; set; }
+            public List<DeviceModel> data { get; set; }
+        }
 
         /// <summary>
         /// Does nothing if a sync is already running, so overlapping calls never start a second

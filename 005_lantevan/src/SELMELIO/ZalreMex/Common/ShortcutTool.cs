@@ -1,3 +1,4 @@
+using IWshRuntimeLibrary;
 using SELMELIO.Logs;
 using System;
 using System.IO;
