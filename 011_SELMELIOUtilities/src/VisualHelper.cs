@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
@@ -43,7 +44,7 @@ namespace SELMELIO.Utilities
         /// Lets go of a mouse capture left behind inside the element once the buttons are up, so
         /// the next click reaches its target.
         /// </summary>
-        public static void CorrectMouseCapture(UIElement element)
+        public static void CorrectMouseCapture(this UIElement element)
         {
             var captured = Mouse.Captured as DependencyObject;
             if (captured == null || Mouse.LeftButton == MouseButtonState.Pressed)
@@ -93,6 +94,24 @@ namespace SELMELIO.Utilities
                     return found;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Every descendant of type T, searched depth first (an element before its children).
+        /// </summary>
+        public static List<T> GetChildObjects<T>(DependencyObject parent) where T : DependencyObject
+        {
+            var list = new List<T>();
+            if (parent == null)
+                return list;
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
+            {
+                var child = VisualTreeHelper.GetChild(parent, i);
+                if (child is T element)
+                    list.Add(element);
+                list.AddRange(GetChildObjects<T>(child));
+            }
+            return list;
         }
     }
 }

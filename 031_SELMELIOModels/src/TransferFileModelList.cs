@@ -32,16 +32,13 @@ namespace SELMELIO.Models
         }
 
         /// <summary>
-        /// Takes the first waiting job for a worker and marks it transferring, or gives null.
+        /// The first waiting job, for a worker to take (the worker marks it transferring), or null.
         /// </summary>
         public TransferFileModel PickWaitTransFile()
         {
             lock (this)
             {
-                TransferFileModel transFile = this.FirstOrDefault(t => t.TransState == TransferState.Waiting);
-                if (transFile != null)
-                    transFile.TransState = TransferState.Transfering;
-                return transFile;
+                return this.FirstOrDefault(t => t.TransState == TransferState.Waiting);
             }
         }
 

@@ -26,6 +26,7 @@ namespace SELMELIO.Enums
         KeQinQingWa,
         LaTeXSuanShi,
         TupianDuiBiDu,
-        XingXiangGuanCha
+        XingXiangGuanCha,
+        About
     }
 }

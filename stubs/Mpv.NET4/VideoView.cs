@@ -78,6 +78,12 @@ namespace Mpv.NET.Wpf
         {
             mPlayer.API.SetPropertyString(name, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
+
+        public MpvLogLevel LogLevel { get { return mPlayer.LogLevel; } set { mPlayer.LogLevel = value; } }
+        public bool IsMediaLoaded { get { return mPlayer.IsMediaLoaded; } }
+        public double Speed { get { return mPlayer.Speed; } set { mPlayer.Speed = value; } }
+        public void Load(string path, bool force) { mPlayer.Load(path, force); }
+        public void Resume() { mPlayer.Resume(); }
     }
 
     public class VideoView : Border, IDisposable

@@ -162,7 +162,7 @@ namespace Xilium.CefGlue.WindowsForms
         public CefRequestHandler RequestHandler { get; set; }
 
         /// <summary>Asked for an address whether touches there are turned into mouse events.</summary>
-        public Func<string, bool> MapTouchToMouse { get; set; }
+        public MapTouchToMouse MapTouchToMouse { get; set; }
 
         /// <summary>The main frame's address.</summary>
         public string Address => mBrowser.MainFrame.Url;

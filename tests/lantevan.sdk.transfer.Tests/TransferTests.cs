@@ -254,24 +254,26 @@ namespace lantevan.sdk.transfer.Tests
         }
 
         [Fact]
-        public void TransferListPausesAndResumesItsJobs()
+        public void TransferListHoldsItsJobsWhileSuspendedAndRunsThemOnResume()
         {
             var list = new TransFileList();
-            var waiting = new TransferFileModel();
-            var running = new TransferFileModel();
-            list.StartTrans(waiting);
-            list.StartTrans(running);
-            Assert.Equal(TransferState.Related, waiting.TransState);
-            waiting.TransState = TransferState.Waiting;
-            running.TransState = TransferState.Transfering;
-
             list.SuspendTrans(true);
-            Assert.Equal(TransferState.Canceled, waiting.TransState);
-            WaitFor(() => running.TransState == TransferState.Pause);
+            var held = new TransferFileModel
+            {
+                TransType = TransferType.Download,
+                UrlPathName = SdkConst.UrlSdk + "/books/held.pdf",
+                DestPath = mFixture.Folder,
+                NewName = "held.pdf"
+            };
+            list.StartTrans(held);
+            Thread.Sleep(300);
+            Assert.Equal(TransferState.Related, held.TransState);
+            Assert.True(list.isPause);
 
             list.ResumeTrans(true);
-            Assert.Equal(TransferState.Waiting, waiting.TransState);
             Assert.False(list.isPause);
+            WaitFor(() => held.TransState == TransferState.Completed);
+            Assert.Equal(TransferFixture.Content("/books/held.pdf"), File.ReadAllBytes(Path.Combine(mFixture.Folder, "held.pdf")));
         }
     }
 }

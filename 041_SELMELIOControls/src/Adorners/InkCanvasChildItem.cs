@@ -400,5 +400,15 @@ namespace SELMELIO.Controls.Adorners
             if (isDragMoved)
                 WhenDragCompletedHandler?.Invoke(ID);
         }
+
+        /// <summary>
+        /// The kind of stamp (a stamp's path data type) the item draws.
+        /// </summary>
+        public int PathDataType { get; set; }
+
+        /// <summary>
+        /// Whether the item has been put on its canvas.
+        /// </summary>
+        public bool IsAdded { get; set; }
     }
 }

@@ -893,7 +893,7 @@ namespace lantevan.sdk.reader.Transfer
 
         /// <summary>
         /// A chapter counts as complete only when every sub-chapter is complete and no queued file
-        /// that belongs to it by reference is in any state other than Success.
+        /// that belongs to it by reference is in any state other than Completed.
         /// </summary>
         internal bool CheckChapterIsDownloadSuccess(ChaptersModel chapterModel)
         {
@@ -916,7 +916,7 @@ namespace lantevan.sdk.reader.Transfer
             // Files that were never queued for this chapter do not count against it, so a chapter
             // with no files passes.
             var lstFilter = from o in this.mTransFileOper.LstTransFiles
-                            where o.TransState != TransferState.Success
+                            where o.TransState != TransferState.Completed
                                   && o.ChapterMdl == chapterModel
                             select o;
             if (lstFilter.Count() > 0)
@@ -1297,9 +1297,10 @@ namespace lantevan.sdk.reader.Transfer
             }
 
             var transWaittingItems = from o in mTransFileOper.LstTransFiles
-                                     where o.TransState == TransferState.None
-                                           || o.TransState == TransferState.Downloading
-                                           || o.TransState == TransferState.Suspend
+                                     where o.TransState == TransferState.Related
+                                           || o.TransState == TransferState.Waiting
+                                           || o.TransState == TransferState.Transfering
+                                           || o.TransState == TransferState.Pause
                                      select o;
 
             if (transWaittingItems != null
@@ -1388,7 +1389,7 @@ namespace lantevan.sdk.reader.Transfer
             }
 
             var items = from o in this.mTransFileOper.LstTransFiles
-                        where o.TransState == TransferState.Success
+                        where o.TransState == TransferState.Completed
                               && o.SpecialFlg == 1
                         select o;
 

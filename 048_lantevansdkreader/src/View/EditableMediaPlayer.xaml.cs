@@ -196,7 +196,7 @@ namespace lantevan.sdk.reader.View
                     // the slider unsubscribed.
                     this.sliderTimeLine.ValueChanged -= this.sliderTimeLine_ValueChanged;
                     var newPosition = TimeSpan.FromMilliseconds(this.sliderTimeLine.Value);
-                    this.media.Player.Position = newPosition;
+                    this.media.Player.Time = newPosition;
                 }
                 finally
                 {
@@ -229,7 +229,7 @@ namespace lantevan.sdk.reader.View
             if (mIsDrag)
             {
                 var newPosition = TimeSpan.FromMilliseconds(e.NewValue);
-                this.media.Player.Position = newPosition;
+                this.media.Player.Time = newPosition;
             }
         }
 
@@ -268,8 +268,8 @@ namespace lantevan.sdk.reader.View
 
             // Playback always restarts inside [RangeStart, RangeEnd). A position equal to RangeEnd
             // counts as outside, so pressing play at the clip end jumps back to RangeStart.
-            if(this.media.Player.Position.TotalMilliseconds < this.RangeStart|| this.media.Player.Position.TotalMilliseconds >= this.RangeEnd)
-                this.media.Player.Position = TimeSpan.FromMilliseconds(this.RangeStart);
+            if(this.media.Player.Time.TotalMilliseconds < this.RangeStart|| this.media.Player.Time.TotalMilliseconds >= this.RangeEnd)
+                this.media.Player.Time = TimeSpan.FromMilliseconds(this.RangeStart);
 
             this.media.Player.Resume();
             Storyboard stb = null;
@@ -382,7 +382,7 @@ namespace lantevan.sdk.reader.View
             }
 			 this.StopPlay();
             // Rewinds to the clip start so the next play begins there.
-            this.media.Player.Position = TimeSpan.FromMilliseconds(this.RangeStart);
+            this.media.Player.Time = TimeSpan.FromMilliseconds(this.RangeStart);
         }
 
         private void Player_PositionChanged(object sender, MpvPlayerPositionChangedEventArgs e)
@@ -409,7 +409,7 @@ namespace lantevan.sdk.reader.View
 
         private void Player_MediaLoaded(object sender, EventArgs e)
         {
-            this.mMediaDuration = this.media.Player.Duration.TotalMilliseconds;
+            this.mMediaDuration = this.media.MediaSource.Duration ?? 0;
             this.Dispatcher.Invoke(new Action(() =>
             {
                 this.RangeMax = this.mMediaDuration;
@@ -441,8 +441,8 @@ namespace lantevan.sdk.reader.View
                     {
                         this.RangeEnd = this.mMediaDuration;
                     }
-                    this.tbSumTime.Text = this.media.Player.Duration.ToString(@"hh\:mm\:ss");
-                    this.media.Player.Position = TimeSpan.FromMilliseconds(this.RangeStart);
+                    this.tbSumTime.Text = TimeSpan.FromMilliseconds(this.mMediaDuration).ToString(@"hh\:mm\:ss");
+                    this.media.Player.Time = TimeSpan.FromMilliseconds(this.RangeStart);
                 }
                 finally
                 {
@@ -467,7 +467,7 @@ namespace lantevan.sdk.reader.View
             try
             {
                 mSupressNotification = true;
-                var pPosition = this.media.Player.Position.TotalMilliseconds;
+                var pPosition = this.media.Player.Time.TotalMilliseconds;
                 // Keeps start at or below end. If the new start is past the end, the end is
                 // widened to RangeMax.
                 if (pPosition > this.RangeEnd)
@@ -487,7 +487,7 @@ namespace lantevan.sdk.reader.View
             try
             {
                 mSupressNotification = true;
-                var pPosition = this.media.Player.Position.TotalMilliseconds;
+                var pPosition = this.media.Player.Time.TotalMilliseconds;
                 // Keeps end at or above start. If the new end is before the start, the start is
                 // reset to 0.
                 if (pPosition < this.RangeStart)
@@ -525,6 +525,13 @@ namespace lantevan.sdk.reader.View
         private long GetLongValue(object time)
         {
             return (long)Math.Floor(double.Parse(time.ToString()));
+        }
+
+        private void DisposeMedia()
+        {
+            this.media.Player.PositionChanged -= this.Player_PositionChanged;
+            this.media.Stop();
+            this.media.Dispose();
         }
         #region INotifyPropertyChanged
         public event PropertyChangedEventHandler PropertyChanged;

@@ -20,6 +20,9 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
+using SELMELIO.SpeechEvaluator;
+using SELMELIO.SpeechEvaluator.Model;
+using SELMELIO.SpeechEvaluator.Utility;
 
 namespace lantevan.sdk.reader.View
 {

@@ -496,7 +496,7 @@ namespace lantevan.sdk.reader.ViewModel
                                 Thumbnail =
                                     BaseBookReader.Instance.GetResPreviewFileUrl(resModel.TbId, resModel.ResID),
                                 Title = resModel.Title, ResId = resModel.ResID, Content = annotModel,
-                                PreviewResourceType = PreviewResource.PreviewType,
+                                PreviewResourceType = PreviewResource.EmbedOtherResource,
                                 ResGroupType = string.IsNullOrEmpty(resModel.ZynrlxName) ? "内嵌" : resModel.ZynrlxName
                             };
                         }

@@ -149,7 +149,7 @@ namespace lantevan.sdk.reader.DrawTool.UserControls
                 return;
             // The current position is pushed to history before any coordinate changes, so the
             // entry holds the place the item is moving from.
-            selected.AddHistory(isNew: false);
+            selected.AddHistory(false);
             // Cached page coordinates are marked stale because Start and End are about to change.
             selected.IsPagePointHasValue = false;
             switch (moveType)

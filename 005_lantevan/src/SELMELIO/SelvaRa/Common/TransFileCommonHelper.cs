@@ -72,6 +72,7 @@ namespace SELMELIO.SelvaRa.Common
                 TransportFinishSizeCallBack = (key, finishedSize, totalSize) =>
                 {
                     transFile.TransSize = finishedSize;
+                    transFile.FinishedSize = finishedSize;
                     transFile.Size = totalSize;
                     transFile.Progress = totalSize > 0 ? Math.Round(finishedSize * 100.0 / totalSize, 2) : 0;
                 }

@@ -43,5 +43,8 @@ namespace SELMELIO.SelvaRa.Common
 
         /// <summary>The review state of the resources on a textbook's pages (review server).</summary>
         public const string AUDIT_TEXTBOOK_PAGE_RES = "audit/textbook/pageRes.json";
+
+        /// <summary>User feedback (text and the pictures' cloud paths) from the reader; the path is ours.</summary>
+        public const string FEEDBACK_SAVE_URL = "feedback/save.json";
     }
 }

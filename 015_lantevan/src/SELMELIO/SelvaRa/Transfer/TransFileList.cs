@@ -3,6 +3,7 @@ using SELMELIO.SelvaRa.Common;
 using SELMELIO.Utilities;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Threading;
 namespace SELMELIO.SelvaRa.Transfer
@@ -105,9 +106,33 @@ namespace SELMELIO.SelvaRa.Transfer
         //-----------------------------------------------------------------------------
         public void StartTrans(TransferFileModel transFile)
         {
-            // Every added job starts in the Related state, not Waiting.
+            // Every added job starts in the Related state; it waits for a worker unless the list
+            // is stopped (ResumeTrans queues it then).
             transFile.TransState = TransferState.Related;
             mLstTransFiles.Add(transFile);
+            if (!mStopAddingTasks)
+            {
+                transFile.TransState = TransferState.Waiting;
+                StartWorkers();
+            }
+        }
+
+        /// <summary>
+        /// Starts workers (up to the thread count) while jobs wait; a worker runs the waiting jobs
+        /// one after another and ends when none is left.
+        /// </summary>
+        private void StartWorkers()
+        {
+            lock (objLock)
+            {
+                int waiting = mLstTransFiles.ToArray().Count(t => t.TransState == TransferState.Waiting);
+                while (!mIsAbort && mWorkThreads.Count < mMaxThreadCount && waiting-- > 0)
+                {
+                    Thread thread = new Thread(ThreadFunc) { IsBackground = true };
+                    mWorkThreads.Add(thread);
+                    thread.Start();
+                }
+            }
         }
 
         /// <summary>
@@ -179,6 +204,16 @@ namespace SELMELIO.SelvaRa.Transfer
             /// 3、手动恢复执行中的任务操作。
             /// > （需启动在线程池队列中排队的任务）
             this.isPause = false;
+
+            // Jobs added while stopped and those held back before a worker took them wait again.
+            foreach (var it in mLstTransFiles.GetAllTransFile())
+            {
+                if (it.Value.TransState == TransferState.Related || (it.Value.TransState == TransferState.Pause && it.Value.DealFileThread == null))
+                {
+                    it.Value.TransState = TransferState.Waiting;
+                }
+            }
+            StartWorkers();
         }
           
         //-----------------------------------------------------------------------------
@@ -195,34 +230,54 @@ namespace SELMELIO.SelvaRa.Transfer
                 /// 进入线程池的条件：
                 /// 1、等待状态且线程池未超额  2、暂停状态且线程池已超额
 
-                TransferFileModel transFile = mLstTransFiles.PickWaitTransFile();
-                if (transFile == null)
+                TransferFileModel transFile;
+                // A worker that finds nothing to do leaves the list under the lock StartWorkers
+                // takes, so a job added meanwhile always finds a worker; a job is taken and marked
+                // transferring under it, so no two workers take one job.
+                lock (objLock)
                 {
-                    return;
-                }
-                if (transFile.TransState == TransferState.Canceled)
-                {
-                    // The existing note says to keep this output, because removing it leaves the
-                    // app stuck in the paused state.
-                    Console.Write("不要删去这条Log，否则牛X app会卡死在暂停状态");
-                    // A canceled job is skipped and the loop goes on to the next one.
-                    continue;
-                }
-                else if (transFile.TransState != TransferState.Waiting)
-                {
-                    LogTransInfo(transFile);
-                    throw new Exception(transFile.TransState + " -> " + transFile.SrcFullName + " -> " + transFile.UrlPathName);
+                    transFile = mIsAbort ? null : mLstTransFiles.PickWaitTransFile();
+                    if (transFile == null)
+                    {
+                        mWorkThreads.Remove(Thread.CurrentThread);
+                        return;
+                    }
+                    if (transFile.TransState == TransferState.Canceled)
+                    {
+                        // The existing note says to keep this output, because removing it
+                        // leaves the app stuck in the paused state.
+                        Console.Write("不要删去这条Log，否则牛X app会卡死在暂停状态");
+                        // A canceled job is skipped and the loop goes on to the next one.
+                        continue;
+                    }
+                    else if (transFile.TransState != TransferState.Waiting)
+                    {
+                        LogTransInfo(transFile);
+                        throw new Exception(transFile.TransState + " -> " + transFile.SrcFullName + " -> " + transFile.UrlPathName);
+                    }
+                    transFile.TransState = TransferState.Transfering;
                 }
 
                 FileTransferWorker mConnectHelp = new FileTransferWorker();
+                transFile.DealFileThread = Thread.CurrentThread;
                 switch (transFile.TransType)
                 {
-                    // Download jobs are picked but nothing is run for them here.
                     case TransferType.Download:
+                        mConnectHelp.Download(transFile, () => misPause, () => mIsAbort);
                         break;
                     case TransferType.Upload:
                         mConnectHelp.Upload(transFile);
                         break;
+                }
+                transFile.DealFileThread = null;
+                if (transFile.TransState == TransferState.Completed)
+                {
+                    Interlocked.Increment(ref CompletedCount);
+                    OnTransFileFinished?.Invoke(this, transFile);
+                }
+                else if (transFile.TransState == TransferState.Failed)
+                {
+                    OnTransFileFailed?.Invoke(this, transFile);
                 }
             }
         }
