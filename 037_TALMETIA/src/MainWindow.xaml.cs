@@ -161,6 +161,7 @@ namespace TALMETIA
                 MessageBoxResult messageBoxResult = MessageBox.Show("请确认是否退出？", "提示", MessageBoxButton.YesNo, MessageBoxImage.Asterisk);
                 if (messageBoxResult == MessageBoxResult.Yes)
                 {
+                    SDKContext.Instance.Logout();
                     // The flag must be set before Close, so MWindow_Closed opens a new login
                     // window instead of shutting the application down.
                     isLogOut = true;

@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
+using System.IO;
 using System.Windows;
 using lantevan.sdk.context;
 using lantevan.sdk.sdkContext;
@@ -11,6 +13,11 @@ using System.Windows.Threading;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.LantevanUtility;
 using System.Security.Principal;
+using SELMELIO.Cef;
+using SELMELIO.Configuration;
+using SELMELIO.DataAnalytics.Bootstrap;
+using SELMELIO.DataAnalytics.Tracker;
+using SELMELIO.ZalreMex.Common;
 
 namespace TALMETIA
 {
@@ -36,8 +43,8 @@ namespace TALMETIA
             string host = string.Empty, httpMode = string.Empty;
             try
             {
-                host = ConfigHelper.GetConfigKeyValue("host");
-                httpMode = ConfigHelper.GetConfigKeyValue("httpMode");
+                host = ConfigHelper.GetKeyValue("host");
+                httpMode = ConfigHelper.GetKeyValue("httpMode");
                 if (string.IsNullOrEmpty(host) || string.IsNullOrEmpty(httpMode))
                 {
                     MessageBox.Show("读取配置文件失败，请检查配置项中是否有host节点和httpMode节点");
@@ -53,7 +60,7 @@ namespace TALMETIA
                 // This prefixes the static values in place, so it must run only once per process.
                 AppConstants.SERVER_URL = host + AppConstants.SERVER_URL;
                 AppConstants.LOGIN_URL = host + AppConstants.LOGIN_URL;
-                AppConstants.CLIENT_ID = ConfigHelper.GetConfigKeyValue("clientId");
+                AppConstants.CLIENT_ID = ConfigHelper.GetKeyValue("clientId");
             }
             catch (Exception ex)
             {
@@ -64,12 +71,35 @@ namespace TALMETIA
             {
                 throw new Exception("请在配置文件中填写正确的clientid");
             }
-            lantevan.sdk.utility.WebApiConstants.HTTPMODE = httpMode;
-            SDKContext.Instance.Init(AppConstants.SERVER_URL, AppConstants.CLIENT_ID, Environment.OSVersion.IsLessThan(OsVersion.Windows_10), "161");
+            WebApiConstants.HTTPMODE = httpMode;
+            var settings = new FileConfiguration();
+            settings.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration.json"), "");
+            ConfigManager.Init(settings);
+            InitTracker();
+            BrowserProcessStartHelper.SingleStart();
+            SDKContext.Instance.Init(AppConstants.SERVER_URL, AppConstants.CLIENT_ID, Environment.OSVersion.IsLessThan(OsVersion.Windows10), "161");
             //新版界面样式的使用
             SdkConstants.IsUseJuniorStyle = false;
             SdkConstants.IsAutoActiveTextbook = true;
             base.OnStartup(e);
+        }
+
+        /// <summary>
+        /// The tracker posts to appSettings TrackerServerUrl; without it every event is dropped.
+        /// </summary>
+        private static void InitTracker()
+        {
+            string serverUrl = ConfigurationManager.AppSettings["TrackerServerUrl"];
+            bool noServer = string.IsNullOrEmpty(serverUrl);
+            TrackerManager.Init(new TrackerFactory(new DefaultTrackerConfig
+            {
+                AppKey = "TALMETIA",
+                ServerUrl = serverUrl,
+                PostTimeout = 10000,
+                MaxRecordCountWhenPost = 50,
+                ClearDataDay = 7,
+                SpinTimeSeconds = 10
+            }), noServer ? TrackerFactory.EmptyTrackerName : string.Empty, noServer ? TrackerFactory.EmptyScannerName : string.Empty);
         }
 
         /// <summary>

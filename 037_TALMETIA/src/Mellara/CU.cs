@@ -6,11 +6,17 @@ using RestSharp;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 using System.Text;
+using SELMELIO.SelvaRa.Common;
+using SELMELIO.ZalreMex.Common;
 
 namespace TALMETIA.Mellara
 {
     public class CU
     {
+        /// <summary>
+        /// 接口地址: the portal's API root (appSettings portalUrl, ending with '/').
+        /// </summary>
+        internal static string ApiUrl = ConfigHelper.GetKeyValue("portalUrl");
 
         // 读取mac地址
         public static string GetMAC()
@@ -41,7 +47,7 @@ namespace TALMETIA.Mellara
             // 时间戳
             long timestamp = TimeEpoch();
 
-            var client = new RestClient("http://api.textbook-portal.example/api/5e4cd2348c010");
+            var client = new RestClient(ApiUrl + "5e4cd2348c010");
             client.Timeout = -1;
             RestRequest request = new RestRequest(Method.POST);
             request.AddHeader("access-token", AppConstants.App_Secret);
@@ -77,7 +83,7 @@ namespace TALMETIA.Mellara
             // 取上次access _token
             GetAccessToken();
 
-            var client = new RestClient("http://api.textbook-portal.example/api/5e673192073d8");
+            var client = new RestClient(ApiUrl + "5e673192073d8");
             client.Timeout = -1;
             RestRequest request = new RestRequest(Method.POST);
             request.AddHeader("access-token", LANTEVAN.AccessToken);
@@ -108,7 +114,7 @@ namespace TALMETIA.Mellara
         /// </summary>
         /// <returns></returns>
         internal static string codeGet() {
-            var client = new RestClient("http://api.textbook-portal.example/api/5e581c16c455a");
+            var client = new RestClient(ApiUrl + "5e581c16c455a");
             client.Timeout = -1;
             RestRequest request = new RestRequest(Method.POST);
             request.AddHeader("access-token", LANTEVAN.AccessToken);
@@ -144,7 +150,7 @@ namespace TALMETIA.Mellara
         /// <returns></returns>
         internal static int codeStatusUpdate(string code, string bookid, int status)
         {
-            var client = new RestClient("http://api.textbook-portal.example/api/5e581c3790ee8");
+            var client = new RestClient(ApiUrl + "5e581c3790ee8");
             client.Timeout = -1;
             RestRequest request = new RestRequest(Method.POST);
             request.AddHeader("access-token", LANTEVAN.AccessToken);
@@ -179,7 +185,7 @@ namespace TALMETIA.Mellara
         /// <returns></returns>
         internal static string UserLogin(string username,string password)
         {
-            var client = new RestClient("http://api.textbook-portal.example/api/5e4cd2bfe13e3");
+            var client = new RestClient(ApiUrl + "5e4cd2bfe13e3");
             client.Timeout = -1;
             RestRequest request = new RestRequest(Method.POST);
             request.AddHeader("access-token", LANTEVAN.AccessToken);
@@ -226,7 +232,7 @@ namespace TALMETIA.Mellara
         /// <returns></returns>
         internal static string AuthCode()
         {
-            var client = new RestClient("http://api.textbook-portal.example/api/5e4d1d8378706");
+            var client = new RestClient(ApiUrl + "5e4d1d8378706");
             client.Timeout = -1;
             RestRequest request = new RestRequest(Method.POST);
             request.AddHeader("access-token", LANTEVAN.AccessToken);

@@ -37,6 +37,17 @@ namespace SELMELIO.SelvaRa.Common
 
         public static bool IsSectionAuthorise = AuthoriseType == "1";
 
+        /// <summary>The SDK server below the host; TALMETIA's start puts its host setting in front.</summary>
+        public static string SERVER_URL = string.Empty;
+
+        /// <summary>The login server below the host; TALMETIA's start puts its host setting in front.</summary>
+        public static string LOGIN_URL = string.Empty;
+
+        /// <summary>The textbook portal's application id and secret (appSettings appId, appSecret).</summary>
+        public static string APP_ID = Setting("appId");
+
+        public static string App_Secret = Setting("appSecret");
+
         private static string Setting(string key)
         {
             return ConfigurationManager.AppSettings[key] ?? string.Empty;

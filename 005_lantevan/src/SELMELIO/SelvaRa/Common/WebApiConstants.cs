@@ -8,7 +8,8 @@ namespace SELMELIO.SelvaRa.Common
     /// </summary>
     public static class WebApiConstants
     {
-        public const string HTTPMODE = "http://";
+        /// <summary>The scheme put before a device's host; a program's start may set it (TALMETIA's httpMode).</summary>
+        public static string HTTPMODE = "http://";
 
         public const string LIST_RESOURCE_URL = "resuser/list.json";
         public const string SAVE_RESOURCE_URL = "resuser/save.json";
