@@ -9,6 +9,8 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using DigiBook.Entity;
+using lantevan.sdk.core.View.TextBookReader;
+using lantevan.sdk.reader.View.Textbook;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SELMELIO.ResourceDownload;
@@ -293,11 +295,18 @@ namespace DigiBook.SDK.Context
                     : book));
                 return false;
             }
-            // The reader, 048's lantevan.sdk.reader BaseBookReader, opens LocalFileOf(book) here
-            // (at page, told openWay) and reports through dlgSetOwnerVisibility; it is not in the
-            // build yet, so the book is not opened.
-            SDKNotifyEvent?.Invoke("阅读器尚未安装", EventArgs.Empty);
-            return false;
+            // The reader (048's BaseBookReader, made once as the hosts make it) opens the book for
+            // the signed-in user, at page when one is given, and hides or shows the host's windows
+            // through dlgSetOwnerVisibility (no window: this reader).
+            BaseBookReader reader = BaseBookReader.Instance ?? (BaseBookReader.Instance = new TextBookReader());
+            reader.TextbookID = bookId;
+            reader.UserId = UserId;
+            reader.IsJournal = false;
+            reader.InitPageNum = page ?? -1;
+            reader.SetOwnerVisibilityCallBack = state => dlgSetOwnerVisibility?.Invoke(state, null);
+            reader.ShowBookWinLimit(null, false, page.HasValue);
+            bookReader = reader;
+            return true;
         }
 
         /// <summary>

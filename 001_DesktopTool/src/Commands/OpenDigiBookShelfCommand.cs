@@ -18,10 +18,8 @@ using System.Windows.Threading;
 namespace DesktopTool.Commands
 {
     using NLog;
-#if LANTEVAN_READER
     using lantevan.sdk.reader;
     using lantevan.sdk.reader.View.Textbook;
-#endif
 
     /// <summary>
     /// Toolbar button for the digital textbook shelf. It switches shelves, opens books directly,
@@ -122,12 +120,10 @@ namespace DesktopTool.Commands
                 PostMessage((IntPtr)OpenedGepReadeIntPtr, WM_CLOSE, 0, 0);
 
             }
-#if LANTEVAN_READER
             if (lantevan.sdk.reader.View.Textbook.BaseBookReader.Instance.BookIsOpen())
             {
                 lantevan.sdk.reader.View.Textbook.BaseBookReader.Instance.CloseBook(true);
             }
-#endif
 
             return true;
         }
@@ -393,7 +389,6 @@ namespace DesktopTool.Commands
                 // A null shelf type brings an open reader forward instead of showing the shelf.
                 // The first publisher's open book is checked first, then the second publisher's
                 // reader. ShowWindow with 3 is SW_MAXIMIZE.
-#if LANTEVAN_READER
                 OpenedLantevanReadeIntPtr = FindWindow(null, "人教阅读");
                 if (lantevan.sdk.reader.View.Textbook.BaseBookReader.Instance.BookIsOpen())
                 {
@@ -416,7 +411,6 @@ namespace DesktopTool.Commands
                     }
                 }
                
-#endif
                 OpenedGepReadeIntPtr = FindWindow(null, "粤版数字教材阅读器");
                 if (OpenedGepReadeIntPtr != 0)
                 {

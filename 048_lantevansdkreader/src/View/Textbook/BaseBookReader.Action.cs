@@ -526,6 +526,10 @@ namespace lantevan.sdk.reader.View.Textbook
 
                    proWindow.Show();
 
+                   // The saved shapes go back once the window has its screen position; the
+                   // opener's OpenedDynamicClips runs when they are loaded.
+                   proWindow.IniData(fillRectData, ResizeChildren, isShowModel, () => this.OpenedDynamicClips?.Invoke());
+
                    // This flag is set only after Show returns. An exception before that point is
                    // logged by the catch, and the flag stays unchanged.
                    CommonParamter.Instance.IsDynamicClipsWindowOpened = true;

@@ -199,7 +199,8 @@ namespace lantevan.sdk.reader.View.Textbook
         /// <summary>
         /// 关闭书
         /// </summary>
-        public virtual void CloseBook()
+        /// <param name="bCloseInnerWin">是否关闭课本阅读窗口</param>
+        public virtual void CloseBook(bool bCloseInnerWin = true)
         {
             // BookIsOpen is also true while a book is still opening, so that case goes through the
             // full close as well.
@@ -211,7 +212,7 @@ namespace lantevan.sdk.reader.View.Textbook
             // runs on the dispatcher thread.
             if (!CheckAccess())
             {
-                Dispatcher.Invoke(CloseBook);
+                Dispatcher.Invoke(() => CloseBook(bCloseInnerWin));
                 return;
             }
             mTextbookOverlay?.ClearBlingControls();
@@ -286,7 +287,10 @@ namespace lantevan.sdk.reader.View.Textbook
                 TextbookName = string.Empty;
                 isBookOpened = false;
                 ucReader.Visibility = Visibility.Hidden;
-                HideBookWin();
+                if (bCloseInnerWin)
+                {
+                    HideBookWin();
+                }
                 CommonParamter.Instance.CourseIsClassing = false;
                 OnCloseBook?.Invoke(null, null);
             }

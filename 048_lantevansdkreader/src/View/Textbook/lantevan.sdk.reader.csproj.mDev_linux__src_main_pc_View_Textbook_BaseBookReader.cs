@@ -12,6 +12,7 @@ using SELMELIO.Controls.Adorners;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.Enums;
 using SELMELIO.HttpProxy.Files;
+using SELMELIO.LantevanUtility;
 using SELMELIO.Logs;
 using SELMELIO.Magnifier.SpotLight.View;
 using SELMELIO.Magnifier.SpotLight.ViewModels;
@@ -370,55 +371,14 @@ namespace lantevan.sdk.reader.View.Textbook
 						FillRectDataRoot fillRectData = this.GetFillRectData(imageFilePath, resId);
 						if (fillRectData != null)
 						{
-							this.ResetDrawModel(false);
-							base.Dispatcher.Invoke(new Action(() => 
+							this.OpenStaticMaskWindow(fillRectData, (FillRectDataRoot data) => 
 							{
-								this.mBookToolBar.HideToolBar();
-							}), new object[0]);
-							this.ucReader.EnableDragToScroll = false;
-							this.ucReader.SetHandTool();
-							if (!BaseConstant.IsTokenInvalid)
-							{
-								MaskWindowNew maskWindowNew = new MaskWindowNew(false, false)
-								{
-									SaveAction = (FillRectDataRoot data) => 
-									{
-										// The course page id applies to one save only and is
-										// cleared afterwards, so a later save cannot reuse it.
-										PrepareLessonMainViewModel.Instance.AddStaticClip(data, this._coursePageId, null);
-										this._coursePageId = string.Empty;
-										base.Dispatcher.BeginInvoke(new Action(() => this.mTextbookOverlay.Activate()));
-									}
-								};
-								maskWindowNew.Owner = this.mTextbookOverlay;
-								maskWindowNew.Closed += new EventHandler(this.CloseStaticMaskWindow);
-								maskWindowNew.ReOpenMaskWindowHandler += new Action<bool, bool>(this.ReOpenStaticMask);
-								maskWindowNew.PlayCompleted = new Action(this.WhenPlayCompleted);
-								this.GetPDFLimitPoints(ref maskWindowNew.PDFLeftScreenCornerPoint, ref maskWindowNew.PDFRightScreenCornerPoint);
-								// The image is already a finished clip, so the overlay starts in
-								// the completed-selection state.
-								maskWindowNew.isDrawRectCompleted = true;
-								maskWindowNew.Show();
-								// IniData is deferred until the window has been shown. The token
-								// is checked again because it can become invalid in the meantime;
-								// in that case the window is closed instead of filled.
-								base.Dispatcher.BeginInvoke(new Action(() => 
-								{
-									if (maskWindowNew == null)
-									{
-										return;
-									}
-									MaskWindow.DEBUGOutput(string.Format("\u8C03\u7528\uFF1AIniData\uFF0C\u5F53\u524D\u5185\u5B58\uFF1A{0}", Environment.WorkingSet));
-									if (!BaseConstant.IsTokenInvalid)
-									{
-										maskWindowNew.IniData(fillRectData, false, null, "");
-									}
-									else
-									{
-										maskWindowNew.Close();
-									}
-								}), new object[0]);
-							}
+								// The course page id applies to one save only and is
+								// cleared afterwards, so a later save cannot reuse it.
+								PrepareLessonMainViewModel.Instance.AddStaticClip(data, this._coursePageId, null);
+								this._coursePageId = string.Empty;
+								base.Dispatcher.BeginInvoke(new Action(() => this.mTextbookOverlay.Activate()));
+							}, false, string.Empty, string.Empty, false, null);
 						}
 						else
 						{
@@ -442,6 +402,94 @@ namespace lantevan.sdk.reader.View.Textbook
 						IconType = ToastMessageIconType.Error
 					});
 				}
+			}
+		}
+
+		/// <summary>
+		/// Opens a saved clip (favourites, a course page) in the overlay; its save goes to
+		/// SavedStaticClips. chapterId names the lesson folder a web cover is kept in.
+		/// </summary>
+		public void OpenStaticClips(FillRectDataRoot fillRectData, bool isShowModel = false, string chapterId = "")
+		{
+			this.OpenStaticMaskWindow(fillRectData, new Action<FillRectDataRoot>(this.SaveStaticClipsData), isShowModel, this.GetClipCoverDir(chapterId), string.Empty, false, null);
+		}
+
+		/// <summary>
+		/// Plays a course page's clip in show mode (teaching and its preview).
+		/// </summary>
+		public void ShowStaticClips(FillRectDataRoot fillRectData, string pageId, bool isFromPreviewFun, object obj, string chapterId)
+		{
+			this.OpenStaticMaskWindow(fillRectData, new Action<FillRectDataRoot>(this.SaveStaticClipsData), true, this.GetClipCoverDir(chapterId), pageId, isFromPreviewFun, obj);
+		}
+
+		private string GetClipCoverDir(string chapterId)
+		{
+			return string.IsNullOrEmpty(chapterId) ? string.Empty : Path.Combine(LantevanPathHelper.GetUserLessonFolder(CommonParamter.Instance.LoginUserId, this.TextbookID, false), chapterId);
+		}
+
+		/// <summary>
+		/// Opens the overlay over loaded clip data and fills it once shown.
+		/// </summary>
+		private void OpenStaticMaskWindow(FillRectDataRoot fillRectData, Action<FillRectDataRoot> saveAction, bool isShowModel, string saveDir, string pageId, bool isFromPreviewFun, object obj)
+		{
+			this.tempScale = 1;
+			this.scale = 1;
+			try
+			{
+				this.ResetDrawModel(false);
+				base.Dispatcher.Invoke(new Action(() => 
+				{
+					this.mBookToolBar.HideToolBar();
+				}), new object[0]);
+				this.ucReader.EnableDragToScroll = false;
+				this.ucReader.SetHandTool();
+				if (!BaseConstant.IsTokenInvalid)
+				{
+					MaskWindowNew maskWindowNew = new MaskWindowNew(false, false)
+					{
+						SaveAction = saveAction
+					};
+					if (CommonParamter.Instance.IsInternalUse && isFromPreviewFun)
+					{
+						this.OpenResMethod2(maskWindowNew, obj);
+					}
+					if (CommonParamter.Instance.IsTeaching)
+					{
+						WinStateHelper.SetAData(maskWindowNew, new BookResAnalyticsData() { BookId = this.TextbookID, PageId = pageId });
+					}
+					maskWindowNew.Owner = this.mTextbookOverlay;
+					maskWindowNew.Closed += new EventHandler(this.CloseStaticMaskWindow);
+					maskWindowNew.ReOpenMaskWindowHandler += new Action<bool, bool>(this.ReOpenStaticMask);
+					maskWindowNew.PlayCompleted = new Action(this.WhenPlayCompleted);
+					this.GetPDFLimitPoints(ref maskWindowNew.PDFLeftScreenCornerPoint, ref maskWindowNew.PDFRightScreenCornerPoint);
+					// The image is already a finished clip, so the overlay starts in
+					// the completed-selection state.
+					maskWindowNew.isDrawRectCompleted = true;
+					maskWindowNew.Show();
+					// IniData is deferred until the window has been shown. The token
+					// is checked again because it can become invalid in the meantime;
+					// in that case the window is closed instead of filled.
+					base.Dispatcher.BeginInvoke(new Action(() => 
+					{
+						if (maskWindowNew == null)
+						{
+							return;
+						}
+						MaskWindow.DEBUGOutput(string.Format("\u8C03\u7528\uFF1AIniData\uFF0C\u5F53\u524D\u5185\u5B58\uFF1A{0}", Environment.WorkingSet));
+						if (!BaseConstant.IsTokenInvalid)
+						{
+							maskWindowNew.IniData(fillRectData, isShowModel, () => this.OpenedStaticClips?.Invoke(), saveDir);
+						}
+						else
+						{
+							maskWindowNew.Close();
+						}
+					}), new object[0]);
+				}
+			}
+			catch (Exception exception)
+			{
+				LogHelper.Instance.Error(string.Concat("OpenStaticClips 失败，详情：", exception.ToString()));
 			}
 		}
 
