@@ -95,6 +95,12 @@ namespace SELMELIO.Utilities
             Extract(zipStream, targetDir, null, password, overwrite, progress);
         }
 
+        /// <summary>Unpacks a zip stream into <paramref name="targetDir"/>, overwriting or keeping existing files.</summary>
+        public static void Decompression(Stream zipStream, string targetDir, bool overwrite = true, string password = null)
+        {
+            Extract(zipStream, targetDir, null, password, overwrite, null);
+        }
+
         /// <summary>
         /// Unpacks only the entries under <paramref name="entryFolder"/> (e.g. "cartTool/"), without
         /// that prefix, into <paramref name="targetDir"/>, overwriting existing files.

@@ -17,6 +17,7 @@ namespace SELMELIO.Utilities
             public Type MessageType;
             public bool ReceiveDerived;
             public Action<object> Action;
+            public Delegate Handler;
         }
 
         private readonly List<Registration> mRegistrations = new List<Registration>();
@@ -58,6 +59,14 @@ namespace SELMELIO.Utilities
             }
         }
 
+        public void Unregister<T>(object recipient, object token, Action<T> action)
+        {
+            lock (mLock)
+            {
+                mRegistrations.RemoveAll(r => r.Recipient == recipient && r.MessageType == typeof(T) && Equals(r.Token, token) && Equals(r.Handler, action));
+            }
+        }
+
         /// <summary>
         /// Delivers the message to the recipients registered without a token.
         /// </summary>
@@ -84,7 +93,8 @@ namespace SELMELIO.Utilities
                     Token = token,
                     MessageType = typeof(T),
                     ReceiveDerived = receiveDerived,
-                    Action = m => action((T)m)
+                    Action = m => action((T)m),
+                    Handler = action
                 });
             }
         }

@@ -34,6 +34,23 @@ namespace SELMELIO.Utilities
             }
         }
 
+        /// <summary>Streams a download into a part file; the file appears only once it is whole.</summary>
+        public void DownloadBigFile(string address, string fileName)
+        {
+            var folder = System.IO.Path.GetDirectoryName(fileName);
+            if (!string.IsNullOrEmpty(folder))
+            {
+                System.IO.Directory.CreateDirectory(folder);
+            }
+            var part = fileName + ".part";
+            DownloadFile(address, part);
+            if (System.IO.File.Exists(fileName))
+            {
+                System.IO.File.Delete(fileName);
+            }
+            System.IO.File.Move(part, fileName);
+        }
+
         protected override WebRequest GetWebRequest(Uri address)
         {
             var request = base.GetWebRequest(address);

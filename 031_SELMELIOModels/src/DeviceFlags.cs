@@ -66,6 +66,13 @@ namespace SELMELIO.Models
         DIF_Sw2p2 = 64,
 
         /// <summary>The teacher client's (040) name for the users' own files, where its photos are.</summary>
-        MyVideo = MyCloundDisk
+        MyVideo = MyCloundDisk,
+
+        /// <summary>
+        /// The courseware module's (047) servers: the resource server its textbook page pictures
+        /// come from, and the one its lesson-plan files are kept on.
+        /// </summary>
+        HttpRes = 35,
+        WeiJiaFilesRootPath = 36
     }
 }

@@ -2,7 +2,8 @@ namespace SELMELIO.Enums
 {
     /// <summary>
     /// The product line a build is for (SdkConstants.PROJECT_BRANCH_TYPE). JUXIAPING is 1: the
-    /// reader compares the branch's number with 1 as well as with its name.
+    /// reader compares the branch's number with 1 as well as with its name. The courseware module
+    /// (047) names some branches in several spellings; each spelling is the same branch.
     /// </summary>
     public enum ProjectBranchEnum
     {
@@ -16,14 +17,6 @@ namespace SELMELIO.Enums
         CG,
         F2,
         GuangXi,
-        Guangxi,
-        Informatics,
-        LantevanEn,
-        LantevanEnglish,
-        LantevanGuangXi,
-        LantevanInformationTechnology,
-        LantevanWuHan,
-        LantevanWuhan,
         LocalClass,
         NetBook,
         OnlinePublish,
@@ -31,16 +24,14 @@ namespace SELMELIO.Enums
         SdkUser,
         Student,
         WeiJia,
-        Weijia,
         YJY_GX_PHYSICS,
         兀典平台,
         中央,
         人教发十二册资源版,
         人教数字教材校园版,
-        信息技术教学系统,
         外研,
         字典词典,
-        广西,
+        信息技术教学系统,
         武汉,
         英语,
 
@@ -52,6 +43,18 @@ namespace SELMELIO.Enums
         PebCampus,
         PebClass,
         PebEnglish,
-        ShaanXi
+        ShaanXi,
+
+        // The same branches under the other names the courseware module (047) uses.
+        Guangxi = GuangXi,
+        LantevanGuangXi = GuangXi,
+        广西 = GuangXi,
+        Weijia = WeiJia,
+        LantevanWuHan = 武汉,
+        LantevanWuhan = 武汉,
+        LantevanEn = 英语,
+        LantevanEnglish = 英语,
+        Informatics = 信息技术教学系统,
+        LantevanInformationTechnology = 信息技术教学系统
     }
 }

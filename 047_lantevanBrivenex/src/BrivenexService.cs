@@ -1,13 +1,11 @@
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.SelvaRa.Paramter;
-using SELMELIO.SelvaRa.Service;
 using Newtonsoft.Json;
 using lantevan.Brivenex.Extensions;
 using lantevan.Brivenex.Models;
 using lantevan.Brivenex.Responses;
 using lantevan.Brivenex.Windows;
-using Prism;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -787,7 +785,7 @@ namespace lantevan.Brivenex
             CefExtensions.AddCookie(Xilium.CefGlue.CefCookieManager.GetGlobal(null), url, "nb_session", ConstValues.BrivenexLogin.Token);
             CefExtensions.AddCookie(Xilium.CefGlue.CefCookieManager.GetGlobal(null), url, "__USER_INFO__", loginInfoJson);
             // The same login JSON is set twice: raw in __USER_INFO__ and URL-encoded in userInfo.
-            CefExtensions.AddCookie(Xilium.CefGlue.CefCookieManager.GetGlobal(null), url, "userInfo", SELMELIO.Utilities.HttpUtility.UrlEncode(loginInfoJson));
+            CefExtensions.AddCookie(Xilium.CefGlue.CefCookieManager.GetGlobal(null), url, "userInfo", System.Web.HttpUtility.UrlEncode(loginInfoJson));
             CefExtensions.AddCookie(Xilium.CefGlue.CefCookieManager.GetGlobal(null), url, "lantevanHost", SELMELIO.Configuration.ConfigManager.AppSettings["chineseCardHost"]);
             CefExtensions.AddCookie(Xilium.CefGlue.CefCookieManager.GetGlobal(null), url, "nbMaster", ControlType.Master.ToString());
             // The online player token is fetched once and then reused from NbParameters until it

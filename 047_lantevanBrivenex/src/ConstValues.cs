@@ -1,6 +1,5 @@
 using SELMELIO.SelvaRa.Common;
 using lantevan.Brivenex.Responses;
-using lantevan.sdk.utility.Constants;
 using System;
 using System.Collections.Generic;
 using System.IO;

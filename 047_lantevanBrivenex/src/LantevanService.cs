@@ -4,6 +4,7 @@ using System.Linq;
 using SELMELIO.Models;
 using lantevan.Brivenex.Responses;
 using SELMELIO.SelvaRa.Common;
+using HttpHelper = SELMELIO.SelvaRa.Common.HttpHelper;
 using SELMELIO.Logs;
 using lantevan.Brivenex.Models;
 using Newtonsoft.Json;

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using lantevan.Brivenex.Commands;
+using SELMELIO.Utilities.Cryptography;
 using System;
 
 namespace lantevan.Brivenex
@@ -24,7 +25,7 @@ namespace lantevan.Brivenex
                 var now = DateTime.UtcNow;
                 //增加时间
                 var dt1 = JsonConvert.SerializeObject(new { uid = _uid, time = now.AddHours(23).ToString("O") });
-                Token = new RSA(ConstValues.NB_LOGIN_PUBLIC_KEY, true).Encode(dt1);
+                Token = new RSA(ConstValues.NB_LOGIN_PUBLIC_KEY, true).Encrypt(dt1);
             }
         }
         [JsonProperty("id")]

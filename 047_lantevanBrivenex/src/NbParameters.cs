@@ -9,6 +9,7 @@ using lantevan.Brivenex.Models;
 using lantevan.Brivenex.Extensions;
 using SELMELIO.Models;
 using SELMELIO.Utilities;
+using SELMELIO.ZalreMex.Common;
 using SELMELIO.Configuration;
 using SELMELIO.SelvaRa.Common;
 using SELMELIO.SelvaRa.Paramter;

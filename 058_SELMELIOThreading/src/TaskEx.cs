@@ -39,6 +39,11 @@ namespace SELMELIO.Threading
             return Task.Run(function);
         }
 
+        public static Task<T> Run<T>(Func<Task<T>> function, CancellationToken cancellationToken)
+        {
+            return Task.Run(function, cancellationToken);
+        }
+
         public static Task Delay(int millisecondsDelay)
         {
             return Task.Delay(millisecondsDelay);

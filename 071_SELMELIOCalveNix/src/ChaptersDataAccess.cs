@@ -36,6 +36,14 @@ namespace SELMELIO.CalveNix
                 .OrderByDescending(x => x.Level).FirstOrDefault();
         }
 
+        /// <summary>
+        /// 该Id的章节，没有时为null
+        /// </summary>
+        public ChaptersModel GetChapterByID(string chapterId)
+        {
+            return this.GetModels<ChaptersModel>(BySort, x => x.ID == chapterId).FirstOrDefault();
+        }
+
         public string GetKeywords(string chapterId)
         {
             return this.GetValue<string, ChaptersModel>(x => x.Keywords, BySort, x => x.ID == chapterId);

@@ -19,6 +19,11 @@ namespace Xilium.CefGlue
         protected abstract void OnComplete();
     }
 
+    public abstract class CefSetCookieCallback
+    {
+        protected abstract void OnComplete(bool success);
+    }
+
     public abstract class CefCookieVisitor
     {
         protected abstract bool Visit(CefCookie cookie, int count, int total, out bool delete);
@@ -46,6 +51,17 @@ namespace Xilium.CefGlue
             {
                 _cookies.RemoveAll(c => (string.IsNullOrEmpty(url) || c.Key == url)
                     && (string.IsNullOrEmpty(cookieName) || c.Value.Name == cookieName));
+            }
+            return true;
+        }
+
+        /// <summary>Sets a cookie of a URL, replacing one of the same name there.</summary>
+        public bool SetCookie(string url, CefCookie cookie, CefSetCookieCallback callback)
+        {
+            lock (_cookies)
+            {
+                _cookies.RemoveAll(c => c.Key == url && c.Value.Name == cookie.Name);
+                _cookies.Add(new KeyValuePair<string, CefCookie>(url, cookie));
             }
             return true;
         }

@@ -4,7 +4,6 @@ using SELMELIO.Windows;
 using lantevan.Course.Models;
 using lantevan.sdk.utility.Interfaces;
 using LANTEVANCommon;
-using LANTEVANCommon.Models;
 using System;
 using System.Collections.Generic;
 using System.Windows;

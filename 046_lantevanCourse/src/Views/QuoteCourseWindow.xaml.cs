@@ -1,20 +1,12 @@
 using SELMELIO.DataAnalytics;
 using SELMELIO.Enums;
-using SELMELIO.Play;
-using SELMELIO.Player;
-using SELMELIO.Player.Ink;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using Newtonsoft.Json;
-using lantevan.Course.Common;
 using lantevan.Course.Models;
-using lantevan.Course.UICommand;
-using SELMELIO.Callback;
 using lantevan.Course.ViewModels;
-using lantevan.sdk.models.Bean;
 using lantevan.sdk.reader.View;
 using lantevan.sdk.utility;
-using lantevan.sdk.utility.Queues.Service;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -22,9 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Ink;
 using lantevan.sdk.reader.View.UserControls;
-using SELMELIO.LantevanUtility.Paramter;
 using SELMELIO.SelvaRa.Paramter;
-using SELMELIO.Enums.Help;
 
 namespace lantevan.Course.Views
 {

@@ -1,4 +1,5 @@
 using SELMELIO.Data;
+using SELMELIO.CalveNix;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.Enums;
@@ -537,7 +538,7 @@ namespace lantevan.Brivenex.Commands
         }
 
 
-        public static void ExitBrivenex(int delay)
+        public static void ExitBrivenex(int delay = 0)
         {
             // Static state is reset at once, before the delayed close, so a new session does not
             // inherit the old page or chapter picks.
@@ -672,18 +673,32 @@ namespace lantevan.Brivenex.Commands
 
         #region 课件播放适配apple相关
 
+        /// <summary>
+        /// The player turned a step (prev/next) and is on that page (from 0): the phones follow.
+        /// </summary>
         public static void Silde(BrivenexStep type, string pageBeginZero)
         {
+            SendSilde(type, pageBeginZero);
         }
 
 
+        /// <summary>
+        /// The player's own turn buttons: the phones follow from the page last reported.
+        /// </summary>
         public static void SildeByBtn(BrivenexStep type)
         {
+            SendSilde(type, CurrentPage.ToString());
         }
 
 
         private static void SendSilde(BrivenexStep type, string pageBeginZero)
         {
+            ExecuteRemoteCommand.Send(NetCommandType.RequestStatusBrivenexPage, new RomteBrivenexPageData
+            {
+                Info = IntranetRemoteControlCore.Instance.InitialData.State,
+                Step = type.ToString(),
+                Page = pageBeginZero,
+            });
         }
 
 
@@ -691,8 +706,12 @@ namespace lantevan.Brivenex.Commands
 
 
         public static NbCurrentPageModel CurrentPageState { get; set; } = new NbCurrentPageModel();
+        /// <summary>
+        /// The page the player is on now, recorded as PlayerCurrentPage records it.
+        /// </summary>
         public static void PlayerCurrentPageNow(string page)
         {
+            PlayerCurrentPage(page);
         }
 
 

@@ -9,24 +9,20 @@ using lantevan.Brivenex.BriveNexMind.Views;
 using lantevan.Brivenex.Extensions;
 using lantevan.sdk.reader.View;
 using SELMELIO.Models;
-using lantevan.Brivenex.WeiJia.Services;
 using lantevan.Brivenex.Services;
 using Newtonsoft.Json;
 using System.Windows.Interop;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.DataAnalytics.Activity;
 using System.Windows.Threading;
-using SELMELIO.LedDigital.Socket;
 using SELMELIO.Data;
+using SELMELIO.CalveNix;
 using SELMELIO.Enums;
 using SELMELIO.Logs;
 using SELMELIO.Windows;
 using lantevan.Brivenex.RemoteControl.Commands;
-using lantevan.Brivenex.RemoteControl.Common;
-using lantevan.Brivenex.RemoteControl.Models;
 using lantevan.Brivenex.RemoteControl;
 using SELMELIO.Threading;
-using lantevan.Brivenex.RemoteControl.Services;
 
 namespace lantevan.Brivenex.Commands
 {

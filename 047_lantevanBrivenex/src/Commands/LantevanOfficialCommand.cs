@@ -1,5 +1,3 @@
-using lantevan.Brivenex.Constants;
-using lantevan.Brivenex.MyResources.LantevanCollection;
 using System;
 
 namespace lantevan.Brivenex.Commands

@@ -5,7 +5,9 @@ using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.LantevanUtility;
 using SELMELIO.Utilities;
 using SELMELIO.Windows;
+using AudioPlayer = SELMELIO.ZalreMex.View.AudioPlayer;
 using lantevan.Brivenex.Extensions;
+using HttpHelper = lantevan.Brivenex.Extensions.HttpHelper;
 using lantevan.sdk.reader.TextbookUtils;
 using lantevan.sdk.reader.View;
 using System;
@@ -132,7 +134,7 @@ namespace lantevan.Brivenex.Commands
         private static void PlayHtml(string url, string title, Window onwer, bool isEncrypt)
         {
             //这个flash播放窗体只打开一个（2016-01-05）
-            Application.Current.Windows.OfType<H5ViewPalyer>().ToList().ForEach(p => p.Close());
+            Application.Current.Windows.OfType<H5ViewPlayer>().ToList().ForEach(p => p.Close());
 
             // Gives the HTML window the same close notification the other players send.
             var bookRes = new BookResHelper(onwer) { CloseExMehtod = NotifyLantevanClassClosedPlayer };

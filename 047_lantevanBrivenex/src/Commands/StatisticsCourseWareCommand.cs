@@ -76,11 +76,11 @@ namespace lantevan.Brivenex.Commands
             // must pass the same isEdit flag. Nothing is recorded when DataStatistic is null.
             if (isEdit)//编辑
             {
-                NbParameters.Instance.DataStatistic?.EditeKeJianStart(courseId);
+                NbParameters.Instance.DataStatistic?.EditeKeJianStart(courseId, "");
             }
             else
             {
-                NbParameters.Instance.DataStatistic?.OpenKeJian(courseId);
+                NbParameters.Instance.DataStatistic?.OpenKeJian(courseId, "");
             }
         }
 
@@ -92,11 +92,11 @@ namespace lantevan.Brivenex.Commands
         {
             if (isEdit)
             {
-                NbParameters.Instance.DataStatistic?.EditeKeJianEnd(courseId);
+                NbParameters.Instance.DataStatistic?.EditeKeJianEnd(courseId, "");
             }
             else
             {
-                NbParameters.Instance.DataStatistic?.CloseKeJian(courseId);
+                NbParameters.Instance.DataStatistic?.CloseKeJian(courseId, "");
             }
         }
     }

@@ -1,10 +1,7 @@
 using System;
 using System.Windows;
-using DataAnalytics;
 using SELMELIO.Models;
-using SELMELIO.Statistics;
 using SELMELIO.Windows;
-using SELMELIO.Windows.Extensions;
 using Newtonsoft.Json;
 using lantevan.Brivenex.ViewModels;
 using lantevan.Brivenex.Extensions;

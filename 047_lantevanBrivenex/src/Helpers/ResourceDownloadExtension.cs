@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Web;
 using System.Threading.Tasks;
 
 namespace lantevan.Brivenex.Helpers
@@ -18,7 +19,7 @@ namespace lantevan.Brivenex.Helpers
     /// methods catch and log errors per item, go on with the next item, and return true whatever
     /// the outcome.
     /// </summary>
-    class ResourceDownloadExtension
+    static class ResourceDownloadExtension
     {
         /// <summary>
         /// One shared instance decrypts every official video.
@@ -35,7 +36,7 @@ namespace lantevan.Brivenex.Helpers
         /// <param name="imageList"></param>
         /// <param name="folder"></param>
         /// <returns></returns>
-        public static async Task<bool> DownLoadImage(List<string> imageList, string folder)
+        public static async Task<bool> DownLoadImage(this List<string> imageList, string folder)
         {
             // Each image has its own try block, so one bad entry does not stop the rest.
             foreach (var image in imageList)
@@ -80,7 +81,7 @@ namespace lantevan.Brivenex.Helpers
         /// <param name="mediaList"></param>
         /// <param name="folder"></param>
         /// <returns></returns>
-        public static async Task<bool> DownloadMedia(List<string> mediaList, string folder)
+        public static async Task<bool> DownloadMedia(this List<string> mediaList, string folder)
         {
             foreach (var media in mediaList)
             {
@@ -135,7 +136,7 @@ namespace lantevan.Brivenex.Helpers
         /// <param name="h5List"></param>
         /// <param name="folder"></param>
         /// <returns></returns>
-        public static async Task<bool> DownloadH5(List<string> h5List, string folder)
+        public static async Task<bool> DownloadH5(this List<string> h5List, string folder)
         {
             // Only entries containing ".html" are processed. All other entries are dropped without
             // logging.
@@ -181,7 +182,7 @@ namespace lantevan.Brivenex.Helpers
         /// <param name="xMindList"></param>
         /// <param name="folder"></param>
         /// <returns></returns>
-        public static async Task<bool> DownloadXMind(List<string> xMindList, string folder)
+        public static async Task<bool> DownloadXMind(this List<string> xMindList, string folder)
         {
             foreach (var xMind in xMindList)
             {
@@ -207,7 +208,7 @@ namespace lantevan.Brivenex.Helpers
         /// <param name="cardList"></param>
         /// <param name="cardFolder"></param>
         /// <returns></returns>
-        public static Task<bool> DownloadCard(List<string> cardList, string cardFolder)
+        public static Task<bool> DownloadCard(this List<string> cardList, string cardFolder)
         {
             // Runs on a pool thread because the file download and decompression below are blocking
             // calls.
@@ -245,7 +246,7 @@ namespace lantevan.Brivenex.Helpers
         /// <param name="examList"></param>
         /// <param name="examFolder"></param>
         /// <returns></returns>
-        public static async Task<bool> DownloadExam(List<string> examList, string examFolder)
+        public static async Task<bool> DownloadExam(this List<string> examList, string examFolder)
         {
             foreach (var examRes in examList)
             {

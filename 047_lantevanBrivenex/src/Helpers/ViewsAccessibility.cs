@@ -8,7 +8,7 @@ namespace lantevan.Brivenex.Helpers {
         /// Matches by reference equality on DataContext, so only a window holding this exact
         /// view-model instance is found; returns null when none matches or the type differs.
         /// </summary>
-        public static T GetCorresponingWindow<T>( object dataContext ) where T : Window => Application.Current.Windows.OfType<T>().FirstOrDefault( window => window.DataContext == dataContext );
+        public static T GetCorresponingWindow<T>( this object dataContext ) where T : Window => Application.Current.Windows.OfType<T>().FirstOrDefault( window => window.DataContext == dataContext );
         /// <summary>
         /// Searches logical descendants of every open window, not the windows themselves; first
         /// match in window order wins.

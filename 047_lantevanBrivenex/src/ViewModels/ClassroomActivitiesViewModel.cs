@@ -4,12 +4,11 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using lantevan.Brivenex.Extensions;
 using lantevan.Brivenex.Models;
-using lantevan.Brivenex.Modules;
-using lantevan.Brivenex.Views.Standard.ClassroomActivities;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Web;
 using System.Text;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
@@ -18,7 +17,6 @@ using System.Windows;
 using System.IO;
 using SELMELIO.Cef.Utils;
 using lantevan.Brivenex.Windows;
-using SELMELIO.SelvaRa.Utils;
 
 namespace lantevan.Brivenex.ViewModels
 {

@@ -294,7 +294,7 @@ namespace lantevan.Brivenex.ViewModels
         #endregion
 
         #region 课件操作结束时触发的事件
-        public event EventHandler<NbProgressEventArgs> Finished;
+        public event System.EventHandler<NbProgressEventArgs> Finished;
 
         /// <summary>
         /// Lets derived view models raise Finished with progress details once a courseware

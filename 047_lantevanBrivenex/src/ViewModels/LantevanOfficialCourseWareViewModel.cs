@@ -11,7 +11,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using SELMELIO.Windows;
-using SELMELIO.DataAnalytics.Configuration;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.SelvaRa.Paramter;

@@ -1,13 +1,8 @@
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
-using lantevan.Brivenex.Cef;
 using lantevan.Brivenex.Extensions;
-using lantevan.Brivenex.Json;
 using lantevan.Brivenex.Models;
 using lantevan.Brivenex.Windows;
-using lantevan.Brivenex.Windows.Student;
-using lantevan.sdk.models.HandWriting;
-using lantevan.Setting.Partner;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,9 +11,7 @@ using System.Windows;
 using System.Windows.Input;
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;
-using SELMELIO.DataAnalytics.Schema;
 using SELMELIO.Windows;
-using SELMELIO.DataAnalytics.ViewFilter;
 using lantevan.Brivenex.Commands;
 using lantevan.sdk.utility;
 

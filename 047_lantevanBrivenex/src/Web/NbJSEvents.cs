@@ -4,9 +4,7 @@ using SELMELIO.Utilities;
 using Newtonsoft.Json;
 using lantevan.Brivenex.ViewModels;
 using lantevan.sdk.utility;
-using lantevan.sdk.models.LantevanBookGuidModle;
 using lantevan.sdk.utility.Common;
-using lantevan.sdk.models.LantevanBookModle;
 using lantevan.Brivenex.Windows;
 
 namespace lantevan.Brivenex.Web

@@ -150,13 +150,13 @@ namespace lantevan.Brivenex.Windows
             {
                 // Lets the borderless window maximise to the working area rather than the full
                 // screen, and enforces MinWidth/MinHeight as the tracking size.
-                case WinApi.WmGetMinmaxinfo:
+                case WinApi.WM_GETMINMAXINFO:
                     AdjustWorkingArea.Adjust(hwnd, lParam, (int)this.MinWidth, (int)this.MinHeight);
                     handled = true;
                     break;
                 // The page's requests arrive as WM_COPYDATA strings, which SwitchMessages turns
                 // into command calls.
-                case WinApi.WmCopyData:
+                case WinApi.WM_COPYDATA:
                     var copyDataStruct =
                         (WinApi.CopyDataStruct)Marshal.PtrToStructure(lParam, typeof(WinApi.CopyDataStruct));
                     var message = copyDataStruct.lpData;

@@ -1,4 +1,3 @@
-using Microsoft.Windows.Shell;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -1,4 +1,5 @@
 using SELMELIO.Controls;
+using lantevan.Brivenex.Commands;
 using lantevan.Brivenex.Models;
 using lantevan.sdk.reader.View;
 using lantevan.sdk.utility.OfficeFile;

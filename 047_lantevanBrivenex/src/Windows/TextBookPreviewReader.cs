@@ -6,19 +6,15 @@ using AxIxlaNia;
 using IxlaNia;
 using SELMELIO.Logs;
 using SELMELIO.Models;
-using SELMELIO.Models.Configs;
 using SELMELIO.CalveNix;
-using SELMELIO.Reader.Utilities;
 using SELMELIO.Reader.Wrapper;
 using SELMELIO.Windows;
 using lantevan.Brivenex.Commands;
-using lantevan.Brivenex.Controllers;
-using lantevan.Brivenex.Events;
 using lantevan.Brivenex.ViewModels;
 using lantevan.Brivenex.Views;
 using lantevan.sdk.reader;
 using lantevan.sdk.reader.View.Textbook;
-using lantevan.sdk.reader.ViewModel.TextBookShell;
+using TextbookUtils = lantevan.sdk.reader.TextbookUtils;
 using Point = System.Drawing.Point;
 
 namespace lantevan.Brivenex.Windows
@@ -77,8 +73,8 @@ namespace lantevan.Brivenex.Windows
         /// </summary>
         private void InitToolBarEvent()
         {
-            mBookToolBar.OnZoomIn += Textbook_OnZoomIn;                         //放大
-            mBookToolBar.OnZoomOut += Textbook_OnZoomOut;                       //缩小
+            mBookToolBar.OnZoomIn += (s, e) => Textbook_OnZoomIn();                         //放大
+            mBookToolBar.OnZoomOut += (s, e) => Textbook_OnZoomOut();                       //缩小
             mBookToolBar.OnChangePageLayout += MBookToolBar_OnChangePageLayout; //单双页切换
             mBookToolBar.OnShowChapterList += MBookToolBar_OnShowChapterList;   //显示章节列表
             mBookToolBar.OnPrevPage += TextbookOverlay_OnGotoPrePage;           //上一页
@@ -307,7 +303,7 @@ namespace lantevan.Brivenex.Windows
             // the list is shown so the placement applies.
             mTextbookOverlay.popChapter.Placement = System.Windows.Controls.Primitives.PlacementMode.Top;
             mTextbookOverlay.popChapter.HorizontalOffset = -180;
-            Textbook_OnShowChapterList(sender, e);
+            Textbook_OnShowChapterList(sender, e as RoutedEventArgs);
         }
 
         /// <summary>

@@ -19,6 +19,20 @@ namespace SELMELIO.LantevanUtility
     /// </summary>
     public static class UtilityHelper
     {
+        /// <summary>
+        /// The chapter and every chapter under it (by PId) of the book, the chapter first.
+        /// </summary>
+        public static System.Collections.Generic.List<string> GetSubChapterLst(string chapterId, string tbId)
+        {
+            var ids = new System.Collections.Generic.List<string> { chapterId };
+            var chapters = new SELMELIO.CalveNix.ChaptersDataAccess().GetLstChaptersByTbId(tbId) ?? new System.Collections.Generic.List<ChaptersModel>();
+            for (int i = 0; i < ids.Count; i++)
+            {
+                ids.AddRange(chapters.Where(c => c.PId == ids[i] && !ids.Contains(c.ID)).Select(c => c.ID));
+            }
+            return ids;
+        }
+
         /// <summary>The time now in the client's stored format.</summary>
         public static string GetDateTimeNow()
         {

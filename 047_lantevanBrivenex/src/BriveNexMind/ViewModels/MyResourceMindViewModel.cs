@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using SELMELIO.Enums;
-using SELMELIO.LocalDB.Models;
 using SELMELIO.LantevanUtility;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;

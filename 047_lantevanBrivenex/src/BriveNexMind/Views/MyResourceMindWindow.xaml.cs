@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using SELMELIO.LocalDB.Models;
 using lantevan.Brivenex.BriveNexMind.ViewModels;
 using lantevan.Brivenex.UserControls;
 

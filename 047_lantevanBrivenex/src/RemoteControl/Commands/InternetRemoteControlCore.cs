@@ -43,14 +43,8 @@ namespace lantevan.Brivenex.RemoteControl.Commands
 
         public async override Task StartRemoteControl(PhysicsCoursewareResponse courseInfo, RemoteFrom from, Window owner = null)
         {
-            // Polls every 200 ms with no timeout, so this never completes while the MQTT client
-            // stays absent or disconnected.
-            while(MqttClientManager.Instance.Client == null || !MqttClientManager.Instance.Client.IsConnected)
-            {
-                await TaskEx.Delay(200);
-            }
-
-            // The owner window is not passed on here.
+            // The owner window is not passed on here. Start connects the MQTT client and, once it
+            // is connected, listens on the classroom topic.
             InitialInfo(courseInfo, null, from);
             Start();
         }

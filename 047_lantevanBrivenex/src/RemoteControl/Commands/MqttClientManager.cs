@@ -1,8 +1,4 @@
-using SELMELIO.NetBasis;
 using selmelio.NetBasis;
-using SELMELIO.SelvaRa.RemoteControl.Data;
-using SELMELIO.SelvaRa.RemoteControl.MediaCommand.Player;
-using SELMELIO.LantevanOmi.Data;
 using SELMELIO.Utilities;
 using Newtonsoft.Json;
 using lantevan.Brivenex.RemoteControl.Data;

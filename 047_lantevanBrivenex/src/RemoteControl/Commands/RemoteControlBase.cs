@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using lantevan.Brivenex.HttpProxy;
 using lantevan.Brivenex.RemoteControl.Data;
 using lantevan.Brivenex.Windows;
 using System.Linq;
@@ -9,7 +8,6 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using SELMELIO.Networks;
 using SELMELIO.Models;
-using SELMELIO.SelvaRa.RemoteControl.MediaCommand.Windows;
 using System.Diagnostics;
 using selmelio.NetBasis;
 
@@ -18,7 +16,6 @@ using Application = System.Windows.Application;
 using KeyEventHandler = System.Windows.Input.KeyEventHandler;
 using Keys = System.Windows.Forms.Keys;
 using lantevan.Brivenex.Commands;
-using SELMELIO.NetBasis;
 using SELMELIO.LantevanUtility;
 using SELMELIO.Enums;
 using SELMELIO.SelvaRa.Paramter;

@@ -1,7 +1,4 @@
 using SELMELIO.Models;
-using SELMELIO.SelvaRa.Models;
-using SELMELIO.SelvaRa.RemoteControl.Data;
-using SELMELIO.LantevanOmi.Data;
 using Newtonsoft.Json;
 using lantevan.Brivenex.RemoteControl.Data;
 using System;

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using lantevan.Brivenex.Extensions;
-using lantevan.Brivenex.RemoteControl.ImageOp;
 using lantevan.Brivenex.RemoteControl.ViewModels;
 using lantevan.Brivenex.Helpers;
 #endregion

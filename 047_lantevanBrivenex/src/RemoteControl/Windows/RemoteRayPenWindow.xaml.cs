@@ -177,6 +177,20 @@ namespace lantevan.Brivenex.RemoteControl.Windows
             return data;
         }
 
+        /// <summary>
+        /// The stroke as one open polyline from its first point; the points and the figure are
+        /// handed back as well.
+        /// </summary>
+        private static PathGeometry MakeGeometry(List<Vector> points, out PointCollection motionPoints, out PathFigure motionFigure)
+        {
+            motionPoints = new PointCollection(points.Select(p => new Point(p.X, p.Y)));
+            motionFigure = new PathFigure { StartPoint = motionPoints[0], IsClosed = false, IsFilled = false };
+            motionFigure.Segments.Add(new PolyLineSegment(motionPoints.Skip(1), true));
+            var geometry = new PathGeometry();
+            geometry.Figures.Add(motionFigure);
+            return geometry;
+        }
+
         private void Story_Completed(object sender, EventArgs e)
         {
             _story.Remove(this);

@@ -3,7 +3,6 @@ using SELMELIO.Models;
 using SELMELIO.Networks;
 using SELMELIO.SelvaRa.Paramter;
 using lantevan.Brivenex.Models;
-using lantevan.Brivenex.Modules;
 using lantevan.Brivenex.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -4,17 +4,15 @@ using SELMELIO.Models;
 using SELMELIO.Networks;
 using SELMELIO.SelvaRa.Paramter;
 using lantevan.Brivenex.Models;
-using lantevan.Brivenex.Modules;
 using lantevan.Brivenex.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using SELMELIO.LantevanUtility;
-using Microsoft.Practices.Prism.PubSubEvents;
 using SELMELIO.Enums;
-using lantevan.Brivenex.Events;
 
 namespace lantevan.Brivenex.Views.Standard
 {
@@ -50,6 +48,17 @@ namespace lantevan.Brivenex.Views.Standard
             if (SdkConstants.PROJECT_BRANCH_TYPE == ProjectBranchEnum.RJGSWW)
             {
                 this.btnImpotKj.Visibility = Visibility.Collapsed;
+            }
+        }
+
+        /// <summary>
+        /// 批量操作: the list's selection is the view model's selected coursewares.
+        /// </summary>
+        private void CourseLb_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (DataContext is MyCourseWaresViewModel model && model.SelectedMode)
+            {
+                model.SelectedCourseware = CourseLb.SelectedItems.Cast<PhysicsCoursewareResponse>().ToList();
             }
         }
 

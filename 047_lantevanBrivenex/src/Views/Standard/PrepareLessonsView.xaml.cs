@@ -1,34 +1,22 @@
 using SELMELIO.Controls;
 using SELMELIO.Cef.Utils;
 using SELMELIO.Reader;
-using lantevan.Brivenex.BusinessLayer;
-using lantevan.Brivenex.Controls;
-using lantevan.Brivenex.Events;
-using lantevan.Brivenex.Modules;
-using lantevan.Brivenex.Reader;
 using lantevan.Brivenex.ViewModels;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SELMELIO.Logs;
-using Microsoft.Practices.Prism.Regions;
 
 namespace lantevan.Brivenex.Views.Standard
 {
-    using lantevan.Brivenex.Modules;
     using Xilium.CefGlue;
     using SELMELIO.Enums;
     using System.ComponentModel.Composition;
     using SELMELIO.Controls.UserControls;
     using SELMELIO.Utilities;
-    using Reader;
-    using LantevanUtility;
     using SELMELIO.SelvaRa.Paramter;
     using SELMELIO.Cef;
-    using CefExtensions = Xilium.CefGlue.CefExtensions;
-    using lantevan.Brivenex.Views.Standard.ClassroomActivities;
-    using lantevan.Brivenex.BusinessLayer.ServiceAccess;
     using SELMELIO.Data;
     using Gma.System.MouseKeyHook;
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using lantevan.Brivenex.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
@@ -38,6 +39,17 @@ namespace lantevan.Brivenex.Views.Standard
         /// Refreshes on every show, so the bin's contents are reloaded each time it becomes visible
         /// again.
         /// </summary>
+        /// <summary>
+        /// 批量操作: the list's selection is the view model's selected coursewares.
+        /// </summary>
+        private void CourseLb_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (DataContext is RecycleBinViewModel model && model.SelectedMode)
+            {
+                model.SelectedCourseware = CourseLb.SelectedItems.Cast<PhysicsCoursewareResponse>().ToList();
+            }
+        }
+
         private void RecycleBinView_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             bool isShow = (bool)e.NewValue;

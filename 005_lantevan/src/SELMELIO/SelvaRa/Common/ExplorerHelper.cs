@@ -19,6 +19,14 @@ namespace SELMELIO.SelvaRa.Common
         }
 
         /// <summary>
+        /// The public cloud's folder on the resource servers (pub_cloud/&lt;kind&gt;/&lt;book&gt;/...).
+        /// </summary>
+        public static string PubCloudDir
+        {
+            get { return "pub_cloud"; }
+        }
+
+        /// <summary>
         /// Deletes the folder with all it holds.
         /// </summary>
         public static void DeleteDir(string dirPath)

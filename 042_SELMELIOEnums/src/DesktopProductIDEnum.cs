@@ -1,0 +1,11 @@
+namespace SELMELIO.Enums
+{
+    /// <summary>
+    /// Desktop products; their number keys what each remembers per user (the shared courseware
+    /// lists of 047 store their chapter under 教学学习课件).
+    /// </summary>
+    public enum DesktopProductIDEnum
+    {
+        教学学习课件 = 1006
+    }
+}
