@@ -147,6 +147,15 @@ namespace lantevan.sdk.reader.View.Textbook
             mDicIndexByPageNnum = tVal.Item2;
             mDicPageNumByIndex = tVal.Item3;
             mlstPageNum = tVal.Item4;
+            // Only the user's own books get page download marks; a subscribed book has none.
+            if (!isSubscibe)
+            {
+                GetTextBookResourceDownloadStatus(strBookid);
+            }
+            else
+            {
+                mDicPageResourceDownloadStatus.Clear();
+            }
 
             LoadAnswerData(strUserid, strBookid, lstTopicAnswerModel);
 

@@ -576,6 +576,7 @@ namespace lantevan.sdk.reader.View.Textbook
 
             //热区切换
             HideAnnotTooltip();
+            SetResNotDownloadPopStatus();
             //显示课堂活动
             PageAnswerChangePage();
             mTextbookHelper.SetCurViewHotZoneSwitch(CommonParamter.Instance.HotZoneSwitch);

@@ -39,6 +39,7 @@ using System.Timers;
 using System.Web;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -61,7 +62,7 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		protected JsonHelper mJsHelper;
 
-		protected UserResourceDataAccess mUserResourceDA;
+		protected UserResourceDataAccess mUserResourceDA = new UserResourceDataAccess();
 
 		protected bool mIsPdfSdkLoaded;
 
@@ -265,9 +266,9 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		private int InitZoomLevel = 0;
 
-		private Dictionary<int, int> mDicPageResourceDownloadStatus;
+		private Dictionary<int, int> mDicPageResourceDownloadStatus = new Dictionary<int, int>();
 
-		private ResourcesDataAccess mResDA;
+		private ResourcesDataAccess mResDA = new ResourcesDataAccess();
 
 		private TextBookTool mTBToolInfo;
 
@@ -396,6 +397,7 @@ namespace lantevan.sdk.reader.View.Textbook {
 			Uri iconUri = new Uri("pack://application:,,,/lantevan.sdk.reader;component/czpt.ico", UriKind.RelativeOrAbsolute);
 			base.Icon = BitmapFrame.Create(iconUri);
 			InitBookContent();
+			InitResNotDownloadPop();
 			InitBookContentEvent();
 			// Unregistering before registering keeps a single subscription per token if the
 			// constructor path runs again on the same instance.
@@ -607,6 +609,157 @@ namespace lantevan.sdk.reader.View.Textbook {
 			} catch (Exception exception) {
 				LogHelper.Instance.Error($"隐藏阅读器窗口的时候发生错误.[Reason:{exception}]");
 			}
+		}
+
+		/// <summary>
+		/// 资源未下载提示窗: the window is built in code, so is its popup; it sits in the book
+		/// content, where Window.GetWindow finds the reader.
+		/// </summary>
+		public Popup ResNotDownloadPop { get; private set; }
+
+		private void InitResNotDownloadPop() {
+			Button btnGotoDownload = new Button { Content = "去下载", Margin = new Thickness(4) };
+			Button btnCancel = new Button { Content = "取消", Margin = new Thickness(4) };
+			btnGotoDownload.Click += btnGotoDownload_Click;
+			btnCancel.Click += btnCancel_Click;
+			StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
+			buttons.Children.Add(btnGotoDownload);
+			buttons.Children.Add(btnCancel);
+			StackPanel panel = new StackPanel();
+			panel.Children.Add(new TextBlock { Text = "本页资源还未下载，是否前往下载？", Margin = new Thickness(0, 0, 0, 8) });
+			panel.Children.Add(buttons);
+			ResNotDownloadPop = new Popup {
+				Placement = PlacementMode.Center,
+				AllowsTransparency = true,
+				Child = new Border { Background = Brushes.White, BorderBrush = Brushes.Gray, BorderThickness = new Thickness(1), Padding = new Thickness(12), Child = panel }
+			};
+			mTextbookCore.baseGrid.Children.Add(ResNotDownloadPop);
+		}
+
+		/// <summary>
+		/// 资源没有下载弹出提示窗
+		/// </summary>
+		public void ShowResNotDownloadPop() {
+			// The old animation is stopped and the popup closed before it is shown again, so a
+			// repeated call restarts the fade from the beginning instead of stacking animations.
+			ResetResNotDownloadAnimation();
+			HideResNotDownloadPop();
+			if (!ResNotDownloadPop.IsOpen) {
+				ResNotDownloadPop.IsOpen = true;
+			}
+			storyResNotDownload.Begin(ResNotDownloadPop.Child as FrameworkElement);
+		}
+
+		/// <summary>
+		/// 隐藏资源没有下载弹出提示窗
+		/// </summary>
+		public void HideResNotDownloadPop() {
+			HidePop(ResNotDownloadPop);
+		}
+
+		private void btnCancel_Click(object sender, RoutedEventArgs e) {
+			HideResNotDownloadPop();
+		}
+
+		/// <summary>"去下载": the reader's download list.</summary>
+		private void btnGotoDownload_Click(object sender, RoutedEventArgs e) {
+			base.Dispatcher.BeginInvoke(new Action(() => {
+				ShowDownloadList();
+				HideResNotDownloadPop();
+			}));
+		}
+
+		/// <summary>
+		/// 重置资源未下载动画效果
+		/// </summary>
+		private void ResetResNotDownloadAnimation() {
+			if (storyResNotDownload != null) {
+				// The Completed handler is removed before it is added again, so that on repeated
+				// shows HideResNotDownloadPop runs only once per run.
+				storyResNotDownload.Completed -= StoryResNotDownloadOnCompleted;
+				storyResNotDownload.Stop();
+			} else {
+				storyResNotDownload = GetResNotDownloadPopupAnimation();
+			}
+			storyResNotDownload.Completed += StoryResNotDownloadOnCompleted;
+		}
+
+		private void StoryResNotDownloadOnCompleted(object sender, EventArgs eventArgs) {
+			HideResNotDownloadPop();
+		}
+
+		/// <summary>
+		/// 获取资源未下载的动画效果
+		/// </summary>
+		private Storyboard GetResNotDownloadPopupAnimation() {
+			Storyboard storyboard = new Storyboard();
+			// The popup fades in over 0 to 2 s, stays fully visible from 2 to 3 s, and fades out
+			// over 3 to 5 s. The Completed event then hides the popup.
+			DoubleAnimation opacity = new DoubleAnimation { From = 0.0, To = 1.0, BeginTime = TimeSpan.FromSeconds(0), Duration = TimeSpan.FromSeconds(2) };
+			Storyboard.SetTargetProperty(opacity, new PropertyPath("Opacity"));
+			storyboard.Children.Add(opacity);
+			DoubleAnimation closeOpacity = new DoubleAnimation { From = 1.0, To = 0.0, BeginTime = TimeSpan.FromSeconds(3), Duration = TimeSpan.FromSeconds(2) };
+			Storyboard.SetTargetProperty(closeOpacity, new PropertyPath("Opacity"));
+			storyboard.Children.Add(closeOpacity);
+			return storyboard;
+		}
+
+		/// <summary>
+		/// 隐藏Popup(如果Popup未关闭则关闭,否则直接返回)
+		/// </summary>
+		private void HidePop(Popup popup) {
+			// The popup may be hidden from a storyboard callback or from another thread, so IsOpen
+			// is changed only on the dispatcher thread.
+			if (!base.Dispatcher.CheckAccess()) {
+				base.Dispatcher.Invoke(new Action(() => HidePop(popup)));
+			} else if (popup.IsOpen) {
+				popup.IsOpen = false;
+			}
+		}
+
+		/// <summary>
+		/// The host hands in the popup (ResNotDownloadPop) once: it is placed again whenever its
+		/// window moves, resizes or changes activation.
+		/// </summary>
+		public void InitNotDownloadResPop(Popup popup) {
+			Window currentWindow = Window.GetWindow(popup);
+			if (currentWindow != null) {
+				currentWindow.LocationChanged += (sender, args) => RedrawPopup(popup);
+				currentWindow.SizeChanged += (sender, args) => RedrawPopup(popup);
+				currentWindow.Activated += (sender, args) => RedrawPopup(popup);
+				currentWindow.Deactivated += (sender, args) => RedrawPopup(popup);
+			}
+		}
+
+		/// <summary>
+		/// 刷新页面
+		/// </summary>
+		private void RedrawPopup(Popup popup) {
+			// Nudging the offset by one and setting it back makes WPF place the popup again.
+			double offset = popup.HorizontalOffset;
+			popup.HorizontalOffset = offset + 1;
+			popup.HorizontalOffset = offset;
+		}
+
+		/// <summary>
+		/// 设置做提示窗口
+		/// </summary>
+		private void SetResNotDownloadPopStatus() {
+			// A status of 0 on either visible page shows the warning. Page numbers not in the
+			// status map give -1, and so does -1 for a missing right page.
+			if (GetSingPageResDownloadStatus(mTextbookHelper.GetCurPageNum()) == 0
+				|| GetSingPageResDownloadStatus(mTextbookHelper.GetDoubleRightPageNum()) == 0) {
+				ShowResNotDownloadPop();
+			} else {
+				HideResNotDownloadPop();
+			}
+		}
+
+		/// <summary>
+		/// 获取下载状态: -1 when the page has no recorded status; only 0 means not downloaded.
+		/// </summary>
+		private int GetSingPageResDownloadStatus(int pageNum) {
+			return mDicPageResourceDownloadStatus.TryGetValue(pageNum, out int statusCode) ? statusCode : -1;
 		}
 
 		private void InitBookContent() {
