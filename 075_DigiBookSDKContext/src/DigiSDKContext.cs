@@ -10,10 +10,14 @@ using System.Threading.Tasks;
 using System.Windows;
 using DigiBook.Entity;
 using lantevan.sdk.core.View.TextBookReader;
+using lantevan.sdk.reader.Transfer;
 using lantevan.sdk.reader.View.Textbook;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using SELMELIO.LantevanUtility;
+using SELMELIO.Models;
 using SELMELIO.ResourceDownload;
+using SELMELIO.SelvaRa.Paramter;
 using Util.DB.Entity;
 using Util.Http.Entity;
 using WeldeRo;
@@ -22,7 +26,8 @@ namespace DigiBook.SDK.Context
 {
     /// <summary>
     /// The textbook SDK as the clients use it: the user's shelves from the book server, book
-    /// downloads into TextbookFolder, opening a book in the reader, and the shared mini player.
+    /// downloads where the reader opens them, opening a book in the reader, and the shared mini
+    /// player.
     /// The book server is the WebServerUrl setting; its answers are JSON {"code":0,"msg":"...",
     /// "data":...}, code 401 meaning the user's token has expired.
     /// </summary>
@@ -35,12 +40,6 @@ namespace DigiBook.SDK.Context
         private static object onlineMiniPlayer;
 
         public static string ServerUrl { get; set; } = (ConfigurationManager.AppSettings["WebServerUrl"] ?? string.Empty).TrimEnd('/');
-
-        /// <summary>
-        /// Where downloaded books are kept, one folder a book; by default Textbooks beside the
-        /// program.
-        /// </summary>
-        public static string TextbookFolder { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Textbooks");
 
         public static string UserId { get; private set; }
 
@@ -124,12 +123,22 @@ namespace DigiBook.SDK.Context
         }
 
         /// <summary>
-        /// The signed-in user whose books are shown.
+        /// The signed-in user whose books are shown; the reader opens their books as theirs.
         /// </summary>
         public static void InternalLogin(Account account)
         {
             UserId = account.Uuid;
             Token = account.Token;
+            CommonParamter.Instance.LoginUserId = CommonParamter.Instance.CurrentUserId = account.Uuid;
+        }
+
+        /// <summary>
+        /// The reader (048's BaseBookReader), made once on the UI thread as the hosts make it; the
+        /// hosts find its window by the title 人教阅读.
+        /// </summary>
+        public static BaseBookReader InitReader()
+        {
+            return BaseBookReader.Instance ?? (BaseBookReader.Instance = new TextBookReader { Title = "人教阅读" });
         }
 
         public static void RegisterDLStatusCallback(DLStatusCallback callback)
@@ -232,8 +241,9 @@ namespace DigiBook.SDK.Context
         /// <summary>
         /// Downloads the book's file into its folder (through "&lt;file&gt;.downloading", so a broken
         /// download never looks finished), telling SDKUpdatePercentageEvent and the registered
-        /// callbacks of its progress and SDKUpdateStatusEvent of its state. True when the file is
-        /// there.
+        /// callbacks of its progress and SDKUpdateStatusEvent of its state. The reader's own book
+        /// info and chapters (its pages, from WebServerUrl) are stored first, as its downloads
+        /// store them; a book without them is not downloaded. True when the file is there.
         /// </summary>
         public static bool DownloadBook(Book book)
         {
@@ -248,25 +258,28 @@ namespace DigiBook.SDK.Context
                 SetStatus(book, "failed", 0);
                 return false;
             }
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
             string partial = file + ".downloading";
             string url = book.FileUrl;
             bool completed = false;
             SetStatus(book, "downloading", 0);
-            new FileDownload().Download(ref url, partial, null, (isCompleted, isCancelled, total, done, bytes, name) =>
+            if (SaveReaderInfo(book.Uuid))
             {
-                completed = isCompleted;
-                if (total > 0 && !isCompleted)
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                new FileDownload().Download(ref url, partial, null, (isCompleted, isCancelled, total, done, bytes, name) =>
                 {
-                    double percentage = Math.Floor(done * 100.0 / total);
-                    if (percentage != book.Percentage)
+                    completed = isCompleted;
+                    if (total > 0 && !isCompleted)
                     {
-                        book.Percentage = percentage;
-                        SDKUpdatePercentageEvent?.Invoke(book, EventArgs.Empty);
-                        Report(book);
+                        double percentage = Math.Floor(done * 100.0 / total);
+                        if (percentage != book.Percentage)
+                        {
+                            book.Percentage = percentage;
+                            SDKUpdatePercentageEvent?.Invoke(book, EventArgs.Empty);
+                            Report(book);
+                        }
                     }
-                }
-            }, 30000);
+                }, 30000);
+            }
             if (!completed)
             {
                 SetStatus(book, "failed", book.Percentage);
@@ -295,10 +308,10 @@ namespace DigiBook.SDK.Context
                     : book));
                 return false;
             }
-            // The reader (048's BaseBookReader, made once as the hosts make it) opens the book for
-            // the signed-in user, at page when one is given, and hides or shows the host's windows
-            // through dlgSetOwnerVisibility (no window: this reader).
-            BaseBookReader reader = BaseBookReader.Instance ?? (BaseBookReader.Instance = new TextBookReader());
+            // The reader opens the book for the signed-in user, at page when one is given, and
+            // hides or shows the host's windows through dlgSetOwnerVisibility (no window: this
+            // reader).
+            BaseBookReader reader = InitReader();
             reader.TextbookID = bookId;
             reader.UserId = UserId;
             reader.IsJournal = false;
@@ -310,12 +323,13 @@ namespace DigiBook.SDK.Context
         }
 
         /// <summary>
-        /// Where a book's file is kept: TextbookFolder/&lt;uuid&gt;/&lt;the file's name in its address&gt;.
+        /// Where a book's file is kept: where the reader opens it, &lt;uuid&gt;.pipdf in the book's
+        /// folder of the first of SdkConstants.PdfFolders (Data\AESENC\pub_cloud\... below
+        /// SdkConstants.SdkDirectory).
         /// </summary>
         public static string LocalFileOf(Book book)
         {
-            string name = string.IsNullOrEmpty(book.FileUrl) ? book.Uuid : Path.GetFileName(new Uri(book.FileUrl).AbsolutePath);
-            return Path.Combine(TextbookFolder, book.Uuid ?? string.Empty, string.IsNullOrEmpty(name) ? book.Uuid ?? string.Empty : name);
+            return Path.Combine(LantevanPathHelper.GetAesEncPath(SdkConstants.PdfFolders.Keys.First(), book.Uuid), book.Uuid + SdkConstants.PDF_SUFFIX);
         }
 
         /// <summary>
@@ -324,6 +338,22 @@ namespace DigiBook.SDK.Context
         public static void Dispose()
         {
             (onlineMiniPlayer as MiniPlayer)?.HideAndStop();
+        }
+
+        /// <summary>
+        /// Stores the reader's info and chapters of the book (from WebServerUrl) as the reader's
+        /// own downloads do; false when the server gives neither.
+        /// </summary>
+        private static bool SaveReaderInfo(string bookId)
+        {
+            var infos = new TransTBInfos();
+            TextBookDownloadResult info = infos.GetTextbookInfoFromWeb(bookId);
+            List<ChaptersModel> chapters = info == null ? null : infos.GetChaptersInfoFromWeb(bookId);
+            if (chapters == null)
+                return false;
+            infos.SaveTextbook(info.TextbookInfo);
+            infos.SaveChaptersByTbid(bookId, chapters);
+            return true;
         }
 
         private static void SetStatus(Book book, string status, double percentage)

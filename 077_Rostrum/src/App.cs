@@ -79,6 +79,9 @@ namespace Rostrum
             GlobalToolBarData.VToolBarInstance = vertical;
             vertical.Show();
             new VirtrualKB().Show();
+            // The toolbars' shelf command and the end of class use the reader before any book
+            // opens (made after the toolbars, so it is not the main window).
+            DigiSDKContext.InitReader();
         }
 
         /// <summary>

@@ -9,6 +9,10 @@ using System.Runtime.Remoting.Messaging;
 using System.Text;
 using System.Threading.Tasks;
 using DigiBook.SDK.Context;
+using lantevan.sdk.reader.Tests;
+using SELMELIO.CalveNix;
+using SELMELIO.LantevanUtility;
+using SELMELIO.LocalDB;
 using Util.DB.Entity;
 using Util.Http.Entity;
 using Xunit;
@@ -16,9 +20,9 @@ using Xunit;
 namespace DigiBook.SDK.Context.Tests
 {
     /// <summary>
-    /// The textbook shelf's data: the shelves from the book server, book downloads into the
-    /// textbook folder, and the book lists the web pages ask for, against a server on this
-    /// machine.
+    /// The textbook shelf's data: the shelves from the book server, book downloads where the
+    /// reader opens them, and the book lists the web pages ask for, against a server on this
+    /// machine (and the reader's book info from WebServerUrl, a second one).
     /// </summary>
     public class DigiSDKContextTests : IDisposable
     {
@@ -28,6 +32,8 @@ namespace DigiBook.SDK.Context.Tests
         private readonly Dictionary<string, string> replies = new Dictionary<string, string>();
         private readonly byte[] bookFile = Enumerable.Range(0, 300000).Select(i => (byte)i).ToArray();
         private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        private readonly CoreTestHost readerServer = new CoreTestHost();
+        private readonly SQLiteConnection readerDb;
 
         public DigiSDKContextTests()
         {
@@ -39,7 +45,10 @@ namespace DigiBook.SDK.Context.Tests
             listener.Prefixes.Add(baseUrl + "/");
             listener.Start();
             DigiSDKContext.ServerUrl = baseUrl + "/api";
-            DigiSDKContext.TextbookFolder = folder;
+            Directory.CreateDirectory(folder);
+            SdkConstants.SdkDirectory = folder;
+            readerDb = new SQLiteConnection(Path.Combine(folder, "reader.s3db"));
+            SQLiteHelper.SqliteConn = readerDb;
             DigiSDKContext.InternalLogin(new Account { Uuid = "t1", Token = "tok-1" });
             Task.Run(() => Serve());
         }
@@ -78,9 +87,18 @@ namespace DigiBook.SDK.Context.Tests
             }
         }
 
+        private void ServeReaderInfo(string id)
+        {
+            readerServer.SetText("/api/v2/product_transfers/" + id + "/json", "{\"_APP_RESULT_OPT_CODE\":110,\"textbook\":{\"id\":\"" + id + "\",\"name\":\"Book\",\"ex_books\":\"2\",\"ex_booke\":\"90\",\"ex_pages\":\"1\"}}");
+            readerServer.SetText("/api/v2/product_transfers/" + id + "/chapters", "{\"_APP_RESULT_OPT_CODE\":110,\"chapterList\":[{\"id\":\"c1\",\"name\":\"Unit\",\"tb_id\":\"" + id + "\",\"pid\":\"0\"}]}");
+        }
+
         public void Dispose()
         {
             listener.Close();
+            readerServer.Dispose();
+            readerDb.Close();
+            SQLiteHelper.SqliteConn = null;
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
         }
@@ -89,8 +107,9 @@ namespace DigiBook.SDK.Context.Tests
         public void A_shelf_lists_its_books_with_those_on_this_machine_finished()
         {
             replies["/api/book/store"] = "{\"code\":0,\"data\":[{\"uuid\":\"b1\",\"name\":\"语文\",\"fileUrl\":\"" + baseUrl + "/files/b1.pdf\"},{\"uuid\":\"b2\",\"name\":\"数学\"}]}";
-            Directory.CreateDirectory(Path.Combine(folder, "b1"));
-            File.WriteAllBytes(Path.Combine(folder, "b1", "b1.pdf"), bookFile);
+            string file = DigiSDKContext.LocalFileOf(new Book { Uuid = "b1" });
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, bookFile);
             var listed = new TaskCompletionSource<object>();
             EventHandler changed = (s, e) => listed.TrySetResult(s);
             DigiSDKContext.SDKBookListChangedEvent += changed;
@@ -111,8 +130,9 @@ namespace DigiBook.SDK.Context.Tests
         }
 
         [Fact]
-        public void A_recommended_book_downloads_into_its_folder_telling_its_progress()
+        public void A_recommended_book_downloads_where_the_reader_opens_it_telling_its_progress()
         {
+            ServeReaderInfo("b1");
             var book = new Book { Uuid = "b1", Name = "语文", FileUrl = baseUrl + "/files/b1.pdf" };
             var states = new List<string>();
             var percentages = new List<double>();
@@ -129,8 +149,11 @@ namespace DigiBook.SDK.Context.Tests
                 DigiSDKContext.SDKUpdatePercentageEvent -= progress;
             }
 
-            string file = Path.Combine(folder, "b1", "b1.pdf");
+            // The reader opens <id>.pipdf of the first of its book folders that has it, with the
+            // pages of its textbooks table.
+            string file = SdkConstants.PdfFolders.Keys.Select(f => Path.Combine(LantevanPathHelper.GetAesEncPath(f, "b1"), "b1" + SdkConstants.PDF_SUFFIX)).First(File.Exists);
             Assert.Equal(bookFile, File.ReadAllBytes(file));
+            Assert.Equal("90", new TextbooksDataAccess().GetTexbooksInfoByID("b1").BookE);
             Assert.False(File.Exists(file + ".downloading"));
             Assert.Equal("finished", book.Status);
             Assert.Equal("b1:downloading", states.First());
@@ -142,6 +165,9 @@ namespace DigiBook.SDK.Context.Tests
         [Fact]
         public void A_book_that_cannot_be_fetched_fails_and_the_user_is_told()
         {
+            Assert.False(DigiSDKContext.DownloadBook(new Book { Uuid = "b4", FileUrl = baseUrl + "/files/b1.pdf" }));
+            Assert.Empty(requests);
+            ServeReaderInfo("b3");
             var book = new Book { Uuid = "b3", Name = "英语", FileUrl = baseUrl + "/files/missing.pdf" };
             string notice = null;
             EventHandler notify = (s, e) => notice = s as string;
@@ -157,7 +183,7 @@ namespace DigiBook.SDK.Context.Tests
 
             Assert.Equal("failed", book.Status);
             Assert.Contains("英语", notice);
-            Assert.False(Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).Any());
+            Assert.False(Directory.EnumerateFiles(LantevanPathHelper.GetDataAesEncDir(), "*", SearchOption.AllDirectories).Any());
         }
 
         [Fact]

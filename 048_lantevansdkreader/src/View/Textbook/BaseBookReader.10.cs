@@ -89,12 +89,12 @@ namespace lantevan.sdk.reader.View.Textbook
 
             String strEncrpytionType = "01";
             String pdfFilePath = string.Empty;
-            // The first folder whose file exists wins, and its value becomes the encryption type.
-            // If none exists, the last candidate path fails the check below with code 2.
+            // The first folder whose file exists wins; a folder's value is its name's spelling, not
+            // an encryption type, so the file opens as "01". If none exists, the last candidate
+            // path fails the check below with code 2.
             foreach (var item in SdkConstants.PdfFolders)
             {
                 pdfFilePath = Path.Combine(LantevanPathHelper.GetAesEncPath(item.Key, strBookid), $@"{strBookid}{SdkConstants.PDF_SUFFIX}");
-                strEncrpytionType = item.Value;
                 if (File.Exists(pdfFilePath))
                 {
                     break;
