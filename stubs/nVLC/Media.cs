@@ -64,6 +64,8 @@ namespace Declarations.Media
         void Parse(bool synchronous);
 
         string Meta(MetaDataType type);
+
+        void Stop();
     }
 
     public interface IMediaFromFile : IMedia
@@ -95,6 +97,11 @@ namespace Declarations.Media
         public string Meta(MetaDataType type)
         {
             return null;
+        }
+
+        public void Stop()
+        {
+            SetState(MediaState.Stopped);
         }
 
         internal void SetState(MediaState state)

@@ -18,7 +18,10 @@ using Declarations;
 using Declarations.Events;
 using Declarations.Media;
 using lantevan.sdk.utility;
+using lantevan.sdk.utility.Events;
+using lantevan.sdk.utility.Events.Args;
 using lantevan.sdk.utility.View;
+using SELMELIO.Utilities;
 using SELMELIO.Windows;
 using Screen = System.Windows.Forms.Screen;
 
@@ -179,7 +182,7 @@ namespace lantevan.sdk.reader.View
                 sdkVideo.Width = System.Windows.Forms.SystemInformation.PrimaryMonitorSize.Width / 2;
                 sdkVideo.Height = System.Windows.Forms.SystemInformation.PrimaryMonitorSize.Height / 2;
 
-                if (!File.Exists(strFilePath))
+                if (new Uri(strFilePath).IsFile && !File.Exists(strFilePath))
                 {
                     PlayerLogo.Visibility = Visibility.Visible;
                     // 已经关闭播放器
@@ -189,6 +192,12 @@ namespace lantevan.sdk.reader.View
                     SendSDKMessage(new ToastInfo("未找到该视频，请重新选择播放地址。", ToastInfo.cPlayNextVRImage));
                     StopPlayMedia();
                 }
+                else
+                {
+                    // A file or a proxied address plays once the window is loaded; a live stream
+                    // is started by RtspPlay.
+                    Loaded += (s, e) => { if (!IsLivePlayer) vlcControl.MediaPlayer.Play(new Uri(mFilePath)); };
+                }
 
                 gridTitle_MouseLeftButtonDown(null, null);
 
@@ -196,7 +205,7 @@ namespace lantevan.sdk.reader.View
             }
             catch (Exception e)
             {
-                LogHelper.WriteLog(typeof(WpfVideoPlayer), e);
+                LogHelper.Instance.Error(e);
             }
         }
 
@@ -215,18 +224,16 @@ namespace lantevan.sdk.reader.View
             sliderVolumeLine.Maximum = 100;
 
             // WebView显示完成
-            EventBus.GetEventBus()
-                .GetEvent<PubEvents.WebalbeOpenedEvent>()
-                .Subscribe(p =>
+            MessageBus.Default.Register<PubEvents.WebalbeOpenedEvent>(this, p =>
                 {
                     // 控制视频窗口大小
                     this.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() =>
                     {
-                        EventBus.GetEventBus().GetEvent<lantevan.sdk.models.Event.Pub.OnMaximiz>().Publish(new lantevan.sdk.models.Event.Pub.OnMaximiz(new object(), new OnMaximizEventArgs(this.WindowState==WindowState.Maximized)));
+                        MessageBus.Default.Send(new lantevan.sdk.models.Event.Pub.OnMaximiz(new object(), new OnMaximizEventArgs(this.WindowState==WindowState.Maximized)));
 
                         AdjustVlcSize();
                     }));
-                }, ThreadOption.PublisherThread);
+                });
         }
 
         private void InitVlcPlayer()
@@ -253,7 +260,7 @@ namespace lantevan.sdk.reader.View
             }
             catch (Exception e)
             {
-                LogHelper.WriteLog(typeof(WpfVideoPlayer), e);
+                LogHelper.Instance.Error(e);
             }
         }
 
@@ -386,7 +393,7 @@ namespace lantevan.sdk.reader.View
         /// <param name="e"></param>
         private void btnMaxWindow_Click(object sender, RoutedEventArgs e)
         {
-            EventBus.GetEventBus().GetEvent<lantevan.sdk.models.Event.Pub.OnMaximiz>().Publish(new lantevan.sdk.models.Event.Pub.OnMaximiz(new object(), new OnMaximizEventArgs(this.WindowState == WindowState.Maximized)));
+            MessageBus.Default.Send(new lantevan.sdk.models.Event.Pub.OnMaximiz(new object(), new OnMaximizEventArgs(this.WindowState == WindowState.Maximized)));
 
             MaxBtn_Click(sender, e);
 
@@ -401,7 +408,7 @@ namespace lantevan.sdk.reader.View
         /// <param name="e"></param>
         private void btnMinWindow_Click(object sender, RoutedEventArgs e)
         {
-            EventBus.GetEventBus().GetEvent<lantevan.sdk.models.Event.Pub.OnMaximiz>().Publish(new lantevan.sdk.models.Event.Pub.OnMaximiz(new object(), new OnMaximizEventArgs(true)));
+            MessageBus.Default.Send(new lantevan.sdk.models.Event.Pub.OnMaximiz(new object(), new OnMaximizEventArgs(true)));
 
             MinBtn_Click(sender, e);
 
@@ -589,7 +596,7 @@ namespace lantevan.sdk.reader.View
             }
             catch (Exception e)
             {
-                LogHelper.WriteLog(typeof(WpfVideoPlayer), e);
+                LogHelper.Instance.Error(e);
             }
             finally
             {
@@ -641,7 +648,7 @@ namespace lantevan.sdk.reader.View
             }
             catch (Exception e)
             {
-                utility.LogHelper.WriteLog(typeof(WpfVideoPlayer), e);
+                LogHelper.Instance.Error(e);
             }
         }
 
@@ -741,7 +748,7 @@ namespace lantevan.sdk.reader.View
                 // one-second refresh timer. Resuming after a pause skips it.
                 if (mTimer == null)
                 {
-                    EventBus.GetEventBus().GetEvent<PubEvents.VideoOpenningEvent>().Publish(new PubEvents.VideoOpenningEvent(this, new VideoOpenningEventArgs(mFilePath, true)));
+                    MessageBus.Default.Send(new PubEvents.VideoOpenningEvent(this, new VideoOpenningEventArgs(mFilePath, true)));
                     if (!IsLivePlayer)
                     {
                         this.sliderVolumeLine.Dispatcher.Invoke(new Action(() => { sliderVolumeLine.Value = DEFAULT_VOL; }));
@@ -780,7 +787,7 @@ namespace lantevan.sdk.reader.View
             {
                 this.btnPlay.Background = new ImageBrush() { ImageSource = Application.Current.Resources["Lantevan.BtnPlay.Img.2C"] as BitmapImage };
 
-                EventBus.GetEventBus().GetEvent<PubEvents.VideoClosedEvent>().Publish(new PubEvents.VideoClosedEvent(this, new VideoClosedEventArgs(mFilePath, true)));
+                MessageBus.Default.Send(new PubEvents.VideoClosedEvent(this, new VideoClosedEventArgs(mFilePath, true)));
             });
         }
 
@@ -834,6 +841,7 @@ namespace lantevan.sdk.reader.View
 
         public void RtspPlay()
         {
+            vlcControl.MediaPlayer.Play(new Uri(mFilePath));
         }
 
         /// <summary>

@@ -5,6 +5,23 @@ namespace SELMELIO.Windows
     /// </summary>
     public class ToastInfo
     {
+        /// <summary>The image of the players' "play next" toast (an application resource key).</summary>
+        public const string cPlayNextVRImage = "Lantevan.BtnText.ZhyYj";
+
+        public ToastInfo()
+        {
+        }
+
+        /// <summary>A toast with its text and image (an application resource key, or the image).</summary>
+        public ToastInfo(string content, object resourceImage)
+        {
+            Content = content;
+            ResourceImage = resourceImage;
+        }
+
+        /// <summary>The image the toast shows.</summary>
+        public object ResourceImage { get; set; }
+
         public string Content { get; set; }
 
         public ToastMessageIconType IconType { get; set; }

@@ -89,6 +89,22 @@ namespace lantevan.sdk.utility.View
         #endregion
 
         /// <summary>
+        /// The maximise button: maximises the window, or restores it when maximised.
+        /// </summary>
+        protected void MaxBtn_Click(object sender, RoutedEventArgs e)
+        {
+            WindowState = WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
+        }
+
+        /// <summary>
+        /// The minimise button.
+        /// </summary>
+        protected void MinBtn_Click(object sender, RoutedEventArgs e)
+        {
+            WindowState = WindowState.Minimized;
+        }
+
+        /// <summary>
         /// 处理用户按键
         /// 注意: ESC 键会导致 PlaybackWindow 的播放器被销毁，因此禁用此功能
         /// </summary>
