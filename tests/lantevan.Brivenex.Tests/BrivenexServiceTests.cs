@@ -84,6 +84,25 @@ namespace lantevan.Brivenex.Tests
         }
 
         [Fact]
+        public void Rename_SavesTheNewName_AndARefusalAnswersNoCourseware()
+        {
+            JObject body = null;
+            CoursewareServer.Handlers["/api/physics-coursewares/fs/updatefiles/c3"] = c =>
+            {
+                body = JObject.Parse(Encoding.UTF8.GetString(CoursewareServer.ReadBody(c)));
+                CoursewareServer.Write(c, "{\"data\":{\"id\":\"c3\",\"title\":\"第二课\"}}");
+            };
+            CoursewareServer.Handlers["/api/physics-coursewares/fs/updatefiles/c4"] = c =>
+                CoursewareServer.Write(c, "{\"error\":\"no right\",\"data\":{\"id\":\"c4\"}}");
+
+            var renamed = BrivenexService.RenameFolderOrCourse("c3", "第二课");
+
+            Assert.Equal("c3", renamed.Id);
+            Assert.Equal("第二课", (string)body["fileInfo"]["name"]);
+            Assert.True(BrivenexService.RenameFolderOrCourse("c4", "x").IsEmpty);
+        }
+
+        [Fact]
         public void ARefusedDelete_IsReportedAsFailed()
         {
             CoursewareServer.Handlers["/api/physics-coursewares/fs/deletefiles/gone"] = c => c.Response.StatusCode = 500;

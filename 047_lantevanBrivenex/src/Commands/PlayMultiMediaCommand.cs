@@ -114,14 +114,14 @@ namespace lantevan.Brivenex.Commands
             }
             else
             {
-                files.Add(filePath);
+                // An encrypted picture is shown from its decrypted copy.
+                files.Add(PlayerRealFile(filePath, encryptorFlg));
             }
 
             var view = new PicturePreview();
             view.ContentRendered += Win_Rendered;
             view.Closed += Player_Closed;
-            // The flag is only passed on; this method does not decrypt plain pictures itself.
-            view.InitData(files, encryptorFlg, true, true);
+            view.InitData(files, true, true);
             view.Owner = owner;
             view.Activate();
             view.Topmost = true;

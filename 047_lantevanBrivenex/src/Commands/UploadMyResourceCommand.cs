@@ -1,11 +1,13 @@
 using SELMELIO.DataAnalytics.Activity;
 using SELMELIO.DataAnalytics.Bootstrap;
+using SELMELIO.Models;
 using SELMELIO.SelvaRa.Model;
 using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.ZalreMex.Paramter;
 using lantevan.Brivenex.Windows;
 using lantevan.sdk.reader.View;
 using lantevan.sdk.reader.ViewModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -88,8 +90,8 @@ namespace lantevan.Brivenex.Commands
                 return;
 
             var mViewModel = _createNewResDlg.DataContext as CreateResViewModel;
-            mViewModel.SelectZylx = new ZyTypeModel { Id = "01", ShowText = "教材解析" };
-            mViewModel.SelectZyFormat = new ZyTypeModel { Id = "01", ShowText = "文本" };
+            mViewModel.SelectZylx = mViewModel.ZylxLst.FirstOrDefault(m => m.Id == "01") ?? new MetaModel { Id = "01", Value = "教材解析" };
+            mViewModel.SelectZyFormat = mViewModel.ZyFormatLst.FirstOrDefault(m => m.Id == "01") ?? new MetaModel { Id = "01", Value = "文本" };
             // Limits the file picker to .doc and .docx.
             mViewModel.FileterExt = "word文档|*.doc;*.docx";
         }

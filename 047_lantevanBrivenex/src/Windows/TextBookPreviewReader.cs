@@ -247,7 +247,7 @@ namespace lantevan.Brivenex.Windows
         /// 切换页码内部处理(页码切换处理)
         /// </summary>
         /// <param name="closeRes">是否关闭资源窗口</param>
-        protected override void InternalOnPageIndexChanged(bool closeRes = true)
+        protected override void InternalOnPageIndexChanged(bool closeRes = true, int? pageNum = null)
         {
             // A page change closes any open resource window unless the caller passes false.
             if (closeRes)

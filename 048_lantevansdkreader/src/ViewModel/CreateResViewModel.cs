@@ -25,7 +25,7 @@ namespace lantevan.sdk.reader.ViewModel
     /// user's cloud folder and reported (resuser/save.json); offline it stays local until the next
     /// sync.
     /// </summary>
-    public class CreateResViewModel : UserResViewModelBase
+    public partial class CreateResViewModel : UserResViewModelBase
     {
         /// <summary>
         /// 300M, the largest file taken.
@@ -73,7 +73,7 @@ namespace lantevan.sdk.reader.ViewModel
             {
                 sb.Append("|(*" + fmt + ")|*" + fmt);
             }
-            fileDialog.Filter = sb.ToString();
+            fileDialog.Filter = string.IsNullOrEmpty(FileterExt) ? sb.ToString() : FileterExt;
             if (fileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
             {
                 return null;

@@ -1,0 +1,75 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Windows;
+using lantevan.Brivenex;
+using SELMELIO.Cef;
+using SELMELIO.Configuration;
+using SELMELIO.DataAnalytics.Bootstrap;
+using SELMELIO.DataAnalytics.Tracker;
+using SELMELIO.Logs;
+using SELMELIO.SelvaRa.Paramter;
+
+namespace BrivenexHost
+{
+    /// <summary>
+    /// The example host of the courseware module (047): it does the host's part (the settings
+    /// store, usage tracking, the browser, the signed-in user, the module's start) and shows the
+    /// module's main screen.
+    /// </summary>
+    public class App : Application
+    {
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+
+            // The module's settings (brivenexApi, ProductId, chineseCardHost) are read from this
+            // store, so it is set before the module's first use.
+            var settings = new FileConfiguration();
+            settings.Load(Path.Combine(baseDir, "settings.json"), "");
+            ConfigManager.Init(settings);
+
+            string trackerUrl = ConfigurationManager.AppSettings["TrackerServerUrl"];
+            bool noServer = string.IsNullOrEmpty(trackerUrl);
+            TrackerManager.Init(new TrackerFactory(new DefaultTrackerConfig
+            {
+                AppKey = "BrivenexHost",
+                AppFolder = baseDir,
+                ServerUrl = trackerUrl,
+                PostTimeout = 5000,
+                MaxRecordCountWhenPost = 50,
+                ClearDataDay = 7,
+                SpinTimeSeconds = 10
+            }), noServer ? TrackerFactory.EmptyTrackerName : string.Empty, noServer ? TrackerFactory.EmptyScannerName : string.Empty);
+
+            BrowserProcessStartHelper.SingleStart();
+
+            // The signed-in user (no sign-in service here: the Windows user), whom the module's
+            // Login copies.
+            CommonParamter.Instance.LoginUserId = Environment.UserName;
+            CommonParamter.Instance.LoginUserName = Environment.UserName;
+            CommonParamter.Instance.UserShowName = Environment.UserName;
+
+            var main = new MainWindow();
+            MainWindow = main;
+            ShutdownMode = ShutdownMode.OnMainWindowClose;
+            try
+            {
+                NbParameters.Instance.Initialize();
+                BrivenexService.Login();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Instance.Error("课件模块初始化失败：" + ex);
+            }
+            main.Show();
+        }
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            BrowserProcessStartHelper.Shutdown();
+            base.OnExit(e);
+        }
+    }
+}
