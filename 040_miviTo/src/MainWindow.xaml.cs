@@ -34,8 +34,6 @@ using SELMELIO.Threading;
 using SELMELIO.Utilities;
 using SELMELIO.WinAPI;
 using SELMELIO.Windows;
-using lantevan.sdk.books.View.Books;
-using lantevan.sdk.books.View.TextBooks;
 using lantevan.sdk.books.View.UserControls;
 using lantevan.sdk.context;
 using lantevan.sdk.core.View.TextBookReader;
@@ -155,6 +153,7 @@ namespace miviTo
             //教材添加成功
             myTextBooks.PlayAddOneActionHandler += PlayAddOneActionHandlerFuc;
             myTextBooks.OnAddTextbook += BtnAddTextBook_Click;
+            myJournal.OnAddTextbook += BtnAddTextBook_Click2;
             //教材中心如果未登录要按钮首先激活登录窗口；如果已经登录忽略
             textBookCenter.UserToLoginHandler += ActiveToLoginHandler;
 
@@ -1373,7 +1372,14 @@ namespace miviTo
             SDKContext.Instance.WhenTokenInvalidHandler += WhenTokenInvalid;
             isUserAutoLogin = loginmodel.AutoLogin;
 
-
+            // 刊物的按钮: teachers see the journal pages when appSettings IsJournalEnable is true.
+            if (CommonParamter.Instance.IsJournalEnable && CommonParamter.Instance.IsTeacher && !loginControl.isVisitorLogin)
+            {
+                Dispatcher.BeginInvoke((Action)(() =>
+                {
+                    mMainVM.ShowJournalTitleButtonVisibility = System.Windows.Visibility.Visible;
+                }));
+            }
 
             if (!CommonParamter.Instance.IsVisitorLogin)
             {

@@ -9,7 +9,9 @@ using System.Text;
 using System.Threading;
 using lantevan.sdk.dao;
 using lantevan.sdk.journal.Common;
+using lantevan.sdk.journal.Model;
 using lantevan.sdk.utility.Tests;
+using SELMELIO.Data;
 using SELMELIO.LocalDB;
 using SELMELIO.Models;
 using Xunit;
@@ -79,6 +81,27 @@ namespace lantevan.sdk.journal.Tests
             da.DeleteLocalJournalsAll();
             Assert.False(da.CheckBookExistByID("j2"));
             Assert.False(da.CheckBookExistByID("j4"));
+        }
+
+        [Fact]
+        public void MyJournalsAreTheUsersKeptJournalsOpenedLastFirst()
+        {
+            var states = new TransferJournalDataAccess();
+            states.InsertTransJournalsInfo(Kept("j1", "first", "u1", 100, "2024-01-01 08:00:00"));
+            states.InsertTransJournalsInfo(Kept("j2", "second", "u1", 40, "2024-02-01 08:00:00"));
+            states.InsertTransJournalsInfo(Kept("j3", "third", "u2", 100, null));
+
+            var mine = JournalHelper.Instance.GetUserJournals("u1");
+
+            Assert.Equal(new[] { "j2", "j1" }, mine.Select(j => j.ID));
+            Assert.Equal(new[] { "second", "first" }, mine.Select(j => j.ChapterName));
+            Assert.Equal(new[] { 40, 100 }, mine.Select(j => j.TransProgress));
+            Assert.Empty(JournalHelper.Instance.GetUserJournals("u3"));
+        }
+
+        private static TransferJournalModel Kept(string id, string name, string userId, int progress, string openTime)
+        {
+            return new TransferJournalModel { ID = id, JournalId = id, Name = name, UserID = userId, TransProgress = progress, OpenTextBookTime = openTime };
         }
 
         [Fact]

@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using lantevan.sdk.journal.Common;
 using lantevan.sdk.journal.ViewModel;
 using Newtonsoft.Json;
+using SELMELIO.Data;
 using SELMELIO.LocalDB;
 using SELMELIO.Logs;
 using SELMELIO.Models;
@@ -46,6 +48,21 @@ namespace lantevan.sdk.journal.Model
                 });
             }
             return list;
+        }
+
+        /// <summary>
+        /// 我的刊物: the journals the user keeps (their rows of table journal_state, each a whole
+        /// journal record with its download state), the one opened last first.
+        /// </summary>
+        public List<JournalCenterModel> GetUserJournals(string userId)
+        {
+            return new TransferJournalDataAccess().GetUserDownloadedJournals(userId).OrderByDescending(j => j.OpenTextBookTime).Select(journal =>
+            {
+                JournalCenterModel model = JsonConvert.DeserializeObject<JournalCenterModel>(JsonConvert.SerializeObject(journal));
+                model.ChapterName = journal.Name;
+                model.OpenTextBookTime = journal.OpenTextBookTime;
+                return model;
+            }).ToList();
         }
 
         public void UpdateJournalsAllInfo(JournalModel journal)
