@@ -3,8 +3,12 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
+using lantevan.sdk.books.View.DtpWindows;
+using lantevan.sdk.reader.View.Textbook;
 using lantevan.sdk.transfer;
 using SELMELIO.Models;
+using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.Windows;
 
 namespace lantevan.sdk.books.View
@@ -127,6 +131,38 @@ namespace lantevan.sdk.books.View
         private void btnNewTextBook_Click(object sender, RoutedEventArgs e)
         {
             OnAddTextbook?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void TBImage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            OpenMyTextBook(mTextbookList.FirstOrDefault(t => t.TextBookId == (sender as FrameworkElement)?.Tag?.ToString()));
+        }
+
+        /// <summary>
+        /// Opens a downloaded book in the reader once the open-book window has made it ready; a
+        /// book still downloading is left to its download buttons.
+        /// </summary>
+        private void OpenMyTextBook(TransferTextbookModel book)
+        {
+            if (book == null || !book.IsTextbookFinished())
+                return;
+            OpenBookLoadingWindow loading = new OpenBookLoadingWindow(book.TextBookId)
+            {
+                Owner = Window.GetWindow(this),
+                // The synced FDF data is already in the user's annotation file, which the reader
+                // loads with the book.
+                SyncFdfDataCallback = fdf => { }
+            };
+            loading.ShowDialog();
+            if (!loading.IsOpenBookPage)
+                return;
+            BaseBookReader reader = BaseBookReader.Instance;
+            reader.TextbookID = book.TextBookId;
+            reader.UserId = CommonParamter.Instance.LoginUserId;
+            reader.IsJournal = false;
+            reader.SortMyTextBookCallBack = SortTBList;
+            reader.UpdateMyTextBookOpenTimeCallBack = UpdateTbListOpentime;
+            reader.ShowBookWinLimit(null, false, false);
         }
 
         private void btnStartPauseDownload_Click(object sender, RoutedEventArgs e)
