@@ -8,7 +8,9 @@ using System.Text;
 using System.Threading;
 using lantevan.sdk.app;
 using lantevan.sdk.transfer;
+using SELMELIO.CalveNix;
 using SELMELIO.Data;
+using SELMELIO.LantevanUtility;
 using SELMELIO.LocalDB;
 using SELMELIO.Models;
 using SELMELIO.SelvaRa.Transfer;
@@ -34,7 +36,7 @@ namespace lantevan.sdk.transfer.Tests
             port.Start();
             SdkConst.UrlSdk = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
             port.Stop();
-            SdkConst.TextbookFolder = Folder;
+            SdkConstants.SdkDirectory = Folder;
             Server.Prefixes.Add(SdkConst.UrlSdk + "/");
             Server.Start();
             new Thread(Serve) { IsBackground = true }.Start();
@@ -43,6 +45,11 @@ namespace lantevan.sdk.transfer.Tests
             var da = new TransferTextBookDataAccess();
             foreach (string id in new[] { "q1", "lim1", "lim2", "lim3" })
                 da.InsertTextbooksInfo(Book(id, "/books/" + id + ".pdf", Size));
+            var read = Book("rd1", "/books/rd1.pdf", Size);
+            read.BookS = "3";
+            read.BookE = "90";
+            read.PageS = "1";
+            da.InsertTextbooksInfo(read);
             var active = Book("act1", null, 0);
             active.ExpireDate = "1101000";
             da.InsertTextbooksInfo(active);
@@ -161,7 +168,7 @@ namespace lantevan.sdk.transfer.Tests
 
             Assert.True(helper.StartPauseDownloadTB("q1"));
             WaitFor(() => TBDownload.RunningBook("q1") == null);
-            string file = Path.Combine(mFixture.Folder, "q1", "q1.pdf");
+            string file = Path.Combine(LantevanPathHelper.GetAesEncPath(SdkConstants.PdfFolders.Keys.First(), "q1"), "q1" + SdkConstants.PDF_SUFFIX);
             long partial = new FileInfo(file).Length;
             Assert.InRange(partial, 1, TransferFixture.Size - 1);
             Assert.False(Stored("q1").IsOnfinished);
@@ -172,6 +179,22 @@ namespace lantevan.sdk.transfer.Tests
             Assert.Contains("/books/q1.pdf bytes=" + partial + "-", mFixture.Ranges);
             // A finished book is not downloaded again.
             Assert.False(helper.AddNewDownloadTB("q1", 1));
+        }
+
+        [Fact]
+        public void ADownloadedBookLandsWhereTheReaderOpensIt()
+        {
+            TransferHelper helper = TransferHelper.Instance;
+
+            Assert.True(helper.AddNewDownloadTB("rd1", 0));
+            WaitFor(() => Stored("rd1").IsTextbookFinished());
+
+            // The reader opens <id>.pipdf of the first of its book folders that has it, with the
+            // pages of its textbooks table.
+            string file = SdkConstants.PdfFolders.Keys.Select(f => Path.Combine(LantevanPathHelper.GetAesEncPath(f, "rd1"), "rd1" + SdkConstants.PDF_SUFFIX)).First(File.Exists);
+            Assert.Equal(TransferFixture.Content("/books/rd1.pdf"), File.ReadAllBytes(file));
+            Assert.Equal("90", new TextbooksDataAccess().GetTexbooksInfoByID("rd1").BookE);
+            Assert.Equal(0, TBsDownloadManager.SingleInstance().CheckBookResFile("rd1"));
         }
 
         [Fact]

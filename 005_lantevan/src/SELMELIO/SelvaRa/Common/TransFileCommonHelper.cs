@@ -173,7 +173,7 @@ namespace SELMELIO.SelvaRa.Common
             TransferTextbookModel book = new TransferTextBookDataAccess().GetUserDownloadedbookData(CommonParamter.Instance.LoginUserId, tbId);
             if (book == null || string.IsNullOrEmpty(book.LocalPath) || string.IsNullOrEmpty(book.FilePath1))
                 return 1;
-            string file = Path.Combine(book.LocalPath, Path.GetFileName(book.FilePath1));
+            string file = Path.Combine(book.LocalPath, book.TextBookId + SdkConstants.PDF_SUFFIX);
             if (!File.Exists(file))
                 return 1;
             return string.IsNullOrEmpty(book.Md5_1) || string.Equals(Md5Helper.GetFileMd5(file), book.Md5_1, StringComparison.OrdinalIgnoreCase) ? 0 : 2;

@@ -1,6 +1,4 @@
-using System;
 using System.Configuration;
-using System.IO;
 
 namespace lantevan.sdk.app
 {
@@ -14,13 +12,6 @@ namespace lantevan.sdk.app
         /// The SDK server that textbook files and activations go to (appSettings "UrlSdk").
         /// </summary>
         public static string UrlSdk { get; set; } = ConfigurationManager.AppSettings["UrlSdk"] ?? string.Empty;
-
-        /// <summary>
-        /// Where downloaded textbooks are kept, one folder a book (appSettings "TextbookFolder";
-        /// by default Textbooks beside the program).
-        /// </summary>
-        public static string TextbookFolder { get; set; } = ConfigurationManager.AppSettings["TextbookFolder"]
-            ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Textbooks");
 
         /// <summary>
         /// The activation service below UrlSdk: a POST of bookId and code answers an

@@ -1,20 +1,24 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using SELMELIO.CalveNix;
 using SELMELIO.Data;
+using SELMELIO.LantevanUtility;
 using SELMELIO.Models;
 using SELMELIO.Models.Transfer;
 using SELMELIO.Utilities.WPF.Log;
-using lantevan.sdk.app;
 
 namespace lantevan.sdk.transfer
 {
     /// <summary>
     /// Downloads one textbook from the SDK server: its first part (FilePath1) and, when the book
-    /// takes its resources, its second part (FilePath2), into the book's folder. A stopped
-    /// download continues later from the bytes already on disk (HTTP Range).
+    /// takes its resources, its second part (FilePath2), into the book's folder, which is where the
+    /// reader opens it: the first part is &lt;id&gt;.pipdf in the book's folder of the first of
+    /// SdkConstants.PdfFolders, and a finished book's info goes to the reader's textbooks table.
+    /// A stopped download continues later from the bytes already on disk (HTTP Range).
     /// </summary>
     internal class TBDownload
     {
@@ -85,8 +89,7 @@ namespace lantevan.sdk.transfer
             mBook.DownloadState = DownloadStateEnum.Confirmed;
             mBook.DownloadType = DownloadType;
             mBook.DownloadFlg = DownloadTypeEnum.URLDownload;
-            if (string.IsNullOrEmpty(mBook.LocalPath))
-                mBook.LocalPath = Path.Combine(SdkConst.TextbookFolder, mBook.TextBookId);
+            mBook.LocalPath = LantevanPathHelper.GetAesEncPath(SdkConstants.PdfFolders.Keys.First(), mBook.TextBookId);
             mBook.DownloadFlgChanged();
             mHelper.AddMyTextBook(mBook);
 
@@ -100,13 +103,15 @@ namespace lantevan.sdk.transfer
             {
                 bool withRes = mBook.IsDownloadResource == 1 && !string.IsNullOrEmpty(mBook.FilePath2);
                 long total = mBook.Size1 + (withRes ? mBook.Size2 : 0);
-                finished = DownloadPart(mBook.FilePath1, 0, total, () => mHelper.QuestionRetryDownloadFailCallBack != null && mHelper.QuestionRetryDownloadFailCallBack(mBook.TextBookId))
-                    && (!withRes || DownloadPart(mBook.FilePath2, mBook.Size1, total, () => mHelper.QuestionRetryResourceDownloadFailCallBack != null && mHelper.QuestionRetryResourceDownloadFailCallBack(mBook.TextBookId)));
+                finished = DownloadPart(mBook.FilePath1, mBook.TextBookId + SdkConstants.PDF_SUFFIX, 0, total, () => mHelper.QuestionRetryDownloadFailCallBack != null && mHelper.QuestionRetryDownloadFailCallBack(mBook.TextBookId))
+                    && (!withRes || DownloadPart(mBook.FilePath2, Path.GetFileName(mBook.FilePath2), mBook.Size1, total, () => mHelper.QuestionRetryResourceDownloadFailCallBack != null && mHelper.QuestionRetryResourceDownloadFailCallBack(mBook.TextBookId)));
                 if (finished)
                 {
                     mBook.TransProgress = 100;
                     mBook.IsOnfinished = true;
                     mBook.DownloadTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    // The reader's row of the book (its pages), kept when the reader has one.
+                    new TextbooksDataAccess().SaveTextbook(mBook, false);
                 }
             }
             finally
@@ -128,13 +133,13 @@ namespace lantevan.sdk.transfer
         /// Downloads one part, asking whether to try again after each failure; false when it was
         /// stopped or given up.
         /// </summary>
-        private bool DownloadPart(string serverPath, long partOffset, long total, Func<bool> askRetry)
+        private bool DownloadPart(string serverPath, string localName, long partOffset, long total, Func<bool> askRetry)
         {
             while (true)
             {
                 try
                 {
-                    return DownloadFile(serverPath, partOffset, total);
+                    return DownloadFile(serverPath, localName, partOffset, total);
                 }
                 catch (Exception ex) when (ex is WebException || ex is IOException)
                 {
@@ -153,11 +158,12 @@ namespace lantevan.sdk.transfer
         }
 
         /// <summary>
-        /// Appends the rest of the server file to the local one; false when stopped first.
+        /// Appends the rest of the server file to the local one (localName in the book's folder);
+        /// false when stopped first.
         /// </summary>
-        private bool DownloadFile(string serverPath, long partOffset, long total)
+        private bool DownloadFile(string serverPath, string localName, long partOffset, long total)
         {
-            string localFile = Path.Combine(mBook.LocalPath, Path.GetFileName(serverPath));
+            string localFile = Path.Combine(mBook.LocalPath, localName);
             Directory.CreateDirectory(mBook.LocalPath);
             // A book at 0% starts over, e.g. after an update marked it to be downloaded again.
             if (mBook.TransProgress == 0 && partOffset == 0 && File.Exists(localFile))

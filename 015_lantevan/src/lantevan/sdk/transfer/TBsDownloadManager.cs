@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using SELMELIO.Data;
+using SELMELIO.LantevanUtility;
 using SELMELIO.Models;
 using SELMELIO.Utilities.WPF.Log;
 
@@ -94,14 +95,15 @@ namespace lantevan.sdk.transfer
         }
 
         /// <summary>
-        /// 0 when the book's file and, when it downloads them, its resources are on disk; 1 when
-        /// the book or its file is not; 2 when its resources are not.
+        /// 0 when the book's file (&lt;id&gt;.pipdf, where the reader opens it) and, when it downloads
+        /// them, its resources are on disk; 1 when the book or its file is not; 2 when its
+        /// resources are not.
         /// </summary>
         public int CheckBookResFile(string tbId)
         {
             TransferTextbookModel task = DownloadTaskGet(tbId);
             if (task == null || string.IsNullOrEmpty(task.LocalPath) || string.IsNullOrEmpty(task.FilePath1)
-                || !File.Exists(Path.Combine(task.LocalPath, Path.GetFileName(task.FilePath1))))
+                || !File.Exists(Path.Combine(task.LocalPath, task.TextBookId + SdkConstants.PDF_SUFFIX)))
                 return 1;
             if (task.IsDownloadResource == 1 && !string.IsNullOrEmpty(task.FilePath2)
                 && !File.Exists(Path.Combine(task.LocalPath, Path.GetFileName(task.FilePath2))))
