@@ -171,6 +171,8 @@ namespace miviTo
             CommonParamter.WhenAppStyleChanagedHandler += ApplyNewStyle;
             //消息处理
             MessageBus.Default.Register<ToastInfo>(this, SdkConstants.MESSAGEBUS_TOKEN_MainWin, ShowToastInfo);
+            //刊物: the journal pages ask for a journal's download and opening
+            MessageBus.Default.Register<SdkMessage>(this, HandleJournalMessage);
         }
 
         private void BtnDock_Click(object sender, RoutedEventArgs e)
@@ -1881,6 +1883,52 @@ namespace miviTo
 			bookInfo.SortMyTextBookCallBack = null;
 			bookInfo.UpdateMyTextBookOpenTimeCallBack = null;
 			bookInfo.ShowBookWinLimit(null, false, true);
+		}
+
+		/// <summary>
+		/// The journal list and 我的刊物 send DownLoadJournal (the journal) and BookSelected (the
+		/// journal, and true for a click; false is the list's own first selection, which opens
+		/// nothing). A journal downloads off the UI thread and the list hears DownloadChangeStatus
+		/// when it is there; a downloaded one opens in the reader as a journal.
+		/// </summary>
+		private void HandleJournalMessage(SdkMessage message)
+		{
+			object first = message.Parameters?.Count > 0 ? message.Parameters[0] : null;
+			var journal = first as lantevan.sdk.journal.ViewModel.JournalCenterModel;
+			string userId = CommonParamter.Instance.LoginUserId;
+			if (journal == null || string.IsNullOrEmpty(userId))
+				return;
+			if (message.Command == SdkCommand.DownLoadJournal)
+			{
+				ThreadEx.Run(() =>
+				{
+					bool done = lantevan.sdk.journal.Model.JournalHelper.Instance.DownloadJournal(journal, userId);
+					Dispatcher.Invoke(() =>
+					{
+						if (done)
+							MessageBus.Default.Send(new ToastInfo
+							{
+								Info = UtilityHelper.GetEnumDescription(lantevan.sdk.reader.View.Controls.ToastType.DownloadChangeStatus),
+								Data = new lantevan.sdk.reader.View.Controls.UserToastInfo { textbookId = journal.ID, status = lantevan.sdk.reader.View.Controls.DownloadStatus.Success }
+							});
+						else
+							MessageBus.Default.Send(new ToastInfo { Content = "《" + journal.Name + "》下载失败", IconType = ToastMessageIconType.Warning }, SdkConstants.MESSAGEBUS_TOKEN_MainWin);
+					});
+				});
+			}
+			else if (message.Command == SdkCommand.BookSelected && message.Parameters.Count > 1 && true.Equals((object)message.Parameters[1]))
+			{
+				var transDA = new SELMELIO.Data.TransferJournalDataAccess();
+				if ((transDA.GetTransJournal(userId, journal.ID)?.TransProgress ?? 0) < 100)
+					return;
+				var reader = BaseBookReader.Instance;
+				reader.TextbookID = journal.ID;
+				reader.UserId = userId;
+				reader.IsJournal = true;
+				reader.SortMyTextBookCallBack = null;
+				reader.UpdateMyTextBookOpenTimeCallBack = (id, time) => transDA.UpdateOpenTimeByID(userId, id, time);
+				reader.ShowBookWinLimit(null, false, false);
+			}
 		}
 
 		private void Grid_MouseEnter(object sender, MouseEventArgs e)

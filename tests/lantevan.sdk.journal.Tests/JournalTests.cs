@@ -11,9 +11,12 @@ using lantevan.sdk.dao;
 using lantevan.sdk.journal.Common;
 using lantevan.sdk.journal.Model;
 using lantevan.sdk.utility.Tests;
+using SELMELIO.CalveNix;
 using SELMELIO.Data;
+using SELMELIO.LantevanUtility;
 using SELMELIO.LocalDB;
 using SELMELIO.Models;
+using SELMELIO.SelvaRa.Paramter;
 using Xunit;
 
 namespace lantevan.sdk.journal.Tests
@@ -140,6 +143,62 @@ namespace lantevan.sdk.journal.Tests
                 Assert.Equal(4, journals[0].PeriodicalAmount);
                 Assert.Null(journals[1].PeriodicalYear);
             }
+        }
+
+        [Fact]
+        public void ADownloadedJournalLandsWhereTheReaderOpensItWithTheUsersStateRow()
+        {
+            var port = new TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+            port.Stop();
+            TestConfigSystem.Install(new NameValueCollection());
+            System.Configuration.ConfigurationManager.AppSettings["WebServerUrl"] = url;
+            System.Configuration.ConfigurationManager.AppSettings["ResServerUrl"] = url;
+            SdkConstants.SdkDirectory = mFolder;
+            byte[] pdf = Enumerable.Range(0, 70000).Select(i => (byte)i).ToArray();
+            var files = new Dictionary<string, byte[]>
+            {
+                ["/api/v2/product_transfers/j1/json"] = Encoding.UTF8.GetBytes("{\"_APP_RESULT_OPT_CODE\":110,\"textbook\":{\"id\":\"j1\",\"name\":\"一\",\"ex_books\":\"1\",\"ex_booke\":\"9\",\"ex_pages\":\"1\"},\"filePC\":{\"path\":\"files/j1.pipdf\"}}"),
+                ["/api/v2/product_transfers/j1/chapters"] = Encoding.UTF8.GetBytes("{\"_APP_RESULT_OPT_CODE\":110,\"chapterList\":[{\"id\":\"c1\",\"name\":\"目录\",\"tb_id\":\"j1\",\"pid\":\"0\"}]}"),
+                ["/files/j1.pipdf"] = pdf
+            };
+            using (var server = new HttpListener())
+            {
+                server.Prefixes.Add(url);
+                server.Start();
+                new Thread(() =>
+                {
+                    while (server.IsListening)
+                    {
+                        HttpListenerContext context;
+                        try { context = server.GetContext(); } catch { return; }
+                        byte[] body;
+                        if (files.TryGetValue(context.Request.Url.AbsolutePath, out body))
+                        {
+                            context.Response.ContentLength64 = body.Length;
+                            context.Response.OutputStream.Write(body, 0, body.Length);
+                        }
+                        else
+                            context.Response.StatusCode = 404;
+                        try { context.Response.Close(); } catch { }
+                    }
+                }) { IsBackground = true }.Start();
+
+                Assert.True(JournalHelper.Instance.DownloadJournal(Journal("j1", "一"), "u1"));
+                // A journal the server does not know leaves no row behind.
+                Assert.False(JournalHelper.Instance.DownloadJournal(Journal("j2", "二"), "u1"));
+            }
+
+            string file = Path.Combine(LantevanPathHelper.GetAesEncPath(CommonParamter.Instance.BookDir53, "j1"), "j1" + SdkConstants.PDF_SUFFIX);
+            Assert.Equal(pdf, File.ReadAllBytes(file));
+            var states = new TransferJournalDataAccess();
+            TransferJournalModel row = states.GetTransJournal("u1", "j1");
+            Assert.Equal(100, row.TransProgress);
+            Assert.Equal("一", row.Name);
+            Assert.Equal("1", new TextbooksDataAccess().GetTexbooksInfoByID("j1").BookS);
+            Assert.Null(states.GetTransJournal("u1", "j2"));
+            Assert.Equal(new[] { "j1" }, JournalHelper.Instance.GetUserJournals("u1").Select(j => j.ID));
         }
 
         [Fact]

@@ -1,13 +1,18 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using lantevan.sdk.journal.Common;
 using lantevan.sdk.journal.ViewModel;
+using lantevan.sdk.reader.Transfer;
 using Newtonsoft.Json;
 using SELMELIO.Data;
+using SELMELIO.LantevanUtility;
 using SELMELIO.LocalDB;
 using SELMELIO.Logs;
 using SELMELIO.Models;
 using SELMELIO.SelvaRa.Common;
+using SELMELIO.SelvaRa.Paramter;
 using SELMELIO.ZalreMex.Common;
 
 namespace lantevan.sdk.journal.Model
@@ -63,6 +68,75 @@ namespace lantevan.sdk.journal.Model
                 model.OpenTextBookTime = journal.OpenTextBookTime;
                 return model;
             }).ToList();
+        }
+
+        /// <summary>
+        /// 下载期刊 (SdkCommand.DownLoadJournal): the user's journal_state row says it is downloading
+        /// (trans_state 1) while the reader's info and chapters of the journal (from WebServerUrl,
+        /// as a book's) are fetched and its file is downloaded where the reader opens it; done, the
+        /// row has progress 100 and the reader's info is stored. A failed download leaves no file
+        /// and no row. True when the journal is there.
+        /// </summary>
+        public bool DownloadJournal(JournalModel journal, string userId)
+        {
+            TransferJournalDataAccess transDA = new TransferJournalDataAccess();
+            TransferJournalModel state = JsonConvert.DeserializeObject<TransferJournalModel>(JsonConvert.SerializeObject(journal));
+            state.UserID = userId;
+            state.JournalId = journal.ID;
+            state.OpenTextBookTime = transDA.GetTransJournal(userId, journal.ID)?.OpenTextBookTime;
+            state.TransType = 1;
+            state.TransState = 1;
+            state.TransProgress = 0;
+            transDA.InsertTransJournalsInfo(state);
+
+            TransTBInfos infos = new TransTBInfos();
+            TextBookDownloadResult info = infos.GetTextbookInfoFromWeb(journal.ID);
+            List<ChaptersModel> chapters = info?.TextbookInfo == null || info.FilePC == null ? null : infos.GetChaptersInfoFromWeb(journal.ID);
+            string destPath = LantevanPathHelper.GetAesEncPath(CommonParamter.Instance.BookDir53, journal.ID);
+            string file = Path.Combine(destPath, journal.ID + SdkConstants.PDF_SUFFIX);
+            string partial = file + ".downloading";
+            bool done = false;
+            try
+            {
+                if (chapters != null)
+                {
+                    Directory.CreateDirectory(destPath);
+                    done = new TransFileCommonHelper().DownloadFile(new TransferFileModel
+                    {
+                        UrlPathName = info.FilePC.Path,
+                        DestPath = destPath,
+                        NewName = Path.GetFileName(partial),
+                        IsOverride = false,
+                        DeviceFlag = DeviceFlags.Server,
+                        TransType = TransferType.Download
+                    });
+                }
+                if (done)
+                {
+                    File.Delete(file);
+                    File.Move(partial, file);
+                    infos.SaveTextbook(info.TextbookInfo);
+                    infos.SaveChaptersByTbid(journal.ID, chapters);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Instance.Error("期刊下载失败:" + ex);
+                done = false;
+            }
+            finally
+            {
+                File.Delete(partial);
+            }
+            if (!done)
+            {
+                transDA.DeleteTransJournals(userId, journal.ID);
+                return false;
+            }
+            state.TransProgress = 100;
+            state.DownloadTime = DateTime.Now.ToString(SdkConstants.DATE_TIME_FORMATE);
+            transDA.InsertTextbooksInfo(state);
+            return true;
         }
 
         public void UpdateJournalsAllInfo(JournalModel journal)
