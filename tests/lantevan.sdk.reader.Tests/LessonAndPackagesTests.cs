@@ -216,15 +216,22 @@ namespace lantevan.sdk.reader.Tests.Packages
         }
 
         [Fact]
-        public void TheOfficialCoursewareIsFetchedAndAChapterWithoutOneIsNoError()
+        public void TheOfficialCoursewareIsFetchedWithItsReviewStatesAndAChapterWithoutOneIsNoError()
         {
-            mStore.SetText("/pub_cloud/60/off-book/c1.xc", JsonConvert.SerializeObject(NewCourseware("off-book", "c1", "official", "o.jpg")));
+            var served = NewCourseware("off-book", "c1", "official", "o.jpg", "p.jpg");
+            var reviewed = served.CourseWareResources[0].Pages[0].Id;
+            mStore.SetText("/pub_cloud/60/off-book/c1.xc", JsonConvert.SerializeObject(served));
             mStore.SetText("/pub_cloud/60/off-book/c3.xc", "{broken");
+            mStore.SetText("/audit/textbook/sidebarState.json", "{\"_APP_RESULT_OPT_CODE\":110,\"card_list\":[{\"id\":\"" + reviewed + "\",\"state\":2}],\"ok_cnt\":3,\"no_cnt\":2,\"ng_cnt\":1}");
 
             var file = LantevanPathHelper.GetLantevanLessonFilePath("u1", "off-book", "c1", true);
             Assert.True(file.TryLoadOfficial(out var official));
             Assert.Equal("official", official.CourseWareResources.Single().GroupName);
             Assert.True(File.Exists(file));
+            // The content-review server's states of the chapter's cards arrive in the background.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => official.TotalCount == 6, 5000));
+            Assert.Equal(2, official.Pages.Single(p => p.Id == reviewed).AuditState);
+            Assert.Equal(3, official.AuditedCount);
 
             var none = LantevanPathHelper.GetLantevanLessonFilePath("u1", "off-book", "c2", true);
             Assert.True(none.TryLoadOfficial(out official));
