@@ -148,42 +148,13 @@ namespace lantevan.sdk.journal.Tests
         [Fact]
         public void ADownloadedJournalLandsWhereTheReaderOpensItWithTheUsersStateRow()
         {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
-            port.Stop();
-            TestConfigSystem.Install(new NameValueCollection());
-            System.Configuration.ConfigurationManager.AppSettings["WebServerUrl"] = url;
-            System.Configuration.ConfigurationManager.AppSettings["ResServerUrl"] = url;
             SdkConstants.SdkDirectory = mFolder;
             byte[] pdf = Enumerable.Range(0, 70000).Select(i => (byte)i).ToArray();
-            var files = new Dictionary<string, byte[]>
+            using (var server = new lantevan.sdk.reader.Tests.CoreTestHost())
             {
-                ["/api/v2/product_transfers/j1/json"] = Encoding.UTF8.GetBytes("{\"_APP_RESULT_OPT_CODE\":110,\"textbook\":{\"id\":\"j1\",\"name\":\"一\",\"ex_books\":\"1\",\"ex_booke\":\"9\",\"ex_pages\":\"1\"},\"filePC\":{\"path\":\"files/j1.pipdf\"}}"),
-                ["/api/v2/product_transfers/j1/chapters"] = Encoding.UTF8.GetBytes("{\"_APP_RESULT_OPT_CODE\":110,\"chapterList\":[{\"id\":\"c1\",\"name\":\"目录\",\"tb_id\":\"j1\",\"pid\":\"0\"}]}"),
-                ["/files/j1.pipdf"] = pdf
-            };
-            using (var server = new HttpListener())
-            {
-                server.Prefixes.Add(url);
-                server.Start();
-                new Thread(() =>
-                {
-                    while (server.IsListening)
-                    {
-                        HttpListenerContext context;
-                        try { context = server.GetContext(); } catch { return; }
-                        byte[] body;
-                        if (files.TryGetValue(context.Request.Url.AbsolutePath, out body))
-                        {
-                            context.Response.ContentLength64 = body.Length;
-                            context.Response.OutputStream.Write(body, 0, body.Length);
-                        }
-                        else
-                            context.Response.StatusCode = 404;
-                        try { context.Response.Close(); } catch { }
-                    }
-                }) { IsBackground = true }.Start();
+                server.SetText("/api/v2/product_transfers/j1/json", "{\"_APP_RESULT_OPT_CODE\":110,\"textbook\":{\"id\":\"j1\",\"name\":\"一\",\"ex_books\":\"1\",\"ex_booke\":\"9\",\"ex_pages\":\"1\"},\"filePC\":{\"path\":\"files/j1.pipdf\"}}");
+                server.SetText("/api/v2/product_transfers/j1/chapters", "{\"_APP_RESULT_OPT_CODE\":110,\"chapterList\":[{\"id\":\"c1\",\"name\":\"目录\",\"tb_id\":\"j1\",\"pid\":\"0\"}]}");
+                server.Files["/files/j1.pipdf"] = pdf;
 
                 Assert.True(JournalHelper.Instance.DownloadJournal(Journal("j1", "一"), "u1"));
                 // A journal the server does not know leaves no row behind.
