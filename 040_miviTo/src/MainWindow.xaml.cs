@@ -1375,6 +1375,8 @@ namespace miviTo
             isUserAutoLogin = loginmodel.AutoLogin;
 
             // 刊物的按钮: teachers see the journal pages when appSettings IsJournalEnable is true.
+            // The account's user_type: "2" is a teacher (as the profile saves it).
+            CommonParamter.Instance.IsTeacher = loginmodel.User?.UserType == "2";
             if (CommonParamter.Instance.IsJournalEnable && CommonParamter.Instance.IsTeacher && !loginControl.isVisitorLogin)
             {
                 Dispatcher.BeginInvoke((Action)(() =>
