@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using lantevan.Brivenex.Extensions;
 using lantevan.Brivenex.Models;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -113,7 +114,7 @@ namespace lantevan.Brivenex.Tests
         }
 
         [Fact]
-        public void PepcxExport_WritesTheCoursewaresPackageWhole()
+        public void PepcxExportedThenImported_UploadsThePackageWhole()
         {
             var package = Enumerable.Range(0, 70000).Select(i => (byte)(i * 7)).ToArray();
             string query = null;
@@ -128,6 +129,21 @@ namespace lantevan.Brivenex.Tests
 
             Assert.Equal(package, File.ReadAllBytes(file));
             Assert.Contains("ext=.pepcx", query);
+
+            // The import's upload, as BrivenexService.ImportCourses sends it (its field reset reads
+            // NbParameters, which holds a WPF type and doesn't load under Mono).
+            byte[] uploaded = null;
+            CoursewareServer.Handlers["/api/physics-coursewares/fs/files/upload"] = c =>
+            {
+                uploaded = CoursewareServer.ReadBody(c);
+                CoursewareServer.Write(c, "[{\"data\":{\"id\":\"c7\"}}]");
+            };
+            var reply = HttpHelper.Upload<List<ResultPhyscisResponse>>(ConstValues.BrivenexApiUrl + "physics-coursewares/fs/files/upload?uid=" + ConstValues.BrivenexLogin.Uid, "Post", file);
+
+            Assert.Equal("c7", reply.Single().Courseware.Id);
+            var text = Encoding.UTF8.GetString(uploaded);
+            var start = text.IndexOf("\r\n\r\n", text.IndexOf("name=\"file\"")) + 4;
+            Assert.Equal(package, uploaded.Skip(Encoding.UTF8.GetByteCount(text.Substring(0, start))).Take(package.Length));
             File.Delete(file);
         }
     }

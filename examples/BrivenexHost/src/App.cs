@@ -50,6 +50,8 @@ namespace BrivenexHost
             CommonParamter.Instance.LoginUserId = Environment.UserName;
             CommonParamter.Instance.LoginUserName = Environment.UserName;
             CommonParamter.Instance.UserShowName = Environment.UserName;
+            // Phones may control the class (the QR code and remote control).
+            CommonParamter.Instance.IsNeedQrCode = true;
 
             var main = new MainWindow();
             MainWindow = main;
