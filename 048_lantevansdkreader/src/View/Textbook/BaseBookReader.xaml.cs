@@ -420,6 +420,8 @@ namespace lantevan.sdk.reader.View.Textbook {
 			ucReader.OnDocumentOpen += PdfSDK_OnDocumentOpen;
 			PreviewMouseMove += BaseBookReader_PreviewMouseMove;
 			AppUpdateHelper.Instance.OnSyncCompleted += Instance_OnSyncCompleted;
+			// The tool catalogue is synced once the reader listens for it; the tools menu is rebuilt then.
+			TaskEx.Run(() => AppUpdateHelper.Instance.SyncSvrInfoToLocal());
 		}
 
 		/// <summary>
