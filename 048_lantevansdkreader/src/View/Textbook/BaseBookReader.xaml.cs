@@ -49,7 +49,7 @@ using System.Windows.Threading;
 
 namespace lantevan.sdk.reader.View.Textbook {
 	public partial class BaseBookReader : Window {
-		private ConditionalWeakTable<Window, WinStateInfo> dicLastWinState;
+		private ConditionalWeakTable<Window, WinStateInfo> dicLastWinState = new ConditionalWeakTable<Window, WinStateInfo>();
 
 		private static BaseBookReader mTextBookReader;
 
@@ -60,7 +60,7 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		public TextbookViewModel mTextBookReaderVM = new TextbookViewModel();
 
-		protected JsonHelper mJsHelper;
+		protected JsonHelper mJsHelper = new JsonHelper();
 
 		protected UserResourceDataAccess mUserResourceDA = new UserResourceDataAccess();
 
@@ -88,15 +88,15 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		private AddCardDataWindow mAddResWin;
 
-		private double mScreenWidth;
+		private double mScreenWidth = SystemParameters.PrimaryScreenWidth;
 
-		private double mScreenHeight;
+		private double mScreenHeight = SystemParameters.PrimaryScreenHeight;
 
 		private ResMarkWindow mResMarkViewer;
 
-		private UserResourcesManager mUserResOper;
+		private UserResourcesManager mUserResOper = UserResourcesManager.Instance;
 
-		private UserResourceDataAccess mUserResDAOper;
+		private UserResourceDataAccess mUserResDAOper = new UserResourceDataAccess();
 
 		private int pdfOffsetXValue = 0;
 
@@ -128,7 +128,7 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		private Tuple<int, int, PDFAnnot> auditTempAnnotInfo;
 
-		private Dictionary<int, string> PageImageDic;
+		private Dictionary<int, string> PageImageDic = new Dictionary<int, string>();
 
 		private System.Timers.Timer Test_MonitorError;
 
@@ -138,9 +138,9 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		private PaintBrushInfo mPaintBrushInfo;
 
-		private Dictionary<string, TextbookUtils.PdfComment.CommentProperty> mDefaultProperties;
+		private Dictionary<string, TextbookUtils.PdfComment.CommentProperty> mDefaultProperties = new Dictionary<string, TextbookUtils.PdfComment.CommentProperty>();
 
-		private Dictionary<string, TextbookUtils.PdfComment.CommentProperty> mBackupProperteis;
+		private Dictionary<string, TextbookUtils.PdfComment.CommentProperty> mBackupProperteis = new Dictionary<string, TextbookUtils.PdfComment.CommentProperty>();
 
 		protected WhiteBoardWin mWhiteBoardWin;
 
@@ -160,17 +160,17 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		private TopicResourceModel mMatchingData;
 
-		private TopicResourceDataAccess mTopicResourceDA;
+		private TopicResourceDataAccess mTopicResourceDA = new TopicResourceDataAccess();
 
-		private TopicAnswerDataAccess mTopicAnswerDA;
+		private TopicAnswerDataAccess mTopicAnswerDA = new TopicAnswerDataAccess();
 
-		private TopicAnswerVersionDataAccess mTopicAnswerVersionDA;
+		private TopicAnswerVersionDataAccess mTopicAnswerVersionDA = new TopicAnswerVersionDataAccess();
 
 		public bool FdfEditFlg;
 
-		public Dictionary<string, string> mDicTextFieldEdit;
+		public Dictionary<string, string> mDicTextFieldEdit = new Dictionary<string, string>();
 
-		public ConcurrentDictionary<string, object> DicInputTopicLogoAnnoeName;
+		public ConcurrentDictionary<string, object> DicInputTopicLogoAnnoeName = new ConcurrentDictionary<string, object>();
 
 		private PDFAnnot mAnnotDragInstance;
 
@@ -194,7 +194,7 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		private Thread th;
 
-		private ConcurrentDictionary<int, ConcurrentDictionary<string, AnnotTooltipModel>> mInnerAnnotTooltipList;
+		private ConcurrentDictionary<int, ConcurrentDictionary<string, AnnotTooltipModel>> mInnerAnnotTooltipList = new ConcurrentDictionary<int, ConcurrentDictionary<string, AnnotTooltipModel>>();
 
 		private bool mIsDocOpen;
 
@@ -230,7 +230,7 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		private NoteNormalWindow noteWin;
 
-		private ResourcesDataAccess mResourcesDataAccess;
+		private ResourcesDataAccess mResourcesDataAccess = new ResourcesDataAccess();
 
 		private bool mIsUserDataFolderHandled;
 
@@ -262,7 +262,7 @@ namespace lantevan.sdk.reader.View.Textbook {
 
 		private int mInitPageNum = 0;
 
-		private ConcurrentDictionary<int, List<PdfAnnotPoint>> mDicPageHotPoint;
+		private ConcurrentDictionary<int, List<PdfAnnotPoint>> mDicPageHotPoint = new ConcurrentDictionary<int, List<PdfAnnotPoint>>();
 
 		private int InitZoomLevel = 0;
 
