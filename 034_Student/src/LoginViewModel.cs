@@ -1600,7 +1600,8 @@ namespace Student
 
 		private bool AterForgetPWD(params object[] i)
 		{
-			ForgetPWDWindow.Close();
+			// A finished reset closes the dialog as accepted, so the old password is cleared.
+			ForgetPWDWindow.DialogResult = true;
 			return true;
 		}
 

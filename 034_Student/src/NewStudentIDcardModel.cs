@@ -29,9 +29,14 @@ namespace Student
         private string token;
         private FrameWindow infoWindow;
 
+        /// <summary>
+        /// Made when the channel first opens, after its "ClearucNewUser" was sent, so the first
+        /// captcha is asked for here.
+        /// </summary>
         public NewStudentIDcardModel()
         {
             MyMessageHub.MessageHub.Register("ClearucNewUser", Clear);
+            RefreshVerifyCode();
         }
 
         public string RealName
