@@ -39,6 +39,7 @@ namespace miviTo.Tests
             Assert.Equal("code-9", CommonParamter.Instance.AccToken.Token);
             Assert.Equal("channel-3", CommonParamter.Instance.AccToken.ClientId);
             Assert.False(CommonParamter.Instance.IsBindPhone);
+            Assert.NotNull(CommonParamter.Instance.OrgsPath);
 
             SDKContext.Instance.Logout();
             Assert.False(CommonParamter.Instance.IsLogin);

@@ -84,6 +84,7 @@ namespace miviTo.ViewModel
         public string last_request_time { get; set; }
         public string s_create_time { get; set; }
         public string user_id { get; set; }
+        public UserModel user_bean { get; set; }
     }
 
 

@@ -713,6 +713,7 @@ namespace miviTo.ViewModel
                     result.Result.LoginData.Code = result.dataMap.authorize_code;
                     result.Result.LoginData.Ticket = result.dataMap.s_create_time;
                     result.Result.LoginData.UserId = result.dataMap.user_id;
+                    result.Result.LoginData.User = result.dataMap.user_bean;
 
                     // This stored ClientId is what GetChannelList later uses to preselect a
                     // channel once the list is cached, and what password login sends as client_id.
@@ -764,6 +765,7 @@ namespace miviTo.ViewModel
                         result.Result.LoginData.Password = pw;
                         result.Result.LoginData.Ticket = result.dataMap.s_create_time;
                         result.Result.LoginData.UserId = result.dataMap.user_id;
+                        result.Result.LoginData.User = result.dataMap.user_bean;
                     }
                     // The login result is raised through the dispatcher without waiting, with a
                     // null sender.

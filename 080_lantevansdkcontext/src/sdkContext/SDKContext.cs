@@ -82,6 +82,7 @@ namespace lantevan.sdk.sdkContext
             param.PhoneNumber = attribute?.phone;
             param.IsBindPhone = !string.IsNullOrEmpty(attribute?.phone);
             param.UserPhoto = attribute?.photo;
+            param.OrgsPath = Convert.ToString(attribute?.org_id);
             param.IsLogin = true;
             SdkConstants.IsTokenInvalid = false;
             return 0;
