@@ -43,7 +43,7 @@ namespace lantevan.sdk.transfer.Tests
 
             SQLiteHelper.SqliteConn = new SQLiteConnection(DbPath);
             var da = new TransferTextBookDataAccess();
-            foreach (string id in new[] { "q1", "lim1", "lim2", "lim3" })
+            foreach (string id in new[] { "q1", "lim1", "lim2", "lim3", "dA", "dB" })
                 da.InsertTextbooksInfo(Book(id, "/books/" + id + ".pdf", Size));
             var read = Book("rd1", "/books/rd1.pdf", Size);
             read.BookS = "3";
@@ -59,6 +59,10 @@ namespace lantevan.sdk.transfer.Tests
             upd.TbVersion = 1;
             da.InsertTextbooksInfo(upd);
             da.Insert(new TextbookModel { ID = "upd1", Name = "upd1", TbVersion = 2 });
+            var re = Book("re1", "/books/re1.pdf", Size);
+            re.IsOnfinished = true;
+            re.TransProgress = 100;
+            da.InsertTextbooksInfo(re);
             var del = Book("del1", null, 0);
             del.LocalPath = Path.Combine(Folder, "del1");
             del.OpenTextBookTime = "2024-01-03 08:00:00";
@@ -262,6 +266,33 @@ namespace lantevan.sdk.transfer.Tests
             Assert.False(Stored("upd1").IsTextbookFinished());
             Assert.Equal(2, Stored("upd1").TbVersion);
             Assert.Empty(helper.CheckTextbookUpdate());
+        }
+
+        [Fact]
+        public void UpdateDownloadsAFinishedBookAgain()
+        {
+            string file = Path.Combine(LantevanPathHelper.GetAesEncPath(SdkConstants.PdfFolders.Keys.First(), "re1"), "re1" + SdkConstants.PDF_SUFFIX);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "old");
+
+            Assert.True(TransferHelper.Instance.UpdateTextBook("re1"));
+            WaitFor(() => Stored("re1").IsTextbookFinished() && TBDownload.RunningBook("re1") == null);
+            Assert.Equal(TransferFixture.Content("/books/re1.pdf"), File.ReadAllBytes(file));
+        }
+
+        [Fact]
+        public void ABookDeletedWhileAnotherStartsStaysDeleted()
+        {
+            TransferHelper helper = TransferHelper.Instance;
+            Assert.True(helper.AddNewDownloadTB("dA", 1));
+            WaitFor(() => TBDownload.RunningBook("dA") != null);
+            Assert.True(helper.AddNewDownloadTB("dB", 1));
+            WaitFor(() => TBDownload.RunningBook("dB") != null);
+
+            Assert.True(helper.DeleteTextBook("dA"));
+            helper.PauseDownloadTB("dB");
+            WaitFor(() => TBDownload.RunningBook("dA") == null && TBDownload.RunningBook("dB") == null);
+            Assert.True(Stored("dA").IsDeleted);
         }
 
         [Fact]

@@ -43,6 +43,8 @@ namespace lantevan.sdk.books.View
             helper.AddMyTextBookCallBack = AddMyTextBook;
             helper.RemoveTBFromMyTextBookCallBack = RemoveMyTextBook;
             helper.NotificationDownloadProgressCallBack = ShowDownloadProgress;
+            // A finished book is read again (its download ran on another copy of its model).
+            helper.NotifyDownloadCountCallBack = () => Dispatcher.BeginInvoke(new Action(RefreshTBList));
             RefreshTBList();
         }
 

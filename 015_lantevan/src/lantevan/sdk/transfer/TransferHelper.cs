@@ -57,7 +57,7 @@ namespace lantevan.sdk.transfer
 
         /// <summary>
         /// This is a snapshot from mTextBookDA. StartDownloadTextBookById reloads it, replacing the
-        /// model instances that other code may still hold.
+        /// model instances that other code may still hold, but those of running downloads.
         /// </summary>
         internal List<TransferTextbookModel> TextbookListAll { get; set; }
 
@@ -302,8 +302,8 @@ namespace lantevan.sdk.transfer
         /// <param name="chaptersModels">章节树，最初版本此参数为null，断点下载根据章节树的Checked与否来设定</param>
         internal void StartDownloadTextBookById(string tbId, int downType, bool isDownloadResource = true, ChaptersModelList chaptersModels = null)
         {
-            //确保TranTextBook上下文
-            TextbookListAll = mTextBookDA.GetTextbookList();
+            //确保TranTextBook上下文 (a running download keeps its model, which it stores when it stops)
+            TextbookListAll = mTextBookDA.GetTextbookList().Select(t => TBDownload.RunningBook(t.TextBookId) ?? t).ToList();
 
             TransferTextbookModel transTb = TextbookListAll.FirstOrDefault(t => t.TextBookId.Equals(tbId));
             if (transTb != null)
@@ -644,6 +644,7 @@ namespace lantevan.sdk.transfer
             // 重新下载教材的新版本
             transTb.IsOnfinished = false;
             transTb.TransProgress = 0;
+            mTextBookDA.InsertTextbooksInfo(transTb);
             return AddNewDownloadTB(tbId, transTb.DownloadType, transTb.DownloadChapters, transTb.IsDownloadResource == 1);
         }
 
