@@ -59,6 +59,20 @@ namespace SELMELIO.Cef
             CefRuntime.Shutdown();
         }
 
+        /// <summary>
+        /// CEF starts the program again for its sub-processes (an argument --type=...): they run
+        /// CEF's render side only. Gives their exit code, or -1 in the program's own process.
+        /// </summary>
+        public static int ExecuteSubProcess(string[] args)
+        {
+            if (!System.Linq.Enumerable.Any(args, a => a.StartsWith("--type=")))
+            {
+                return -1;
+            }
+            CefRuntime.Load();
+            return CefRuntime.ExecuteProcess(new CefMainArgs(args), new RenderProcessApp());
+        }
+
         private static void RegisterMessageRouter()
         {
             var router = new CefMessageRouterBrowserSide(new CefMessageRouterConfig());

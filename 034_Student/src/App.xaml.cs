@@ -18,6 +18,13 @@ namespace Student
     {
         protected override void OnStartup(StartupEventArgs e)
         {
+            // CEF starts this program again for its sub-processes: they run its render side only.
+            int subProcessExit = BrowserProcessStartHelper.ExecuteSubProcess(e.Args);
+            if (subProcessExit >= 0)
+            {
+                Shutdown(subProcessExit);
+                return;
+            }
             base.OnStartup(e);
             var settings = new FileConfiguration();
             settings.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration.json"), "");

@@ -28,6 +28,13 @@ namespace TALMETIA
     {
         protected override void OnStartup(StartupEventArgs e)
         {
+            // CEF starts this program again for its sub-processes: they run its render side only.
+            int subProcessExit = BrowserProcessStartHelper.ExecuteSubProcess(e.Args);
+            if (subProcessExit >= 0)
+            {
+                Shutdown(subProcessExit);
+                return;
+            }
             // When the process token is not elevated, its owner is the user itself. A copy is then
             // started through the shell with the runas verb, which asks for administrator rights,
             // and this instance exits.

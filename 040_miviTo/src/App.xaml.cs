@@ -35,6 +35,13 @@ namespace miviTo
 
         protected override void OnStartup(StartupEventArgs e)
         {
+            // CEF starts this program again for its sub-processes: they run its render side only.
+            int subProcessExit = BrowserProcessStartHelper.ExecuteSubProcess(e.Args);
+            if (subProcessExit >= 0)
+            {
+                Shutdown(subProcessExit);
+                return;
+            }
             mSplash = new SplashScreen("Resources/Images/splash.png");
             mSplash.Show(false);
             DispatcherUnhandledException += App_DispatcherUnhandledException;

@@ -64,8 +64,9 @@ namespace Rostrum
             });
             MessageHub.Register("Relogin", o =>
             {
-                // The sign-in stand-in asks nothing, so signing in again is starting again.
-                Program.Singleton.ReleaseMutex();
+                // The sign-in stand-in asks nothing, so signing in again is starting again: the
+                // mutex is closed, not only released, so the new copy can create it.
+                Program.Singleton.Close();
                 Process.Start(Process.GetCurrentProcess().MainModule.FileName);
                 Shutdown();
                 return true;

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using SELMELIO.Cef;
 
 namespace Rostrum
 {
@@ -16,6 +17,12 @@ namespace Rostrum
         [STAThread]
         public static void Main(string[] args)
         {
+            // CEF starts this program again for its sub-processes: they run its render side,
+            // before the mutex the first copy holds.
+            if (BrowserProcessStartHelper.ExecuteSubProcess(args) >= 0)
+            {
+                return;
+            }
             bool createdNew;
             Singleton = new Mutex(true, MutexName, out createdNew);
             if (!createdNew)

@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using SELMELIO.Cef;
-using Xilium.CefGlue;
 
 namespace BrivenexHost
 {
@@ -12,12 +10,8 @@ namespace BrivenexHost
         {
             // CEF starts this program again for its sub-processes (renderer, GPU...): they run
             // CEF with the render handlers, among them the courseware pages' JS bridge.
-            if (args.Any(a => a.StartsWith("--type=")))
-            {
-                CefRuntime.Load();
-                return CefRuntime.ExecuteProcess(new CefMainArgs(args), new RenderProcessApp());
-            }
-            return new App().Run();
+            int subProcessExit = BrowserProcessStartHelper.ExecuteSubProcess(args);
+            return subProcessExit >= 0 ? subProcessExit : new App().Run();
         }
     }
 }
