@@ -233,6 +233,23 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void NotesListIsHandedToTheViewSlidesFirstThenPagesThenVideos()
+        {
+            var userResDA = new UserResourceDataAccess();
+            foreach (int page in new[] { 3500, 5, 1500 })
+                userResDA.InsertUserResurce(new UserResourceModel { ID = "n" + page, Tbid = "tb1", Creator = "u1", PvtbizType = PptConst.RESOURCE_SUBJECT_TYPE_Y, PageNum = page });
+            var notes = new TextBookNoteViewModel();
+            var changed = new List<string>();
+            notes.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            // The notes window binds LstNotes before InitNote fills it.
+            notes.InitNote("tb1", "u1");
+
+            Assert.Contains("LstNotes", changed);
+            Assert.Equal(new[] { 1500, 5, 3500 }, notes.LstNotes.Select(n => n.PageNum).ToArray());
+        }
+
+        [Fact]
         public void UsageIsCountedPerItemAndUserWhileOffline()
         {
             var records = new OperateRecordHelper();

@@ -43,6 +43,7 @@ namespace SELMELIO.ZalreMex.ViewModel
             set
             {
                 mlstNotes = value;
+                this.OnPropertyChanged(() => this.LstNotes);
             }
         }
         #endregion
@@ -81,8 +82,6 @@ namespace SELMELIO.ZalreMex.ViewModel
                 {
                     list.AddRange(lstPptTemp2);
                 }
-                // The setter raises no property change, so the view only sees this new collection
-                // if it reads LstNotes again.
                 this.LstNotes = new ObservableCollection<UserResourceModel>(list);
             }
             else
