@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Rostrum.Entity;
+using Rostrum.Entity.Account;
 using Rostrum.Util.FileTransferApi;
 using Xunit;
 
@@ -20,6 +21,7 @@ namespace Rostrum.Util.Tests
         private readonly HttpListener listener = new HttpListener();
         private readonly string baseUrl;
         private readonly List<string> requests = new List<string>();
+        private readonly List<string> tokens = new List<string>();
         private readonly Dictionary<string, string> replies = new Dictionary<string, string>();
 
         public FileTransferApiTests()
@@ -52,6 +54,7 @@ namespace Rostrum.Util.Tests
                 lock (requests)
                 {
                     requests.Add(context.Request.HttpMethod + " " + path + " " + body);
+                    tokens.Add(context.Request.Headers["Token"]);
                 }
                 string reply;
                 if (!replies.TryGetValue(context.Request.Url.AbsolutePath.Substring("/api".Length), out reply))
@@ -107,8 +110,9 @@ namespace Rostrum.Util.Tests
         }
 
         [Fact]
-        public void The_cloud_list_comes_a_page_at_a_time()
+        public void The_cloud_list_comes_a_page_at_a_time_for_the_signed_in_user()
         {
+            GlobalData.User = new Account { Uuid = "t1", Token = "tok-1" };
             replies["/cloud/blackboard/list"] = "{\"code\":0,\"data\":{\"total\":31,\"records\":[{\"resourceId\":7,\"name\":\"黑板1\",\"pic\":\"http://127.0.0.1/p.png\",\"createTimeFormat\":\"2021-03-01 10:20:30\"}]}}";
             var api = new FileTransferApi.FileTransferApi(baseUrl + "/");
             PageResult<CloudWhiteboardRespData> result = null;
@@ -117,6 +121,7 @@ namespace Rostrum.Util.Tests
             Assert.True(api.QueryCloud(3, 15, ref result, ref msg));
 
             Assert.Equal("GET /cloud/blackboard/list?page=3&size=15 ", requests[0]);
+            Assert.Equal("tok-1", tokens[0]);
             Assert.Equal(31, result.Total);
             Assert.Equal(7, result.Records[0].ResourceId);
             Assert.Equal("黑板1", result.Records[0].Name);

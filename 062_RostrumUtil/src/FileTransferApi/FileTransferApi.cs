@@ -127,12 +127,15 @@ namespace Rostrum.Util.FileTransferApi
         }
 
         /// <summary>
-        /// GET when body is null, else POST; the answer's data, or null with errmsg when the
-        /// server refuses.
+        /// GET when body is null, else POST, with the signed-in user's token; the answer's data, or
+        /// null with errmsg when the server refuses.
         /// </summary>
         private JToken Send(string path, string contentType, byte[] body, ref string errmsg)
         {
             var request = (HttpWebRequest)WebRequest.Create(serverUrl + path);
+            string token = GlobalData.User?.Token;
+            if (!string.IsNullOrEmpty(token))
+                request.Headers["Token"] = token;
             if (body != null)
             {
                 request.Method = "POST";

@@ -38,6 +38,7 @@ namespace VirtualWhiteboard.View
         {
             InitializeComponent();
             DataContext = ViewModel;
+            ViewModel.Load();
             MessageHub.Register("EraserSizeSetForBR", EraserSizeSetForBR);
             MessageHub.Register("SetDrawModeForBG", SetDrawModeForBG);
             MessageHub.Register("SetEraserShapeMouseForBG", SetEraserShapeMouseForBG);

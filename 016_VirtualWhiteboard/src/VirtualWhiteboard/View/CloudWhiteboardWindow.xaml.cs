@@ -42,8 +42,9 @@ namespace VirtualWhiteboard.View
 			// field initializer.
 			viewModel = WBDataContext.viewModel;
 			this.DataContext = viewModel;
-			// The thumbnails' open, export and delete buttons bubble up to the list.
-			cloudWhite.AddHandler(CloudWhiteboard.ButtonClickEvent, new EventHandler<CloudWhiteboard.ButtonClickEventArgs>(CloudWhite_ButtonClick));
+			// The thumbnails' open, export and delete buttons bubble up to the list; the handler is
+			// handed the thumbnail that raised them, not the list.
+			cloudWhite.AddHandler(CloudWhiteboard.ButtonClickEvent, new EventHandler<CloudWhiteboard.ButtonClickEventArgs>((s, e) => CloudWhite_ButtonClick(e.OriginalSource, e)));
 		}
 
 		public ViewModels.ViewModel viewModel = new ViewModel();
