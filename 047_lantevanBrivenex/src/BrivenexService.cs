@@ -106,7 +106,7 @@ namespace lantevan.Brivenex
             // The id is written straight into a JSON filter that asks the server to leave out
             // pages and properties, which keeps the reply small.
             string filter = "{\"where\":{ \"_id\": \"" + id + "\" },\"fields\":{ \"pages\":false,\"properties\":false} }";
-            var response = HttpHelper.Get<List<PhysicsCoursewareResponse>>($"{ConstValues.BrivenexApiUrl}/physics-coursewares?filter={filter}&uid={ConstValues.BrivenexLogin.Uid}");
+            var response = HttpHelper.Get<List<PhysicsCoursewareResponse>>($"{ConstValues.BrivenexApiUrl}physics-coursewares?filter={filter}&uid={ConstValues.BrivenexLogin.Uid}");
             if (response == null || !response.Any())
             {
                 return new PhysicsCoursewareResponse();

@@ -104,6 +104,22 @@ namespace lantevan.Brivenex.Tests
         }
 
         [Fact]
+        public void ACoursewaresRecord_IsReadByItsId()
+        {
+            string filter = null;
+            CoursewareServer.Handlers["/api/physics-coursewares"] = c =>
+            {
+                filter = c.Request.QueryString["filter"];
+                CoursewareServer.Write(c, "[{\"id\":\"c5\",\"title\":\"第五课\"}]");
+            };
+
+            var course = BrivenexService.GetCoursewareInfo("c5");
+
+            Assert.Equal("第五课", course.Title);
+            Assert.Equal("c5", (string)JObject.Parse(filter)["where"]["_id"]);
+        }
+
+        [Fact]
         public void ARefusedDelete_IsReportedAsFailed()
         {
             CoursewareServer.Handlers["/api/physics-coursewares/fs/deletefiles/gone"] = c => c.Response.StatusCode = 500;
