@@ -91,5 +91,19 @@ namespace lantevan.sdk.reader.Tests
             Assert.Equal(string.Empty, TBDownloadOperate.DownLoadTextBookThumb("tb2"));
             Assert.Empty(Directory.GetFiles(LantevanPathHelper.GetDataFolderPath("10", "tb2")));
         }
+
+        [Fact]
+        public void TheChapterListHangsEachChapterBelowItsParent()
+        {
+            mConn.InsertOrReplace(new ChaptersModel { ID = "c1", TbId = "tb4", PId = "0", Name = "Unit", DBStartIndex = 1 });
+            mConn.InsertOrReplace(new ChaptersModel { ID = "c2", TbId = "tb4", PId = "c1", Name = "Lesson", DBStartIndex = 2 });
+            var chapters = new lantevan.sdk.reader.ViewModel.TextbookChapterViewModel();
+
+            chapters.InitData("tb4");
+
+            var unit = chapters.ChapterList.Single();
+            Assert.Equal("c2", unit.SubChaptersList.Single().ID);
+            Assert.Same(unit, unit.SubChaptersList.Single().ParentChapter);
+        }
     }
 }

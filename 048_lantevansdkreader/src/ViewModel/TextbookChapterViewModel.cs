@@ -12,8 +12,8 @@ namespace lantevan.sdk.reader.ViewModel
     public class TextbookChapterViewModel : BaseModel
     {
         /// <summary>
-        /// Holds only the root chapters. Child chapters are reached through ParentChapter links set
-        /// during InitData.
+        /// Holds only the root chapters. Child chapters hang below them in SubChaptersList (the tree
+        /// the chapter list shows), with ParentChapter links, both set during InitData.
         /// </summary>
         private ObservableCollection<ChaptersModel> mChapterList;
         /// <summary>
@@ -110,9 +110,11 @@ namespace lantevan.sdk.reader.ViewModel
             // the recursion.
             if (tempresult.Count >= 0)
             {
+                node.SubChaptersList = new ChaptersModelList();
                 foreach (var item in tempresult)
                 {
                     item.ParentChapter = node;
+                    node.SubChaptersList.Add(item);
                     ForeachPropertyNode(list, item, item.ID);
                 }
 

@@ -491,7 +491,7 @@ namespace lantevan.sdk.reader.View.UserControls
                     ToolsViewModel.IsLineChecked = true;
                     break;
 
-                case UserDrawOpreateType.Curve:
+                case UserDrawOpreateType.SpotLine:
                     ToolsViewModel.IsSpotLineChecked = true;
                     break;
 
