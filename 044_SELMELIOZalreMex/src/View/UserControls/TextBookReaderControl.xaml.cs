@@ -64,6 +64,8 @@ namespace SELMELIO.ZalreMex.View.UserControls
             {
                 return failed;
             }
+            // The reader's PDF control is made on the first open, once the window is up (as 048's reader does).
+            ucReader.InitPdfSDK();
             ucReader.ClosePdfFile();
             if (!ucReader.OpenFile(paramter.PDFFilePath, null))
             {
