@@ -216,6 +216,25 @@ namespace lantevan.sdk.reader.Tests.Packages
         }
 
         [Fact]
+        public void ANewChaptersCoursewareTakesGroupsAndPagesAsTheLessonPanelAddsThemAndKeepsEachGroupApart()
+        {
+            // As the panel's new group and new clip do: a fresh courseware, unnamed groups, pages added to them.
+            var data = new CoursewareMainData { ChapterId = "c2", TextbookId = "new-book" };
+            data.CourseWareResources.Add(new CoursewarePageGroup { GroupName = "未命名" });
+            data.CourseWareResources.Add(new CoursewarePageGroup { GroupName = "未命名" });
+            data.CourseWareResources[0].Pages.Add(new CoursewarePageData { Id = "p1" });
+            data.CourseWareResources[1].Pages.Add(new CoursewarePageData { Id = "p2" });
+            var file = LantevanPathHelper.GetLantevanLessonFilePath("u1", "new-book", "c2");
+            Assert.True(data.SaveAs(file));
+
+            Assert.True(file.TryLoad(out var loaded));
+            var groups = loaded.CourseWareResources;
+            Assert.Equal(new[] { "p1", "p2" }, loaded.Pages.Select(p => p.Id));
+            Assert.NotEqual(groups[0].Id, groups[1].Id);
+            Assert.All(groups, g => Assert.All(g.Pages, p => Assert.Equal(g.Id, p.GroupId)));
+        }
+
+        [Fact]
         public void TheOfficialCoursewareIsFetchedWithItsReviewStatesAndAChapterWithoutOneIsNoError()
         {
             var served = NewCourseware("off-book", "c1", "official", "o.jpg", "p.jpg");

@@ -26,7 +26,7 @@ namespace lantevan.sdk.models.LessonData
         /// Setter raises CourseWareResources change only when a different collection instance is
         /// assigned; adding or removing groups inside the same collection does not raise it here.
         /// </summary>
-        private ObservableCollection<CoursewarePageGroup> mCourseWareResources;
+        private ObservableCollection<CoursewarePageGroup> mCourseWareResources = new ObservableCollection<CoursewarePageGroup>();
         /// <summary>
         /// 课件的页面集合
         /// </summary>

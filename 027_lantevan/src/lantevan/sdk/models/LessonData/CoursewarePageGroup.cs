@@ -15,7 +15,7 @@ namespace lantevan.sdk.models.LessonData
         /// <summary>
         /// 组ID
         /// </summary>
-        public string Id { get; set; }
+        public string Id { get; set; } = System.Guid.NewGuid().ToString("n");
 
         /// <summary>
         /// Raises GroupName only on a real change; assigning an equal string raises nothing.
@@ -29,7 +29,7 @@ namespace lantevan.sdk.models.LessonData
         /// <summary>
         /// 页数据
         /// </summary>
-        public ObservableCollection<CoursewarePageData> Pages { get; set; }
+        public ObservableCollection<CoursewarePageData> Pages { get; set; } = new ObservableCollection<CoursewarePageData>();
 
         #region Json Ignore
 
