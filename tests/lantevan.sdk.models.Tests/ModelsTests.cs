@@ -30,14 +30,14 @@ namespace lantevan.sdk.models.Tests
             Assert.Equal(1, data.CardCount);
             Assert.Equal(2, data.EmbedResCount);
             Assert.Equal(PreviewResource.Card, data.Pages.First().PreviewResourceType);
-            // Content keeps the raw token; the text "null" reads as null.
-            Assert.Equal("{\"Front\":[]}", data.Pages.First().Content);
+            // A card's content text reads as its Editor; other tokens stay raw, the text "null" null.
+            Assert.IsType<Editor>(data.Pages.First().Content);
             Assert.Null(data.Pages.ElementAt(1).Content);
             Assert.Equal(12L, data.Pages.Last().Content);
 
             // Saving (a copy is a JSON round trip) keeps the pages and their content.
             CoursewareMainData copy = data.NewOne();
-            Assert.Equal("{\"Front\":[]}", copy.Pages.First().Content);
+            Assert.IsType<Editor>(copy.Pages.First().Content);
             Assert.Equal(2, copy.Pages.First().State);
             CoursewarePageData page = data.Pages.First().DeepClone();
             Assert.Equal("Card", page.Title);

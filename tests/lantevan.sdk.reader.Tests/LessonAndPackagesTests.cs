@@ -15,6 +15,7 @@ using System.Text;
 using System.Threading;
 using lantevan.sdk.models;
 using lantevan.sdk.models.LessonData;
+using lantevan.sdk.models.LessonData.Card;
 using lantevan.sdk.reader.Common;
 using lantevan.sdk.reader.Common.Package;
 using lantevan.sdk.reader.Lesson.Extensions;
@@ -202,9 +203,17 @@ namespace lantevan.sdk.reader.Tests.Packages
         public void ACoursewareIsSavedAndLoadedBackWithItsPagesInTheirGroups()
         {
             var file = LantevanPathHelper.GetLantevanLessonFilePath("u1", "save-book", "c1");
-            Assert.True(NewCourseware("save-book", "c1", "g1", "a.jpg", "b.jpg").SaveAs(file));
+            var courseware = NewCourseware("save-book", "c1", "g1", "a.jpg", "b.jpg");
+            // The first page is a card as lesson preparation adds it; teaching opens it as a Card.
+            var card = courseware.Pages.First();
+            card.PreviewResourceType = PreviewResource.卡片;
+            card.Content = new Editor { Version = 1d, Item = new List<EditorItem> { new EditorItem { Type = ElementType.Text, Mark = "hello" } } };
+            Assert.True(courseware.SaveAs(file));
 
             Assert.True(file.TryLoad(out var loaded));
+            Assert.Equal(1, loaded.CardCount);
+            Assert.Equal(PreviewResource.Card, loaded.Pages.First().PreviewResourceType);
+            Assert.Equal("hello", Assert.IsType<Editor>(loaded.Pages.First().Content).Item.Single().Mark);
             Assert.Equal("c1", loaded.ChapterId);
             Assert.Equal(new[] { "a.jpg", "b.jpg" }, loaded.Pages.Select(p => p.Thumbnail));
             Assert.All(loaded.Pages, p => Assert.Equal("g1", p.GroupId));

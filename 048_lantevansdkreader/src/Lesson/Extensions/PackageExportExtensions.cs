@@ -378,7 +378,7 @@ namespace lantevan.sdk.reader.Lesson.Extensions
 
                 // Stops at the first resource type that fails. User resource pages are not copied
                 // into the package.
-                foreach (PreviewResource type in Enum.GetValues(typeof(PreviewResource)))
+                foreach (PreviewResource type in Enum.GetValues(typeof(PreviewResource)).Cast<PreviewResource>().Distinct())
                 {
                     switch (type)
                     {

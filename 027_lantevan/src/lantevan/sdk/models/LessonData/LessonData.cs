@@ -120,6 +120,24 @@ namespace lantevan.sdk.models.LessonData
             return UtilityHelper.DeepClone(this) as CoursewarePageData;
         }
         public bool IsFromPreviewFun { get; set; }
+
+        /// <summary>
+        /// 字符串 =》模型: content saved as text is read back as the model its kind is opened with
+        /// (a card's Editor, a clip's FillRectDataRoot, an embedded resource's model).
+        /// </summary>
+        [System.Runtime.Serialization.OnDeserialized]
+        private void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+        {
+            var text = Content as string;
+            if (string.IsNullOrEmpty(text)) return;
+            switch (PreviewResourceType)
+            {
+                case PreviewResource.Card: Content = JsonConvert.DeserializeObject<Card.Editor>(text); break;
+                case PreviewResource.StaticClips:
+                case PreviewResource.DynamicClips: Content = JsonConvert.DeserializeObject<FillRectDataRoot>(text); break;
+                case PreviewResource.AnnotContent: Content = JsonConvert.DeserializeObject<CoursewareAnnotContentModel>(text); break;
+            }
+        }
         /// <summary>
         /// 这个属性只适用于客户端
         /// 新版本in意味着 从课件详查虚拟资源面板获取的

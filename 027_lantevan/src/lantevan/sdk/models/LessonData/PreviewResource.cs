@@ -22,10 +22,11 @@ namespace lantevan.sdk.models.LessonData
         NqResource,
         Shortcut,
 
-        // The preview kinds under their display names (048's teaching and favourites).
-        静态资源,
-        动态资源,
-        卡片,
-        辅助资源
+        // The preview kinds under their display names (048's lesson preparation): one value each
+        // with the kind teaching and the package export read.
+        静态资源 = StaticClips,
+        动态资源 = DynamicClips,
+        卡片 = Card,
+        辅助资源 = AnnotContent
     }
 }
