@@ -11,7 +11,7 @@ namespace lantevan.sdk.reader.View
     /// <summary>
     /// The note pop-up of the reader: one window, made once and shown for each note anchored on a
     /// page. It shows the note's text file, saves it through SaveNoteDataCallBack and deletes the
-    /// note's anchor through DelNoteCallback; closing only hides it.
+    /// note's anchor through DelNoteCallback and its row; closing only hides it.
     /// </summary>
     public partial class NoteNormalWindow : Window
     {
@@ -125,6 +125,7 @@ namespace lantevan.sdk.reader.View
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
             DelNoteCallback?.Invoke(mPageNum, mNoteId);
+            new SELMELIO.CalveNix.UserResourceDataAccess().TrueDelUserResources(mNoteId);
             HideNote();
         }
 
