@@ -96,17 +96,15 @@ namespace TALMETIA
         /// </summary>
         private static void InitTracker()
         {
-            string serverUrl = ConfigurationManager.AppSettings["TrackerServerUrl"];
-            bool noServer = string.IsNullOrEmpty(serverUrl);
-            TrackerManager.Init(new TrackerFactory(new DefaultTrackerConfig
+            TrackerManager.Init(new DefaultTrackerConfig
             {
                 AppKey = "TALMETIA",
-                ServerUrl = serverUrl,
+                ServerUrl = ConfigurationManager.AppSettings["TrackerServerUrl"],
                 PostTimeout = 10000,
                 MaxRecordCountWhenPost = 50,
                 ClearDataDay = 7,
                 SpinTimeSeconds = 10
-            }), noServer ? TrackerFactory.EmptyTrackerName : string.Empty, noServer ? TrackerFactory.EmptyScannerName : string.Empty);
+            });
         }
 
         /// <summary>

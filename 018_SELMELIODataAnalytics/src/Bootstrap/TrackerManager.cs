@@ -77,6 +77,17 @@ namespace SELMELIO.DataAnalytics.Bootstrap
         }
 
         /// <summary>
+        /// Starts tracking toward config's ServerUrl; with no server, every event is dropped (the
+        /// empty tracker and scanner).
+        /// </summary>
+        public static void Init(ITrackerConfig config)
+        {
+            bool noServer = string.IsNullOrEmpty(config.ServerUrl);
+            Init(new TrackerFactory(config), noServer ? TrackerFactory.EmptyTrackerName : string.Empty,
+                noServer ? TrackerFactory.EmptyScannerName : string.Empty);
+        }
+
+        /// <summary>
         /// Records a reader action with the page it happened on.
         /// </summary>
         public static void OnEvent(ActionType actionType, int pageIndex)

@@ -30,18 +30,16 @@ namespace BrivenexHost
             settings.Load(Path.Combine(baseDir, "settings.json"), "");
             ConfigManager.Init(settings);
 
-            string trackerUrl = ConfigurationManager.AppSettings["TrackerServerUrl"];
-            bool noServer = string.IsNullOrEmpty(trackerUrl);
-            TrackerManager.Init(new TrackerFactory(new DefaultTrackerConfig
+            TrackerManager.Init(new DefaultTrackerConfig
             {
                 AppKey = "BrivenexHost",
                 AppFolder = baseDir,
-                ServerUrl = trackerUrl,
+                ServerUrl = ConfigurationManager.AppSettings["TrackerServerUrl"],
                 PostTimeout = 5000,
                 MaxRecordCountWhenPost = 50,
                 ClearDataDay = 7,
                 SpinTimeSeconds = 10
-            }), noServer ? TrackerFactory.EmptyTrackerName : string.Empty, noServer ? TrackerFactory.EmptyScannerName : string.Empty);
+            });
 
             BrowserProcessStartHelper.SingleStart();
 
