@@ -30,6 +30,7 @@ namespace DesktopTool
         /// added after it has read the list.
         /// </summary>
         private List<FunctionModel> m_ListFunctionModel = new List<FunctionModel>();
+        private ToolBoxCommand m_ToolBoxCmd;
 
         public double ToolBarHeight { get; set; } = 81;
         public List<FunctionModel> ListFunctionModel
@@ -184,7 +185,7 @@ namespace DesktopTool
                 ImgWidth = ToolBarHeight,
                 ImgHeight = ToolBarHeight,
                 HasSubMenu = true,
-                ExcuteCmd = new ToolBoxCommand(ShowTbSubMenu)
+                ExcuteCmd = m_ToolBoxCmd = new ToolBoxCommand(ShowTbSubMenu)
             });
             // This is checked only once, at construction. If the flag changes later, the entry is
             // neither added nor removed.
@@ -263,17 +264,17 @@ namespace DesktopTool
 
         /// <summary>
         /// The signature matches the hub's handler shape; the arguments are ignored and the handler
-        /// always returns true. The entry is found by its displayed title, so that title and this
-        /// string must stay identical.
+        /// always returns true. The entry is found by its displayed title in the toolbox's list (百宝箱),
+        /// so that title and this string must stay identical.
         /// </summary>
         private bool UnEnableInteractiveTool(params object[] i)
         {
-            m_ListFunctionModel.FirstOrDefault(p => p.TitleContent == "互动工具").ItemEnabled = false;
+            m_ToolBoxCmd.CurContext.ListFunctionModel.FirstOrDefault(p => p.TitleContent == "互动工具").ItemEnabled = false;
             return true;
         }
         private bool EnableInteractiveTool(params object[] i)
         {
-            m_ListFunctionModel.FirstOrDefault(p => p.TitleContent == "互动工具").ItemEnabled = true;
+            m_ToolBoxCmd.CurContext.ListFunctionModel.FirstOrDefault(p => p.TitleContent == "互动工具").ItemEnabled = true;
             return true;
         }
     }

@@ -110,12 +110,12 @@ namespace Rostrum.Util.Tests
         }
 
         [Fact]
-        public void A_messages_page_link_is_taken_against_the_personal_centres_address()
+        public void A_messages_page_link_is_taken_under_the_pages_root()
         {
-            string page = "http://127.0.0.1/web/personalInfo.html";
+            string page = "http://127.0.0.1:8090/web/personalInfo.html";
 
-            Assert.Equal("http://127.0.0.1/personalInfo.html#/message/myMsg", HttpEngine.HttpEngine.ReassembleNavUrl(page, "/personalInfo.html#/message/myMsg"));
-            Assert.Equal("http://127.0.0.1/web/task.html?id=3", HttpEngine.HttpEngine.ReassembleNavUrl(page, "task.html?id=3"));
+            Assert.Equal("http://127.0.0.1:8090/web/personalInfo.html#/message/myMsg", HttpEngine.HttpEngine.ReassembleNavUrl(page, "/personalInfo.html#/message/myMsg"));
+            Assert.Equal("http://127.0.0.1:8090/web/task.html?id=3", HttpEngine.HttpEngine.ReassembleNavUrl(page, "task.html?id=3"));
             Assert.Equal("https://other.example/a", HttpEngine.HttpEngine.ReassembleNavUrl(page, "https://other.example/a"));
         }
 

@@ -11,7 +11,7 @@ namespace DesktopTool.Commands
     /// </summary>
     public class ToolBoxCommand : ICommand
     {
-        ToolBoxViewModel CurContext;
+        internal ToolBoxViewModel CurContext;
         DlgShowSubMenu showMenu;
         FrameworkElement frameworkElement;
         private Func<bool> _canAction;

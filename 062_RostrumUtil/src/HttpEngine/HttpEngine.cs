@@ -25,9 +25,9 @@ namespace Rostrum.Util.HttpEngine
 
         /// <summary>
         /// The page address that path leads to: an absolute address as it is, else path taken
-        /// against baseUrl (its host, or its folder when path has no leading '/'). For example
+        /// against baseUrl's folder (the pages' root), with or without a leading '/'. For example
         /// "/personalInfo.html#/message/myMsg" on "http://h/web/personalInfo.html" gives
-        /// "http://h/personalInfo.html#/message/myMsg".
+        /// "http://h/web/personalInfo.html#/message/myMsg".
         /// </summary>
         public static string ReassembleNavUrl(string baseUrl, string path)
         {
@@ -36,7 +36,7 @@ namespace Rostrum.Util.HttpEngine
             Uri absolute;
             if (Uri.TryCreate(path, UriKind.Absolute, out absolute) && (absolute.Scheme == Uri.UriSchemeHttp || absolute.Scheme == Uri.UriSchemeHttps))
                 return path;
-            return new Uri(new Uri(baseUrl), path).ToString();
+            return new Uri(new Uri(baseUrl), path.TrimStart('/')).ToString();
         }
 
         /// <summary>

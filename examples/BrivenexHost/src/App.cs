@@ -48,8 +48,10 @@ namespace BrivenexHost
             CommonParamter.Instance.LoginUserId = Environment.UserName;
             CommonParamter.Instance.LoginUserName = Environment.UserName;
             CommonParamter.Instance.UserShowName = Environment.UserName;
-            // Phones may control the class (the QR code and remote control).
+            // Phones may control the class (the QR code and remote control), and 上课 lets the
+            // teacher pick the group (and 互动课堂, which starts LantevanClass.exe).
             CommonParamter.Instance.IsNeedQrCode = true;
+            CommonParamter.Instance.IsAllPower = true;
 
             var main = new MainWindow();
             MainWindow = main;
