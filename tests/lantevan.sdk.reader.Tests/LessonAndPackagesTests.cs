@@ -35,13 +35,14 @@ namespace lantevan.sdk.reader.Tests.Packages
     /// <summary>
     /// The reader's store in a temporary folder, its database, user u1, and a server on
     /// 127.0.0.1 (WebServerUrl and ResServerUrl) answering each path that starts with a key of
-    /// Files; "&amp;client_id=" the reader adds to some paths stays part of the path.
+    /// Files; each address asked for, with its query, is kept in Requests.
     /// </summary>
     public sealed class PackagesFixture : IDisposable
     {
         public readonly string Root;
         public readonly string Url;
         public readonly ConcurrentDictionary<string, byte[]> Files = new ConcurrentDictionary<string, byte[]>();
+        public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
         private readonly HttpListener mListener = new HttpListener();
 
         public PackagesFixture()
@@ -70,6 +71,7 @@ namespace lantevan.sdk.reader.Tests.Packages
                 {
                     HttpListenerContext context;
                     try { context = mListener.GetContext(); } catch { return; }
+                    Requests.Enqueue(context.Request.RawUrl);
                     var path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
                     var file = Files.Where(f => path.StartsWith(f.Key, StringComparison.Ordinal)).Select(f => f.Value).FirstOrDefault();
                     try
@@ -267,6 +269,17 @@ namespace lantevan.sdk.reader.Tests.Packages
             Assert.False(File.Exists(none));
 
             Assert.False(LantevanPathHelper.GetLantevanLessonFilePath("u1", "off-book", "c3", true).TryLoadOfficial(out official));
+        }
+
+        [Fact]
+        public void TheOfficialCoursewareIsAskedForAtItsAddressWithTheClientIdAsItsQuery()
+        {
+            mStore.SetText("/pub_cloud/60/cid-book/c1.xc", JsonConvert.SerializeObject(NewCourseware("cid-book", "c1", "official")));
+
+            Assert.True(LantevanPathHelper.GetLantevanLessonFilePath("u1", "cid-book", "c1", true).TryLoadOfficial(out var official));
+
+            Assert.Equal("official", official.CourseWareResources.Single().GroupName);
+            Assert.Contains("/pub_cloud/60/cid-book/c1.xc?client_id=c1", mStore.Requests);
         }
 
         [Fact]

@@ -38,7 +38,8 @@ namespace lantevan.sdk.reader.Tests.Packages
         public void ACoursewarePackageHoldsThePasswordZipBehindItsKeyHeadAndImportsBack()
         {
             mStore.SetText("/textbook/tById.json", "{\"_APP_RESULT_OPT_CODE\":110,\"textbook\":{\"ex_rely\":\"0\"}}");
-            Write(Path.Combine(LantevanPathHelper.GetAesEncPath("51", "xp-book"), "xp-book" + SdkConstants.PDF_SUFFIX), "pdf");
+            // The book where the reader keeps and opens its books.
+            Write(Path.Combine(LantevanPathHelper.GetAesEncPath("ThirdReferences", "xp-book"), "xp-book" + SdkConstants.PDF_SUFFIX), "pdf");
             Write(Path.Combine(LantevanPathHelper.GetDataFolderPath("10", "xp-book"), "1001.jpg"), "cover");
             Write(Path.Combine(LantevanPathHelper.GetDataCommonDir("20"), "search.js"), "dict");
             var data = new CoursewareMainData
@@ -65,10 +66,10 @@ namespace lantevan.sdk.reader.Tests.Packages
                 Assert.Contains(zip.Entries, e => e.FileName.EndsWith("xp-book" + SdkConstants.PDF_SUFFIX));
             }
 
-            Directory.Delete(LantevanPathHelper.GetAesEncPath("51", "xp-book"), true);
+            Directory.Delete(LantevanPathHelper.GetAesEncPath("ThirdReferences", "xp-book"), true);
             var imported = PackageImportExtensions.Import(package, "u1");
             Assert.Equal("exported", imported.CourseWareResources.Single().GroupName);
-            Assert.Equal("pdf", File.ReadAllText(Path.Combine(LantevanPathHelper.GetAesEncPath("51", "xp-book"), "xp-book" + SdkConstants.PDF_SUFFIX)));
+            Assert.Equal("pdf", File.ReadAllText(Path.Combine(LantevanPathHelper.GetAesEncPath("ThirdReferences", "xp-book"), "xp-book" + SdkConstants.PDF_SUFFIX)));
         }
 
         [Fact]

@@ -67,6 +67,19 @@ namespace lantevan.sdk.utility.Tests
         }
 
         [Fact]
+        public void AFileSentAndWaitedForIsReportedUploadedOnlyWhenTheServerTookIt()
+        {
+            string src = NewFile(300, "shot.png");
+            TransFileCommonHelper.DataTransmissionUrl = mServer.Url + "upload";
+            Assert.True(new UpLoadHelper().UploadFile2(src, "/fb/1", "shot.png"));
+            Assert.Equal(File.ReadAllBytes(src), Reassembled(@"/fb/1\shot.png"));
+
+            // No upload server answers there.
+            TransFileCommonHelper.DataTransmissionUrl = mServer.Url + "absent";
+            Assert.False(new UpLoadHelper().UploadFile2(src, "/fb/2", "shot.png"));
+        }
+
+        [Fact]
         public void UploadQueueSendsFilesInTheOrderTheyWereQueued()
         {
             TransFileCommonHelper.DataTransmissionUrl = mServer.Url + "upload";

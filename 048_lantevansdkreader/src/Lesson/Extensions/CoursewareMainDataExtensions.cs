@@ -176,9 +176,8 @@ namespace lantevan.sdk.reader.Lesson.Extensions
                 using (WebClientEx webClient = new WebClientEx())
                 {
                     webClient.Encoding = new UTF8Encoding(false);
-                    // The url must already contain a query string, because the client id is
-                    // appended with "&".
-                    var json = webClient.DownloadString($"{url}&client_id={CommonParamter.Instance.ClientId}");
+                    // The client id joins the url's query, or starts one.
+                    var json = webClient.DownloadString($"{url}{(url.Contains("?") ? "&" : "?")}client_id={CommonParamter.Instance.ClientId}");
                     // The file is written only after the whole download succeeds. Any error
                     // returns false and keeps the existing file.
                     Directory.CreateDirectory(Path.GetDirectoryName(saveAs));

@@ -223,9 +223,8 @@ namespace lantevan.sdk.reader.Lesson.Extensions
             var fileName = Path.GetFileName(url);
             using (var wc = new WebClientEx())
             {
-                // The client id is appended with "&", which assumes the converted URL already has
-                // a query string.
-                ret = wc.DownloadFileEx(url + $"&client_id={CommonParamter.Instance.ClientId}",
+                // The client id joins the URL's query, or starts one.
+                ret = wc.DownloadFileEx(url + (url.Contains("?") ? "&" : "?") + $"client_id={CommonParamter.Instance.ClientId}",
                     Path.Combine(saveFolder, fileName));
             }
 
@@ -256,7 +255,7 @@ namespace lantevan.sdk.reader.Lesson.Extensions
 
             using (var wc = new WebClientEx())
             {
-                wc.DownloadFileEx(thumbnailFullPath + $"&client_id={CommonParamter.Instance.ClientId}",
+                wc.DownloadFileEx(thumbnailFullPath + (thumbnailFullPath.Contains("?") ? "&" : "?") + $"client_id={CommonParamter.Instance.ClientId}",
                     Path.Combine(folder, thumbnailName));
             }
 
@@ -338,8 +337,9 @@ namespace lantevan.sdk.reader.Lesson.Extensions
                 Directory.CreateDirectory(tempResourceFolder);
                 Directory.CreateDirectory(tempThumbnailFolder);
 
-                var pdf = Path.Combine(LantevanPathHelper.GetAesEncPath("51", mainData.TextbookId),
-                    mainData.TextbookId + SdkConstants.PDF_SUFFIX);
+                // The book is taken from the first folder the reader opens books from that holds it.
+                var pdf = SdkConstants.PdfFolders.Keys.Select(p => Path.Combine(LantevanPathHelper.GetAesEncPath(p, mainData.TextbookId),
+                    mainData.TextbookId + SdkConstants.PDF_SUFFIX)).FirstOrDefault(File.Exists);
 
                 ret = FileExtensions.LantevanOfficialCopyToFolder(pdf, tempTextBookFolder);
                 if (!ret)

@@ -143,7 +143,7 @@ namespace SELMELIO.SelvaRa.Common
                 transHelper.DevId = SequenceIdHelper.GetId();
                 var downLoadThread = transHelper.UploadFileWithDest(transFile);
                 downLoadThread.Join();
-                return true;
+                return transFile.TransState == SELMELIO.Models.TransferState.Uploaded;
             }
             catch (Exception ex)
             {

@@ -123,7 +123,7 @@ namespace lantevan.sdk.models.LessonData
 
         /// <summary>
         /// 字符串 =》模型: content saved as text is read back as the model its kind is opened with
-        /// (a card's Editor, a clip's FillRectDataRoot, an embedded resource's model).
+        /// (a card's Editor, a clip's or a favourite clip's FillRectDataRoot, an embedded resource's model).
         /// </summary>
         [System.Runtime.Serialization.OnDeserialized]
         private void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
@@ -134,6 +134,8 @@ namespace lantevan.sdk.models.LessonData
             {
                 case PreviewResource.Card: Content = JsonConvert.DeserializeObject<Card.Editor>(text); break;
                 case PreviewResource.StaticClips:
+                case PreviewResource.StaticImage:
+                case PreviewResource.DynamicImage:
                 case PreviewResource.DynamicClips: Content = JsonConvert.DeserializeObject<FillRectDataRoot>(text); break;
                 case PreviewResource.AnnotContent: Content = JsonConvert.DeserializeObject<CoursewareAnnotContentModel>(text); break;
             }
