@@ -5,6 +5,8 @@ using SELMELIO.CalveNix;
 using SELMELIO.LocalDB;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.DataAccess;
+using SELMELIO.ZalreMex.Transfer;
+using SELMELIO.ZalreMex.ViewModel;
 using SELMELIO.ZaldeNix;
 
 namespace SELMELIO.ZalreMex.Tests
@@ -26,6 +28,22 @@ namespace SELMELIO.ZalreMex.Tests
                     lists.Item2.Select(r => r.ID).OrderBy(i => i).ToArray(),
                     left.Select(r => r.ID).OrderBy(i => i).ToArray()
                 };
+            }
+        }
+
+        /// <summary>Whether the textbook download gets the book's information from the web server.</summary>
+        public bool HasTextbookInfo(string tbId)
+        {
+            return new TransTBInfos().GetTextbookInfoFromWeb(tbId) != null;
+        }
+
+        /// <summary>Deletes every stored resource of the user from this machine and the cloud (删除云端).</summary>
+        public void DeleteAllToCloud(string dbPath, string userId)
+        {
+            using (var conn = new SQLiteConnection(dbPath))
+            {
+                SQLiteHelper.SqliteConn = conn;
+                new MyResesViewModel().DeleteUserResource(new UserResourceDataAccess().GetUserResourcesByUserID(userId).ToList(), true);
             }
         }
 

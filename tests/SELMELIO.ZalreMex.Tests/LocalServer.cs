@@ -12,7 +12,7 @@ namespace SELMELIO.ZalreMex.Tests
     /// <summary>
     /// A web server on 127.0.0.1 for the client's HTTP jobs: GET answers the bytes set for a path
     /// (matched by its end, so "//a/b" finds "/a/b"); POST hands the request to Upload and keeps
-    /// its body.
+    /// its body. Requests keeps each method, path and query.
     /// </summary>
     public sealed class LocalServer : IDisposable
     {
@@ -51,7 +51,7 @@ namespace SELMELIO.ZalreMex.Tests
         private void Serve(HttpListenerContext ctx)
         {
             string path = ctx.Request.Url.AbsolutePath;
-            Requests.Enqueue(ctx.Request.HttpMethod + " " + path);
+            Requests.Enqueue(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery);
             byte[] reply = null;
             if (ctx.Request.HttpMethod == "POST" && Upload != null)
             {

@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using SELMELIO.CalveNix;
 using SELMELIO.Data;
 using SELMELIO.LocalDB;
@@ -81,6 +84,40 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void BrokenDownloadIsRetriedInTheSameRun()
+        {
+            byte[] content = Bytes(300000, 4);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            // Two chunked replies on 127.0.0.1: the first breaks off after 100000 bytes, the second
+            // is whole. (Mono reads a sized reply closed early as its end; a cut chunk it reports.)
+            Task.Run(() =>
+            {
+                foreach (int sent in new[] { 100000, content.Length })
+                {
+                    using (var client = listener.AcceptTcpClient())
+                    {
+                        var stream = client.GetStream();
+                        stream.Read(new byte[8192], 0, 8192);
+                        byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\n\r\n" + content.Length.ToString("X") + "\r\n");
+                        byte[] end = Encoding.ASCII.GetBytes(sent == content.Length ? "\r\n0\r\n\r\n" : string.Empty);
+                        stream.Write(head, 0, head.Length);
+                        stream.Write(content, 0, sent);
+                        stream.Write(end, 0, end.Length);
+                    }
+                }
+            });
+            string url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/b.pdf";
+            var http = new HttpHelper();
+
+            Assert.ThrowsAny<Exception>(() => http.HttpDownFile(url, mDir));
+            Assert.True(http.HttpDownFile(url, mDir));
+
+            listener.Stop();
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(mDir, "b.pdf")));
+        }
+
+        [Fact]
         public void ChunkedUploadSendsOnlyTheMissingPartsOnTheNextCall()
         {
             byte[] content = Bytes(2500, 2);
@@ -114,6 +151,51 @@ namespace SELMELIO.ZalreMex.Tests
 
             Assert.Equal(new[] { 0, 1, 2, 1 }, sent.ToArray());
             Assert.Equal(content, parts.OrderBy(p => p.Key).SelectMany(p => p.Value).ToArray());
+        }
+
+        [Fact]
+        public void UserResourceTransferUsesTheWebServerDevice()
+        {
+            byte[] content = Bytes(5000, 5);
+            mServer.Files["/res/u1/a.mp3"] = content;
+            // service_type 0: the web server. (Uploads take the same EnumServiceType switch, but
+            // UploadFileFunc reads CommonParamter, whose photo field is a WPF type Mono lacks.)
+            RequestUrls.AppendWebDevice(DeviceFlags.UserResSrv,
+                new DeviceModel { Host = "127.0.0.1", Port = mServer.Port, RootUrl = "/res", ServiceType = 0 });
+            var file = new TransferFileModel { UrlPathName = "/u1/a.mp3", DestPath = mDir, DeviceFlag = DeviceFlags.UserResSrv, TransType = TransferType.Download, IsOverride = true };
+
+            Assert.True(new TransferListHelper(1).DownloadFileFunc(file));
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(mDir, "a.mp3")));
+        }
+
+        [Fact]
+        public void TextbookInfoIsAskedFromTheWebServer()
+        {
+            mServer.SetText("/api/v2/product_transfers/tb1/json", "{\"_APP_RESULT_OPT_CODE\":110,\"textbook\":{}}");
+
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                Assert.True(domain.Create<JobRunner>().HasTextbookInfo("tb1"));
+            }
+            Assert.Equal(new[] { "GET /api/v2/product_transfers/tb1/json" }, mServer.Requests.ToArray());
+        }
+
+        [Fact]
+        public void CloudDeleteSendsTheSyncedResourcesOnly()
+        {
+            mServer.SetText("/resuser/remove.json", "\"200\"");
+            var userResDA = new UserResourceDataAccess();
+            // 3: uploaded or downloaded, so on both sides; 1: made here, never uploaded.
+            userResDA.InsertUserResurce(new UserResourceModel { ID = "synced", Tbid = "tb1", Creator = "u1", PosType = 3 });
+            userResDA.InsertUserResurce(new UserResourceModel { ID = "local-only", Tbid = "tb1", Creator = "u1", PosType = 1 });
+            mConn.Close();
+
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                domain.Create<JobRunner>().DeleteAllToCloud(mDbPath, "u1");
+            }
+
+            Assert.Equal(new[] { "GET /resuser/remove.json?id=synced" }, mServer.Requests.ToArray());
         }
 
         [Fact]

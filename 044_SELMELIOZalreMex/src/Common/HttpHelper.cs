@@ -354,8 +354,11 @@ public class HttpHelper
         catch (Exception e)
         {
             // The bytes written so far, including the resumed prefix, are recorded so that a later
-            // call can resume from this point. The exception is then rethrown.
+            // call can resume from this point. The streams are closed and the exception rethrown.
             this.mHttpDA.InsertDownFileDataInfo(downFileUrl, downFileUrl, savePath, fileLength, username, sureFinishLen);
+            fs.Close();
+            stream.Close();
+            response.Close();
             throw e;
         }
 

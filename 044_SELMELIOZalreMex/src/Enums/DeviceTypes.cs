@@ -5,7 +5,7 @@ namespace SELMELIO.ZalreMex.Enums
     /// </summary>
     public enum DeviceTypes
     {
-        Http = 1,
+        Http = 0,
         AliYun = 2,
         Https = 3,
         UcSql = 4

@@ -5,7 +5,7 @@ namespace SELMELIO.ZalreMex.Enums
     /// </summary>
     public enum EnumServiceType
     {
-        WebServer = 1,
+        WebServer = 0,
         Aliyun = 2,
         FileServer = 3,
         Other_FTP = 4

@@ -1,12 +1,12 @@
 namespace SELMELIO.ZalreMex.Enums
 {
     /// <summary>
-    /// 用户资源的同步动作（UserResourceModel.PosType）: 新增、修改，同步后为正常（已在云端）
+    /// 用户资源的位置（UserResourceModel.PosType）: 1 只在本地，2 只在云端，3 本地和云端都有（已同步）
     /// </summary>
     public enum SyncActionEnum
     {
-        ADD = 1,
-        UPDATE = 2,
-        NORMAL = 3
+        ADD = 2,
+        UPDATE = 3,
+        NORMAL = 1
     }
 }

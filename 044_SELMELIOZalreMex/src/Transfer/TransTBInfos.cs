@@ -103,7 +103,7 @@ namespace SELMELIO.ZalreMex.Transfer
         private string RequestTextbookInfo(string tbId)
         {
             string webserverUrl = ConfigHelper.WebServerUrl;
-            string reqUrl = string.Format(@"/api/v2/product_transfers/{0}/json", tbId);
+            string reqUrl = string.Format(@"api/v2/product_transfers/{0}/json", tbId);
             string reqWebUrl = Path.Combine(webserverUrl, reqUrl);
 
             return mHttpOperate.HttpGet(reqWebUrl);
@@ -112,7 +112,7 @@ namespace SELMELIO.ZalreMex.Transfer
         private string RequestChaptersInfo(string tbId)
         {
             string webserverUrl = ConfigHelper.WebServerUrl;
-            string reqUrl = string.Format(@"/api/v2/product_transfers/{0}/chapters", tbId);
+            string reqUrl = string.Format(@"api/v2/product_transfers/{0}/chapters", tbId);
             string reqWebUrl = Path.Combine(webserverUrl, reqUrl);
 
             return mHttpOperate.HttpGet(reqWebUrl);
@@ -121,7 +121,7 @@ namespace SELMELIO.ZalreMex.Transfer
         private string RequestResourcesInfo(string tbId)
         {
             string webserverUrl = ConfigHelper.WebServerUrl;
-            string reqUrl = string.Format(@"/api/v2/product_transfers/{0}/assets", tbId);
+            string reqUrl = string.Format(@"api/v2/product_transfers/{0}/assets", tbId);
             string reqWebUrl = Path.Combine(webserverUrl, reqUrl);
 
             return mHttpOperate.HttpGet(reqWebUrl);

@@ -20,8 +20,8 @@ namespace SELMELIO.ZalreMex.ViewModel
     /// resources is loaded into AllMyUserResesList (local database merged with the cloud list by
     /// UserResourcesManager.GetUserResList); the grid shows one page of it, filtered by keyword,
     /// resource type and chapter and sorted by the active sort flag.
-    /// PosType after the merge: 1 (ADD) only in the cloud, 2 (UPDATE) local and in the cloud,
-    /// 3 (NORMAL) only local.
+    /// PosType after the merge: 1 (NORMAL) only local, 2 (ADD) only in the cloud, 3 (UPDATE)
+    /// local and in the cloud.
     /// </summary>
     public class MyResesViewModel : BaseModel
     {
@@ -213,8 +213,8 @@ namespace SELMELIO.ZalreMex.ViewModel
 
         /// <summary>
         /// Deletes resources: the local file and database record always, and, when delToCloud is
-        /// set, the cloud copy of those that are in the cloud (PosType 1 or 2). Resources that stay
-        /// in the cloud after a local-only delete become cloud-only (PosType 1).
+        /// set, the cloud copy of those that are in the cloud (PosType 2 or 3). Resources that stay
+        /// in the cloud after a local-only delete become cloud-only (PosType 2).
         /// </summary>
         public void DeleteUserResource(List<UserResourceModel> lstUserRes, bool delToCloud)
         {
