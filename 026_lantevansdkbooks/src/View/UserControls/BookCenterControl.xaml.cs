@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using lantevan.sdk.books.Common;
 using lantevan.sdk.books.View.Models.EventHander;
 using lantevan.sdk.transfer;
 using SELMELIO.Models;
@@ -41,6 +42,8 @@ namespace lantevan.sdk.books.View.UserControls
         /// </summary>
         public void InitTextbookData(bool fromOut = true)
         {
+            if (CommonParamter.Instance.IsLogin)
+                BookCenterHelper.LoadServerBooks();
             var books = TransferHelper.Instance.GetLocalMyTextbookList();
             lstbBooks.ItemsSource = books;
             txtNoData.Visibility = books.Count == 0 ? Visibility.Visible : Visibility.Collapsed;

@@ -56,8 +56,9 @@ namespace lantevan.sdk.transfer
         }
 
         /// <summary>
-        /// This is a snapshot from mTextBookDA. StartDownloadTextBookById reloads it, replacing the
-        /// model instances that other code may still hold, but those of running downloads.
+        /// This is a snapshot from mTextBookDA. StartDownloadTextBookById and SetBookListData reload
+        /// it, replacing the model instances that other code may still hold, but those of running
+        /// downloads.
         /// </summary>
         internal List<TransferTextbookModel> TextbookListAll { get; set; }
 
@@ -115,9 +116,13 @@ namespace lantevan.sdk.transfer
             SetBookListData();
         }
 
-        private void SetBookListData()
+        /// <summary>
+        /// Reads the book list (again when the book centre adds rows), keeping the models of
+        /// running downloads.
+        /// </summary>
+        public void SetBookListData()
         {
-            TextbookListAll = mTextBookDA.GetTextbookList();
+            TextbookListAll = mTextBookDA.GetTextbookList().Select(t => TBDownload.RunningBook(t.TextBookId) ?? t).ToList();
         }
         #endregion
 

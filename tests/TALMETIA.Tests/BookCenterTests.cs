@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using lantevan.sdk.app;
+using lantevan.sdk.books.Common;
+using lantevan.sdk.reader.Tests;
+using lantevan.sdk.sdkContext;
+using lantevan.sdk.transfer;
+using SELMELIO.Data;
+using SELMELIO.LantevanUtility;
+using SELMELIO.LocalDB;
+using Xunit;
+
+namespace TALMETIA.Tests
+{
+    /// <summary>
+    /// The book centre on a fresh install, against a server on 127.0.0.1 (WebServerUrl and UrlSdk).
+    /// </summary>
+    public class BookCenterTests
+    {
+        [Fact]
+        public void AfterSignInTheBookCentreListsTheServersBooksAndOneDownloads()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "books_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            SdkConstants.SdkDirectory = dir;
+            SQLiteHelper.SqliteConn = new SQLiteConnection(Path.Combine(dir, "books.s3db"));
+            using (var host = new CoreTestHost())
+            {
+                SdkConst.UrlSdk = host.Url;
+                host.SetText("/textbook/list.json", "{\"list\":[{\"tb_id\":\"b1\",\"tb_name\":\"Book 1\"},{\"tb_id\":\"b2\",\"tb_name\":\"Book 2\"}]}");
+                host.SetText("/tbuser/authedList.json", "{\"list\":[{\"tb_id\":\"b1\",\"tb_name\":\"Book 1\"}]}");
+                foreach (string id in new[] { "b1", "b2" })
+                    host.SetText("/api/v2/product_transfers/" + id + "/json", "{\"_APP_RESULT_OPT_CODE\":110,\"textbook\":{\"id\":\"" + id + "\",\"name\":\"Book\",\"path_1\":\"/books/" + id + ".pdf\"}}");
+                host.SetText("/books/b1.pdf", "pages of b1");
+                TransferHelper helper = TransferHelper.Instance;
+                Assert.Empty(helper.GetLocalMyTextbookList());
+
+                Assert.Equal(0, SDKContext.Instance.Login("ac-1", "u1"));
+                BookCenterHelper.LoadServerBooks();
+
+                Assert.Equal(new[] { "b1", "b2" }, helper.GetLocalMyTextbookList().Select(t => t.TextBookId).OrderBy(id => id));
+                Assert.True(helper.CheckBookIsActived("b1"));
+                Assert.False(helper.CheckBookIsActived("b2"));
+                Assert.True(helper.AddNewDownloadTB("b1", 0));
+                for (int i = 0; i < 200 && !new TransferTextBookDataAccess().GetTextbookList().Single(t => t.ID == "b1").IsTextbookFinished(); i++)
+                    Thread.Sleep(50);
+                string file = Path.Combine(LantevanPathHelper.GetAesEncPath(SdkConstants.PdfFolders.Keys.First(), "b1"), "b1" + SdkConstants.PDF_SUFFIX);
+                Assert.Equal("pages of b1", File.ReadAllText(file));
+                SDKContext.Instance.Logout();
+            }
+            SQLiteHelper.SqliteConn.Close();
+            try { Directory.Delete(dir, true); } catch { }
+        }
+    }
+}
