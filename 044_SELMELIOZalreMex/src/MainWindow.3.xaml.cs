@@ -581,7 +581,7 @@ namespace SELMELIO.ZalreMex
                                 postsub.Add("userRes", lstResourceStr);
                                 // The server must report BOOLTRUE before the annotation is drawn
                                 // and saved locally. The tracking event is sent either way.
-                                var addRet = WebRequestHelper.HttpPostRequest("/api/User/AddUserRes", postsub);
+                                var addRet = WebRequestHelper.HttpPostRequest("api/User/AddUserRes", postsub);
                                 var retdata = mJsonOper.JsonsDeserialize<ReturnJsonUserResourcesModel>(addRet);
                                 if (retdata != null && retdata.Result == CommonParamter.BOOLTRUE)
                                 {
@@ -602,7 +602,7 @@ namespace SELMELIO.ZalreMex
                                     Passive = cloudRes.ID,
                                     FromPos = DataAnalyticsID.REF_FROM_RESLIB,
                                     Params = string.Format("CloudResModel={0}", lstResourceStr),
-                                    Request = System.IO.Path.Combine(ConfigHelper.WebServerUrl, "/api/User/AddUserRes"),
+                                    Request = System.IO.Path.Combine(ConfigHelper.WebServerUrl, "api/User/AddUserRes"),
                                     RetCode = retdata?.Result,
                                 });
                             }

@@ -111,7 +111,7 @@ wkm5Da1jagtNhf8BU2516GC7lncu74xUPAHmwFDVh/XNQaTU0hZpl9e4sh/Ux24o
         {
             BrivenexApiUrl = SELMELIO.Configuration.ConfigManager.AppSettings["brivenexApi"];
             Uri v_Uri = new Uri(BrivenexApiUrl);
-            BrivenexResourceUrl = v_Uri.Scheme + "://" + v_Uri.Host + "/";
+            BrivenexResourceUrl = v_Uri.Scheme + "://" + v_Uri.Authority + "/";
             BriveNexEditUrl = "/editor/";
             BriveNexPlayerUrl = "/player/";
         }

@@ -34,5 +34,18 @@ namespace lantevan.Brivenex.Tests
             Assert.False(File.Exists(Path.Combine(folder, "missing.png")));
             Directory.Delete(folder, true);
         }
+
+        [Fact]
+        public void RelativeImage_IsAskedForAtTheCoursewareServer_WithItsPort()
+        {
+            CoursewareServer.Handlers["/img/rel.png"] = c => CoursewareServer.Write(c, "relative");
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+
+            Assert.True(new List<string> { "/img/rel.png" }.DownLoadImage(folder).Result);
+
+            Assert.Equal("relative", File.ReadAllText(Path.Combine(folder, "rel.png")));
+            Directory.Delete(folder, true);
+        }
     }
 }

@@ -29,7 +29,7 @@ namespace SELMELIO.Player.Players.UserControls
         {
             this.mShowSaveBtn = showSavebtn;
             this.mPalyUrl = HttpProxyServer.GetAccessServerUrl(playUrl);
-            this.cefBrowser.LoadUrl(this.mPalyUrl + "?v=" + DateTime.Now.Ticks.ToString());
+            this.cefBrowser.LoadUrl(this.mPalyUrl + "&v=" + DateTime.Now.Ticks.ToString());
             this.cefBrowser.Visibility = Visibility.Visible;
             this.ucToolBar.Init(showSavebtn, showCloseBtn, showMinimizeBtn);
             this.ucToolBar.Visibility = (showSavebtn | showCloseBtn) | showMinimizeBtn ? Visibility.Visible : Visibility.Collapsed;
