@@ -222,6 +222,21 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void BookCoverIsKeptWhereTheShelfReadsIt()
+        {
+            byte[] content = Bytes(5000, 7);
+            mServer.Files["/thumbs/tb7/cover.jpg"] = content;
+            RequestUrls.AppendWebDevice(DeviceFlags.Lp | DeviceFlags.Thumb,
+                new DeviceModel { Host = "127.0.0.1", Port = mServer.Port, RootUrl = "/thumbs", ServiceType = 0 });
+            var download = new TBDownloadOperate(new TransferTextbookModel { ID = "tb7" }, null) { TbThumbPathName = "/tb7/cover.jpg" };
+
+            Assert.True(download.DownLoadTextBookThumb("tb7"));
+
+            // MyTextBookViewModel's reload shows Thumb\<id>\preview.png as the book's cover.
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(UtilityHelper.GetDataFolderPath("Thumb", "tb7"), "preview.png")));
+        }
+
+        [Fact]
         public void CloudSyncListsUploadLocalOnlyAndDownloadCloudResources()
         {
             string Res(string id) => "{\"id\":\"" + id + "\",\"tb_id\":\"tb1\",\"title\":\"" + id + "\",\"s_modify_time\":\"2021-01-01 00:00:00\"}";

@@ -801,6 +801,8 @@ namespace miviTo.UserControls
             this.loginViewModel.SelectChannelName = channelModel.ChannelName;
 
             AppConstants.CLIENT_ID = channelModel.ClientId;
+            AppConstants.ChannelName = channelModel.ChannelName;
+            AppConstants.AuthoriseType = channelModel.AuthoriseType;
             AppConstants.IsEditable = (channelModel.IsEdit == "1" ? true : false);
             AppConstants.IsShowVisitor = (channelModel.IsShowVisitor == "1" ? true : false);
             AppConstants.IsSectionAuthorise = (channelModel.AuthoriseType == "1" ? true : false);

@@ -892,6 +892,7 @@ namespace miviTo.ViewModel
             }
             catch { }
             AppConstants.CLIENT_ID = c.ClientId;
+            AppConstants.ChannelName = c.ChannelName;
             AppConstants.IsEditable = c.IsEdit == "1";
             AppConstants.IsShowVisitor = c.IsShowVisitor == "1";
             // Section authorisation is on only when AuthoriseType is exactly "1". The raw value is

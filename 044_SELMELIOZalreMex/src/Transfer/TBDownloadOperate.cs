@@ -443,7 +443,7 @@ namespace SELMELIO.ZalreMex.Transfer
                 this.mDownloadThumbSuccessFlg = DownLoadTextBookThumb(this.mTextBookID);
                 if (mDownloadThumbSuccessFlg)
                 {
-                    String strThumbPath = Path.Combine(UtilityHelper.GetDataFolderPath("XAesEnc", mTextBookID), Path.GetFileName(TbThumbPathName));
+                    String strThumbPath = Path.Combine(UtilityHelper.GetDataFolderPath("Thumb", mTextBookID), "preview.png");
                     this.RefreshThumbCallBack?.Invoke(this.mTextBookID, strThumbPath);
                     LogHelper.Instance.Debug($"下载缩略图成功，教材ID：{mTextBookID},大图路径：{strThumbPath}");
                     break;
@@ -462,8 +462,10 @@ namespace SELMELIO.ZalreMex.Transfer
         /// <returns></returns>
         public bool DownLoadTextBookThumb(String textBookId)
         {
-            String strPath = UtilityHelper.GetDataFolderPath("XAesEnc", textBookId);
-            if (File.Exists(Path.Combine(strPath, Path.GetFileName(TbThumbPathName))))
+            // Kept as Thumb\<id>\preview.png, where the shelf reads a book's cover when it reloads
+            // its list (MyTextBookViewModel).
+            String strPath = UtilityHelper.GetDataFolderPath("Thumb", textBookId);
+            if (File.Exists(Path.Combine(strPath, "preview.png")))
             {
                 return true;
             }
@@ -477,7 +479,7 @@ namespace SELMELIO.ZalreMex.Transfer
                 strUrlPathName = strUrlPathName.Substring(1);
             }
             TransferFileModel transFile = new TransferFileModel();
-            transFile.NewName = Path.GetFileName(strUrlPathName);
+            transFile.NewName = "preview.png";
             transFile.DestPath = strPath;
             transFile.IsOverride = false;
             transFile.TransType = SELMELIO.Models.TransferType.Download;
