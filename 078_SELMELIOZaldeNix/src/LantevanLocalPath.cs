@@ -14,11 +14,11 @@ namespace SELMELIO.ZaldeNix
         }
 
         /// <summary>
-        /// 页面上资源图标: Images/Annot/{local|cloud}/{扩展名}{_big}.png，没有该类型时用default
+        /// 页面上资源图标: Images/Annot/{local|cloud}/{扩展名}{_big}.png，没有该类型时用default；isLocal 为资源在本机（只在云端的资源用 cloud）
         /// </summary>
-        public static string GetImagePath(string extension, bool isBig, bool useCloud)
+        public static string GetImagePath(string extension, bool isBig, bool isLocal)
         {
-            string dir = Path.Combine(BaseDir, "Images", "Annot", useCloud ? "cloud" : "local");
+            string dir = Path.Combine(BaseDir, "Images", "Annot", isLocal ? "local" : "cloud");
             string suffix = isBig ? "_big.png" : ".png";
             string name = (extension ?? string.Empty).TrimStart('.').ToLowerInvariant();
             string path = Path.Combine(dir, name + suffix);

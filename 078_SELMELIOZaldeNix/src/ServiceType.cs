@@ -5,7 +5,7 @@ namespace SELMELIO.ZaldeNix
     /// </summary>
     public enum ServiceType
     {
-        InHouse = 1,
+        InHouse = 0,
         AliYun = 2,
         Local = 3,
         Tencent = 4

@@ -3,6 +3,8 @@ using System.Linq;
 using System.Threading;
 using SELMELIO.CalveNix;
 using SELMELIO.LocalDB;
+using SELMELIO.Models;
+using SELMELIO.ZalreMex.Commands;
 using SELMELIO.ZalreMex.Common;
 using SELMELIO.ZalreMex.DataAccess;
 using SELMELIO.ZalreMex.Transfer;
@@ -29,6 +31,13 @@ namespace SELMELIO.ZalreMex.Tests
                     left.Select(r => r.ID).OrderBy(i => i).ToArray()
                 };
             }
+        }
+
+        /// <summary>The picture address of the only topic the web server lists (专题), its pictures on a COMB device of that service type.</summary>
+        public string TopicPicture(string host, int port, int serviceType)
+        {
+            RequestUrls.AppendWebDevice(DeviceFlags.COMB, new DeviceModel { Host = host, Port = port, RootUrl = "/res/", ServiceType = serviceType });
+            return SubjectRequestCommand.SubjectOrActivityList("subject").Single().NormalImageSource;
         }
 
         /// <summary>Whether the textbook download gets the book's information from the web server.</summary>

@@ -181,6 +181,18 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void TopicPicturesComeFromTheWebServerDevice()
+        {
+            mServer.Upload = (request, body) => "{\"errCode\":1,\"data\":{\"_APP_RESULT_LIST\":[{\"image_path\":\"/img/a.png\"}]}}";
+
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                // service_type 0: the web server, as the login reply lists it.
+                Assert.Equal(mServer.Url + "res/img/a.png", domain.Create<JobRunner>().TopicPicture("127.0.0.1", mServer.Port, 0));
+            }
+        }
+
+        [Fact]
         public void CloudDeleteSendsTheSyncedResourcesOnly()
         {
             mServer.SetText("/resuser/remove.json", "\"200\"");

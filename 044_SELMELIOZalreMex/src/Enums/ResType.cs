@@ -5,11 +5,11 @@ namespace SELMELIO.ZalreMex.Enums
     /// </summary>
     public enum ResType
     {
-        UserRes = 0,
-        Note = 1,
+        UserRes = 5,
+        Note = 6,
         Mark = 2,
         Video = 3,
         Audio = 4,
-        Picture = 5
+        Picture = 0
     }
 }

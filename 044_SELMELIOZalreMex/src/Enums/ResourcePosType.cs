@@ -6,6 +6,6 @@ namespace SELMELIO.ZalreMex.Enums
     public enum ResourcePosType
     {
         Local = 1,
-        Cloud = 3
+        Cloud = 2
     }
 }

@@ -140,7 +140,7 @@ namespace SELMELIO.ZalreMex.View.UserControls
                 GotoPageIndex = -1
             };
             string image = isNote ? LantevanLocalPath.GetNoteImagePath()
-                : LantevanLocalPath.GetImagePath(userRes.FileFormat, false, userRes.PosType == (int)ResourcePosType.Cloud);
+                : LantevanLocalPath.GetImagePath(userRes.FileFormat, false, userRes.PosType != (int)ResourcePosType.Cloud);
             var annot = ucReader.AddImageAnnot(image, left, top, right, bottom, mJsonOper.SerializeString(content), pageIndex, userRes.ID);
             if (annot != null)
             {
@@ -356,17 +356,16 @@ namespace SELMELIO.ZalreMex.View.UserControls
         #endregion
 
         /// <summary>
-        /// 教材资源的图钉，按文件类型显示为视频、音频、图片或普通资源
+        /// 教材资源的图钉: 音频为 Audio，其余（视频、图片、文档）为 Video，点开时都由 OpenNQRes 按扩展名打开
+        /// （UserRes 是用户资源，Picture 点开不做处理）
         /// </summary>
         private void AddBookRes(int pageIndex, YResourcesModel res)
         {
             string ext = (Path.GetExtension(res.FilePath) ?? string.Empty).ToLower();
-            ResType type = FileFormat.lstFormateMV.Contains(ext) ? ResType.Video
-                : FileFormat.lstFormateSound.Contains(ext) ? ResType.Audio
-                : FileFormat.lstFormateImage.Contains(ext) ? ResType.Picture : ResType.UserRes;
+            ResType type = FileFormat.lstFormateSound.Contains(ext) ? ResType.Audio : ResType.Video;
             var content = new AnnotContentModel { Id = res.ResID, ResType = (int)type, FilePath = res.FilePath, Title = res.Title, PageNum = res.PageNum, TurnPageInfo = res.TurnPage, GotoPageIndex = -1 };
             float left = 10f, top = ucReader.GetPageHeight(pageIndex) - 10f;
-            ucReader.AddImageAnnot(LantevanLocalPath.GetImagePath(ext, false, false), left, top, left + PIN_SIZE, top - PIN_SIZE,
+            ucReader.AddImageAnnot(LantevanLocalPath.GetImagePath(ext, false, true), left, top, left + PIN_SIZE, top - PIN_SIZE,
                 mJsonOper.SerializeString(content), pageIndex, res.ResID);
         }
     }

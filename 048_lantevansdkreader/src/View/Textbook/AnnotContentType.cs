@@ -6,7 +6,7 @@ namespace lantevan.sdk.reader.View.Textbook
     public enum AnnotContentType
     {
         Img = ResTypeEnums.图片,
-        Video = 8,
+        Video = 11,
         SanMaoBook = 20,
         DictTranslate = 21,
         PrecisionProfessionForStudy = 22,
