@@ -1,3 +1,4 @@
+using System.Linq;
 using SELMELIO.LocalDB;
 using SELMELIO.Models;
 
@@ -32,6 +33,11 @@ namespace SELMELIO.CalveNix
             if (model == null || (!isReplace && GetTexbooksInfoByID(model.ID) != null))
             {
                 return 0;
+            }
+            // The chapter pickers list the stored books from textbook_info.
+            if (!SQLiteHelper.SqliteConn.Table<TextBookInfoModel>().ToList().Any(b => b.Id == model.ID))
+            {
+                SQLiteHelper.SqliteConn.Insert(new TextBookInfoModel { Id = model.ID, Name = model.Name ?? "" });
             }
             // A download's book info (a TransferTextbookModel) goes to the textbooks table too.
             return SQLiteHelper.SqliteConn.InsertOrReplace(model, typeof(TextbookModel));

@@ -5,11 +5,14 @@ using System.Threading;
 using lantevan.sdk.app;
 using lantevan.sdk.books.Common;
 using lantevan.sdk.reader.Tests;
+using lantevan.sdk.reader.ViewModel;
 using lantevan.sdk.sdkContext;
 using lantevan.sdk.transfer;
+using SELMELIO.CalveNix;
 using SELMELIO.Data;
 using SELMELIO.LantevanUtility;
 using SELMELIO.LocalDB;
+using SELMELIO.Models;
 using Xunit;
 
 namespace TALMETIA.Tests
@@ -48,6 +51,36 @@ namespace TALMETIA.Tests
                     Thread.Sleep(50);
                 string file = Path.Combine(LantevanPathHelper.GetAesEncPath(SdkConstants.PdfFolders.Keys.First(), "b1"), "b1" + SdkConstants.PDF_SUFFIX);
                 Assert.Equal("pages of b1", File.ReadAllText(file));
+                SDKContext.Instance.Logout();
+            }
+            SQLiteHelper.SqliteConn.Close();
+            try { Directory.Delete(dir, true); } catch { }
+        }
+
+        [Fact]
+        public void AfterSignInTheChapterPickerListsTheActivatedBookOnly()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "books_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            SdkConstants.SdkDirectory = dir;
+            SQLiteHelper.SqliteConn = new SQLiteConnection(Path.Combine(dir, "books.s3db"));
+            using (var host = new CoreTestHost())
+            {
+                SdkConst.UrlSdk = host.Url;
+                host.SetText("/textbook/list.json", "{\"list\":[{\"tb_id\":\"b1\"},{\"tb_id\":\"b2\"}]}");
+                host.SetText("/tbuser/authedList.json", "{\"list\":[{\"tb_id\":\"b1\"}]}");
+                foreach (string id in new[] { "b1", "b2" })
+                    host.SetText("/api/v2/product_transfers/" + id + "/json", "{\"_APP_RESULT_OPT_CODE\":110,\"textbook\":{\"id\":\"" + id + "\",\"name\":\"Book\"}}");
+                // Both books are stored on this computer, as a download stores them.
+                foreach (string id in new[] { "b1", "b2" })
+                    new TextbooksDataAccess().SaveTextbook(new TextbookModel { ID = id, Name = "Book" }, false);
+
+                Assert.Equal(0, SDKContext.Instance.Login("ac-1", "u1"));
+                BookCenterHelper.LoadServerBooks();
+                var picker = new TextbookSelectChapterViewModel();
+                picker.InitData(string.Empty, string.Empty, true, null);
+
+                Assert.Equal(new[] { "b1" }, picker.BookLst.Select(b => b.Id));
                 SDKContext.Instance.Logout();
             }
             SQLiteHelper.SqliteConn.Close();

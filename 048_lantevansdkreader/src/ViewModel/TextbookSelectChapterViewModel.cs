@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using lantevan.sdk.transfer;
 using SELMELIO.CalveNix;
 using SELMELIO.Data;
 using SELMELIO.Models;
-using SELMELIO.SelvaRa.Paramter;
 
 namespace lantevan.sdk.reader.ViewModel
 {
@@ -72,7 +72,8 @@ namespace lantevan.sdk.reader.ViewModel
 
         /// <summary>
         /// Lists the books (those of bookIds when given; with isShowActivedBooks only the books the
-        /// user has activated) and starts on strTbid and its chapter strChapterid.
+        /// SDK counts as activated, TransferHelper.CheckBookIsActived) and starts on strTbid and its
+        /// chapter strChapterid.
         /// </summary>
         public void InitData(string strTbid, string strChapterid, bool isShowActivedBooks, List<string> bookIds)
         {
@@ -80,8 +81,7 @@ namespace lantevan.sdk.reader.ViewModel
             var books = (bookIds == null ? dataAccess.GetAllTextBookInfo() : dataAccess.GetModel(bookIds)) ?? new List<TextBookInfoModel>();
             if (isShowActivedBooks)
             {
-                var activated = new HashSet<string>(CommonParamter.Instance.ActivatedBooks.Select(b => b.BookId));
-                books = books.Where(b => activated.Contains(b.Id)).ToList();
+                books = books.Where(b => TransferHelper.Instance.CheckBookIsActived(b.Id)).ToList();
             }
             BookLst = new ObservableCollection<TextBookInfoModel>(books);
             mSelectBookInfo = BookLst.FirstOrDefault(b => b.Id == strTbid) ?? (string.IsNullOrEmpty(strTbid) ? BookLst.FirstOrDefault() : null);
