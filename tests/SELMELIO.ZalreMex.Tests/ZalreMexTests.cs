@@ -372,5 +372,18 @@ namespace SELMELIO.ZalreMex.Tests
             records.DeleteRecord("tb1", "u1");
             Assert.False(records.IsExist("tb1", "u1"));
         }
+
+        [Fact]
+        public void TransferHistoryOfAFreshDatabaseListsTheUsersFinishedTransfers()
+        {
+            var history = new TaskResultDataAccess();
+
+            // The transfer window reads the history first, before anything was stored.
+            Assert.Empty(history.GetResultByUserID("u1"));
+            history.InsertTaskResult(new Model.TaskResultModel { ResultID = "r1", UserID = "u1", Title = "a.mp4" });
+            history.InsertTaskResult(new Model.TaskResultModel { ResultID = "r2", UserID = "u2", Title = "b.mp4" });
+
+            Assert.Equal(new[] { "r1" }, history.GetResultByUserID("u1").Select(r => r.ResultID).ToArray());
+        }
     }
 }

@@ -32,6 +32,7 @@ namespace SELMELIO.ZalreMex.DataAccess
             var lst = new List<TaskResultModel>();
             var sql = @"select * from taskresult where userid=?";
 
+            SQLiteHelper.SqliteConn.GetMapping<TaskResultModel>(); // makes the table the SQL names on first use
             var result = SQLiteHelper.SqliteConn.Query<TaskResultModel>(sql, userid);
             if (null != result)
             {
