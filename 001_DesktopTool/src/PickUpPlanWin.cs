@@ -51,17 +51,18 @@ namespace DesktopTool
         public bool IsTransfer { get; private set; }
 
         /// <summary>
-        /// The code is a folder's.
+        /// The code is a folder's. Read on the UI thread: the toolbar's extraction reads it from
+        /// its worker.
         /// </summary>
         public bool IsFolder
         {
-            get { return chkFolder.IsChecked == true; }
+            get { return Dispatcher.Invoke(() => chkFolder.IsChecked == true); }
             set { chkFolder.IsChecked = value; }
         }
 
         public string ShareCode
         {
-            get { return txtCode.Text.Trim(); }
+            get { return Dispatcher.Invoke(() => txtCode.Text.Trim()); }
         }
     }
 }

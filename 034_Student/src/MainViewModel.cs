@@ -1242,11 +1242,15 @@ namespace Student
         //图书升级消息
         private void DigiSDKContext_SDKNotifyEvent(object sender, System.EventArgs e)
         {
-            // Sender carries the notice text. The dialog is modal and owned by the main window.
-            MsgBoxWinN msg = new MsgBoxWinN();
-            msg.ShowInformation(sender.ToString());
-            msg.Owner = Application.Current.MainWindow;
-            msg.ShowDialog();
+            // Sender carries the notice text. The dialog is modal and owned by the main window; a
+            // failed download tells it from its worker thread, so it opens on the UI thread.
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                MsgBoxWinN msg = new MsgBoxWinN();
+                msg.ShowInformation(sender.ToString());
+                msg.Owner = Application.Current.MainWindow;
+                msg.ShowDialog();
+            });
         }
 
 

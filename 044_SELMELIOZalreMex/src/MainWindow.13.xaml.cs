@@ -588,12 +588,12 @@ namespace SELMELIO.ZalreMex
                 // effect before the click.
                 mIsFullScreen = !mIsFullScreen;
 
-                // The thumbnail window is repositioned off the calling thread, after the layout
-                // has changed.
+                // The thumbnail window is opened once the layout has changed, queued from another
+                // thread to the UI thread (a window can only be made there).
                 ThreadEx.Run(new ThreadStart(() =>
                     {
                         // 设置缩略图位置
-                        OpenBookThumbWin();
+                        Dispatcher.BeginInvoke(new Action(OpenBookThumbWin));
                     }));
             }
             catch (Exception ee)

@@ -326,8 +326,8 @@ namespace SELMELIO.ZalreMex
         {
             ResDataObjectProvider mDataObjectProvider = new ResDataObjectProvider();
 
-            // This runs off the UI thread. The drag and the message boxes are started from that
-            // worker thread.
+            // This runs off the UI thread. The drag is started back on the UI thread (OLE drag and
+            // drop needs it); the message boxes open there by themselves.
             ThreadEx.Run(() =>
             {
                 ResourceFormatType dragType;
@@ -351,7 +351,7 @@ namespace SELMELIO.ZalreMex
                         DataObject dataObject = new DataObject(mDataObjectProvider);
 
                         // The allowed effects passed here are always Copy | Link.
-                        dragDropEffect = DragDrop.DoDragDrop(this, dataObject, dragDropEffect | DragDropEffects.Link);
+                        dragDropEffect = Dispatcher.Invoke(() => DragDrop.DoDragDrop(this, dataObject, dragDropEffect | DragDropEffects.Link));
                     }
                     else
                     {
@@ -397,7 +397,7 @@ namespace SELMELIO.ZalreMex
 
                         DataObject dataObject = new DataObject(mDataObjectProvider);
 
-                        dragDropEffect = DragDrop.DoDragDrop(this, dataObject, dragDropEffect | DragDropEffects.Link);
+                        dragDropEffect = Dispatcher.Invoke(() => DragDrop.DoDragDrop(this, dataObject, dragDropEffect | DragDropEffects.Link));
                     }
                     else
                     {

@@ -104,7 +104,9 @@ namespace SELMELIO.ZalreMex.ViewModel
         /// </summary>
         public void InitData(string userId)
         {
-            TextbookList.Clear();
+            // Runs on the window's load worker; the bound list is cleared on the UI thread, as
+            // AddDataCallBack adds to it there.
+            System.Windows.Application.Current.Dispatcher.Invoke(new Action(() => TextbookList.Clear()));
             if (string.IsNullOrEmpty(userId))
             {
                 return;

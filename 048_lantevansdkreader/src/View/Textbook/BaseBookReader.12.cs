@@ -617,7 +617,8 @@ namespace lantevan.sdk.reader.View.Textbook
                     //判断文件是否正在下载并存在于下载队列中，移动至下载队列顶部
                     if (CommonHandle.CheckIsDownloading(downloadPath))
                     {
-                        DownloadResourcesWindow.GetInstance().ReStartDownload(usermodel.ID);
+                        // The sync runs on its worker; the window's lists are changed on the UI thread.
+                        this.Dispatcher.Invoke(new Action(() => DownloadResourcesWindow.GetInstance().ReStartDownload(usermodel.ID)));
                     }
                     else
                     {
