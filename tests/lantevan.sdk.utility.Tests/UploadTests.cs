@@ -80,6 +80,22 @@ namespace lantevan.sdk.utility.Tests
         }
 
         [Fact]
+        public void APhotoOrNoteSentAndWaitedForIsReportedUploadedOnlyWhenTheServerTookIt()
+        {
+            string src = NewFile(300, "me.png");
+            TransFileCommonHelper.DataTransmissionUrl = mServer.Url + "upload";
+            Assert.True(new UpLoadHelper().UploadUserPhoto(src, "/ph/1", "me"));
+            Assert.True(new UpLoadHelper().UploadFile3(src, "/n/1", "me.png").Item1);
+            Assert.Equal(File.ReadAllBytes(src), Reassembled(@"/ph/1\me.jpg"));
+            Assert.Equal(File.ReadAllBytes(src), Reassembled(@"/n/1\me.png"));
+
+            // No upload server answers there.
+            TransFileCommonHelper.DataTransmissionUrl = mServer.Url + "absent";
+            Assert.False(new UpLoadHelper().UploadUserPhoto(src, "/ph/2", "me"));
+            Assert.False(new UpLoadHelper().UploadFile3(src, "/n/2", "me.png").Item1);
+        }
+
+        [Fact]
         public void UploadQueueSendsFilesInTheOrderTheyWereQueued()
         {
             TransFileCommonHelper.DataTransmissionUrl = mServer.Url + "upload";

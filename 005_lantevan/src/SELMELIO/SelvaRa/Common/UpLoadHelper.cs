@@ -105,10 +105,10 @@ namespace SELMELIO.SelvaRa.Common
                 var transHelper = new TransFileCommonHelper();
                 transHelper.DevId = SequenceIdHelper.GetId();
                 var downLoadThread = transHelper.UploadFileWithDest(transFile);
-                // Join blocks the caller until the transfer thread ends. True only means that
-                // setup and the join threw nothing on this thread.
+                // Join blocks the caller until the transfer thread ends; true when the file was
+                // uploaded.
                 downLoadThread.Join();
-                return true;
+                return transFile.TransState == SELMELIO.Models.TransferState.Uploaded;
             }
             catch (Exception ex)
             {
@@ -154,8 +154,8 @@ namespace SELMELIO.SelvaRa.Common
         }
 
         /// <summary>
-        /// Returns (true, "") when the transfer thread was joined without error. Otherwise it
-        /// returns (false, exception message) so the caller can show the reason.
+        /// Returns (true, "") when the file was uploaded, (false, "") when it was not, and
+        /// (false, exception message) on an error so the caller can show the reason.
         /// </summary>
         public Tuple<bool, string> UploadFile3(string srcFile, string destPath, string destName = "", DeviceModel device = null)
         {
@@ -181,7 +181,7 @@ namespace SELMELIO.SelvaRa.Common
                 transHelper.DevId = SequenceIdHelper.GetId();
                 var downLoadThread = transHelper.UploadFileWithDest(transFile);
                 downLoadThread.Join();
-                return new Tuple<bool, string>(true, msgLog);
+                return new Tuple<bool, string>(transFile.TransState == SELMELIO.Models.TransferState.Uploaded, msgLog);
             }
             catch (Exception ex)
             {
