@@ -830,6 +830,7 @@ namespace miviTo
                 case "12"://期刊中心
                     mLoginBackSelectModel = SelectModelEnum.SelectJournalCenter;
                     mMainVM.SelectMode = SelectModelEnum.SelectJournalCenter;
+                    journalList.InitTextbookData(true);
                     break;
                 case "21"://我的统计
                     mLoginBackSelectModel = SelectModelEnum.SelectMyData;

@@ -417,7 +417,7 @@ namespace SELMELIO.ZalreMex
         private void ResetUserAuthority()
         {
             var vm = this.ucMainMenu.DataContext as MainMenuViewModel;
-            if (vm != null && vm.CentreMenuLst[4].PageIndex == MainMenuEnums.FieldArea)
+            if (vm != null && vm.CentreMenuLst[4].PageIndex == MainMenuEnums.WindowAndDoor)
             {
                 vm.CentreMenuLst.RemoveAt(4);
             }

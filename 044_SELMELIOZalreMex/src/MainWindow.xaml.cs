@@ -319,7 +319,7 @@ namespace SELMELIO.ZalreMex
             if(mModel != null)
             {
                 if (mModel.CentreMenuLst.FirstOrDefault(c => c.PageIndex == MainMenuEnums.WindowAndDoor) != null) return;
-                mModel.CentreMenuLst.Insert(4, new MenuItemModel("窗口与门", @"pack://application:,,,/Images/window.png", MainMenuEnums.BeautifulRecite, 20));
+                mModel.CentreMenuLst.Insert(4, new MenuItemModel("窗口与门", @"pack://application:,,,/Images/window.png", MainMenuEnums.WindowAndDoor, 20));
             }
         }
 

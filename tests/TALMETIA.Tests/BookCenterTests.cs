@@ -58,6 +58,36 @@ namespace TALMETIA.Tests
         }
 
         [Fact]
+        public void AnotherUserSignedInAfterSignOutGetsHisOwnActivatedBooks()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "books_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            SdkConstants.SdkDirectory = dir;
+            SQLiteHelper.SqliteConn = new SQLiteConnection(Path.Combine(dir, "books.s3db"));
+            using (var host = new CoreTestHost())
+            {
+                SdkConst.UrlSdk = host.Url;
+                host.SetText("/textbook/list.json", "{\"list\":[{\"tb_id\":\"b1\"},{\"tb_id\":\"b2\"}]}");
+                foreach (string id in new[] { "b1", "b2" })
+                    host.SetText("/api/v2/product_transfers/" + id + "/json", "{\"_APP_RESULT_OPT_CODE\":110,\"textbook\":{\"id\":\"" + id + "\",\"name\":\"Book\"}}");
+                host.SetText("/tbuser/authedList.json", "{\"list\":[{\"tb_id\":\"b1\"}]}");
+                Assert.Equal(0, SDKContext.Instance.Login("ac-1", "u1"));
+                BookCenterHelper.LoadServerBooks();
+                SDKContext.Instance.Logout();
+
+                host.SetText("/tbuser/authedList.json", "{\"list\":[{\"tb_id\":\"b2\"}]}");
+                Assert.Equal(0, SDKContext.Instance.Login("ac-2", "u2"));
+                BookCenterHelper.LoadServerBooks();
+
+                Assert.False(TransferHelper.Instance.CheckBookIsActived("b1"));
+                Assert.True(TransferHelper.Instance.CheckBookIsActived("b2"));
+                SDKContext.Instance.Logout();
+            }
+            SQLiteHelper.SqliteConn.Close();
+            try { Directory.Delete(dir, true); } catch { }
+        }
+
+        [Fact]
         public void AfterSignInTheChapterPickerListsTheActivatedBookOnly()
         {
             string dir = Path.Combine(Path.GetTempPath(), "books_" + Guid.NewGuid().ToString("N"));

@@ -21,7 +21,8 @@ namespace lantevan.sdk.books.Common
         /// Each book of textbook/list.json without a row gets one from its info
         /// (api/v2/product_transfers/&lt;id&gt;/json), stored as the reader's download manager stores
         /// it; a book not among the user's activated books (tbuser/authedList.json) has ExpireDate
-        /// "1101000". The SDK's transfer helper then reads its book list again.
+        /// "1101000", a stored one too (its row may have been made for another user). The SDK's
+        /// transfer helper then reads its book list again.
         /// </summary>
         public static void LoadServerBooks()
         {
@@ -39,6 +40,11 @@ namespace lantevan.sdk.books.Common
                 if (!actived.BookList.Any(b => b.BookId == book.BookId))
                     info.TextbookInfo.ExpireDate = "1101000";
                 manager.InsertTansferTextBookInfo(userId, book.BookId, (int)TransferState.None, 0, info.TextbookInfo);
+            }
+            foreach (TransferTextbookModel row in stored.Where(t => offered.BookList.Any(b => b.BookId == t.ID) && actived.BookList.Any(b => b.BookId == t.ID) == (t.ExpireDate == "1101000")))
+            {
+                row.ExpireDate = row.ExpireDate == "1101000" ? infos.GetTextbookInfoFromWeb(row.ID)?.TextbookInfo?.ExpireDate ?? string.Empty : "1101000";
+                new TransferTextBookDataAccess().InsertTextbooksInfo(row);
             }
             TransferHelper.Instance.SetBookListData();
         }

@@ -218,6 +218,8 @@ namespace miviTo.UserControls
         {
             if ((o == null) && (null == e))
             {
+                // A failed visitor login leaves no visitor flag for the next login.
+                CommonParamter.Instance.IsVisitorLogin = isVisitorLogin = false;
                 this.loginViewModel.LocalImageCode = "";
                 this.loginViewModel.LocalImageCodeTip = "";
                 CustomMessageBox.Info("登录失败:与服务器连接失败。", "确定", "", null, WindowStartupLocation.CenterOwner);
@@ -227,6 +229,7 @@ namespace miviTo.UserControls
                 DemoResultModel result = e.ResultModel;
                 if ((result == null) || (result.State != "500110"))
                 {
+                    CommonParamter.Instance.IsVisitorLogin = isVisitorLogin = false;
                     this.loginViewModel.LocalImageCode = "";
                     this.loginViewModel.LocalImageCodeTip = "";
                     string resultStr = "登录失败." + "[" + result?.State + "]";

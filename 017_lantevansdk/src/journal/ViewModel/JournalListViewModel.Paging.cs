@@ -114,13 +114,13 @@ namespace lantevan.sdk.journal.ViewModel
         }
 
         /// <summary>
-        /// Reads the download state of the journals on the page whose state text was emptied.
+        /// Reads the signed-in user's download state of the journals on the page.
         /// </summary>
         public void RefreshAlarmInfo()
         {
             string userId = CommonParamter.Instance.LoginUserId;
             TransferJournalDataAccess transferDA = new TransferJournalDataAccess();
-            foreach (JournalCenterModel journal in BookLst.Where(j => string.IsNullOrEmpty(j.ChapterDescription)))
+            foreach (JournalCenterModel journal in BookLst)
             {
                 TransferJournalModel state = transferDA.GetUserDownloadedJournalData(userId, journal.ID);
                 journal.TransState = state?.TransState ?? 0;

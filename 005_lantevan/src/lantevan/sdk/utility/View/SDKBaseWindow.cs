@@ -84,6 +84,7 @@ namespace lantevan.sdk.utility.View
 		protected override void OnSourceInitialized(EventArgs e)
 		{
 			base.OnSourceInitialized(e);
+			this.IsClosed = false;
         }
 
         #endregion
