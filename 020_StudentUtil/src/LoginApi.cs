@@ -139,8 +139,8 @@ namespace Student.Util
         /// <returns></returns>
         public bool LoginByPhone(string number, string identifyCode, out List<ScanUserInfo> scanUserInfos, out string token, out string msg, string userId = null)
         {
-            // Starts empty so callers never see null, although the Request result below replaces
-            // it and may itself be null on failure.
+            // Starts empty, and stays so when the reply has no list (a token alone), so callers
+            // never see null.
             scanUserInfos = new List<ScanUserInfo>();
             token = string.Empty;
             msg = string.Empty;
@@ -165,7 +165,7 @@ namespace Student.Util
                 Tag = "IGNORE_AUTH_HEADER"
             };
             HttpRespInfo respInfo;
-            scanUserInfos = HttpUtil.Request<List<ScanUserInfo>>(reqInfo, out respInfo, out msg);
+            scanUserInfos = HttpUtil.Request<List<ScanUserInfo>>(reqInfo, out respInfo, out msg) ?? scanUserInfos;
 
             if (string.IsNullOrEmpty(msg))
             {

@@ -94,6 +94,17 @@ namespace Rostrum.Util.Tests
         }
 
         [Fact]
+        public void An_unread_count_answer_without_its_number_counts_none()
+        {
+            // The toolbar's message timer asks this at start; the answer has no data.
+            replies["/message/unread/count"] = "{\"code\":0,\"msg\":\"ok\"}";
+            string err = null;
+
+            Assert.True(OnlineMsgApi.QueryUnReadCount(out int count, ref err));
+            Assert.Equal(0, count);
+        }
+
+        [Fact]
         public void A_shared_plan_is_checked_and_taken_by_its_encoded_code()
         {
             replies["/share/plan/check"] = "{\"code\":0,\"data\":true}";

@@ -93,6 +93,24 @@ namespace TALMETIA.Tests
         }
 
         [Fact]
+        public void AnEmptyPortalReplyFailsTheSignInAndTheCodeLikeARefusal()
+        {
+            LANTEVAN.Expires_Time = DateTime.MinValue;
+            LANTEVAN.userName = "teacher";
+            foreach (string api in new[] { TokenApi, LoginApi, AuthCodeApi, CodeApi, CodeStatusApi })
+            {
+                mServer.Replies[api] = "";
+            }
+
+            CU.GetAccessToken();
+            Assert.Equal(string.Empty, LANTEVAN.AccessToken);
+            Assert.Equal(string.Empty, CU.UserLogin("teacher", "pw"));
+            Assert.Equal(string.Empty, CU.AuthCode());
+            Assert.Equal(string.Empty, CU.codeGet());
+            Assert.Equal(-1, CU.codeStatusUpdate("ABCD-1234", "book-3", 1));
+        }
+
+        [Fact]
         public void TheUsersCodeIsFetchedAndItsUseReported()
         {
             LANTEVAN.userName = "teacher";

@@ -66,7 +66,7 @@ namespace TALMETIA.Mellara
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 RespAccessToken respAccessToken = JsonConvert.DeserializeObject<RespAccessToken>(response.Content);
-                if (respAccessToken.code == "1")
+                if (respAccessToken?.code == "1")
                 {
                     LANTEVAN.AccessToken = respAccessToken.data.access_token;
                     LANTEVAN.Expires_Time = DateTime.Now.AddSeconds(7000);
@@ -128,7 +128,7 @@ namespace TALMETIA.Mellara
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 RespCodeString respUser = JsonConvert.DeserializeObject<RespCodeString>(response.Content);
-                if (respUser.code == "1")
+                if (respUser?.code == "1")
                 {
                     code = respUser.data.code;
                 }
@@ -166,7 +166,7 @@ namespace TALMETIA.Mellara
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 RespCodeUpdate respUser = JsonConvert.DeserializeObject<RespCodeUpdate>(response.Content);
-                if (respUser.code == "1")
+                if (respUser?.code == "1")
                 {
                     resultcode = 1;
                 }
@@ -197,7 +197,7 @@ namespace TALMETIA.Mellara
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 RespUser respUser = JsonConvert.DeserializeObject<RespUser>(response.Content);
-                if (respUser.code == "1")
+                if (respUser?.code == "1")
                 {
                     if (respUser.data.statusCode == "1")
                     {
@@ -243,7 +243,7 @@ namespace TALMETIA.Mellara
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 RespAuthCode respAuthCode = JsonConvert.DeserializeObject<RespAuthCode>(response.Content);
-                if (respAuthCode.code == "1")
+                if (respAuthCode?.code == "1")
                 {
                     LANTEVAN.AuthCode = respAuthCode.data.authorize_code;
                     return "success";
