@@ -11,13 +11,11 @@ namespace DrawerLib.Tests
     /// </summary>
     public class GeometryMathTests
     {
-        [Theory]
-        [InlineData(75.6, "2.0")]
-        [InlineData(37.4, "1.0")]
-        [InlineData(0, "0.0")]
-        public void ConvertLength_rounds_pixels_then_gives_centimetres(double pixels, string expected)
+        [Fact]
+        public void ConvertLength_rounds_pixels_then_gives_centimetres()
         {
-            Assert.Equal(expected, MathHelper.ConvertLength(pixels, "0.0"));
+            // 5.6 px rounds to 6 px, 0.159 cm; unrounded it would show "0.1".
+            Assert.Equal("0.2", MathHelper.ConvertLength(5.6, "0.0"));
         }
 
         [Fact]

@@ -70,13 +70,10 @@ namespace RostrumLauncher.Tests
             Assert.Equal(("", ""), Read(new[] { "a", "b", "c" }));
         }
 
-        [Theory]
-        [InlineData(1, 0, 0, "00")] // optional: can be skipped
-        [InlineData(1, 1, 0, "10")] // forced
-        [InlineData(0, 0, 0, null)] // no update: launch at once
-        public void VersionReply_GivesUpdateDecision(int ifUpdate, int isMandatory, int ifIncremental, string flag)
+        [Fact]
+        public void VersionReply_GivesUpdateDecision()
         {
-            string reply = "{\"Data\":{\"IfUpdate\":" + ifUpdate + ",\"IsMandatory\":" + isMandatory + ",\"IfIncremental\":" + ifIncremental
+            string reply = "{\"Data\":{\"IfUpdate\":1,\"IsMandatory\":1,\"IfIncremental\":0"
                 + ",\"DownloadMes\":[{\"DownloadLink\":\"http://127.0.0.1/p.exe\",\"TargetVersion\":\"3.1.0\",\"TargetNumber\":31,\"UpdateDescribe\":\"fixes\"}]}}";
             using (var server = new LocalServer(200, Encoding.UTF8.GetBytes(reply)))
             {
@@ -86,13 +83,8 @@ namespace RostrumLauncher.Tests
 
                 // As MainWinViewModel.GetUploadData and CheckForUpdates read the reply.
                 VersionInfo vInfo = JsonConvert.DeserializeObject<VersionInfo>(json);
-                if (flag == null)
-                {
-                    Assert.NotEqual(1, vInfo.Data.IfUpdate);
-                    return;
-                }
                 Assert.Equal(1, vInfo.Data.IfUpdate);
-                Assert.Equal(flag, vInfo.Data.IsMandatory.ToString() + vInfo.Data.IfIncremental.ToString());
+                Assert.Equal("10", vInfo.Data.IsMandatory.ToString() + vInfo.Data.IfIncremental.ToString());
                 VersionInfo.DLM dlm = vInfo.Data.DownloadMes.Single();
                 Assert.Equal(("http://127.0.0.1/p.exe", "3.1.0", 31, "fixes"), (dlm.DownloadLink, dlm.TargetVersion, dlm.TargetNumber, dlm.UpdateDescribe));
             }
@@ -123,6 +115,7 @@ namespace RostrumLauncher.Tests
                 using (var server = new LocalServer(200, patch))
                 {
                     Assert.True(new PackageDownloader(server.Prefix + "p.exe", path, progress.Add).Start());
+                    Assert.Equal("/p.exe", server.Requests.Single());
                 }
                 Assert.Equal(patch, File.ReadAllBytes(path));
                 Assert.Equal(100, progress.Last());

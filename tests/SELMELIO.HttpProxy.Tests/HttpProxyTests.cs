@@ -40,7 +40,7 @@ namespace SELMELIO.HttpProxy.Tests
 
         public static byte[] Content(string path)
         {
-            return Enumerable.Range(0, 100000).Select(i => (byte)(i * 7 + path.Length)).ToArray();
+            return Enumerable.Range(0, 100000).Select(i => (byte)(i * 7 + path.GetHashCode())).ToArray();
         }
 
         private void Serve()

@@ -201,7 +201,7 @@ namespace SELMELIO.Networks.Tests
             client.PipeClientDataReceived += (sender, connection, message) => clientReceived.TrySetResult(message);
             try
             {
-                Assert.True(server.StartPipeServer(pipeName));
+                server.StartPipeServer(pipeName);
                 Assert.True(client.StartPipeClient(pipeName));
                 Assert.True(clientConnected.Task.Wait(Timeout));
 

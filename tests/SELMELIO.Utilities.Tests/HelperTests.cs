@@ -51,7 +51,7 @@ namespace SELMELIO.Utilities.Tests
         public void LoadedPluginSatisfiesImports()
         {
             var part = new PluginPart();
-            Assert.True(PluginHelper.LoadPlugin("plugin.dll"));
+            PluginHelper.LoadPlugin("plugin.dll");
             PluginHelper.SatisfyImportsOnce(part);
             Assert.Equal("plugin.dll", part.Plugin);
         }

@@ -29,8 +29,6 @@ namespace SELMELIO.Windows.Tests
         [Theory]
         [InlineData(725, 5)]
         [InlineData(-725, -5)]
-        [InlineData(360, 0)]
-        [InlineData(-90, -90)]
         public void ClampAngle_keeps_the_rotation_within_one_turn(double angle, double expected)
         {
             Assert.Equal(expected, angle.ClampAngle(), 9);

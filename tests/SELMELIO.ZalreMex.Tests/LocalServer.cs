@@ -5,14 +5,15 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace SELMELIO.ZalreMex.Tests
 {
     /// <summary>
-    /// A web server on 127.0.0.1 for the client's HTTP jobs: GET answers the bytes set for a path
-    /// (matched by its end, so "//a/b" finds "/a/b"); POST hands the request to Upload and keeps
-    /// its body. Requests keeps each method, path and query.
+    /// A web server on 127.0.0.1 for the client's HTTP jobs: GET answers the bytes set for the path
+    /// (repeated slashes read as one, as web servers read them, so "//a/b" finds "/a/b"); POST hands
+    /// the request to Upload and keeps its body. Requests keeps each method, path and query.
     /// </summary>
     public sealed class LocalServer : IDisposable
     {
@@ -50,8 +51,8 @@ namespace SELMELIO.ZalreMex.Tests
 
         private void Serve(HttpListenerContext ctx)
         {
-            string path = ctx.Request.Url.AbsolutePath;
-            Requests.Enqueue(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery);
+            string path = Regex.Replace(ctx.Request.Url.AbsolutePath, "/+", "/");
+            Requests.Enqueue(ctx.Request.HttpMethod + " " + path + ctx.Request.Url.Query);
             byte[] reply = null;
             if (ctx.Request.HttpMethod == "POST" && Upload != null)
             {
@@ -61,17 +62,7 @@ namespace SELMELIO.ZalreMex.Tests
             }
             else
             {
-                lock (Files)
-                {
-                    foreach (var file in Files)
-                    {
-                        if (path.EndsWith(file.Key, StringComparison.Ordinal))
-                        {
-                            reply = file.Value;
-                            break;
-                        }
-                    }
-                }
+                lock (Files) Files.TryGetValue(path, out reply);
             }
             if (reply == null)
             {

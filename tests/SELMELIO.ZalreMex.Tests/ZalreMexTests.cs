@@ -190,6 +190,7 @@ namespace SELMELIO.ZalreMex.Tests
                 // service_type 0: the web server, as the login reply lists it.
                 Assert.Equal(mServer.Url + "res/img/a.png", domain.Create<JobRunner>().TopicPicture("127.0.0.1", mServer.Port, 0));
             }
+            Assert.Equal(new[] { "POST /page/topic.getListByPage.do" }, mServer.Requests.ToArray());
         }
 
         [Fact]

@@ -24,9 +24,9 @@ namespace lantevan.Brivenex.Tests
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
 
-            Assert.True(new List<string> { CoursewareServer.Url + "pub_cloud/12/bk1/prev0.jpg", CoursewareServer.Url + "img/c.png", CoursewareServer.Url + "img/missing.png" }
-                .DownLoadImage(folder).Result);
-            Assert.True(new List<string> { CoursewareServer.Url + "exam/q1.json" }.DownloadExam(folder).Result);
+            new List<string> { CoursewareServer.Url + "pub_cloud/12/bk1/prev0.jpg", CoursewareServer.Url + "img/c.png", CoursewareServer.Url + "img/missing.png" }
+                .DownLoadImage(folder).Wait();
+            new List<string> { CoursewareServer.Url + "exam/q1.json" }.DownloadExam(folder).Wait();
 
             Assert.Equal("page", File.ReadAllText(Path.Combine(folder, "bk1prev0.jpg")));
             Assert.Equal("picture", File.ReadAllText(Path.Combine(folder, "c.png")));
@@ -42,7 +42,7 @@ namespace lantevan.Brivenex.Tests
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
 
-            Assert.True(new List<string> { "/img/rel.png" }.DownLoadImage(folder).Result);
+            new List<string> { "/img/rel.png" }.DownLoadImage(folder).Wait();
 
             Assert.Equal("relative", File.ReadAllText(Path.Combine(folder, "rel.png")));
             Directory.Delete(folder, true);

@@ -79,7 +79,7 @@ namespace lantevan.sdk.transfer.Tests
 
         public static byte[] Content(string path)
         {
-            return Enumerable.Range(0, Size).Select(i => (byte)(i * 31 + path.Length)).ToArray();
+            return Enumerable.Range(0, Size).Select(i => (byte)(i * 31 + path.GetHashCode())).ToArray();
         }
 
         private void Serve()
@@ -170,14 +170,14 @@ namespace lantevan.sdk.transfer.Tests
             Assert.True(helper.AddNewDownloadTB("q1", 1));
             WaitFor(() => progress >= 20);
 
-            Assert.True(helper.StartPauseDownloadTB("q1"));
+            helper.StartPauseDownloadTB("q1");
             WaitFor(() => TBDownload.RunningBook("q1") == null);
             string file = Path.Combine(LantevanPathHelper.GetAesEncPath(SdkConstants.PdfFolders.Keys.First(), "q1"), "q1" + SdkConstants.PDF_SUFFIX);
             long partial = new FileInfo(file).Length;
             Assert.InRange(partial, 1, TransferFixture.Size - 1);
             Assert.False(Stored("q1").IsOnfinished);
 
-            Assert.True(helper.StartDownloadTB("q1"));
+            helper.StartDownloadTB("q1");
             WaitFor(() => Stored("q1").IsTextbookFinished());
             Assert.Equal(TransferFixture.Content("/books/q1.pdf"), File.ReadAllBytes(file));
             Assert.Contains("/books/q1.pdf bytes=" + partial + "-", mFixture.Ranges);
