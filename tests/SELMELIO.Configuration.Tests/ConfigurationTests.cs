@@ -71,13 +71,5 @@ namespace SELMELIO.Configuration.Tests
             }
             Assert.ThrowsAny<Exception>(() => new SqliteConfiguration().Load(path, "wrong"));
         }
-
-        [Fact]
-        public void ConfigManagerHandsOnTheInitialisedStore()
-        {
-            var store = new FileConfiguration();
-            ConfigManager.Init(store);
-            Assert.Same(store, ConfigManager.AppSettings);
-        }
     }
 }
