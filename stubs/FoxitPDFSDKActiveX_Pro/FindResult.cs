@@ -3,8 +3,6 @@ namespace IxlaNia
 {
     public interface FindResult
     {
-        int GetFindPageNum();
-        string GetFindString();
     }
 
     public interface BoxRectangle

@@ -36,12 +36,9 @@ namespace GongSolutions.Wpf.DragDrop
     {
         object Data { get; set; }
         DragDropEffects Effects { get; set; }
-        DataFormat DataFormat { get; set; }
-        Point DragStartPosition { get; }
         UIElement VisualSource { get; }
         UIElement VisualSourceItem { get; }
         IEnumerable SourceCollection { get; }
-        object SourceItem { get; }
         IEnumerable SourceItems { get; }
         CollectionViewGroup SourceGroup { get; }
         bool IsGroupDrag { get; }
@@ -51,7 +48,6 @@ namespace GongSolutions.Wpf.DragDrop
     {
         object Data { get; }
         IDragInfo DragInfo { get; }
-        Point DropPosition { get; }
         Type DropTargetAdorner { get; set; }
         DragDropEffects Effects { get; set; }
         int InsertIndex { get; }

@@ -6,8 +6,6 @@ namespace Helios.Topology
 {
     public interface INode
     {
-        IPAddress Host { get; }
-        int Port { get; }
     }
 
     public class Node : INode

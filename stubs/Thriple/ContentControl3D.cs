@@ -26,11 +26,6 @@ namespace Thriple.Controls
         public static readonly DependencyProperty IsOnFrontSideProperty =
             DependencyProperty.RegisterAttached("IsOnFrontSide", typeof(bool?), typeof(ContentControl3D), new PropertyMetadata(null));
 
-        public static bool? GetIsOnFrontSide(DependencyObject element)
-        {
-            return (bool?)element.GetValue(IsOnFrontSideProperty);
-        }
-
         public static void SetIsOnFrontSide(DependencyObject element, bool? value)
         {
             element.SetValue(IsOnFrontSideProperty, value);

@@ -1,7 +1,7 @@
 // Stand-in for Vlc.DotNet.Core (the .NET binding of libvlc, not served by any registry here): a
-// plain stand-in with no decoder. The player keeps its state, time and volume and raises Playing,
-// Stopped and TimeChanged as it is driven; the media's length stays 0 (unknown) and time does not
-// advance by itself.
+// plain stand-in with no decoder. The player keeps its state, time and volume and raises Playing
+// and TimeChanged as it is driven; the media's length stays 0 (unknown) and time does not advance
+// by itself.
 using System;
 using System.IO;
 using Vlc.DotNet.Core.Interops.Signatures;
@@ -66,18 +66,15 @@ namespace Vlc.DotNet.Core
 
         public VlcMediaPlayer(DirectoryInfo vlcLibDirectory)
         {
-            VlcLibDirectory = vlcLibDirectory;
             Audio = new AudioManagement();
         }
 
         public event EventHandler<VlcMediaPlayerPlayingEventArgs> Playing;
-        public event EventHandler<VlcMediaPlayerStoppedEventArgs> Stopped;
         public event EventHandler<VlcMediaPlayerEndReachedEventArgs> EndReached;
         public event EventHandler<VlcMediaPlayerEncounteredErrorEventArgs> EncounteredError;
         public event EventHandler<VlcMediaPlayerTimeChangedEventArgs> TimeChanged;
         public event EventHandler<VlcMediaPlayerLogEventArgs> Log;
 
-        public DirectoryInfo VlcLibDirectory { get; }
         public AudioManagement Audio { get; }
         public Uri Media { get; private set; }
         public MediaStates State { get; private set; } = MediaStates.NothingSpecial;
@@ -129,7 +126,6 @@ namespace Vlc.DotNet.Core
         {
             State = MediaStates.Stopped;
             mTime = 0;
-            Stopped?.Invoke(this, new VlcMediaPlayerStoppedEventArgs());
         }
 
         public void Dispose()

@@ -1,6 +1,5 @@
 // Stand-in for Xceed.Wpf.Toolkit (the Extended WPF Toolkit, not served by any registry here):
 // the watermark password box, with the members this code base uses.
-using System.Security;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -8,7 +7,7 @@ using System.Windows.Media;
 namespace Xceed.Wpf.Toolkit
 {
     /// <summary>
-    /// A text box that keeps what is typed as Password (and SecurePassword), shows a bullet for
+    /// A text box that keeps what is typed as Password, shows a bullet for
     /// each character, and shows Watermark while it is empty.
     /// </summary>
     public class WatermarkPasswordBox : TextBox
@@ -53,20 +52,6 @@ namespace Xceed.Wpf.Toolkit
         {
             ShowMask();
             RaiseEvent(new RoutedEventArgs(PasswordChangedEvent, this));
-        }
-
-        public SecureString SecurePassword
-        {
-            get
-            {
-                var secure = new SecureString();
-                foreach (var c in Password)
-                {
-                    secure.AppendChar(c);
-                }
-                secure.MakeReadOnly();
-                return secure;
-            }
         }
 
         private void OnTextChanged(object sender, TextChangedEventArgs e)

@@ -1,7 +1,7 @@
 // Stand-in for Xilium.CefGlue.WindowsForms (the WinForms browser control of Xilium.CefGlue, not
 // served by any registry here): a plain stand-in with no browser engine. Loading an address sets
 // the main frame's address and raises the load events at once; nothing is drawn and no script
-// runs (a frame only keeps the scripts it was asked to run).
+// runs.
 using System;
 using System.Windows.Forms;
 using Xilium.CefGlue.Wrapper;
@@ -16,12 +16,6 @@ namespace Xilium.CefGlue.WindowsForms
 
     public class LoadStartEventArgs : EventArgs
     {
-        public LoadStartEventArgs(CefFrame frame)
-        {
-            Frame = frame;
-        }
-
-        public CefFrame Frame { get; }
     }
 
     public class LoadEndEventArgs : EventArgs
@@ -38,15 +32,13 @@ namespace Xilium.CefGlue.WindowsForms
 
     public class LoadErrorEventArgs : EventArgs
     {
-        public LoadErrorEventArgs(CefFrame frame, CefErrorCode errorCode, string errorText, string failedUrl)
+        public LoadErrorEventArgs(CefErrorCode errorCode, string errorText, string failedUrl)
         {
-            Frame = frame;
             ErrorCode = errorCode;
             ErrorText = errorText;
             FailedUrl = failedUrl;
         }
 
-        public CefFrame Frame { get; }
         public CefErrorCode ErrorCode { get; }
         public string ErrorText { get; }
         public string FailedUrl { get; }
@@ -75,27 +67,11 @@ namespace Xilium.CefGlue.WindowsForms
 
     public class TitleChangedEventArgs : EventArgs
     {
-        public TitleChangedEventArgs(string title)
-        {
-            Title = title;
-        }
-
-        public string Title { get; }
     }
 
     /// <summary>The loading state of the page changed.</summary>
     public class LoadingStateChangeEventArgs : EventArgs
     {
-        public LoadingStateChangeEventArgs(bool isLoading, bool canGoBack, bool canGoForward)
-        {
-            IsLoading = isLoading;
-            CanGoBack = canGoBack;
-            CanGoForward = canGoForward;
-        }
-
-        public bool IsLoading { get; }
-        public bool CanGoBack { get; }
-        public bool CanGoForward { get; }
     }
 
     /// <summary>A key the page got (the reader closes its players on Escape).</summary>
@@ -198,10 +174,10 @@ namespace Xilium.CefGlue.WindowsForms
             {
                 return;
             }
-            LoadStarted?.Invoke(this, new LoadStartEventArgs(mBrowser.MainFrame));
-            LoadingStateChange?.Invoke(this, new LoadingStateChangeEventArgs(true, false, false));
+            LoadStarted?.Invoke(this, new LoadStartEventArgs());
+            LoadingStateChange?.Invoke(this, new LoadingStateChangeEventArgs());
             Load(url);
-            LoadingStateChange?.Invoke(this, new LoadingStateChangeEventArgs(false, false, false));
+            LoadingStateChange?.Invoke(this, new LoadingStateChangeEventArgs());
         }
 
         protected override void OnHandleCreated(EventArgs e)
@@ -225,8 +201,8 @@ namespace Xilium.CefGlue.WindowsForms
             frame.Url = url;
             mBrowser.History.Add(url);
             Title = url;
-            TitleChanged?.Invoke(this, new TitleChangedEventArgs(url));
-            FrameLoadStart?.Invoke(this, new LoadStartEventArgs(frame));
+            TitleChanged?.Invoke(this, new TitleChangedEventArgs());
+            FrameLoadStart?.Invoke(this, new LoadStartEventArgs());
             FrameLoadEnd?.Invoke(this, new LoadEndEventArgs(frame, 200));
             LoadEnd?.Invoke(this, new LoadEndEventArgs(frame, 200));
         }

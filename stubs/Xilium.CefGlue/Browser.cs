@@ -44,18 +44,9 @@ namespace Xilium.CefGlue
         }
     }
 
-    /// <summary>The host side of a browser: it keeps whether it has the focus and whether its tools are shown.</summary>
+    /// <summary>The host side of a browser.</summary>
     public sealed class CefBrowserHost
     {
-        internal CefBrowserHost(CefBrowser browser)
-        {
-            Browser = browser;
-        }
-
-        public CefBrowser Browser { get; }
-        public bool HasFocus { get; private set; }
-        public bool HasDevTools { get; private set; }
-
         /// <summary>The browser's native window; the stand-in has none.</summary>
         public IntPtr GetWindowHandle()
         {
@@ -64,24 +55,18 @@ namespace Xilium.CefGlue
 
         public void SetFocus(bool focus)
         {
-            HasFocus = focus;
         }
 
         public void NotifyMoveOrResizeStarted()
         {
         }
 
-        /// <summary>Number of times the browser was told its view was resized.</summary>
-        public int ResizeCount { get; private set; }
-
         public void WasResized()
         {
-            ResizeCount++;
         }
 
         public void ShowDevTools(CefWindowInfo windowInfo, CefClient client, CefBrowserSettings browserSettings, CefPoint inspectElementAt)
         {
-            HasDevTools = true;
         }
     }
 }

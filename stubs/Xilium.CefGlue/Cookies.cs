@@ -16,12 +16,10 @@ namespace Xilium.CefGlue
 
     public abstract class CefCompletionCallback
     {
-        protected abstract void OnComplete();
     }
 
     public abstract class CefSetCookieCallback
     {
-        protected abstract void OnComplete(bool success);
     }
 
     public abstract class CefCookieVisitor

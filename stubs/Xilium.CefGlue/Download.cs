@@ -14,22 +14,15 @@ namespace Xilium.CefGlue
 
     public sealed class CefBeforeDownloadCallback
     {
-        /// <summary>The path the download was continued to; null while it waits.</summary>
-        public string DownloadPath { get; private set; }
-
         public void Continue(string downloadPath, bool showDialog)
         {
-            DownloadPath = downloadPath;
         }
     }
 
     public sealed class CefDownloadItemCallback
     {
-        public bool IsCanceled { get; private set; }
-
         public void Cancel()
         {
-            IsCanceled = true;
         }
     }
 

@@ -39,7 +39,6 @@ namespace Xilium.CefGlue
     public sealed class CefKeyEvent
     {
         public int WindowsKeyCode { get; set; }
-        public int NativeKeyCode { get; set; }
     }
 
     public abstract class CefFocusHandler

@@ -175,7 +175,6 @@ namespace Xilium.CefGlue
     {
         public static bool IsInitialized { get; private set; }
         public static CefSettings Settings { get; private set; }
-        public static CefApp Application { get; private set; }
         public static CefCommandLine CommandLine { get; private set; }
 
         public static void Load() { }
@@ -197,7 +196,6 @@ namespace Xilium.CefGlue
                 throw new CefRuntimeException("CEF runtime is already initialized.");
             }
             Settings = settings;
-            Application = application;
             CommandLine = new CefCommandLine();
             if (application != null)
             {
@@ -210,7 +208,6 @@ namespace Xilium.CefGlue
         public static void Shutdown()
         {
             IsInitialized = false;
-            Application = null;
         }
 
         public static bool PostTask(CefThreadId threadId, CefTask task)

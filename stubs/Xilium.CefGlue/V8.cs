@@ -48,14 +48,6 @@ namespace Xilium.CefGlue
         public static CefV8Value CreateString(string value) { return new CefV8Value(value); }
         public static CefV8Value CreateObject() { return new CefV8Value(null, isObject: true); }
 
-        /// <summary>An array of the given length whose items start undefined.</summary>
-        public static CefV8Value CreateArray(int length)
-        {
-            var items = new CefV8Value[length];
-            for (int i = 0; i < length; i++) items[i] = CreateUndefined();
-            return new CefV8Value(items);
-        }
-
         public static CefV8Value CreateFunction(string name, CefV8Handler handler)
         {
             return new CefV8Value(null, name, handler, true);
@@ -68,8 +60,6 @@ namespace Xilium.CefGlue
         public bool IsInt { get { return _value is int; } }
         public bool IsDouble { get { return _value is double || _value is int; } }
         public bool IsString { get { return _value is string; } }
-        public bool IsObject { get { return _properties != null; } }
-        public bool IsFunction { get { return _handler != null; } }
 
         public bool GetBoolValue() { return (bool)_value; }
         public int GetIntValue() { return Convert.ToInt32(_value); }

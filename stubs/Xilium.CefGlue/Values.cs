@@ -104,7 +104,6 @@ namespace Xilium.CefGlue
         public CefBrowser Browser { get; }
         public bool IsMain { get; }
         public string Url { get; set; }
-        public string Name { get; set; }
 
         public string GetUrl()
         {
@@ -126,15 +125,11 @@ namespace Xilium.CefGlue
 
     public sealed class CefBrowser
     {
-        private static int _lastId;
-
         public CefBrowser()
         {
-            Identifier = System.Threading.Interlocked.Increment(ref _lastId);
             MainFrame = new CefFrame(this, true);
         }
 
-        public int Identifier { get; }
         public CefFrame MainFrame { get; }
 
         /// <summary>The addresses loaded, the current one last.</summary>
@@ -156,7 +151,7 @@ namespace Xilium.CefGlue
 
         public CefBrowserHost GetHost()
         {
-            return mHost ?? (mHost = new CefBrowserHost(this));
+            return mHost ?? (mHost = new CefBrowserHost());
         }
 
         /// <summary>Loads the page again past the cache; the stand-in has no page to load.</summary>

@@ -60,8 +60,6 @@ namespace Xilium.CefGlue.Wrapper
         public abstract class Handler
         {
             public abstract bool OnQuery(CefBrowser browser, CefFrame frame, long queryId, string request, bool persistent, Callback callback);
-
-            public virtual void OnQueryCanceled(CefBrowser browser, CefFrame frame, long queryId) { }
         }
     }
 

@@ -15,9 +15,6 @@ namespace Declarations.Events
 
     public class MediaStateChange : EventArgs
     {
-        public MediaStateChange(MediaState newState) { NewState = newState; }
-
-        public MediaState NewState { get; private set; }
     }
 
     public class MediaPlayerBuffering : EventArgs

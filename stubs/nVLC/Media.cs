@@ -106,7 +106,7 @@ namespace Declarations.Media
 
         internal void SetState(MediaState state)
         {
-            StateChanged?.Invoke(this, new MediaStateChange(state));
+            StateChanged?.Invoke(this, new MediaStateChange());
         }
 
         public void Dispose()

@@ -17,7 +17,6 @@ namespace Implementation
         public event EventHandler PlayerOpening;
         public event EventHandler PlayerPlaying;
         public event EventHandler PlayerStopped;
-        public event EventHandler PlayerPaused;
         public event EventHandler MediaEnded;
         public event EventHandler<MediaPlayerTimeChanged> TimeChanged;
         public event EventHandler<MediaPlayerPositionChanged> PositionChanged;
@@ -80,7 +79,6 @@ namespace Implementation
             if (State == MediaState.Playing)
             {
                 SetState(MediaState.Paused);
-                PlayerPaused?.Invoke(this, EventArgs.Empty);
             }
             else if (State == MediaState.Paused)
             {
@@ -108,7 +106,7 @@ namespace Implementation
         private void SetState(MediaState state)
         {
             State = state;
-            StateChanged?.Invoke(this, new MediaStateChange(state));
+            StateChanged?.Invoke(this, new MediaStateChange());
         }
     }
 }

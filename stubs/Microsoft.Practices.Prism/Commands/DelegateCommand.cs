@@ -31,11 +31,6 @@ namespace Microsoft.Practices.Prism.Commands
             executeMethod(parameter);
         }
 
-        public void RaiseCanExecuteChanged()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-        }
-
         bool ICommand.CanExecute(object parameter)
         {
             return CanExecute(parameter == null ? default(T) : (T)parameter);
@@ -55,16 +50,6 @@ namespace Microsoft.Practices.Prism.Commands
         public DelegateCommand(Action executeMethod, Func<bool> canExecuteMethod = null)
             : base(o => executeMethod(), canExecuteMethod == null ? (Func<object, bool>)null : o => canExecuteMethod())
         {
-        }
-
-        public void Execute()
-        {
-            Execute(null);
-        }
-
-        public bool CanExecute()
-        {
-            return CanExecute(null);
         }
     }
 }
