@@ -189,6 +189,18 @@ namespace SELMELIO.DataAnalytics.Tests
         }
 
         [Fact]
+        public void TheDeviceIdTextIsKeptAesEncryptedAndReadBack()
+        {
+            string json = "{\"IdValue\":\"" + Guid.NewGuid() + "\"}";
+
+            string stored = Base64StringHelper.StringEncrypt(json);
+
+            Assert.DoesNotContain("IdValue", Base64StringHelper.Decode(stored));
+            Assert.Equal(json, Base64StringHelper.StringDecrypt(stored));
+            Assert.Equal("设备", Base64StringHelper.Decode(Base64StringHelper.Encode("设备")));
+        }
+
+        [Fact]
         public void InterProcessLockerRunsTheActionOnlyOnceTheLockFileIsFree()
         {
             string lockFile = Path.Combine(Path.GetTempPath(), "da_" + Path.GetRandomFileName() + ".lock");

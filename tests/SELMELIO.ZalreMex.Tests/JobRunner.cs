@@ -56,6 +56,38 @@ namespace SELMELIO.ZalreMex.Tests
             }
         }
 
+        /// <summary>Starts the book list refresh and waits until book b3's chapter is stored; the listed books as "id:name" and the chapter ids of b1 and b3.</summary>
+        public string[] RefreshBookList(string dbPath)
+        {
+            using (var conn = new SQLiteConnection(dbPath))
+            {
+                SQLiteHelper.SqliteConn = conn;
+                new TextBookInfoDataHelper().UpdatTextBookInfoAsync();
+                var chapters = new ChaptersDataAccess();
+                for (int i = 0; i < 200 && chapters.GetChaptersByTbId("b3").Count == 0; i++)
+                {
+                    Thread.Sleep(50);
+                }
+                return new SELMELIO.Data.TextBookInfoDataAccess().GetAllTextBookInfo().Select(b => b.Id + ":" + b.Name).OrderBy(b => b)
+                    .Concat(chapters.GetChaptersByTbId("b1").Concat(chapters.GetChaptersByTbId("b3")).Select(c => c.ID)).ToArray();
+            }
+        }
+
+        /// <summary>The names of the hot recite resources of the given type (美文朗读's 热点推荐).</summary>
+        public string[] HotRecites(string type)
+        {
+            var list = BeautifulReciteCommand.HotResource(type).ResList;
+            return list == null ? new string[0] : list.Select(r => r.ResName).ToArray();
+        }
+
+        /// <summary>Asks the registration SMS code for the phone, then registers; the code's mark and the new user's id.</summary>
+        public int[] Register(string phone, string smsCode, string password)
+        {
+            var vm = new UserResigterViewModel { PhoneNumber = phone, PhoneIdCode = smsCode, Password = password };
+            int mark = vm.GetPhoneCodeAsync().Result[0].Mark;
+            return new[] { mark, vm.UserRegisterAsync().Result[0].UserId };
+        }
+
         /// <summary>Starts the refresh and waits until constant 3 and the new content of 1 are stored; the contents of 1, 2 and 3.</summary>
         public string[] RefreshConstants(string dbPath, string dataDir)
         {

@@ -343,6 +343,104 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void BookListRefreshAddsNewBooksUpdatesNewerOnesAndDropsThoseTheServerNoLongerLists()
+        {
+            var books = new TextBookInfoDataAccess();
+            books.InsertTextBookInfo(new List<TextBookInfoModel>
+            {
+                new TextBookInfoModel { Id = "b1", Name = "语文", Version = "1" },
+                new TextBookInfoModel { Id = "b2", Name = "数学", Version = "3" },
+                new TextBookInfoModel { Id = "b9", Name = "旧书", Version = "1" },
+            });
+            mServer.SetText("/GetBookList", "{\"_APP_RESULT_OPT_CODE\":\"success\",\"Booklist\":[{\"id\":\"b1\",\"name\":\"语文新版\",\"ex_content_version\":\"2\"},"
+                + "{\"id\":\"b2\",\"name\":\"数学新版\",\"ex_content_version\":\"3\"},{\"id\":\"b3\",\"name\":\"英语\",\"ex_content_version\":\"1\"}]}");
+            mServer.SetText("/GetChapterContent", "{\"_APP_RESULT_OPT_CODE\":\"success\",\"Chapterlist\":[{\"id\":\"c1\",\"tb_id\":\"b1\",\"name\":\"第一课\"},{\"id\":\"c3\",\"tb_id\":\"b3\",\"name\":\"Unit 1\"}]}");
+            mConn.Close();
+
+            string[] result;
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                result = domain.Create<JobRunner>().RefreshBookList(mDbPath);
+            }
+
+            Assert.Equal(new[] { "b1:语文新版", "b2:数学", "b3:英语", "c1", "c3" }, result);
+            Assert.Contains("GET /GetChapterContent?BookIds=b1,b3", mServer.Requests);
+        }
+
+        [Fact]
+        public void HotReciteResourcesAreListedOnlyFromAnAnswerWithErrCode1()
+        {
+            string reply = "{\"errCode\":1,\"data\":{\"_APP_RESULT_LIST\":[{\"resource_name\":\"春晓\"}]}}";
+            var posted = new List<string>();
+            mServer.Upload = (request, body) => { posted.Add(Encoding.UTF8.GetString(body)); return reply; };
+
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                Assert.Equal(new[] { "春晓" }, domain.Create<JobRunner>().HotRecites("3"));
+                reply = "{\"errCode\":0,\"data\":{\"_APP_RESULT_LIST\":[{\"resource_name\":\"x\"}]}}";
+                Assert.Empty(domain.Create<JobRunner>().HotRecites("3"));
+            }
+            Assert.Equal("POST /Bright2015/BareaderData", mServer.Requests.First());
+            Assert.Equal("type=3&pageno=1&pagecount=12", posted[0]);
+        }
+
+        [Fact]
+        public void RegistrationAsksThePhonesCodeThenSendsThePasswordTwiceBase64Encoded()
+        {
+            var posted = new Dictionary<string, string>();
+            mServer.Upload = (request, body) =>
+            {
+                posted[request.Url.AbsolutePath] = Encoding.UTF8.GetString(body);
+                return request.Url.AbsolutePath == "/UserRegisterCert" ? "[{\"djs\":1}]" : "[{\"errno\":0,\"userId\":42}]";
+            };
+
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                Assert.Equal(new[] { 1, 42 }, domain.Create<JobRunner>().Register("13800138000", "6543", "pw"));
+            }
+
+            Assert.Equal("Phone=13800138000&Type=1", posted["/UserRegisterCert"]);
+            string twice = Convert.ToBase64String(Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.UTF8.GetBytes("pw"))));
+            Assert.Equal("Phone=13800138000&AccessToken=6543&Password=" + Uri.EscapeDataString(twice), posted["/UserRegisterAc"]);
+        }
+
+        [Fact]
+        public void SavedSignInIsKeptEncryptedReadBackForTheAutoLoginAndForgotten()
+        {
+            var login = new LoginHelper();
+
+            login.SaveLoginInfo("teacher1", "pw-9", true);
+
+            string saved = Path.Combine(UtilityHelper.GetAesEncDir(), "LoginRacRec.txt");
+            Assert.DoesNotContain("pw-9", File.ReadAllText(saved));
+            Assert.False(File.Exists(Path.Combine(UtilityHelper.GetAesEncDir(), "LoginRec.txt")));
+            Assert.Equal(new List<string> { "teacher1", "pw-9", "True" }, login.GetLoginInfoFromLocal());
+            login.DeleteLoginFile();
+            Assert.Null(login.GetLoginInfoFromLocal());
+        }
+
+        [Fact]
+        public void BookmarksListInFileOrderPaddedToAHundredRowsAndASavedOneReplacesItsPagesMark()
+        {
+            var marks = new TextBookMarkViewModel { BookmarkInfo = new BookMarkParamter { BookID = "tb1", UserID = "u1", PageNum = 5, PdfFileName = "0005" } };
+            marks.SaveBookmark(new BookMarkModel { TbID = "tb1", UsreID = "u1", FileName = "0020", PageNum = 20, MarkName = "二十" });
+            marks.SaveBookmark(new BookMarkModel { TbID = "tb1", UsreID = "u1", FileName = "0003", PageNum = 3, MarkName = "三" });
+            marks.SaveBookmark(new BookMarkModel { TbID = "tb1", UsreID = "u1", FileName = "0003", PageNum = 3, MarkName = "第三页" });
+
+            marks.Init();
+
+            Assert.Equal(100, marks.LstBookMark.Count);
+            Assert.Equal(new[] { "第三页", "二十" }, marks.LstBookMark.Take(2).Select(m => m.MarkName));
+            Assert.Equal(new[] { 5, 5 }, marks.LstBookMark.Skip(2).Take(2).Select(m => m.PageNum));
+
+            // Deleting marks the record deleted and keeps the list's length.
+            marks.SelectBookmark = marks.LstBookMark[0];
+            marks.DelBookMark("tb1");
+            Assert.Equal(new[] { "tb10020" }, new BookmarkDataAccess().GetBookMarkByTbid("tb1", "u1").Select(m => m.ID));
+            Assert.Equal(100, marks.LstBookMark.Count);
+        }
+
+        [Fact]
         public void NotesListIsHandedToTheViewSlidesFirstThenPagesThenVideos()
         {
             var userResDA = new UserResourceDataAccess();

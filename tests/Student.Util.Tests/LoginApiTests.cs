@@ -122,6 +122,40 @@ namespace Student.Util.Tests
         }
 
         [Fact]
+        public void Captcha_GivesImageAndIdOrTheReason()
+        {
+            api.Answer("/auth/captcha", "{\"code\":200,\"data\":{\"imageString\":\"iVBO\",\"captchaId\":\"cap-9\"}}");
+            Assert.True(Engine.loginApi.GetVerifyCode(out VerifyCode code, out string msg));
+            Assert.Equal(("iVBO", "cap-9"), (code.ImageString, code.CaptchaId));
+
+            api.Answer("/auth/captcha", "{\"code\":500,\"message\":\"服务繁忙\"}");
+            Assert.False(Engine.loginApi.GetVerifyCode(out code, out msg));
+            Assert.Equal("服务繁忙", msg);
+        }
+
+        [Fact]
+        public void NewStudent_SwitchShowsTheButtonAndItsLoginCodesTellPhoneBinding()
+        {
+            api.Answer("/newstudent/switch", "{\"code\":200}");
+            Assert.True(LoginApi.ShowButton(out string msg));
+            api.Answer("/newstudent/switch", "{\"code\":403,\"message\":\"未开放\"}");
+            Assert.False(LoginApi.ShowButton(out msg));
+
+            // 1004/1005 sign in with the phone bound, 1006 without; the reply's status is not read.
+            api.Answer("/newstudent/login", "{\"code\":1006}", "t-6", 400);
+            Assert.True(LoginApi.NewUserLogin("cap-1", "enc", out int code, out string bindPhone, out string token, out msg));
+            Assert.Equal((1006, "0", "t-6"), (code, bindPhone, token));
+            JObject sent = JObject.Parse(api.Single("/newstudent/login").Body);
+            Assert.Equal(("?type=1", "cap-1", "enc"), (api.Single("/newstudent/login").Query, (string)sent["captchaId"], (string)sent["data"]));
+            api.Answer("/newstudent/login", "{\"code\":1004}", "t-4");
+            Assert.True(LoginApi.NewUserLogin("cap-1", "enc", out code, out bindPhone, out token, out msg));
+            Assert.Equal(("1", "t-4"), (bindPhone, token));
+            api.Answer("/newstudent/login", "{\"code\":200,\"message\":\"身份证号错误\"}", "t-x");
+            Assert.False(LoginApi.NewUserLogin("cap-1", "enc", out code, out bindPhone, out token, out msg));
+            Assert.Equal(("身份证号错误", ""), (msg, token));
+        }
+
+        [Fact]
         public void SmsRequest_GivesBusinessCodeAlsoWhenRefused()
         {
             api.Answer("/auth/sms", "{\"code\":200,\"data\":null}");

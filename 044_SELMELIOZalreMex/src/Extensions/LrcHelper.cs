@@ -50,12 +50,11 @@ namespace SELMELIO.ZalreMex.Extensions
                     }
                     else
                     {
-                        // The trailing alternative matches any line, so IsMatch is always true; a
-                        // line with no time tag gets group 1 empty, and the parse then throws,
-                        // making the whole call return an empty model.
+                        // The trailing alternative matches any line; a line counts as timed only
+                        // when its time tag was found (else it is kept as untimed text).
                         Regex r = new Regex(@"^\[(\d+:\d+[.:]*\d*?)\](.*)|\s*$", RegexOptions.Compiled); //正则表达式例子[02:37.741]沼泽地上，苍翠如茵
                         MatchCollection mc = r.Matches(item);
-                        bool CanMatch = r.IsMatch(item);
+                        bool CanMatch = mc.Count > 0 && mc[0].Groups[1].Success;
                         //ref：TimeSpan结构体 https://msdn.microsoft.com/zh-cn/library/system.timespan.aspx
                         double time = CanMatch ? (TimeSpan.Parse("00:00:" + mc[0].Groups[1].Value)).TotalMilliseconds : -1;
                         string text = CanMatch ? mc[0].Groups[2].Value : item;
