@@ -82,7 +82,7 @@ namespace SELMELIO.ZaldeNix
         public const string UpdateUserResources = "/api/User/UpdateUserResources";
         public const string UR_QUERY_BOOK_RES = "data/userresources/appgetuserresources";
         public const string SUCCESS = "success";
-        public const string RESULT_OK = "ok";
+        public const string RESULT_OK = "true";
         #endregion
 
         #region 应用程序属性键

@@ -33,6 +33,16 @@ namespace SELMELIO.ZalreMex.Tests
             }
         }
 
+        /// <summary>The ids of the user's resources of the book as 我的资源 lists them online, or null when the list failed.</summary>
+        public string[] OnlineUserResIds(string dbPath, string userId, string tbId)
+        {
+            using (var conn = new SQLiteConnection(dbPath))
+            {
+                SQLiteHelper.SqliteConn = conn;
+                return UserResourcesManager.Instance.GetUserResList(true, userId, tbId, true)?.Select(r => r.ID).OrderBy(i => i).ToArray();
+            }
+        }
+
         /// <summary>The picture address of the only topic the web server lists (专题), its pictures on a COMB device of that service type.</summary>
         public string TopicPicture(string host, int port, int serviceType)
         {

@@ -277,6 +277,24 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void MyResourcesOnlineReadTheCloudListAsTheSyncDoes()
+        {
+            // The reply of appgetuserresources in the form the cloud sync reads it ("true").
+            mServer.SetText("/data/userresources/appgetuserresources/u1/tb1",
+                "{\"_APP_RESULT_OPT_CODE\":\"true\",\"resList\":[{\"id\":\"cloud-only\",\"tb_id\":\"tb1\",\"title\":\"c\"}]}");
+            new UserResourceDataAccess().InsertUserResurce(new UserResourceModel { ID = "local", Tbid = "tb1", Creator = "u1", PosType = 1 });
+            mConn.Close();
+
+            string[] ids;
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                ids = domain.Create<JobRunner>().OnlineUserResIds(mDbPath, "u1", "tb1");
+            }
+
+            Assert.Equal(new[] { "cloud-only", "local" }, ids);
+        }
+
+        [Fact]
         public void ResourcePackageOfTheSameUserAndBookImportsItsPageAnnotations()
         {
             // A package as the export writes it: the book state, the page FDFs, zipped and

@@ -96,6 +96,17 @@ namespace lantevan.sdk.utility.Tests
         }
 
         [Fact]
+        public void AUserResourceFileGoesToTheUploadServerInItsParts()
+        {
+            string src = NewFile(300, "clip.mp4");
+            TransFileCommonHelper.DataTransmissionUrl = mServer.Url + "upload";
+            var model = new UserResourceModel { FullPath = src, FilePath = "/my_cloud/org/u1/sys/resuser/r1.mp4" };
+
+            Assert.True(UserResourcesManager.Instance.UploadUserFile(model));
+            Assert.Equal(File.ReadAllBytes(src), Reassembled(@"/my_cloud/org/u1/sys/resuser\r1.mp4"));
+        }
+
+        [Fact]
         public void UploadQueueSendsFilesInTheOrderTheyWereQueued()
         {
             TransFileCommonHelper.DataTransmissionUrl = mServer.Url + "upload";

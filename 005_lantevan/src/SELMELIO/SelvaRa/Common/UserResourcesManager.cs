@@ -141,8 +141,7 @@ namespace SELMELIO.SelvaRa.Common
             }
             try
             {
-                var http = new HttpHelper();
-                return http.HttpPostFile(TransFileCommonHelper.DataTransmissionUrl, model.FullPath, PathHelper.GetServerSaveDir(model.FilePath), Path.GetFileName(model.FilePath));
+                return new UpLoadHelper().UploadFile2(model.FullPath, PathHelper.GetServerSaveDir(model.FilePath), Path.GetFileName(model.FilePath));
             }
             catch (Exception ex)
             {
