@@ -306,8 +306,8 @@ namespace SELMELIO.ZalreMex.View
            
             // After a stop, mPlayFlg is false, so the next Play click calls Play instead of Pause.
             mPlayFlg = false;
-            mMVPalyerVM.PalyNormalImage = @"/SELMELIO.ZalreMex.UIResource/Imgs/play.png";
-            mMVPalyerVM.PalyHoverImage= @"/SELMELIO.ZalreMex.UIResource/Imgs/play_hover.png";
+            mMVPalyerVM.PalyNormalImage = Paramter.CommonParamter.CONTROL_PALY_NORMAL;
+            mMVPalyerVM.PalyHoverImage= Paramter.CommonParamter.CONTROL_PALY_HOVER;
         }
 
         // 播放/暂停按钮

@@ -111,7 +111,7 @@ namespace lantevan.sdk.reader.View.UserControls
             if (strTbid == "1211001101161" ||
                 strTbid == "1211001101182")
             {
-                FontFamily hyxFontFamily = Application.Current.TryFindResource("HanyuXi") as FontFamily;
+                FontFamily hyxFontFamily = TryFindResource("HanyuXi") as FontFamily;
                 Style mStyle = new Style(typeof(TextBlock));
                 mStyle.Setters.Add(new Setter(TextBlock.FontFamilyProperty, hyxFontFamily));
                 // The ChapterText key is removed before it is added, because Add throws on a
@@ -121,7 +121,7 @@ namespace lantevan.sdk.reader.View.UserControls
             }
             else
             {
-                FontFamily normalFontFamily = Application.Current.TryFindResource("NormalFont") as FontFamily;
+                FontFamily normalFontFamily = TryFindResource("NormalFont") as FontFamily;
                 Style mStyle = new Style(typeof(TextBlock));
                 mStyle.Setters.Add(new Setter(TextBlock.FontFamilyProperty, normalFontFamily));
                 Resources.Remove("ChapterText");
