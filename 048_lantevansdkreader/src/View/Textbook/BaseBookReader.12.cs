@@ -611,9 +611,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     string strLocalPath = downRet.Item3;
                     DeviceFlags df = downRet.Item4;
                     
-                    // The local file path is built by joining strings directly, so strLocalPath
-                    // must already end with a separator.
-                    var downloadPath = strLocalPath + System.IO.Path.GetFileName(usermodel.FilePath.GetConvertPath());
+                    var downloadPath = System.IO.Path.Combine(strLocalPath, System.IO.Path.GetFileName(usermodel.FilePath.GetConvertPath()));
                     //判断文件是否正在下载并存在于下载队列中，移动至下载队列顶部
                     if (CommonHandle.CheckIsDownloading(downloadPath))
                     {
