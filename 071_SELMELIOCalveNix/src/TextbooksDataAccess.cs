@@ -1,4 +1,3 @@
-using System.Linq;
 using SELMELIO.LocalDB;
 using SELMELIO.Models;
 
@@ -35,7 +34,7 @@ namespace SELMELIO.CalveNix
                 return 0;
             }
             // The chapter pickers list the stored books from textbook_info.
-            if (!SQLiteHelper.SqliteConn.Table<TextBookInfoModel>().ToList().Any(b => b.Id == model.ID))
+            if (SQLiteHelper.SqliteConn.Table<TextBookInfoModel>().Count(b => b.Id == model.ID) == 0)
             {
                 SQLiteHelper.SqliteConn.Insert(new TextBookInfoModel { Id = model.ID, Name = model.Name ?? "" });
             }

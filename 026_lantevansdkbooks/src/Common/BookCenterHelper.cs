@@ -29,7 +29,9 @@ namespace lantevan.sdk.books.Common
             string userId = CommonParamter.Instance.LoginUserId;
             ActivedBooksResponse offered = GetBooks(ConfigHelper.WebServerUrl + "textbook/list.json");
             ActivedBooksResponse actived = GetBooks(ConfigHelper.WebServerUrl + "tbuser/authedList.json?user_id=" + userId + "&appKey=" + CommonParamter.Instance.ClientId);
-            var stored = new TransferTextBookDataAccess().GetTextbookList();
+            bool IsActived(string id) => actived.BookList.Any(b => b.BookId == id);
+            var dataAccess = new TransferTextBookDataAccess();
+            var stored = dataAccess.GetTextbookList();
             TransTBInfos infos = new TransTBInfos();
             reader.Transfer.TBsDownloadManager manager = new reader.Transfer.TBsDownloadManager();
             foreach (ActivedBook book in offered.BookList.Where(b => !stored.Any(t => t.ID == b.BookId)))
@@ -37,14 +39,14 @@ namespace lantevan.sdk.books.Common
                 TextBookDownloadResult info = infos.GetTextbookInfoFromWeb(book.BookId);
                 if (info == null)
                     continue;
-                if (!actived.BookList.Any(b => b.BookId == book.BookId))
+                if (!IsActived(book.BookId))
                     info.TextbookInfo.ExpireDate = "1101000";
                 manager.InsertTansferTextBookInfo(userId, book.BookId, (int)TransferState.None, 0, info.TextbookInfo);
             }
-            foreach (TransferTextbookModel row in stored.Where(t => offered.BookList.Any(b => b.BookId == t.ID) && actived.BookList.Any(b => b.BookId == t.ID) == (t.ExpireDate == "1101000")))
+            foreach (TransferTextbookModel row in stored.Where(t => offered.BookList.Any(b => b.BookId == t.ID) && IsActived(t.ID) == (t.ExpireDate == "1101000")))
             {
                 row.ExpireDate = row.ExpireDate == "1101000" ? infos.GetTextbookInfoFromWeb(row.ID)?.TextbookInfo?.ExpireDate ?? string.Empty : "1101000";
-                new TransferTextBookDataAccess().InsertTextbooksInfo(row);
+                dataAccess.InsertTextbooksInfo(row);
             }
             TransferHelper.Instance.SetBookListData();
         }

@@ -177,7 +177,7 @@ namespace lantevan.sdk.reader.Lesson.Extensions
                 {
                     webClient.Encoding = new UTF8Encoding(false);
                     // The client id joins the url's query, or starts one.
-                    var json = webClient.DownloadString($"{url}{(url.Contains("?") ? "&" : "?")}client_id={CommonParamter.Instance.ClientId}");
+                    var json = webClient.DownloadString(url.WithClientId());
                     // The file is written only after the whole download succeeds. Any error
                     // returns false and keeps the existing file.
                     Directory.CreateDirectory(Path.GetDirectoryName(saveAs));

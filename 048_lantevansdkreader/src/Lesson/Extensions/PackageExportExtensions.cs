@@ -224,7 +224,7 @@ namespace lantevan.sdk.reader.Lesson.Extensions
             using (var wc = new WebClientEx())
             {
                 // The client id joins the URL's query, or starts one.
-                ret = wc.DownloadFileEx(url + (url.Contains("?") ? "&" : "?") + $"client_id={CommonParamter.Instance.ClientId}",
+                ret = wc.DownloadFileEx(url.WithClientId(),
                     Path.Combine(saveFolder, fileName));
             }
 
@@ -255,7 +255,7 @@ namespace lantevan.sdk.reader.Lesson.Extensions
 
             using (var wc = new WebClientEx())
             {
-                wc.DownloadFileEx(thumbnailFullPath + (thumbnailFullPath.Contains("?") ? "&" : "?") + $"client_id={CommonParamter.Instance.ClientId}",
+                wc.DownloadFileEx(thumbnailFullPath.WithClientId(),
                     Path.Combine(folder, thumbnailName));
             }
 

@@ -308,7 +308,7 @@ namespace lantevan.sdk.transfer
         internal void StartDownloadTextBookById(string tbId, int downType, bool isDownloadResource = true, ChaptersModelList chaptersModels = null)
         {
             //确保TranTextBook上下文 (a running download keeps its model, which it stores when it stops)
-            TextbookListAll = mTextBookDA.GetTextbookList().Select(t => TBDownload.RunningBook(t.TextBookId) ?? t).ToList();
+            SetBookListData();
 
             TransferTextbookModel transTb = TextbookListAll.FirstOrDefault(t => t.TextBookId.Equals(tbId));
             if (transTb != null)
