@@ -51,13 +51,12 @@ namespace SELMELIO.ZalreMex
 
         public void InitTracker()
         {
-            string serverUrl = ConfigurationManager.AppSettings["TrackerServerUrl"];
             var config = new DefaultTrackerConfig
             {
                 Name = ApplicationConsts.SELMELIO_CLIENT_ID,
                 AppKey = ApplicationConsts.SELMELIO_CLIENT_ID,
                 AppFolder = DataFolder,
-                ServerUrl = serverUrl,
+                ServerUrl = ConfigurationManager.AppSettings["TrackerServerUrl"],
                 PostTimeout = 10000,
                 MaxRecordCountWhenPost = 50,
                 ClearDataDay = 7,
@@ -68,10 +67,7 @@ namespace SELMELIO.ZalreMex
                 ProductName = ApplicationConsts.SELMELIO_CLIENT_ID,
                 ProductVersion = typeof(AppStartContext).Assembly.GetName().Version.ToString()
             };
-            bool noServer = string.IsNullOrEmpty(serverUrl);
-            TrackerManager.Init(new TrackerFactory(config, new EnvironmentProvider(), product),
-                noServer ? TrackerFactory.EmptyTrackerName : string.Empty,
-                noServer ? TrackerFactory.EmptyScannerName : string.Empty);
+            TrackerManager.Init(config, new TrackerFactory(config, new EnvironmentProvider(), product));
         }
 
         /// <summary>Runs a CEF sub-process (renderer, GPU, ...) with the client's render handler.</summary>

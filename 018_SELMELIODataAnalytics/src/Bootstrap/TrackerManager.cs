@@ -77,13 +77,13 @@ namespace SELMELIO.DataAnalytics.Bootstrap
         }
 
         /// <summary>
-        /// Starts tracking toward config's ServerUrl; with no server, every event is dropped (the
-        /// empty tracker and scanner).
+        /// Starts tracking toward config's ServerUrl, through factory when the host makes its own
+        /// from config; with no server, every event is dropped (the empty tracker and scanner).
         /// </summary>
-        public static void Init(ITrackerConfig config)
+        public static void Init(ITrackerConfig config, TrackerFactory factory = null)
         {
             bool noServer = string.IsNullOrEmpty(config.ServerUrl);
-            Init(new TrackerFactory(config), noServer ? TrackerFactory.EmptyTrackerName : string.Empty,
+            Init(factory ?? new TrackerFactory(config), noServer ? TrackerFactory.EmptyTrackerName : string.Empty,
                 noServer ? TrackerFactory.EmptyScannerName : string.Empty);
         }
 
