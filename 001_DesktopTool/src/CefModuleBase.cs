@@ -209,13 +209,20 @@ namespace DesktopTool
                     {
                         DigiSDKContext.GetMyTextBookListAsync(ar =>
                         {
+                            try
+                            {
                             string s = ((ar as System.Runtime.Remoting.Messaging.AsyncResult).AsyncDelegate as Func<int, string>).EndInvoke(ar);
-                            string isJs = string.Format("setUserBooks('{0}')", s);
+                            string isJs = string.Format("setUserBooks('{0}')", EscapeJsString(s));
                             if (browser.Browser != null)
                             {
                                 focusedCefFrame = browser.Browser.GetFocusedFrame();
                                 browser.ExecuteJavaScript(isJs, focusedCefFrame.Url, 0);
                                 logger.Info("执行js方法：" + focusedCefFrame.Url + "-方法：" + isJs);
+                            }
+                            }
+                            catch (Exception ex)
+                            {
+                                logger.Error(ex);
                             }
                         }
                         , 3);
