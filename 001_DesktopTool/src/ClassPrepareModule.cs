@@ -43,7 +43,7 @@ namespace DesktopTool
                 if (o.Length > 0)
                 {
                     var path = o[0].ToString();
-                    js = string.Format("SaveParentWin('{0}')", path);
+                    js = string.Format("SaveParentWin({0})", JsonConvert.SerializeObject(path));
                 }
                 if (browser.Browser != null)
                 {
@@ -201,7 +201,7 @@ namespace DesktopTool
         {
             if (browser.Browser != null)
             {
-                string js = $"window.lessonUpdate('{data}')";
+                string js = $"window.lessonUpdate({JsonConvert.SerializeObject(data ?? "")})";
                 if (browser.Browser != null)
                 {
                     browser.ExecuteJavaScript(js, browser.Browser.GetFocusedFrame().Url, 0);
