@@ -44,6 +44,24 @@ namespace DesktopTool.Commands
             DigiBook.DataTrack.TrackService.SingleTon.TrackDataOnce(new RecClikIseed(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
         }
 
+        /// <summary>
+        /// Splits a registered command line into the program path and the rest of its arguments.
+        /// </summary>
+        private static void SplitCommand(string command, out string fileName, out string arguments)
+        {
+            command = command.Trim();
+            bool quoted = command.StartsWith("\"");
+            int end = quoted ? command.IndexOf('"', 1) : command.IndexOf(' ');
+            if (end < 0)
+            {
+                fileName = command.Trim('"');
+                arguments = "";
+                return;
+            }
+            fileName = quoted ? command.Substring(1, end - 1) : command.Substring(0, end);
+            arguments = command.Substring(end + 1).Trim();
+        }
+
         private void OpenSeed()
         {
             try
@@ -76,9 +94,12 @@ namespace DesktopTool.Commands
 
                         if (o != null)
                         {
-                            // The "%1" placeholder is stripped from the registered command, and
-                            // the scheme URL is passed as the argument instead.
-                            Process.Start(o.ToString().Replace("%1", ""), "tzktgdtextbook://" + json);
+                            // The program path is taken from the registered command, and the
+                            // scheme URL is put in place of its "%1" placeholder.
+                            string fileName, arguments;
+                            SplitCommand(o.ToString(), out fileName, out arguments);
+                            string url = "tzktgdtextbook://" + json;
+                            Process.Start(fileName, arguments.Contains("%1") ? arguments.Replace("%1", url) : (arguments + " " + url).Trim());
                             // Reached only if Process.Start did not throw.
                             MessageHub.Execute("HideToolBar");
                         }
