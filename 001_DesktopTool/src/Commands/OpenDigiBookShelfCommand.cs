@@ -339,8 +339,8 @@ namespace DesktopTool.Commands
 
 
 
-            // Two arguments mean a direct book open requested from the web page.
-            if (i.Length == 2)
+            // Two or three arguments mean a direct book open requested from the web page.
+            if (i.Length == 2 || i.Length == 3)
             {
                 IsFromWeb = true;
                 DirectOpenBook(i);
