@@ -102,6 +102,7 @@ namespace DesktopTool.Commands
                             module = new TaskCentreModule(Rostrum.BusinessContext.BusinessUrl.TaskCentre);
                             frameWindow = new FrameWindow(module, "任务中心");
                             frameWindow.Show();
+                            CurrentWinHnd = Rostrum.Util.CommonHelper.GetCurrenthWnd(frameWindow).ToString();
                             return true;
                         }
                         module.NavigateTo(strUrl);
