@@ -112,7 +112,7 @@ namespace DesktopTool.Commands
                 interactiveToolFrameWindow.Close();
                 if (interactiveToolFrameWindow.IsEditFrameWin)
                 {
-                    interactiveFrameWindowForEdit.Show();
+                    interactiveFrameWindowForEdit?.Show();
                     return true;
                 }
                 if (o.Count() > 0 || interactiveToolFrameWindow.IsCloseFrameWin)
@@ -299,8 +299,11 @@ namespace DesktopTool.Commands
 
                         module.browser.NavigateTo(site);
 
-                        frameWindow.CenterTitleVisible = false;
-                        frameWindow.LeftTitle = module.browser.Title;
+                        if (frameWindow != null)
+                        {
+                            frameWindow.CenterTitleVisible = false;
+                            frameWindow.LeftTitle = module.browser.Title;
+                        }
                     }
                     else if(interactiveToolFrameWindow != null && interactiveToolFrameWindow.IsLoaded || frameWindow != null)
                     {
