@@ -132,8 +132,8 @@ namespace DesktopTool
                     {
                         //下载完成            
                         m_showDownloadPercent(100);
-                        DownloadFileOk(localfileReal, localfileWithSuffix);
                         fs.Close();
+                        DownloadFileOk(localfileReal, localfileWithSuffix);
                         return 0;
                     }
                     else
@@ -161,6 +161,12 @@ namespace DesktopTool
 
                     //下载
                     rsp = (HttpWebResponse)req.GetResponse();
+                    if (StartPos > 0 && rsp.StatusCode == HttpStatusCode.OK)
+                    {
+                        fs.SetLength(0);
+                        fs.Seek(0, SeekOrigin.Begin);
+                        StartPos = 0;
+                    }
                     using (Stream stream = rsp.GetResponseStream())
                     {
                         //实际写入文件的方法                        

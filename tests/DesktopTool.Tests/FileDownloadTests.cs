@@ -48,13 +48,14 @@ namespace DesktopTool.Tests
                     return;
                 }
                 var response = context.Response;
-                if (context.Request.Url.AbsolutePath != "/lesson.pdf")
+                if (context.Request.Url.AbsolutePath != "/lesson.pdf" && context.Request.Url.AbsolutePath != "/plain.pdf")
                 {
                     response.StatusCode = 404;
                     response.Close();
                     continue;
                 }
-                string range = context.Request.Headers["Range"];
+                // plain.pdf is served by a server that ignores Range and always sends the whole file.
+                string range = context.Request.Url.AbsolutePath == "/plain.pdf" ? null : context.Request.Headers["Range"];
                 lock (ranges)
                     ranges.Add(range);
                 int from = range == null ? 0 : int.Parse(range.Substring("bytes=".Length).TrimEnd('-'));
@@ -110,6 +111,20 @@ namespace DesktopTool.Tests
             Assert.Equal(0, result);
             Assert.Equal(content, File.ReadAllBytes(file));
             Assert.Contains("bytes=4000-", ranges);
+        }
+
+        [Fact]
+        public void A_resume_from_a_server_that_ignores_the_range_starts_the_file_again()
+        {
+            string file = Path.Combine(folder, "plain.pdf");
+            File.WriteAllBytes(file + ".downloading", content.Take(4000).ToArray());
+            var progress = new List<int>();
+
+            int result = new FileDownload(baseUrl + "plain.pdf", file, progress.Add) { SReport = f => { } }.DownloadFile(baseUrl + "plain.pdf", file);
+
+            Assert.Equal(0, result);
+            Assert.Equal(content, File.ReadAllBytes(file));
+            Assert.Equal(100, progress.Max());
         }
 
         [Fact]
