@@ -309,7 +309,7 @@ namespace DesktopTool
                     // movements still count as clicks.
                     if (mouseModel.ItemChecked && initialPointX.X > 0 && Win32Helper.GetCursorPos(ref currentPointX) && Math.Abs(currentPointX.X - initialPointX.X) > 5)
                     {
-                        this.Left += (currentPointX.X - initialPointX.X);
+                        this.Left += (currentPointX.X - initialPointX.X) / Rostrum.BusinessContext.GraphicContext.DPIRatio;
                         // The origin is reset after each step, so every move applies only the
                         // change since the previous one.
                         Win32Helper.GetCursorPos(ref initialPointX);
