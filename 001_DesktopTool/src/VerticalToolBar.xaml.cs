@@ -48,6 +48,8 @@ namespace DesktopTool
         private static extern int FindWindow(string lpClassName, string lpWindowName);
         [DllImport("User32.dll", EntryPoint = "SendMessage")]
         private static extern int SendMessage(int hWnd, int Msg, int wParam, ref CustomMsg lParam);
+        [DllImport("User32.dll", EntryPoint = "SendMessage")]
+        private static extern IntPtr SendMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
         #endregion
         const int WM_LBUTTONDOWN = 0x0201;
         IntPtr hwd_toolBarV;
@@ -191,6 +193,10 @@ namespace DesktopTool
             else if (msg == Constant.WM_DRAWCLIPBOARD)
             {
                 SharePlanCode();
+                if (mNextClipBoardViewerHWnd != IntPtr.Zero)
+                {
+                    SendMessage(mNextClipBoardViewerHWnd, msg, wParam, lParam);
+                }
             }
             // handled is never set, so every message also goes on to WPF's default processing.
             return IntPtr.Zero;
@@ -415,6 +421,8 @@ namespace DesktopTool
             catch (Exception ex)
             {
                 logger.Error("提取发生错误：" + ex.Message);
+                PickUpPlanWin = null;
+                PickUpPlanSucWin = null;
             }
         }
 
