@@ -25,7 +25,7 @@ namespace VirtualWhiteboard.Model.Command
         public PenCommand(DlgShowSubMenu showMenu, Func<bool> canAction = null)
         {
             this.showMenu = showMenu;
-           
+            this._canAction = canAction;
 
             // The panel is loaded once per command and reused on every Execute. It is bound to the
             // shared whiteboard view model.
