@@ -129,7 +129,8 @@ namespace SELMELIO.Data
                         leftbaraultv = noteModel.m_nLeftBarAultV,
                         leftbarah = noteModel.m_nLeftBarAH,
                         lockflag = noteModel.m_nLockFlag,
-                        anchor = noteModel.m_nAnchor
+                        anchor = noteModel.m_nAnchor,
+                        status = noteModel.Status
                     });
                 }
                 context.SaveChanges();
