@@ -38,10 +38,12 @@ namespace SELMELIO.SpotLightLib.SpotLight.Behaviors
 
         private void AssociatedObject_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // The canvas is only looked up on mouse down. Until it is found, moves and releases do
-            // nothing.
+            // The canvas is only looked up on mouse down. Until it is found, moves do nothing and
+            // a release only ends the drag.
             if (canvas == null)
             {
+                AssociatedObject.ReleaseMouseCapture();
+                isDragging = false;
                 return;
             }
             if (isDragging)
@@ -296,14 +298,14 @@ namespace SELMELIO.SpotLightLib.SpotLight.Behaviors
         {
             if (canvas == null)
             {
-                // This uses the visual parent, unlike the other drag behaviours, which use the
-                // logical parent.
-                canvas = VisualTreeHelper.GetParent(AssociatedObject) as System.Windows.Controls.InkCanvas;
+                // Like the other drag behaviours, this uses the logical parent.
+                canvas = LogicalTreeHelper.GetParent(AssociatedObject) as System.Windows.Controls.InkCanvas;
             }
             isDragging = true;
-            mouseOffset = e.GetPosition(canvas);
+            mouseOffset = e.GetPosition(AssociatedObject);
+            Point pressPoint = e.GetPosition(canvas);
             // Seeding with the press point makes the first delta run from where the drag started.
-            vector1 = new Vector(mouseOffset.X, mouseOffset.Y);
+            vector1 = new Vector(pressPoint.X, pressPoint.Y);
             AssociatedObject.CaptureMouse();
         }
     }
