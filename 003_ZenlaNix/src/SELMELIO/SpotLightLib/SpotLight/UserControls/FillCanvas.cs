@@ -211,7 +211,7 @@ namespace SELMELIO.SpotLightLib.SpotLight.UserControls
                         double width = Math.Abs(element.MouseStartPoint.X - element.MouseMovePoint.X);
                         double height = Math.Abs(element.MouseStartPoint.Y - element.MouseMovePoint.Y);
                         // Start (10, 20) and end (110, 70) give width 100, height 50, ratio 2;
-                        // with Scale 1.5, newScale is 50 * 1.5 * 2 / 100 = 1.5, so the points
+                        // with Scale 1.5, newScale is 1.5, so the points
                         // become (15, 30) and (165, 105).
                         double ratio = width / height;
                         Point start = new Point(0, 0);
@@ -223,13 +223,13 @@ namespace SELMELIO.SpotLightLib.SpotLight.UserControls
                         {
                             if (IsWidth)
                             {
-                                double newScale = height * Scale * ratio / width;
+                                double newScale = Scale;
                                 start = new Point(element.MouseStartPoint.X * newScale, element.MouseStartPoint.Y * Scale);
                                 end = new Point(element.MouseMovePoint.X * newScale, element.MouseMovePoint.Y * Scale);
                             }
                             else
                             {
-                                double newScale = width * Scale / ratio / height;
+                                double newScale = Scale;
                                 start = new Point(element.MouseStartPoint.X * Scale, element.MouseStartPoint.Y * newScale);
                                 end = new Point(element.MouseMovePoint.X * Scale, element.MouseMovePoint.Y * newScale);
 
@@ -243,13 +243,13 @@ namespace SELMELIO.SpotLightLib.SpotLight.UserControls
                         {
                             if (IsWidth)
                             {
-                                double newScale = height / Scale * ratio / width;
+                                double newScale = 1 / Scale;
                                 start = new Point(element.MouseStartPoint.X * newScale, element.MouseStartPoint.Y / Scale);
                                 end = new Point(element.MouseMovePoint.X * newScale, element.MouseMovePoint.Y / Scale);
                             }
                             else
                             {
-                                double newScale = width / Scale / ratio / height;
+                                double newScale = 1 / Scale;
                                 start = new Point(element.MouseStartPoint.X / Scale, element.MouseStartPoint.Y * newScale);
                                 end = new Point(element.MouseMovePoint.X / Scale, element.MouseMovePoint.Y * newScale);
                             }
@@ -346,7 +346,7 @@ namespace SELMELIO.SpotLightLib.SpotLight.UserControls
                             // Leaving full screen applies only to elements that were enlarged.
                             if (!element.IsFullScreen)
                             {
-                                return;
+                                continue;
                             }
 
                             if (IsWidth)
