@@ -103,6 +103,7 @@ namespace SELMELIO.SpotLightLib.UserControls
 
         private void ComboBoxFontSize_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (comboBoxFontSize.SelectedItem != null) comboBoxFontSize.Text = comboBoxFontSize.SelectedItem.ToString();
             this.OnFontSizeChange?.Invoke(sender, e);
         }
         /// <summary>
