@@ -257,7 +257,7 @@ namespace ZenlaNix.SpotLight.UserControls
 
             // Barbs must point back toward the start: for a rightward arrow cos(theta) > 0, so the
             // offset is negated.
-            int sign = x1 > x0 ? -1 : 1;
+            int sign = x1 >= x0 ? -1 : 1;
 
             double x3 = x1 + sign * arrowLength * Math.Cos(theta1);
             double y3 = y1 + sign * arrowLength * Math.Sin(theta1);
@@ -312,7 +312,7 @@ namespace ZenlaNix.SpotLight.UserControls
             double rad = Math.PI / 180 * 30;//30度的弧度
 
             double legth = arrowLength / 2;
-            int sign = x1 > x0 ? 1 : -1;
+            int sign = x1 >= x0 ? 1 : -1;
             double radius = Math.Atan((y1 - y0) / (x1 - x0));//起点和终点的角度得到的弧度
             double x2, y2 = 0;
             double pi = Math.PI;
@@ -356,7 +356,7 @@ namespace ZenlaNix.SpotLight.UserControls
             double rad = Math.PI / 180 * 30;//30度的弧度
 
             double legth = arrowLength / 2;
-            int sign = x1 > x0 ? 1 : -1;
+            int sign = x1 >= x0 ? 1 : -1;
             double radius = Math.Atan((y1 - y0) / (x1 - x0));//起点和终点的角度得到的弧度
             double x2, y2 = 0;
             double pi = Math.PI;
