@@ -229,9 +229,9 @@ namespace ZenlaNix.SpotLight.View
 
                         item.DPIScale = matrix.M11;
                         item.IsPagePointHasValue = true;
-                        // UserOperate is overwritten from the item here, so the CustomClose value
-                        // set above survives only when the item's own UserOperate is CustomClose.
-                        item.UserOperate = ucItem.UserOperate;
+                        // UserOperate is taken from the item here, except that a shape handled as
+                        // CustomClose above keeps that value.
+                        item.UserOperate = (ucItem.UserOperate != UserDrawOpreateType.Text && ucItem.OriUserOperate == UserDrawOpreateType.CustomClose) ? UserDrawOpreateType.CustomClose : ucItem.UserOperate;
                         item.LineWidth = ucItem.LineWidth;
                         item.Order = ucItem.Order;
                         var brush = ucItem.Brush as SolidColorBrush;
@@ -312,6 +312,8 @@ namespace ZenlaNix.SpotLight.View
 
                 // Without a usable image file, no temp model is built. The continuation still runs
                 // and still writes imageWTemp/imageHTemp into fillRectDataRoot.
+                this.Dispatcher.Invoke((Action)(() =>
+                {
                 if (isFileOk)
                 {
                     if (fillRectData.ScaleX != null)
@@ -355,9 +357,8 @@ namespace ZenlaNix.SpotLight.View
                     Point endPoint = new Point();
                     // Three layouts follow. The first is used when a scale of 1 is stored on
                     // either axis. The second is used for another stored scale. The last is used
-                    // when no scale and no translation are stored. Because of the || condition,
-                    // ScaleX.Value throws if only TranslateX is set.
-                    if (fillRectData.ScaleX != null || fillRectData.TranslateX != 0)
+                    // when no scale is stored.
+                    if (fillRectData.ScaleX != null)
                     {
                         if (fillRectData.ScaleX.Value == 1 ||
                             fillRectData.ScaleY.Value == 1)
@@ -422,7 +423,7 @@ namespace ZenlaNix.SpotLight.View
                                 visualObjectModel.Content = imageMain;
                                 visualObjectModel.UserOperate = UserDrawOpreateType.TempModel;
                                 visualObjectModel.Id = fillRectData.AssetId;
-                                ((Canvas)visualObjectModel.Content).Margin =
+                                ((Image)visualObjectModel.Content).Margin =
                                     new Thickness(Math.Abs(fillRectData.TranslateX.Value), Math.Abs(fillRectData.TranslateY.Value), 0, 0);
                                 visualObjectModel.Width = imageMain.Width;
                                 visualObjectModel.Height = imageMain.Height;
@@ -547,7 +548,7 @@ namespace ZenlaNix.SpotLight.View
                                         visualObjectModel.Content = imageMain;
                                         visualObjectModel.UserOperate = UserDrawOpreateType.TempModel;
                                         visualObjectModel.Id = fillRectData.AssetId;
-                                        ((Canvas)visualObjectModel.Content).Margin =
+                                        ((Image)visualObjectModel.Content).Margin =
                                             new Thickness(Math.Abs(fillRectData.TranslateX.Value), Math.Abs(fillRectData.TranslateY.Value), 0, 0);
                                         visualObjectModel.Width = imageMain.Width;
                                         visualObjectModel.Height = imageMain.Height;
@@ -669,7 +670,7 @@ Convert.ToInt32(d.Height), false);
                             visualObjectModel.UserOperate = UserDrawOpreateType.TempModel;
                             visualObjectModel.Id = fillRectData.AssetId;
 
-                            ((Canvas)visualObjectModel.Content).Margin = new Thickness(0, 0, 0, 0);
+                            ((Image)visualObjectModel.Content).Margin = new Thickness(0, 0, 0, 0);
                             visualObjectModel.Width = imageMain.Width;
                             visualObjectModel.Height = imageMain.Height;
                             visualObjectModel.IsTempModel = true;
@@ -762,6 +763,7 @@ Convert.ToInt32(d.Height), false);
 
                     #endregion
                 }
+                }));
 
                 #endregion
             }).ContinueWith(t =>
