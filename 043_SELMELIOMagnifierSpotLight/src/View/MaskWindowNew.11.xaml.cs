@@ -166,6 +166,16 @@ namespace SELMELIO.Magnifier.SpotLight.View
                 this.targetScreenY = LeftPoint.Y;
             }).ContinueWith(task =>
             {
+                if (task.IsFaulted || width96 <= 0 || height96 <= 0)
+                {
+                    if (task.IsFaulted)
+                    {
+                        Console.WriteLine(task.Exception);
+                    }
+                    this.Dispatcher.Invoke(new Action(() => this.WindowState = WindowState.Normal));
+                    return;
+                }
+
                 this.Dispatcher.Invoke(new Action(() =>
                 {
                     System.Timers.Timer t = new System.Timers.Timer();
