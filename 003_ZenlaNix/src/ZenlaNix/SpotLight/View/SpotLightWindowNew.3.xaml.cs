@@ -105,8 +105,7 @@ namespace ZenlaNix.SpotLight.View
                                 {
                                     var fontsize = textbox.FontSize*scale;
                                     // A NaN or infinite size falls back to the view model's font
-                                    // size times scale. A non-finite scale still yields NaN there,
-                                    // so only the 12 px floor reasoning applies to finite values.
+                                    // size, times scale only when scale is finite.
                                     if (!double.IsNaN(fontsize) && !double.IsInfinity(fontsize))
                                     {
                                         // 12 px is the smallest font allowed. For example, 14 px
@@ -116,7 +115,7 @@ namespace ZenlaNix.SpotLight.View
                                     }
                                     else
                                     {
-                                        fontsize = maskViewModel.FontSize * scale;
+                                        fontsize = double.IsNaN(scale) || double.IsInfinity(scale) ? maskViewModel.FontSize : maskViewModel.FontSize * scale;
                                         fontsize = fontsize < 12 ? 12 : fontsize;
                                         textbox.FontSize = fontsize;
                                     }
