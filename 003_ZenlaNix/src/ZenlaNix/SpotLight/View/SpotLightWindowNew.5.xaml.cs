@@ -579,11 +579,8 @@ namespace ZenlaNix.SpotLight.View
                 {
                     try
                     {
-                        // Bitmap(string) reads a file, so a CoverImage that is not a readable file
-                        // path ends in the catch branch with message set.
-                        System.Drawing.Bitmap bmpt = new System.Drawing.Bitmap(coverImageHostAddress);
-                        var dpiX_W = Math.Floor((bmpt.Width / DrawRect.Width));
-                        bmpt.Dispose();
+                        // A CoverImage that cannot be fetched or decoded ends in the catch branch
+                        // with message set.
                         HttpProxyManager httpGetStream = new HttpProxyManager();
                         MemoryStream ms = httpGetStream.GetHttpStream(coverImageHostAddress) as MemoryStream;
                         System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(ms);
