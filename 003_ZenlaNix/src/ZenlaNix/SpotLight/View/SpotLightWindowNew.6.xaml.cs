@@ -424,8 +424,6 @@ namespace ZenlaNix.SpotLight.View
                         if (selectedInkCanvasItem.UserOperate == UserDrawOpreateType.Polygon || selectedInkCanvasItem.OriUserOperate == UserDrawOpreateType.Polygon)
                         {
                             selectedInkCanvasItem.IsVisivile = true;
-                            selectedInkCanvasItem.Start = new Point(selectedInkCanvasItem.Start.X + moveStep, selectedInkCanvasItem.Start.Y);
-                            selectedInkCanvasItem.End = new Point(selectedInkCanvasItem.End.X + moveStep, selectedInkCanvasItem.End.Y);
                             foreach (var p in selectedInkCanvasItem.PagePoint)
                             {
                                 p.PointX = p.PointX + moveStep;
@@ -459,8 +457,6 @@ namespace ZenlaNix.SpotLight.View
                         if (selectedInkCanvasItem.UserOperate == UserDrawOpreateType.Polygon || selectedInkCanvasItem.OriUserOperate == UserDrawOpreateType.Polygon)
                         {
                             selectedInkCanvasItem.IsVisivile = true;
-                            selectedInkCanvasItem.Start = new Point(selectedInkCanvasItem.Start.X, selectedInkCanvasItem.Start.Y + moveStep);
-                            selectedInkCanvasItem.End = new Point(selectedInkCanvasItem.End.X, selectedInkCanvasItem.End.Y + moveStep);
                             foreach (var p in selectedInkCanvasItem.PagePoint)
                             {
                                 p.PointY = p.PointY + moveStep;
