@@ -444,6 +444,7 @@ namespace ZenlaNix.SpotLight.View
             // The scroll value is a fraction of the long image height, so 0.25 on a 4000-high
             // image puts the canvas top at -1000.
             mainCanvas.SetValue(Canvas.TopProperty, -e.NewValue * longImageHeight);
+            backgroundGrid.SetValue(Canvas.TopProperty, -e.NewValue * longImageHeight);
 
         }
 
