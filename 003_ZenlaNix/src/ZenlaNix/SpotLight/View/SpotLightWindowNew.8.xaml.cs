@@ -63,6 +63,7 @@ namespace ZenlaNix.SpotLight.View
                             if (fillRectData.CoverImage.StartsWith("http", StringComparison.CurrentCultureIgnoreCase)) // 网络地址只下载
                             {
                                 DEBUGOutput("网络图片");
+                                tempFile = Path.GetTempFileName();
                                 using (WebClient webClient = new WebClient())
                                 {
                                     DEBUGOutput("下载图片");
@@ -245,7 +246,12 @@ namespace ZenlaNix.SpotLight.View
                     this.imageFilePath = fillRectData.CoverImage;
                 }).ContinueWith(t =>
                 {
-                    this.Dispatcher.Invoke(new Action(() =>
+                    if (t.IsFaulted)
+                    {
+                        DEBUGOutput(t.Exception.ToString());
+                        return;
+                    }
+                    this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         // The live mouse-move handler is unhooked so it does not act on the
                         // restored capture.
