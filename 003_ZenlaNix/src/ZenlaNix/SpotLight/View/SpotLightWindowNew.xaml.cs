@@ -229,8 +229,8 @@ namespace ZenlaNix.SpotLight.View
 
         public void ShowLoading(bool v)
         {
-            // rootCanvas is collapsed whether the loading cover is shown or hidden.
-            rootCanvas.Visibility = Visibility.Collapsed;
+            // rootCanvas is collapsed while the loading cover is shown and visible otherwise.
+            rootCanvas.Visibility = v ? Visibility.Collapsed : Visibility.Visible;
             coverUc.Visibility = v ? Visibility.Visible : Visibility.Collapsed;
         }
 
