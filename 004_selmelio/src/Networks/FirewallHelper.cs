@@ -65,13 +65,13 @@ namespace SELMELIO.Networks
                 // replaces the rule instead of stacking duplicates.
                 RemoveAppRule(ruleName, direction.Value);
                 FileInfo fi = new FileInfo(exePath);
-                // Only the file name of exePath is passed, not the full path, so the path need not
-                // exist; FileInfo throws only on a malformed path.
+                // The full path of exePath is passed; the path need not exist, and FileInfo throws
+                // only on a malformed path.
                 var rule = FirewallManager.Instance.CreateApplicationRule(
                     FirewallProfiles.Domain | FirewallProfiles.Private | FirewallProfiles.Public,
                     ruleName,
                     FirewallAction.Allow,
-                    fi.Name,
+                    fi.FullName,
                     direction.Value
                     );
                 // Every rule made here is limited to local port 1900 whatever the caller's app
