@@ -262,7 +262,7 @@ namespace SELMELIO.LantevanUtility
         /// A single comma-separated string. Callers have to split it on ',' to get the individual
         /// extensions.
         /// </summary>
-        public static string LANTEVAN_RES_TITLE = ".ex,.nbex,.vs,.ca,.xhdx,.coursa,.ms,.xgx,.gdzj,.zyjs,.gexk.xc,.xpc,.cc";
+        public static string LANTEVAN_RES_TITLE = ".ex,.nbex,.vs,.ca,.xhdx,.coursa,.ms,.xgx,.gdzj,.zyjs,.gexk,.xc,.xpc,.cc";
 
         /// <summary>
         /// 扩展名
