@@ -89,8 +89,12 @@ namespace SELMELIO.SelvaRa.Common
                 }
                 else
                 {
-                    // With no matching local rows at all the flag is set to true, yet no books are
-                    // saved on this path.
+                    // With no matching local rows at all, every server book is saved and the flag
+                    // is set to true.
+                    foreach (var serverBook in serverBooks)
+                    {
+                        var isSuccess = new SELMELIO.Data.TextBookInfoDataAccess().Save(serverBook);
+                    }
                     Module.Context.GlobalData["BaseTextbookChangeSupport"] = true;
                 }
             }
