@@ -148,10 +148,10 @@ namespace SELMELIO.SelvaRa.View
             this.Top = 50;
 
             // Lets WPF bindings accept collection changes made on other threads, provided those
-            // changes hold objLock.
-            BindingOperations.EnableCollectionSynchronization(this.UploadList, objLock);
-            BindingOperations.EnableCollectionSynchronization(this.DownloadList, objLock);
-            BindingOperations.EnableCollectionSynchronization(this.FinishedResourcesList, objLock);
+            // changes hold syncLock.
+            BindingOperations.EnableCollectionSynchronization(this.UploadList, syncLock);
+            BindingOperations.EnableCollectionSynchronization(this.DownloadList, syncLock);
+            BindingOperations.EnableCollectionSynchronization(this.FinishedResourcesList, syncLock);
 
         }
 
@@ -212,12 +212,12 @@ namespace SELMELIO.SelvaRa.View
             // and drop deleted ones.
             lock (syncLock)
             {
-                foreach (var item in UploadList)
+                foreach (var item in UploadList.ToList())
                 {
                     LoadUploadData(item);
                 }
 
-                foreach (var item in DownloadList)
+                foreach (var item in DownloadList.ToList())
                 {
                     LoadDownloadData(item);
                 }
@@ -1257,7 +1257,7 @@ namespace SELMELIO.SelvaRa.View
                         // NotifyChange can run off the UI thread, so the dependency property is
                         // set through the Dispatcher. The count is taken from a snapshot copied
                         // under the lock.
-                        Dispatcher.Invoke(new Action(() =>
+                        Dispatcher.BeginInvoke(new Action(() =>
                         {
                             FinishedTitle = string.Format("上传完成资源({0})", tmpFinishedResourcesList.Count);
                         }));
