@@ -304,7 +304,7 @@ namespace lantevan.sdk.utility.Common
                 // "commonLib" is always included, and the book's widgetId is appended when
                 // present. For example, a widgetId of "w1" gives "commonLib,w1".
                 var rs = "commonLib";
-                if (!component["widgetId"].ToString().IsNullOrEmpty())
+                if (!string.IsNullOrEmpty(component["widgetId"]?.ToString()))
                 {
                     rs += "," + component["widgetId"];
                 }
@@ -371,7 +371,14 @@ namespace lantevan.sdk.utility.Common
             var apps = mApps.FindAll(item => item.AppId == appid);
             foreach (var app in apps)
             {
-                InternalUpdateSingleApp(app);
+                try
+                {
+                    InternalUpdateSingleApp(app);
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Log($"应用{app.AppId}更新失败", WeldeRo.ERROR, ex);
+                }
             }
         }
 
