@@ -53,7 +53,7 @@ namespace lantevan.sdk.utility.Converters
             string[] array = path.Split(separator, StringSplitOptions.RemoveEmptyEntries);
             string uriString =
                 new BitmapImage(new Uri(Directory.Exists(@"resources") ? Directory.CreateDirectory("resources").Name + "\\" + array.Last() : $"C:\\Users\\Public\\Documents\\SELMELIO\\resources\\{array.Last()}",
-                    UriKind.Relative)).UriSource.ToString();
+                    UriKind.RelativeOrAbsolute)).UriSource.ToString();
 
             var image = new BitmapImage();
             image.BeginInit();
