@@ -397,11 +397,9 @@ namespace SELMELIO.Player.Players
 
             if (_isMouseDown)
             {
-                // Both the current and the pressed positions go through the same transform before
+                // Both the current and the pressed positions are taken relative to this window before
                 // they are subtracted. The offset is therefore measured in one coordinate space.
-                Vector offset = this.TransformToDescendant(element)
-                    .Transform(e.GetPosition(element))
-                    - this.TransformToDescendant(element).Transform(_mouseDownPosition);
+                Vector offset = e.GetPosition(this) - _mouseDownPosition;
 
                 // The offset is added to Left/Top and subtracted from Right/Bottom. This keeps the
                 // sum of opposite margins unchanged. The toolbar is aligned right and bottom, so
