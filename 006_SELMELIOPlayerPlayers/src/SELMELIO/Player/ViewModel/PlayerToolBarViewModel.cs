@@ -238,9 +238,16 @@ namespace SELMELIO.Player.ViewModel
                 this.LstPageInfo.Add(model3);
                 this.SelectPageInfo = this.LstPageInfo[1];
             }
-            // For more than three pages the list is empty and SelectPageInfo keeps its previous
-            // value, which may be a model from an old list; for three pages the first model is
-            // selected.
+            if (totalPage > 3)
+            {
+                for (int i = 1; i <= totalPage; i++)
+                {
+                    PageInfoModel pageModel = new PageInfoModel();
+                    pageModel.PageIndex = i;
+                    this.LstPageInfo.Add(pageModel);
+                }
+            }
+            // For three or more pages the first model is selected.
             if (this.LstPageInfo.Count > 0)
             {
                 this.SelectPageInfo = this.LstPageInfo[0];
