@@ -176,7 +176,14 @@ namespace SELMELIO.Player.ViewModel
                 this.LstPage.Add(3);
                 this.SelectPage = 1;
             }
-            // Reached for exactly three pages, and for more than three with LstPage left empty;
+            else
+            {
+                for (int i = 1; i <= totalPage; i++)
+                {
+                    this.LstPage.Add(i);
+                }
+            }
+            // Reached for exactly three pages, and for more than three with LstPage holding every page;
             // both end with SelectPage 0.
             this.SelectPage = 0;
         }
