@@ -33,6 +33,7 @@ namespace SELMELIO.Player.Players.UserControls
 
         private Window mOwnerWin;
         private bool mIsDrag = false;
+        private bool mIsPositionUpdate = false;
         private double mMediaDuration = 0;
         private int mMuteVol;
         private PlayerPara mPlayerPara;
@@ -280,9 +281,11 @@ namespace SELMELIO.Player.Players.UserControls
             {
                 if (this.mIsDrag)
                     return;
-                // Setting Value also raises sliderTimeLine_ValueChanged, which seeks to the same
-                // position.
+                // Setting Value also raises sliderTimeLine_ValueChanged; the flag keeps it from
+                // seeking to the same position.
+                this.mIsPositionUpdate = true;
                 this.sliderTimeLine.Value = e.NewPosition.TotalSeconds;
+                this.mIsPositionUpdate = false;
                 this.tbPassedTime.Text = e.NewPosition.ShortForamt();
             }));
         }
@@ -335,21 +338,26 @@ namespace SELMELIO.Player.Players.UserControls
         }
 
         /// <summary>
-        /// The mpv buffering events are handled here without a dispatcher hop, unlike the other
-        /// player events.
+        /// The mpv buffering events are marshalled to the UI thread, like the other player events.
         /// </summary>
         private void Player_MediaStartedBuffering(object sender, EventArgs e)
         {
-            this.media.Player.Pause();
-            btnPlay.IsEnabled = false;
-            this.tbCache.Visibility = Visibility.Visible;
+            this.Dispatcher.Invoke(new System.Action(() =>
+            {
+                this.media.Player.Pause();
+                btnPlay.IsEnabled = false;
+                this.tbCache.Visibility = Visibility.Visible;
+            }));
         }
 
         private void Player_MediaEndedBuffering(object sender, EventArgs e)
         {
-            this.media.Player.Play();
-            btnPlay.IsEnabled = true;
-            this.tbCache.Visibility = Visibility.Collapsed;
+            this.Dispatcher.Invoke(new System.Action(() =>
+            {
+                this.media.Player.Play();
+                btnPlay.IsEnabled = true;
+                this.tbCache.Visibility = Visibility.Collapsed;
+            }));
         }
         #endregion
 
@@ -552,6 +560,8 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
+            if (media.Player.IsPlaying || media.IsMediaPaused)
+                DisposeMedia();
             var window = (Window)this.Parent;
             window.Close();
         }
@@ -580,10 +590,12 @@ namespace SELMELIO.Player.Players.UserControls
 
         /// <summary>
         /// This fires for every value change, including changes from playback updates and each step
-        /// of a drag. Every change issues a seek.
+        /// of a drag. Every change except a playback update issues a seek.
         /// </summary>
         private void sliderTimeLine_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            if (this.mIsPositionUpdate)
+                return;
             TimeSpan tsPosition = TimeSpan.FromSeconds(e.NewValue);
             this.media.Player.Time = tsPosition;
             this.tbPassedTime.Text = tsPosition.ShortForamt();
