@@ -43,7 +43,7 @@ namespace SELMELIO.Player.Players.UserControls
             }
             else
             {
-                this.ucToolBar.BtnSave.Visibility = Visibility.Collapsed;
+                this.ucToolBar.BtnSave.Visibility = Visibility.Visible;
                 this.ucToolBar.BtnSave.Click += new EventHandler(this.BtnSave_Click);
             }
         }
