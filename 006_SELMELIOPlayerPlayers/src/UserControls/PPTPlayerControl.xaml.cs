@@ -67,7 +67,7 @@ namespace SELMELIO.Player.Players.UserControls
             // The file name is URL-encoded, then "+" is swapped for "%20" because
             // HttpUtility.UrlEncode writes spaces as "+". A name like "a b.ppt" becomes
             // "a%20b.ppt" in the query string.
-            base.InitCefBrowser(this.cefBrowser, this.host1, this.mIndexUrl + "?viewer=ppt&filename=" + HttpUtility.UrlEncode(pptFile).Replace("+", "%20") + "&pageNum=" + pageNum + str, null);
+            base.InitCefBrowser(this.cefBrowser, this.host1, this.mIndexUrl + "?viewer=ppt&filename=" + (HttpUtility.UrlEncode(pptFile) ?? string.Empty).Replace("+", "%20") + "&pageNum=" + pageNum + str, null);
             // The source-file button shows or hides with the minimize flag, not with a flag of its
             // own.
             this.winPanel.ShowSrcPPT(showMinimizeBtn);
