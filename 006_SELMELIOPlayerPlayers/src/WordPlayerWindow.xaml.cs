@@ -19,6 +19,7 @@ namespace SELMELIO.Player.Players
 	public partial class WordPlayerWindow : PlayerBaseWindow
 	{
 		private int mTotalPageNum = 0;
+		private bool mHandlersAttached = false;
 
 		private System.Windows.Controls.Primitives.Popup m_popToolsGroup;
 
@@ -50,12 +51,16 @@ namespace SELMELIO.Player.Players
 				}
 			};
 
-			// Every handler below is attached inside FrameLoadEnd, so each further frame load
-			// attaches them again and a single click then sends its message more than once.
+			// Every handler below is attached inside FrameLoadEnd on the first frame load only,
+			// so a single click sends its message once.
 			cefBrowser.FrameLoadEnd += (s, e) =>
 			{
 				HiddenLoadingWaiting();
 				isLoadingFirstFrame = false;
+
+				if (mHandlersAttached)
+					return;
+				mHandlersAttached = true;
 
 				btnRotateRight.IsChecked = true;
 				btnRotateLeft.IsChecked = true;
