@@ -55,6 +55,8 @@ namespace WeldeRo
 
         private bool IsSliding = false;
 
+        private readonly object playLock = new object();
+
         private PlayerConfig playerConfig = null;
 
         public MiniPlayer(DirectoryInfo dirLib)
@@ -294,12 +296,26 @@ namespace WeldeRo
                 // Play waits here for the engine-creation task, so it can be called before the
                 // task finishes. The wait runs on a pool thread because blocking the UI thread
                 // would deadlock: the task itself calls Dispatcher.Invoke.
-                InitTask?.Wait();
-                logger.Debug($"{CurdID}--Set Events...");
-                playerViewModel.Initialize(playerConfig);
-                logger.Debug($"{CurdID}--Set Play...");
-                VlcControl.SourceProvider.MediaPlayer.Play(new Uri(playerConfig.PlayFile));
-                logger.Debug($"{CurdID}--Set Time...");
+                try
+                {
+                    InitTask?.Wait();
+                }
+                catch (AggregateException ex)
+                {
+                    logger.Debug($"{CurdID}--Creat Player Failed:{ex.InnerException?.Message ?? ex.Message}");
+                    PlayErrTriger(ex.InnerException?.Message ?? ex.Message);
+                    return;
+                }
+                lock (playLock)
+                {
+                    if (VlcControl == null)
+                        return;
+                    logger.Debug($"{CurdID}--Set Events...");
+                    playerViewModel.Initialize(playerConfig);
+                    logger.Debug($"{CurdID}--Set Play...");
+                    VlcControl.SourceProvider.MediaPlayer.Play(new Uri(playerConfig.PlayFile));
+                    logger.Debug($"{CurdID}--Set Time...");
+                }
             });
             // The status is set right away, before the queued work runs, so a HideAndStop that
             // comes in later sets STOP after it and is not overwritten.
@@ -321,14 +337,25 @@ namespace WeldeRo
             // created is not disposed half-built. Close() below does not wait for it.
             System.Threading.ThreadPool.QueueUserWorkItem(_ =>
             {
-                if (VlcControl != null)
+                lock (playLock)
                 {
-                    InitTask.Wait();
-                    playerViewModel.Release();
-                    VlcControl.SourceProvider.MediaPlayer.Pause();
-                    VlcControl.Dispose();
-                    VlcControl = null;
-                    logger.Debug($"{CurdID}--Player Disposed...");
+                    if (VlcControl != null)
+                    {
+                        try
+                        {
+                            InitTask.Wait();
+                        }
+                        catch (AggregateException)
+                        {
+                            // The player was never created, so there is nothing to release.
+                            return;
+                        }
+                        playerViewModel.Release();
+                        VlcControl.SourceProvider.MediaPlayer.Pause();
+                        VlcControl.Dispose();
+                        VlcControl = null;
+                        logger.Debug($"{CurdID}--Player Disposed...");
+                    }
                 }
             });
             Close();
