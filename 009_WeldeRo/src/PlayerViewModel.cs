@@ -10,6 +10,7 @@ using Vlc.DotNet.Wpf;
 using System.Windows.Controls;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Threading.Tasks;
 using NLog;
 
 namespace WeldeRo
@@ -34,6 +35,7 @@ namespace WeldeRo
         private VlcControl Control;
         private BasePlayer BasePlayerWin;
         private bool isSliding = false;
+        private Task sliderTask = Task.FromResult(0);
 
         PlayerStatus playerStatus = PlayerStatus.STOP;
         private int intTmpVol = 0;
@@ -219,13 +221,13 @@ namespace WeldeRo
                 {
                     // Pausing while the thumb is held keeps the clip from advancing under the
                     // drag; PBMouseUpCmd resumes it only if the status is still PLAYING.
-                    ThreadPool.QueueUserWorkItem(_ =>
+                    sliderTask = sliderTask.ContinueWith(_ =>
                     {
                         if (MediaPlayer.State == Vlc.DotNet.Core.Interops.Signatures.MediaStates.Playing)
                         {
                             MediaPlayer.Pause();
                         }
-                    });
+                    }, TaskScheduler.Default);
                 });
             }
         }
@@ -240,7 +242,7 @@ namespace WeldeRo
                     // cannot be touched from a pool thread.
                     var posval = (long)slider.Value;
 
-                    ThreadPool.QueueUserWorkItem(_ =>
+                    sliderTask = sliderTask.ContinueWith(_ =>
                     {
                         MediaPlayer.Time = posval;
                         // OldTime is reset so the TimeChanged check accepts the first time after a
@@ -252,7 +254,7 @@ namespace WeldeRo
                             MediaPlayer.Play();
                             CurPlayerStatus = PlayerStatus.PLAYING;
                         }
-                    });
+                    }, TaskScheduler.Default);
                     slider.IsEnabled = true;
                 });
             }
