@@ -254,6 +254,8 @@ namespace WeldeRo
 
             ThreadPool.QueueUserWorkItem((_) =>
             {
+              try
+              {
                 logger.Debug($"{CurdID}--Task Wait...");
                 // Waits until the player created in the constructor task exists. With the
                 // parameterised constructor InitTask is null and the player already exists.
@@ -276,6 +278,16 @@ namespace WeldeRo
                 VlcControl.SourceProvider.MediaPlayer.Play(new Uri(fileName));
                 logger.Debug($"{CurdID}--Set Time...");
                 VlcControl.SourceProvider.MediaPlayer.Audio.Volume = 80;
+              }
+              catch (Exception ex)
+              {
+                // Startup failures on the pool thread are reported to the host and the window is closed.
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    ShowErrorEvent?.Invoke(ex.Message);
+                    CloseWindow();
+                }));
+              }
             });
 
             playerStatus = PlayerStatus.PLAYING;
@@ -337,11 +349,13 @@ namespace WeldeRo
             popusBottom.IsOpen = false;
             ThreadPool.QueueUserWorkItem((_) =>
              {
+               try
+               {
                  if (VlcControl != null)
                  {
                      // Waits for a pending creation so the player is not disposed while being
                      // created.
-                     InitTask.Wait();
+                     InitTask?.Wait();
                      // Handlers are detached before Dispose so no libvlc callback reaches the
                      // closing window.
                      VlcControl.SourceProvider.MediaPlayer.TimeChanged -= MediaPlayer_TimeChanged;
@@ -353,7 +367,12 @@ namespace WeldeRo
                      VlcControl = null;
                      logger.Debug($"{CurdID}--Player Disposed...");
                  }
-
+               }
+               catch (Exception ex)
+               {
+                 // A player whose creation failed has nothing to release.
+                 logger.Debug($"{CurdID}--Player Dispose Failed:{ex.Message}");
+               }
              });
 
             // Stops a pending popup-close timer from invoking on the Dispatcher after the window
