@@ -15,6 +15,7 @@ namespace SystemPlugin
     {
         public SystemSubMenu()
         {
+            InitializeComponent();
             this.Loaded += SystemSubMenu_Loaded;
 
         }
