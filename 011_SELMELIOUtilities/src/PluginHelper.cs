@@ -22,14 +22,16 @@ namespace SELMELIO.Utilities
         {
             try
             {
-                // Only the executing assembly is cataloged. Each call builds a new container that
-                // replaces the previous one.
+                // The executing assembly and the named plugin assembly are cataloged. Each call builds
+                // a new container that replaces the previous one.
                 var catalogs = new AggregateCatalog();
                 catalogs.Catalogs.Add(new AssemblyCatalog(Assembly.GetExecutingAssembly()));
                 container = new CompositionContainer(catalogs);
                 // Exports the string under a contract name equal to its own value, so only an
                 // import with that exact name receives it.
                 container.ComposeExportedValue(pluginAssembly, pluginAssembly);
+                // Added last, so a name that does not load still leaves the container and the export.
+                catalogs.Catalogs.Add(new AssemblyCatalog(Assembly.Load(pluginAssembly)));
             }
             catch (Exception ex)
             {
