@@ -37,9 +37,9 @@ namespace SELMELIO.Utilities
                     process.StartInfo.Verb = verb;
                 }
                 process.StartInfo.CreateNoWindow = true;
-                // The file is started directly rather than through the shell. CreateNoWindow keeps
-                // a console program from opening a window.
-                process.StartInfo.UseShellExecute = false;
+                // The file is started directly unless a verb is given, which needs the shell.
+                // CreateNoWindow keeps a console program from opening a window.
+                process.StartInfo.UseShellExecute = verb.Length > 0;
                 process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 process.StartInfo.RedirectStandardError = false;
                 process.StartInfo.RedirectStandardOutput = false;
