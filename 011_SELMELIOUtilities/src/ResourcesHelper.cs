@@ -171,8 +171,17 @@ namespace SELMELIO.Utilities
             {
                 if (res.Key.ToString() == resourceName)
                 {
-                    // A matching entry whose value is not a string gives null, while no match at
-                    // all gives string.Empty.
+                    // A matching stream entry is read as text. A matching entry whose value is
+                    // neither a stream nor a string gives null, while no match at all gives
+                    // string.Empty.
+                    var resStream = res.Value as Stream;
+                    if (resStream != null)
+                    {
+                        using (var reader = new StreamReader(resStream))
+                        {
+                            return reader.ReadToEnd();
+                        }
+                    }
                     return res.Value as String;
                 }
             }
