@@ -36,8 +36,7 @@ namespace Student.Entity
         }
 
         /// <summary>
-        /// Returns only 0 or 1, never -1, so it gives no strict ordering; 0 means obj logged in
-        /// later than this one.
+        /// Orders entries by login date, older first; 0 means both logged in at the same time.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -46,11 +45,7 @@ namespace Student.Entity
             {
                 // A non-LoginInfoModel or unparsable date throws and lands in the catch, returning
                 // 1.
-                if (long.Parse((obj as LoginInfoModel).LoginDate) > long.Parse(LoginDate))
-                {
-                    return 0;
-                }
-                return 1;
+                return long.Parse(LoginDate).CompareTo(long.Parse((obj as LoginInfoModel).LoginDate));
             }
             catch (Exception)
             {
