@@ -30,9 +30,15 @@ namespace Storage.LocalDB
             // IndexOf returns -1 and Substring throws or cuts the wrong text.
             string strTempData = strSqliteConn.Substring(strSqliteConn.IndexOf("Data Source=") + "Data Source=".Length);
             string strDefaultDataSource = strTempData.Substring(0, strTempData.IndexOf(";"));
-            // Takes everything after "Password=" to the end, so the password must be the last key;
-            // a trailing ';' stays part of it.
-            string strDefaultPassword = strSqliteConn.Substring(strSqliteConn.IndexOf("Password=") + "Password=".Length);
+            // Takes the text after "Password=" up to the next ';' or the end; empty if the key is absent.
+            string strDefaultPassword = "";
+            int iPasswordIndex = strSqliteConn.IndexOf("Password=");
+            if (iPasswordIndex >= 0)
+            {
+                string strTempPassword = strSqliteConn.Substring(iPasswordIndex + "Password=".Length);
+                int iPasswordEnd = strTempPassword.IndexOf(";");
+                strDefaultPassword = iPasswordEnd >= 0 ? strTempPassword.Substring(0, iPasswordEnd) : strTempPassword;
+            }
 
             strDefaultDataSource = strDataSource == "" ? strDefaultDataSource : strDataSource;
             strDefaultPassword = strPassword == "" ? strDefaultPassword : strPassword;
