@@ -9,6 +9,7 @@ namespace lantevan.sdk.transfer.Exceptions
         public SDKErrorNoEnum ErrorCode { get; private set; }
 
         public SDKException(SDKErrorNoEnum error, string id, params string[] param)
+            : base(BuildMessage(id, param))
         {
             TextBookId = id;
             // Uses the language current at construction.
@@ -20,6 +21,12 @@ namespace lantevan.sdk.transfer.Exceptions
                 // count throws FormatException.
                 Message = string.Format(Message, param);
             }
+        }
+
+        private static string BuildMessage(string id, string[] param)
+        {
+            string text = TranslateUtility.I.GetText(id);
+            return ((param != null) && param.Length > 0) ? string.Format(text, param) : text;
         }
     }
 }
