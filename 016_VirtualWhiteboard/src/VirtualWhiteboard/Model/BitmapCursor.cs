@@ -65,7 +65,10 @@ namespace VirtualWhiteboard.Model
                 PngBitmapEncoder image_encode_tmp = new PngBitmapEncoder();
                 image_encode_tmp.Frames.Add(BitmapFrame.Create(bi));
                 image_encode_tmp.Save(ms);
-                bitmap = new Bitmap(ms);
+                using (Bitmap streamBitmap = new Bitmap(ms))
+                {
+                    bitmap = new Bitmap(streamBitmap);
+                }
             }
             catch (Exception)
             {
