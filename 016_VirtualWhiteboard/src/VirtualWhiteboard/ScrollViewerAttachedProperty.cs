@@ -74,8 +74,9 @@ namespace VirtualWhiteboard
 
         private static void Container_PreviewMouseMove(object sender, MouseEventArgs e)
         {
-            if (!IsClick)
+            if (!IsClick || e.LeftButton != MouseButtonState.Pressed)
             {
+                IsClick = false;
                 return;
             }
 
