@@ -162,10 +162,13 @@ namespace VirtualWhiteboard.View
 						}
 						if (!string.IsNullOrEmpty(cloud.CreateTimeFormat))
 						{
-							// Convert.ToDateTime reads the text using the current culture, and
-							// throws if the format does not match.
-							DateTime dtnow = Convert.ToDateTime(cloud.CreateTimeFormat);
-							data.Savedate = dtnow.ToString("yyyy/MM/dd HH:mm");
+							// DateTime.TryParse reads the text using the current culture; text
+							// that does not match is shown as received.
+							DateTime dtnow;
+							if (DateTime.TryParse(cloud.CreateTimeFormat, out dtnow))
+								data.Savedate = dtnow.ToString("yyyy/MM/dd HH:mm");
+							else
+								data.Savedate = cloud.CreateTimeFormat;
 						}
 
 						data.ImgPath = (cloud.Pic);
@@ -176,7 +179,7 @@ namespace VirtualWhiteboard.View
 						cso.SaveDateT = data.Savedate;
 						cso.SaveNameT = data.SaveName;
 						if (string.IsNullOrEmpty(data.ImgPath))
-							break;
+							continue;
 						cso.WhiteboardImg = new BitmapImage(new Uri(data.ImgPath, UriKind.Absolute));
 						cso.WbId = data.ID;
 						cso.ImgePath = data.ImgPath;
