@@ -758,7 +758,7 @@ namespace VirtualWhiteboard.ViewModels
         }
         private void SaveImageToFile(BitmapSource image, string filePath)
         {
-            // Any extension other than .png, including .jpg, is written with the BMP encoder.
+            // .png and .jpg get their own encoders; any other extension is written with the BMP encoder.
             BitmapEncoder encoder = GetBitmapEncoder(filePath);
             encoder.Frames.Add(BitmapFrame.Create(image));
             // FileMode.Create overwrites an existing file. The success message appears only if
@@ -779,6 +779,8 @@ namespace VirtualWhiteboard.ViewModels
             // The extension check ignores case, so ".PNG" also picks PNG.
             if (Path.GetExtension(filePath).ToLower().Equals(".png"))
                 return new PngBitmapEncoder();
+            else if (Path.GetExtension(filePath).ToLower().Equals(".jpg") || Path.GetExtension(filePath).ToLower().Equals(".jpeg"))
+                return new System.Windows.Media.Imaging.JpegBitmapEncoder();
             else
                 return new BmpBitmapEncoder();
         }
