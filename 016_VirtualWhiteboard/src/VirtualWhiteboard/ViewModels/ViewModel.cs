@@ -1325,8 +1325,13 @@ namespace VirtualWhiteboard.ViewModels
                         saveCloufCallBack(null);
                     });
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    logger.Error(ex);
+                    LoadingMsg = "保存失败！";
+                    IsBusy = false;
+                    saveCloufCallBack(null);
+                    return false;
                 }
 
                 return true;
