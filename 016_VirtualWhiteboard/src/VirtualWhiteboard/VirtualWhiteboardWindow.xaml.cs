@@ -1885,7 +1885,16 @@ namespace VirtualWhiteboard
                     // horizontal-offset branch below.
                     double? invertK = -1 / k;
                     int lenght = 20;
-                    if (invertK != null)
+                    if (k == 0)
+                    {
+                        // Horizontal line: the perpendicular is vertical, so the tangent points
+                        // sit 20 units above each end point.
+                        leftTangentPoint.X = selectedline.X1;
+                        leftTangentPoint.Y = selectedline.Y1 - lenght;
+                        rightTangentPoint.X = selectedline.X2;
+                        rightTangentPoint.Y = selectedline.Y2 - lenght;
+                    }
+                    else if (invertK != null)
                     {
                         // Offsets each end point by 20 along the perpendicular. For k = 1: invertK
                         // = -1, leftX = sqrt(400 / 2) ≈ 14.14, the angle is 45 so the sign is
