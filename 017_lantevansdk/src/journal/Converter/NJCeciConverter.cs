@@ -56,7 +56,7 @@ namespace lantevan.sdk.journal.Converter
                     }
                 }
             }
-            else if (state == (int)CacheState.Downloading || state == (int)CacheState.Paused)
+            else if (state == (int)CacheState.Downloading || state == (int)CacheState.Paused || state == (int)CacheState.Default)
             {
                 //图片状态显示
                 if (state == (int)CacheState.Downloading)
@@ -96,7 +96,7 @@ namespace lantevan.sdk.journal.Converter
 
             }
 
-            // Deleted, downloaded, downloading and paused are handled above; any other state
+            // Deleted, downloaded, downloading, paused and default are handled above; any other state
             // echoes the ID as text.
             return value.ToString();
         }
