@@ -33,9 +33,9 @@ namespace lantevan.sdk.journal.UserControls
             if (count <= 0)
                 return;
             this.Columns = (short)count;
-            // Integer division drops a partial last row, e.g. 7 children in 3 columns give 2 rows,
-            // not 3.
-            this.Rows = (int)(base.Children.Count / count);
+            // Rows round up so a partial last row is kept, e.g. 7 children in 3 columns give 3 rows,
+            // not 2.
+            this.Rows = (int)((base.Children.Count + count - 1) / count);
         }
     }
 }
