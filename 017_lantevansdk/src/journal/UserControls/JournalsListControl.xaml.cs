@@ -266,6 +266,7 @@ namespace lantevan.sdk.journal.UserControls
         {
             // Marks every dispatcher exception as handled for the whole application, not just this
             // control, so such exceptions do not end the process.
+            SELMELIO.Logs.LogHelper.Instance.Error(e.Exception);
             e.Handled = true;
         }
 
