@@ -83,14 +83,16 @@ namespace SELMELIO.DataAnalytics.Utility
                     if (File.Exists(appFileName) == false)
                         File.WriteAllText(appFileName, Guid.NewGuid().ToString());
 
-                    // Off Windows, this file is read back as plain GUID text. Guid.Parse throws
-                    // FormatException on anything else, and nothing here catches it.
+                    // Off Windows, this file is read back as plain GUID text if it holds one;
+                    // otherwise the id obtained above is kept.
                     var fileid = File.ReadAllText(appFileName);
                     if (string.IsNullOrEmpty(fileid) == true)
                     {
                         File.WriteAllText(appFileName, Guid.NewGuid().ToString());
                     }
-                    deviceId = Guid.Parse(File.ReadAllText(appFileName));
+                    Guid plainId;
+                    if (Guid.TryParse(File.ReadAllText(appFileName), out plainId))
+                        deviceId = plainId;
                 }
                 else
                 {
