@@ -227,5 +227,22 @@ namespace SELMELIO.DataAnalytics.Tests
             Assert.Equal(1, maxRunning);
             Assert.False(File.Exists(lockFile));
         }
+
+        [Fact]
+        public void InterProcessLockerHoldsTheLockFileWhileTheActionRuns()
+        {
+            string lockFile = Path.Combine(Path.GetTempPath(), "da_" + Path.GetRandomFileName() + ".lock");
+            bool held = false;
+
+            // Another process opens the lock file as Execute does; it must not get it meanwhile.
+            InterProcessLocker.Execute(lockFile, () =>
+            {
+                try { File.Open(lockFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close(); }
+                catch (IOException) { held = true; }
+            });
+
+            Assert.True(held);
+            Assert.False(File.Exists(lockFile));
+        }
     }
 }

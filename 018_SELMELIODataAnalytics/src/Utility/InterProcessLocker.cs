@@ -17,6 +17,7 @@ namespace SELMELIO.DataAnalytics.Utility
             const int wait100MilliSeconds = 100;
             lock (locker)
             {
+                FileStream fileStream = null;
                 try
                 {
                     // To prevent multiple access same time to read file add code
@@ -27,7 +28,6 @@ namespace SELMELIO.DataAnalytics.Utility
                         if (File.Exists(lockString) == false)
                             File.Open(lockString, FileMode.Create).Close();
 
-                        FileStream fileStream = null;
                         try
                         {
                             // With FileShare.None the open succeeds only when no other handle is
@@ -39,11 +39,6 @@ namespace SELMELIO.DataAnalytics.Utility
                         {
                             Thread.Sleep(wait100MilliSeconds);
                         }
-                        finally
-                        {
-                            if (fileStream != null)
-                                fileStream.Close();
-                        }
                     }
                     action();
                 }
@@ -52,6 +47,8 @@ namespace SELMELIO.DataAnalytics.Utility
                 }
                 finally
                 {
+                    if (fileStream != null)
+                        fileStream.Close();
                     // The file is deleted only after an exclusive open succeeds. This retries
                     // every 100 ms without limit, so a path that can never be opened blocks here
                     // forever.
