@@ -228,7 +228,7 @@ namespace RostrumLauncher.ViewModels
             IPCServer = new Remoting.RemotingObject();
             RemotingServices.Marshal(IPCServer, "Lancher");
             ChannelServices.RegisterChannel(new IpcChannel(ServiceIpcPortName), false);
-            ObjRef objRef = RemotingServices.Marshal(IPCServer, "url");
+            ObjRef objRef = RemotingServices.Marshal(IPCServer);
             IPCServer.serviceEvent += new Remoting.RemotingObject.ServiceDelegate(RemotingObject_serviceEvent);
         }
 
@@ -240,7 +240,7 @@ namespace RostrumLauncher.ViewModels
         {
             if (msg.Equals("Close"))
             {
-                if(upLoadFlg=="1" && !hasDownLoad)
+                if(upLoadFlg.Equals("10") && !hasDownLoad)
                 {
                 }
                 else
@@ -425,6 +425,7 @@ namespace RostrumLauncher.ViewModels
                     }
                     Thread.Sleep(1000);
                 }
+                hasDownLoad = true;
             }
             catch (Exception ex)
             {
