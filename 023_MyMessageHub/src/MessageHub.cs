@@ -64,8 +64,8 @@ namespace MyMessageHub
                 if (MessagePool.ContainsKey(tag) && MessagePool[tag] != null)
                 {
                     // The lock stays held while handlers run. A handler that registers or
-                    // unregisters this tag breaks the foreach with InvalidOperationException.
-                    foreach (Operation listener in MessagePool[tag])
+                    // unregisters this tag affects later calls, not the current dispatch.
+                    foreach (Operation listener in MessagePool[tag].ToArray())
                     {
                         if (listener == null)
                             continue;

@@ -50,5 +50,25 @@ namespace MyMessageHub.Tests
 
             Assert.Equal(new[] { "second:a" }, heard);
         }
+
+        private bool Once(params object[] args)
+        {
+            heard.Add("once");
+            MessageHub.UnRegister("hub-test-once", Once);
+            return true;
+        }
+
+        [Fact]
+        public void A_handler_that_unsubscribes_itself_leaves_the_others_their_message()
+        {
+            MessageHub.Register("hub-test-once", Once);
+            MessageHub.Register("hub-test-once", Second);
+
+            MessageHub.Execute("hub-test-once", "a");
+            MessageHub.Execute("hub-test-once", "b");
+
+            Assert.Equal(new[] { "once", "second:a", "second:b" }, heard);
+            MessageHub.UnRegister("hub-test-once");
+        }
     }
 }
