@@ -241,7 +241,7 @@ namespace ObroRo.Util
             //获取当前窗口的扩展样式
             var exStyle = GetWindowLong(wndHelper.Handle, (-20));
             //通过设置SetWindowLong把窗口设为工具窗口(WS_EX_TOOLWINDOW)
-            SetWindowLong(wndHelper.Handle, (-20), new IntPtr(0x80));
+            SetWindowLong(wndHelper.Handle, (-20), new IntPtr(exStyle.ToInt64() | 0x80));
         }
 
         private static int IntPtrToInt32(IntPtr intPtr)
