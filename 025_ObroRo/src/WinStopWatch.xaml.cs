@@ -31,8 +31,8 @@ namespace ObroRo
         private DispatcherTimer LongPressTimer = new DispatcherTimer();
         private DateTime lastCheckTime_Custom = DateTime.MinValue;
         /// <summary>
-        /// Subscribes to the shared view model for its lifetime; the handler is not removed on
-        /// close, so the singleton keeps a reference to this window.
+        /// Subscribes to the shared view model for its lifetime; the handler is removed on
+        /// close, so the singleton does not keep a reference to this window.
         /// </summary>
         public WinStopWatch()
         {
@@ -289,6 +289,8 @@ namespace ObroRo
 
         private void WinStopWatch_Closed(object sender, EventArgs e)
         {
+            WinStopWatchVM.Current.PropertyChanged -= Current_PropertyChanged;
+            k_hook.KeyDownEvent -= K_hook_KeyDownEvent;
             // These full-screen windows must already exist; a null one throws here before the
             // timers are stopped.
             WinStopWatchVM.winCountDownFull.Close();
