@@ -78,7 +78,7 @@ namespace lantevan.sdk.books.ViewModel
             {
                 BookDetail = model;
                 // The cover is shown as the first selected image until a preview page is chosen.
-                SelectedImagePath = BookDetail.Cover;
+                SelectedImagePath = BookDetail?.Cover ?? string.Empty;
                 #region 加载图序列
                 this.ShowWaitingControl = Visibility.Visible;
 
@@ -253,6 +253,7 @@ namespace lantevan.sdk.books.ViewModel
                                                             }
                                                            
 
+                                                            Directory.CreateDirectory(Path.GetDirectoryName(imagepath1));
                                                             webclient.DownloadFile(httpToken.FileLink, imagepath1);
 
                                                             
@@ -269,11 +270,11 @@ namespace lantevan.sdk.books.ViewModel
                                                                     {
                                                                         foreach (System.IO.Compression.ZipArchiveEntry entry in archive.Entries)
                                                                         {
-                                                                            // The 5 characters cut from the end are the ".ipuz"
-                                                                            // extension. The first PNG entry whose name contains
-                                                                            // the remaining path is written to imagepath, and
+                                                                            // The ".ipuz" file name without its extension is
+                                                                            // matched. The first PNG entry whose name contains
+                                                                            // that name is written to imagepath, and
                                                                             // the loop stops there.
-                                                                            if (entry.FullName.Contains(imagepath.Substring(0, imagepath.Length - 5)) && entry.FullName.EndsWith(".png"))
+                                                                            if (entry.FullName.Contains(Path.GetFileNameWithoutExtension(imagepath)) && entry.FullName.EndsWith(".png"))
                                                                             {
                                                                              
 
