@@ -330,7 +330,7 @@ namespace lantevan.sdk.models.LessonData.Card.Animations
             if (ReferenceEquals(obj, null) || ReferenceEquals(other, null))
                 return ReferenceEquals(obj, other);
 
-            return obj.GetHashCode() == other.GetHashCode();
+            return obj.IsEqual(other);
         }
 
         /// <summary>
@@ -345,7 +345,7 @@ namespace lantevan.sdk.models.LessonData.Card.Animations
             if (ReferenceEquals(obj, null) || ReferenceEquals(other, null))
                 return !ReferenceEquals(obj, other);
 
-            return obj.GetHashCode() != other.GetHashCode();
+            return !obj.IsEqual(other);
         }
 
         #endregion Operator Overload
