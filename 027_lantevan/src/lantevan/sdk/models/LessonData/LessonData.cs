@@ -261,7 +261,8 @@ namespace lantevan.sdk.models.LessonData
                         {
                             // Non-int, non-bool targets get the value's string form; assigning
                             // that string to a property of another type throws.
-                            pi.SetValue(instance, jsonProperty.Value.ToObject(pi.PropertyType).ToString(), null);
+                            var tokenValue = jsonProperty.Value.ToObject(pi.PropertyType);
+                            pi.SetValue(instance, tokenValue == null ? null : tokenValue.ToString(), null);
                         }
                     }
                     catch (Exception e)
