@@ -2756,9 +2756,9 @@ namespace DrawerLib.Drawers
             Canvas.SetLeft(pathSize1, Width * pathSize1LeftScale);
             pathSize1.Width = Width * pathSize1WidthScale;
 
-            // The depth label's text is computed from Width times a ratio taken against Height,
-            // while the mark itself is resized from Height.
-            txt2.Text = MathHelper.ConvertLength(Width * pathSize2WidthScale, "0.0").ToString();
+            // The depth label's text is computed from Height times a ratio taken against Height,
+            // and the mark itself is resized from Height.
+            txt2.Text = MathHelper.ConvertLength(Height * pathSize2WidthScale, "0.0").ToString();
             // The label is moved 5 pixels up from its scaled position.
             Canvas.SetTop(txt2, Height * txt2TopScale - 5);
             Canvas.SetLeft(txt2, Width * txt2LeftScale);
