@@ -364,6 +364,7 @@ namespace DrawerLib.Drawers
                 wsp = (_end.Y - _start.Y) / (_end.X - _start.X);
                 angle = Math.Atan((double)wsp) / (Math.PI) * 180;
             }
+            if(wsp==0){ wsp=0.0049;angle=0.2822;}
             int size=0;
             Point _tang = new Point();
             double? mf1 = (wsp != null) ? -1 / wsp : null;
