@@ -205,8 +205,8 @@ namespace DrawerLib.Drawers
                 contentControl.Content = grid;
                 contentControl.Tag = this;
                 contentControl.Uid = Id;
-                // The control's top-left starts at the press point. Update moves it only when the
-                // drag goes left or up.
+                // The control's top-left starts at the press point. Update moves it to the pointer
+                // when the drag goes left or up, and back to the press point otherwise.
                 Canvas.SetLeft(contentControl, e.X);
                 Canvas.SetTop(contentControl, e.Y);
                 // 添加绘图
@@ -267,12 +267,20 @@ namespace DrawerLib.Drawers
                     Drawing.Points[3] = new Point(double_x * 0.8 - 5, 5);
                     Canvas.SetLeft(contentControl, e.X);
                 }
+                else
+                {
+                    Canvas.SetLeft(contentControl, StartPoint.X);
+                }
 
                 // Dragging up moves the control's top to the pointer. The points do not change
                 // because they already use the absolute height.
                 if (y < 0)
                 {
                     Canvas.SetTop(contentControl, e.Y);
+                }
+                else
+                {
+                    Canvas.SetTop(contentControl, StartPoint.Y);
                 }
 
                 pathSize1.Visibility = Visibility.Visible;
