@@ -724,6 +724,9 @@ namespace DrawerLib.Drawers
             // CalAngle must run before the labels are placed because it refreshes the corner
             // points they use.
             CalAngle(out a, out b, out c, out AngleGreen, out AngleBlue);
+            txt1.Text = MathHelper.ConvertLength(a, "0.0").ToString();
+            txt2.Text = MathHelper.ConvertLength(a, "0.0").ToString();
+            txt3.Text = MathHelper.ConvertLength(a, "0.0").ToString();
 
             Point pt = TriangleHelper.FindTwoPoints(redPoint, bluePoint, (int)Math.Ceiling(a / 2));
             Canvas.SetTop(txt1, pt.Y);
