@@ -180,6 +180,10 @@ namespace DrawerLib.Drawers
                     Drawing.Points[1] = new Point(Width, Height);
                     Drawing.Points[2] = new Point(0, Height);
                 }
+                else
+                {
+                    Canvas.SetLeft(contentControl, StartPoint.X);
+                }
                 // On an upward drag only the anchor moves. The point layout is the same as for a
                 // downward drag, so the apex stays on top.
                 if (lineHeight < 0)
@@ -386,10 +390,10 @@ namespace DrawerLib.Drawers
                         Canvas.SetTop(txt3, lengtancePonit3.Y - 10);
                         Canvas.SetLeft(txt3, lengtancePonit3.X);
 
-                        Canvas.SetLeft(txtAngle1, bAnglrPoint.X - 25);
-                        Canvas.SetTop(txtAngle1, bAnglrPoint.Y - 10);
-                        Canvas.SetLeft(txtAngle2, cAnglrPoint.X - 18);
-                        Canvas.SetTop(txtAngle2, cAnglrPoint.Y);
+                        Canvas.SetLeft(txtAngle1, cAnglrPoint.X - 18);
+                        Canvas.SetTop(txtAngle1, cAnglrPoint.Y);
+                        Canvas.SetLeft(txtAngle2, bAnglrPoint.X - 25);
+                        Canvas.SetTop(txtAngle2, bAnglrPoint.Y - 10);
                         Canvas.SetLeft(txtAngle3, aAnglrPoint.X);
                         Canvas.SetTop(txtAngle3, aAnglrPoint.Y -13);
                         break;
@@ -429,10 +433,10 @@ namespace DrawerLib.Drawers
                         Canvas.SetTop(txt3, lengtancePonit4.Y -20);
                         Canvas.SetLeft(txt3, lengtancePonit4.X-25);
 
-                        Canvas.SetLeft(txtAngle1, bAnglrPoint.X );
-                        Canvas.SetTop(txtAngle1, bAnglrPoint.Y - 10);
-                        Canvas.SetLeft(txtAngle2, cAnglrPoint.X - 10);
-                        Canvas.SetTop(txtAngle2, cAnglrPoint.Y);
+                        Canvas.SetLeft(txtAngle1, cAnglrPoint.X - 10);
+                        Canvas.SetTop(txtAngle1, cAnglrPoint.Y);
+                        Canvas.SetLeft(txtAngle2, bAnglrPoint.X );
+                        Canvas.SetTop(txtAngle2, bAnglrPoint.Y - 10);
                         Canvas.SetLeft(txtAngle3, aAnglrPoint.X-25);
                         Canvas.SetTop(txtAngle3, aAnglrPoint.Y - 13);
 
@@ -690,10 +694,10 @@ namespace DrawerLib.Drawers
                     Canvas.SetTop(txt3, lengtancePonit3.Y - 10);
                     Canvas.SetLeft(txt3, lengtancePonit3.X);
 
-                    Canvas.SetLeft(txtAngle1, bAnglrPoint.X - 25);
-                    Canvas.SetTop(txtAngle1, bAnglrPoint.Y - 10);
-                    Canvas.SetLeft(txtAngle2, cAnglrPoint.X - 18);
-                    Canvas.SetTop(txtAngle2, cAnglrPoint.Y);
+                    Canvas.SetLeft(txtAngle1, cAnglrPoint.X - 18);
+                    Canvas.SetTop(txtAngle1, cAnglrPoint.Y);
+                    Canvas.SetLeft(txtAngle2, bAnglrPoint.X - 25);
+                    Canvas.SetTop(txtAngle2, bAnglrPoint.Y - 10);
                     Canvas.SetLeft(txtAngle3, aAnglrPoint.X);
                     Canvas.SetTop(txtAngle3, aAnglrPoint.Y - 13);
                     break;
@@ -730,10 +734,10 @@ namespace DrawerLib.Drawers
                     Canvas.SetTop(txt3, lengtancePonit4.Y - 20);
                     Canvas.SetLeft(txt3, lengtancePonit4.X - 25);
 
-                    Canvas.SetLeft(txtAngle1, bAnglrPoint.X);
-                    Canvas.SetTop(txtAngle1, bAnglrPoint.Y - 10);
-                    Canvas.SetLeft(txtAngle2, cAnglrPoint.X - 10);
-                    Canvas.SetTop(txtAngle2, cAnglrPoint.Y);
+                    Canvas.SetLeft(txtAngle1, cAnglrPoint.X - 10);
+                    Canvas.SetTop(txtAngle1, cAnglrPoint.Y);
+                    Canvas.SetLeft(txtAngle2, bAnglrPoint.X);
+                    Canvas.SetTop(txtAngle2, bAnglrPoint.Y - 10);
                     Canvas.SetLeft(txtAngle3, aAnglrPoint.X - 25);
                     Canvas.SetTop(txtAngle3, aAnglrPoint.Y - 13);
                     break;
@@ -811,6 +815,10 @@ namespace DrawerLib.Drawers
                     Drawing.Points[0] = new Point(Width, 0);
                     Drawing.Points[1] = new Point(Width, Height);
                     Drawing.Points[2] = new Point(0, Height);
+                }
+                else
+                {
+                    Canvas.SetLeft(contentControl, StartPoint.X);
                 }
                 if (lineHeight < 0)
                 {
@@ -971,10 +979,10 @@ namespace DrawerLib.Drawers
                         Canvas.SetTop(txt3, lengtancePonit3.Y - 10);
                         Canvas.SetLeft(txt3, lengtancePonit3.X);
 
-                        Canvas.SetLeft(txtAngle1, bAnglrPoint.X - 25);
-                        Canvas.SetTop(txtAngle1, bAnglrPoint.Y - 10);
-                        Canvas.SetLeft(txtAngle2, cAnglrPoint.X - 18);
-                        Canvas.SetTop(txtAngle2, cAnglrPoint.Y);
+                        Canvas.SetLeft(txtAngle1, cAnglrPoint.X - 18);
+                        Canvas.SetTop(txtAngle1, cAnglrPoint.Y);
+                        Canvas.SetLeft(txtAngle2, bAnglrPoint.X - 25);
+                        Canvas.SetTop(txtAngle2, bAnglrPoint.Y - 10);
                         Canvas.SetLeft(txtAngle3, aAnglrPoint.X);
                         Canvas.SetTop(txtAngle3, aAnglrPoint.Y - 13);
                         break;
@@ -1014,10 +1022,10 @@ namespace DrawerLib.Drawers
                         Canvas.SetTop(txt3, lengtancePonit4.Y - 20);
                         Canvas.SetLeft(txt3, lengtancePonit4.X - 25);
 
-                        Canvas.SetLeft(txtAngle1, bAnglrPoint.X);
-                        Canvas.SetTop(txtAngle1, bAnglrPoint.Y - 10);
-                        Canvas.SetLeft(txtAngle2, cAnglrPoint.X - 10);
-                        Canvas.SetTop(txtAngle2, cAnglrPoint.Y);
+                        Canvas.SetLeft(txtAngle1, cAnglrPoint.X - 10);
+                        Canvas.SetTop(txtAngle1, cAnglrPoint.Y);
+                        Canvas.SetLeft(txtAngle2, bAnglrPoint.X);
+                        Canvas.SetTop(txtAngle2, bAnglrPoint.Y - 10);
                         Canvas.SetLeft(txtAngle3, aAnglrPoint.X - 25);
                         Canvas.SetTop(txtAngle3, aAnglrPoint.Y - 13);
 
