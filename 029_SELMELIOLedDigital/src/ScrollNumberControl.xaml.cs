@@ -161,6 +161,7 @@ namespace SELMELIO.LedDigital
         private void MoveNumber(bool isUp)
         {
             int passTime = 0;
+            double step = 0;
             if (passTime ==0)
             {
                 if (isUp)
@@ -170,6 +171,7 @@ namespace SELMELIO.LedDigital
                     if (Canvas.GetBottom(stackPanel) + 26 <= 0)
                     {
                         Canvas.SetBottom(stackPanel, Convert.ToInt32(Canvas.GetBottom(stackPanel) + 26));
+                        step = 2.6;
                     }
                     else
                     {
@@ -186,6 +188,7 @@ namespace SELMELIO.LedDigital
                     if (Math.Abs(Canvas.GetBottom(stackPanel) - 26) < MaxNumber * 26)
                     {
                         Canvas.SetBottom(stackPanel, Convert.ToInt32(Canvas.GetBottom(stackPanel) - 26));
+                        step = -2.6;
                     }
                     else
                     {
@@ -196,6 +199,7 @@ namespace SELMELIO.LedDigital
                 }
                 // The animation runs off the UI thread so that the Sleep calls do not freeze input
                 // or rendering.
+                double target = Canvas.GetBottom(stackPanel);
                 Thread thread = new Thread(new ThreadStart(() =>
                 {
 
@@ -215,9 +219,9 @@ namespace SELMELIO.LedDigital
                                {
                                    passTime = 0;
                                }
-                               // Ten steps of 2.6 add up to 26, one row, in the same direction as
-                               // the jump above.
-                               Canvas.SetBottom(stackPanel, Canvas.GetBottom(stackPanel) + (isUp ? 2.6 : -2.6));
+                               // Ten steps of 2.6 cover the row of the jump above, ending at its
+                               // target; at a limit the step is 0 and nothing moves.
+                               Canvas.SetBottom(stackPanel, target - step * (9 - i));
                
                            }));
                             // With a 10 ms pause per step, the animation takes roughly 100 ms plus
