@@ -268,8 +268,13 @@ namespace SELMELIO.LedDigital
             
             if (!isScal)
             {
-                // Each start builds a new timer without stopping an existing one, so pressing
-                // start twice leaves two timers ticking the same fields.
+                // Each start stops any timer from an earlier start before building a new one, so
+                // pressing start twice leaves only one timer ticking the fields.
+                if (mTimer != null)
+                {
+                    mTimer.Elapsed -= mTimer_Elapsed;
+                    mTimer.Stop();
+                }
                 mTimer = new Timer();
                 mTimer.Interval = 1000;
                 mTimer.Elapsed += mTimer_Elapsed;
@@ -326,6 +331,11 @@ namespace SELMELIO.LedDigital
         private void btn_countDown_start_Click(object sender, RoutedEventArgs e)
         {
            
+                if (mTimerCountdown != null)
+                {
+                    mTimerCountdown.Elapsed -= MTimerCountdown_Elapsed;
+                    mTimerCountdown.Stop();
+                }
                 mTimerCountdown = new Timer();
                 mTimerCountdown.Interval = 1000;
                 mTimerCountdown.Elapsed += MTimerCountdown_Elapsed;
