@@ -51,7 +51,7 @@ namespace SELMELIO.Models
             }
             set
             {
-                SetProperty(ref imageFileUrl, value);
+                SetProperty(ref imageFileUrl, value?.ToString());
             }
         }
 
