@@ -17,7 +17,7 @@ namespace SELMELIO.Models
         public string Title
         {
             get { return mTitle; }
-            set { mTitle = value; SetProperty(ref mTitle, value); }
+            set { SetProperty(ref mTitle, value); }
         }
 
         private string mCoverUrl;
