@@ -25,7 +25,7 @@ namespace SELMELIO.Models
         public string PeriodicalYear
         {
             get { return mPeriodicalYear; }
-            set { mPeriodicalYear = value; SetProperty(ref mPeriodicalYear, value); }
+            set { SetProperty(ref mPeriodicalYear, value); }
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace SELMELIO.Models
         public string PeriodicalMonth
         {
             get { return mPeriodicalMonth; }
-            set { mPeriodicalMonth = value; SetProperty(ref mPeriodicalMonth, value); }
+            set { SetProperty(ref mPeriodicalMonth, value); }
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace SELMELIO.Models
         public int PeriodicalAmount
         {
             get { return mPeriodicalAmount; }
-            set { mPeriodicalAmount = value; SetProperty(ref mPeriodicalAmount, value); }
+            set { SetProperty(ref mPeriodicalAmount, value); }
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace SELMELIO.Models
         public string PeriodicalSatrap
         {
             get { return mPeriodicalSatrap; }
-            set { mPeriodicalSatrap = value; SetProperty(ref mPeriodicalSatrap, value); }
+            set { SetProperty(ref mPeriodicalSatrap, value); }
         }
         /// <summary>
         /// 主办单位
@@ -86,7 +86,7 @@ namespace SELMELIO.Models
         public string PeriodicalSponsor
         {
             get { return mPeriodicalSponsor; }
-            set { mPeriodicalSponsor = value; SetProperty(ref mPeriodicalSponsor, value); }
+            set { SetProperty(ref mPeriodicalSponsor, value); }
         }
         /// <summary>
         /// 出版单位
@@ -98,7 +98,7 @@ namespace SELMELIO.Models
         public string PeriodicalEditPublish
         {
             get { return mPeriodicalEditPublish; }
-            set { mPeriodicalEditPublish = value; SetProperty(ref mPeriodicalEditPublish, value); }
+            set { SetProperty(ref mPeriodicalEditPublish, value); }
         }
         /// <summary>
         /// 统一刊号
@@ -113,7 +113,7 @@ namespace SELMELIO.Models
         public string PeriodicalUnifiedNum
         {
             get { return mPeriodicalUnifiedNum; }
-            set { mPeriodicalUnifiedNum = value; SetProperty(ref mPeriodicalUnifiedNum, value); }
+            set { SetProperty(ref mPeriodicalUnifiedNum, value); }
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace SELMELIO.Models
         public string PeriodicalPublicationDate
         {
             get { return mPeriodicalPublicationDate; }
-            set { mPeriodicalPublicationDate = value; SetProperty(ref mPeriodicalPublicationDate, value); }
+            set { SetProperty(ref mPeriodicalPublicationDate, value); }
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace SELMELIO.Models
         public string PeriodicalWechatID
         {
             get { return mPeriodicalWechatID; }
-            set { mPeriodicalWechatID = value; SetProperty(ref mPeriodicalWechatID, value); }
+            set { SetProperty(ref mPeriodicalWechatID, value); }
         }   
     }
 }
