@@ -20,7 +20,7 @@ namespace SELMELIO.Models
         public String Id
         {
             get { return mId; }
-            set { mId = value;SetProperty(ref mId,value); }
+            set { SetProperty(ref mId,value); }
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace SELMELIO.Models
         public String Value
         {
             get { return mValue; }
-            set { mValue = value;SetProperty(ref mValue,value); }
+            set { SetProperty(ref mValue,value); }
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace SELMELIO.Models
         public int Type
         {
             get { return mType; }
-            set { mType = value;SetProperty(ref mType,value); }
+            set { SetProperty(ref mType,value); }
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace SELMELIO.Models
         public bool Selected
         {
             get { return mSelected; }
-            set { mSelected = value; SetProperty(ref mSelected, value); }
+            set { SetProperty(ref mSelected, value); }
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace SELMELIO.Models
         public bool IsShow
         {
             get { return mIsShow; }
-            set { mIsShow = value; SetProperty(ref mIsShow, value); }
+            set { SetProperty(ref mIsShow, value); }
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace SELMELIO.Models
         public Visibility ToolVisibility
         {
             get { return mToolVisibility; }
-            set { mToolVisibility = value; SetProperty(ref mToolVisibility, value); }
+            set { SetProperty(ref mToolVisibility, value); }
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace SELMELIO.Models
         public int ToolStatus
         {
             get { return toolStatus; }
-            set { toolStatus = value; SetProperty(ref toolStatus, value); }
+            set { SetProperty(ref toolStatus, value); }
         }
        /// <summary>
         /// 语文内容模型对象转换为字符串用于替换
@@ -100,7 +100,7 @@ namespace SELMELIO.Models
         public string LantevanFontContent
         {
             get { return lantevanFontContent; }
-            set { lantevanFontContent = value; SetProperty(ref lantevanFontContent, value); }
+            set { SetProperty(ref lantevanFontContent, value); }
         }
         /// <summary>
         /// 外部插件资源包路径
@@ -113,7 +113,7 @@ namespace SELMELIO.Models
         public String path
         {
             get { return Path; }
-            set { Path = value; SetProperty(ref Path, value); }
+            set { SetProperty(ref Path, value); }
         }
         /// <summary>
         /// 外部插件资源名称
@@ -125,7 +125,7 @@ namespace SELMELIO.Models
         public String exeName
         {
             get { return ExeName; }
-            set { ExeName = value; SetProperty(ref ExeName, value); }
+            set { SetProperty(ref ExeName, value); }
         }
         #endregion
 
