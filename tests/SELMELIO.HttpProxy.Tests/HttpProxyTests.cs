@@ -21,6 +21,7 @@ namespace SELMELIO.HttpProxy.Tests
         public readonly HttpListener Origin = new HttpListener();
         public readonly ConcurrentDictionary<string, int> OriginHits = new ConcurrentDictionary<string, int>();
         public readonly ConcurrentDictionary<string, byte[]> OriginFiles = new ConcurrentDictionary<string, byte[]>();
+        public readonly ConcurrentDictionary<string, bool> FailOnce = new ConcurrentDictionary<string, bool>();
         public readonly string OriginUrl;
         public readonly string WorkingDir = Path.Combine(Path.GetTempPath(), "proxy_" + Path.GetRandomFileName());
         public readonly HttpProxyManager Proxy;
@@ -50,6 +51,13 @@ namespace SELMELIO.HttpProxy.Tests
                 HttpListenerContext context;
                 try { context = Origin.GetContext(); } catch { return; }
                 OriginHits.AddOrUpdate(context.Request.Url.AbsolutePath, 1, (k, v) => v + 1);
+                bool failed;
+                if (context.Request.Headers["Range"] == null && FailOnce.TryRemove(context.Request.Url.AbsolutePath, out failed))
+                {
+                    context.Response.StatusCode = 500;
+                    context.Response.Close();
+                    continue;
+                }
                 byte[] data;
                 if (!OriginFiles.TryGetValue(context.Request.Url.AbsolutePath, out data))
                     data = Content(context.Request.Url.AbsolutePath);
@@ -142,6 +150,19 @@ namespace SELMELIO.HttpProxy.Tests
             }
             Assert.Equal(data, Body(Get(url)));
             Assert.Equal(hits, mFixture.OriginHits["/video/a.mp4"]);
+        }
+
+        [Fact]
+        public void DownloadsAgainAfterTheOriginFailedADownload()
+        {
+            // The origin fails the first whole-file download; a later request downloads it anew.
+            string src = mFixture.OriginUrl + "video/flaky.mp4";
+            mFixture.FailOnce["/video/flaky.mp4"] = true;
+            string url = mFixture.Proxy.CreateProxyUrl(new HttpProxyParas { Src = src });
+            byte[] data = ProxyFixture.Content("/video/flaky.mp4");
+            string id = SELMELIO.HttpProxy.Utils.UrlUtility.GetCacheId(new HttpProxyParas { Src = src });
+
+            WaitFor(() => Body(Get(url)).SequenceEqual(data) && CacheDAO.Instance.Get(id)?.FileSize == data.Length);
         }
 
         [Fact]

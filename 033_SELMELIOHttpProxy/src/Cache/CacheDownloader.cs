@@ -40,7 +40,16 @@ namespace SELMELIO.HttpProxy.Cache
             meta.Data.Status = 2;
             Task.Factory.StartNew(s =>
             {
-                InternalDownload(id, proxyParas, meta, cts.Token);
+                try
+                {
+                    InternalDownload(id, proxyParas, meta, cts.Token);
+                }
+                catch (Exception ex)
+                {
+                    LoggerEx.Error("InternalDownload", ex);
+                    if (meta.Data.Status != 3)
+                        meta.Data.Status = -2; // 下载失败
+                }
             }, null, cts.Token);
 
             new Task(() =>
