@@ -135,13 +135,20 @@ namespace SELMELIO.HttpProxy.Context
                 // write timeout.
                 httpReqeust.ReadWriteTimeout = HttpConstants.DATA_1K * 1000 * 60;
 
-                httpReqeust.AddRange(startPosition, endPosition);
+                if (endPosition == 0)
+                {
+                    httpReqeust.AddRange(startPosition);
+                }
+                else
+                {
+                    httpReqeust.AddRange(startPosition, endPosition);
+                }
 
                 HttpWebResponse httpResponse = (HttpWebResponse)httpReqeust.GetResponse();
 
                 if (httpResponse.StatusCode == HttpStatusCode.Moved || httpResponse.StatusCode == HttpStatusCode.Redirect || httpResponse.StatusCode == HttpStatusCode.PartialContent)
                 {
-                    // A zero end means "to the end"; the remote Content-Length for this response
+                    // A zero end means "to the end"; the remote total size for this response
                     // gives the last index.
                     if (endPosition == 0)
                     {
@@ -158,7 +165,7 @@ namespace SELMELIO.HttpProxy.Context
                     {
                         long count = streamReadLength / HttpConstants.DATA_1K;
 
-                        endPosition = (count + 1) * HttpConstants.DATA_1K - 1;
+                        endPosition = startPosition + (count + 1) * HttpConstants.DATA_1K - 1;
 
                         // The widened range is written back into reqData so the caller sees the
                         // range actually requested.
