@@ -214,9 +214,9 @@ namespace Student
                 state = state + "_"+ (int)ModeuleIdentity;
             }
             // The agent JSON is encoded with the system default code page and then Base64, and it
-            // is appended without URL escaping.
+            // is URL-escaped before it is appended.
             var bytecontent = Encoding.Default.GetBytes(JsonConvert.SerializeObject(SystemHelper.Agent));
-            Url = baseUrl + separator + "state=" + state + "&Analyse-Agent=" + Convert.ToBase64String(bytecontent);
+            Url = baseUrl + separator + "state=" + state + "&Analyse-Agent=" + Uri.EscapeDataString(Convert.ToBase64String(bytecontent));
 
             Init(Url);
             browser.NavigateTo(Url);
