@@ -69,8 +69,9 @@ namespace Student
         public static OnClassModule OnClassModuleInstance()
         {
             _OnClassModule = new OnClassModule(BusinessUrl.TaskBar, ClassAction);
-            _OnClassModule.Unloaded += (s, e) => {
-                (_OnClassModule.wfhBrowser.Child as CefWebBrowser).Dispose();
+            var module = _OnClassModule;
+            module.Unloaded += (s, e) => {
+                (module.wfhBrowser.Child as CefWebBrowser).Dispose();
             };
             return _OnClassModule;
         }
@@ -114,12 +115,13 @@ namespace Student
         public static MissionModule OnMissionModuleInstance()
         {
             _MissionModule = new MissionModule(BusinessUrl.TaskCalendar, ClassAction);
+            var module = _MissionModule;
             // Same disposal as OnClassModuleInstance, but errors are swallowed. A Child that is
             // null or not a CefWebBrowser ends in the catch, so unloading never throws.
-            _MissionModule.Unloaded += (s, e) => {
+            module.Unloaded += (s, e) => {
                 try
                 {
-                    (_MissionModule.wfhBrowser.Child as CefWebBrowser).Dispose();
+                    (module.wfhBrowser.Child as CefWebBrowser).Dispose();
                 }
                 catch (System.Exception)
                 {
