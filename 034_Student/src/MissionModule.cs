@@ -156,6 +156,8 @@ namespace Student
                         if (ClickTimes <= 1 && !IsOpenBook)
                         {
                             IsOpenBook = true;
+                            try
+                            {
                             // The content must deserialize to TeachInfoModel. Page goes through
                             // Convert.ToInt32, so non-numeric text throws into the outer catch.
                             teachInfo = JsonConvert.DeserializeObject<TeachInfoModel>(data.content);
@@ -178,8 +180,12 @@ namespace Student
                                     }, out errmsg);
                                 });
                             }
+                            }
+                            finally
+                            {
                             // Cleared so the next request past the click window can open a book.
                             IsOpenBook = false;
+                            }
                         }
                     }
                     else if (data.tag == "getUserBooks".ToLower())
