@@ -87,14 +87,14 @@ namespace Student
         }
 
         /// <summary>
-        /// Unlike Yes, No does not close the window; it only reports the result and clears
-        /// CurrentUcMsg.
+        /// Like Yes, No reports the result, clears CurrentUcMsg and closes the window.
         /// </summary>
         private void ButtonNo_Click(object sender, RoutedEventArgs e)
         {
             this.result = MessageBoxResult.No;
             this.CloseEvent?.Invoke(this.result);
             AppViewModel.Main.CurrentUcMsg = null;
+            this.Close();
         }
 
         private void ButtonYes_Click(object sender, RoutedEventArgs e)
