@@ -21,14 +21,18 @@ namespace Student
         ObservableCollection<UcListComboBoxItem> _ItemsList = new ObservableCollection<UcListComboBoxItem>();
         public ObservableCollection<UcListComboBoxItem> ItemsList
         {
-            get { return _ItemsList; }
+            get { return (ObservableCollection<UcListComboBoxItem>)GetValue(ItemsListProperty); }
             set
             {
-                if (value != _ItemsList)
+                if (value != ItemsList)
                 {
-                    _ItemsList = value;
+                    SetValue(ItemsListProperty, value);
                 }
             }
+        }
+        public MyTxtBox()
+        {
+            SetValue(ItemsListProperty, _ItemsList);
         }
         private static void OnValueChanged(DependencyObject dpobj,
             DependencyPropertyChangedEventArgs e) { }
