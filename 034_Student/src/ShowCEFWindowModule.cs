@@ -134,6 +134,8 @@ namespace Student
                             return IntPtr.Zero;
                         }
                         IsOpenBook = true;
+                        try
+                        {
                         teachInfo = JsonConvert.DeserializeObject<TeachInfoModel>(tagContent.content);
                        
                         Window bookHasOpened;
@@ -159,9 +161,13 @@ namespace Student
 					                });
                              }
                         }
+                        }
+                        finally
+                        {
                         // Cleared so the next request after the 500 ms window can open a book
                         // again.
                         IsOpenBook = false;
+                        }
                     }
                     else if (tagContent.tag == "getUserBooks".ToLower())
                     {
