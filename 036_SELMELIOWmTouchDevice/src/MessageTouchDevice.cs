@@ -11,7 +11,7 @@ namespace SELMELIO.WmTouchDevice
 	/// <summary>
 	/// Represents a point of contact on a touch device.
 	/// </summary>
-	public class MessageTouchDevice : TouchDevice
+	public partial class MessageTouchDevice : TouchDevice
 	{
 		public Point Position { get; set; }
 		/// <summary>
