@@ -40,7 +40,14 @@ namespace TALMETIA
             // and this instance exits.
             if (WindowsIdentity.GetCurrent().Owner == WindowsIdentity.GetCurrent().User)
             {
-                Process.Start(new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName) { UseShellExecute = true, Verb = "runas" });
+                try
+                {
+                    Process.Start(new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName) { UseShellExecute = true, Verb = "runas" });
+                }
+                catch (System.ComponentModel.Win32Exception ex)
+                {
+                    LogHelper.Instance.Error("Elevated start was not completed: " + ex.ToString());
+                }
                 Current.Shutdown();
                 // Returning here skips the configuration reading and SDK setup during shutdown.
                 return;
