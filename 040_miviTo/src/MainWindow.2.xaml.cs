@@ -278,6 +278,7 @@ namespace miviTo
             // caller gets past this point.
             lock (tipLocker)
             {
+                bool expired = false;
                 try
                 {
                     // 弹出提示 标识为 token已失效
@@ -294,6 +295,7 @@ namespace miviTo
                     // notification return at the first check until LoginSuccessCallback sets it
                     // back to false.
                     isTokenInvalid = true;
+                    expired = true;
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
 
@@ -323,8 +325,11 @@ namespace miviTo
                     // Logging out, showing the prompt and reattaching the handler sit in finally
                     // so they run even if queueing the UI work throws. The prompt blocks this
                     // thread, so the handler stays detached until it is dismissed.
-                    this.ExitLogin();
-                    CustomMessageBox.Info("登录已过期或在其它电脑登录，请重新登录。", "确定", "", this, System.Windows.WindowStartupLocation.CenterOwner);
+                    if (expired)
+                    {
+                        this.ExitLogin();
+                        CustomMessageBox.Info("登录已过期或在其它电脑登录，请重新登录。", "确定", "", this, System.Windows.WindowStartupLocation.CenterOwner);
+                    }
                     SdkConstants.WhenTokenInvalidHandler -= WhenTokenInvalid;
                     SdkConstants.WhenTokenInvalidHandler += WhenTokenInvalid;
                 }
@@ -435,8 +440,9 @@ namespace miviTo
                 CustomMessageBox.Info("请先绑定手机号", "确定", "", this, System.Windows.WindowStartupLocation.CenterOwner);
                 this.isGoToBindPhone = true;
                 this.mMainVM.SelectMode = SelectModelEnum.SelectLoginWindow;
-                // A handler is added each time this branch runs, so repeated visits add
-                // LoginControl_OnLoginReturnClick more than once.
+                // Removing before adding keeps LoginControl_OnLoginReturnClick attached once
+                // even when this branch runs repeatedly.
+                this.loginControl.OnLoginReturnClick -= LoginControl_OnLoginReturnClick;
                 this.loginControl.OnLoginReturnClick += LoginControl_OnLoginReturnClick;
                 //跳到绑定手机号页面
                 this.loginControl.LoginViewModel.SelectMode = LoginSelectModelEnum.SelectBindPhone;
@@ -1065,6 +1071,7 @@ namespace miviTo
                     CustomMessageBox.Info("请先绑定手机号", "确定", "", this, System.Windows.WindowStartupLocation.CenterOwner);
                     this.isGoToBindPhone = true;
                     this.mMainVM.SelectMode = SelectModelEnum.SelectLoginWindow;
+                    this.loginControl.OnLoginReturnClick -= LoginControl_OnLoginReturnClick;
                     this.loginControl.OnLoginReturnClick += LoginControl_OnLoginReturnClick;
                     //跳到绑定手机号页面
                     this.loginControl.LoginViewModel.SelectMode = LoginSelectModelEnum.SelectBindPhone;
@@ -1412,9 +1419,11 @@ namespace miviTo
             if (AutoLockClient)
             {
                 int intervalTime = 25 * 60;
-                // TryParse writes 0 when the text is missing or invalid, which overwrites the
-                // 25-minute (1500 s) default.
-                int.TryParse(strTime, out intervalTime);
+                // A missing or invalid setting falls back to the 25-minute (1500 s) default.
+                if (!int.TryParse(strTime, out intervalTime) || intervalTime <= 0)
+                {
+                    intervalTime = 25 * 60;
+                }
                 DispatcherKeyBord7Mous(intervalTime);
                 return;
             }
@@ -1475,6 +1484,7 @@ namespace miviTo
                     return;
                 }
                 lockWindow.Close();
+                lockWindow = null;
                 mMainVM.SelectMode = lastShowEnum;
                 mLockDispatcherTimer.IsEnabled = true;
                 ProcessLock();
@@ -1496,8 +1506,8 @@ namespace miviTo
                 lockWindow.Closed -= LockWindow_Closed;
                 lockWindow.Closed += LockWindow_Closed;
                 mLockDispatcherTimer.IsEnabled = false;             
-                // The handler is added each time the window locks, so the unlock handler can be
-                // attached more than once.
+                // Removing before adding keeps the unlock handler attached once per lock.
+                globalClick.WhenUserActivedHandler -= UnLockWindow;
                 globalClick.WhenUserActivedHandler += UnLockWindow;
                 // ShowDialog blocks here until the lock window closes, so the timer stays disabled
                 // for the whole lock.
