@@ -1192,6 +1192,7 @@ namespace miviTo
                 ExitHandleCallBack = (bool a) => 
                 {
                     Dispatcher.BeginInvoke((Action)(() => {
+                        isUserClickClosed = true;
                         Close();
                     }));                    
                 },
@@ -1280,6 +1281,7 @@ namespace miviTo
                     return;
                 }
                 lockWindow.Close();
+                lockWindow = null;
                 mMainVM.SelectMode = lastShowEnum;
                 mLockDispatcherTimer.IsEnabled = true;
                 // Re-reads the lock setting and restarts the idle countdown.
