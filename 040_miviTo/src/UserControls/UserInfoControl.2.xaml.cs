@@ -214,9 +214,10 @@ namespace miviTo.UserControls
                     break;
                 case "2":
                     // Shows the bound number masked, keeping the first three and the last four
-                    // digits, so "13812345678" is shown as "138****5678". This needs a stored
-                    // number of at least 11 characters.
-                    viewModel.PhoneNumber = string.Format("{0}****{1}", CommonParamter.Instance.PhoneNumber.Substring(0, 3), CommonParamter.Instance.PhoneNumber.Substring(7, 4));
+                    // digits, so "13812345678" is shown as "138****5678". A missing or shorter
+                    // stored number is shown as it is.
+                    string storedPhone = CommonParamter.Instance.PhoneNumber ?? "";
+                    viewModel.PhoneNumber = storedPhone.Length >= 11 ? string.Format("{0}****{1}", storedPhone.Substring(0, 3), storedPhone.Substring(7, 4)) : storedPhone;
                     viewModel.SelectMode = ModifySelectModelEnum.SelectModifyPhone;
                     break;
                 default:
