@@ -180,7 +180,7 @@ namespace miviTo.UserControls
                     break;
                 case "2":
                     //手机绑定
-                    viewModel.PhoneNumber = CommonParamter.Instance.PhoneNumber.Substring(0, 3)
+                    viewModel.PhoneNumber = string.IsNullOrEmpty(CommonParamter.Instance.PhoneNumber) ? "" : CommonParamter.Instance.PhoneNumber.Substring(0, 3)
                         + "****" + CommonParamter.Instance.PhoneNumber.Substring(7, 4);//隐藏手机号中间四位
                     viewModel.SelectMode = ModifySelectModelEnum.SelectModifyPhone;
                     break;
