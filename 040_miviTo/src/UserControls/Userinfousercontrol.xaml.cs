@@ -304,9 +304,9 @@ namespace miviTo.UserControls
                 case 2:
                     // Masks the bound number as its first three characters, "****" and the four
                     // characters from index 7, e.g. "13812345678" becomes "138****5678".
-                    // PhoneNumber must be non-null and at least 11 characters long, or Substring
-                    // throws.
-                    viewModel.PhoneNumber = string.Format("{0}****{1}", CommonParamter.Instance.PhoneNumber.Substring(0, 3), CommonParamter.Instance.PhoneNumber.Substring(7, 4));
+                    // A null or empty PhoneNumber shows as empty; otherwise it must be at least 11
+                    // characters long, or Substring throws.
+                    viewModel.PhoneNumber = string.IsNullOrEmpty(CommonParamter.Instance.PhoneNumber) ? "" : string.Format("{0}****{1}", CommonParamter.Instance.PhoneNumber.Substring(0, 3), CommonParamter.Instance.PhoneNumber.Substring(7, 4));
                     viewModel.SelectMode = ModifySelectModelEnum.SelectModifyPhone;
                     break;
                 default:
