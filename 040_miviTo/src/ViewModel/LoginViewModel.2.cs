@@ -605,8 +605,11 @@ namespace miviTo.ViewModel
                 {
                     LogHelper.Instance.Error($"登录失败：{ex.ToString()}");
                     // After an exception the handler receives null event args instead of a result,
-                    // so every subscriber has to accept null.
-                    LoginEventHandler?.Invoke(null, null);
+                    // so every subscriber has to accept null; like a result, on the UI thread.
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        LoginEventHandler?.Invoke(null, null);
+                    }));
                 }
             });
         }
