@@ -779,7 +779,10 @@ namespace miviTo.ViewModel
                     LogHelper.Instance.Error("登录失败：" + ex.ToString());
                     // On any exception, subscribers receive a null event argument instead of a
                     // LoginResultModelEvent, so a null argument must be read as failure.
-                    LoginEventHandler?.Invoke(null, null);
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        LoginEventHandler?.Invoke(null, null);
+                    }));
                 }
             });
 
