@@ -157,6 +157,7 @@ namespace SELMELIO.Magnifier.Common
 
 				var ms = new MemoryStream();
 				bm.Save(ms, ImageFormat.Png);
+				ms.Position = 0;
 
 				// Shows the result on the UI thread, because this method may run on a worker
 				// thread.
@@ -203,7 +204,7 @@ namespace SELMELIO.Magnifier.Common
 		}
 
 		/// <summary>
-		/// Copies the displayed pixels tightly packed and wraps them as premultiplied 32bpp ARGB,
+		/// Copies the displayed pixels tightly packed into a new premultiplied 32bpp ARGB bitmap,
 		/// which assumes a 32-bit source format.
 		/// </summary>
 		public static Bitmap GetBitmap(System.Windows.Controls.Image image)
@@ -221,7 +222,13 @@ namespace SELMELIO.Magnifier.Common
 				fixed (byte* pB = bits)
 				{
 					IntPtr ptr = new IntPtr(pB);
-					var btmp = new Bitmap(width, height, Stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, ptr);
+					var btmp = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+					var bd = btmp.LockBits(new System.Drawing.Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+					for (int y = 0; y < height; y++)
+					{
+						Marshal.Copy(bits, y * Stride, bd.Scan0 + y * bd.Stride, Math.Min(Stride, bd.Stride));
+					}
+					btmp.UnlockBits(bd);
 					return btmp;
 				}
 			}
