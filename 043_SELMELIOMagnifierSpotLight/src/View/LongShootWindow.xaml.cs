@@ -205,7 +205,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                 }
                 else
                 {
-                    Vector dragVector = Vector.Subtract(curVector, vectorToolBarStart);
+                    Vector dragVector = Vector.Subtract(vectorToolBarStart, curVector);
 
                     vectorToolBarStart = curVector;
 
@@ -218,6 +218,9 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
                     toolBar.SetValue(Canvas.TopProperty, tranlatedTop);
                     toolBar.SetValue(Canvas.LeftProperty, tranlatedLeft);
+                    // The drag behaviour's position is kept in step with the new Canvas offset.
+                    controlDragBehavior.Y = tranlatedTop;
+                    controlDragBehavior.X = tranlatedLeft;
                 }
             }
         }
