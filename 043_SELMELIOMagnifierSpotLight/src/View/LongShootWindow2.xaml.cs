@@ -824,7 +824,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     return;
                 }
                 Vector vector = new Vector(pos.X, pos.Y);
-                var vectorResult = Vector.Subtract(vector, vectorToolBarStart);
+                var vectorResult = Vector.Subtract(vectorToolBarStart, vector);
                 vectorToolBarStart = vector;
                 double top = (double)toolBar.GetValue(Canvas.TopProperty);
                 double left = (double)toolBar.GetValue(Canvas.LeftProperty);
@@ -832,6 +832,9 @@ namespace SELMELIO.Magnifier.SpotLight.View
                 left = left - vectorResult.X;
                 toolBar.SetValue(Canvas.TopProperty, top);
                 toolBar.SetValue(Canvas.LeftProperty, left);
+                // The drag behaviour's position is kept in step with the new Canvas offset.
+                controlDragBehavior.Y = top;
+                controlDragBehavior.X = left;
             }
         }
 
