@@ -581,7 +581,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     // A click without a drag leaves the 1x1 seed rectangle, whose area is below 4,
                     // so it is discarded. A 2x2 or larger rectangle is kept, and only then does it
                     // receive mouse handlers.
-                    if (m.Width * m.Height < 4)
+                    if (double.IsNaN(m.Width) || double.IsNaN(m.Height) || m.Width * m.Height < 4)
                     {
                         mainCanvas.Children.Remove(m);
                         UserPaintObjects.Remove(m);
@@ -2903,7 +2903,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                 case 0:
                 case 2:
                     selectObj.Start = new Point(selectObj.Start.X + moveStep, selectObj.Start.Y);
-                    selectObj.End = new Point(selectObj.Start.X + moveStep, selectObj.End.Y);
+                    selectObj.End = new Point(selectObj.End.X + moveStep, selectObj.End.Y);
                     if (selectObj.UserOperate == UserDrawOpreateType.PolygonDrag || selectObj.OriUserOperate == UserDrawOpreateType.PolygonDrag)
                     {
                         selectObj.IsVisivile = true;
