@@ -124,7 +124,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     if (!string.IsNullOrEmpty(name))
                     {
                         // Only text models match here, so selected shapes are left unchanged.
-                        var currentModel = this.UserPaintObjects.Where(m => m.UserOperate == UserDrawOpreateType.DrawText && m.VisualObject != null && m.VisualObject.Name == name && m.IsVisivile).FirstOrDefault();
+                        var currentModel = this.UserPaintObjects.Where(m => m.UserOperate == UserDrawOpreateType.DrawText && m.VisualObject != null && m.VisualObject.Name == name && m.IsVisivile).LastOrDefault();
                         if (currentModel != null && currentModel.UserOperate == UserDrawOpreateType.DrawText)
                         {
                             if (currentModel.VisualObject is TextBox)
@@ -317,7 +317,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                 var name = ctrl.Name;
                 if (!string.IsNullOrEmpty(name))
                 {
-                    var currentModel = this.UserPaintObjects.Where(m => m.UserOperate == UserDrawOpreateType.DrawText && m.VisualObject != null && m.VisualObject.Name == name && m.IsVisivile).FirstOrDefault();
+                    var currentModel = this.UserPaintObjects.Where(m => m.UserOperate == UserDrawOpreateType.DrawText && m.VisualObject != null && m.VisualObject.Name == name && m.IsVisivile).LastOrDefault();
                     if (currentModel != null)
                     {
                         var newModel = currentModel.CopyModel();
