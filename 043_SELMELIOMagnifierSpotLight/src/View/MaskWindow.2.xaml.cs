@@ -370,10 +370,10 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     DragPointControl dragPoint = new DragPointControl();
 
                     // Saved page data is matched to a point by exact coordinate equality.
-                    // PagePoint is stored in screen coordinates in AddIrregularPolygon while these
-                    // points are shape-relative, so a match happens only if the two values happen
-                    // to be equal.
-                    PolygonPointModel controlModel = model.PagePoint.Where(a => a.PointX == p.X && a.PointY == p.Y).FirstOrDefault();
+                    // PagePoint is stored in screen coordinates in AddIrregularPolygon, so each
+                    // shape-relative point is converted to screen coordinates before matching.
+                    Point screenPoint = mainCanvas.PointToScreen(new Point(p.X + left, p.Y + top));
+                    PolygonPointModel controlModel = model.PagePoint.Where(a => a.PointX == screenPoint.X && a.PointY == screenPoint.Y).FirstOrDefault();
                     if (controlModel != null)
                     {
                         dragPoint.IsPagePointHasValue = controlModel.IsPagePointHasValue;
