@@ -152,9 +152,9 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                     else
                                     {
                                         // When the scaled size is not a finite number, the view
-                                        // model's font size is scaled instead, with the same floor
-                                        // of 12.
-                                        textSize = maskViewModel.FontSize * scale;
+                                        // model's font size is used unscaled instead, with the same
+                                        // floor of 12.
+                                        textSize = maskViewModel.FontSize;
                                         textSize = textSize < 12 ? 12 : textSize;
                                         textBlock.FontSize = textSize;
                                     }
