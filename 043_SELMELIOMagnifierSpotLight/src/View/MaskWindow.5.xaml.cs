@@ -611,7 +611,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                 var text = source.VisualObject as Path;
                                 text.Fill = maskViewModel.SelectedColor;
                                 text.Stroke = text.Fill;
-                                break;
+                                continue;
                             }
 
                             #endregion
@@ -685,7 +685,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                 var text = source.VisualObject as Path;
                                 text.Fill = maskViewModel.SelectedColor;
                                 text.Stroke = text.Fill;
-                                break;
+                                continue;
                             }
 
                             switch (source.UserOperate)
