@@ -739,8 +739,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
             if (frontObj == null)
                 return;
-            // A copy is added to history before the swap and keeps the original order in
-            // model.Order, which undo then uses to swap the numbers back.
+            // A copy is added to history and takes the new order in model.Order; undo gives that
+            // order back to the neighbour and swaps the numbers back.
             var model = selectObj.CopyModel();
             model.Brush = selectObj.Brush;
             model.UserOperate = UserDrawOpreateType.OrderForward;
@@ -752,6 +752,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
             int temp = model.Order;
             model.Order = frontObj.Order;
             model.ShowOrder.Text = $"{model.Order}";
+            selectObj.Order = model.Order;
 
             frontObj.Order = temp;
             frontObj.ShowOrder.Text = $"{frontObj.Order}";
