@@ -197,6 +197,12 @@ namespace SELMELIO.Magnifier.SpotLight.View
                 imageFilePath = fillRectData.CoverImage;
             }).ContinueWith(t =>
             {
+                // A failed worker phase leaves no usable picture, so the UI phase is skipped.
+                if (t.IsFaulted)
+                {
+                    DEBUGOutput(t.Exception.GetBaseException().ToString());
+                    return;
+                }
                 /*进入绘制环节*/
                 Dispatcher.Invoke(new Action(() =>//处理坐标
                 {
