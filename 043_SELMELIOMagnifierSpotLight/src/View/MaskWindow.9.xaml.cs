@@ -259,7 +259,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                 // When every revealed mark has been shown, the next press resets: running
                 // storyboards are stopped and all marks return to full opacity with their order
                 // labels.
-                if (indexPlay == totalCount)
+                if (indexPlay >= totalCount)
                 {
                     foreach (var key in storyDic.Keys)
                     {
@@ -346,7 +346,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                         continue;
 
                     item.VisualObject.SetValue(UIElement.OpacityProperty, this.maskViewModel.IsShowMode ? 1d : 0.7);
-                    if (item.IsShowRect && !this.maskViewModel.IsShowMode)
+                    if (item.IsShowRect && !this.maskViewModel.IsShowMode && item.ShowOrder != null)
                     {
                         item.ShowOrder.Visibility = Visibility.Visible;
                     }
@@ -634,7 +634,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                         if (sO.IsShowRect && !sO.IsRemoved && sO.IsVisivile && sO.Order > showOrder)
                                         {
                                             sO.Order = sO.Order - 1;
-                                            sO.ShowOrder.Text = $"{sO.Order}";
+                                            if (sO.ShowOrder != null) sO.ShowOrder.Text = $"{sO.Order}";
                                         }
                                     }
                                 }
@@ -695,8 +695,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
                         model.End = new Point(model.End.X + moveStep, model.End.Y);
 
                         // A bezier is moved in place on the existing entry and its page points,
-                        // with no history entry added, and the method returns, so the remaining
-                        // selected elements are not moved.
+                        // with no history entry added, and the loop goes on to the remaining
+                        // selected elements.
                         if (visualModel.UserOperate == UserDrawOpreateType.cubicbezier || visualModel.OriUserOperate == UserDrawOpreateType.cubicbezier)
                         {
                             visualModel.IsVisivile = true;
@@ -714,7 +714,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                             // exist for a bezier to be moved.
                             left = (double) visualModel.ShowOrder.GetValue(InkCanvas.LeftProperty);
                             visualModel.ShowOrder.SetValue(InkCanvas.LeftProperty, left + moveStep);
-                            return;
+                            continue;
                         }
                         break;
                     case 1:
@@ -737,7 +737,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
                             top = (double) visualModel.ShowOrder.GetValue(InkCanvas.TopProperty);
                             visualModel.ShowOrder.SetValue(InkCanvas.TopProperty, top + moveStep);
-                            return;
+                            continue;
                         }
                         break;
                 }
