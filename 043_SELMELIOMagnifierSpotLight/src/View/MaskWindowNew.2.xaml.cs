@@ -714,7 +714,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                 var size = textBox.FontSize * scale;
                                 if (double.IsNaN(size) || double.IsInfinity(size))
                                 {
-                                    size = maskViewModel.FontSize * scale;
+                                    size = maskViewModel.FontSize;
                                     size = size < 12 ? 12 : size;
                                     textBox.FontSize = size;
                                 }
