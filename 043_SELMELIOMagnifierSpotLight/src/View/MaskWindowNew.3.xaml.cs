@@ -211,7 +211,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
         private void MaskWindow_PreviewMouseMove1(object sender, MouseEventArgs e)
         {
             // 加一个关闭的判断， 有一点的概率， 当用户点击关闭的时候， 没有响应真正的关闭按钮
-            if (e.OriginalSource is IconHorizontalTextCheckBox &&
+            if (e.LeftButton == MouseButtonState.Pressed &&
+                e.OriginalSource is IconHorizontalTextCheckBox &&
                 ((IconHorizontalTextCheckBox)e.OriginalSource).Name == "btn_Close")
             {
                 // Returning here keeps the rest of the move handling from running after close.
