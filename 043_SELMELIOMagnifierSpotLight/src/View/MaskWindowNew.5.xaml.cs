@@ -302,8 +302,6 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				if (inkCanvasChildItem.UserOperate == UserDrawOpreateType.AreaPen || inkCanvasChildItem.OriUserOperate == UserDrawOpreateType.AreaPen)
 				{
 					inkCanvasChildItem.IsVisivile = true;
-					inkCanvasChildItem.Start = new System.Windows.Point(inkCanvasChildItem.Start.X + (double)moveStep, inkCanvasChildItem.Start.Y);
-					inkCanvasChildItem.End = new System.Windows.Point(inkCanvasChildItem.End.X + (double)moveStep, inkCanvasChildItem.End.Y);
 					{
 						// Area pen outlines store their own points, so each point is shifted as
 						// well.
@@ -333,8 +331,6 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				if (inkCanvasChildItem.UserOperate == UserDrawOpreateType.AreaPen || inkCanvasChildItem.OriUserOperate == UserDrawOpreateType.AreaPen)
 				{
 					inkCanvasChildItem.IsVisivile = true;
-					inkCanvasChildItem.Start = new System.Windows.Point(inkCanvasChildItem.Start.X, inkCanvasChildItem.Start.Y + (double)moveStep);
-					inkCanvasChildItem.End = new System.Windows.Point(inkCanvasChildItem.End.X, inkCanvasChildItem.End.Y + (double)moveStep);
 					{
 						foreach (PolygonPointModel item2 in inkCanvasChildItem.PagePoint)
 						{
