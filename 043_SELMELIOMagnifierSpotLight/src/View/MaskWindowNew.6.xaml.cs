@@ -289,6 +289,13 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     localImagePath = tempFile;
                 }).ContinueWith(t =>
                 {
+                    if (t.IsFaulted)
+                    {
+                        LogHelper.Instance.Error(" View/MaskWindowNew.LoadFillRectData:" + t.Exception);
+                        return;
+                    }
+                    try
+                    {
                     this.Dispatcher.Invoke(new Action(() =>
                         {
                             // The mouse-move handler is detached before layout so it cannot react
@@ -456,6 +463,11 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
 
                         }));
+                    }
+                    catch (System.Exception ex)
+                    {
+                        LogHelper.Instance.Error(" View/MaskWindowNew.LoadFillRectData:" + ex.Message + ex.StackTrace);
+                    }
 
 
 
