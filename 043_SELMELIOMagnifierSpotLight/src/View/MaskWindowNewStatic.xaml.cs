@@ -483,6 +483,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
             {
                 return;
             }
+            isUserDragMoveRect = true;
             e.Handled = true;
         }
 
