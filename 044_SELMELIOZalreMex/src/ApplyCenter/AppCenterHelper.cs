@@ -62,6 +62,7 @@ namespace SELMELIO.ZalreMex.ApplyCenter
         /// <param name="applyCenterJson"></param>
         public void DownloadApplyTool(string applyCenterJson)
         {
+            string addedId = null;
             try
             {
                 AppCenterModel applyCenter = mJsonHelper.JsonsDeserialize<AppCenterModel>(applyCenterJson);
@@ -102,6 +103,7 @@ namespace SELMELIO.ZalreMex.ApplyCenter
                     }
                     //添加下载中的应用Id下载id
                     mDowloadingLst.Add(applyCenter.ApplyId);
+                    addedId = applyCenter.ApplyId;
                 }
 
                 // The interactive tool downloads only its banner image into the tool image folder,
@@ -118,10 +120,9 @@ namespace SELMELIO.ZalreMex.ApplyCenter
             }
             catch (Exception ex)
             {
-                // An exception here notifies with an empty id, so an id already added to
-                // mDowloadingLst stays there and later requests for it are refused as still
-                // downloading.
-                this.NotifyCefFailed(""); 
+                // An exception here notifies with the id added to mDowloadingLst, if any, so it
+                // is removed and later requests for it are not refused.
+                this.NotifyCefFailed(addedId ?? ""); 
                 LogHelper.Instance.Error("DownloadApplyTool error：" + ex.ToString());
             }
         }
