@@ -317,7 +317,7 @@ namespace SELMELIO.ZalreMex.Common
             string url = string.Empty;
             if (dev.RootUrl.StartsWith("http") || dev.RootUrl.StartsWith("Https"))
             {
-                url = "http://" + dev.Host + ":" + dev.Port + dev.RootUrl;
+                url = dev.RootUrl;
             }
             else
             {
