@@ -72,10 +72,16 @@ namespace SELMELIO.ZalreMex.Common
                     fileInfo2.Delete();
                 }
                 /*加密文件*/
-                CryptorHelper.FileEncrypt(srcFile, destFile);
-                // Runs only when the encryption returned without throwing. Any failure is logged
-                // and swallowed, so callers never learn that saving failed.
-                fileInfo.Delete();
+                try
+                {
+                    CryptorHelper.FileEncrypt(srcFile, destFile);
+                }
+                finally
+                {
+                    // Runs whether or not the encryption throws. Any failure is logged
+                    // and swallowed, so callers never learn that saving failed.
+                    fileInfo.Delete();
+                }
             }
             catch (Exception e)
             {
