@@ -124,6 +124,7 @@ namespace SELMELIO.ZalreMex.Common
                     }
 
                     Image reducedImage = this.GetReducedImage(resourceImage, width, height);
+                    resourceImage.Dispose();
                     string reducedImageName = Path.GetFileName(resourceImageFullName);
                     // The output keeps the picked file's name and goes to the startup folder, so a
                     // file of the same name there is overwritten; the data is JPEG even when the
