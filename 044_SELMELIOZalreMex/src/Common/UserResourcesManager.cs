@@ -375,9 +375,9 @@ namespace SELMELIO.ZalreMex.Common
             try
             {
                 int maxNum = 0;
-                // The database is searched for titles that start with "title(", and the numbers
+                // The database is searched for titles that start with "title-", and the numbers
                 // are read from "title-N)".
-                string splitTitle = userResTitle + "(";
+                string splitTitle = userResTitle + "-";
 
                 //查询数据库，判断是否存在相同标题，若存在取其最大值
                 UserResourceModelList lstUserRes = mUserResDAOper.GetUserResourcesByUBTitle(userId, bookId, splitTitle);
