@@ -113,23 +113,26 @@ namespace SELMELIO.ZalreMex.Common
             // failed or is suspended makes it eligible for a worker again; the Contains check
             // keeps a file from being listed twice.
             transFile.TransState = TransferState.Waiting;
-            if (mTransFilesList.Contains(transFile) == false)
+            lock (objLock)
             {
-                mTransFilesList.Add(transFile);
-            }
-
-            // 如果当前线程池里传输的文件小于设置值，启动一个线程去绑定它
-            if (mWorkThreads.Count < mMaxThreadCount)
-            {
-                Thread workthread = new Thread(TransFileFunc);
-                workthread.IsBackground = true;
-                // The thread was just created, so it can never already be in the list; the check
-                // has no effect.
-                if (!mWorkThreads.Contains(workthread))
+                if (mTransFilesList.Contains(transFile) == false)
                 {
-                    mWorkThreads.Add(workthread);
+                    mTransFilesList.Add(transFile);
                 }
-                workthread.Start();
+
+                // 如果当前线程池里传输的文件小于设置值，启动一个线程去绑定它
+                if (mWorkThreads.Count < mMaxThreadCount)
+                {
+                    Thread workthread = new Thread(TransFileFunc);
+                    workthread.IsBackground = true;
+                    // The thread was just created, so it can never already be in the list; the check
+                    // has no effect.
+                    if (!mWorkThreads.Contains(workthread))
+                    {
+                        mWorkThreads.Add(workthread);
+                    }
+                    workthread.Start();
+                }
             }
 
             // The watcher runs once per batch. Starting it again while it is still busy would
@@ -224,10 +227,20 @@ namespace SELMELIO.ZalreMex.Common
             if (thread != null)
             {
                 // Aborting kills the worker that owns this file, so it will not take the next
-                // waiting file. The file is a different one started later, which StartTrans starts
-                // a new worker for while the count is under the limit.
+                // waiting file. A new worker is started here for any file still waiting while
+                // the count is under the limit.
                 thread.Abort();
-                mWorkThreads.Remove(thread);
+                lock (objLock)
+                {
+                    mWorkThreads.Remove(thread);
+                    if (mWorkThreads.Count < mMaxThreadCount && mTransFilesList.Any(p => p.TransState == TransferState.Waiting))
+                    {
+                        Thread workthread = new Thread(TransFileFunc);
+                        workthread.IsBackground = true;
+                        mWorkThreads.Add(workthread);
+                        workthread.Start();
+                    }
+                }
             }
         }
 
