@@ -50,7 +50,7 @@ namespace SELMELIO.ZalreMex.Controls
         void AnimatedColumnUniformGrid_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             // Leaves Columns untouched while the grid has no children.
-            if (this.Children.Count == 0)
+            if (this.Children.Count == 0 || !(WidthOfEach > 0))
             {
                 return;
             }
