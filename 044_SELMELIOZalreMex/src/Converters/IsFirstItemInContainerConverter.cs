@@ -16,9 +16,8 @@ namespace SELMELIO.ZalreMex.Converters
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var position = (int)values[2];
             // Returns UnsetValue for positions of 0 or below, so the target keeps its default.
-            if (values == null || values.Length != 3 || position <= 0)
+            if (values == null || values.Length != 3 || !(values[2] is int position) || position <= 0)
                 return DependencyProperty.UnsetValue;
             var itemsControl = values[0] as ItemsControl;
             var container = values[1] as ContentPresenter;
