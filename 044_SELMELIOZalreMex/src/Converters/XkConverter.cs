@@ -14,7 +14,7 @@ namespace SELMELIO.ZalreMex.Converters
             string textbookSubject = string.Empty;
             // The first value must be a code of 13 or more characters. Characters 2–3 look up
             // category 1009.
-            if (values == null || values.Length < 2 || string.IsNullOrEmpty(values[0].ToString()) || values[0].ToString().Length < 13)
+            if (values == null || values.Length < 2 || values[0] == null || string.IsNullOrEmpty(values[0].ToString()) || values[0].ToString().Length < 13)
             {
                 return textbookSubject;
             }
