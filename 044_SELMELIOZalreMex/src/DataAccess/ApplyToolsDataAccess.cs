@@ -17,9 +17,9 @@ namespace SELMELIO.ZalreMex.DataAccess
             if (String.IsNullOrEmpty(userid))
                 return null;
 
-            var sql = @"select * from appTools order by createtime";
+            var sql = @"select * from appTools where userid = ? order by createtime";
              
-                // The query has no placeholder, so every user's tools are returned, sorted by
+                // Only the given user's tools are returned, sorted by
                 // creation time.
                 var parameters = new string[] { userid };
                 var models = SQLiteHelper.SqliteConn.Query<AppToolsModel>(sql, parameters);
