@@ -32,16 +32,16 @@ namespace SELMELIO.Utilities
             int.TryParse(fs.Length.ToString(), out i);
             byte[] ss = r.ReadBytes(i);
             // Any all-ASCII file passes the UTF-8 check and is reported as UTF8. An empty or
-            // shorter-than-3-byte file that fails that check throws IndexOutOfRange.
-            if (IsUTF8Bytes(ss) || (ss[0] == 0xEF && ss[1] == 0xBB && ss[2] == 0xBF))
+            // shorter-than-3-byte file that fails that check is tested only for BOMs it can hold.
+            if (IsUTF8Bytes(ss) || (ss.Length >= 3 && ss[0] == 0xEF && ss[1] == 0xBB && ss[2] == 0xBF))
             {
                 reVal = Encoding.UTF8;
             }
-            else if (ss[0] == 0xFE && ss[1] == 0xFF && ss[2] == 0x00)
+            else if (ss.Length >= 3 && ss[0] == 0xFE && ss[1] == 0xFF && ss[2] == 0x00)
             {
                 reVal = Encoding.BigEndianUnicode;
             }
-            else if (ss[0] == 0xFF && ss[1] == 0xFE && ss[2] == 0x41)
+            else if (ss.Length >= 2 && ss[0] == 0xFF && ss[1] == 0xFE)
             {
                 reVal = Encoding.Unicode;
             }
@@ -87,11 +87,10 @@ namespace SELMELIO.Utilities
                     charByteCounter--;
                 }
             }
-            // A file cut off in the middle of a multibyte sequence throws here instead of
-            // returning false.
+            // A file cut off in the middle of a multibyte sequence is not valid UTF-8.
             if (charByteCounter > 1)
             {
-                throw new Exception("非预期的byte格式");
+                return false;
             }
             return true;
         }

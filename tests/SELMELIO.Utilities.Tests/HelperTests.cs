@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using SELMELIO.Utilities;
 using Xunit;
 
@@ -39,6 +40,20 @@ namespace SELMELIO.Utilities.Tests
 
             Assert.True(ProcessHelper.DeleteProcessByName(name));
             Assert.True(process.WaitForExit(5000));
+        }
+
+        [Fact]
+        public void GuessesUnicodeAndShortOrCutFilesWithoutThrowing()
+        {
+            string dir = ZipHelperTests.NewDir();
+            string unicode = Path.Combine(dir, "u.txt"), bomOnly = Path.Combine(dir, "b.txt"), cut = Path.Combine(dir, "c.txt");
+            File.WriteAllText(unicode, "中文", Encoding.Unicode);
+            File.WriteAllBytes(bomOnly, new byte[] { 0xFF, 0xFE });
+            File.WriteAllBytes(cut, new byte[] { 0x63, 0x61, 0x66, 0xE9 });
+
+            Assert.Equal(Encoding.Unicode, EncodingTypeHelper.GetType(unicode));
+            Assert.Equal(Encoding.Unicode, EncodingTypeHelper.GetType(bomOnly));
+            Assert.Equal(Encoding.Default, EncodingTypeHelper.GetType(cut));
         }
 
         public class PluginPart
