@@ -66,10 +66,9 @@ namespace SELMELIO.ZalreMex
 
                 int nCount = annots.GetAnnotsCount();
 
-                // Each annotation on the page is handled on a thread-pool worker, so the
-                // per-annotation body must not depend on the order of other annotations and every
-                // handler it calls is reached concurrently.
-                Parallel.For(0, nCount, (index, status) =>
+                // Each annotation on the page is handled in turn on the calling thread, so the
+                // reader's annotation objects and the server handler are never used concurrently.
+                Action<int> handleAnnot = index =>
                 {
                     var annot = annots.GetAnnotsAt(index);
                     if (annot == null)
@@ -197,13 +196,15 @@ namespace SELMELIO.ZalreMex
                                 break;
                         }
                     }
-                });
+                };
+                for (int i = 0; i < nCount; i++)
+                {
+                    handleAnnot(i);
+                }
             }
             catch (Exception exp)
             {
-                // Exceptions thrown inside Parallel.For arrive here wrapped in an
-                // AggregateException, so one failing annotation stops the whole page and is logged
-                // once.
+                // An exception from one annotation stops the whole page and is logged once.
                 LogHelper.Instance.Error("切换点读方法失败：" + exp.ToString());
             }
         }
@@ -477,9 +478,9 @@ namespace SELMELIO.ZalreMex
                     var result = UserResourcesManager.Instance.GetUserResInfo(userRes, CommonParamter.Instance.LoginUserId);
                     if (!result.Item1)
                     {
-                        // One resource without path info stops the whole remaining loop, not only
-                        // that item, and the badge subtraction below is skipped as well.
-                        return;
+                        // A resource without path info is skipped; the remaining ones are still
+                        // queued.
+                        continue;
                     }
                     var serverUserResPath = result.Item2;
                     var localUserResPath = result.Item3;
@@ -499,10 +500,8 @@ namespace SELMELIO.ZalreMex
                 }
                 base.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    // The badge is reduced by the whole list count as soon as downloads are
-                    // queued, and each ResDownloadIsFinished lowers it again by one, so the badge
-                    // can go below the number of files still pending.
-                    TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnSync.BadgeValue = TextBookOperatorWin.SingleInstance().ucTextBookToolBar.imgBtnSync.BadgeValue - lstUserResMdl.Count;
+                    // The badge is lowered by one in ResDownloadIsFinished for each finished
+                    // download.
                 }));
             }
         }
