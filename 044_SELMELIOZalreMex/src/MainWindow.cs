@@ -402,7 +402,7 @@ namespace SELMELIO.ZalreMex
                 {
                     Process newProcess = new Process();
                     newProcess.StartInfo.FileName = model.Path;
-                    newProcess.StartInfo.Arguments = filePath;
+                    newProcess.StartInfo.Arguments = "\"" + filePath + "\"";
                     newProcess.StartInfo.WorkingDirectory = System.IO.Path.GetDirectoryName(model.Path);
                     newProcess.StartInfo.ErrorDialog = false;
                     newProcess.StartInfo.UseShellExecute = true;
