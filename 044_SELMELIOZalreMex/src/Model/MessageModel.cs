@@ -13,7 +13,7 @@ namespace SELMELIO.ZalreMex.Model {
         /// </summary>
         public string Content {
             get { return mContent; }
-            set { mContent = value; OnPropertyChanged(() => mContent); }
+            set { mContent = value; OnPropertyChanged(() => Content); }
         }
 
         public int Level { get; set; }
