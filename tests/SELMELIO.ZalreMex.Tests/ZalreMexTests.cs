@@ -333,6 +333,27 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void ResourcePackageNamedWithALeadingUnderscoreImportsAndLeavesTheDataFolder()
+        {
+            var pack = new PackHelper();
+            string staging = Path.Combine(mDir, "tb1");
+            pack.SaveJson2File("{\"user_id\":\"u1\",\"textbook_id\":\"tb1\"}", Path.Combine(staging, pack.BookStateJson));
+            string zip = Path.Combine(mDir, "book.zip");
+            pack.ZipDirectory(staging, zip);
+            string package = Path.Combine(mDir, "_" + pack.CreatePackageName("语文", ".pru"));
+            pack.EncryptPackage(zip, package);
+            string cover = Path.Combine(UtilityHelper.GetDataFolderPath("Thumb", "tb7"), "preview.png");
+            Directory.CreateDirectory(Path.GetDirectoryName(cover));
+            File.WriteAllText(cover, "cover");
+
+            var importer = new ImportUserResesManager { DoWorkerArg = new DoWorkEventArgs(null) };
+            importer.ImportBookUserRes(package, "tb1", "u1");
+
+            Assert.Null(importer.DoWorkerArg.Result);
+            Assert.True(File.Exists(cover));
+        }
+
+        [Fact]
         public void ReferenceDataRefreshInsertsNewAndUpdatesChangedConstants()
         {
             var constants = new ConstantsDataAccess();

@@ -81,6 +81,12 @@ namespace SELMELIO.ZalreMex.PackPorts
                 // "math_ebook_20240101.pkg" it is "math", which becomes the working folder under
                 // the data directory.
                 string bookName = Path.GetFileNameWithoutExtension(packageFullName).Split(new char[] { '_' })[0];
+                // A name with nothing before the first underscore ("_x.pkg") works in a folder
+                // named after the whole file, never in the data directory itself.
+                if (bookName.Trim().Length == 0)
+                {
+                    bookName = Path.GetFileName(packageFullName);
+                }
                 string str2 = this.mPackHelper.CreatePackageName(bookName, ".pkg");
                 string path = Path.Combine(UtilityHelper.GetDataDir(), bookName);
                 // The path is stored here, before any work starts, so DeleteImportFiles can still
