@@ -118,7 +118,13 @@ namespace SELMELIO.ZalreMex.Transfer
                 if (!SaveResourcesInfo(mTextBookID))
                 {
                     bool bFlg = false;
-                    DealFailTB(ref bFlg);
+                    if (!DealFailTB(ref bFlg))
+                    {
+                        // As at the end of a download: the record goes with the book in
+                        // RemoveTBFromMyTextBookCallBack, and the next queued book starts.
+                        this.mTransState = SELMELIO.Models.TransferState.Completed;
+                        StartNextTBDownload();
+                    }
                     return;
                 }
                 LogHelper.Instance.Debug($"根据指定教材ID获取教材所有资源信息，教材ID：{mTextBookID}");
