@@ -82,7 +82,10 @@ namespace SELMELIO.ZalreMex.Transfer
             {
                 // Size1 is 0 when the web data has no PC file.
                 data.TextbookInfo.Size1 = data.FilePC == null ? 0 : data.FilePC.Size;
-                data.FilePC.Preview = data.Preview;
+                if (data.FilePC != null)
+                {
+                    data.FilePC.Preview = data.Preview;
+                }
 
                 this.mTBInfoMgr.SaveTextbook(data.TextbookInfo);
 
