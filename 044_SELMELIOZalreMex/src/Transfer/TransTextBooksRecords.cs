@@ -173,7 +173,7 @@ namespace SELMELIO.ZalreMex.Transfer
             {
                 // The lock is re-entrant for the same thread, so the nested lock in
                 // IsDownloadTBsContainsTB does not deadlock. An unknown ID gives progress 0.
-                if (IsDownloadTBsContainsTB(tbId))
+                if (IsDownloadTBsContainsTB(tbId) && mDownloadTBsCollection[tbId] != null)
                 {
                     progress = mDownloadTBsCollection[tbId].TransProgress;
                 }
