@@ -46,6 +46,9 @@ namespace SELMELIO.ZalreMex.View
         // 默认音量
         private static readonly int DEFAULT_VOL = 50;
 
+        // 静音前音量
+        private double mVolumeBeforeMute = DEFAULT_VOL;
+
         // 翻页索引 列表
         private SortedDictionary<int, int> mdicTurnPageIndex = new SortedDictionary<int, int>();
 
@@ -349,9 +352,11 @@ namespace SELMELIO.ZalreMex.View
             {
                 mPlayer.Mute = false;
                 soundText.Text = "声音";
+                this.sliderVolumeLine.Value = mVolumeBeforeMute;
             }
             else
             {
+                mVolumeBeforeMute = this.sliderVolumeLine.Value;
                 mPlayer.Mute = true;
                 soundText.Text = "静音";
                 // Moving the volume slider to 0 also runs its handler, which sets Volume to 0 and
