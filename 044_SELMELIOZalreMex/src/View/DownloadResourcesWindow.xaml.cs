@@ -152,6 +152,14 @@ namespace SELMELIO.ZalreMex.View
         private DownloadResourcesWindow()
         {
             InitializeComponent();
+            Closed += (s, e) =>
+            {
+                mFirstInitData = true;
+                if (mDownloadResourcesWindow == this)
+                {
+                    mDownloadResourcesWindow = null;
+                }
+            };
         }
         #endregion
 
