@@ -22,12 +22,12 @@ namespace SELMELIO.ZalreMex.View
         private void InitSize()
         {
             // The virtual screen spans all monitors, so the window covers every display; its
-            // origin can be negative, but the window is still placed at 0,0.
+            // origin can be negative, so the window is placed at that origin.
             System.Drawing.Rectangle rect = System.Windows.Forms.SystemInformation.VirtualScreen;
             this.Width = rect.Width;
             this.Height = rect.Height;
-            this.Left = 0;
-            this.Top = 0;
+            this.Left = rect.Left;
+            this.Top = rect.Top;
         }
 
         private void Window_StateChanged(object sender, EventArgs e)
