@@ -199,6 +199,9 @@ namespace SELMELIO.ZalreMex.View.InnerReaderControl
             // Selects the first menu entry to match the panel shown here; this does not go through
             // MenuNavigateTo, so no analytics event is sent.
             this.lsbMyResMenu.SelectedIndex = 0;
+            this.ucShareTextbook.Visibility = Visibility.Hidden;
+            this.ucSharedRes.Visibility = Visibility.Hidden;
+            this.ucMySubscibeTB.Visibility = Visibility.Hidden;
             this.myresregion.Visibility = Visibility.Visible;
 
         }
