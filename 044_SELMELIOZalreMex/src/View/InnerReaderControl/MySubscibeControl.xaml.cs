@@ -48,10 +48,11 @@ namespace SELMELIO.ZalreMex.View.InnerReaderControl
         /// <param name="e"></param>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // The view model is created here rather than in the constructor. Each Loaded event
-            // builds a new one and rebinds DataContext, which drops any earlier sort state and
-            // page.
-            mSubscibeBookVM = new SubscibeBookViewModel();
+            // The view model is created here rather than in the constructor. It is built on the
+            // first Loaded event and reused on later ones, so sort state, page and list are kept
+            // when DataContext is rebound.
+            if (mSubscibeBookVM == null)
+                mSubscibeBookVM = new SubscibeBookViewModel();
 
             this.DataContext = mSubscibeBookVM;
             mSubscibeBookVM.SetPagingCountCallBack = SetPagingCount;
