@@ -46,6 +46,7 @@ namespace SELMELIO.ZalreMex.View
         private long mMediaDuration;
         private VideoTrack mVideoTrack;
         private static readonly int DEFAULT_VOL = 100;
+        private double mVolumeBeforeMute = DEFAULT_VOL;
 
         private Storyboard mLogoRotation = null;
 
@@ -171,7 +172,10 @@ namespace SELMELIO.ZalreMex.View
                 media.Parse(true);
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, (Action)(() =>
                 {
-                    mPlayer.Play();
+                    if (mPlayer != null)
+                    {
+                        mPlayer.Play();
+                    }
                 }));
             });
         }
@@ -434,9 +438,11 @@ namespace SELMELIO.ZalreMex.View
             {
                 mPlayer.Mute = false;
                 mPlayerOverlay.soundText.Text = "关闭声音";
+                mPlayerOverlay.sliderVolumeLine.Value = mVolumeBeforeMute;
             }
             else
             {
+                mVolumeBeforeMute = mPlayerOverlay.sliderVolumeLine.Value;
                 mPlayer.Mute = true;
                 mPlayerOverlay.soundText.Text = "开启声音";
                 // Muting also moves the volume slider to 0. Its ValueChanged handler then sets the
@@ -638,6 +644,10 @@ namespace SELMELIO.ZalreMex.View
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    if (mPlayerOverlay == null)
+                    {
+                        return;
+                    }
                     if (mPlayerOverlay.tbCache.Visibility == Visibility.Visible)
                     {
                         mPlayerOverlay.tbCache.Visibility = Visibility.Hidden;
@@ -653,6 +663,10 @@ namespace SELMELIO.ZalreMex.View
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    if (mPlayerOverlay == null)
+                    {
+                        return;
+                    }
                     if (mPlayerOverlay.tbCache.Visibility != Visibility.Visible)
                     {
                         mPlayerOverlay.tbCache.Visibility = Visibility.Visible;
