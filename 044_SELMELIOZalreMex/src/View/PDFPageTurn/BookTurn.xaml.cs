@@ -91,10 +91,12 @@ namespace SELMELIO.ZalreMex.View.PDFPageTurn
                 pageEvenTop.Opacity = 0;
                 LoadOddTopPage(ImgList[currentPage]);
 
-                // Both bottom pages read currentPage + 1 and currentPage + 2, so those indexes
-                // must exist in ImgList.
-                LoadEvenBottomPage(ImgList[currentPage + 1]);
-                LoadOddBottomPage(ImgList[currentPage + 2]);
+                // Both bottom pages read currentPage + 1 and currentPage + 2, so each is loaded
+                // only when that index exists in ImgList.
+                if (currentPage + 1 < ImgList.Count)
+                    LoadEvenBottomPage(ImgList[currentPage + 1]);
+                if (currentPage + 2 < ImgList.Count)
+                    LoadOddBottomPage(ImgList[currentPage + 2]);
             }
             else
             {
@@ -111,7 +113,7 @@ namespace SELMELIO.ZalreMex.View.PDFPageTurn
 
         public void LoadEvenBottomPage(string page)
         {
-            using (BinaryReader reader = new BinaryReader(File.Open(page, FileMode.Open)))
+            using (BinaryReader reader = new BinaryReader(File.Open(page, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 try
                 {
@@ -136,7 +138,7 @@ namespace SELMELIO.ZalreMex.View.PDFPageTurn
 
         public void LoadEvenTopPage(string page)
         {
-            using (BinaryReader reader = new BinaryReader(File.Open(page, FileMode.Open)))
+            using (BinaryReader reader = new BinaryReader(File.Open(page, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 try
                 {
@@ -159,7 +161,7 @@ namespace SELMELIO.ZalreMex.View.PDFPageTurn
 
         public void LoadOddBottomPage(string page)
         {
-            using (BinaryReader reader = new BinaryReader(File.Open(page, FileMode.Open)))
+            using (BinaryReader reader = new BinaryReader(File.Open(page, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 try
                 {
@@ -182,7 +184,7 @@ namespace SELMELIO.ZalreMex.View.PDFPageTurn
 
         public void LoadOddTopPage(string page)
         {
-            using (BinaryReader reader = new BinaryReader(File.Open(page, FileMode.Open)))
+            using (BinaryReader reader = new BinaryReader(File.Open(page, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 try
                 {
