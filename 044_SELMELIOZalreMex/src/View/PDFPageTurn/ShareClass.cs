@@ -46,6 +46,7 @@ namespace SELMELIO.ZalreMex.View.PDFPageTurn
             if (animationTime >= 0)
             {
                 DoubleAnimationUsingKeyFrames moveAnim = moveAnimationX(element, formX, toX, animationTime);
+                if (waitTime > 0) { moveAnim.BeginTime = TimeSpan.FromMilliseconds(waitTime); }
                 sb.Children.Add(moveAnim);
             }
             return sb;
