@@ -151,9 +151,12 @@ namespace SELMELIO.ZalreMex.View
         {
             try
             {
-                // The delete button sits in a row, yet the code acts on SelectNote, not on the
-                // clicked row; with nothing selected, or a selection no longer in the list,
+                // The delete button sits in a row, so the clicked row's note becomes SelectNote
+                // first; with nothing selected, or a selection no longer in the list,
                 // nothing is deleted.
+                var rowNote = (sender as FrameworkElement)?.DataContext as SELMELIO.Models.UserResourceModel;
+                if (rowNote != null)
+                    this.mNoteVM.SelectNote = rowNote;
                 if (this.mNoteVM.SelectNote == null)
                     return;
                 if (!this.mNoteVM.LstNotes.Contains(this.mNoteVM.SelectNote))
