@@ -17,12 +17,12 @@ namespace SELMELIO.ZalreMex.View.UserControls
         }
 
         /// <summary>
-        /// Acts only when the control's Visibility is not Visible, pausing whatever the player
+        /// Acts only when the control is no longer visible on screen, pausing whatever the player
         /// history has playing so playback does not go on behind a hidden view.
         /// </summary>
         void BeautifulReciteControl_OnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (Visibility == Visibility.Visible)
+            if (IsVisible)
             {
                 return;
             }
