@@ -148,6 +148,7 @@ namespace SELMELIO.ZalreMex.View.UserControls
                 BackgroundWorker mDelBookWorker = new BackgroundWorker();
                 mDelBookWorker.DoWork += new DoWorkEventHandler(MDelBookWorker_DoWork);
                 mDelBookWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(MDelBookWorker_RunWorkerCompleted);
+                mDelBookWorker.RunWorkerCompleted += (s, args) => { if (args.Error != null) tbModel.IsMask = false; };
                 // The update and continue buttons are hidden and the mask is shown before the
                 // worker starts. This way the cover reads "删除中..." for the whole background
                 // delete.
@@ -184,7 +185,7 @@ namespace SELMELIO.ZalreMex.View.UserControls
 
         private void MDelBookWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            TransferTextbookModel tb = e.Result as TransferTextbookModel;
+            TransferTextbookModel tb = e.Error == null ? e.Result as TransferTextbookModel : null;
             try
             {
                 if (e.Error != null)
@@ -195,7 +196,7 @@ namespace SELMELIO.ZalreMex.View.UserControls
             }
             finally
             {
-                // The mask is cleared whether or not the delete failed.
+                // The mask is cleared here on success; on failure the handler added in the click clears it.
                 if (tb != null)
                 {
                     tb.IsMask = false;
@@ -381,7 +382,7 @@ namespace SELMELIO.ZalreMex.View.UserControls
             OpenFileDialog mOfd;
             mOfd = new OpenFileDialog();
             mOfd.Filter = "PackageBook Files|*.pkgb;*.selmelio";
-            mOfd.Multiselect = true;
+            mOfd.Multiselect = false;
             if (mOfd.ShowDialog() != System.Windows.Forms.DialogResult.OK)
             {
                 return;
