@@ -416,6 +416,8 @@ namespace SELMELIO.ZalreMex.Tests
             using (var domain = new ConfiguredDomain(mServer.Url))
             {
                 Assert.Equal(new[] { "春晓" }, domain.Create<JobRunner>().HotRecites("3"));
+                reply = "{\"errCode\":1,\"data\":{\"_APP_RESULT_LIST\":[{\"resource_name\":null}]}}";
+                Assert.Equal(new[] { "" }, domain.Create<JobRunner>().HotRecites("3"));
                 reply = "{\"errCode\":0,\"data\":{\"_APP_RESULT_LIST\":[{\"resource_name\":\"x\"}]}}";
                 Assert.Empty(domain.Create<JobRunner>().HotRecites("3"));
             }

@@ -75,8 +75,8 @@ namespace SELMELIO.ZalreMex.ViewModel.BRecite
             get { return mResName; }
             set
             {
-                // A null name from the JSON throws here, since Trim is called without a check.
-                value = value.Trim();
+                // A null name from the JSON is treated as an empty name before trimming.
+                value = (value ?? "").Trim();
                 // Removes this exact prefix, two spaces included, anywhere in the trimmed name, so
                 // "Unit 0 Starter  Hello" becomes "Hello"; other spacing is left unchanged.
                 value = value.Replace("Unit 0 Starter  ", "");
