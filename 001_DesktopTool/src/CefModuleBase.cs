@@ -190,7 +190,7 @@ namespace DesktopTool
                             try
                             {
                                     string s = ((ar as System.Runtime.Remoting.Messaging.AsyncResult).AsyncDelegate as Func<int, string>).EndInvoke(ar);
-                                    string isJs = string.Format("setUserBooksAll('{0}')", s);
+                                    string isJs = string.Format("setUserBooksAll('{0}')", EscapeJsString(s));
                                     if (browser.Browser != null)
                                     {
                                         focusedCefFrame = browser.Browser.GetFocusedFrame();
@@ -284,7 +284,7 @@ namespace DesktopTool
                         DigiSDKContext.GetMyTextBookListAsyncR(ar =>
                         {
                             string s = ((ar as System.Runtime.Remoting.Messaging.AsyncResult).AsyncDelegate as Func<int, string>).EndInvoke(ar);
-                            string isJs = string.Format("setUserAllBooks('{0}')", s);
+                            string isJs = string.Format("setUserAllBooks('{0}')", EscapeJsString(s));
                             if (browser.Browser != null)
                             {try
                                 {
