@@ -26,7 +26,7 @@ namespace DesktopTool
                 if (o.Length > 0)
                 {
                     string argu = o[0].ToString();
-                    fun = string.Format("SaveParentWin('{0}')", argu);
+                    fun = string.Format("SaveParentWin({0})", Newtonsoft.Json.JsonConvert.SerializeObject(argu));
                 }
                 if (browser.Browser != null)
                 {
