@@ -34,7 +34,7 @@ namespace DesktopTool
                 if (o.Length > 0)
                 {
                     var path = o[0].ToString();
-                    js = string.Format("SaveParentWin('{0}')", path);
+                    js = string.Format("SaveParentWin({0})", JsonConvert.SerializeObject(path));
                 }
                 if (browser.Browser != null)
                 {
