@@ -600,7 +600,7 @@ namespace DesktopTool
                             {
                                 Console.WriteLine(string.Format("move initial--{0}", initialPointY.Y));
                                 Console.WriteLine(string.Format("move current--{0}", currentPointY.Y));
-                                Top += currentPointY.Y - initialPointY.Y;
+                                Top += (currentPointY.Y - initialPointY.Y) / GraphicContext.DPIRatio;
                                 // The anchor is re-read after each step, so each move adds only
                                 // the delta since the previous one.
                                 Win32Helper.GetCursorPos(ref initialPointY);
