@@ -560,7 +560,7 @@ namespace SELMELIO.SpotLightLib.SpotLight.UserControls
             double k1 = atan - arrowAngle;
             double k2 = atan + arrowAngle;
             int isLeft = 0;
-            if (sendPoint > startPoint)
+            if (sendPoint >= startPoint)
             {
                 isLeft = -1;
             }
