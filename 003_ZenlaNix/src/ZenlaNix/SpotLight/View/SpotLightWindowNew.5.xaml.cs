@@ -395,7 +395,7 @@ namespace ZenlaNix.SpotLight.View
             double linkArf = Math.Atan((y2 - y1) / (x2 - x1));
             double angle1 = linkArf - arrowAngle;
             double angle2 = linkArf + arrowAngle;
-            var dir = (x2 > x1) ? -1 : 1;
+            var dir = (x2 >= x1) ? -1 : 1;
 
             // Barb tips p1 and p2 lie arrowLength from the tip, and the notch points p3 and p4 lie
             // two thirds as far. Example: start (0,0), end (100,0), 15° and 20 give p1 ≈ (80.68,
