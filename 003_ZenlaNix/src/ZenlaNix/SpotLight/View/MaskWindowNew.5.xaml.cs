@@ -1134,13 +1134,10 @@ Convert.ToInt32(d.Height), false);
                 case 2:
                     item.Start = new Point(item.Start.X + moveStep, item.Start.Y);
                     item.End = new Point(item.End.X + moveStep, item.End.Y);
-                    // For a closed custom shape, Start and End are shifted a second time within
-                    // this branch, while each page point moves one step.
+                    // A closed custom shape moves its page points the same step.
                     if (item.UserOperate == UserDrawOpreateType.CustomClose || item.OriUserOperate == UserDrawOpreateType.CustomClose)
                     {
                         item.IsVisivile = true;
-                        item.Start = new Point(item.Start.X + moveStep, item.Start.Y);
-                        item.End = new Point(item.End.X + moveStep, item.End.Y);
 
                         foreach (var ai in item.PagePoint)
                         {
@@ -1172,8 +1169,6 @@ Convert.ToInt32(d.Height), false);
                     if (item.UserOperate == UserDrawOpreateType.CustomClose || item.OriUserOperate == UserDrawOpreateType.CustomClose)
                     {
                         item.IsVisivile = true;
-                        item.Start = new Point(item.Start.X, item.Start.Y + moveStep);
-                        item.End = new Point(item.End.X, item.End.Y + moveStep);
 
                         foreach (var ai in item.PagePoint)
                         {
