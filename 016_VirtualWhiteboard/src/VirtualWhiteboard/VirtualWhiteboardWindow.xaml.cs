@@ -682,9 +682,8 @@ namespace VirtualWhiteboard
         }
 
         /// <summary>
-        /// Overwrites the window's style value at index -20 with the fixed value 128 rather than
-        /// combining it with the value read, so any bits previously set at that index are replaced.
-        /// The value read into windowLong is never used.
+        /// Adds the tool-window flag 128 to the window's extended style (index -20), keeping the
+        /// bits already set there.
         /// </summary>
         public void HideAltTab(Window window)
         {
@@ -692,7 +691,7 @@ namespace VirtualWhiteboard
             IntPtr windowLong = GetWindowLong(value.Handle, -20);
             // Must run after the window has a handle, which is why it is called from Window_Loaded
             // rather than the constructor.
-            SetWindowLong(value.Handle, -20, new IntPtr(128));
+            SetWindowLong(value.Handle, -20, new IntPtr(windowLong.ToInt64() | 128));
         }
 
 
