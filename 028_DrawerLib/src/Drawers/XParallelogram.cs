@@ -1179,10 +1179,18 @@ namespace DrawerLib.Drawers
                     Drawing.Points[3] = new Point(double_x * 0.8 - 5, 5);
                     Canvas.SetLeft(contentControl, e.X);
                 }
+                else
+                {
+                    Canvas.SetLeft(contentControl, StartPoint.X);
+                }
 
                 if (y < 0)
                 {
                     Canvas.SetTop(contentControl, e.Y);
+                }
+                else
+                {
+                    Canvas.SetTop(contentControl, StartPoint.Y);
                 }
 
                 pathSize1.Visibility = Visibility.Visible;
