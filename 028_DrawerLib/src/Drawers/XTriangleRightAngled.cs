@@ -190,6 +190,10 @@ namespace DrawerLib.Drawers
                 {
                     Canvas.SetTop(contentControl, e.Y);
                 }
+                else
+                {
+                    Canvas.SetTop(contentControl, StartPoint.Y);
+                }
                 // Only the last assignment that runs takes effect. The result is 3 for a leftward
                 // drag and 4 otherwise, whatever the vertical direction.
                 if (lineHeight<0)
@@ -823,6 +827,10 @@ namespace DrawerLib.Drawers
                 if (lineHeight < 0)
                 {
                     Canvas.SetTop(contentControl, e.Y);
+                }
+                else
+                {
+                    Canvas.SetTop(contentControl, StartPoint.Y);
                 }
                 if (lineHeight<0)
                 {
