@@ -67,13 +67,13 @@ namespace SELMELIO.Magnifier.SpotLight.View
             {
                 #region 缩放遮罩播放
                 // In temp-model mode, playback steps by Order from 1 up to the count of visible
-                // shapes. Once indexPlay equals that count, the next click stops all stories,
+                // shapes. Once indexPlay reaches that count, the next click stops all stories,
                 // reveals every shape at full opacity and resets to -1.
                 var maxplayorder = UserPaintObjects.Where(v =>
               {
                   return v.IsShowRect && !v.IsRemoved && v != null;
               }).Count();
-                if (indexPlay == maxplayorder)
+                if (indexPlay >= maxplayorder)
                 {
                     foreach (var key in storyDic.Keys)
                     {
