@@ -328,12 +328,12 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
 
         /// <summary>
-        /// A mouse move whose source is the close button closes the window straight away, without
-        /// waiting for a click.
+        /// A mouse move with the left button pressed whose source is the close button closes the
+        /// window straight away, without waiting for the click.
         /// </summary>
         private void MaskWindow_PreviewMouseMove1(object sender, MouseEventArgs e)
         {
-            if ((e.OriginalSource is IconHorizontalTextCheckBox) && (e.OriginalSource as IconHorizontalTextCheckBox).Name == "btn_Close")
+            if (e.LeftButton == MouseButtonState.Pressed && (e.OriginalSource is IconHorizontalTextCheckBox) && (e.OriginalSource as IconHorizontalTextCheckBox).Name == "btn_Close")
             {
                 this.btn_Close_Click(sender, e);
                 return;
@@ -469,7 +469,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
         private void btn_Close_Click(object sender, RoutedEventArgs e)
         {
-            // Detaching first stops the hover-to-close path from calling back into this during
+            // Detaching first stops the move-to-close path from calling back into this during
             // Close.
             this.PreviewMouseMove -= MaskWindow_PreviewMouseMove1;
             this.Close();
