@@ -165,7 +165,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     var name = ctrl.Name;
                     if (!string.IsNullOrEmpty(name))
                     {
-                        var currentModel = this.UserPaintObjects.Where(m => m.UserOperate == UserDrawOpreateType.DrawText && m.VisualObject != null && m.VisualObject.Name == name && m.IsVisivile).FirstOrDefault();
+                        var currentModel = this.UserPaintObjects.Where(m => m.UserOperate == UserDrawOpreateType.DrawText && m.VisualObject != null && m.VisualObject.Name == name && m.IsVisivile).LastOrDefault();
                         if (currentModel != null && currentModel.UserOperate == UserDrawOpreateType.DrawText)
                         {
                             if (currentModel.VisualObject is TextBox)
