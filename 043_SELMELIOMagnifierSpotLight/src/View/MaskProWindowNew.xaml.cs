@@ -2907,8 +2907,6 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     if (selectObj.UserOperate == UserDrawOpreateType.PolygonDrag || selectObj.OriUserOperate == UserDrawOpreateType.PolygonDrag)
                     {
                         selectObj.IsVisivile = true;
-                        selectObj.Start = new Point(selectObj.Start.X + moveStep, selectObj.Start.Y);
-                        selectObj.End = new Point(selectObj.End.X + moveStep, selectObj.End.Y);
                         foreach (var item in selectObj.PagePoint)
                         {
                             item.PointX = item.PointX + moveStep;
@@ -2928,8 +2926,6 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     if (selectObj.UserOperate == UserDrawOpreateType.PolygonDrag || selectObj.OriUserOperate == UserDrawOpreateType.PolygonDrag)
                     {
                         selectObj.IsVisivile = true;
-                        selectObj.Start = new Point(selectObj.Start.X, selectObj.Start.Y + moveStep);
-                        selectObj.End = new Point(selectObj.End.X, selectObj.End.Y + moveStep);
                         foreach (var item in selectObj.PagePoint)
                         {
                             item.PointY = item.PointY + moveStep;
