@@ -507,7 +507,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
             double lineAngle = Math.Atan((y2 - y1) / (x2 - x1));
             double angle1 = lineAngle - arrowAngle;
             double angle2 = lineAngle + arrowAngle;
-            int direction = x2 > x1 ? -1 : 1;
+            int direction = x2 >= x1 ? -1 : 1;
 
             double outerX1 = x2 + direction * arrowLength * Math.Cos(angle1);
             double outerY1 = y2 + direction * arrowLength * Math.Sin(angle1);
