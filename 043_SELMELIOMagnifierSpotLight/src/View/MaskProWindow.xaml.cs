@@ -2988,7 +2988,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
             double angle2 = angle + arrowAngle;
 
             //如果线段终点小于线段起点，则箭头反向
-            int symbol = x2 > x1 ? -1 : 1;
+            int symbol = x2 >= x1 ? -1 : 1;
             //用线段终点坐标（x2,y2）、箭头长度、箭头和线段的夹角，通过三角函数计算出箭头线段的两个端点坐标
             double px1 = x2 + symbol * arrowLength * Math.Cos(angle1);
             double py1 = y2 + symbol * arrowLength * Math.Sin(angle1);
