@@ -226,7 +226,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
             double angle1 = sEdge - arrowAngle;
             double angle2 = sEdge + arrowAngle;
             //判断方向
-            int dis = (ex > sx) ? -1 : 1;//起始x小于终点x，方向为-1
+            int dis = (ex >= sx) ? -1 : 1;//起始x小于终点x，方向为-1
             // Outer barb at the full arrowLength and inner barb at arrowLength/1.5 on the same
             // side. Example: from (0,0) to (100,0) with the defaults, the barbs sit about 19.3 and
             // 12.9 back from the tip.
