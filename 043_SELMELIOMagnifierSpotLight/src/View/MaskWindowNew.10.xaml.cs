@@ -162,6 +162,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
             // NewValue is taken as a fraction of the long image, e.g. 0.25 of a 4000-unit image
             // moves the canvas up by 1000.
             mainCanvas.SetValue(Canvas.TopProperty, -e.NewValue * longImageHeight);
+            backgroundGrid.SetValue(Canvas.TopProperty, -e.NewValue * longImageHeight);
         }
 
         private void MaskWindowNew_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
