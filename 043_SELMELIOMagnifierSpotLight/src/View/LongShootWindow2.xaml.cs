@@ -447,7 +447,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
             });
         }
         /// <summary>
-        /// The canvas is collapsed first, then the close path runs. It asks for confirmation only
+        /// The loading cover is hidden and the canvas shown first, then the close path runs. It asks for confirmation only
         /// while CloseState is 0.
         /// </summary>
         public void ClearWindow()
@@ -847,7 +847,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
         public void ShowLoading(bool v)
         {
-            this.rootCanvas.Visibility = Visibility.Collapsed;
+            this.rootCanvas.Visibility = v ? Visibility.Collapsed : Visibility.Visible;
             coverUc.Visibility = v ? Visibility.Visible : Visibility.Collapsed;
         }
     }
