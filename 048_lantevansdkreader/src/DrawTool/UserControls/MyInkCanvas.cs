@@ -162,8 +162,6 @@ namespace lantevan.sdk.reader.DrawTool.UserControls
                         if (selected.UserOperate == UserDrawOpreateType.RectangleArea || selected.OriUserOperate == UserDrawOpreateType.RectangleArea)
                         {
                             selected.IsVisivile = true;
-                            selected.Start = new Point(selected.Start.X + moveStep, selected.Start.Y);
-                            selected.End = new Point(selected.End.X + moveStep, selected.End.Y);
                             foreach (var p in selected.PagePoint)
                             {
                                 p.PointX += moveStep;
@@ -183,8 +181,6 @@ namespace lantevan.sdk.reader.DrawTool.UserControls
                         if (selected.UserOperate == UserDrawOpreateType.RectangleArea || selected.OriUserOperate == UserDrawOpreateType.RectangleArea)
                         {
                             selected.IsVisivile = true;
-                            selected.Start = new Point(selected.Start.X, selected.Start.Y + moveStep);
-                            selected.End = new Point(selected.End.X, selected.End.Y + moveStep);
                             foreach (var p in selected.PagePoint)
                             {
                                 p.PointY += moveStep;
