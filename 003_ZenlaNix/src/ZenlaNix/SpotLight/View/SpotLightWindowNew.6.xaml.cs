@@ -64,7 +64,7 @@ namespace ZenlaNix.SpotLight.View
             if (maskViewModel.IsTempModel)
             {
                 int totalRow = this.UserPaintObjects.Where(v => v.IsShowRect && !v.IsRemoved && v != null).Count();
-                if (indexPlay == totalRow) // 播放完毕
+                if (indexPlay >= totalRow) // 播放完毕
                 {
                     foreach (var k in this.storyDic.Keys) // 恢复可见
                     {
