@@ -331,9 +331,9 @@ namespace ZenlaNix.SpotLight.View
         /// </param>
         private void MaskWindow_PreviewMouseMove1(object sender, MouseEventArgs e)
         {
-            // Merely moving over the element named btn_Close runs the close handler. No click is
-            // needed.
-            if (e.OriginalSource is SELMELIO.CaptureLib.CustomControl.IconHorizontalTextCheckBox&& (e.OriginalSource as SELMELIO.CaptureLib.CustomControl.IconHorizontalTextCheckBox).Name == "btn_Close")
+            // A move with the left button pressed over the element named btn_Close runs the close
+            // handler.
+            if (e.LeftButton == MouseButtonState.Pressed && e.OriginalSource is SELMELIO.CaptureLib.CustomControl.IconHorizontalTextCheckBox&& (e.OriginalSource as SELMELIO.CaptureLib.CustomControl.IconHorizontalTextCheckBox).Name == "btn_Close")
             {
                 btn_Close_Click(sender, e);
                 return;
