@@ -64,9 +64,9 @@ namespace ZenlaNix.SpotLight.View
             }
 
             #endregion
-            // Moving over the close button closes the window at once and skips all drawing logic
-            // below.
-            if (e.OriginalSource is SELMELIO.CaptureLib.CustomControl.IconHorizontalTextCheckBox)
+            // A move with the left button pressed over the close button closes the window at once
+            // and skips all drawing logic below.
+            if (e.LeftButton == MouseButtonState.Pressed && e.OriginalSource is SELMELIO.CaptureLib.CustomControl.IconHorizontalTextCheckBox)
             {
                 if ((e.OriginalSource as SELMELIO.CaptureLib.CustomControl.IconHorizontalTextCheckBox).Name == "btn_Close")
                 {
