@@ -633,7 +633,7 @@ namespace DesktopTool
                 Hwnd += "_" + ((int)ModeuleIdentity).ToString();
             }
             byte[] bytes = System.Text.Encoding.Default.GetBytes(JsonConvert.SerializeObject(SystemHelper.Agent));
-            Url = baseUrl + link + "state=" + Hwnd + "&" + "Analyse-Agent=" + Convert.ToBase64String(bytes);
+            Url = baseUrl + link + "state=" + Hwnd + "&" + "Analyse-Agent=" + Uri.EscapeDataString(Convert.ToBase64String(bytes));
 
             if ("InteractiveModule" != GetType().Name)
             {
