@@ -1308,6 +1308,7 @@ namespace miviTo
                 // The timer is disabled while locked, so a second lock window is not created;
                 // UnLockWindow enables it again.
                 mLockDispatcherTimer.IsEnabled = false;
+                globalClick.WhenUserActivedHandler -= UnLockWindow;
                 globalClick.WhenUserActivedHandler += UnLockWindow;
                 // ShowDialog blocks this dispatcher callback until the lock window closes.
                 lockWindow.ShowDialog();
