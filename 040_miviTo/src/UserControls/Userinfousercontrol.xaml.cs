@@ -574,7 +574,7 @@ namespace miviTo.UserControls
         private void btn_cancelfirst_Click(object sender, RoutedEventArgs e)
         {
             viewModel.SmsCode = "";
-            viewModel.PhoneNumber = string.Format("{0}****{1}", CommonParamter.Instance.PhoneNumber.Substring(0, 3), CommonParamter.Instance.PhoneNumber.Substring(7, 4));
+            viewModel.PhoneNumber = string.IsNullOrEmpty(CommonParamter.Instance.PhoneNumber) ? "" : string.Format("{0}****{1}", CommonParamter.Instance.PhoneNumber.Substring(0, 3), CommonParamter.Instance.PhoneNumber.Substring(7, 4));
             // SelectModifyPhone1 shows the same bound-phone panel as SelectModifyPhone.
             viewModel.SelectMode = ModifySelectModelEnum.SelectModifyPhone1;
         }
