@@ -336,7 +336,7 @@ namespace miviTo.UserControls
             viewModel.SmsCode = "";
             // Going back re-masks the stored number, which the previous step had replaced with
             // typed input.
-            viewModel.PhoneNumber = CommonParamter.Instance.PhoneNumber.Substring(0, 3)
+            viewModel.PhoneNumber = string.IsNullOrEmpty(CommonParamter.Instance.PhoneNumber) ? "" : CommonParamter.Instance.PhoneNumber.Substring(0, 3)
                        + "****" + CommonParamter.Instance.PhoneNumber.Substring(7, 4);
             viewModel.SelectMode = ModifySelectModelEnum.SelectModifyPhone1;
         }
