@@ -384,7 +384,8 @@ namespace miviTo.UserControls
         {
             viewModel.SmsCode = "";
             // Going back restores the masked display of the current number.
-            viewModel.PhoneNumber = string.Format("{0}****{1}", CommonParamter.Instance.PhoneNumber.Substring(0, 3), CommonParamter.Instance.PhoneNumber.Substring(7, 4));
+            string storedPhone = CommonParamter.Instance.PhoneNumber ?? "";
+            viewModel.PhoneNumber = storedPhone.Length >= 11 ? string.Format("{0}****{1}", storedPhone.Substring(0, 3), storedPhone.Substring(7, 4)) : storedPhone;
             viewModel.SelectMode = ModifySelectModelEnum.SelectModifyPhone1;
         }
 
