@@ -299,22 +299,23 @@ namespace WeldeRo
                 try
                 {
                     InitTask?.Wait();
+                    lock (playLock)
+                    {
+                        if (VlcControl == null)
+                            return;
+                        logger.Debug($"{CurdID}--Set Events...");
+                        playerViewModel.Initialize(playerConfig);
+                        logger.Debug($"{CurdID}--Set Play...");
+                        VlcControl.SourceProvider.MediaPlayer.Play(new Uri(playerConfig.PlayFile));
+                        logger.Debug($"{CurdID}--Set Time...");
+                    }
                 }
-                catch (AggregateException ex)
+                catch (Exception ex)
                 {
-                    logger.Debug($"{CurdID}--Creat Player Failed:{ex.InnerException?.Message ?? ex.Message}");
+                    // A failed creation or a play address that is not an absolute URI is reported,
+                    // not left to end the process on the pool thread.
+                    logger.Debug($"{CurdID}--Play Failed:{ex.InnerException?.Message ?? ex.Message}");
                     PlayErrTriger(ex.InnerException?.Message ?? ex.Message);
-                    return;
-                }
-                lock (playLock)
-                {
-                    if (VlcControl == null)
-                        return;
-                    logger.Debug($"{CurdID}--Set Events...");
-                    playerViewModel.Initialize(playerConfig);
-                    logger.Debug($"{CurdID}--Set Play...");
-                    VlcControl.SourceProvider.MediaPlayer.Play(new Uri(playerConfig.PlayFile));
-                    logger.Debug($"{CurdID}--Set Time...");
                 }
             });
             // The status is set right away, before the queued work runs, so a HideAndStop that
