@@ -38,6 +38,7 @@ namespace WeldeRo
         private bool isAudio;
         private System.Threading.Timer delayActioonTimer;
         private Task InitTask;
+        private Task sliderTask = Task.FromResult(0);
         private PlayerStatus playerStatus = PlayerStatus.PLAYING;
         private bool isFirstOpen = true;
         /// <summary>
@@ -599,7 +600,7 @@ namespace WeldeRo
         private void mediaProgressBar_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             // Playback pauses while the thumb is held. The release handler seeks and resumes.
-            ThreadPool.QueueUserWorkItem((_) => {if (VlcControl.SourceProvider.MediaPlayer.State == MediaStates.Playing)  VlcControl.SourceProvider.MediaPlayer.Pause(); });
+            sliderTask = sliderTask.ContinueWith((_) => {if (VlcControl.SourceProvider.MediaPlayer.State == MediaStates.Playing)  VlcControl.SourceProvider.MediaPlayer.Pause(); }, TaskScheduler.Default);
         }
 
         private void mediaProgressBar_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -607,7 +608,7 @@ namespace WeldeRo
             long changeValue = (long)mediaProgressBar.Value;
             // Releasing always resumes playback and sets PLAYING, even if it was paused before the
             // drag.
-            ThreadPool.QueueUserWorkItem((_) => { VlcControl.SourceProvider.MediaPlayer.Time = changeValue;VlcControl.SourceProvider.MediaPlayer.Play(); });
+            sliderTask = sliderTask.ContinueWith((_) => { VlcControl.SourceProvider.MediaPlayer.Time = changeValue;VlcControl.SourceProvider.MediaPlayer.Play(); }, TaskScheduler.Default);
             playerStatus = PlayerStatus.PLAYING;
             ImageBrush imageBrush = new ImageBrush();
             imageBrush.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/WeldeRo;component/Images/SouthPlayer/mu_pause.png", UriKind.RelativeOrAbsolute));
