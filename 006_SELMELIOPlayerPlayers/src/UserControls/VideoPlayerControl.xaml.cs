@@ -590,14 +590,15 @@ namespace SELMELIO.Player.Players.UserControls
         private void Player_MediaEndedBuffering(object sender, EventArgs e)
         {
             LogManager.GetLogger("FunctionLogs").Info(string.Format("播放器媒体缓冲结束 {0}", sender.ToString()));
-            tbCache.Visibility = Visibility.Hidden;
+            // mpv raises the buffering events on its own thread.
+            Dispatcher.Invoke(new Action(() => tbCache.Visibility = Visibility.Hidden));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Player_MediaStartedBuffering(object sender, EventArgs e)
         {
             LogManager.GetLogger("FunctionLogs").Info(string.Format("播放器 媒体缓冲开始 {0}", sender.ToString()));
-            tbCache.Visibility = Visibility.Visible;
+            Dispatcher.Invoke(new Action(() => tbCache.Visibility = Visibility.Visible));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
