@@ -95,6 +95,12 @@ namespace SELMELIO.ZalreMex.PackPorts
             // The book id is the package file name up to the first underscore, e.g. "abc_2" gives
             // "abc"; a name without one is used whole.
             string bookId = Path.GetFileNameWithoutExtension(packageFullName).Split('_')[0];
+            // A name with nothing before the first underscore ("_x.ppe") works in a folder named
+            // after the whole file, never in the data directory itself.
+            if (bookId.Trim().Length == 0)
+            {
+                bookId = Path.GetFileName(packageFullName);
+            }
             string fileName = mPackHelper.CreatePackageName(bookId,
                 "ImportTextBook_File_Temp");
             // The working folder is named after the book id under the data folder, so two packages
