@@ -25,8 +25,14 @@ namespace SELMELIO.LantevanLr.Common
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(srcFile));
                 File.WriteAllText(srcFile, content ?? "", Encoding.UTF8);
-                File.WriteAllBytes(destFile, XxteaHelper.Encrypt(File.ReadAllBytes(srcFile), FileKey));
-                File.Delete(srcFile);
+                try
+                {
+                    File.WriteAllBytes(destFile, XxteaHelper.Encrypt(File.ReadAllBytes(srcFile), FileKey));
+                }
+                finally
+                {
+                    File.Delete(srcFile);
+                }
             }
             catch (Exception e)
             {
