@@ -169,7 +169,7 @@ namespace DesktopTool
         {
             if (browser.Browser != null)
             {
-                string jsFun = string.Format("window.lessonUpdate('{0}')", data);
+                string jsFun = string.Format("window.lessonUpdate({0})", JsonConvert.SerializeObject(data ?? ""));
                 if (browser.Browser != null)
                 {
                     browser.ExecuteJavaScript(jsFun, browser.Browser.GetFocusedFrame().Url, 0);
