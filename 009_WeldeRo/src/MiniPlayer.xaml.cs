@@ -314,8 +314,9 @@ namespace WeldeRo
                 {
                     // A failed creation or a play address that is not an absolute URI is reported,
                     // not left to end the process on the pool thread.
-                    logger.Debug($"{CurdID}--Play Failed:{ex.InnerException?.Message ?? ex.Message}");
-                    PlayErrTriger(ex.InnerException?.Message ?? ex.Message);
+                    string message = ex.InnerException?.Message ?? ex.Message;
+                    logger.Debug($"{CurdID}--Play Failed:{message}");
+                    PlayErrTriger(message);
                 }
             });
             // The status is set right away, before the queued work runs, so a HideAndStop that

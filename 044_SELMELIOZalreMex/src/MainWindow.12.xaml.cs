@@ -498,11 +498,7 @@ namespace SELMELIO.ZalreMex
                         FromPos = PointConstants.SUBSYSTEM_CLASS_CODE,
                     });
                 }
-                base.Dispatcher.BeginInvoke(new Action(() =>
-                {
-                    // The badge is lowered by one in ResDownloadIsFinished for each finished
-                    // download.
-                }));
+                // The badge is lowered by one in ResDownloadIsFinished for each finished download.
             }
         }
 

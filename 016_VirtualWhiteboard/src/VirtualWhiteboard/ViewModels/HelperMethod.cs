@@ -777,9 +777,10 @@ namespace VirtualWhiteboard.ViewModels
         public static BitmapEncoder GetBitmapEncoder(string filePath)
         {
             // The extension check ignores case, so ".PNG" also picks PNG.
-            if (Path.GetExtension(filePath).ToLower().Equals(".png"))
+            string extension = Path.GetExtension(filePath).ToLower();
+            if (extension.Equals(".png"))
                 return new PngBitmapEncoder();
-            else if (Path.GetExtension(filePath).ToLower().Equals(".jpg") || Path.GetExtension(filePath).ToLower().Equals(".jpeg"))
+            else if (extension.Equals(".jpg") || extension.Equals(".jpeg"))
                 return new System.Windows.Media.Imaging.JpegBitmapEncoder();
             else
                 return new BmpBitmapEncoder();

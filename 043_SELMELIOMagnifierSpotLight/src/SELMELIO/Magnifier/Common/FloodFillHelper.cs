@@ -217,21 +217,14 @@ namespace SELMELIO.Magnifier.Common
 
 			source.CopyPixels(bits, Stride, 0);
 
-			unsafe
+			var btmp = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+			var bd = btmp.LockBits(new System.Drawing.Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+			for (int y = 0; y < height; y++)
 			{
-				fixed (byte* pB = bits)
-				{
-					IntPtr ptr = new IntPtr(pB);
-					var btmp = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
-					var bd = btmp.LockBits(new System.Drawing.Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
-					for (int y = 0; y < height; y++)
-					{
-						Marshal.Copy(bits, y * Stride, bd.Scan0 + y * bd.Stride, Math.Min(Stride, bd.Stride));
-					}
-					btmp.UnlockBits(bd);
-					return btmp;
-				}
+				Marshal.Copy(bits, y * Stride, bd.Scan0 + y * bd.Stride, Math.Min(Stride, bd.Stride));
 			}
+			btmp.UnlockBits(bd);
+			return btmp;
 		}
 
 		public static bool AreColorsSimilar(System.Drawing.Color color1, System.Drawing.Color color2)

@@ -208,53 +208,20 @@ namespace SELMELIO.SpotLightLib.SpotLight.UserControls
                         }
 
 
-                        double width = Math.Abs(element.MouseStartPoint.X - element.MouseMovePoint.X);
-                        double height = Math.Abs(element.MouseStartPoint.Y - element.MouseMovePoint.Y);
-                        // Start (10, 20) and end (110, 70) give width 100, height 50, ratio 2;
-                        // with Scale 1.5, newScale is 1.5, so the points
-                        // become (15, 30) and (165, 105).
-                        double ratio = width / height;
-                        Point start = new Point(0, 0);
-                        Point end = new Point(0, 0);
-
+                        // Both points are scaled by Scale on both axes: with Scale 1.5, start
+                        // (10, 20) and end (110, 70) become (15, 30) and (165, 105).
                         // Arrows switch on their own flag, not on isFullScreen: each call enlarges
                         // a normal arrow or shrinks an enlarged one.
                         if (!element.IsFullScreen)
                         {
-                            if (IsWidth)
-                            {
-                                double newScale = Scale;
-                                start = new Point(element.MouseStartPoint.X * newScale, element.MouseStartPoint.Y * Scale);
-                                end = new Point(element.MouseMovePoint.X * newScale, element.MouseMovePoint.Y * Scale);
-                            }
-                            else
-                            {
-                                double newScale = Scale;
-                                start = new Point(element.MouseStartPoint.X * Scale, element.MouseStartPoint.Y * newScale);
-                                end = new Point(element.MouseMovePoint.X * Scale, element.MouseMovePoint.Y * newScale);
-
-                            }
-
-                            element.MouseStartPoint = start;
-                            element.MouseMovePoint = end;
+                            element.MouseStartPoint = new Point(element.MouseStartPoint.X * Scale, element.MouseStartPoint.Y * Scale);
+                            element.MouseMovePoint = new Point(element.MouseMovePoint.X * Scale, element.MouseMovePoint.Y * Scale);
                             element.IsFullScreen = true;
                         }
                         else
                         {
-                            if (IsWidth)
-                            {
-                                double newScale = 1 / Scale;
-                                start = new Point(element.MouseStartPoint.X * newScale, element.MouseStartPoint.Y / Scale);
-                                end = new Point(element.MouseMovePoint.X * newScale, element.MouseMovePoint.Y / Scale);
-                            }
-                            else
-                            {
-                                double newScale = 1 / Scale;
-                                start = new Point(element.MouseStartPoint.X / Scale, element.MouseStartPoint.Y * newScale);
-                                end = new Point(element.MouseMovePoint.X / Scale, element.MouseMovePoint.Y * newScale);
-                            }
-                            element.MouseStartPoint = start;
-                            element.MouseMovePoint = end;
+                            element.MouseStartPoint = new Point(element.MouseStartPoint.X / Scale, element.MouseStartPoint.Y / Scale);
+                            element.MouseMovePoint = new Point(element.MouseMovePoint.X / Scale, element.MouseMovePoint.Y / Scale);
                             element.IsFullScreen = false;
                         }
 

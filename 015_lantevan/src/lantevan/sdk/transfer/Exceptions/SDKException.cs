@@ -12,17 +12,14 @@ namespace lantevan.sdk.transfer.Exceptions
             : base(BuildMessage(id, param))
         {
             TextBookId = id;
-            // Uses the language current at construction.
-            Message = TranslateUtility.I.GetText(TextBookId);
+            Message = base.Message;
             ErrorCode = error;
-            if ((param != null) && param.Length > 0)
-            {
-                // Formatting runs only when values are given; a placeholder index beyond their
-                // count throws FormatException.
-                Message = string.Format(Message, param);
-            }
         }
 
+        /// <summary>
+        /// Uses the language current at construction. Formatting runs only when values are given;
+        /// a placeholder index beyond their count throws FormatException.
+        /// </summary>
         private static string BuildMessage(string id, string[] param)
         {
             string text = TranslateUtility.I.GetText(id);
