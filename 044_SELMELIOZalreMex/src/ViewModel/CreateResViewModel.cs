@@ -568,6 +568,7 @@ namespace SELMELIO.ZalreMex.ViewModel
                 string strarg = " -i " + string.Format("\"{0}\"", mSelectFilePath) + " " + string.Format("\"{0}\"", strYuanSourceFile);
 
                 Process process1 = ProcessHelper.StartWithoutWindow(LantevanLocalPath.GetffmpegPath(), strarg);
+                int ffmpegId = process1.Id;
                 process1.Start();
                 process1.WaitForExit();
                 process1.Close();
@@ -577,13 +578,24 @@ namespace SELMELIO.ZalreMex.ViewModel
                 #region 结束ffmpeg进程
                 try
                 {
-                    // This kills every process named ffmpeg on the machine, including any that
-                    // other programs started. Errors from the kill are swallowed, so a process
-                    // that has already exited does not abort the save.
+                    // This kills only the ffmpeg process that StartWithoutWindow started, if it is
+                    // still running; process1.Start() then started a second one, which was waited
+                    // for. Errors from the kill are swallowed, so a process that has already exited
+                    // does not abort the save.
                     Process[] proTemps = Process.GetProcessesByName("ffmpeg");
                     foreach (Process pro in proTemps)
                     {
-                        pro.Kill();
+                        if (pro.Id != ffmpegId)
+                        {
+                            continue;
+                        }
+                        try
+                        {
+                            pro.Kill();
+                        }
+                        catch
+                        {
+                        }
                         Thread.Sleep(1000);
                     }
                 }
