@@ -149,6 +149,7 @@ namespace SELMELIO.ZalreMex.ViewModel
             // The list is replaced here, so later checked-chapter queries only see this textbook's
             // chapters.
             mChapterList = chapterDa.GetChaptersByTbId(strTbId);
+            LstParentChapters.Clear();
             if (mChapterList == null || mChapterList.Count == 0)
             {
                 return;
@@ -159,8 +160,8 @@ namespace SELMELIO.ZalreMex.ViewModel
                 // braces.
                 if (string.IsNullOrEmpty(model.PId) || model.PId == "{00000000-0000-0000-0000-000000000000}")
                 {
-                    // Roots are appended to the existing collection, and this method never clears
-                    // it.
+                    // Roots are appended to the collection, which was cleared above for this
+                    // textbook.
                     LstParentChapters.Add(model);
                     //设置父章节与子章节的关系
                     ForeachPropertyNode(mChapterList, model);
