@@ -67,9 +67,9 @@ namespace SELMELIO.ZalreMex.ViewModel
 
             string strResult = objHttp.HttpGet(strGetURL);
             ShareGroupResModel objGroupResult = objJson.JsonsDeserialize<ShareGroupResModel>(strResult);
-            // A null objGroupResult or ResList would throw here; only Result "1" counts as
+            // A null objGroupResult or ResList counts as failure; only Result "1" counts as
             // success.
-            if (objGroupResult.Result == "1")
+            if (objGroupResult != null && objGroupResult.Result == "1" && objGroupResult.ResList != null)
             {
                 foreach (ShareResGroupModel objItem in objGroupResult.ResList)
                 {
