@@ -368,10 +368,11 @@ namespace SELMELIO.ZalreMex.ViewModel
             {
                 return;
             }
-            // Reads TextbookList from the worker thread; Refresh only starts this after
+            // Takes a copy of TextbookList on the UI thread; Refresh only starts this after
             // ReloadMyTextBooks has returned. An empty list gives an empty string, and
             // GetPlatformTextBookVersion then returns null without a request.
-            string strIds = string.Join(",", TextbookList.Select(t => t.ID));
+            var lstBooks = System.Windows.Application.Current.Dispatcher.Invoke(() => TextbookList.ToList());
+            string strIds = string.Join(",", lstBooks.Select(t => t.ID));
 
             // Blocks this worker until the request completes. An exception from the request or the
             // JSON parsing is raised here on the worker thread and is not caught in this method.
@@ -380,7 +381,7 @@ namespace SELMELIO.ZalreMex.ViewModel
             {
                 return;
             }
-            foreach (var item in TextbookList)
+            foreach (var item in lstBooks)
             {
                 var bookID = item.ID;
                 // The local version must parse as an integer, for example "3". Otherwise the book
