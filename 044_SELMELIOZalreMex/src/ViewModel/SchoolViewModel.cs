@@ -87,12 +87,15 @@ namespace SELMELIO.ZalreMex.ViewModel
 
             set
             {
-                // The value must not be null, because TrimEnd throws. A null "introduce" in the
-                // JSON fails here.
-                value = value.TrimEnd();//去掉右侧空格
-                // Trimming runs before the replace, so a trailing &nbsp; survives as spaces. For
-                // example, "abc&nbsp;&nbsp;" becomes "abc  " with two trailing spaces.
-                value = value.Replace("&nbsp;", " ");//将hmlt &nbsp;替换空格
+                // A null value, such as a null "introduce" in the JSON, is stored without
+                // trimming.
+                if (value != null)
+                {
+                    value = value.TrimEnd();//去掉右侧空格
+                    // Trimming runs before the replace, so a trailing &nbsp; survives as spaces. For
+                    // example, "abc&nbsp;&nbsp;" becomes "abc  " with two trailing spaces.
+                    value = value.Replace("&nbsp;", " ");//将hmlt &nbsp;替换空格
+                }
                 this.mintroduction = value;
 
                 OnPropertyChanged(() => Introduction);
