@@ -220,6 +220,8 @@ namespace SELMELIO.ZalreMex.ViewModel
             }
             catch (Exception ex)
             {
+                SELMELIO.Logs.LogHelper.Instance.Error("获取共享书包列表失败" + ex.ToString());
+                ShowNoDataMessage = true;
             }
         }
         /// <summary>
