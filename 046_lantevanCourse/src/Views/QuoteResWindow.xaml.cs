@@ -189,6 +189,7 @@ namespace lantevan.Course.Views
             }
             else
             {
+                mQuoteResVM.SelectedCourseData.ResLst.Remove(mCurResData);
                 CustomMessageBox.Info("保存失败!", "确定", "", this, WindowStartupLocation.CenterOwner);
             }
 
