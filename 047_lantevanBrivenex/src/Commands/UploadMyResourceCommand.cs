@@ -103,6 +103,10 @@ namespace lantevan.Brivenex.Commands
             _createNewResDlg.CreatedUserResourceEvent -= CreatNewRes_CreatedUserResourceEvent;
 
             TrackerManager.Tracker.OnEvent(new EventActivity { ActionId = "jx400011", Passive = newUserResMdl.ID, FromPos = mClassPath + ".CreatNewRes_CreatedUserResourceEvent" });
+
+            var uploaded = Uploaded;
+            if (uploaded != null)
+                uploaded(true, newUserResMdl);
         }
     }
 }
