@@ -61,6 +61,7 @@ namespace lantevan.Brivenex.RemoteControl.Commands
             {
                 return;
             }
+            MqttClientManager.Instance.MQTTDataReceived -= Instance_MQTTDataReceived;
             MqttClientManager.Instance.MQTTDataReceived += Instance_MQTTDataReceived;
         }
 
