@@ -103,7 +103,7 @@ internal class MqttClientManager
     public void Send(TcpUdpMessagePacket msg)
     {
         // Does nothing before Initial or after Close.
-        if (_connectInfo is null)
+        if (_connectInfo is null || Client is null)
         {
             return;
         }
