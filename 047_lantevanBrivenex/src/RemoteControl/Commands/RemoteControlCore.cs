@@ -69,9 +69,9 @@ namespace lantevan.Brivenex.RemoteControl.Commands
 
         private void Instance_OnTcpDisconnected(object sender, string userId)
         {
-            string userid;
-            ConnectedUserInfo.TryTake(out userid);
-            if(string.IsNullOrEmpty(userid))return;
+            string userid = userId;
+            if(string.IsNullOrEmpty(userid) || !ConnectedUserInfo.Contains(userid))return;
+            ConnectedUserInfo = new ConcurrentBag<string>(ConnectedUserInfo.Where(u => u != userid));
             if (ConnectedUserInfo.IsEmpty)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
