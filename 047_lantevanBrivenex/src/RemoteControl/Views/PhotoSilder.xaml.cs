@@ -57,6 +57,8 @@ namespace lantevan.Brivenex.RemoteControl.Views
 
         private double _imageWidth;
 
+        private double _strokeRotateAngle;
+
         public PhotoSilder()
         {
             InitializeComponent();
@@ -257,6 +259,7 @@ namespace lantevan.Brivenex.RemoteControl.Views
             // rotation, moves the ink.
             MainImage.LayoutUpdated += MainImage_LayoutUpdated;
 
+            _strokeRotateAngle = angle - _imageLayoutRotateTransfrom.Angle;
             _imageLayoutRotateTransfrom.Angle = angle;
 
            
@@ -406,6 +409,8 @@ namespace lantevan.Brivenex.RemoteControl.Views
                 // HoldEnd keeps the animated value over the base value, so the base value is also
                 // set to the target.
                 _scaleTransform.ScaleX = _scaleTransform.ScaleY = zoomValue;
+                _scaleTransform.BeginAnimation(ScaleTransform.ScaleXProperty, null);
+                _scaleTransform.BeginAnimation(ScaleTransform.ScaleYProperty, null);
                 ZoomValue = 1;
             };
 
@@ -419,6 +424,8 @@ namespace lantevan.Brivenex.RemoteControl.Views
             zoomCanvasValueAnimation1.Completed += (a, d) =>
             {
                 _canvasScaleTransform.ScaleX = _canvasScaleTransform.ScaleY = zoomValue;
+                _canvasScaleTransform.BeginAnimation(ScaleTransform.ScaleXProperty, null);
+                _canvasScaleTransform.BeginAnimation(ScaleTransform.ScaleYProperty, null);
                 ZoomValue = 1;
             };
 
@@ -427,22 +434,25 @@ namespace lantevan.Brivenex.RemoteControl.Views
             transXlAnimation1.Completed += (a, d) =>
             {
                 _translateTransform.X = newTranslateValueX1;
+                _translateTransform.BeginAnimation(TranslateTransform.XProperty, null);
             };
           
             var transCXlAnimation1 = new DoubleAnimation(_canvasTranslateTransform.X, canvasNewTranslateValueX1, duration) { FillBehavior = FillBehavior.HoldEnd };
             transCXlAnimation1.Completed += (a, d) =>
             {
                 _canvasTranslateTransform.X = canvasNewTranslateValueX1;
+                _canvasTranslateTransform.BeginAnimation(TranslateTransform.XProperty, null);
             };
             
 
             var transYlAnimation1 = new DoubleAnimation(_translateTransform.Y, newTranslateValueY1, duration) { FillBehavior = FillBehavior.HoldEnd };
-            transYlAnimation1.Completed += (a, d) => { _translateTransform.Y = newTranslateValueY1; };
+            transYlAnimation1.Completed += (a, d) => { _translateTransform.Y = newTranslateValueY1; _translateTransform.BeginAnimation(TranslateTransform.YProperty, null); };
            
             var transCYlAnimation1 = new DoubleAnimation(_canvasTranslateTransform.Y, canvasNewTranslateValueY1, duration) { FillBehavior = FillBehavior.HoldEnd };
             transCYlAnimation1.Completed += (a, d) => 
             { 
                 _canvasTranslateTransform.Y = canvasNewTranslateValueY1;
+                _canvasTranslateTransform.BeginAnimation(TranslateTransform.YProperty, null);
             };
 
 
@@ -481,9 +491,8 @@ namespace lantevan.Brivenex.RemoteControl.Views
 
             var matrix = new Matrix();
             matrix.ScaleAt(scaleX, scaleY, center.X, center.Y);
-            // Rotates strokes only by a fixed 90 degrees about the canvas centre, whatever angle
-            // was passed.
-            matrix.RotateAt(90, center.X, center.Y);
+            // Rotates strokes about the canvas centre by the same angle the image turned.
+            matrix.RotateAt(_strokeRotateAngle, center.X, center.Y);
 
             // false leaves stroke thickness unchanged by the scale.
             strokes.Transform(matrix, false);
