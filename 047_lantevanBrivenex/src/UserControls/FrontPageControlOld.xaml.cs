@@ -120,7 +120,7 @@ namespace lantevan.Brivenex.UserControls
 
         private void BtnNextPage_OnClick(object sender, RoutedEventArgs e)
         {
-            if (CurrentPage == PageList.Max())
+            if (!PageList.Any() || CurrentPage == PageList.Max())
             {
                 return;
             }
