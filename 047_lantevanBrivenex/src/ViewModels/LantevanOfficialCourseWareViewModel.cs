@@ -289,6 +289,10 @@ namespace lantevan.Brivenex.ViewModels
                 }
                 #endregion
             }
+            catch (Exception)
+            {
+                // A failed login or request leaves the current list as it is.
+            }
             finally
             {
                 IsSearching = false;
@@ -345,9 +349,10 @@ namespace lantevan.Brivenex.ViewModels
             TotalCoursewares = 0;
             DisplayCourseware.Clear();
             HasSearchedResult = DisplayCourseware.Any();
-            // This is set last, after PageCount is reset. If the current page was not 1, the
-            // setter triggers UpdateSource, which runs before the filter is cleared below.
-            CurrentPage = 1;
+            // This is set last, after PageCount is reset. Only the backing field is written, so no
+            // reload starts with the filter that is cleared below.
+            _currentPage = 1;
+            RaisePropertyChanged(() => CurrentPage);
 
             ShowKeywordVisibility = true;
             CourseWareFilter.Clear();
