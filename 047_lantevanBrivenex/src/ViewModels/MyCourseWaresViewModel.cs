@@ -451,7 +451,7 @@ namespace lantevan.Brivenex.ViewModels
                 // null here if the failure came before it was created.
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    _messageToolTip.CloseWin();
+                    _messageToolTip?.CloseWin();
                     _messageToolTip = null;
                 });
             }
@@ -893,6 +893,9 @@ namespace lantevan.Brivenex.ViewModels
                 // reloaded items start out not editing.
                 this.UpdateCourseWareEditeStatuse();
 
+            }
+            catch (Exception)
+            {
             }
             finally
             {
