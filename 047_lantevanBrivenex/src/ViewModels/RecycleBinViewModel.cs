@@ -251,6 +251,10 @@ namespace lantevan.Brivenex.ViewModels
                 RaisePropertyChanged(() => CurrentPage);
 
             }
+            catch (Exception)
+            {
+                // A failed login or query leaves the current list as it was.
+            }
             finally
             {
                 IsSearching = false;
