@@ -98,7 +98,10 @@ namespace lantevan.Brivenex.Windows
         private void UIElement_OnMouseDown(object sender, MouseButtonEventArgs e)
         {
             // DragMove only works while the left button is down.
-            this.DragMove();
+            if (e.ChangedButton == MouseButton.Left)
+            {
+                this.DragMove();
+            }
         }
 
     }
