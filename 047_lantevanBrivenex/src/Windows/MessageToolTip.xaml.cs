@@ -41,10 +41,11 @@ namespace lantevan.Brivenex.Windows
         /// </summary>
         private void StopTaskBtn_OnClick(object sender, RoutedEventArgs e)
         {
-            // Cancel comes before Dispose; a second click calls Cancel on a disposed source, and
-            // setting the property again is needed before the next import.
+            // Cancel comes before Dispose; the source is then cleared so a second click does nothing,
+            // and setting the property again is needed before the next import.
             TaskCancelSource?.Cancel();
             TaskCancelSource?.Dispose();
+            TaskCancelSource = null;
         }
 
         /// <summary>
