@@ -32,6 +32,7 @@ namespace lantevan.Brivenex.Windows
         /// </summary>
         public async void Start(string openFileName)
         {
+            var token = _ts.Token;
             await Task.Factory.StartNew(() =>
             {
 
@@ -62,6 +63,8 @@ namespace lantevan.Brivenex.Windows
                     // CefWindow is a UI object, so it is driven through the dispatcher.
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
+                        if (token.IsCancellationRequested)
+                            return;
                         CefWindow.Instance.Owner = Application.Current.MainWindow;
                         CefWindow.Instance.SetMode(true);
                         CefWindow.Instance.NavigateToLocal(url);
@@ -69,6 +72,10 @@ namespace lantevan.Brivenex.Windows
                         this.Close();
 
                     }));
+                }
+                catch (Exception ex)
+                {
+                    this.Dispatcher.BeginInvoke(new Action(() => System.Windows.MessageBox.Show(ex.Message)));
                 }
                 finally
                 {
