@@ -379,6 +379,8 @@ namespace lantevan.Brivenex.Windows
                 {
                     OpenAnnotRes(mAnnotContent);
                     mAnnotContent = null;
+                    mAnnotDownPoint = new Point(-1, -1);
+                    mDragData = string.Empty;
                 }
             }
             catch (Exception ex)
@@ -409,13 +411,12 @@ namespace lantevan.Brivenex.Windows
                         // The payload is the raw annotation contents string, offered as a copy.
                         // This call returns only when the drag ends.
                         System.Windows.DragDrop.DoDragDrop(this, mDragData, System.Windows.DragDropEffects.Copy);
+                        // A started drag consumes the press. Smaller moves keep it, so a resource
+                        // opens on mouse up when no drag started.
+                        mAnnotDownPoint = new Point(-1, -1);
+                        mDragData = string.Empty;
+                        mAnnotContent = null;
                     }
-                    // The first move after a press always consumes it, whether or not a drag
-                    // started. A resource therefore opens on mouse up only when the button is
-                    // released without any move in between.
-                    mAnnotDownPoint = new Point(-1, -1);
-                    mDragData = string.Empty;
-                    mAnnotContent = null;
                 }
             }
             catch (Exception ex)
