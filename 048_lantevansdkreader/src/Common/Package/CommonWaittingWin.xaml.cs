@@ -85,13 +85,16 @@ namespace lantevan.sdk.reader.Common.Package
                 {
                     Result = ActionState.Completed;
                 }
-                // Runs on a pool thread, so Close is marshalled to the UI thread; the Closing
+                // Runs on a pool thread, so cleanup and Close are marshalled to the UI thread; the Closing
                 // handler is detached first, or it would cancel this close and ask for
                 // confirmation again.
-                this.Clean();
-                //将closing中的Cancel事件解除
-                this.Closing -= CommonWaittingWin_Closing;
-                this.Dispatcher.Invoke(new Action(this.Close));
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    this.Clean();
+                    //将closing中的Cancel事件解除
+                    this.Closing -= CommonWaittingWin_Closing;
+                    this.Close();
+                }));
             }, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Default);
         }
 
@@ -129,6 +132,7 @@ namespace lantevan.sdk.reader.Common.Package
         private void Clean()
         {
             this.mCts?.Dispose();
+            this.mCts = null;
             this.mAction = null;
         }
     }
