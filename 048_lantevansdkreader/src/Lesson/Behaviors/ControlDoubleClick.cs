@@ -39,7 +39,7 @@ namespace lantevan.sdk.reader.Lesson.Behaviors
             var target = sender as Control;
             ICommand command = GetCommand(target);
             // CanExecute is asked with null even though Execute may receive the content.
-            if (command.CanExecute(null))
+            if (command != null && command.CanExecute(null))
             {
                 // A ContentControl passes its Content as the command parameter; other controls
                 // pass null.
