@@ -180,19 +180,23 @@ namespace lantevan.sdk.reader.Lesson.Extensions
                 case ElementType.FormulaFill:
                     var formula = JsonConvert.DeserializeObject<FormulaData>(content);
                     var png = SaveUserImage(formula.Png, tempResourceFolder);
-                    formula.Png = png;
+                    formula.Png = string.IsNullOrEmpty(png) ? formula.Png : $"{PrefixFile}/resource/{png}";
                     item.Content = JsonConvert.SerializeObject(formula);
                     ret = !string.IsNullOrEmpty(png);
                     break;
                 case ElementType.Image:
                     var image = SaveUserImage(content.ToString(), tempResourceFolder);
-                    item.Content = image;
+                    if (!string.IsNullOrEmpty(image))
+                    {
+                        item.Content = $"{PrefixFile}/resource/{image}";
+                    }
                     ret = !string.IsNullOrEmpty(image);
                     break;
                 case ElementType.Comparison:
                     var card = JsonConvert.DeserializeObject<CardData>(content);
                     var back = card.Back.All(p => ExportCardItemResource(p, tempResourceFolder, folder, thumbnailFolder));
                     var front = card.Front.All(p => ExportCardItemResource(p, tempResourceFolder, folder, thumbnailFolder));
+                    item.Content = JsonConvert.SerializeObject(card);
                     ret = back && front;
                     break;
                 case ElementType.Video:
@@ -432,7 +436,7 @@ namespace lantevan.sdk.reader.Lesson.Extensions
             }
             catch (Exception ex)
             {
-                return ret;
+                return false;
             }
         }
     }
