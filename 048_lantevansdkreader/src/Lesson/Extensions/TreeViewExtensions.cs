@@ -16,7 +16,7 @@ public static class TreeViewExtensions
             return container;
         }
 
-        foreach (var subItem in tree.Items)
+        foreach (var subItem in root.Items)
         {
             var subContainer = root.ContainerFromItem(subItem) as TreeViewItem;
             var resultContainer = subContainer?.ItemContainerGenerator.ContainerFromItemRecursive(tree, item);
