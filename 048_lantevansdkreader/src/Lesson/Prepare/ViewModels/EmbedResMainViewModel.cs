@@ -49,9 +49,12 @@ namespace lantevan.sdk.reader.Lesson.Prepare.ViewModels
 
         public EmbedResMainViewModel(List<string> resType) : this()
         {
-            // Keeps only formats whose Value is in resType. The default chosen in the chained
-            // constructor is not changed, so it may be a format that was filtered out.
+            // Keeps only formats whose Value is in resType. The default becomes the first format
+            // that remains, without starting a search.
             this.EmbedResFormatList = this.EmbedResFormatList.Where(p => resType.Contains(p.Value)).ToList();
+            QueryParam.PropertyChanged -= QueryParam_PropertyChanged;
+            QueryParam.EmbedResFormat = EmbedResFormatList.FirstOrDefault();
+            QueryParam.PropertyChanged += QueryParam_PropertyChanged;
         }
 
         private void DoPreviewed(EmbedResItemModel obj)
@@ -174,6 +177,7 @@ namespace lantevan.sdk.reader.Lesson.Prepare.ViewModels
                 EmbedResFormatList = new LantevanResourceCommand().GetResFormtType();
                 QueryParam.EmbedResFormat = EmbedResFormatList.FirstOrDefault();
             }
+            if (QueryParam.EmbedResFormat == null) return;
 
             ShareResParam param = new ShareResParam()
             {
@@ -207,10 +211,13 @@ namespace lantevan.sdk.reader.Lesson.Prepare.ViewModels
                 EmbedResList.Clear();
                 EmbedResList.AddRange(res.ResList);
             }
+            catch (Exception)
+            {
+                // A failed call leaves the current list as it is.
+            }
             finally
             {
-                // The finally block clears the loading flag even when the service call throws. The
-                // exception then escapes this async void method.
+                // The finally block clears the loading flag even when the service call throws.
                 IsLoading = false;
             }
         }
