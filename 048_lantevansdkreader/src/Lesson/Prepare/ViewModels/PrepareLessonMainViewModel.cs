@@ -457,13 +457,14 @@ namespace lantevan.sdk.reader.Lesson.Prepare.ViewModels
                     item.Id = Guid.NewGuid().ToString("N");
                     item.IsSelected = false;
                     // The group and index are looked up again on each pass. Each item is inserted
-                    // directly after the same anchor, so a multi-page paste ends up in reverse
-                    // order. For example, copying A, B, C after X gives X, C, B, A.
+                    // directly after the previously pasted one, so a multi-page paste keeps its
+                    // order. For example, copying A, B, C after X gives X, A, B, C.
                     var parentGroup = GetParentGroup(last);
                     var currentIndex = parentGroup.Pages.IndexOf(last);
                     item.ResGroupType = parentGroup.GroupName;
                     item.GroupId = parentGroup.Id;
                     parentGroup.Pages.Insert(currentIndex + 1, item);
+                    last = item;
                 }
 
 
@@ -490,9 +491,17 @@ namespace lantevan.sdk.reader.Lesson.Prepare.ViewModels
                 return;
             }
 
-            // Unlike paste, this path has no try/catch. Text on the clipboard that does not
-            // deserialize to the clipboard model will throw to the caller.
-            var copyData = JsonConvert.DeserializeObject<PrepareClipBoardModel>(copyString);
+            // Text on the clipboard that does not deserialize to the clipboard model is
+            // ignored.
+            PrepareClipBoardModel copyData;
+            try
+            {
+                copyData = JsonConvert.DeserializeObject<PrepareClipBoardModel>(copyString);
+            }
+            catch (JsonException)
+            {
+                return;
+            }
             foreach (var item in copyData.Data)
             {
                 item.Id = Guid.NewGuid().ToString("N");
