@@ -63,12 +63,12 @@ namespace lantevan.sdk.reader.Lesson.Prepare.Views
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            // Always asks first. If the user agrees, the window closes with true, and completion
+            // Always asks first. If the user agrees, the window closes with false, and completion
             // is unhooked so it can't set DialogResult again. The export itself keeps running.
             if (!CustomMessageBox.Question("正在执行导出操作，退出后操作将中断，是否继续关闭？", "是", "否", this, WindowStartupLocation.CenterOwner)) return;
 
             _exportWorker.RunWorkerCompleted -= ExportWorker_RunWorkerCompleted;
-            DialogResult = true;
+            DialogResult = false;
         }
     }
 }
