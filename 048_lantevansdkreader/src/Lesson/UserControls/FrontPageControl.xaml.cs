@@ -121,7 +121,7 @@ namespace lantevan.sdk.reader.Lesson.UserControls
         private void BtnNextPage_OnClick(object sender, RoutedEventArgs e)
         {
             // The last page is the largest number in PageList.
-            if (CurrentPage == PageList.Max())
+            if (!PageList.Any() || CurrentPage == PageList.Max())
             {
                 return;
             }
