@@ -182,7 +182,7 @@ namespace lantevan.sdk.reader.TextbookUtils
         {
             var caData = new ClassActivityInfoModel();
             //根据Id判断资源类型
-            if (res.Id.StartsWith("game"))
+            if (res != null && res.Id.StartsWith("game"))
             {
                 //游戏类型资源
                 DirectoryInfo di = new DirectoryInfo(filePath);
@@ -205,10 +205,11 @@ namespace lantevan.sdk.reader.TextbookUtils
             catch (Exception exc)
             {
                 WriteLog.Write(exc.ToString());
+                string resName = res == null ? Path.GetFileName(filePath) : BookShelfBehavior.FileRésourceMap[res.Id];
                 ContorlHelper.ShowMessageBox(
                     exc.Message.Contains("非PEP格式")
-                        ? string.Format("{0}：{1}", BookShelfBehavior.FileRésourceMap[res.Id], exc.Message)
-                        : string.Format("{0}：{1}", BookShelfBehavior.FileRésourceMap[res.Id], BookShelfBehavior.FileRésourceMap[res.Id] + "打开失败！"));
+                        ? string.Format("{0}：{1}", resName, exc.Message)
+                        : string.Format("{0}：{1}", resName, resName + "打开失败！"));
             }
 
             return caData;
