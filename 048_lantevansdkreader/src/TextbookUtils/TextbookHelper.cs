@@ -399,9 +399,11 @@ namespace lantevan.sdk.reader.TextbookUtils
                             }
 
                             // After this point only non-topic resource content is handled.
-                            // Annotations with no content, or with a topic, stop here.
+                            // Annotations with no content, or with a topic, stop here once their
+                            // answer area border has been updated.
                             if (annotContent == null || annotContent.Topic != null)
                             {
+                                SetAnswerInputAreaHotZoneSwitch(annot, annotContent, isOpen);
                                 return;
                             }
 
