@@ -149,7 +149,7 @@ namespace lantevan.sdk.reader.View
                     info = e.Error.ToString();
                     CustomMessageBox.Info("上传资源失败!", "确定", "", this);
                 }
-                else if (e.Result != null)
+                else if (!e.Cancelled && e.Result != null)
                 {
                     if (e.Result.ToString() == "Error")
                     {
