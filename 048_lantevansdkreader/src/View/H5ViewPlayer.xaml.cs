@@ -45,6 +45,7 @@ namespace lantevan.sdk.reader.View
         private bool _isEmbededPlay;
         private XfEngineHelper mXfEngine;
         private RecordObject mCurSentence;
+        private Sentence mXfSentence;
         private string voiceFilePath = string.Empty;
 
         public static readonly DependencyProperty WinStateProperty = DependencyProperty.Register(
@@ -437,6 +438,7 @@ namespace lantevan.sdk.reader.View
             sentence.Voice = Path.Combine(filePath, sentence.Id + ".wav");
             voiceFilePath = sentence.Voice;
             mXfEngine = new XfEngineHelper(sentence);
+            mXfSentence = sentence;
             mXfEngine.vad_timeout = "5000";//无说话超时时限，单位ms
             mXfEngine.vad_speech_tail = "5000";//尾端静音检测时长，单位ms
             mXfEngine.WhenResultReturnHandler = XfSpeechTestCompleted;
@@ -523,8 +525,11 @@ namespace lantevan.sdk.reader.View
             }
             this.Dispatcher.Invoke((Action)(() =>
             {
-                mXfEngine.WhenResultReturnHandler = null;
-                mXfEngine = null;
+                if (mXfEngine != null && ReferenceEquals(sentence, mXfSentence))
+                {
+                    mXfEngine.WhenResultReturnHandler = null;
+                    mXfEngine = null;
+                }
                 try
                 {
                     var js = string.Format("javascript:lantevanStop('{0}','{1}');",
