@@ -71,7 +71,7 @@ namespace lantevan.sdk.reader.View
 
 
             // PlayControl and NoPower are added to the current features while the window is open.
-            // PDFViewer_Closing removes only PlayControl again.
+            // PDFViewer_Closing removes both again.
             SELMELIO.Windows.PlayerWinManager.Instance.SendMsg(new PlayerFeatureMsg
             {
                 Features = SELMELIO.Windows.PlayerWinManager.Instance.CurFeatures | PlayerFeatures.PlayControl | PlayerFeatures.NoPower,
@@ -152,7 +152,7 @@ namespace lantevan.sdk.reader.View
         {
             SELMELIO.Windows.PlayerWinManager.Instance.SendMsg(new PlayerFeatureMsg
             {
-                Features = SELMELIO.Windows.PlayerWinManager.Instance.CurFeatures &~PlayerFeatures.PlayControl,
+                Features = SELMELIO.Windows.PlayerWinManager.Instance.CurFeatures &~(PlayerFeatures.PlayControl | PlayerFeatures.NoPower),
                 Uid = nameof(PDFViewer)
             });
             // The file is closed after the feature message is sent.
@@ -309,6 +309,8 @@ namespace lantevan.sdk.reader.View
                 catch (Exception ex)
                 {
                     System.Console.WriteLine($"{ex}");
+                    ucLock.LoadingEnd();
+                    ucLock.txtSearch.Text = "打开失败";
                 }
             }));
         }
