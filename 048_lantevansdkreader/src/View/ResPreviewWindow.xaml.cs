@@ -499,8 +499,8 @@ namespace lantevan.sdk.reader.View
 			if (ResourceServer.PageIsDownloading(mResPreviewVM.OpenResPara.Item.ResID))
 				return;
 
-			// Controls are disabled before the type check, so for "课件包" items no download starts
-			// and the window stays disabled.
+			// Controls are disabled before the type check; for "课件包" items no download starts
+			// and the controls are enabled again.
 			this.borRoot.IsEnabled = false;
 
 			this.btnClose.IsEnabled = false;
@@ -508,6 +508,13 @@ namespace lantevan.sdk.reader.View
 			this.btnAddCourse.IsEnabled = false;
 			if (mResPreviewVM.OpenResPara.Item.ResTypeName != "课件包")
 				mResPreviewVM.DownloadClick();
+			else
+			{
+				this.borRoot.IsEnabled = true;
+				this.btnClose.IsEnabled = true;
+				this.btnDownload.IsEnabled = true;
+				this.btnAddCourse.IsEnabled = true;
+			}
 		}
 
 		private YZPageModel GetYzConvertState(string indexJson)
