@@ -186,21 +186,22 @@ namespace lantevan.sdk.reader.View
             LstPublisher = new MetaList(DownLoad.Oper.DownLoadModel.LstPublish());
 
             mALlTextBookInfo = new List<TextBookInfoModel>();
-            // One query per id, and every result is added as is. If a query finds nothing, that
-            // entry can be null, and the filters and lookups below would then fail on it. A null
+            // One query per id, and every result found is added. If a query finds nothing, that
+            // id is skipped. A null
             // id is queried as an empty string.
             foreach (string bookId in bookids)
             {
                 // Single quotes are doubled so that an id cannot end the SQL string literal early.
                 TextBookInfoModel mode = mBookInfoDA.Query(" BookID = '{0}'".FormatEx((bookId ?? "").Replace("'", "''")));
-                mALlTextBookInfo.Add(mode);
+                if (mode != null)
+                    mALlTextBookInfo.Add(mode);
             }
         }
 
         private void SelectBookWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            // When authorization is off, cData stays empty. The subject list built from it further
-            // down then holds only the inserted first entry.
+            // When authorization is off, cData stays empty. The subject list further down then
+            // takes all children of the initial entry instead.
             List<string> cData = mOnlyAuthorize ? Authorize.Oper.AuthorizeHelper.CanStudyXK() : new List<string>();
             // If authorization is required but no subjects are licensed, nothing is loaded and the
             // available list keeps the empty collection made in the constructor.
@@ -227,8 +228,11 @@ namespace lantevan.sdk.reader.View
                     {
                         // Only children of the initial entry that match a licensed subject are
                         // kept, in the order of cData. Ids with no matching child are dropped.
-                        LstXK = new MetaList(cData.Select(c => tmpXK.Childs.FirstOrDefault(r => r.MetaValue == c))
-                            .Where(c => c != null).ToList());
+                        // With authorization off, all children are kept.
+                        LstXK = new MetaList(mOnlyAuthorize
+                            ? cData.Select(c => tmpXK.Childs.FirstOrDefault(r => r.MetaValue == c))
+                                .Where(c => c != null).ToList()
+                            : tmpXK.Childs.ToList());
                         LstXK.InsertItem(0, new MetaModel {MetaName = "LINE", MetaValue = ""});
                         // If the initial subject was filtered out, the empty-value entry is
                         // selected instead. FilterBookData treats an empty value as no subject
@@ -299,9 +303,15 @@ namespace lantevan.sdk.reader.View
                 list = list.Where(book => book.XkId == selectXK);
             if (!string.IsNullOrEmpty(selectPublisher))
                 list = list.Where(book => book.Publisher == selectPublisher);
+            if (mOnlyAuthorize)
+            {
+                List<string> cData = Authorize.Oper.AuthorizeHelper.CanStudyXK();
+                list = list.Where(book => cData.Contains(book.XkId));
+            }
+            list = list.Where(book => !SelectedLstBook.Any(s => s != null && s.BookID == book.BookID));
 
             // The list is rebuilt from all books on every filter. Books already moved to the
-            // chosen list can show up here again.
+            // chosen list are left out.
             LstBook = new ObservableCollection<TextBookInfoModel>(list.OrderBy(r => r.Term));
         }
 
@@ -488,9 +498,9 @@ namespace lantevan.sdk.reader.View
                     }
                     else
                     {
-                        // Here mbook is already in the list, so adding it creates a second
-                        // reference to the same book.
-                        LstBook.Add(mbook);
+                        // Here mbook is already in the list, so the removed book is added
+                        // instead.
+                        LstBook.Add(selectedBook);
                     }
                 }
                 else
