@@ -68,7 +68,7 @@ namespace lantevan.sdk.reader.View
             //初始化地址
             mStarturl = strUrl;
             //CEF初始化
-            InitCefBrowser();
+            InitCefBrowser(requestHandler);
             //加载绑定
             cefBrowser.LoadEnd -= new EventHandler<LoadEndEventArgs>(CefBrowser_LoadEnd);
             // Each handler is removed before it is added, so it is attached at most once; removing
