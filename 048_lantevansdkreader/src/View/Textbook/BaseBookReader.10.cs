@@ -254,7 +254,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     FromPos = mClassPath + ".mOpenTextBook_RunWorkerCompleted"
                 };
                 int nResult = 0;
-                if (e.Result != null)
+                if (e.Error == null && e.Result != null)
                 {
                     // A non-numeric Result stays 0, and the open counts as a success unless
                     // e.Error is set.
