@@ -281,12 +281,12 @@ namespace lantevan.sdk.reader.View.Textbook
                                 if (mainRes.id == auditRes.id)
                                 {
                                     var au = new SELMELIO.Models.AuditModel() { ObjectId = auditRes.id, State = auditRes.state };
-                                    ProcessMainRes(auditRes, new AuditingEventArgs(au));
+                                    base.Dispatcher.Invoke(new Action(() => ProcessMainRes(auditRes, new AuditingEventArgs(au))));
                                 }
                             }
                             else
                             {
-                                AddAnnotImage(auditRes, true);
+                                base.Dispatcher.Invoke(new Action(() => AddAnnotImage(auditRes, true)));
                             }
                         }
                         catch (Exception ex)
@@ -832,7 +832,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     // The export is written under a generated path and then renamed to {page
                     // index}.png.
                     File.Move(exportTaskId, imagePath);
-                    PageImageDic.Add(item.Key, exportTaskId);
+                    PageImageDic.Add(item.Key, imagePath);
                 }
             }
         }
