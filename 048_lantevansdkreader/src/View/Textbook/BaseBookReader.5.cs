@@ -299,7 +299,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 case StrokeColorType.Green: return 0x00ff00;
                 case StrokeColorType.Blue: return 0x0000ff;
                 case StrokeColorType.Yellow: return 0x00ffff;
-                case StrokeColorType.Purple: return 0x00A5FF;
+                case StrokeColorType.Purple: return 0x800080;
                 case StrokeColorType.Orange: return 0xB3DEF5;
                 default: return 0x0000ff;
             }
