@@ -105,10 +105,9 @@ namespace lantevan.sdk.reader.View.Textbook
                 item2.Click += clickhandle;
                 mTextbookOverlay.mAnnotMenu.Items.Add(item2);
 
-                // The recite item in this branch carries SpeechTestType.ChineseWrite, not Recite,
-                // so the evaluator receives a different test type for the same header text than in
-                // the "index2.json" branch.
-                MenuItem item3 = new MenuItem { Header = "背诵", CommandParameter = SpeechTestType.ChineseWrite };
+                // The recite item in this branch carries SpeechTestType.Recite, the same test type
+                // as in the "index2.json" branch.
+                MenuItem item3 = new MenuItem { Header = "背诵", CommandParameter = SpeechTestType.Recite };
                 item3.Click += clickhandle;
                 mTextbookOverlay.mAnnotMenu.Items.Add(item3);
             }
@@ -780,12 +779,12 @@ namespace lantevan.sdk.reader.View.Textbook
                     {
                         // A resource fetched from the cloud is marked PosType 2, and its page
                         // number comes from the second comma-separated part of OriTreePos. This
-                        // check needs more than two parts, for example "a,12,b" gives page 12,
-                        // while the download callback accepts two.
+                        // check needs at least two parts, for example "a,12,b" gives page 12,
+                        // as does "a,12", the same as the download callback.
                         userResMdl.PosType = 2;
                         int pageNum;
                         string[] temp = userResMdl.OriTreePos?.Split(',');
-                        if (temp != null && temp.Length > 2)
+                        if (temp != null && temp.Length >= 2)
                         {
                             if (int.TryParse(temp[1], out pageNum))
                             {
