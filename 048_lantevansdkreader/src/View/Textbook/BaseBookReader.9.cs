@@ -130,7 +130,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 }
                 // This check only covers the unencrypted path. Encrypted files are checked once
                 // below, against their decrypted result.
-                if (!File.Exists(strFullPath))
+                if (!strExt.EndsWith("images", StringComparison.OrdinalIgnoreCase) && !File.Exists(strFullPath))
                 {
                     CustomMessageBox.Info("该播放资源不存在!", owner: owner == null ? this : owner);
                     return;
