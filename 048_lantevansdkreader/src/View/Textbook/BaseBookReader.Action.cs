@@ -162,7 +162,8 @@ namespace lantevan.sdk.reader.View.Textbook
             ClosedDynamicClips = null;
             var chaptersInfo = GetSidebarChaptersInfo();
 
-            SavedDynamicClips?.Invoke(fillRectData, chaptersInfo);
+            var savedHandler = SavedDynamicClips;
+            savedHandler?.Invoke(fillRectData, chaptersInfo);
             // The overlay is closed after the callback has been given the page-space data, and
             // this close triggers MaskProWindow_Closed, which clears SavedDynamicClips.
             // The close that follows a save passes through ProWindow_Closing without saving again.
@@ -176,10 +177,10 @@ namespace lantevan.sdk.reader.View.Textbook
                 FromPos = mClassPath + ".SaveDynamicClipsData"
             });
 
-            // This test runs after proWindow.Close(), which clears SavedDynamicClips in
-            // MaskProWindow_Closed. The local favourites store and the toast are used whenever the
-            // field is null at this point, not only when no external handler was attached.
-            if (SavedDynamicClips == null)
+            // This test uses the handler read before proWindow.Close(), which clears
+            // SavedDynamicClips in MaskProWindow_Closed. The local favourites store and the toast
+            // are used only when no external handler was attached.
+            if (savedHandler == null)
             {
                 MyCollectionViewModel.Instance.AddDynamicClip(fillRectData, chaptersInfo);
 
@@ -409,8 +410,8 @@ namespace lantevan.sdk.reader.View.Textbook
                 proWindow.ReOpenMaskWindowHandler = null;
                 proWindow.MoveCenterHandler = null;
             }
-            // Clearing SavedDynamicClips here makes the code at the end of SaveDynamicClipsData
-            // treat the save as local whenever this runs first.
+            // Clearing SavedDynamicClips here detaches the saved-clip handler once the overlay
+            // has closed.
             SavedDynamicClips = null;
 
 
