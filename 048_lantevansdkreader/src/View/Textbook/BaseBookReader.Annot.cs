@@ -188,9 +188,9 @@ namespace lantevan.sdk.reader.View.Textbook
                 }
                 e.IsHandled = true;
 
-                if (this.DicIndexByPageNum == null || !this.DicIndexByPageNum.ContainsKey(e.PageIndex))
+                if (this.DicIndexByPageNum == null || !this.DicIndexByPageNum.ContainsKey(mAnnotDragSPage))
                     return;
-                int pageNum = this.DicIndexByPageNum[e.PageIndex];
+                int pageNum = this.DicIndexByPageNum[mAnnotDragSPage];
                 float left = mAnnotDragInstance.GetRectLeft();
                 float top = mAnnotDragInstance.GetRectTop();
                 float bottom = mAnnotDragInstance.GetRectBottom();
@@ -203,7 +203,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     annotTooltipRemove.Top = top;
                     annotTooltipRemove.Right = right;
                     annotTooltipRemove.Bottom = bottom;
-                    annotTooltipRemove.PageIndex = e.PageIndex;
+                    annotTooltipRemove.PageIndex = mAnnotDragSPage;
                     AddAnnotTooltip(annotTooltipRemove);
                 }
                 mTextBookReaderVM.SaveUserResInfo(mAnnotContentDragInstance.Id, this.TextbookID, pageNum, left, top, right, bottom);
