@@ -60,7 +60,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 ucReader.OnAnnotModified -= PdfSDK_OnAnnotModified;
                 ucReader.OnAnnotCreated -= PdfSDK_OnAnnotCreated;
                 ucReader.OnAnnotDeleted -= PdfSDK_OnAnnotDeleted;
-                for (int i = 0; i < pageCount - 1; i++)
+                for (int i = 0; i < pageCount; i++)
                 {
                     RemoveUserAnnotByIndex(i, commentTypes);
                 }
