@@ -549,7 +549,7 @@ namespace lantevan.sdk.reader.View.Textbook
                     {
                         // A drag starts only once the pointer has moved at least 4 units on both
                         // axes; a move along one axis alone stays a click.
-                        if ((Math.Abs(e.PagePos.X - mAnnotDragDownPoint.X) >= 4) && (Math.Abs(e.PagePos.Y - mAnnotDragDownPoint.Y) >= 4))//移动的距离超出阈值
+                        if ((Math.Abs(e.ScreenPos.X - mAnnotDragDownPoint.X) >= 4) && (Math.Abs(e.ScreenPos.Y - mAnnotDragDownPoint.Y) >= 4))//移动的距离超出阈值
                         {
                             // The flag is set before the checks below, so even an answer activity
                             // that returns here is no longer treated as a click on release.
