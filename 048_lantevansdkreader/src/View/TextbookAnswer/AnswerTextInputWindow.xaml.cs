@@ -287,6 +287,7 @@ namespace lantevan.sdk.reader.View.TextbookAnswer
             catch (Exception ex)
             {
                 LogHelper.Instance.Error(string.Format("页码作答的简答题数据保存失败：[{0}]。", ex));
+                throw;
             }
         }
 
