@@ -727,6 +727,8 @@ namespace lantevan.sdk.reader.View
         #region 虚拟背景
         internal void SetVirtualBg()
         {
+            string tempFile = null;
+            string tempBgFile = null;
             try
             {
                 if (_dtClearVirtualBg == null)
@@ -740,7 +742,8 @@ namespace lantevan.sdk.reader.View
                 // The capture is saved to a temporary PNG and then decoded with OnLoad caching.
                 // That caching reads the whole file during EndInit, so the file can be deleted
                 // right afterwards.
-                string tempBgFile = System.IO.Path.GetTempFileName() + ".png";
+                tempFile = System.IO.Path.GetTempFileName();
+                tempBgFile = tempFile + ".png";
                 using (var bitmap = ScreenCaptureHelper.CaptureWindow(new System.Windows.Interop.WindowInteropHelper(this).Handle, false))
                 {
                     if (bitmap != null)
@@ -766,6 +769,20 @@ namespace lantevan.sdk.reader.View
             catch (Exception ex)
             {
                 LogHelper.Instance.Error(ex);
+            }
+            finally
+            {
+                try
+                {
+                    if (tempFile != null && File.Exists(tempFile))
+                        File.Delete(tempFile);
+                    if (tempBgFile != null && File.Exists(tempBgFile))
+                        File.Delete(tempBgFile);
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Instance.Error(ex);
+                }
             }
         }
 
