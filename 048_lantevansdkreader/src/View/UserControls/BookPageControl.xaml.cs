@@ -20,19 +20,19 @@ namespace lantevan.sdk.reader.View.UserControls
 
         public string ImagePath
         {
-            // Reading through the wrapper is fine, but only sets through the wrapper call
-            // OnPathChanged; a binding or SetValue call skips it.
+            // Every change, through the wrapper, a binding or SetValue, calls OnPathChanged
+            // via the property metadata callback.
             get { return (string)GetValue(ImagePathProperty); }
             set
             {
                 SetValue(ImagePathProperty, value);
-                OnPathChanged();
 
             }
         }
         public static readonly DependencyProperty ImagePathProperty =
             DependencyProperty.Register("ImagePath", typeof(string), typeof(BookPageControl),
-            new PropertyMetadata("/lantevan.sdk.reader;component/Resources/Images/pdf-left.png"));
+            new PropertyMetadata("/lantevan.sdk.reader;component/Resources/Images/pdf-left.png",
+                (d, e) => ((BookPageControl)d).OnPathChanged()));
 
         private void OnPathChanged()
         {
@@ -44,7 +44,14 @@ namespace lantevan.sdk.reader.View.UserControls
                 // the current work finishes.
                 this.Dispatcher.BeginInvoke((Action)(() =>
                 {
-                    this.image.Source = setImageSource(this.ImagePath);
+                    try
+                    {
+                        this.image.Source = setImageSource(this.ImagePath);
+                    }
+                    catch (Exception)
+                    {
+                        this.image.Source = null;
+                    }
                 }));
             });
         }
