@@ -84,6 +84,7 @@ namespace lantevan.sdk.reader.View.UserControls
 
         public ChapterControl()
         {
+            SetValue(LstBookProperty, new ObservableCollection<TextBookIdNameModel>());
             InitializeComponent();
         }
 
@@ -512,9 +513,9 @@ namespace lantevan.sdk.reader.View.UserControls
             {
                 ChapterIds.Clear();
             }
-            // Empties the tree by setting ItemsSource directly. This replaces the XAML binding, so
-            // a later change of DataContext alone may not refill the tree.
-            treeSelectChapter.ItemsSource = new object[0]; ;
+            // Empties the tree by clearing its DataContext. The XAML binding stays in place, so a
+            // later change of DataContext refills the tree.
+            treeSelectChapter.DataContext = null;
             SelectChapterCommand = null;
         }
 
