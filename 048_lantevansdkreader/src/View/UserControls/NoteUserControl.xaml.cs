@@ -668,7 +668,7 @@ namespace lantevan.sdk.reader.View.UserControls
                         // Canvas.Top must have been set on this control, otherwise the read
                         // returns NaN and the position stays NaN. Only the Top direction changes
                         // size; the other cases leave the size as it is.
-                        this.SetValue(Canvas.TopProperty, (double)this.GetValue(Canvas.TopProperty) - v.Y);
+                        this.SetValue(Canvas.TopProperty, (double)this.GetValue(Canvas.TopProperty) + v.Y);
                         break;
                     case ResizeDirection.Bottom:
                         break;
