@@ -82,9 +82,9 @@ namespace lantevan.sdk.reader.View.UserControls
             }
             else
             {
-                // In double view each spread holds two pages, so 7 pages give 3 spreads by integer
-                // division.
-                pageCount = length / 2;
+                // In double view each spread holds two pages, so 7 pages give 4 spreads, rounding
+                // up.
+                pageCount = (length + 1) / 2;
             }
             // An index past the last page is reset to 1 rather than clamped.
             if (CurrentIndex > length - 1)
@@ -200,9 +200,8 @@ namespace lantevan.sdk.reader.View.UserControls
         #region 确定翻页结果
         private void myBook_OnLeftPageTurned(object sender, EventArgs e)
         {
-            // A finished turn of either page advances the index by two before the reader is asked
-            // to turn.
-            CurrentIndex = CurrentIndex + 2;
+            // A finished turn of either page asks the reader to turn; the index moves once the
+            // turn completes.
             PageTurned();
         }
         private void PageTurned()
@@ -229,15 +228,15 @@ namespace lantevan.sdk.reader.View.UserControls
                         //翻页成功
                         Action updatePage = () =>
                         {
-                            // Forward or single view moves by two pages; backward in double view
-                            // moves by one.
-                            if (IsSingleModel || isGoToNext)
+                            // Single view moves by one page per turn, double view by two,
+                            // forward or backward.
+                            if (IsSingleModel)
                             {
-                                CurrentIndex = isGoToNext ? CurrentIndex + 2 : CurrentIndex - 2;
+                                CurrentIndex = isGoToNext ? CurrentIndex + 1 : CurrentIndex - 1;
                             }
                             else
                             {
-                                CurrentIndex = CurrentIndex - 1;
+                                CurrentIndex = isGoToNext ? CurrentIndex + 2 : CurrentIndex - 2;
                             }
                             PageReader.ContentWin.ShowPage(PageReader.RWindow.xPageNo);
                         };
@@ -278,7 +277,6 @@ namespace lantevan.sdk.reader.View.UserControls
 
         private void myBook_OnRightPageTurned(object sender, EventArgs e)
         {
-            CurrentIndex = CurrentIndex + 2;
             PageTurned();
         }
         #region 翻页事件
