@@ -642,6 +642,13 @@ namespace lantevan.sdk.reader.View.UserControls
                             }
 
                             break;
+                        case MainMenusTypes.Capture:
+                            // 截图
+                            if (CaptureMenuClicked != null)
+                            {
+                                CaptureMenuClicked();
+                            }
+                            break;
                         case MainMenusTypes.Spotlight:
                             // 聚光
                             if (SpotlightMenuClicked != null)
