@@ -461,7 +461,7 @@ namespace lantevan.sdk.reader.View.UserControls
             if (this.media.IsFullScreen)
             {
 
-                mWinState = mOwnerWin.WindowState;
+                if (mOwnerWin != null) { mWinState = mOwnerWin.WindowState; }
 
                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Send,
                     new Action(() =>
@@ -472,7 +472,7 @@ namespace lantevan.sdk.reader.View.UserControls
             }
             else
             {
-                mWinState = mOwnerWin.WindowState;
+                if (mOwnerWin != null) { mWinState = mOwnerWin.WindowState; }
 
 
                 //判断是否点击在slider上，如果是则不执行播放暂停操作 
