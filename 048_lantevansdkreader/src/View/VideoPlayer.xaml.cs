@@ -500,6 +500,7 @@ namespace lantevan.sdk.reader.View
                         mTimer.Stop();
                         mPlayer.PlayList.Pause();
                         mPlayer.Dispose();
+                        mPlayer = null;
                         mMedia = null;
                         mPlayFlg = false;
 
@@ -532,7 +533,7 @@ namespace lantevan.sdk.reader.View
             var am = new SelvaRa.TraningManager();
             am.StopLiveStream();
             // Only a live player reapplies the current mute flag after stopping.
-            if (IsLivePlayer)
+            if (IsLivePlayer && mPlayer != null)
                 SetMute();
         }
 
