@@ -481,7 +481,7 @@ namespace lantevan.sdk.reader.View
             {
                 // The slider only pushes a seek while the user is dragging the thumb. Timer-driven
                 // updates set Value while mIsDrag is false, so they never feed back into a seek.
-                vlcControl.MediaPlayer.Position = (int)e.NewValue / 1000f;
+                vlcControl.MediaPlayer.Position = (float)(e.NewValue / sliderTimeLine.Maximum);
             }
         }
 
@@ -567,7 +567,7 @@ namespace lantevan.sdk.reader.View
                 sliderTimeLine.Dispatcher.Invoke(new Action(() => { this.sliderTimeLine.Value = vlcControl.MediaPlayer.Time; }));
 
                 // 剩余时间不足1秒时停止
-                if (mMediaDuration - vlcControl.MediaPlayer.Time < 1000)
+                if (mMediaDuration > 0 && mMediaDuration - vlcControl.MediaPlayer.Time < 1000)
                 {
                     Dispatcher.Invoke(() =>
                         {
