@@ -191,6 +191,9 @@ namespace lantevan.sdk.reader.ViewModel {
 
         AuditViewList mAuditModelList = new AuditViewList();
 
+        // 最近一次刷新的序号
+        private int mRefreshVersion;
+
         public AuditViewList AuditModelList
         {
             get
@@ -209,8 +212,9 @@ namespace lantevan.sdk.reader.ViewModel {
         /// </summary>
         internal void RefreshResourceData()
         {
-            // This returns at once. The list is filled later on the UI thread, and overlapping
-            // calls may interleave their clear and add steps.
+            // This returns at once. The list is filled later on the UI thread, and only the
+            // latest of overlapping calls clears and fills it.
+            int version = System.Threading.Interlocked.Increment(ref mRefreshVersion);
             Task.Factory.StartNew(() =>
             {
                 try
@@ -226,6 +230,10 @@ namespace lantevan.sdk.reader.ViewModel {
                         // The clear runs synchronously on the UI thread, so the old items are gone
                         // before the request starts. The fill later uses BeginInvoke and is queued
                         // after it.
+                        if (version != mRefreshVersion)
+                        {
+                            return;
+                        }
                         AuditModelList.Clear();
                     }));
 
@@ -293,6 +301,10 @@ namespace lantevan.sdk.reader.ViewModel {
                     // start pages 5, 1001 and 3002 the display order is 1001, 5, 3002.
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
+                        if (version != mRefreshVersion)
+                        {
+                            return;
+                        }
 
                         lstBefor.ForEach(d =>
                         {
