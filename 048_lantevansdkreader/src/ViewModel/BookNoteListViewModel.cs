@@ -184,10 +184,10 @@ namespace lantevan.sdk.reader.ViewModel
                 // exactly 2; none give 0.
                 int remain = lstNoteList.Count() % PAGESIZE;
                 mTotlePage = remain > 0 ? (lstNoteList.Count() / PAGESIZE + 1) : lstNoteList.Count() / PAGESIZE;
-                // After a delete empties the last page, steps back one page, never below 1.
+                // When the current page is past the end, moves to the last page, never below 1.
                 if (CurPageNum > mTotlePage)
                 {
-                    CurPageNum = CurPageNum - 1 < 1 ? 1 : CurPageNum - 1;
+                    CurPageNum = mTotlePage < 1 ? 1 : mTotlePage;
                 }
                 // Page 3 starts at index (3 - 1) * 12 = 24 and shows up to 12 notes.
                 int start = CurPageNum <= 1 ? 0 : (CurPageNum - 1) * PAGESIZE;
