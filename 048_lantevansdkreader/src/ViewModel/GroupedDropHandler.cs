@@ -549,7 +549,7 @@ namespace lantevan.sdk.reader.ViewModel
         /// </summary>
         private static void ProcessDragData(IDropInfo dropInfo, object targetItem, CoursewarePageData pageData)
         {
-            if (targetItem != null)
+            if (targetItem is CoursewarePageData)
             {
                 var model = targetItem as CoursewarePageData;
                 pageData.GroupId = model.GroupId;
@@ -563,8 +563,8 @@ namespace lantevan.sdk.reader.ViewModel
                 // came from.
                 if (string.IsNullOrEmpty(pageData.Order))
                 {
-                    if (dropInfo.InsertPosition == RelativeInsertPosition.BeforeTargetItem ||
-                        dropInfo.InsertPosition == RelativeInsertPosition.TargetItemCenter)
+                    if (dropInfo.InsertPosition.HasFlag(RelativeInsertPosition.BeforeTargetItem) ||
+                        dropInfo.InsertPosition.HasFlag(RelativeInsertPosition.TargetItemCenter))
                     {
                         pageData.IsChanaged = true;
                         // Inserting before the target: the new page takes the target's position,
