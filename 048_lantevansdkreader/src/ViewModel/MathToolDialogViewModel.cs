@@ -131,10 +131,10 @@ namespace lantevan.sdk.reader.ViewModel
                 // Leading and trailing slashes are trimmed so Path.Combine treats the stored paths
                 // as relative to the catalogue's folder; with a rooted second argument it would
                 // discard baseFolder.
-                item.ThumbUrl = Path.Combine(baseFolder,
-                    item.ThumbUrl?.Trim('/', '\\'));
-                item.FilePath = Path.Combine(baseFolder,
-                    item.FilePath?.Trim('/', '\\'));
+                item.ThumbUrl = item.ThumbUrl == null ? null : Path.Combine(baseFolder,
+                    item.ThumbUrl.Trim('/', '\\'));
+                item.FilePath = item.FilePath == null ? null : Path.Combine(baseFolder,
+                    item.FilePath.Trim('/', '\\'));
                 return item;
             }).ToList();
             EmbedResList.AddRange(result);
