@@ -311,7 +311,8 @@ namespace lantevan.sdk.reader.ViewModel
                     // reads from disk and cloud, so unsaved in-memory edits would be lost
                     // otherwise.
                     SaveDataLocal();
-                    GetCollectionData();
+                    if (ChapterInfo != null)
+                        GetCollectionData();
                     var directory = LantevanPathHelper.GetUserLessonFolder(CommonParamter.Instance.LoginUserId, bookId, false);
                     var syncChapterIds = string.Empty;
                     // Each chapter's collection is a file named after the chapter id with the
@@ -412,14 +413,16 @@ namespace lantevan.sdk.reader.ViewModel
                     Console.WriteLine("移除同步任务" + syncEntity.Key + "出错");
                     LogHelper.Instance.Error("移除同步任务出错");
                 }
+                SyncAllNeedSyncCollectionData();
+                return;
             }
             if (SyncCollections.Count == 0)
             {
                 isSyncing = false;
                 return;
             }
-            // If the head entry was just removed for having nothing to do, syncEntity now holds
-            // the next item taken, while pageDatas still comes from the removed chapter's file.
+            // Only a chapter with changed entries gets here, so syncEntity and pageDatas come
+            // from the same chapter.
             SyncChapterCollectionData(syncEntity.ChapterInfo, syncEntity, pageDatas, SyncAllNeedSyncCollectionData);
         }
 
@@ -709,6 +712,10 @@ namespace lantevan.sdk.reader.ViewModel
                         isSyncing = false;
                         LogHelper.Instance.Debug("同步全部完成");
                         SyncMessageAction?.Invoke("同步已全部完成");
+                    }
+                    else
+                    {
+                        isSyncing = false;
                     }
                 }
             });
@@ -1204,14 +1211,14 @@ namespace lantevan.sdk.reader.ViewModel
         {
             if (!IsDocked)
                 OnlyHide?.Invoke();
-            obj.IsFromPreviewFun = false;
+            if (obj != null)
+                obj.IsFromPreviewFun = false;
             var window = Application.Current.Windows.OfType<TextbookOverlay>().FirstOrDefault();
             BaseBookReader.Instance.OpenedDynamicClips = null;
             BaseBookReader.Instance.OpenedStaticClips = null;
             BaseBookReader.Instance.mBookResHelper.CloseMaskWin("");
             BaseBookReader.Instance.mBookResHelper.CloseResWindow(true, true);
-            // The null check comes after obj.IsFromPreviewFun has already been used, so a null obj
-            // throws above this line instead of returning here.
+            // A null obj returns here, after any open clip or resource window has been closed.
             if (obj == null) return;
             try
             {
@@ -1443,9 +1450,8 @@ namespace lantevan.sdk.reader.ViewModel
         }
 
         /// <summary>
-        /// Runs on the transfer thread once a user file download finishes. The UI-thread part
-        /// requires an entry with the same ResId to still be in SourceList; otherwise data is null
-        /// and the assignment throws.
+        /// Runs on the transfer thread once a user file download finishes. The entry with the same
+        /// ResId is updated only if it is still in SourceList; the file is opened either way.
         /// </summary>
         private void UserResDownloadIsFinished(TransferFileModel transFile)
         {
@@ -1457,9 +1463,12 @@ namespace lantevan.sdk.reader.ViewModel
                 // PosType 3 is stored on the downloaded model before saving, and the entry is
                 // marked changed so that the next sync carries it.
                 transFile.UserRm.PosType = 3;
-                data.Content = transFile.UserRm;
-                data.IsChanaged = true;
-                SaveDataLocal();
+                if (data != null)
+                {
+                    data.Content = transFile.UserRm;
+                    data.IsChanaged = true;
+                    SaveDataLocal();
+                }
                 BaseBookReader.Instance.OpenUserRes2(transFile.UserRm, "");
             }));
         }
@@ -1759,6 +1768,7 @@ namespace lantevan.sdk.reader.ViewModel
                 if (result.IsLongShootImage)
                 {
                     IsShowModel = false;
+                    PlayerWinManager.Instance.ClearCommandSubscriber();
                     InternalPreviewed(coursewarePageData);
                 }
             }
