@@ -100,8 +100,7 @@ namespace lantevan.sdk.reader.ViewModel
 
         /// <summary>
         /// Returns (upload, download, deleted) lists, built from the union of cloud and local IDs.
-        /// If the cloud fetch fails it yields an empty list, so every local note falls into the
-        /// local-only branch.
+        /// If the cloud fetch fails it returns empty lists and no local note is deleted.
         /// </summary>
         private Tuple<List<UserResourceModel>, List<UserResourceModel>, List<UserResourceModel>> GetUserResList(string userid, string tbid)
         {
@@ -109,7 +108,11 @@ namespace lantevan.sdk.reader.ViewModel
             var lstDownResMdl = new List<UserResourceModel>();
             var lstDeleteResMdl = new List<UserResourceModel>();
 
-            var userResCloudMdlList = GetUserNoteResCloud(userid, tbid) ?? new List<UserResourceModel>();
+            var userResCloudMdlList = GetUserNoteResCloud(userid, tbid);
+            if (userResCloudMdlList == null)
+            {
+                return new Tuple<List<UserResourceModel>, List<UserResourceModel>, List<UserResourceModel>>(lstUpResMdl, lstDownResMdl, lstDeleteResMdl);
+            }
 
             var userResLocalMdlList = mUserResourceDA.GetAllNotesByTbIdAndUserID(tbid, userid, "1") ?? new UserResourceModelList();
 
@@ -233,6 +236,7 @@ namespace lantevan.sdk.reader.ViewModel
             {
                 //获取用户资源失败
                 SELMELIO.Logs.LogHelper.Instance.Error("教材同步时，获取云端数据失败。");
+                return null;
             }
 
             return userModelList;
