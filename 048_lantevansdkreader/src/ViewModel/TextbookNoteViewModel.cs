@@ -32,8 +32,8 @@ namespace lantevan.sdk.reader.ViewModel
         private ObservableCollection<UserResourceModel> mlstNotes;
 
         /// <summary>
-        /// The setter raises no change notification. Views bound to this property only see a new
-        /// list if they read it again.
+        /// The setter raises a change notification, so views bound to this property see a new
+        /// list when it is assigned.
         /// </summary>
         public ObservableCollection<UserResourceModel> LstNotes
         {
@@ -44,6 +44,7 @@ namespace lantevan.sdk.reader.ViewModel
             set
             {
                 mlstNotes = value;
+                OnPropertyChanged(() => LstNotes);
             }
         }
 
