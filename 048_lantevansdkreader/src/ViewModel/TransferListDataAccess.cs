@@ -321,8 +321,9 @@ namespace lantevan.sdk.reader.ViewModel
             string resUrl = TransFileCommonHelper.GetResUrl(SELMELIO.Models.DeviceFlags.WebViewer, strAnnotinfourl);
             if (!String.IsNullOrEmpty(resUrl))
             {
-                // Any failure while fetching or parsing the cloud list leaves cloudFdfInfo null. A
-                // local FDF is then treated as local-only and uploaded.
+                // A cloud list that fails to parse is logged and the FDF is left out of this sync,
+                // so nothing is uploaded or downloaded for it. A failed request gives an empty
+                // reply, which counts as no cloud file.
                 try
                 {
                     string txtjsonFdf = SELMELIO.SelvaRa.Common.HttpHelper.HttpGet(resUrl, null, false, SecurityConst.SecurityKey);
@@ -332,9 +333,10 @@ namespace lantevan.sdk.reader.ViewModel
                     // textbook's FDF is used, and the name match ignores case.
                     cloudFdfInfo = fdfinfolist?.Where(a => strFDFName.Equals(a.FDFName, StringComparison.CurrentCultureIgnoreCase))?.FirstOrDefault();
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    LogHelper.Instance.Error(ex);
+                    return null;
                 }
             }
 
@@ -424,13 +426,15 @@ namespace lantevan.sdk.reader.ViewModel
                 try
                 {
                     string result = SELMELIO.SelvaRa.Common.HttpHelper.HttpGet(resUrl, null, false, SecurityConst.SecurityKey);
-                    // A fetch or parse failure leaves the cloud list empty, so every local
-                    // bookmark is kept and uploaded.
+                    // A parse failure is logged and the bookmarks are left out of this sync, so
+                    // the local table is not rewritten and nothing is uploaded. A failed request
+                    // gives an empty reply, which counts as an empty cloud list.
                     cloudBookmarkList = jsonHelper.JSONStringToList<BookMarkModel>(result);
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    LogHelper.Instance.Error(ex);
+                    return null;
                 }
             }
             if (localBookmarkList == null)
