@@ -412,10 +412,9 @@ namespace lantevan.sdk.reader.XCard.ViewModels
         private void DoRemovedAnimation(CanvasDragItem obj)
         {
             if (obj == null) return;
-            // This check reads the current selection, not obj, and it dereferences
-            // _selectedComponent without a null check.
-            if (_selectedComponent.SelectedAnimationOption == EventType.None) return;
-            var opertionType = _selectedComponent.SelectedAnimationOption;
+            // This check reads the animation option chosen on obj.
+            if (obj.SelectedAnimationOption == EventType.None) return;
+            var opertionType = obj.SelectedAnimationOption;
             var animation = obj.AnimationSettingList.FirstOrDefault(p => p.Event == opertionType);
             if (animation == null) return;
             obj.AnimationSettingList.Remove(animation);
