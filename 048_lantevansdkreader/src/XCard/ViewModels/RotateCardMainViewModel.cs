@@ -23,7 +23,7 @@ namespace lantevan.sdk.reader.XCard.ViewModels
         public bool IsSelectedFront
         {
             get { return _isSelectedFront; }
-            set { _isSelectedFront = value; RaisePropertyChanged(() => IsSelectedFront); }
+            set { _isSelectedFront = value; RaisePropertyChanged(() => IsSelectedFront); RaisePropertyChanged(() => SelectYateEditor); }
         }
         /// <summary>
         /// 双面卡片磨具制作类
@@ -58,9 +58,8 @@ namespace lantevan.sdk.reader.XCard.ViewModels
             {
                 YATEditor frontEditor = MainModel.FrontViewModel.SelectYateEditor;
                 YATEditor backEditor = MainModel.BackViewModel.SelectYateEditor;
-                // If both sides report an editor, the front one wins; the back editor is returned
-                // only when the front has none.
-                return frontEditor ?? backEditor;
+                // The editor of the side currently selected is returned.
+                return IsSelectedFront ? frontEditor : backEditor;
             }
         }
 
