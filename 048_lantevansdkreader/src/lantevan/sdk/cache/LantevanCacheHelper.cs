@@ -75,7 +75,14 @@ namespace lantevan.sdk.cache
         {
             // isAbsulute is null, so only the dependency files and memory pressure evict this
             // entry.
-            return CacheData(key, filePath, isEncrypt, new CacheDependency(cacheDependencys), new bool?(), 4 * 60 * 60, CacheItemPriority.Default);
+            lock (CacheLocker)
+            {
+                if (!File.Exists(filePath) || Exists(key))
+                {
+                    return CacheData(key, filePath, isEncrypt, null, new bool?(), 4 * 60 * 60, CacheItemPriority.Default);
+                }
+                return CacheData(key, filePath, isEncrypt, new CacheDependency(cacheDependencys), new bool?(), 4 * 60 * 60, CacheItemPriority.Default);
+            }
         }
 
         /// <summary>
