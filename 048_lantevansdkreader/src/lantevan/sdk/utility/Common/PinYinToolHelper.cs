@@ -22,9 +22,8 @@ namespace lantevan.sdk.utility.Common
         internal static readonly string PinYinToolSecurityKey = "YOUR_PINYIN_TOOL_SECURITY_KEY";
 
         /// <summary>
-        /// Output is key, line and user_id in that order, joined with '&amp;'. The line is appended
-        /// as given, with no URL encoding, so characters such as '&amp;', '=' or spaces in it would
-        /// change the parameters the service receives.
+        /// Output is key, line and user_id in that order, joined with '&amp;'. The line is URL encoded,
+        /// so characters such as '&amp;', '=' or spaces in it stay part of the line value.
         /// </summary>
         internal static string GetPinyinUrlParams(string line)
         {
@@ -34,7 +33,7 @@ namespace lantevan.sdk.utility.Common
             sb.Append("key=");
             sb.Append(PinYinToolSecurityKey);
             sb.Append("&line=");
-            sb.Append(line);
+            sb.Append(System.Uri.EscapeDataString(line ?? string.Empty));
             sb.Append("&user_id=");
             // Reads the logged-in user id at call time, so the result follows whoever is logged in
             // when it is called.
