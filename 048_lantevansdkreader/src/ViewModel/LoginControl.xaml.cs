@@ -60,9 +60,9 @@ namespace lantevan.sdk.reader.ViewModel
             string strServerUrl = ConfigHelper.WebServerUrl;
             string strGroupInfo = HttpHelper.HttpGet(string.Format("{0}resuser/getGroupsByResource.json?userId={1}", strServerUrl, strUserID), null, true, SecurityConst.SecurityKey);
             ShareGroupResModel oGroupInfo = oJsonHelper.JsonsDeserialize<ShareGroupResModel>(strGroupInfo);
-            // Only result code "110" is treated as success here; any other code returns the
-            // failure message.
-            if (oGroupInfo.Result == "110")
+            // Only result code "110" with a list is treated as success here; no reply, any other
+            // code or no list returns the failure message.
+            if (oGroupInfo != null && oGroupInfo.Result == "110" && oGroupInfo.ResList != null)
             {
                 foreach (ShareResGroupModel oGr in oGroupInfo.ResList)
                 {
