@@ -83,6 +83,14 @@ namespace SELMELIO.ZalreMex.Tests
             }
         }
 
+        /// <summary>What the share dialog's group list start gives (empty on success), then the listed groups as "id:checked".</summary>
+        public string[] ShareGroups(string userId, string initGroupIds)
+        {
+            var vm = new GroupInfoViewModel();
+            string message = vm.Init(userId, initGroupIds);
+            return new[] { message }.Concat(vm.GroupList.Select(g => g.GroupID + ":" + g.IsChecked)).ToArray();
+        }
+
         /// <summary>The names of the hot recite resources of the given type (美文朗读's 热点推荐).</summary>
         public string[] HotRecites(string type)
         {

@@ -426,6 +426,22 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void ShareGroupsGiveTheFailureMessageOnAnEmptyReplyOrOneWithoutAList()
+        {
+            const string failed = "从服务器获取群组信息失败！请重试...";
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                var runner = domain.Create<JobRunner>();
+                mServer.SetText("/api/user/u1/shareconfig", "");
+                Assert.Equal(new[] { failed }, runner.ShareGroups("u1", ""));
+                mServer.SetText("/api/user/u1/shareconfig", "{\"_APP_RESULT_OPT_CODE\":\"1\"}");
+                Assert.Equal(new[] { failed }, runner.ShareGroups("u1", ""));
+                mServer.SetText("/api/user/u1/shareconfig", "{\"_APP_RESULT_OPT_CODE\":\"1\",\"resList\":[{\"g_id\":\"g1\"},{\"g_id\":\"g2\"}]}");
+                Assert.Equal(new[] { "", "g1:False", "g2:True" }, runner.ShareGroups("u1", "g2"));
+            }
+        }
+
+        [Fact]
         public void RegistrationAsksThePhonesCodeThenSendsThePasswordTwiceBase64Encoded()
         {
             var posted = new Dictionary<string, string>();
