@@ -442,6 +442,17 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void SchoolListReplyKeepsASchoolWhoseIntroductionIsNull()
+        {
+            // The reply of api/learn/school as GetSchoolList reads it.
+            var reply = Newtonsoft.Json.JsonConvert.DeserializeObject<Model.SchoolResultModel>(
+                "{\"errCode\":1,\"data\":{\"_APP_RESULT_LIST\":[{\"org_name\":\"a\",\"introduce\":null},{\"org_name\":\"b\",\"introduce\":\"x&nbsp;y \"}]}}");
+
+            Assert.Equal(new[] { "a", "b" }, reply.SchoolData.SchoolModelList.Select(s => s.OrgName));
+            Assert.Equal(new[] { null, "x y" }, reply.SchoolData.SchoolModelList.Select(s => s.Introduction));
+        }
+
+        [Fact]
         public void RegistrationAsksThePhonesCodeThenSendsThePasswordTwiceBase64Encoded()
         {
             var posted = new Dictionary<string, string>();
