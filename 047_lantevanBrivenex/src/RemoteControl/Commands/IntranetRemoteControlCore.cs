@@ -88,11 +88,10 @@ namespace lantevan.Brivenex.RemoteControl.Commands
         /// </summary>
         private void Instance_OnTcpDisconnected(object sender, string userId)
         {
-            // Removes an arbitrary id from the bag, not necessarily the userId passed in; an empty
-            // bag yields null and returns early.
-            ConnectedUserInfo.TryTake(out var takenUserId);
-            if (string.IsNullOrEmpty(takenUserId))
+            // Removes the id of the phone that left; an id that was never recorded returns early.
+            if (string.IsNullOrEmpty(userId) || !ConnectedUserInfo.Contains(userId))
                 return;
+            ConnectedUserInfo = new ConcurrentBag<string>(ConnectedUserInfo.Where(u => u != userId));
             //当没有人连接时结束播放
             if (ConnectedUserInfo.IsEmpty)
             {
@@ -115,8 +114,8 @@ namespace lantevan.Brivenex.RemoteControl.Commands
                     wpfVideoPlayer?.Close();
                 }));
             }
-            LogHelper.Instance.Info($"用户[Id:{takenUserId} ]离开遥控器 Start");
-            LogHelper.Instance.Info($"用户[Id:{takenUserId} ]离开遥控器 End");
+            LogHelper.Instance.Info($"用户[Id:{userId} ]离开遥控器 Start");
+            LogHelper.Instance.Info($"用户[Id:{userId} ]离开遥控器 End");
         }
 
         private void Instance_TcpDataReceived(object sender, selmelio.NetBasis.TcpUdpMessagePacket e)
