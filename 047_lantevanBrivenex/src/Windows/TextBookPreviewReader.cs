@@ -356,8 +356,8 @@ namespace lantevan.Brivenex.Windows
         /// <param name="e">参数列表</param>
         void BorTitle_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            // DragMove throws unless the button is down.
-            if (e.ButtonState == System.Windows.Input.MouseButtonState.Pressed)
+            // DragMove throws unless the left button is down.
+            if (e.ChangedButton == System.Windows.Input.MouseButton.Left)
             {
                 this.DragMove();
             }
