@@ -947,9 +947,10 @@ namespace lantevan.Brivenex.ViewModels
             DisplayCourseware.Clear();
             HasSearchedResult = DisplayCourseware.Any();
             SelectedCourseware = new List<PhysicsCoursewareResponse>();
-            // The page is set last, through the property, so changing the page reloads from the
-            // service once more after the clear.
-            CurrentPage = 1;
+            // Only the backing field is written, so no reload starts with the filter that is
+            // cleared below.
+            _currentPage = 1;
+            RaisePropertyChanged(() => CurrentPage);
             ShowKeywordVisibility = true;
             CourseWareFilter.Clear();
         }
