@@ -518,9 +518,10 @@ namespace lantevan.Brivenex.ViewModels
             TotalCoursewares = 0;
             DisplayCourseware.Clear();
             HasSearchedResult = DisplayCourseware.Any();
-            // Goes through the property, so it triggers UpdateSource when the previous page was
-            // not 1. When the page was already 1, no load happens.
-            CurrentPage = 1;
+            // Only the backing field is written, so no reload starts with the filter that is
+            // cleared below.
+            _currentPage = 1;
+            RaisePropertyChanged(() => CurrentPage);
             ShowKeywordVisibility = true;
             CourseWareFilter.Clear();
 
