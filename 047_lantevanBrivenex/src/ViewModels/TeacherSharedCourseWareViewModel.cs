@@ -436,8 +436,10 @@ namespace lantevan.Brivenex.ViewModels
 
             // After a clear the list is empty, so this is always false.
             HasSearchedResult = DisplayCourseware.Any();
-            // This goes through the setter, which starts a query unless the page is already 1.
-            CurrentPage = 1;
+            // Only the backing field is written, so no reload starts with the filter that is
+            // cleared below.
+            _currentPage = 1;
+            RaisePropertyChanged(() => CurrentPage);
 
             ShowKeywordVisibility = true;
 
