@@ -338,6 +338,10 @@ namespace lantevan.Brivenex.ViewModels
                 else
                     ShowKeywordVisibility = false;
             }
+            catch (Exception)
+            {
+                // A failed login or request leaves the current list as it is.
+            }
             finally
             {
                 IsSearching = false;
