@@ -386,6 +386,10 @@ namespace lantevan.Brivenex.ViewModels
                     ShowKeywordVisibility = false;
                 }
             }
+            catch (Exception)
+            {
+                // A failed login or request leaves the current list as it is.
+            }
             finally
             {
                 IsSearching = false;
