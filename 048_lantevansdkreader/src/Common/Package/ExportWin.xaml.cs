@@ -137,6 +137,7 @@ namespace lantevan.sdk.reader.Common.Package
             mExportContext.OnStateChange -= MExportContext_OnStateChange;
             mExportContext = null;
             this.mCts?.Dispose();
+            this.mCts = null;
         }
     }
 }
