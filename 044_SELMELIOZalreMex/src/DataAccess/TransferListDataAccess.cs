@@ -442,8 +442,11 @@ namespace SELMELIO.ZalreMex.DataAccess
                     // used.
                     webmodel = infoModelList?.Where(t => strFDFName.Equals(t.FDFName, StringComparison.CurrentCultureIgnoreCase)).FirstOrDefault();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    // A reply that cannot be read leaves the FDF out of this sync.
+                    LogHelper.Instance.Error(ex);
+                    return null;
                 }
             }
 
@@ -547,7 +550,7 @@ namespace SELMELIO.ZalreMex.DataAccess
 
             // As with the annotations, the last server that answers supplies the cloud list. If
             // every server fails, the cloud list is empty and the local bookmarks are kept as they
-            // are.
+            // are. A reply that cannot be read leaves the bookmarks out of this sync.
             foreach (string strUri in RequestUrls.GetWebSrvUrls(SELMELIO.Models.DeviceFlags.FlgZj, true))
             {
                 try
@@ -555,8 +558,10 @@ namespace SELMELIO.ZalreMex.DataAccess
                     string strClJsonMark = httpHelper.HttpGet(strUri + url + "/" + mTextBookMarkFileName);
                     cloudBookMarkList = jsonHelper.JSONStringToList<BookMarkModel>(strClJsonMark);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    LogHelper.Instance.Error(ex);
+                    return null;
                 }
             }
 
