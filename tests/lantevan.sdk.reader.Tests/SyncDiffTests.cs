@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using lantevan.sdk.reader.ViewModel;
+using SELMELIO.CalveNix;
 using SELMELIO.Data;
 using SELMELIO.LantevanUtility;
 using SELMELIO.Models;
@@ -52,6 +53,34 @@ namespace lantevan.sdk.reader.Tests.Packages
             var kept = new BookmarkDataAccess().GetBookMarkByTbid("sync-book", "sync-user").ToDictionary(b => b.ID, b => b.MarkName);
             Assert.Equal(new Dictionary<string, string> { { "b1", "cloud" }, { "b2", "local" }, { "b3", "local" } }, kept);
             Assert.Equal(3, new JsonHelper().JSONStringToList<BookMarkModel>(File.ReadAllText(marks.BookmarkJsonFilePath)).Count);
+        }
+
+        [Fact]
+        public void ACloudBookmarkListCutOffMidwayLeavesTheBookmarksOutOfTheSync()
+        {
+            const string url = "/my_cloud/o1/cut-user/sys/annot/cut-book";
+            mStore.SetText(url + "/TextBookmarkList.json", "[{\"id\":\"b9\",\"mark_name\":\"cl");
+            new BookmarkDataAccess().InsertBookMarks(new List<BookMarkModel> { new BookMarkModel { ID = "b1", TbID = "cut-book", UsreID = "cut-user", MarkName = "local", LastModifyTime = "2020-01-01 10:00:00" } });
+
+            Assert.Null(new TransferListDataAccess().GetSyncBookmarkData(url, "cut-book", "cut-user"));
+        }
+
+        [Fact]
+        public void AFailedCloudNoteListDeletesNoSyncedLocalNote()
+        {
+            var notes = new UserResourceDataAccess();
+            notes.InsertUserResurce(new UserResourceModel { ID = "n1", Tbid = "note-book", Creator = "u1", PvtbizType = "1", PosType = 3, ModifyTime = "2020-01-01 10:00:00" });
+
+            NoteSyncManager.Instance.Start("note-book");
+            // The syncs run one at a time, so the request of the next one shows the first is done.
+            NoteSyncManager.Instance.Start("note-book-2");
+            for (int i = 0; i < 300 && !mStore.Requests.Any(r => r.Contains("tbId=note-book-2")); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+
+            Assert.Contains(mStore.Requests, r => r.Contains("tbId=note-book-2"));
+            Assert.NotNull(notes.GetUserResByID("n1"));
         }
     }
 }
