@@ -578,10 +578,10 @@ namespace SELMELIO.ZalreMex.ViewModel
                 #region 结束ffmpeg进程
                 try
                 {
-                    // This kills only the ffmpeg process that StartWithoutWindow started, if it is
-                    // still running; process1.Start() then started a second one, which was waited
-                    // for. Errors from the kill are swallowed, so a process that has already exited
-                    // does not abort the save.
+                    // This kills only the ffmpeg that StartWithoutWindow started (process1.Start()
+                    // then started the one waited for), if it is still running. Errors from the
+                    // kill are swallowed, so a process that has already exited does not abort the
+                    // save.
                     Process[] proTemps = Process.GetProcessesByName("ffmpeg");
                     foreach (Process pro in proTemps)
                     {
@@ -589,13 +589,7 @@ namespace SELMELIO.ZalreMex.ViewModel
                         {
                             continue;
                         }
-                        try
-                        {
-                            pro.Kill();
-                        }
-                        catch
-                        {
-                        }
+                        pro.Kill();
                         Thread.Sleep(1000);
                     }
                 }

@@ -187,8 +187,7 @@ namespace lantevan.sdk.reader.View
 
             mALlTextBookInfo = new List<TextBookInfoModel>();
             // One query per id, and every result found is added. If a query finds nothing, that
-            // id is skipped. A null
-            // id is queried as an empty string.
+            // id is skipped. A null id is queried as an empty string.
             foreach (string bookId in bookids)
             {
                 // Single quotes are doubled so that an id cannot end the SQL string literal early.

@@ -85,9 +85,9 @@ namespace lantevan.sdk.reader.Common.Package
                 {
                     Result = ActionState.Completed;
                 }
-                // Runs on a pool thread, so cleanup and Close are marshalled to the UI thread; the Closing
-                // handler is detached first, or it would cancel this close and ask for
-                // confirmation again.
+                // Runs on a pool thread, so cleanup and Close are marshalled to the UI thread;
+                // the Closing handler is detached first, or it would cancel this close and ask
+                // for confirmation again.
                 this.Dispatcher.Invoke(new Action(() =>
                 {
                     this.Clean();
