@@ -447,8 +447,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
             });
         }
         /// <summary>
-        /// The loading cover is hidden and the canvas shown first, then the close path runs. It asks for confirmation only
-        /// while CloseState is 0.
+        /// The loading cover is hidden and the canvas shown first, then the close path runs. It
+        /// asks for confirmation only while CloseState is 0.
         /// </summary>
         public void ClearWindow()
         {

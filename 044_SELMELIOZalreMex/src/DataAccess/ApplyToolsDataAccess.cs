@@ -19,8 +19,7 @@ namespace SELMELIO.ZalreMex.DataAccess
 
             var sql = @"select * from appTools where userid = ? order by createtime";
              
-                // Only the given user's tools are returned, sorted by
-                // creation time.
+                // Only the given user's tools are returned, sorted by creation time.
                 var parameters = new string[] { userid };
                 var models = SQLiteHelper.SqliteConn.Query<AppToolsModel>(sql, parameters);
 

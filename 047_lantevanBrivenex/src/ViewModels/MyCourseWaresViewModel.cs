@@ -896,6 +896,7 @@ namespace lantevan.Brivenex.ViewModels
             }
             catch (Exception)
             {
+                // A failed login or request leaves the current list as it is.
             }
             finally
             {
