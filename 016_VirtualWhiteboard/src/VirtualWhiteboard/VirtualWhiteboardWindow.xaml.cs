@@ -646,7 +646,7 @@ namespace VirtualWhiteboard
 
         public static IntPtr SetWindowLong(IntPtr hWnd, int nIndex, IntPtr dwNewLong)
         {
-            int num = 0;
+            int lastError = 0;
             IntPtr value = IntPtr.Zero;
             // The error code is cleared first because a zero return can also be a legitimate
             // previous value; only zero together with a non-zero last error counts as failure and
@@ -656,19 +656,19 @@ namespace VirtualWhiteboard
             // to an int; on 64-bit the pointer-sized export takes the full IntPtr.
             if (IntPtr.Size == 4)
             {
-                int num2 = IntSetWindowLong(hWnd, nIndex, IntPtrToInt32(dwNewLong));
-                num = Marshal.GetLastWin32Error();
-                value = new IntPtr(num2);
+                int previousLong = IntSetWindowLong(hWnd, nIndex, IntPtrToInt32(dwNewLong));
+                lastError = Marshal.GetLastWin32Error();
+                value = new IntPtr(previousLong);
             }
             else
             {
                 value = IntSetWindowLongPtr(hWnd, nIndex, dwNewLong);
-                num = Marshal.GetLastWin32Error();
+                lastError = Marshal.GetLastWin32Error();
             }
 
-            if (value == IntPtr.Zero && num != 0)
+            if (value == IntPtr.Zero && lastError != 0)
             {
-                throw new Win32Exception(num);
+                throw new Win32Exception(lastError);
             }
 
             return value;

@@ -1555,7 +1555,7 @@ namespace VirtualWhiteboard.ViewModels
             {
                 Directory.CreateDirectory(Pictupreurl);
             }
-            bool flag = false;
+            bool isSaved = false;
             System.Net.WebResponse myResp = null;
             System.IO.Stream respStream = null;
             try
@@ -1572,7 +1572,7 @@ namespace VirtualWhiteboard.ViewModels
                 // A text response, such as an error page, is not saved, and the method returns
                 // false. The path is still set.
                 if (!myResp.ContentType.ToLower().StartsWith("text/"))//不对网页源码进行获取
-                    flag = SaveBinaryFile(myResp, savePath);//将响应流存储到本地
+                    isSaved = SaveBinaryFile(myResp, savePath);//将响应流存储到本地
             }
             finally
             {
@@ -1583,7 +1583,7 @@ namespace VirtualWhiteboard.ViewModels
             }
             // path is set even when nothing was written, so callers must check the return value.
             path = savePath;
-            return flag;
+            return isSaved;
         }
 
         /// <summary>
@@ -1594,7 +1594,7 @@ namespace VirtualWhiteboard.ViewModels
         /// <returns></returns>
         private static bool SaveBinaryFile(WebResponse response, string FileName)
         {
-            bool flag = false;
+            bool isSaved = false;
             byte[] nbytes = new byte[1024];
             System.IO.Stream outStream = null;
             System.IO.Stream inStream = null;
@@ -1616,7 +1616,7 @@ namespace VirtualWhiteboard.ViewModels
                 } while (readBytesCount > 0);
                 // True only if the whole stream was copied. Exceptions pass to the caller after
                 // both streams are closed.
-                flag = true;
+                isSaved = true;
             }
             finally
             {
@@ -1625,7 +1625,7 @@ namespace VirtualWhiteboard.ViewModels
                 if (inStream != null)
                     inStream.Close();
             }
-            return flag;
+            return isSaved;
             
         }
 

@@ -612,18 +612,18 @@ namespace ZenlaNix.SpotLight.View
             else if (this.mainCanvas.DataModels.Count > 0 && this.mainCanvas.IsDrawNewPoint == false)
             {
                 System.Windows.Point p2 = PointToScreen(e.GetPosition(this));
-                bool flag = false;
+                bool isOnPointControl = false;
                 foreach (var controlItem in this.mainCanvas.DataModels[0].PointControls)
                 {
                     var itemPnt = controlItem.PointFromScreen(p2);
                     var result = controlItem.InputHitTest(itemPnt);
                     if (result is FrameworkElement)
                     {
-                        flag = true;
+                        isOnPointControl = true;
                         break;
                     }
                 }
-                if (flag)
+                if (isOnPointControl)
                 {
                     return true;
                 }

@@ -136,11 +136,11 @@ namespace SELMELIO.SpotLightLib.SpotLight.UserControls
             // to target (10,20,200,100) gives factors 2 and 2 with offset (10, 20), so (100, 50)
             // maps to (210, 120). A source with zero width or height gives an infinite or NaN
             // factor.
-            double target3 = target.Width / source.Width;
-            double num = target.Left - (target3 * source.Left);
-            double a = target.Height / source.Height;
-            double num4 = target.Top - (a * source.Top);
-            return new Matrix(target3, 0.0, 0.0, a, num, num4);
+            double xScale = target.Width / source.Width;
+            double xOffset = target.Left - (xScale * source.Left);
+            double yScale = target.Height / source.Height;
+            double yOffset = target.Top - (yScale * source.Top);
+            return new Matrix(xScale, 0.0, 0.0, yScale, xOffset, yOffset);
         }
 
         #endregion
