@@ -722,10 +722,10 @@ namespace DrawerLib.Drawers
                 {
                     directionMode = 4;
 
-                    Point point1 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                    Point point2 = new Point { X = Line1.X2, Y = Line1.Y2 };
+                    Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                    Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
                     // The width is the true length of the slanted edge, not its horizontal extent.
-                    var width = MathHelper.GetDistance(point1, point2);
+                    var width = MathHelper.GetDistance(line1Start, line1End);
 
                     pathSize1.Width = width;
                     pathSize1.Visibility = Visibility.Visible;
@@ -758,9 +758,9 @@ namespace DrawerLib.Drawers
                     Canvas.SetTop(txt1, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 25);
 
                     //depth
-                    Point point12 = new Point { X = Line2.X1, Y = Line2.Y1 };
-                    Point point22 = new Point { X = Line2.X2, Y = Line2.Y2 };
-                    var height = MathHelper.GetDistance(point12, point22);
+                    Point line2Start = new Point { X = Line2.X1, Y = Line2.Y1 };
+                    Point line2End = new Point { X = Line2.X2, Y = Line2.Y2 };
+                    var height = MathHelper.GetDistance(line2Start, line2End);
 
                     pathSize2.Height = height;
                     pathSize2.Visibility = Visibility.Visible;
@@ -786,13 +786,13 @@ namespace DrawerLib.Drawers
                     // left and top positions add Line2's extent.
                     directionMode = 2;
 
-                    Point point12 = new Point { X = Line2.X1, Y = Line2.Y1 };
-                    Point point22 = new Point { X = Line2.X2, Y = Line2.Y2 };
-                    var height = MathHelper.GetDistance(point12, point22);
+                    Point line2Start = new Point { X = Line2.X1, Y = Line2.Y1 };
+                    Point line2End = new Point { X = Line2.X2, Y = Line2.Y2 };
+                    var height = MathHelper.GetDistance(line2Start, line2End);
 
-                    Point point1 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                    Point point2 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                    var width = MathHelper.GetDistance(point1, point2);
+                    Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                    Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                    var width = MathHelper.GetDistance(line1Start, line1End);
 
                     pathSize1.Width = width;
                     pathSize1.Visibility = Visibility.Visible;
@@ -842,9 +842,9 @@ namespace DrawerLib.Drawers
                 {
                     directionMode = 3;
 
-                    Point point12 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                    Point point22 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                    var width = MathHelper.GetDistance(point12, point22);
+                    Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                    Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                    var width = MathHelper.GetDistance(line1Start, line1End);
 
 
                     pathSize1.Width = width;
@@ -873,9 +873,9 @@ namespace DrawerLib.Drawers
                     Canvas.SetTop(txt1, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 25 - Math.Abs(Line1.Y2 - Line1.Y1));
 
                     //depth
-                    Point point123 = new Point { X = Line2.X1, Y = Line2.Y1 };
-                    Point point223 = new Point { X = Line2.X2, Y = Line2.Y2 };
-                    var height = MathHelper.GetDistance(point123, point223);
+                    Point line2Start = new Point { X = Line2.X1, Y = Line2.Y1 };
+                    Point line2End = new Point { X = Line2.X2, Y = Line2.Y2 };
+                    var height = MathHelper.GetDistance(line2Start, line2End);
 
                     pathSize2.Height = height;
                     pathSize2.Visibility = Visibility.Visible;
@@ -899,9 +899,9 @@ namespace DrawerLib.Drawers
                     // subtract the rise of both edges.
                     directionMode = 1;
 
-                    Point point1 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                    Point point2 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                    var width = MathHelper.GetDistance(point1, point2);
+                    Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                    Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                    var width = MathHelper.GetDistance(line1Start, line1End);
                     pathSize1.Width = width;
                     pathSize1.Visibility = Visibility.Visible;
                     pathSize1.LayoutTransform = new RotateTransform
@@ -926,9 +926,9 @@ namespace DrawerLib.Drawers
                     Canvas.SetTop(txt1, Canvas.GetTop(Drawing) - (Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1)) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 23);
 
                     //depth
-                    Point point12 = new Point { X = Line2.X1, Y = Line2.Y1 };
-                    Point point22 = new Point { X = Line2.X2, Y = Line2.Y2 };
-                    var height = MathHelper.GetDistance(point12, point22);
+                    Point line2Start = new Point { X = Line2.X1, Y = Line2.Y1 };
+                    Point line2End = new Point { X = Line2.X2, Y = Line2.Y2 };
+                    var height = MathHelper.GetDistance(line2Start, line2End);
 
                     pathSize2.Height = height;
                     pathSize2.Visibility = Visibility.Visible;
@@ -1055,9 +1055,9 @@ namespace DrawerLib.Drawers
                 {
                     directionMode = 4;
 
-                    Point point1 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                    Point point2 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                    var width = MathHelper.GetDistance(point1, point2);
+                    Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                    Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                    var width = MathHelper.GetDistance(line1Start, line1End);
 
                     pathSize1.Width = width;
                     pathSize1.Visibility = Visibility.Visible;
@@ -1083,9 +1083,9 @@ namespace DrawerLib.Drawers
                     Canvas.SetTop(txt1, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 25);
 
                     //depth
-                    Point point12 = new Point { X = Line2.X1, Y = Line2.Y1 };
-                    Point point22 = new Point { X = Line2.X2, Y = Line2.Y2 };
-                    var height = MathHelper.GetDistance(point12, point22);
+                    Point line2Start = new Point { X = Line2.X1, Y = Line2.Y1 };
+                    Point line2End = new Point { X = Line2.X2, Y = Line2.Y2 };
+                    var height = MathHelper.GetDistance(line2Start, line2End);
 
                     pathSize2.Height = height;
                     pathSize2.Visibility = Visibility.Visible;
@@ -1114,13 +1114,13 @@ namespace DrawerLib.Drawers
                 {
                     directionMode = 2;
 
-                    Point point12 = new Point { X = Line2.X1, Y = Line2.Y1 };
-                    Point point22 = new Point { X = Line2.X2, Y = Line2.Y2 };
-                    var height = MathHelper.GetDistance(point12, point22);
+                    Point line2Start = new Point { X = Line2.X1, Y = Line2.Y1 };
+                    Point line2End = new Point { X = Line2.X2, Y = Line2.Y2 };
+                    var height = MathHelper.GetDistance(line2Start, line2End);
 
-                    Point point1 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                    Point point2 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                    var width = MathHelper.GetDistance(point1, point2);
+                    Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                    Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                    var width = MathHelper.GetDistance(line1Start, line1End);
 
 
                     pathSize1.Width = width;
@@ -1178,9 +1178,9 @@ namespace DrawerLib.Drawers
                 {
                     directionMode = 3;
 
-                    Point point12 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                    Point point22 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                    var width = MathHelper.GetDistance(point12, point22);
+                    Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                    Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                    var width = MathHelper.GetDistance(line1Start, line1End);
 
                     pathSize1.Width = width;
                     pathSize1.Visibility = Visibility.Visible;
@@ -1206,9 +1206,9 @@ namespace DrawerLib.Drawers
                     Canvas.SetTop(txt1, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 25 - Math.Abs(Line1.Y2 - Line1.Y1));
 
                     //depth
-                    Point point123 = new Point { X = Line2.X1, Y = Line2.Y1 };
-                    Point point223 = new Point { X = Line2.X2, Y = Line2.Y2 };
-                    var height = MathHelper.GetDistance(point123, point223);
+                    Point line2Start = new Point { X = Line2.X1, Y = Line2.Y1 };
+                    Point line2End = new Point { X = Line2.X2, Y = Line2.Y2 };
+                    var height = MathHelper.GetDistance(line2Start, line2End);
 
                     pathSize2.Height = height;
                     pathSize2.Visibility = Visibility.Visible;
@@ -1235,9 +1235,9 @@ namespace DrawerLib.Drawers
                 {
                     directionMode = 1;
 
-                    Point point12 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                    Point point22 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                    var width = MathHelper.GetDistance(point12, point22);
+                    Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                    Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                    var width = MathHelper.GetDistance(line1Start, line1End);
                     pathSize1.Width = width;
                     pathSize1.Visibility = Visibility.Visible;
                     pathSize1.LayoutTransform = new RotateTransform
@@ -1262,9 +1262,9 @@ namespace DrawerLib.Drawers
                     Canvas.SetTop(txt1, Canvas.GetTop(Drawing) - (Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1)) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 23);
 
                     //depth
-                    Point point1 = new Point { X = Line2.X1, Y = Line2.Y1 };
-                    Point point2 = new Point { X = Line2.X2, Y = Line2.Y2 };
-                    var height = MathHelper.GetDistance(point1, point2);
+                    Point line2Start = new Point { X = Line2.X1, Y = Line2.Y1 };
+                    Point line2End = new Point { X = Line2.X2, Y = Line2.Y2 };
+                    var height = MathHelper.GetDistance(line2Start, line2End);
 
                     pathSize2.Height = height;
                     pathSize2.Visibility = Visibility.Visible;
@@ -1736,26 +1736,26 @@ namespace DrawerLib.Drawers
                         if (Line5.Y1 > Line5.Y2)
                         {
                             directionModeFinal = 11;
-                            Point point1 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                            Point point2 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                            var width = MathHelper.GetDistance(point1, point2);
+                            Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                            Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                            var width = MathHelper.GetDistance(line1Start, line1End);
 
-                            Point point22 = new Point { X = Line5.X1, Y = Line5.Y1 };
-                            Point point222 = new Point { X = Line5.X2, Y = Line5.Y2 };
+                            Point line5Start = new Point { X = Line5.X1, Y = Line5.Y1 };
+                            Point line5End = new Point { X = Line5.X2, Y = Line5.Y2 };
                             // The length of vertical edge Line5 is the box height shown by the
                             // third mark.
-                            var width222 = MathHelper.GetDistance(point22, point222);
+                            var line5Length = MathHelper.GetDistance(line5Start, line5End);
 
-                            pathSize3.Height = width222;
+                            pathSize3.Height = line5Length;
                             pathSize3.Visibility = Visibility.Visible;
                             Canvas.SetLeft(pathSize3, Canvas.GetLeft(Drawing) + 13 + Math.Abs(Line2.X2 - Line2.X1));
                             // When the top is above the base, the height mark starts one full
                             // height above the placeholder's top.
-                            Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) + 5 - width222 - Math.Abs(Line2.Y2 - Line2.Y1));
+                            Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) + 5 - line5Length - Math.Abs(Line2.Y2 - Line2.Y1));
 
-                            txt3.Text = MathHelper.ConvertLength(width222, "0.0").ToString();
+                            txt3.Text = MathHelper.ConvertLength(line5Length, "0.0").ToString();
                             Canvas.SetLeft(txt3, Canvas.GetLeft(Drawing) + 15 + Math.Abs(Line2.X2 - Line2.X1));
-                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - 5 + width222 / 2 - width222 - Math.Abs(Line2.Y2 - Line2.Y1));
+                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - 5 + line5Length / 2 - line5Length - Math.Abs(Line2.Y2 - Line2.Y1));
 
                             // The width mark and its label move up by the height, so they stay
                             // above the raised face.
@@ -1770,22 +1770,22 @@ namespace DrawerLib.Drawers
                         else if (Line5.Y1 < Line5.Y2)
                         {
                             directionModeFinal = 12;
-                            Point point1 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                            Point point2 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                            var width = MathHelper.GetDistance(point1, point2);
+                            Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                            Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                            var width = MathHelper.GetDistance(line1Start, line1End);
 
-                            Point point22 = new Point { X = Line5.X1, Y = Line5.Y1 };
-                            Point point222 = new Point { X = Line5.X2, Y = Line5.Y2 };
-                            var width222 = MathHelper.GetDistance(point22, point222);
+                            Point line5Start = new Point { X = Line5.X1, Y = Line5.Y1 };
+                            Point line5End = new Point { X = Line5.X2, Y = Line5.Y2 };
+                            var line5Length = MathHelper.GetDistance(line5Start, line5End);
 
-                            pathSize3.Height = width222;
+                            pathSize3.Height = line5Length;
                             pathSize3.Visibility = Visibility.Visible;
                             Canvas.SetLeft(pathSize3, Canvas.GetLeft(Drawing) + 13 + Math.Abs(Line2.X2 - Line2.X1));
                             Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) + 5 - Math.Abs(Line2.Y2 - Line2.Y1));
 
-                            txt3.Text = MathHelper.ConvertLength(width222, "0.0").ToString();
+                            txt3.Text = MathHelper.ConvertLength(line5Length, "0.0").ToString();
                             Canvas.SetLeft(txt3, Canvas.GetLeft(Drawing) + 15 + Math.Abs(Line2.X2 - Line2.X1));
-                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - 5 + width222 / 2 - Math.Abs(Line2.Y2 - Line2.Y1));
+                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - 5 + line5Length / 2 - Math.Abs(Line2.Y2 - Line2.Y1));
 
                             Canvas.SetTop(pathSize1, Canvas.GetTop(Drawing) - Math.Abs(Line2.Y2 - Line2.Y1) - Math.Abs(Line1.Y2 - Line1.Y1) - 10);
                             Canvas.SetTop(txt1, Canvas.GetTop(Drawing) - Math.Abs(Line2.Y2 - Line2.Y1) - Math.Abs(Line1.Y2 - Line1.Y1) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 18);
@@ -1800,16 +1800,16 @@ namespace DrawerLib.Drawers
                         if (Line5.Y1 > Line5.Y2)
                         {
                             directionModeFinal = 21;
-                            Point point222 = new Point { X = Line5.X1, Y = Line5.Y1 };
-                            Point point2222 = new Point { X = Line5.X2, Y = Line5.Y2 };
-                            var width222 = MathHelper.GetDistance(point222, point2222);
+                            Point line5Start = new Point { X = Line5.X1, Y = Line5.Y1 };
+                            Point line5End = new Point { X = Line5.X2, Y = Line5.Y2 };
+                            var line5Length = MathHelper.GetDistance(line5Start, line5End);
 
-                            pathSize3.Height = width222;
+                            pathSize3.Height = line5Length;
                             pathSize3.Visibility = Visibility.Visible;
                             Canvas.SetLeft(pathSize3, Canvas.GetLeft(Drawing) + Math.Abs(Line1.X2 - Line1.X1) + Math.Abs(Line2.X2 - Line2.X1) + 15);
                             Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) - Math.Abs(Line5.Y2 - Line5.Y1) - Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1 - 3));
 
-                            txt3.Text = MathHelper.ConvertLength(width222, "0.0").ToString();
+                            txt3.Text = MathHelper.ConvertLength(line5Length, "0.0").ToString();
                             Canvas.SetLeft(txt3, Canvas.GetLeft(Drawing) + Math.Abs(Line1.X2 - Line1.X1) + Math.Abs(Line2.X2 - Line2.X1) + 15);
                             Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - Math.Abs(Line5.Y2 - Line5.Y1) / 2 - Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1) - 5);
 
@@ -1833,77 +1833,77 @@ namespace DrawerLib.Drawers
 
                             Canvas.SetTop(txt1, Canvas.GetTop(Drawing) - Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 17);
 
-                            Point point222 = new Point { X = Line5.X1, Y = Line5.Y1 };
-                            Point point2222 = new Point { X = Line5.X2, Y = Line5.Y2 };
-                            var width222 = MathHelper.GetDistance(point222, point2222);
+                            Point line5Start = new Point { X = Line5.X1, Y = Line5.Y1 };
+                            Point line5End = new Point { X = Line5.X2, Y = Line5.Y2 };
+                            var line5Length = MathHelper.GetDistance(line5Start, line5End);
 
-                            pathSize3.Height = width222;
+                            pathSize3.Height = line5Length;
                             pathSize3.Visibility = Visibility.Visible;
                             Canvas.SetLeft(pathSize3, Canvas.GetLeft(Drawing) + Math.Abs(Line1.X2 - Line1.X1) + Math.Abs(Line2.X2 - Line2.X1) + 15);
                             Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) - Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1));
 
-                            txt3.Text = MathHelper.ConvertLength(width222, "0.0").ToString();
+                            txt3.Text = MathHelper.ConvertLength(line5Length, "0.0").ToString();
                             Canvas.SetLeft(txt3, Canvas.GetLeft(Drawing) + Math.Abs(Line1.X2 - Line1.X1) + Math.Abs(Line2.X2 - Line2.X1) + 15);
-                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1) + width222 / 2);
+                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1) + line5Length / 2);
 
                             //expand path
-                            Canvas.SetTop(pathSize2, Canvas.GetTop(Drawing) + 8 + width222 - Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1));
+                            Canvas.SetTop(pathSize2, Canvas.GetTop(Drawing) + 8 + line5Length - Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1));
 
-                            Canvas.SetTop(txt2, Canvas.GetTop(Drawing) + Math.Abs(Line2.Y2 - Line2.Y1) / 2 + 13 + width222 - Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1));
+                            Canvas.SetTop(txt2, Canvas.GetTop(Drawing) + Math.Abs(Line2.Y2 - Line2.Y1) / 2 + 13 + line5Length - Math.Abs(Line2.Y2 - Line2.Y1) + Math.Abs(Line1.Y2 - Line1.Y1));
                         }
                         break;
                     case 3:
                         if (Line5.Y1 > Line5.Y2)
                         {
                             directionModeFinal = 31;
-                            Point point2 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                            Point point22 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                            var width = MathHelper.GetDistance(point2, point22);
+                            Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                            Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                            var width = MathHelper.GetDistance(line1Start, line1End);
 
-                            Point point222 = new Point { X = Line5.X1, Y = Line5.Y1 };
-                            Point point2222 = new Point { X = Line5.X2, Y = Line5.Y2 };
-                            var width222 = MathHelper.GetDistance(point222, point2222);
+                            Point line5Start = new Point { X = Line5.X1, Y = Line5.Y1 };
+                            Point line5End = new Point { X = Line5.X2, Y = Line5.Y2 };
+                            var line5Length = MathHelper.GetDistance(line5Start, line5End);
 
-                            pathSize3.Height = width222;
+                            pathSize3.Height = line5Length;
                             pathSize3.Visibility = Visibility.Visible;
                             Canvas.SetLeft(pathSize3, Canvas.GetLeft(Drawing) + 13);
-                            Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) + 5 - width222);
+                            Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) + 5 - line5Length);
 
-                            txt3.Text = MathHelper.ConvertLength(width222, "0.0").ToString();
+                            txt3.Text = MathHelper.ConvertLength(line5Length, "0.0").ToString();
                             Canvas.SetLeft(txt3, Canvas.GetLeft(Drawing) + 15);
-                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - 5 + width222 / 2 - width222);
+                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - 5 + line5Length / 2 - line5Length);
 
                             // In mode 3 the depth mark sits on the base, so only the up or down
                             // choice affects its top.
                             Canvas.SetTop(pathSize2, Canvas.GetTop(Drawing) + 8);
                             Canvas.SetTop(txt2, Canvas.GetTop(Drawing) + Math.Abs(Line2.Y2 - Line2.Y1) / 2 + 13);
 
-                            Canvas.SetTop(pathSize1, Canvas.GetTop(Drawing) - 15 - width222 - Math.Abs(Line1.Y2 - Line1.Y1));
-                            Canvas.SetTop(txt1, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 25 - width222 - Math.Abs(Line1.Y2 - Line1.Y1));
+                            Canvas.SetTop(pathSize1, Canvas.GetTop(Drawing) - 15 - line5Length - Math.Abs(Line1.Y2 - Line1.Y1));
+                            Canvas.SetTop(txt1, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 25 - line5Length - Math.Abs(Line1.Y2 - Line1.Y1));
                         }
                         else if (Line5.Y1 < Line5.Y2)
                         {
                             directionModeFinal = 32;
 
-                            Point point2 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                            Point point22 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                            var width = MathHelper.GetDistance(point2, point22);
+                            Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                            Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                            var width = MathHelper.GetDistance(line1Start, line1End);
 
-                            Point point222 = new Point { X = Line5.X1, Y = Line5.Y1 };
-                            Point point2222 = new Point { X = Line5.X2, Y = Line5.Y2 };
-                            var width222 = MathHelper.GetDistance(point222, point2222);
+                            Point line5Start = new Point { X = Line5.X1, Y = Line5.Y1 };
+                            Point line5End = new Point { X = Line5.X2, Y = Line5.Y2 };
+                            var line5Length = MathHelper.GetDistance(line5Start, line5End);
 
-                            pathSize3.Height = width222;
+                            pathSize3.Height = line5Length;
                             pathSize3.Visibility = Visibility.Visible;
                             Canvas.SetLeft(pathSize3, Canvas.GetLeft(Drawing) + 13);
                             Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) + 5);
 
-                            txt3.Text = MathHelper.ConvertLength(width222, "0.0").ToString();
+                            txt3.Text = MathHelper.ConvertLength(line5Length, "0.0").ToString();
                             Canvas.SetLeft(txt3, Canvas.GetLeft(Drawing) + 15);
-                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - 5 + width222 / 2);
+                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) - 5 + line5Length / 2);
 
-                            Canvas.SetTop(pathSize2, Canvas.GetTop(Drawing) + 8 + width222);
-                            Canvas.SetTop(txt2, Canvas.GetTop(Drawing) + Math.Abs(Line2.Y2 - Line2.Y1) / 2 + 13 + width222);
+                            Canvas.SetTop(pathSize2, Canvas.GetTop(Drawing) + 8 + line5Length);
+                            Canvas.SetTop(txt2, Canvas.GetTop(Drawing) + Math.Abs(Line2.Y2 - Line2.Y1) / 2 + 13 + line5Length);
 
                             Canvas.SetTop(pathSize1, Canvas.GetTop(Drawing) - 15 - Math.Abs(Line1.Y2 - Line1.Y1));
                             Canvas.SetTop(txt1, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 25 - Math.Abs(Line1.Y2 - Line1.Y1));
@@ -1913,54 +1913,54 @@ namespace DrawerLib.Drawers
                         if (Line5.Y1 > Line5.Y2)
                         {
                             directionModeFinal = 41;
-                            Point point2 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                            Point point22 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                            var width = MathHelper.GetDistance(point2, point22);
+                            Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                            Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                            var width = MathHelper.GetDistance(line1Start, line1End);
 
-                            Point point222 = new Point { X = Line5.X1, Y = Line5.Y1 };
-                            Point point2222 = new Point { X = Line5.X2, Y = Line5.Y2 };
-                            var width222 = MathHelper.GetDistance(point222, point2222);
+                            Point line5Start = new Point { X = Line5.X1, Y = Line5.Y1 };
+                            Point line5End = new Point { X = Line5.X2, Y = Line5.Y2 };
+                            var line5Length = MathHelper.GetDistance(line5Start, line5End);
 
-                            pathSize3.Height = width222;
+                            pathSize3.Height = line5Length;
                             pathSize3.Visibility = Visibility.Visible;
                             Canvas.SetLeft(pathSize3, Canvas.GetLeft(Drawing) + width + 10);
-                            Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) + 5 - width222);
+                            Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) + 5 - line5Length);
 
-                            txt3.Text = MathHelper.ConvertLength(width222, "0.0").ToString();
+                            txt3.Text = MathHelper.ConvertLength(line5Length, "0.0").ToString();
                             Canvas.SetLeft(txt3, Canvas.GetLeft(Drawing) + width + 15);
-                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) - 5 + width222 / 2 - width222);
+                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) - 5 + line5Length / 2 - line5Length);
 
                             Canvas.SetTop(pathSize2, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) + 8);
                             // In this branch the left position of the depth label is also reset.
                             Canvas.SetLeft(txt2, Canvas.GetLeft(Drawing) + width + 18 - Math.Abs(Line2.X2 - Line2.X1) / 2 - 10);
                             Canvas.SetTop(txt2, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) + Math.Abs(Line2.Y2 - Line2.Y1) / 2);
 
-                            Canvas.SetTop(pathSize1, Canvas.GetTop(Drawing) - 15 - width222);
-                            Canvas.SetTop(txt1, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 25 - width222);
+                            Canvas.SetTop(pathSize1, Canvas.GetTop(Drawing) - 15 - line5Length);
+                            Canvas.SetTop(txt1, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) / 2 - 25 - line5Length);
                         }
                         else if (Line5.Y1 < Line5.Y2)
                         {
                             directionModeFinal = 42;
 
-                            Point point2 = new Point { X = Line1.X1, Y = Line1.Y1 };
-                            Point point22 = new Point { X = Line1.X2, Y = Line1.Y2 };
-                            var width = MathHelper.GetDistance(point2, point22);
+                            Point line1Start = new Point { X = Line1.X1, Y = Line1.Y1 };
+                            Point line1End = new Point { X = Line1.X2, Y = Line1.Y2 };
+                            var width = MathHelper.GetDistance(line1Start, line1End);
 
-                            Point point222 = new Point { X = Line5.X1, Y = Line5.Y1 };
-                            Point point2222 = new Point { X = Line5.X2, Y = Line5.Y2 };
-                            var width222 = MathHelper.GetDistance(point222, point2222);
+                            Point line5Start = new Point { X = Line5.X1, Y = Line5.Y1 };
+                            Point line5End = new Point { X = Line5.X2, Y = Line5.Y2 };
+                            var line5Length = MathHelper.GetDistance(line5Start, line5End);
 
-                            pathSize3.Height = width222;
+                            pathSize3.Height = line5Length;
                             pathSize3.Visibility = Visibility.Visible;
                             Canvas.SetLeft(pathSize3, Canvas.GetLeft(Drawing) + width + 10);
                             Canvas.SetTop(pathSize3, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) + 5);
 
-                            txt3.Text = MathHelper.ConvertLength(width222, "0.0").ToString();
+                            txt3.Text = MathHelper.ConvertLength(line5Length, "0.0").ToString();
                             Canvas.SetLeft(txt3, Canvas.GetLeft(Drawing) + width + 15);
-                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) - 5 + width222 / 2);
+                            Canvas.SetTop(txt3, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) - 5 + line5Length / 2);
 
-                            Canvas.SetTop(pathSize2, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) + 8 + width222);
-                            Canvas.SetTop(txt2, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) + Math.Abs(Line2.Y2 - Line2.Y1) / 2 + 8 + width222 - 10);
+                            Canvas.SetTop(pathSize2, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) + 8 + line5Length);
+                            Canvas.SetTop(txt2, Canvas.GetTop(Drawing) + Math.Abs(Line1.Y2 - Line1.Y1) + Math.Abs(Line2.Y2 - Line2.Y1) / 2 + 8 + line5Length - 10);
                             Canvas.SetLeft(txt2, Canvas.GetLeft(Drawing) + width + 18 - Math.Abs(Line2.X2 - Line2.X1) / 2 - 13);
 
                             Canvas.SetTop(pathSize1, Canvas.GetTop(Drawing) - 15);
