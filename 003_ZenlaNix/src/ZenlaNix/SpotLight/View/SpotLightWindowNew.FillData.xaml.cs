@@ -111,20 +111,20 @@ namespace ZenlaNix.SpotLight.View
                 {
                     case UserDrawOpreateType.Circle:
                         gangId++;
-                        var path = new System.Windows.Shapes.Rectangle()
+                        var rectangle = new System.Windows.Shapes.Rectangle()
                         {
                             Name = "visual_" + currentGuid
                         };
-                        path.Width = Math.Abs(visualObjectModel.End.X - visualObjectModel.Start.X);
-                        path.Height = Math.Abs(visualObjectModel.End.Y - visualObjectModel.Start.Y);
+                        rectangle.Width = Math.Abs(visualObjectModel.End.X - visualObjectModel.Start.X);
+                        rectangle.Height = Math.Abs(visualObjectModel.End.Y - visualObjectModel.Start.Y);
                         // In show mode the highlight is drawn fully opaque; when editing it is
                         // drawn partly see-through so the content beneath stays visible.
-                        path.Opacity = isShowModel ? 1 : item.IsShowRect ? 0.7 : 0.95;
+                        rectangle.Opacity = isShowModel ? 1 : item.IsShowRect ? 0.7 : 0.95;
                         visualObjectModel.Brush = fillBrush;
-                        path.Fill = visualObjectModel.Brush;
-                        path.StrokeThickness = item.LineWidth;
-                        path.Stroke = visualObjectModel.StrokeBrush;
-                        element = path;
+                        rectangle.Fill = visualObjectModel.Brush;
+                        rectangle.StrokeThickness = item.LineWidth;
+                        rectangle.Stroke = visualObjectModel.StrokeBrush;
+                        element = rectangle;
 
                         visualObjectModel.OrderVisibility = isShowModel ? Visibility.Collapsed : item.Order > 0 ? Visibility.Visible : Visibility.Collapsed;
                         visualObjectModel.Width = Math.Abs(visualObjectModel.End.X - visualObjectModel.Start.X);
@@ -133,20 +133,20 @@ namespace ZenlaNix.SpotLight.View
                     case UserDrawOpreateType.MoveRect:
                         visualObjectModel.IsUseFillBrush = false;
 
-                        var path2 = new System.Windows.Shapes.Ellipse()
+                        var ellipse = new System.Windows.Shapes.Ellipse()
                         {
                             Name = "visual_" + currentGuid
                         };
-                        path2.Width = Math.Abs(visualObjectModel.End.X - visualObjectModel.Start.X);
-                        path2.Height = Math.Abs(visualObjectModel.End.Y - visualObjectModel.Start.Y);
-                        path2.Opacity = 1;
+                        ellipse.Width = Math.Abs(visualObjectModel.End.X - visualObjectModel.Start.X);
+                        ellipse.Height = Math.Abs(visualObjectModel.End.Y - visualObjectModel.Start.Y);
+                        ellipse.Opacity = 1;
                         // Spotlight shapes are filled with the shared move-background resource
                         // rather than the item's colour; if the resource is missing or is not a
                         // SolidColorBrush, the fill is null.
-                        path2.Fill = (Resources["ParentMainBackgroundMove"] as SolidColorBrush);
-                        path2.StrokeThickness = item.LineWidth;
-                        path2.Stroke = visualObjectModel.StrokeBrush;
-                        element = path2;
+                        ellipse.Fill = (Resources["ParentMainBackgroundMove"] as SolidColorBrush);
+                        ellipse.StrokeThickness = item.LineWidth;
+                        ellipse.Stroke = visualObjectModel.StrokeBrush;
+                        element = ellipse;
 
                         visualObjectModel.Width = Math.Abs(visualObjectModel.End.X - visualObjectModel.Start.X);
                         visualObjectModel.Height = Math.Abs(visualObjectModel.End.Y - visualObjectModel.Start.Y);
@@ -155,23 +155,23 @@ namespace ZenlaNix.SpotLight.View
                         visualObjectModel.IsUseFillBrush = false;
                         visualObjectModel.TextSize = maskViewModel.LineWidth;
 
-                        var path3 = new System.Windows.Shapes.Rectangle()
+                        var maskRectangle = new System.Windows.Shapes.Rectangle()
                         {
                             Name = "visual_" + currentGuid
                         };
-                        path3.Width = Math.Abs(visualObjectModel.End.X - visualObjectModel.Start.X);
-                        path3.Height = Math.Abs(visualObjectModel.End.Y - visualObjectModel.Start.Y);
-                        path3.Opacity = 1;
-                        path3.Fill = (Resources["ParentMainBackgroundMove"] as SolidColorBrush);
-                        path3.StrokeThickness = visualObjectModel.LineWidth;
-                        path3.Stroke = visualObjectModel.StrokeBrush;
-                        element = path3;
+                        maskRectangle.Width = Math.Abs(visualObjectModel.End.X - visualObjectModel.Start.X);
+                        maskRectangle.Height = Math.Abs(visualObjectModel.End.Y - visualObjectModel.Start.Y);
+                        maskRectangle.Opacity = 1;
+                        maskRectangle.Fill = (Resources["ParentMainBackgroundMove"] as SolidColorBrush);
+                        maskRectangle.StrokeThickness = visualObjectModel.LineWidth;
+                        maskRectangle.Stroke = visualObjectModel.StrokeBrush;
+                        element = maskRectangle;
 
                         visualObjectModel.Width = Math.Abs(visualObjectModel.End.X - visualObjectModel.Start.X);
                         visualObjectModel.Height = Math.Abs(visualObjectModel.End.Y - visualObjectModel.Start.Y);
                         break;
                     case UserDrawOpreateType.Text:
-                        var path5 = new TextBox()
+                        var textBox = new TextBox()
                         {
                             Name = "visual_" + currentGuid,
                             MinWidth = 100.0,
@@ -182,19 +182,19 @@ namespace ZenlaNix.SpotLight.View
                         // Font size is scaled by width only, which keeps text in proportion to
                         // horizontal stretching.
                         visualObjectModel.TextSize = item.TextSize / item.WidthScale;
-                        path5.FontFamily = visualObjectModel.TextFamily;
-                        path5.Text = item.Text;
-                        path5.FontSize = visualObjectModel.TextSize;
-                        path5.TextWrapping = TextWrapping.Wrap;
-                        path5.Foreground = fillBrush;
-                        path5.Background = new SolidColorBrush(Colors.Transparent);
-                        path5.BorderBrush = new SolidColorBrush(Colors.SkyBlue);
+                        textBox.FontFamily = visualObjectModel.TextFamily;
+                        textBox.Text = item.Text;
+                        textBox.FontSize = visualObjectModel.TextSize;
+                        textBox.TextWrapping = TextWrapping.Wrap;
+                        textBox.Foreground = fillBrush;
+                        textBox.Background = new SolidColorBrush(Colors.Transparent);
+                        textBox.BorderBrush = new SolidColorBrush(Colors.SkyBlue);
                         // In show mode the border is hidden so the text reads as plain text on the
                         // slide.
-                        path5.BorderThickness = maskViewModel.IsShowMode ? new Thickness(0) : new Thickness(1);
-                        path5.AcceptsReturn = true;
-                        path5.IsReadOnly = true;
-                        element = path5;
+                        textBox.BorderThickness = maskViewModel.IsShowMode ? new Thickness(0) : new Thickness(1);
+                        textBox.AcceptsReturn = true;
+                        textBox.IsReadOnly = true;
+                        element = textBox;
                         visualObjectModel.Width = Math.Abs(visualObjectModel.End.X - visualObjectModel.Start.X);
                         visualObjectModel.Height = Math.Abs(visualObjectModel.End.Y - visualObjectModel.Start.Y);
                         break;
@@ -310,7 +310,7 @@ namespace ZenlaNix.SpotLight.View
                         continue;
                     case UserDrawOpreateType.Polygon:
                         gangId++;
-                        var path1 = new System.Windows.Shapes.Path()
+                        var polygonPath = new System.Windows.Shapes.Path()
                         {
                             Name = "visual_" + currentGuid
                         };
@@ -321,13 +321,13 @@ namespace ZenlaNix.SpotLight.View
                         double rBottom = visualObjectModel.End.Y;
                         double rRight = visualObjectModel.End.X;
 
-                        path1.Name = "visual_" + currentGuid;
-                        path1.Opacity = isShowModel ? 1 : 0.7;
-                        path1.Fill = visualObjectModel.Brush;
-                        path1.StrokeThickness = visualObjectModel.LineWidth;
-                        path1.Stroke = visualObjectModel.StrokeBrush;
-                        path1.Width = Math.Abs(rRight - rleft);
-                        path1.Height = Math.Abs(rBottom - rTop);
+                        polygonPath.Name = "visual_" + currentGuid;
+                        polygonPath.Opacity = isShowModel ? 1 : 0.7;
+                        polygonPath.Fill = visualObjectModel.Brush;
+                        polygonPath.StrokeThickness = visualObjectModel.LineWidth;
+                        polygonPath.Stroke = visualObjectModel.StrokeBrush;
+                        polygonPath.Width = Math.Abs(rRight - rleft);
+                        polygonPath.Height = Math.Abs(rBottom - rTop);
 
                         visualObjectModel.Width = Math.Abs(rRight - rleft);
                         visualObjectModel.Height = Math.Abs(rBottom - rTop);
@@ -346,9 +346,9 @@ namespace ZenlaNix.SpotLight.View
                             // End are.
                             polygonPoint.Add(new Point(point.PointX - rleft, point.PointY - rTop));
                         }
-                        path1.Data = mainCanvas.GetPathFromPoints(polygonPoint);
-                        visualObjectModel.PathGeometryData = mainCanvas.GetPathString(path1.Data as PathGeometry);
-                        element = path1;
+                        polygonPath.Data = mainCanvas.GetPathFromPoints(polygonPoint);
+                        visualObjectModel.PathGeometryData = mainCanvas.GetPathString(polygonPath.Data as PathGeometry);
+                        element = polygonPath;
                         break;
                     default:
                         // Unknown operation types are dropped without being added to the canvas.
