@@ -1900,9 +1900,9 @@ namespace VirtualWhiteboard
                         // positive, and each tangent point is (X + 14.14, Y - 14.14), 20 units
                         // from the line.
                         double leftX = Math.Sqrt((lenght * lenght) / (1 + (double)invertK * (double)invertK)) * (rotateAngle > 0 ? 1 : -1);
-                        leftTangentPoint.X = (double)leftX + selectedline.X1;
+                        leftTangentPoint.X = leftX + selectedline.X1;
                         leftTangentPoint.Y = selectedline.Y1 + leftX * (double)invertK;
-                        rightTangentPoint.X = (double)leftX + selectedline.X2;
+                        rightTangentPoint.X = leftX + selectedline.X2;
                         rightTangentPoint.Y = selectedline.Y2 + leftX * (double)invertK;
                     }
                     else

@@ -385,11 +385,11 @@ namespace VirtualWhiteboard
             RadioButton tmp = sender as RadioButton;
             // The Tag must be an integer string such as "3", "8" or "14". Convert.ToInt32 throws
             // on anything else.
-            HelperMethod.VirtualWBmainWindow.viewModel.Drawer.SetBorderSize((double)(Convert.ToInt32(tmp.Tag.ToString())));
+            HelperMethod.VirtualWBmainWindow.viewModel.Drawer.SetBorderSize(Convert.ToInt32(tmp.Tag.ToString()));
             Line line = (Line)HelperMethod.VirtualWBmainWindow.lineThumb.Template.FindName("line", HelperMethod.VirtualWBmainWindow.lineThumb);
             // The thumb line is drawn 10 wider than the chosen border. For example, Tag 8 gives a
             // stroke thickness of 18.
-            line.StrokeThickness = (double)(Convert.ToInt32(tmp.Tag.ToString()) + 10);
+            line.StrokeThickness = Convert.ToInt32(tmp.Tag.ToString()) + 10;
         }
         #endregion
     }

@@ -189,10 +189,10 @@ namespace DrawerLib.Drawers
                 double _coefX = Math.Sqrt((offset * offset) / (1 + ((double)mf1 * (double)mf1))) * (angle>0 ? 1:-1);
 
 
-                this.tangent1.X = (double)_coefX + this.StartPoint.X;
+                this.tangent1.X = _coefX + this.StartPoint.X;
                 this.tangent1.Y = this.StartPoint.Y + _coefX * (double)mf1;
 
-                this.tangent2.X = (double)_coefX + e.X;
+                this.tangent2.X = _coefX + e.X;
                 this.tangent2.Y = e.Y + _coefX * (double)mf1;
 
                 // tangent1 and tangent2 are the line's ends moved 20 units. vPerp is the unit
@@ -374,10 +374,10 @@ namespace DrawerLib.Drawers
                 double _coefX = Math.Sqrt((offset * offset) / (1 + ((double)mf1 * (double)mf1))) * (angle > 0 ? 1 : -1);
 
 
-                this.tangent1.X = (double)_coefX + _start.X;
+                this.tangent1.X = _coefX + _start.X;
                 this.tangent1.Y = _start.Y + _coefX * (double)mf1;
 
-                this.tangent2.X = (double)_coefX + _end.X;
+                this.tangent2.X = _coefX + _end.X;
                 this.tangent2.Y = _end.Y + _coefX * (double)mf1;
 
                 Vector v = this.tangent1 - this.tangent2;
@@ -525,10 +525,10 @@ namespace DrawerLib.Drawers
                 double _coefX = Math.Sqrt((offset * offset) / (1 + ((double)mf1 * (double)mf1))) * (angle > 0 ? 1 : -1);
 
 
-                this.tangent1.X = (double)_coefX + this.StartPoint.X;
+                this.tangent1.X = _coefX + this.StartPoint.X;
                 this.tangent1.Y = this.StartPoint.Y + _coefX * (double)mf1;
 
-                this.tangent2.X = (double)_coefX + e.X;
+                this.tangent2.X = _coefX + e.X;
                 this.tangent2.Y = e.Y + _coefX * (double)mf1;
 
                 Vector v = this.tangent1 - this.tangent2;

@@ -420,8 +420,8 @@ namespace DrawerLib.Drawers
             // other two angles are split evenly from what remains, so the three values always add
             // up to 180. A green angle of 60 gives 60 and 60.
             AngleGreen = Math.Round(Math.Acos(B) * 180 / Math.PI);
-            AngleBlue = (double)(180 - AngleGreen) / 2;
-            double AngleRed = (double)(180 - AngleGreen) / 2;
+            AngleBlue = (180 - AngleGreen) / 2;
+            double AngleRed = (180 - AngleGreen) / 2;
             if (IsUpdateAngle)
             {
                 txtAngle1.Text = AngleBlue.ToString() + "°";
