@@ -334,20 +334,20 @@ namespace ZenlaNix.SpotLight.View
                 // left in place afterwards.
                 mainCanvas.Select(mainCanvas.Strokes);
                 var selectionBounds = mainCanvas.GetSelectionBounds();
-                double top = selectionBounds.Location.X;
-                double left = selectionBounds.Location.Y;
+                double left = selectionBounds.Location.X;
+                double top = selectionBounds.Location.Y;
                 double width = selectionBounds.Width;
                 double height = selectionBounds.Height;
-                var previousRect = new Rect();
+                var newRect = new Rect();
                 var newPoint = new Point();
                 // The target rect is the stroke bounds shifted by -offset, with the same size. The
                 // resulting matrix is therefore a pure translation.
                 newPoint.X = selectionBounds.Location.X - offsetX;
                 newPoint.Y = selectionBounds.Location.Y - offsetY;
-                previousRect.Location = newPoint;
-                previousRect.Width = width;
-                previousRect.Height = height;
-                MoveSelection(selectionBounds, previousRect);
+                newRect.Location = newPoint;
+                newRect.Width = width;
+                newRect.Height = height;
+                MoveSelection(selectionBounds, newRect);
             }
         }
 

@@ -56,16 +56,16 @@ namespace ZenlaNix.SpotLight.View
                 Rect bounds = mainCanvas.GetSelectionBounds();
                 double originalLeft = bounds.Location.X;
                 double originalTop = bounds.Location.Y;
-                double originalBottom = bounds.Width;
-                double originalRight = bounds.Height;
+                double originalWidth = bounds.Width;
+                double originalHeight = bounds.Height;
 
                 Rect newRect = new Rect();
                 // Strokes move opposite to the offset, so a positive offset shifts them left or
                 // up.
                 Point point = new Point(bounds.Location.X - offsetX, bounds.Location.Y - offsetY);
                 newRect.Location = point;
-                newRect.Width = originalBottom;
-                newRect.Height = originalRight;
+                newRect.Width = originalWidth;
+                newRect.Height = originalHeight;
 
                 this.MoveSelection(bounds, newRect);
             }
