@@ -817,7 +817,7 @@ namespace DrawerLib.Drawers
         private double pathSize1WidthScale;
         private double pathSize1TopScale;
         private double pathSize1LeftScale;
-        private double pathSize2WidthScale;
+        private double pathSize2HeightScale;
         private double pathSize2TopScale;
         private double pathSize2LeftScale;
         private double txt1TopScale;
@@ -841,9 +841,9 @@ namespace DrawerLib.Drawers
                     txt1TopScale = Canvas.GetTop(txt1) / Height;
                     txt1LeftScale = Canvas.GetLeft(txt1) / Width;
 
-                    // Despite its name, this field holds the height line's length as a share of
+                    // This field holds the height line's length as a share of
                     // the control height.
-                    pathSize2WidthScale = pathSize2.Height / Height;
+                    pathSize2HeightScale = pathSize2.Height / Height;
                     pathSize2TopScale = Canvas.GetTop(pathSize2) / Height;
                     pathSize2LeftScale = Canvas.GetLeft(pathSize2) / Width;
 
@@ -860,12 +860,12 @@ namespace DrawerLib.Drawers
                 System.Windows.Controls.Canvas.SetLeft(pathSize1, Width * pathSize1LeftScale);
                 pathSize1.Width = Width * pathSize1WidthScale;
 
-                txt2.Text = MathHelper.ConvertLength(Height * pathSize2WidthScale, "0.0").ToString();
+                txt2.Text = MathHelper.ConvertLength(Height * pathSize2HeightScale, "0.0").ToString();
                 System.Windows.Controls.Canvas.SetTop(txt2, Height * txt2TopScale);
                 System.Windows.Controls.Canvas.SetLeft(txt2, Width * txt2LeftScale);
                 System.Windows.Controls.Canvas.SetTop(pathSize2, Height * pathSize2TopScale);
                 System.Windows.Controls.Canvas.SetLeft(pathSize2, Width * pathSize2LeftScale);
-                pathSize2.Height = Height * pathSize2WidthScale;
+                pathSize2.Height = Height * pathSize2HeightScale;
             }
             catch (Exception)
             {

@@ -293,7 +293,7 @@ namespace DrawerLib.Drawers
 
         private double pathSize1LeftScale;
 
-        private double pathSize2WidthScale;
+        private double pathSize2HeightScale;
 
         private double pathSize2TopScale;
 
@@ -2725,8 +2725,8 @@ namespace DrawerLib.Drawers
                 txt1LeftScale = Canvas.GetLeft(txt1) / Width; 
 
 
-                // Despite its name, this ratio is the depth mark's height over the element height.
-                pathSize2WidthScale = pathSize2.Height / Height;
+                // This ratio is the depth mark's height over the element height.
+                pathSize2HeightScale = pathSize2.Height / Height;
                 pathSize2TopScale = Canvas.GetTop(pathSize2) / Height;
                 pathSize2LeftScale = Canvas.GetLeft(pathSize2) / Width;
 
@@ -2758,13 +2758,13 @@ namespace DrawerLib.Drawers
 
             // The depth label's text is computed from Height times a ratio taken against Height,
             // and the mark itself is resized from Height.
-            txt2.Text = MathHelper.ConvertLength(Height * pathSize2WidthScale, "0.0").ToString();
+            txt2.Text = MathHelper.ConvertLength(Height * pathSize2HeightScale, "0.0").ToString();
             // The label is moved 5 pixels up from its scaled position.
             Canvas.SetTop(txt2, Height * txt2TopScale - 5);
             Canvas.SetLeft(txt2, Width * txt2LeftScale);
             Canvas.SetTop(pathSize2, Height * pathSize2TopScale);
             Canvas.SetLeft(pathSize2, Width * pathSize2LeftScale);
-            pathSize2.Height = Height * pathSize2WidthScale;
+            pathSize2.Height = Height * pathSize2HeightScale;
         }
         #endregion
         #endregion

@@ -172,25 +172,24 @@ namespace ZenlaNix.SpotLight.View
             model.IsShowResizeControl = false;
             polygon.IsHitTestVisible = false;
 
-            double minX = 0;
+            double maxX = 0;
             // Min and Max throw on an empty sequence, so a DataModel must hold at least one point
             // control when it reaches this method.
             var minLeft = dataModel.PointControls.Min(p => p.ControlPoint.X);
             var minTop = dataModel.PointControls.Min(p => p.ControlPoint.Y);
             var maxTop = dataModel.PointControls.Max(p => p.ControlPoint.Y);
 
-            // Despite its name, minX holds the largest X, and the item spans from (minLeft,
-            // minTop) to (minX, maxTop).
-            minX = dataModel.PointControls.Max(p => p.ControlPoint.X);
+            // The item spans from (minLeft, minTop) to (maxX, maxTop).
+            maxX = dataModel.PointControls.Max(p => p.ControlPoint.X);
             model.Start = new Point(minLeft, minTop);
-            model.End = new Point(minX, maxTop);
+            model.End = new Point(maxX, maxTop);
             polygon.Opacity = maskViewModel.IsTempModel ? 1 : 0.7;
             polygon.Fill = model.Brush;
             polygon.StrokeThickness = model.LineWidth;
             polygon.Stroke = model.Brush;
-            polygon.Width = Math.Abs(minX - minLeft);
+            polygon.Width = Math.Abs(maxX - minLeft);
             polygon.Height = Math.Abs(maxTop - minTop); 
-            model.Width = Math.Abs(minX - minLeft);
+            model.Width = Math.Abs(maxX - minLeft);
             model.Height = Math.Abs(maxTop - minTop);
             if (!mainCanvas.Children.Contains(model))
             {
