@@ -174,12 +174,12 @@ namespace ZenlaNix.SpotLight.View
                 }
 
                 var matrix = VisualHelper.GetTransformFromDevice(rootCanvas);
-                var o = v.PointToScreen(new Point(0, 0));
-                var o1 = v.PointToScreen(new Point(0, v.ActualHeight * matrix.M22));
-                if (!(0 < o.Y) || !(o.Y < SystemParameters.WorkArea.Height) ||
-                    !(o1.Y > 0) || !(o1.Y < SystemParameters.WorkArea.Height))
+                var topLeft = v.PointToScreen(new Point(0, 0));
+                var bottomLeft = v.PointToScreen(new Point(0, v.ActualHeight * matrix.M22));
+                if (!(0 < topLeft.Y) || !(topLeft.Y < SystemParameters.WorkArea.Height) ||
+                    !(bottomLeft.Y > 0) || !(bottomLeft.Y < SystemParameters.WorkArea.Height))
                 {
-                    if (o1.Y - o.Y >= SystemParameters.WorkArea.Height)
+                    if (bottomLeft.Y - topLeft.Y >= SystemParameters.WorkArea.Height)
                     {
                         mainCanvas.SetValue(Canvas.TopProperty, -v.Start.Y);
                         backgroundGrid.SetValue(Canvas.TopProperty, -v.Start.Y);
@@ -187,7 +187,7 @@ namespace ZenlaNix.SpotLight.View
                     else
                     {
                         var hText = (SystemParameters.WorkArea.Height - v.ActualHeight) / 2;
-                        hText = o.Y * matrix.M22 - hText;
+                        hText = topLeft.Y * matrix.M22 - hText;
                         var prevTopProperty = (double)mainCanvas.GetValue(Canvas.TopProperty);
                         var calcHText = prevTopProperty - hText;
                         mainCanvas.SetValue(Canvas.TopProperty, calcHText);

@@ -274,8 +274,7 @@ namespace ZenlaNix.SpotLight.View
             }
             // False from RevertAction means the item has no earlier state to return to, so it is
             // deleted and its handlers are detached.
-            bool b = modelVisual.RevertAction();
-            if (!b)
+            if (!modelVisual.RevertAction())
             {
                 RemoveItemHandler(modelVisual);
                 UserPaintObjects.Remove(modelVisual);
