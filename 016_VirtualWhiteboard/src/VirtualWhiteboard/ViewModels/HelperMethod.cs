@@ -365,8 +365,8 @@ namespace VirtualWhiteboard.ViewModels
                 // This asks the Windows shell through its COM ProgID to toggle the desktop. Any
                 // COM or reflection failure is swallowed.
                 var shell = Type.GetTypeFromProgID("Shell.Application");
-                var obj = Activator.CreateInstance(shell);
-                shell.InvokeMember("ToggleDesktop", BindingFlags.InvokeMethod, null, obj, null);
+                var shellInstance = Activator.CreateInstance(shell);
+                shell.InvokeMember("ToggleDesktop", BindingFlags.InvokeMethod, null, shellInstance, null);
                 MessageHub.Execute("OpenBackGroundCanvas");
             }
             catch (Exception ex)
