@@ -338,24 +338,24 @@ namespace lantevan.sdk.reader.View
         {
             // Zoom in is capped at three times the fitted level; each step adds a quarter of it.
             // Example: fitted 100, current 280 gives 305, which is capped to 300.
-            int num = initZoomLevel * 3;
+            int maxZoomLevel = initZoomLevel * 3;
             int zoomLevel = this.ucReader.GetZoomLevel();
-            if (zoomLevel > num)
+            if (zoomLevel > maxZoomLevel)
             {
-                this.ucReader.SetZoom(num);
-                return num;
+                this.ucReader.SetZoom(maxZoomLevel);
+                return maxZoomLevel;
             }
             // The step is a quarter of the fitted level, not of the current one, so every click
             // adds the same amount. If the fitted level is below 4, the step truncates to 0 and
             // zoom in stops changing.
-            int num2 = zoomLevel + (int)((double)initZoomLevel * 0.25);
-            if (num2 > num)
+            int newZoomLevel = zoomLevel + (int)(initZoomLevel * 0.25);
+            if (newZoomLevel > maxZoomLevel)
             {
-                this.ucReader.SetZoom(num);
-                return num;
+                this.ucReader.SetZoom(maxZoomLevel);
+                return maxZoomLevel;
             }
-            this.ucReader.SetZoom(num2);
-            return num2;
+            this.ucReader.SetZoom(newZoomLevel);
+            return newZoomLevel;
         }
 
         /// <summary>
@@ -375,14 +375,14 @@ namespace lantevan.sdk.reader.View
             }
             // Example: fitted 100, current 120 gives 95, which is not above 100, so the fitted
             // level 100 is set instead.
-            int num = zoomLevel - (int)((double)initZoomLevel * 0.25);
-            if (num <= initZoomLevel)
+            int newZoomLevel = zoomLevel - (int)(initZoomLevel * 0.25);
+            if (newZoomLevel <= initZoomLevel)
             {
                 this.ucReader.SetZoom(initZoomLevel);
                 return initZoomLevel;
             }
-            this.ucReader.SetZoom(num);
-            return num;
+            this.ucReader.SetZoom(newZoomLevel);
+            return newZoomLevel;
         }
 
         /// <summary>

@@ -578,9 +578,9 @@ namespace lantevan.sdk.reader.View
             }
         }
 
-        internal void SetPageButtonVisible(bool flag)
+        internal void SetPageButtonVisible(bool isVisible)
         {
-            if (flag)
+            if (isVisible)
             {
                 btnLeftPage.Visibility = btnRightPage.Visibility = System.Windows.Visibility.Visible;
             }

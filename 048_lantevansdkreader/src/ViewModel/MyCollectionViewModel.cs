@@ -385,7 +385,7 @@ namespace lantevan.sdk.reader.ViewModel
             var calbeVanwareFile = LantevanPathHelper.GetLantevanCollectionFilePath(CommonParamter.Instance.LoginUserId, syncEntity.ChapterInfo.BookId, syncEntity.ChapterInfo.ChaptersId.First());
             var jsonModel = string.Empty;
             List<CoursewarePageData> pageDatas;
-            var flag = true;
+            var hasChanges = true;
             using (FileStream fs = new FileStream(calbeVanwareFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (StreamReader sr = new StreamReader(fs, Encoding.UTF8))
@@ -393,19 +393,19 @@ namespace lantevan.sdk.reader.ViewModel
                     jsonModel = sr.ReadToEnd();
                     if (string.IsNullOrEmpty(jsonModel))
                     {
-                        flag = false;
+                        hasChanges = false;
                     }
                     pageDatas = JsonHelper.Instance.JsonsDeserialize<List<lantevan.sdk.models.LessonData.CoursewarePageData>>(jsonModel);
                     var count = pageDatas.Where(d => d.IsChanaged).Count();
                     if (count == 0)
                     {
-                        flag = false;
+                        hasChanges = false;
                     }
                 }
             }
             // A chapter whose file is empty or has nothing changed is removed from the queue
             // without uploading. If it was the last entry, the sync ends here.
-            if (!flag)
+            if (!hasChanges)
             {
                 syncEntity.SyncState = SyncStateEnum.None;
                 if (!SyncCollections.TryTake(out syncEntity))

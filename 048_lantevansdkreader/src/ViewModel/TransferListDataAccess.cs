@@ -145,16 +145,16 @@ namespace lantevan.sdk.reader.ViewModel
                 LogHelper.Instance.Error(ex);
             }
 
-            bool flag = false;
-            // The flag is true when there is something to upload or download. The removal list
+            bool hasWork = false;
+            // hasWork is true when there is something to upload or download. The removal list
             // (Item3) is left out on purpose, because those deletions were already applied locally
             // inside GetUserResList.
             if (tupleUserRes.Item1.Count > 0 || tupleUserRes.Item2.Count > 0 || fdfinfomodel != null || bookmarkinfomodel != null)
             {
-                flag = true;
+                hasWork = true;
             }
 
-            return Tuple.Create<bool, List<UserResourceModel>, List<UserResourceModel>, List<UserResourceModel>, FDFInfoTransferModel, BookmarkTransferModel>(flag, tupleUserRes.Item1, tupleUserRes.Item2, tupleUserRes.Item3, fdfinfomodel, bookmarkinfomodel);
+            return Tuple.Create<bool, List<UserResourceModel>, List<UserResourceModel>, List<UserResourceModel>, FDFInfoTransferModel, BookmarkTransferModel>(hasWork, tupleUserRes.Item1, tupleUserRes.Item2, tupleUserRes.Item3, fdfinfomodel, bookmarkinfomodel);
         }
 
         /// <summary>

@@ -339,13 +339,13 @@ namespace lantevan.sdk.reader.View.Textbook
         /// <param name="r"></param>
         private void AddAnnotImage(AuditRes_List r, bool isAllAudited)
         {
-            var ss = r.position.Split(',');
+            var posFields = r.position.Split(',');
             float left = 0;
             float top = 0;
             float right = 0;
             float bootom = 0;
             // Fewer than four numeric fields means no marker is drawn.
-            if (ss.Length < 4 || !MathConverter.TryObjectToFloat(ss[0], out left) || !MathConverter.TryObjectToFloat(ss[1], out top) || !MathConverter.TryObjectToFloat(ss[2], out right) || !MathConverter.TryObjectToFloat(ss[3], out bootom))
+            if (posFields.Length < 4 || !MathConverter.TryObjectToFloat(posFields[0], out left) || !MathConverter.TryObjectToFloat(posFields[1], out top) || !MathConverter.TryObjectToFloat(posFields[2], out right) || !MathConverter.TryObjectToFloat(posFields[3], out bootom))
             {
                 return;
             }
@@ -421,11 +421,11 @@ namespace lantevan.sdk.reader.View.Textbook
                     {
                         return;
                     }
-                    string[] ss = _resource.OriTreePos.Split(',');
+                    string[] posFields = _resource.OriTreePos.Split(',');
                     // OriTreePos must hold at least six fields, with left, top, right and bottom
                     // at positions 2 to 5. The AnnotPos of answer areas holds them at positions 0
                     // to 3.
-                    if (ss.Length < 6 || !MathConverter.TryObjectToFloat(ss[2], out left) || !MathConverter.TryObjectToFloat(ss[3], out top) || !MathConverter.TryObjectToFloat(ss[4], out right) || !MathConverter.TryObjectToFloat(ss[5], out bootom))
+                    if (posFields.Length < 6 || !MathConverter.TryObjectToFloat(posFields[2], out left) || !MathConverter.TryObjectToFloat(posFields[3], out top) || !MathConverter.TryObjectToFloat(posFields[4], out right) || !MathConverter.TryObjectToFloat(posFields[5], out bootom))
                     {
                         return;
                     }
@@ -445,8 +445,8 @@ namespace lantevan.sdk.reader.View.Textbook
                     {
                         return;
                     }
-                    string[] ss = _resource.AnnotPos.Split(',');
-                    if (ss.Length < 4 || !MathConverter.TryObjectToFloat(ss[0], out left) || !MathConverter.TryObjectToFloat(ss[1], out top) || !MathConverter.TryObjectToFloat(ss[2], out right) || !MathConverter.TryObjectToFloat(ss[3], out bootom))
+                    string[] posFields = _resource.AnnotPos.Split(',');
+                    if (posFields.Length < 4 || !MathConverter.TryObjectToFloat(posFields[0], out left) || !MathConverter.TryObjectToFloat(posFields[1], out top) || !MathConverter.TryObjectToFloat(posFields[2], out right) || !MathConverter.TryObjectToFloat(posFields[3], out bootom))
                     {
                         return;
                     }
@@ -493,12 +493,12 @@ namespace lantevan.sdk.reader.View.Textbook
                     // screen origin when there is no owner.
                     if (auditingModel.ObjectType == 2)
                     {
-                        int xx = 0, yy = 0;
-                        int pageNum = DicPageNumByIndex[auditingModel.PageNum];
+                        int clientX = 0, clientY = 0;
+                        int pageIndex = DicPageNumByIndex[auditingModel.PageNum];
                         // Coordinates are truncated to int before conversion, so fractions are
                         // dropped.
-                        ucReader.ConvertPageCoordToClientCoord(pageNum, new System.Drawing.Point((int)auditingModel.Left, (int)auditingModel.Top), ref xx, ref yy);
-                        var p = this.ucReader.PointToScreen(new System.Drawing.Point(xx, yy));
+                        ucReader.ConvertPageCoordToClientCoord(pageIndex, new System.Drawing.Point((int)auditingModel.Left, (int)auditingModel.Top), ref clientX, ref clientY);
+                        var p = this.ucReader.PointToScreen(new System.Drawing.Point(clientX, clientY));
                         mAuditingToolWindow.Top = p.Y;
                         mAuditingToolWindow.Left = p.X + 50;
                     }
@@ -691,9 +691,9 @@ namespace lantevan.sdk.reader.View.Textbook
             // The previous temporary marker is removed first, since only one can be tracked.
             DeleteTempAnnot();
 
-            var ss = oriTreePos.Split(',');
+            var posFields = oriTreePos.Split(',');
             float left, top, right, bootom;
-            if (ss.Length < 4 || !MathConverter.TryObjectToFloat(ss[0], out left) || !MathConverter.TryObjectToFloat(ss[1], out top) || !MathConverter.TryObjectToFloat(ss[2], out right) || !MathConverter.TryObjectToFloat(ss[3], out bootom))
+            if (posFields.Length < 4 || !MathConverter.TryObjectToFloat(posFields[0], out left) || !MathConverter.TryObjectToFloat(posFields[1], out top) || !MathConverter.TryObjectToFloat(posFields[2], out right) || !MathConverter.TryObjectToFloat(posFields[3], out bootom))
             {
                 return -1;
             }
@@ -883,19 +883,19 @@ namespace lantevan.sdk.reader.View.Textbook
             AnnotScreenData mData = new AnnotScreenData();
             var matrix = SELMELIO.Utilities.VisualHelper.GetTransformFromDevice(this);
             int page = DicPageNumByIndex[pageNum];
-            int xx = 0, yy = 0;
+            int startClientX = 0, startClientY = 0;
             // Both corners go through the same page-to-client-to-screen conversion, so Start and
             // End share one coordinate space.
-            ucReader.ConvertPageCoordToClientCoord(page, new System.Drawing.Point((int)left, (int)top), ref xx, ref yy);
-            var startPoint = ucReader.PointToScreenEx(new System.Drawing.Point(xx, yy));
+            ucReader.ConvertPageCoordToClientCoord(page, new System.Drawing.Point((int)left, (int)top), ref startClientX, ref startClientY);
+            var startPoint = ucReader.PointToScreenEx(new System.Drawing.Point(startClientX, startClientY));
 
-            int xxx = 0, yyy = 0;
-            ucReader.ConvertPageCoordToClientCoord(page, new System.Drawing.Point((int)right, (int)bottom), ref xxx, ref yyy);
-            var endPoint = ucReader.PointToScreenEx(new System.Drawing.Point(xxx, yyy));
+            int endClientX = 0, endClientY = 0;
+            ucReader.ConvertPageCoordToClientCoord(page, new System.Drawing.Point((int)right, (int)bottom), ref endClientX, ref endClientY);
+            var endPoint = ucReader.PointToScreenEx(new System.Drawing.Point(endClientX, endClientY));
             // Client-pixel differences are scaled by M11. For example, 200 pixels with an M11 of
             // 0.5 give 100.
-            double width = Math.Abs(xxx - xx) * matrix.M11;
-            double height = Math.Abs(yyy - yy) * matrix.M11;
+            double width = Math.Abs(endClientX - startClientX) * matrix.M11;
+            double height = Math.Abs(endClientY - startClientY) * matrix.M11;
 
             mData.Start = new System.Windows.Point(startPoint.X, startPoint.Y);
             mData.End = new System.Windows.Point(endPoint.X, endPoint.Y);

@@ -821,28 +821,28 @@ namespace lantevan.sdk.reader.View.Textbook
                 return;
 
             var transform = VisualHelper.GetTransformFromDevice(this);
-            int ii = 0;
+            int pageIndex = 0;
             if (!proWindow.IsPagePointHasValue)
             {
-                var temp1 = ucReader.ScreenPointToPagePoint(e.StartPoint.X, e.StartPoint.Y, out ii);
+                var startPagePoint = ucReader.ScreenPointToPagePoint(e.StartPoint.X, e.StartPoint.Y, out pageIndex);
                 // The same -3 and +5 correction is applied to every converted point so all of them
                 // stay consistent.
-                proWindow.PageLeftPointX = temp1.X - 3;
-                proWindow.PageLeftPointY = temp1.Y + 5;
-                proWindow.CurrentPageIndex = ii;
+                proWindow.PageLeftPointX = startPagePoint.X - 3;
+                proWindow.PageLeftPointY = startPagePoint.Y + 5;
+                proWindow.CurrentPageIndex = pageIndex;
                 // An index of -1 means the start point was not over a page; it is only logged and
                 // the index is kept.
                 if (proWindow.CurrentPageIndex == -1)
                 {
-                    LogHelper.Instance.Error($"方法【ScaleDynamicClips，所在行1553】获取当前页索引失败，值：{ii}");
+                    LogHelper.Instance.Error($"方法【ScaleDynamicClips，所在行1553】获取当前页索引失败，值：{pageIndex}");
                 }
 
-                ii = 0;
-                var temp2 = ucReader.ScreenPointToPagePoint(e.EndPoint.X, e.EndPoint.Y, out ii);
+                pageIndex = 0;
+                var endPagePoint = ucReader.ScreenPointToPagePoint(e.EndPoint.X, e.EndPoint.Y, out pageIndex);
 
-                proWindow.PageRightPointX = temp2.X - 3;
-                proWindow.PageRightPointY = temp2.Y + 5;
-                proWindow.RightPageIndex = ii;
+                proWindow.PageRightPointX = endPagePoint.X - 3;
+                proWindow.PageRightPointY = endPagePoint.Y + 5;
+                proWindow.RightPageIndex = pageIndex;
 
                 proWindow.IsPagePointHasValue = true;
             }
@@ -857,11 +857,11 @@ namespace lantevan.sdk.reader.View.Textbook
                         // zoom does not re-read already-zoomed screen positions.
                         if (!item.IsPagePointHasValue)
                         {
-                            ii = 0;
-                            var temp1 = ucReader.ScreenPointToPagePoint(polygonPointModel.PointX, polygonPointModel.PointY, out ii);
-                            polygonPointModel.CurrentPageIndex = ii;
-                            polygonPointModel.PagePointX = temp1.X - 3;
-                            polygonPointModel.PagePointY = temp1.Y + 5;
+                            pageIndex = 0;
+                            var polygonPagePoint = ucReader.ScreenPointToPagePoint(polygonPointModel.PointX, polygonPointModel.PointY, out pageIndex);
+                            polygonPointModel.CurrentPageIndex = pageIndex;
+                            polygonPointModel.PagePointX = polygonPagePoint.X - 3;
+                            polygonPointModel.PagePointY = polygonPagePoint.Y + 5;
                         }
                     }
                     item.IsPagePointHasValue = true;
@@ -870,20 +870,20 @@ namespace lantevan.sdk.reader.View.Textbook
                 {
                     if (!item.IsPagePointHasValue)
                     {
-                        ii = 0;
+                        pageIndex = 0;
                         System.Windows.Point p1 = proWindow.mainCanvas.PointToScreen(item.Start);
                         System.Windows.Point p2 = proWindow.mainCanvas.PointToScreen(item.End);
-                        var temp1 = ucReader.ScreenPointToPagePoint(p1.X, p1.Y, out ii);
+                        var startPagePoint = ucReader.ScreenPointToPagePoint(p1.X, p1.Y, out pageIndex);
 
-                        item.PageLeftPointX = temp1.X - 3;
-                        item.PageLeftPointY = temp1.Y + 5;
-                        item.CurrentPageIndex = ii;
+                        item.PageLeftPointX = startPagePoint.X - 3;
+                        item.PageLeftPointY = startPagePoint.Y + 5;
+                        item.CurrentPageIndex = pageIndex;
 
-                        ii = 0;
-                        var temp2 = ucReader.ScreenPointToPagePoint(p2.X, p2.Y, out ii);
-                        item.PageRightPointX = temp2.X - 3;
-                        item.PageRightPointY = temp2.Y + 5;
-                        item.RightPageIndex = ii;
+                        pageIndex = 0;
+                        var endPagePoint = ucReader.ScreenPointToPagePoint(p2.X, p2.Y, out pageIndex);
+                        item.PageRightPointX = endPagePoint.X - 3;
+                        item.PageRightPointY = endPagePoint.Y + 5;
+                        item.RightPageIndex = pageIndex;
                         item.IsPagePointHasValue = true;
                     }
                 }
@@ -891,16 +891,16 @@ namespace lantevan.sdk.reader.View.Textbook
             if (proWindow.IsPagePointHasValue)
             {
                 //剔除将通栏页上裁剪的图排除
-                int temp1 = 0, temp2 = 0;
+                int leftClientX = 0, leftClientY = 0;
 
-                ucReader.ConvertPageCoordToClientCoord(proWindow.CurrentPageIndex, new System.Drawing.Point((int)proWindow.PageLeftPointX, (int)proWindow.PageLeftPointY), ref temp1, ref temp2);
-                int temp3 = 0, temp4 = 0;
-                ucReader.ConvertPageCoordToClientCoord(proWindow.RightPageIndex, new System.Drawing.Point((int)proWindow.PageRightPointX, (int)proWindow.PageRightPointY), ref temp3, ref temp4);
+                ucReader.ConvertPageCoordToClientCoord(proWindow.CurrentPageIndex, new System.Drawing.Point((int)proWindow.PageLeftPointX, (int)proWindow.PageLeftPointY), ref leftClientX, ref leftClientY);
+                int rightClientX = 0, rightClientY = 0;
+                ucReader.ConvertPageCoordToClientCoord(proWindow.RightPageIndex, new System.Drawing.Point((int)proWindow.PageRightPointX, (int)proWindow.PageRightPointY), ref rightClientX, ref rightClientY);
 
                 // Client pixels are turned into device-independent units with the horizontal
                 // factor M11, used for height as well.
-                double tempW = Math.Abs(temp3 - temp1) * transform.M11;
-                double tempH = Math.Abs(temp4 - temp2) * transform.M11;
+                double tempW = Math.Abs(rightClientX - leftClientX) * transform.M11;
+                double tempH = Math.Abs(rightClientY - leftClientY) * transform.M11;
                 if (tempW > SystemParameters.WorkArea.Width || tempH > SystemParameters.WorkArea.Height)
                 {
                     proWindow.IsScalCompleted = true;

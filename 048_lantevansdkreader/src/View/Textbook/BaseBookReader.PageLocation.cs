@@ -138,9 +138,9 @@ namespace lantevan.sdk.reader.View.Textbook
                             // The PDF offsets are added before conversion so the shapes line up
                             // with the rendered page.
                             this.ucReader.ConvertPageCoordToClientCoord(p.CurrentPageIndex, new System.Drawing.Point((int)p.PagePointX + this.pdfOffsetXValue, (int)p.PagePointY + this.pdfOffsetYValue), ref left, ref top);
-                            var ss = this.ucReader.PointToScreenEx(new System.Drawing.Point(left, top));
-                            p.PointX = ss.X;
-                            p.PointY = ss.Y;
+                            var screenPoint = this.ucReader.PointToScreenEx(new System.Drawing.Point(left, top));
+                            p.PointX = screenPoint.X;
+                            p.PointY = screenPoint.Y;
                         }
 
                         //2.转换多边形起点坐标
@@ -194,12 +194,12 @@ namespace lantevan.sdk.reader.View.Textbook
                             //这个方法就是把页面坐标转换成屏幕坐标
                             ucReader.ConvertPageCoordToClientCoord(item.CurrentPageIndex, new System.Drawing.Point((int)item.PageLeftPointX + this.pdfOffsetXValue, (int)item.PageLeftPointY + this.pdfOffsetYValue), ref left, ref top);
                         }
-                        var ss = this.ucReader.PointToScreenEx(new System.Drawing.Point(left, top));
-                        item.Start = new System.Windows.Point(ss.X, ss.Y);
+                        var screenPoint = this.ucReader.PointToScreenEx(new System.Drawing.Point(left, top));
+                        item.Start = new System.Windows.Point(screenPoint.X, screenPoint.Y);
                         left = top = 0;
                         ucReader.ConvertPageCoordToClientCoord(item.RightPageIndex, new System.Drawing.Point((int)item.PageRightPointX + this.pdfOffsetXValue, (int)item.PageRightPointY + this.pdfOffsetYValue), ref left, ref top);
-                        ss = this.ucReader.PointToScreenEx(new System.Drawing.Point(left, top));
-                        item.End = new System.Windows.Point(ss.X, ss.Y);
+                        screenPoint = this.ucReader.PointToScreenEx(new System.Drawing.Point(left, top));
+                        item.End = new System.Windows.Point(screenPoint.X, screenPoint.Y);
 
                         //每次放大需要转换成相对于屏幕画布的坐标（因为这些坐标是新创建的画布和原画布的坐标差很大）
                         item.Start = proWindow.mainCanvas.PointFromScreen(item.Start);

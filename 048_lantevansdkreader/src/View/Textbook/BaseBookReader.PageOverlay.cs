@@ -214,11 +214,11 @@ namespace lantevan.sdk.reader.View.Textbook
         /// <summary>
         /// 重置绘制模式
         /// </summary>
-        internal void ResetDrawModel(bool flag = false)
+        internal void ResetDrawModel(bool keepOpen = false)
         {
             // The toolbar pen, rubber and shape buttons are cleared after the overlay resets so
             // the buttons never show a drawing tool as active when the mode is off.
-            mLessonControllerOverlay.ResetDrawModel(flag);
+            mLessonControllerOverlay.ResetDrawModel(keepOpen);
 
             mBookToolBar.ToolsViewModel.IsDrawPenChecked = false;
             mBookToolBar.ToolsViewModel.IsDrawRubberChecked = false;

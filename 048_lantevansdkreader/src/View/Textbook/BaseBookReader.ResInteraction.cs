@@ -510,9 +510,9 @@ namespace lantevan.sdk.reader.View.Textbook
 			}
 		}
 
-		public void SetMagnifierVisible(bool flag)
+		public void SetMagnifierVisible(bool isVisible)
 		{
-			this.mBookToolBar?.SetMagnifierVisible(flag);
+			this.mBookToolBar?.SetMagnifierVisible(isVisible);
 		}
 
 		private void HandleResClosed(BookResAnalyticsData data)

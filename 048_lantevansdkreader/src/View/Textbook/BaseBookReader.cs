@@ -794,7 +794,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 }
             }
 
-            var b = false;
+            var isOverlap = false;
             foreach (var annotPoint in lstCurPageAllPoint)
             {
                 // The comparisons are strict, so rectangles that only touch count as overlapping.
@@ -802,13 +802,13 @@ namespace lantevan.sdk.reader.View.Textbook
                 // hit is returned as a copy.
                 if (!(curAnnotPoint.Left > annotPoint.Right || curAnnotPoint.Right < annotPoint.Left || curAnnotPoint.Top < annotPoint.Bottom || curAnnotPoint.Bottom > annotPoint.Top))
                 {
-                    b = true;
+                    isOverlap = true;
                     overPoint = new PdfAnnotPoint { Left = annotPoint.Left, Top = annotPoint.Top, Right = annotPoint.Right, Bottom = annotPoint.Bottom };
                     break;
                 }
             }
 
-            return Tuple.Create(b, overPoint);
+            return Tuple.Create(isOverlap, overPoint);
         }
 
         private bool CheckPageRange(PdfAnnotPoint annotPos, int nPageIndex)

@@ -805,12 +805,12 @@ namespace lantevan.sdk.reader.View.Textbook {
 					// OriTreePos is a comma-separated list: index 1 holds the page number and
 					// indexes 2 to 5 hold left, top, right and bottom, so at least six fields must
 					// parse or the resource is skipped.
-					string[] array = resDto.OriTreePos.Split(',');
-					if (array.Length >= 6
-						&& MathConverter.TryObjectToFloat(array[2], out float left)
-						&& MathConverter.TryObjectToFloat(array[3], out float top)
-						&& MathConverter.TryObjectToFloat(array[4], out float right)
-						&& MathConverter.TryObjectToFloat(array[5], out float bottom)) {
+					string[] posFields = resDto.OriTreePos.Split(',');
+					if (posFields.Length >= 6
+						&& MathConverter.TryObjectToFloat(posFields[2], out float left)
+						&& MathConverter.TryObjectToFloat(posFields[3], out float top)
+						&& MathConverter.TryObjectToFloat(posFields[4], out float right)
+						&& MathConverter.TryObjectToFloat(posFields[5], out float bottom)) {
 						string pngPath = string.Empty;
 						ResTypeEnums typeByInteger = ResTypeEnums.图片;
 						// LinkType picks the anchor icon; any value other than 1, 2 or 3 leaves an

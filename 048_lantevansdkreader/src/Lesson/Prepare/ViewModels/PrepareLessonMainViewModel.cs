@@ -800,13 +800,13 @@ namespace lantevan.sdk.reader.Lesson.Prepare.ViewModels
                 IsShowErr = true;
             }
 
-            CoursewareMainData data1 = null;
-            var result1 = _lantevanOfficialCoursewareFile.TryLoadOfficial(out data1);
-            if (result1)
+            CoursewareMainData officialData = null;
+            var officialLoaded = _lantevanOfficialCoursewareFile.TryLoadOfficial(out officialData);
+            if (officialLoaded)
             {
-                if (data1 != null)
+                if (officialData != null)
                 {
-                    CourseWareOfficalData = data1;
+                    CourseWareOfficalData = officialData;
                     // A chapter whose own courseware is empty starts with a copy (NewOne) of the
                     // official template. If the user file failed to load, it is still empty at
                     // this point, so the template is used then too.
@@ -885,16 +885,16 @@ namespace lantevan.sdk.reader.Lesson.Prepare.ViewModels
 
         internal void PackagePrepareLessonData()
         {
-            var filter1 = new Microsoft.Win32.SaveFileDialog();
-            filter1.Filter = "课件文件|*.xze";
-            var result1 = filter1.ShowDialog();
-            if (result1 != true)
+            var saveDialog = new Microsoft.Win32.SaveFileDialog();
+            saveDialog.Filter = "课件文件|*.xze";
+            var dialogResult = saveDialog.ShowDialog();
+            if (dialogResult != true)
             {
                 return;
             }
             // The package is built from a deep clone, so edits made while the package window is
             // open do not change what is written.
-            var packageWindow = new PackageWindow(_courseWareData.DeepClone(), filter1.FileName);
+            var packageWindow = new PackageWindow(_courseWareData.DeepClone(), saveDialog.FileName);
             packageWindow.ShowDialog();
         }
 
