@@ -465,7 +465,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 scale = 1.0;
 
                 //页面布局与收藏时不一致时切换布局
-                if ((bool)ucReader.IsDoubleSheet() != fillRectData.IsDoubleSheet)
+                if (ucReader.IsDoubleSheet() != fillRectData.IsDoubleSheet)
                 {
                     BookToolBar_OnChangePageLayout();
                 }
@@ -561,8 +561,8 @@ namespace lantevan.sdk.reader.View.Textbook
                     {
                         GetScaledPoint(window);
                         ScaleSpotlight(screenShotWindow, null);
-                        MoveScaleWindowCenter22(screenShotWindow);
-                        MoveScaleWindowCenter32(screenShotWindow);
+                        MoveScaleWindowCenterStep2(screenShotWindow);
+                        MoveScaleWindowCenterStep3(screenShotWindow);
 
                         if (screenShotWindow != null)
                         {

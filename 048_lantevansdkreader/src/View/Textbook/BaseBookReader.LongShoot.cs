@@ -513,7 +513,7 @@ namespace lantevan.sdk.reader.View.Textbook  {
 				// compared with SystemParameters.WorkArea.
 				Matrix m = SELMELIO.Utilities.VisualHelper.GetTransformFromDevice(this);
 
-				Point startPoint = m.Transform(new Point((double)pagePoint.X, (double)pagePoint.Y));
+				Point startPoint = m.Transform(new Point(pagePoint.X, pagePoint.Y));
 				Vector ptVec = new Vector(startPoint.X, startPoint.Y);
 
 				this.ucReader.ConvertPageCoordToClientCoord(
@@ -522,7 +522,7 @@ namespace lantevan.sdk.reader.View.Textbook  {
 							ref rightPagecoordY);
 
 				var rightPagePoint = this.ucReader.PointToScreenEx(new System.Drawing.Point(rightPagecoordX, rightPagecoordY));
-				Point endPoint = m.Transform(new Point((double)rightPagePoint.X, (double)rightPagePoint.Y));
+				Point endPoint = m.Transform(new Point(rightPagePoint.X, rightPagePoint.Y));
 
 				var w = Math.Abs(startPoint.X - endPoint.X);
 

@@ -67,8 +67,8 @@ namespace lantevan.sdk.reader.View.Textbook
 								BitmapInfo bitmapInfo = ImageHelper.GetBitmapInfo(fileDecryptedStream);
 								pixelSize = new System.Drawing.Size(bitmapInfo.PixelWidth, bitmapInfo.PixelHeight);
 							}
-							double imageWidth = (double)pixelSize.Width;
-							double imageHeight = (double)pixelSize.Height;
+							double imageWidth = pixelSize.Width;
+							double imageHeight = pixelSize.Height;
 							double displayWidth = 0;
 							double displayHeight = 0;
 							double screenWidth = SystemParameters.WorkArea.Width;
@@ -158,13 +158,13 @@ namespace lantevan.sdk.reader.View.Textbook
 						System.Drawing.PointF pagePoint = ucReader.ScreenPointToPagePoint(e.StartPoint.X, e.StartPoint.Y, out pageIndex);
 						// The same -3/+5 page offset is applied to every stored page point. Any
 						// conversion added here must use it too, or points will drift apart.
-						maskWindow.PageLeftPointX = (double)(pagePoint.X - 3f);
-						maskWindow.PageLeftPointY = (double)(pagePoint.Y + 5f);
+						maskWindow.PageLeftPointX = pagePoint.X - 3f;
+						maskWindow.PageLeftPointY = pagePoint.Y + 5f;
 						maskWindow.CurrentPageIndex = pageIndex;
 						pageIndex = 0;
 						pagePoint = ucReader.ScreenPointToPagePoint(e.EndPoint.X, e.EndPoint.Y, out pageIndex);
-						maskWindow.PageRightPointX = (double)(pagePoint.X - 3f);
-						maskWindow.PageRightPointY = (double)(pagePoint.Y + 5f);
+						maskWindow.PageRightPointX = pagePoint.X - 3f;
+						maskWindow.PageRightPointY = pagePoint.Y + 5f;
 						maskWindow.RightPageIndex = pageIndex;
 					}
 					foreach (InkCanvasChildItem userPaintObject in maskWindow.UserPaintObjects)
@@ -184,8 +184,8 @@ namespace lantevan.sdk.reader.View.Textbook
 									pageIndex = 0;
 									System.Drawing.PointF polygonPagePoint = ucReader.ScreenPointToPagePoint(polygonPointModel.PointX, polygonPointModel.PointY, out pageIndex);
 									polygonPointModel.CurrentPageIndex = pageIndex;
-									polygonPointModel.PagePointX = (double)(polygonPagePoint.X - 3f);
-									polygonPointModel.PagePointY = (double)(polygonPagePoint.Y + 5f);
+									polygonPointModel.PagePointX = polygonPagePoint.X - 3f;
+									polygonPointModel.PagePointY = polygonPagePoint.Y + 5f;
 								}
 								userPaintObject.IsPagePointHasValue = true;
 							}
@@ -202,13 +202,13 @@ namespace lantevan.sdk.reader.View.Textbook
 								Point startScreenPoint = maskWindow.mainCanvas.PointToScreen(userPaintObject.Start);
 								Point endScreenPoint = maskWindow.mainCanvas.PointToScreen(userPaintObject.End);
 								System.Drawing.PointF itemPagePoint = ucReader.ScreenPointToPagePoint(startScreenPoint.X, startScreenPoint.Y, out pageIndex);
-								userPaintObject.PageLeftPointX = (double)(itemPagePoint.X - 3f);
-								userPaintObject.PageLeftPointY = (double)(itemPagePoint.Y + 5f);
+								userPaintObject.PageLeftPointX = itemPagePoint.X - 3f;
+								userPaintObject.PageLeftPointY = itemPagePoint.Y + 5f;
 								userPaintObject.CurrentPageIndex = pageIndex;
 								pageIndex = 0;
 								itemPagePoint = ucReader.ScreenPointToPagePoint(endScreenPoint.X, endScreenPoint.Y, out pageIndex);
-								userPaintObject.PageRightPointX = (double)(itemPagePoint.X - 3f);
-								userPaintObject.PageRightPointY = (double)(itemPagePoint.Y + 5f);
+								userPaintObject.PageRightPointX = itemPagePoint.X - 3f;
+								userPaintObject.PageRightPointY = itemPagePoint.Y + 5f;
 								userPaintObject.RightPageIndex = pageIndex;
 								userPaintObject.IsPagePointHasValue = true;
 							}
@@ -224,8 +224,8 @@ namespace lantevan.sdk.reader.View.Textbook
 						ucReader.ConvertPageCoordToClientCoord(maskWindow.RightPageIndex, new System.Drawing.Point((int)maskWindow.PageRightPointX, (int)maskWindow.PageRightPointY), ref rightClientX, ref rightClientY);
 						// The client pixel distance is scaled by the device transform to get
 						// device-independent units comparable to WorkArea.
-						double clipWidth = (double)Math.Abs(rightClientX - leftClientX) * transformFromDevice.M11;
-						double clipHeight = (double)Math.Abs(rightClientY - leftClientY) * transformFromDevice.M11;
+						double clipWidth = Math.Abs(rightClientX - leftClientX) * transformFromDevice.M11;
+						double clipHeight = Math.Abs(rightClientY - leftClientY) * transformFromDevice.M11;
 						// The selection already overflows the work area, so zooming stops.
 						if (clipWidth > SystemParameters.WorkArea.Width || clipHeight > SystemParameters.WorkArea.Height)
 						{
@@ -583,7 +583,7 @@ namespace lantevan.sdk.reader.View.Textbook
 
 		/// <summary>
 		/// This is the first step of centring. It clears the reader margin, scrolls to the
-		/// selection's top-left, and sets isCallMove so MoveScaleWindowCenter22 runs the next step.
+		/// selection's top-left, and sets isCallMove so MoveScaleWindowCenterStep2 runs the next step.
 		/// </summary>
 		private void MoveScaleWindowCenterNew(Point arg1, Point arg2, MaskWindowNew maskWindow)
 		{
@@ -596,12 +596,12 @@ namespace lantevan.sdk.reader.View.Textbook
 			int targetClientX = 0;
 			int targetClientY = 0;
 			this.ucReader.ConvertPageCoordToClientCoord(maskWindow.CurrentPageIndex, new System.Drawing.Point((int)pageLeftPointX, (int)pageLeftPointY), ref targetClientX, ref targetClientY);
-			this.offsetPageX = (double)(targetClientX - clientX);
+			this.offsetPageX = targetClientX - clientX;
 			this.ucReader.GoToPagePos(maskWindow.CurrentPageIndex, pageLeftPointX, pageLeftPointY);
 			maskWindow.isCallMove = true;
 		}
 
-		private void MoveScaleWindowCenter22(MaskWindowNew maskWindow)
+		private void MoveScaleWindowCenterStep2(MaskWindowNew maskWindow)
 		{
 			// The flag is cleared before queueing, so each move triggers at most one margin pass.
 			if ((maskWindow == null ? false : maskWindow.isCallMove))
@@ -618,18 +618,18 @@ namespace lantevan.sdk.reader.View.Textbook
 					this.ucReader.ConvertPageCoordToClientCoord(maskWindow.CurrentPageIndex, new System.Drawing.Point((int)maskWindow.PageLeftPointX, (int)maskWindow.PageLeftPointY), ref leftClientX, ref leftClientY);
 					System.Drawing.Point leftScreenPoint = this.ucReader.PointToScreenEx(new System.Drawing.Point(leftClientX, leftClientY));
 					Matrix transform = VisualHelper.GetTransformFromDevice(this);
-					Point leftTop = transform.Transform(new Point((double)leftScreenPoint.X, (double)leftScreenPoint.Y));
+					Point leftTop = transform.Transform(new Point(leftScreenPoint.X, leftScreenPoint.Y));
 					Vector leftTopVector = new Vector(leftTop.X, leftTop.Y);
 					this.ucReader.ConvertPageCoordToClientCoord(maskWindow.RightPageIndex, new System.Drawing.Point((int)maskWindow.PageRightPointX, (int)maskWindow.PageRightPointY), ref rightClientX, ref rightClientY);
 					System.Drawing.Point rightScreenPoint = this.ucReader.PointToScreenEx(new System.Drawing.Point(rightClientX, rightClientY));
-					Point rightBottom = transform.Transform(new Point((double)rightScreenPoint.X, (double)rightScreenPoint.Y));
+					Point rightBottom = transform.Transform(new Point(rightScreenPoint.X, rightScreenPoint.Y));
 					Console.WriteLine(string.Format("after maskwindow 页面坐标 left:{0} top:{1} right:{2} bottom:{3}", new object[] { maskWindow.PageLeftPointX, maskWindow.PageLeftPointY, maskWindow.PageRightPointX, maskWindow.PageRightPointY }));
 					double clipWidth = Math.Abs(leftTop.X - rightBottom.X);
 					double clipHeight = Math.Abs(leftTop.Y - rightBottom.Y);
 					Console.WriteLine(string.Format("after maskwindow lefttop:{0} rb:{1} width:{2} heght:{3}", new object[] { leftTop, rightBottom, clipWidth, clipHeight }));
 					System.Drawing.Point readerOrigin = this.ucReader.PointToScreenEx(new System.Drawing.Point(0, 0));
-					readerOrigin.X = (int)((double)readerOrigin.X * transform.M11);
-					readerOrigin.Y = (int)((double)readerOrigin.Y * transform.M22);
+					readerOrigin.X = (int)(readerOrigin.X * transform.M11);
+					readerOrigin.Y = (int)(readerOrigin.Y * transform.M22);
 					// This is the target top-left that centres the clip in the work area. An
 					// 800x400 clip on a 1920x1040 area gives (560, 320). A clip currently at (100,
 					// 50) then needs a move of (460, 270).
@@ -638,8 +638,8 @@ namespace lantevan.sdk.reader.View.Textbook
 					Vector moveVector = Vector.Subtract(new Vector(centerLeft, centerTop), leftTopVector);
 					// The reader's screen origin is added back because the margin is relative to
 					// the reader's own position.
-					double marginLeft = moveVector.X + (double)Math.Abs(readerOrigin.X);
-					double marginTop = moveVector.Y + (double)Math.Abs(readerOrigin.Y);
+					double marginLeft = moveVector.X + Math.Abs(readerOrigin.X);
+					double marginTop = moveVector.Y + Math.Abs(readerOrigin.Y);
 					double screenCenterX = SystemParameters.WorkArea.Width / 2;
 					double screenCenterY = SystemParameters.WorkArea.Height / 2;
 					double clipCenterX = leftTop.X + clipWidth / 2;
@@ -650,35 +650,35 @@ namespace lantevan.sdk.reader.View.Textbook
 					// A centre exactly on a midline matches none of the cases and stays 0.
 					if (clipCenterX <= screenCenterX && clipCenterY < screenCenterY)
 					{
-						offsetX2 = centerLeft - (double)readerOrigin.X;
-						offsetY2 = centerTop - (double)readerOrigin.Y;
+						offsetX2 = centerLeft - readerOrigin.X;
+						offsetY2 = centerTop - readerOrigin.Y;
 					}
 					else if (clipCenterX > screenCenterX && clipCenterY < screenCenterY)
 					{
-						offsetX2 = (double)readerOrigin.X - centerLeft;
-						offsetY2 = centerTop - (double)readerOrigin.Y;
+						offsetX2 = readerOrigin.X - centerLeft;
+						offsetY2 = centerTop - readerOrigin.Y;
 					}
 					else if (clipCenterX < screenCenterX && clipCenterY > screenCenterY)
 					{
-						offsetX2 = centerLeft - (double)readerOrigin.X;
-						offsetY2 = (double)readerOrigin.Y - centerTop;
+						offsetX2 = centerLeft - readerOrigin.X;
+						offsetY2 = readerOrigin.Y - centerTop;
 					}
 					else if (clipCenterX > screenCenterX && clipCenterY > screenCenterY)
 					{
-						offsetX2 = (double)readerOrigin.X - centerLeft;
-						offsetY2 = (double)readerOrigin.Y - centerTop;
+						offsetX2 = readerOrigin.X - centerLeft;
+						offsetY2 = readerOrigin.Y - centerTop;
 					}
 					Console.WriteLine(string.Format("offsetX:{0} offsetY:{1} offsetX2:{2} offsetY2:{3}", new object[] { marginLeft, marginTop, offsetX2, offsetY2 }));
 					// The right and bottom margins keep the values saved in tempThickness, which
 					// is also what is restored on close.
-					this.ucReader.Margin = new Thickness(marginLeft, marginTop, (double)this.tempThickness.Right, (double)this.tempThickness.Bottom);
-					// This hands over to MoveScaleWindowCenter32 for the final overlay move.
+					this.ucReader.Margin = new Thickness(marginLeft, marginTop, this.tempThickness.Right, this.tempThickness.Bottom);
+					// This hands over to MoveScaleWindowCenterStep3 for the final overlay move.
 					maskWindow.isCallMoveStep3 = true;
 				}), DispatcherPriority.Render, null);
 			}
 		}
 
-		private void MoveScaleWindowCenter32(MaskWindowNew maskWindow)
+		private void MoveScaleWindowCenterStep3(MaskWindowNew maskWindow)
 		{
 			if ((maskWindow == null ? false : maskWindow.isCallMoveStep3))
 			{
@@ -699,10 +699,10 @@ namespace lantevan.sdk.reader.View.Textbook
 					// them.
 					this.ucReader.ConvertPageCoordToClientCoord(maskWindow.CurrentPageIndex, new System.Drawing.Point((int)maskWindow.PageLeftPointX, (int)maskWindow.PageLeftPointY), ref leftClientX, ref leftClientY);
 					System.Drawing.Point leftScreenPoint = this.ucReader.PointToScreenEx(new System.Drawing.Point(leftClientX, leftClientY));
-					Point startPoint = new Point((double)leftScreenPoint.X, (double)leftScreenPoint.Y);
+					Point startPoint = new Point(leftScreenPoint.X, leftScreenPoint.Y);
 					this.ucReader.ConvertPageCoordToClientCoord(maskWindow.RightPageIndex, new System.Drawing.Point((int)maskWindow.PageRightPointX, (int)maskWindow.PageRightPointY), ref rightClientX, ref rightClientY);
 					System.Drawing.Point rightScreenPoint = this.ucReader.PointToScreenEx(new System.Drawing.Point(rightClientX, rightClientY));
-					Point endPoint = new Point((double)rightScreenPoint.X, (double)rightScreenPoint.Y);
+					Point endPoint = new Point(rightScreenPoint.X, rightScreenPoint.Y);
 					// A second Render-priority dispatch moves the overlay only after the reader
 					// has finished drawing at its new position.
 					maskWindow.mainCanvas.Dispatcher.BeginInvoke(new Action(() => 
