@@ -1366,35 +1366,35 @@ namespace lantevan.sdk.reader.ViewModel
                     // image is saved twice, as full image and as thumbnail, and the entry is
                     // marked changed and saved so the conversion is kept.
                     case PreviewResource.Shortcut:
-                        var path1 = StringImageConverter.ConvertFrom(obj.PreviewImage);
-                        if (path1.StartsWith("http"))
+                        var previewPath = StringImageConverter.ConvertFrom(obj.PreviewImage);
+                        if (previewPath.StartsWith("http"))
                         {
-                            if (path1.Contains("?"))
+                            if (previewPath.Contains("?"))
                             {
-                                path1 = path1 + "&client_id=" + CommonParamter.Instance.ClientId;
+                                previewPath = previewPath + "&client_id=" + CommonParamter.Instance.ClientId;
                             }
                             else
                             {
-                                path1 = path1 + "?client_id=" + CommonParamter.Instance.ClientId;
+                                previewPath = previewPath + "?client_id=" + CommonParamter.Instance.ClientId;
                             }
                         }
                         var chaptersid = ChapterInfo.ChaptersId.First();
-                        SaveUserImageToLocal(path1, chaptersid, obj.Id);
-                        SaveUserImageToLocal(path1, chaptersid, obj.Id, true);
+                        SaveUserImageToLocal(previewPath, chaptersid, obj.Id);
+                        SaveUserImageToLocal(previewPath, chaptersid, obj.Id, true);
                         var imgDir = LantevanPathHelper.GetUserLessonFolder(CommonParamter.Instance.LoginUserId, TextbookId, false);
                         imgDir = Path.Combine(imgDir, chaptersid);
                         if (!Directory.Exists(imgDir))
                         {
                             Directory.CreateDirectory(imgDir);
                         }
-                        var locaShortPath = Path.Combine(imgDir, obj.Id + Path.GetExtension(path1));
+                        var locaShortPath = Path.Combine(imgDir, obj.Id + Path.GetExtension(previewPath));
                         var imgRes = BaseBookReader.Instance.GetFillRectData(locaShortPath);
                         imgRes.IsEmbedResource = false;
                         imgRes.CourseId = obj.Id;
                         obj.PreviewResourceType = PreviewResource.StaticImage;
                         obj.From = CoursewareCatelog.StaticImage;
                         obj.Content = imgRes;
-                        imgRes.CoverImage = path1;
+                        imgRes.CoverImage = previewPath;
                         obj.IsChanaged = true;
                         BaseBookReader.Instance.OpenedStaticClips = new Action(() =>
                         {
@@ -2492,28 +2492,28 @@ namespace lantevan.sdk.reader.ViewModel
                     }
                     else if (item.PreviewResourceType == PreviewResource.Shortcut)
                     {
-                        var path1 = StringImageConverter.ConvertFrom(item.PreviewImage);
-                        if (path1.StartsWith("http"))
+                        var previewPath = StringImageConverter.ConvertFrom(item.PreviewImage);
+                        if (previewPath.StartsWith("http"))
                         {
-                            if (path1.Contains("?"))
+                            if (previewPath.Contains("?"))
                             {
-                                path1 = path1 + "&client_id=" + CommonParamter.Instance.ClientId;
+                                previewPath = previewPath + "&client_id=" + CommonParamter.Instance.ClientId;
                             }
                             else
                             {
-                                path1 = path1 + "?client_id=" + CommonParamter.Instance.ClientId;
+                                previewPath = previewPath + "?client_id=" + CommonParamter.Instance.ClientId;
                             }
                         }
                         var chaptersid = ChapterInfo.ChaptersId.First();
-                        SaveUserImageToLocal(path1, chaptersid, item.Id);
-                        SaveUserImageToLocal(path1, chaptersid, item.Id, true);
+                        SaveUserImageToLocal(previewPath, chaptersid, item.Id);
+                        SaveUserImageToLocal(previewPath, chaptersid, item.Id, true);
                         var imgDir = LantevanPathHelper.GetUserLessonFolder(CommonParamter.Instance.LoginUserId, TextbookId, false);
                         imgDir = Path.Combine(imgDir, chaptersid);
                         if (!Directory.Exists(imgDir))
                         {
                             Directory.CreateDirectory(imgDir);
                         }
-                        var extension = Path.GetExtension(path1);
+                        var extension = Path.GetExtension(previewPath);
                         if (extension.Contains("?"))
                         {
                             extension = extension.Split(new char[] { '?' }, StringSplitOptions.RemoveEmptyEntries)[0];
@@ -2529,7 +2529,7 @@ namespace lantevan.sdk.reader.ViewModel
                         item.PreviewResourceType = PreviewResource.StaticImage;
                         item.From = CoursewareCatelog.StaticImage;
                         item.Content = imgRes;
-                        imgRes.CoverImage = path1;
+                        imgRes.CoverImage = previewPath;
                     }
                     else if (item.PreviewResourceType == PreviewResource.StaticImage || item.PreviewResourceType == PreviewResource.DynamicImage)
                     {

@@ -126,70 +126,70 @@ namespace lantevan.sdk.reader.ViewModel
 
             foreach (var strid in mergeList)
             {
-                UserResourceModel model1 = null;
-                var list1 = userResCloudMdlList.Where(a => a.ID == strid);
-                if (list1 != null && list1.Count() > 0)
+                UserResourceModel cloudModel = null;
+                var cloudMatches = userResCloudMdlList.Where(a => a.ID == strid);
+                if (cloudMatches != null && cloudMatches.Count() > 0)
                 {
-                    model1 = list1.FirstOrDefault();
+                    cloudModel = cloudMatches.FirstOrDefault();
                 }
-                UserResourceModel model2 = null;
-                var list2 = userResLocalMdlList.Where(a => a.ID == strid);
-                if (list2 != null && list2.Count() > 0)
+                UserResourceModel localModel = null;
+                var localMatches = userResLocalMdlList.Where(a => a.ID == strid);
+                if (localMatches != null && localMatches.Count() > 0)
                 {
-                    model2 = list2.FirstOrDefault();
+                    localModel = localMatches.FirstOrDefault();
                 }
-                if (model1 != null && model2 != null)
+                if (cloudModel != null && localModel != null)
                 {
                     // A local PosType of 2 always takes the download path. The local model is
                     // queued, not the cloud one.
-                    if (model2.PosType == 2)
+                    if (localModel.PosType == 2)
                     {
-                        lstDownResMdl.Add(model2);
+                        lstDownResMdl.Add(localModel);
                         continue;
                     }
                     // This call can rewrite the local model's ModifyTime to now, so the comparison
                     // below then favours the local copy.
-                    bool isChanged = IsUserResChanged(model2);//如果资源内容改变 上传
+                    bool isChanged = IsUserResChanged(localModel);//如果资源内容改变 上传
                     // Both times go through DateTime.Parse with the current culture. A string in
                     // an unexpected format throws and aborts the whole sync.
-                    var dt2 = DateTime.Parse(model2.ModifyTime);
-                    var dt1 = DateTime.Parse(model1.ModifyTime);
-                    var intervalTime = dt2.Subtract(dt1).Ticks;
+                    var localModifyTime = DateTime.Parse(localModel.ModifyTime);
+                    var cloudModifyTime = DateTime.Parse(cloudModel.ModifyTime);
+                    var intervalTime = localModifyTime.Subtract(cloudModifyTime).Ticks;
                     // Local wins on an edited file or a newer timestamp. Equal timestamps with no
                     // edit mean neither side is queued.
                     if (isChanged || intervalTime > 0)
                     {
-                        model2.PosType = 3;
-                        lstUpResMdl.Add(model2);
+                        localModel.PosType = 3;
+                        lstUpResMdl.Add(localModel);
                         continue;
                     }
                     else if (intervalTime < 0)
                     {
-                        lstDownResMdl.Add(model1);
+                        lstDownResMdl.Add(cloudModel);
 
                     }
                 }
-                else if (model1 != null)
+                else if (cloudModel != null)
                 {
-                    lstDownResMdl.Add(model1);
+                    lstDownResMdl.Add(cloudModel);
                     continue;//本地没有的，就下载
                 }
-                else if (model2 != null)
+                else if (localModel != null)
                 {
                     // PosType 3 marks a note that was synced before. If it is now missing from the
                     // cloud, it was removed remotely, so it is deleted locally. Any other
                     // local-only note has never been uploaded.
-                    if (model2.PosType == 3)
+                    if (localModel.PosType == 3)
                     {
-                        if (!deleteids.Contains(model2.ID))
+                        if (!deleteids.Contains(localModel.ID))
                         {
-                            deleteids.Add(model2.ID);
-                            lstDeleteResMdl.Add(model2);//云端没有的资源
+                            deleteids.Add(localModel.ID);
+                            lstDeleteResMdl.Add(localModel);//云端没有的资源
                         }
                     }
                     else
                     {
-                        lstUpResMdl.Add(model2);
+                        lstUpResMdl.Add(localModel);
                     }
                     continue;
                 }
@@ -348,10 +348,10 @@ namespace lantevan.sdk.reader.ViewModel
                 var savelocalpath = UserResourcesManager.Instance.GetUserResInfo(userModel, CommonParamter.Instance.LoginUserId);
                 if (savelocalpath.Item1)
                 {                    
-                    string url1 = savelocalpath.Item2;
-                    string path1 = savelocalpath.Item3;
+                    string url = savelocalpath.Item2;
+                    string localPath = savelocalpath.Item3;
 
-                    var ret = _downloadHelper.DownLoadFile(url1, path1);
+                    var ret = _downloadHelper.DownLoadFile(url, localPath);
                     if (ret)
                     {
                         ResDownloadIsFinished(userModel);
