@@ -2267,9 +2267,9 @@ namespace SELMELIO.Magnifier.SpotLight.View
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 //通知外部再次绘制截图，参数是，选中区域相对于屏幕的坐标，左上角和右下角
-                var point = rootCanvas.PointToScreen(drawRectStartPoint);
-                var point2 = rootCanvas.PointToScreen(drawRectEndPoint);
-                WhenUserClickZoomInHandler?.Invoke(this, new FullScreenEventArgs(point, point2));
+                var startPoint = rootCanvas.PointToScreen(drawRectStartPoint);
+                var endPoint = rootCanvas.PointToScreen(drawRectEndPoint);
+                WhenUserClickZoomInHandler?.Invoke(this, new FullScreenEventArgs(startPoint, endPoint));
             }));
             isScaleOperate = true;
             // The background task checks IsScalCompleted every 100 ms, and CallLastStep or
@@ -3004,13 +3004,13 @@ namespace SELMELIO.Magnifier.SpotLight.View
             double px22 = x2 + symbol * arrowLength / 1.5 * Math.Cos(angle2);
             double py22 = y2 + symbol * arrowLength / 1.5 * Math.Sin(angle2);
 
-            Point point2 = new Point(px1, py1);
-            Point point4 = new Point(px2, py2);
-            Point point3 = new Point(px11, py11);
-            Point point5 = new Point(px22, py22);
+            Point outerBarb1 = new Point(px1, py1);
+            Point outerBarb2 = new Point(px2, py2);
+            Point innerBarb1 = new Point(px11, py11);
+            Point innerBarb2 = new Point(px22, py22);
 
 
-            Point[] points = new Point[] { pointStart, point3, point2, pointEnd, point4, point5, pointStart };
+            Point[] points = new Point[] { pointStart, innerBarb1, outerBarb1, pointEnd, outerBarb2, innerBarb2, pointStart };
             // 为绘制的箭头对象创建StreamGeometry
             StreamGeometry geometry = new StreamGeometry();
             using (StreamGeometryContext geometryContext = geometry.Open())
@@ -3218,20 +3218,20 @@ namespace SELMELIO.Magnifier.SpotLight.View
                         visualObjectModel.PagePoint = new List<PolygonPointModel>();
                         // Each saved vertex is copied with its screen and page position, so a
                         // later save writes the same list back.
-                        foreach (var item2 in item.PagePoint)
+                        foreach (var pagePoint in item.PagePoint)
                         {
-                            var screenPoint2 = new Point(item2.PointX, item2.PointY);
+                            var screenPoint2 = new Point(pagePoint.PointX, pagePoint.PointY);
                             var offsetPoin = mainCanvas.TranslatePoint(this.mainCanvas.PointFromScreen(screenPoint2), path);
                             offsetPoin.X = offsetPoin.X - minx;
                             offsetPoin.Y = offsetPoin.Y - miny;
                             points.Add(offsetPoin);
                             PolygonPointModel pointModel = new PolygonPointModel();
-                            pointModel.IsPagePointHasValue = item2.IsPagePointHasValue;
-                            pointModel.PointX = item2.PointX;
-                            pointModel.PointY = item2.PointY;
-                            pointModel.PagePointX = item2.PagePointX;
-                            pointModel.PagePointY = item2.PagePointY;
-                            pointModel.CurrentPageIndex = item2.CurrentPageIndex;
+                            pointModel.IsPagePointHasValue = pagePoint.IsPagePointHasValue;
+                            pointModel.PointX = pagePoint.PointX;
+                            pointModel.PointY = pagePoint.PointY;
+                            pointModel.PagePointX = pagePoint.PagePointX;
+                            pointModel.PagePointY = pagePoint.PagePointY;
+                            pointModel.CurrentPageIndex = pagePoint.CurrentPageIndex;
                             visualObjectModel.PagePoint.Add(pointModel);
                         }
                         var pathGeometry = this.mainCanvas.GetPathFromPoints(points);
@@ -3419,12 +3419,12 @@ namespace SELMELIO.Magnifier.SpotLight.View
             var bitmap = CopyBitmapFromScreenSnapshot(drawRect.Rect);
             fillRectData.CoverImage = ToFile(bitmap);
             // All saved coordinates are screen coordinates. IniData expects them in this form.
-            var point = rootCanvas.PointToScreen(DrawRectStartPoint);
-            var point2 = rootCanvas.PointToScreen(DrawRectEndPoint);
-            fillRectData.LeftPointX = point.X;
-            fillRectData.LeftPointY = point.Y;
-            fillRectData.RightPointX = point2.X;
-            fillRectData.RightPointY = point2.Y;
+            var startPoint = rootCanvas.PointToScreen(DrawRectStartPoint);
+            var endPoint = rootCanvas.PointToScreen(DrawRectEndPoint);
+            fillRectData.LeftPointX = startPoint.X;
+            fillRectData.LeftPointY = startPoint.Y;
+            fillRectData.RightPointX = endPoint.X;
+            fillRectData.RightPointY = endPoint.Y;
             if (!string.IsNullOrEmpty(backgroundColor))
             {
                 fillRectData.BackgroundColor = backgroundColor;

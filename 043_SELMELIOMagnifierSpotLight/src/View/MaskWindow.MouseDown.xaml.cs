@@ -68,11 +68,11 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				// The opposite corner starts one unit down and right of the press point, so a new
 				// shape starts as a 1x1 seed rather than a zero-size one. For a press at (50, 80)
 				// the end point is (51, 81).
-				Point point2 = new Point(point.X + 1.0, point.Y + 1.0);
+				Point endPoint = new Point(point.X + 1.0, point.Y + 1.0);
 				// Cleared first so that a tool with no matching case, or the Pencil case, leaves
 				// no stale model from an earlier click.
 				this.visualObjectModel = null;
-				bool flag = false;
+				bool isShapeAdded = false;
 				switch (this.UserOperate)
 				{
 					case UserDrawOpreateType.Square:
@@ -84,7 +84,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.UserOperate = UserDrawOpreateType.Square;
 							this.visualObjectModel.UserHistoryOperate = UserHistoryOperateEnum.UserAdd;
 							this.visualObjectModel.Start = point;
-							this.visualObjectModel.End = new Point(point2.X, point2.Y);
+							this.visualObjectModel.End = new Point(endPoint.X, endPoint.Y);
 							this.visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
 							this.visualObjectModel.TextSize = this.maskViewModel.LineWidth;
 							Rectangle rectangle = new Rectangle();
@@ -104,11 +104,11 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							// The min of the two corners is taken so that the top-left stays
 							// correct whichever way the corners lie. With the 1x1 seed it is
 							// always the press point.
-							rectangle.SetValue(InkCanvas.TopProperty, (point.Y > point2.Y) ? point2.Y : point.Y);
-							rectangle.SetValue(InkCanvas.LeftProperty, (point.X > point2.X) ? point2.X : point.X);
+							rectangle.SetValue(InkCanvas.TopProperty, (point.Y > endPoint.Y) ? endPoint.Y : point.Y);
+							rectangle.SetValue(InkCanvas.LeftProperty, (point.X > endPoint.X) ? endPoint.X : point.X);
 							this.visualObjectModel.VisualObject = rectangle;
 							this.UserPaintObjects.Add(this.visualObjectModel);
-							flag = true;
+							isShapeAdded = true;
 							break;
 						}
 					case UserDrawOpreateType.Ellipse:
@@ -119,7 +119,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.TextSize = this.maskViewModel.LineWidth;
 							this.visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
 							this.visualObjectModel.Start = point;
-							this.visualObjectModel.End = new Point(point2.X, point2.Y);
+							this.visualObjectModel.End = new Point(endPoint.X, endPoint.Y);
 							this.visualObjectModel.UserOperate = UserDrawOpreateType.Ellipse;
 							Ellipse ellipse = new Ellipse();
 							this.visualObjectModel.LineWidth = this.maskViewModel.LineWidth;
@@ -133,11 +133,11 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							ellipse.Stroke = this.maskViewModel.SelectPenColor;
 							ellipse.StrokeThickness = this.maskViewModel.LineWidth;
 							this.mainCanvas.Children.Add(ellipse);
-							ellipse.SetValue(InkCanvas.TopProperty, (point.Y > point2.Y) ? point2.Y : point.Y);
-							ellipse.SetValue(InkCanvas.LeftProperty, (point.X > point2.X) ? point2.X : point.X);
+							ellipse.SetValue(InkCanvas.TopProperty, (point.Y > endPoint.Y) ? endPoint.Y : point.Y);
+							ellipse.SetValue(InkCanvas.LeftProperty, (point.X > endPoint.X) ? endPoint.X : point.X);
 							this.visualObjectModel.VisualObject = ellipse;
 							this.UserPaintObjects.Add(this.visualObjectModel);
-							flag = true;
+							isShapeAdded = true;
 							break;
 						}
 					case UserDrawOpreateType.Arrow:
@@ -147,7 +147,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.UserHistoryOperate = UserHistoryOperateEnum.UserAdd;
 							this.visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
 							this.visualObjectModel.Start = point;
-							this.visualObjectModel.End = new Point(point2.X, point2.Y);
+							this.visualObjectModel.End = new Point(endPoint.X, endPoint.Y);
 							this.visualObjectModel.UserOperate = UserDrawOpreateType.Arrow;
 							Path path = new Path();
 							path.ClipToBounds = true;
@@ -157,14 +157,14 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
 							// 0.2617993877991494 is pi/12 radians, which is 15 degrees, passed to
 							// DrawArrow together with 20.0.
-							path.Data = this.DrawArrow(point, point2, 0.2617993877991494, 20.0);
+							path.Data = this.DrawArrow(point, endPoint, 0.2617993877991494, 20.0);
 							path.IsManipulationEnabled = true;
 							this.visualObjectModel.ID = Guid.NewGuid().ToString("N");
 							path.Name = "P" + Guid.NewGuid().ToString("N");
 							this.visualObjectModel.VisualObject = path;
 							this.mainCanvas.Children.Add(path);
 							this.UserPaintObjects.Add(this.visualObjectModel);
-							flag = true;
+							isShapeAdded = true;
 							break;
 						}
 					case UserDrawOpreateType.TextBox:
@@ -174,7 +174,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.UserHistoryOperate = UserHistoryOperateEnum.UserAdd;
 							this.visualObjectModel.Brush = this.maskViewModel.SelectedFontColor;
 							this.visualObjectModel.Start = point;
-							this.visualObjectModel.End = new Point(point2.X, point2.Y);
+							this.visualObjectModel.End = new Point(endPoint.X, endPoint.Y);
 							this.visualObjectModel.UserOperate = UserDrawOpreateType.TextBox;
 							TextBox text = new TextBox();
 							text.MouseEnter += new MouseEventHandler(this.RectangleBlock_MouseEnter);
@@ -206,14 +206,14 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							text.BorderBrush = new SolidColorBrush(Colors.SkyBlue);
 							text.BorderThickness = new Thickness(1.0);
 							text.AcceptsReturn = true;
-							text.SetValue(InkCanvas.TopProperty, (point.Y > point2.Y) ? point2.Y : point.Y);
-							text.SetValue(InkCanvas.LeftProperty, (point.X > point2.X) ? point2.X : point.X);
+							text.SetValue(InkCanvas.TopProperty, (point.Y > endPoint.Y) ? endPoint.Y : point.Y);
+							text.SetValue(InkCanvas.LeftProperty, (point.X > endPoint.X) ? endPoint.X : point.X);
 							this.visualObjectModel.VisualObject = text;
 							this.mainCanvas.Children.Add(text);
 							this.UserPaintObjects.Add(this.visualObjectModel);
 							// Only text boxes get an edit menu at creation time.
 							this.AddEditMenu(this.visualObjectModel);
-							flag = true;
+							isShapeAdded = true;
 							break;
 						}
 					case UserDrawOpreateType.Pencil:
@@ -227,11 +227,11 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							visualObjectModel.Start = point;
 							visualObjectModel.ID = Guid.NewGuid().ToString("N");
 							visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
-							visualObjectModel.End = new Point(point2.X, point2.Y);
+							visualObjectModel.End = new Point(endPoint.X, endPoint.Y);
 							visualObjectModel.UserOperate = UserDrawOpreateType.Pencil;
 							visualObjectModel.IsStroke = true;
 							this.UserPaintObjects.Add(visualObjectModel);
-							flag = true;
+							isShapeAdded = true;
 							break;
 						}
 					case UserDrawOpreateType.Line:
@@ -243,7 +243,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.ID = Guid.NewGuid().ToString("N");
 							this.visualObjectModel.Start = point;
 							this.visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
-							this.visualObjectModel.End = new Point(point2.X, point2.Y);
+							this.visualObjectModel.End = new Point(endPoint.X, endPoint.Y);
 							this.visualObjectModel.UserOperate = UserDrawOpreateType.Line;
 							Path path2 = new Path();
 							this.AddDragAction(path2);
@@ -255,10 +255,10 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							path2.IsManipulationEnabled = true;
 							path2.Name = "L" + Guid.NewGuid().ToString("N");
 							this.visualObjectModel.VisualObject = path2;
-							path2.Data = this.DrawLine(point, point2, false);
+							path2.Data = this.DrawLine(point, endPoint, false);
 							this.mainCanvas.Children.Add(path2);
 							this.UserPaintObjects.Add(this.visualObjectModel);
-							// Unlike the other shape cases, this case leaves flag false.
+							// Unlike the other shape cases, this case leaves isShapeAdded false.
 							break;
 						}
 					case UserDrawOpreateType.Dash:
@@ -270,7 +270,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.ID = Guid.NewGuid().ToString("N");
 							this.visualObjectModel.Start = point;
 							this.visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
-							this.visualObjectModel.End = new Point(point2.X, point2.Y);
+							this.visualObjectModel.End = new Point(endPoint.X, endPoint.Y);
 							this.visualObjectModel.UserOperate = UserDrawOpreateType.Dash;
 							Path path3 = new Path();
 							this.visualObjectModel.LineWidth = this.maskViewModel.LineWidth;
@@ -292,10 +292,10 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							path3.IsManipulationEnabled = true;
 							path3.Name = "L" + Guid.NewGuid().ToString("N");
 							this.visualObjectModel.VisualObject = path3;
-							path3.Data = this.DrawLine(point, point2, true);
+							path3.Data = this.DrawLine(point, endPoint, true);
 							this.mainCanvas.Children.Add(path3);
 							this.UserPaintObjects.Add(this.visualObjectModel);
-							flag = true;
+							isShapeAdded = true;
 							break;
 						}
 					case UserDrawOpreateType.Mosaic:
@@ -307,15 +307,15 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							// three visible, unremoved IsShowRect blocks, a new numbered block
 							// gets Order 4. In clear-background mode the count is not incremented
 							// and Order is -1.
-							int num = this.UserPaintObjects.Where((VisualObjectModel v) => v.IsShowRect && v.IsVisivile && !v.IsRemoved).Count();
+							int order = this.UserPaintObjects.Where((VisualObjectModel v) => v.IsShowRect && v.IsVisivile && !v.IsRemoved).Count();
 							if (!this.isClearBg)
 							{
-								num++;
+								order++;
 							}
 							this.visualObjectModel.Brush = this.maskViewModel.SelectedColor;
 							this.visualObjectModel.Start = point;
-							this.visualObjectModel.End = new Point(point2.X, point2.Y);
-							this.visualObjectModel.Order = ((!this.isClearBg) ? num : (-1));
+							this.visualObjectModel.End = new Point(endPoint.X, endPoint.Y);
+							this.visualObjectModel.Order = ((!this.isClearBg) ? order : (-1));
 							this.visualObjectModel.UserOperate = UserDrawOpreateType.Mosaic;
 							string id = Guid.NewGuid().ToString("N");
 							Rectangle rectangle2 = new Rectangle();
@@ -332,8 +332,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.LineWidth = this.maskViewModel.LineWidth;
 							rectangle2.Stroke = this.maskViewModel.SelectedColor;
 							this.mainCanvas.Children.Add(rectangle2);
-							rectangle2.SetValue(InkCanvas.TopProperty, (point.Y > point2.Y) ? point2.Y : point.Y);
-							rectangle2.SetValue(InkCanvas.LeftProperty, (point.X > point2.X) ? point2.X : point.X);
+							rectangle2.SetValue(InkCanvas.TopProperty, (point.Y > endPoint.Y) ? endPoint.Y : point.Y);
+							rectangle2.SetValue(InkCanvas.LeftProperty, (point.X > endPoint.X) ? endPoint.X : point.X);
 							this.visualObjectModel.VisualObject = rectangle2;
 							this.UserPaintObjects.Add(this.visualObjectModel);
 							// Only numbered blocks get a red label showing their Order. The label
@@ -354,10 +354,10 @@ namespace SELMELIO.Magnifier.SpotLight.View
 								textBlock.Text = $"{this.visualObjectModel.Order}";
 								this.visualObjectModel.ShowOrder = textBlock;
 								this.mainCanvas.Children.Add(textBlock);
-								textBlock.SetValue(InkCanvas.TopProperty, (point.Y > point2.Y) ? (point2.Y + 1.0) : (point.Y + 1.0));
-								textBlock.SetValue(InkCanvas.LeftProperty, (point.X > point2.X) ? (point2.X + 1.0) : (point.X + 1.0));
+								textBlock.SetValue(InkCanvas.TopProperty, (point.Y > endPoint.Y) ? (endPoint.Y + 1.0) : (point.Y + 1.0));
+								textBlock.SetValue(InkCanvas.LeftProperty, (point.X > endPoint.X) ? (endPoint.X + 1.0) : (point.X + 1.0));
 								textBlock.Opacity = 0.9;
-								flag = true;
+								isShapeAdded = true;
 							}
 							break;
 						}

@@ -31,14 +31,14 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				return;
 			}
 			System.Windows.Media.Matrix transformFromDevice = VisualHelper.GetTransformFromDevice(rootCanvas);
-			System.Windows.Point point = v.PointToScreen(new System.Windows.Point(0.0, 0.0));
-			System.Windows.Point point2 = v.PointToScreen(new System.Windows.Point(0.0, v.ActualHeight * transformFromDevice.M22));
+			System.Windows.Point topPoint = v.PointToScreen(new System.Windows.Point(0.0, 0.0));
+			System.Windows.Point bottomPoint = v.PointToScreen(new System.Windows.Point(0.0, v.ActualHeight * transformFromDevice.M22));
 			// Nothing scrolls when both the top and bottom edges are already inside the work area.
-			if (0.0 < point.Y && point.Y < SystemParameters.WorkArea.Height && point2.Y > 0.0 && point2.Y < SystemParameters.WorkArea.Height)
+			if (0.0 < topPoint.Y && topPoint.Y < SystemParameters.WorkArea.Height && bottomPoint.Y > 0.0 && bottomPoint.Y < SystemParameters.WorkArea.Height)
 			{
 				return;
 			}
-			if (point2.Y - point.Y >= SystemParameters.WorkArea.Height)
+			if (bottomPoint.Y - topPoint.Y >= SystemParameters.WorkArea.Height)
 			{
 				// The item is taller than the work area and cannot be centred, so its Start.Y is
 				// aligned to the top edge instead.
@@ -53,19 +53,19 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				// far the item must move. Example: work area 1000, item 200 high, M22 = 1, item
 				// top at 1500 on screen: margin 400, shift 1100, so a canvas Top of 0 becomes
 				// -1100 and the item lands at 400.
-				double num = (SystemParameters.WorkArea.Height - v.ActualHeight) / 2.0;
-				num = point.Y * transformFromDevice.M22 - num;
-				double num2 = (double)mainCanvas.GetValue(Canvas.TopProperty) - num;
-				mainCanvas.SetValue(Canvas.TopProperty, (object)num2);
-				backgroundGrid.SetValue(Canvas.TopProperty, (object)num2);
+				double shift = (SystemParameters.WorkArea.Height - v.ActualHeight) / 2.0;
+				shift = topPoint.Y * transformFromDevice.M22 - shift;
+				double newTop = (double)mainCanvas.GetValue(Canvas.TopProperty) - shift;
+				mainCanvas.SetValue(Canvas.TopProperty, (object)newTop);
+				backgroundGrid.SetValue(Canvas.TopProperty, (object)newTop);
 			}
-			double num3 = (double)mainCanvas.GetValue(Canvas.TopProperty);
+			double canvasTop = (double)mainCanvas.GetValue(Canvas.TopProperty);
 			// Detach the handler while syncing the scrollbar, so this programmatic change does not
 			// feed back into the scroll handler and move the canvases again.
 			longImageScrollBar.ValueChanged -= longImageScrollBar_ValueChanged;
 			// The scrollbar holds the scrolled fraction of the long image. Example: Top -1100 with
 			// longImageHeight 5500 gives 0.2.
-			longImageScrollBar.Value = (0.0 - num3) / longImageHeight;
+			longImageScrollBar.Value = (0.0 - canvasTop) / longImageHeight;
 			longImageScrollBar.ValueChanged += longImageScrollBar_ValueChanged;
 		}
 
@@ -77,7 +77,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 			}
 			// An item counts as playable only when it is shown, not removed, and has an Order
 			// other than -1.
-			int num = (from v in UserPaintObjects.Where(delegate(InkCanvasChildItem v)
+			int playableCount = (from v in UserPaintObjects.Where(delegate(InkCanvasChildItem v)
 			{
 				if (v.IsShowRect && !v.IsRemoved && v.Order != -1)
 				{
@@ -88,7 +88,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				select v).Count();
 			// Returns 0, and leaves indexPlay unchanged, when nothing is playable or playback is
 			// already at the start.
-			if (num == 0 || indexPlay <= 0)
+			if (playableCount == 0 || indexPlay <= 0)
 			{
 				return 0;
 			}
@@ -131,7 +131,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 			indexPlay--;
 			// Returns the replay position after stepping back. Example: 5 playable items and
 			// indexPlay 3 shows order 3, leaves indexPlay at 2 and returns 3.
-			return num - indexPlay;
+			return playableCount - indexPlay;
 		}
 
 		private void btn_operate_Click(object sender, RoutedEventArgs e)
@@ -237,7 +237,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 			}
 			// Left and Up use a negative step. The move type is 0 = left, 1 = up, 2 = right, 3 =
 			// down.
-			int num = moveStepLength;
+			int moveStep = moveStepLength;
 			switch (e.Key)
 			{
 			case Key.Delete:
@@ -263,21 +263,21 @@ namespace SELMELIO.Magnifier.SpotLight.View
 			}
 			case Key.Left:
 				e.Handled = true;
-				num = -moveStepLength;
-				AddMoveHistory(num, 0);
+				moveStep = -moveStepLength;
+				AddMoveHistory(moveStep, 0);
 				break;
 			case Key.Up:
 				e.Handled = true;
-				num = -moveStepLength;
-				AddMoveHistory(num, 1);
+				moveStep = -moveStepLength;
+				AddMoveHistory(moveStep, 1);
 				break;
 			case Key.Right:
 				e.Handled = true;
-				AddMoveHistory(num, 2);
+				AddMoveHistory(moveStep, 2);
 				break;
 			case Key.Down:
 				e.Handled = true;
-				AddMoveHistory(num, 3);
+				AddMoveHistory(moveStep, 3);
 				break;
 			}
 		}
@@ -305,10 +305,10 @@ namespace SELMELIO.Magnifier.SpotLight.View
 					{
 						// Area pen outlines store their own points, so each point is shifted as
 						// well.
-						foreach (PolygonPointModel item in inkCanvasChildItem.PagePoint)
+						foreach (PolygonPointModel pagePoint in inkCanvasChildItem.PagePoint)
 						{
-							item.PointX += moveStep;
-							item.IsPagePointHasValue = false;
+							pagePoint.PointX += moveStep;
+							pagePoint.IsPagePointHasValue = false;
 						}
 						inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, (object)inkCanvasChildItem.Start.X);
 						inkCanvasChildItem.SetValue(InkCanvas.TopProperty, (object)inkCanvasChildItem.Start.Y);
@@ -319,8 +319,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				// rather than being re-placed at Start.
 				if (inkCanvasChildItem.UserOperate == UserDrawOpreateType.SolidArrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Line || inkCanvasChildItem.UserOperate == UserDrawOpreateType.DashLine || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Arrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.DoubleArrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Image)
 				{
-					double num2 = (double)inkCanvasChildItem.GetValue(InkCanvas.LeftProperty);
-					inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, (object)(num2 + (double)moveStep));
+					double left = (double)inkCanvasChildItem.GetValue(InkCanvas.LeftProperty);
+					inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, (object)(left + (double)moveStep));
 					return;
 				}
 				break;
@@ -332,10 +332,10 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				{
 					inkCanvasChildItem.IsVisivile = true;
 					{
-						foreach (PolygonPointModel item2 in inkCanvasChildItem.PagePoint)
+						foreach (PolygonPointModel pagePoint in inkCanvasChildItem.PagePoint)
 						{
-							item2.PointY += moveStep;
-							item2.IsPagePointHasValue = false;
+							pagePoint.PointY += moveStep;
+							pagePoint.IsPagePointHasValue = false;
 						}
 						inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, (object)inkCanvasChildItem.Start.X);
 						inkCanvasChildItem.SetValue(InkCanvas.TopProperty, (object)inkCanvasChildItem.Start.Y);
@@ -344,8 +344,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				}
 				if (inkCanvasChildItem.UserOperate == UserDrawOpreateType.SolidArrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Line || inkCanvasChildItem.UserOperate == UserDrawOpreateType.DashLine || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Arrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.DoubleArrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Image)
 				{
-					double num = (double)inkCanvasChildItem.GetValue(InkCanvas.TopProperty);
-					inkCanvasChildItem.SetValue(InkCanvas.TopProperty, (object)(num + (double)moveStep));
+					double top = (double)inkCanvasChildItem.GetValue(InkCanvas.TopProperty);
+					inkCanvasChildItem.SetValue(InkCanvas.TopProperty, (object)(top + (double)moveStep));
 					return;
 				}
 				break;
@@ -455,8 +455,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
 			}
 			ScreenColorPickerDialog screenColorPickerDialog = new ScreenColorPickerDialog();
 			screenColorPickerDialog.SelectedColor = (Color)ColorConverter.ConvertFromString(text);
-			bool? flag = screenColorPickerDialog.ShowDialog();
-			if (!(flag ?? false))
+			bool? isPicked = screenColorPickerDialog.ShowDialog();
+			if (!(isPicked ?? false))
 			{
 				return;
 			}

@@ -424,9 +424,9 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                         // The marker outline points are stored as absolute values
                                         // and are shifted so they are relative to the item's
                                         // top-left corner.
-                                        foreach (var item1 in item.PagePoint)
+                                        foreach (var pagePoint in item.PagePoint)
                                         {
-                                            list.Add(new System.Windows.Point(item1.PointX - left, item1.PointY - top));
+                                            list.Add(new System.Windows.Point(pagePoint.PointX - left, pagePoint.PointY - top));
                                         }
                                         ellipse.Data = mainCanvas.GetPathFromPoints(list); //线条路径
                                         // The path string is regenerated from the rebuilt geometry

@@ -172,14 +172,14 @@ namespace SELMELIO.Magnifier.SpotLight.View
                 e.Handled = true;
                 var matrix = rootCanvas.GetTransformFromDevice();
                 var p = e.GetPosition(rootCanvas);
-                Point point1 = matrix.Transform(mainCanvas.PointToScreen(new Point(0, 0)));
-                Point point2 = matrix.Transform(mainCanvas.PointToScreen(new Point(0, mainCanvas.ActualHeight)));
+                Point topPoint = matrix.Transform(mainCanvas.PointToScreen(new Point(0, 0)));
+                Point bottomPoint = matrix.Transform(mainCanvas.PointToScreen(new Point(0, mainCanvas.ActualHeight)));
                 // Scrolling up stops once the canvas top is already on screen (screen Y above 0).
-                if (e.Delta > 0 && point1.Y > 0) return;
+                if (e.Delta > 0 && topPoint.Y > 0) return;
                 if (e.Delta < 0)
                 {
                     // Scrolling down stops once the canvas bottom is within the work area height.
-                    if (point2.Y <= SystemParameters.WorkArea.Height + 0) return;
+                    if (bottomPoint.Y <= SystemParameters.WorkArea.Height + 0) return;
                 }
                 var d = e.Delta;
                 // Wheel delta is applied directly as units, typically 120 per notch; a NaN top or

@@ -265,9 +265,9 @@ namespace SELMELIO.Magnifier.SpotLight.View
                         childItem.PointY = newPoint.Y;
                     }
                 }
-                Point point1 = this.rootCanvas.PointToScreen(this.drawRectStartPoint);
-                Point point2 = this.rootCanvas.PointToScreen(this.drawRectEndPoint);
-                WhenUserClickZoomInHandler?.Invoke(this, new FullScreenEventArgs(point1, point2));
+                Point startPoint = this.rootCanvas.PointToScreen(this.drawRectStartPoint);
+                Point endPoint = this.rootCanvas.PointToScreen(this.drawRectEndPoint);
+                WhenUserClickZoomInHandler?.Invoke(this, new FullScreenEventArgs(startPoint, endPoint));
             }));
             isScaleOperate = true;
             // A worker thread polls every 50 ms until IsScalCompleted is set elsewhere. Only after
