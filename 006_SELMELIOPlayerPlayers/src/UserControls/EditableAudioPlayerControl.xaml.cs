@@ -350,9 +350,9 @@ namespace SELMELIO.Player.Players.UserControls
                 // Both bounds are 0 only before the first load, since the XAML sets Maximum to 0.
                 // So the timeline range is set up and playback resumed just once per control.
                 // Convert.ToInt64 rounds, so any value under 0.5 also counts as 0.
-                long num = GetLongValue(sliderTimeLine.Minimum);
-                long num2 = GetLongValue(sliderTimeLine.Maximum);
-                if (num == 0L && num2 == 0L && mPlayer != null)
+                long minimum = GetLongValue(sliderTimeLine.Minimum);
+                long maximum = GetLongValue(sliderTimeLine.Maximum);
+                if (minimum == 0L && maximum == 0L && mPlayer != null)
                 {
                     mMediaDuration = mPlayer.Duration.TotalSeconds;
                     sliderTimeLine.Minimum = 0.0;

@@ -484,16 +484,15 @@ namespace SELMELIO.Player.Players.UserControls
         /// </summary>
         private long GetLongValue(object time)
         {
-            string[] array = ((string)time).Split(new char[] { ':' });
-            Array.Reverse(array);
-            string[] array2 = array;
-            long num = 0L;
-            for (int i = 0; i < array2.Length; i++)
+            string[] fields = ((string)time).Split(new char[] { ':' });
+            Array.Reverse(fields);
+            long seconds = 0L;
+            for (int i = 0; i < fields.Length; i++)
             {
-                string text = array2[i];
-                num = checked(num + (long)(int.Parse(text) * (int)Math.Pow(60.0, i)));
+                string field = fields[i];
+                seconds = checked(seconds + int.Parse(field) * (int)Math.Pow(60.0, i));
             }
-            return num;
+            return seconds;
         }
 
 

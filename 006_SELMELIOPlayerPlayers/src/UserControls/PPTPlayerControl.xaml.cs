@@ -138,52 +138,52 @@ namespace SELMELIO.Player.Players.UserControls
         {
             if (msg.Contains("web_total_page"))
             {
-                int num;
+                int totalPages;
 
                 try
                 {
                     // A page message must split on '$' into exactly five parts, with the number in
                     // the last part. Any other shape, or a last part that is not an integer,
                     // counts as page 0 and does not throw.
-                    string[] textArray1 = msg.Split(new char[] { '$' });
-                    if (textArray1.Length == 5)
+                    string[] parts = msg.Split(new char[] { '$' });
+                    if (parts.Length == 5)
                     {
-                        num = Convert.ToInt32(textArray1[4]);
+                        totalPages = Convert.ToInt32(parts[4]);
                     }
                     else
                     {
-                        num = 0;
+                        totalPages = 0;
                     }
                 }
                 catch
                 {
-                    num = 0;
+                    totalPages = 0;
                 }
                 // The total is stored before the panel and toolbar are updated, so a total message
                 // of the wrong shape resets the count to 0.
-                this.mTotalPageNum = num;
+                this.mTotalPageNum = totalPages;
                 this.SetPageCount(this.mTotalPageNum);
             }
             else if (msg.Contains("web_current_page"))
             {
-                int num4;
+                int currentPage;
                 try
                 {
-                    string[] textArray2 = msg.Split(new char[] { '$' });
-                    if (textArray2.Length == 5)
+                    string[] parts = msg.Split(new char[] { '$' });
+                    if (parts.Length == 5)
                     {
-                        num4 = Convert.ToInt32(textArray2[4]);
+                        currentPage = Convert.ToInt32(parts[4]);
                     }
                     else
                     {
-                        num4 = 0;
+                        currentPage = 0;
                     }
                 }
                 catch
                 {
-                    num4 = 0;
+                    currentPage = 0;
                 }
-                this.PageSelectionChanged(num4);
+                this.PageSelectionChanged(currentPage);
             }
         }
     }

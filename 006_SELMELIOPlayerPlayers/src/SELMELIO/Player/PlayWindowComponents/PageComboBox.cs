@@ -48,11 +48,11 @@ namespace SELMELIO.Player.PlayWindowComponents
         /// </summary>
         public void SetCurPage(string page)
         {
-            int num;
-            if (int.TryParse(page, out num))
+            int pageNumber;
+            if (int.TryParse(page, out pageNumber))
             {
                 mSupress = true;
-                SelectedItem = num;
+                SelectedItem = pageNumber;
                 mSupress = false;
             }
         }
