@@ -68,15 +68,15 @@ namespace SELMELIO.Windows.XRuler
 
             for (double x = 0; x <= 180; x++)
             {
-                bool b1 = x % 10 == 0;
+                bool isTenDegreeMark = x % 10 == 0;
                 // Checking the text lets any degree value ending in 5 get the middle-length mark.
-                bool b2 = x.ToString().EndsWith("5");
+                bool isFiveDegreeMark = x.ToString().EndsWith("5");
 
                 //判断像素的长度
-                int mark = b1 ? LongMarkLength : LitteMarkLength;
+                int mark = isTenDegreeMark ? LongMarkLength : LitteMarkLength;
                 // Five-degree marks override the long/short choice; ten-degree marks never end in
                 // 5, so they stay long.
-                mark = b2 ? MiddleMarkLength : mark;
+                mark = isFiveDegreeMark ? MiddleMarkLength : mark;
 
                 //角度转弧度
                 double radians = x.ToRadians();
@@ -90,13 +90,13 @@ namespace SELMELIO.Windows.XRuler
 
                 // At each ten-degree mark a long inner spoke runs from inside 0.76 r out to 0.15 r
                 // from the rim; other degrees get only a short tick at 0.76 r.
-                Point ap1 = b1 ? GetPoint(center, r * 0.76, radians, -mark) : GetPoint(center, r * 0.76, radians, 0);
-                Point ap2 = b1 ? GetPoint(center, r, radians, r * 0.85) : GetPoint(center, r * 0.76, radians, -mark);
+                Point ap1 = isTenDegreeMark ? GetPoint(center, r * 0.76, radians, -mark) : GetPoint(center, r * 0.76, radians, 0);
+                Point ap2 = isTenDegreeMark ? GetPoint(center, r, radians, r * 0.85) : GetPoint(center, r * 0.76, radians, -mark);
 
                 drawingContext.DrawLine(TrackPen, ap1, ap2);
 
                 //将度数绘制在坐标点上
-                if (b1)
+                if (isTenDegreeMark)
                 {
                     Point p = GetPoint(center, r, radians, mark + _angleTextOffset);
                     if (x == 90)
