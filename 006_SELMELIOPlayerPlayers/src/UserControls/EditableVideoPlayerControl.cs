@@ -191,7 +191,7 @@ namespace SELMELIO.Player.Players.UserControls
             mSupressNotification = true;
             for (int j = 0; j < SpeedList.Count; j++)
             {
-                lstSpeed.Items.Add((object)new { IndexString = (j + 1).ToString() + "X" });
+                lstSpeed.Items.Add(new { IndexString = (j + 1).ToString() + "X" });
             }
             // With no argument, CallerMemberName supplies the name of this handler as the property
             // name.

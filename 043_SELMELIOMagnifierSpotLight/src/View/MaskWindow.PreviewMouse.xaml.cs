@@ -167,8 +167,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
                             }
                             model.VisualObject.Height = height;
                             model.VisualObject.Width = width;
-                            model.VisualObject.SetValue(InkCanvas.TopProperty, (double)model.Start.Y);
-                            model.VisualObject.SetValue(InkCanvas.LeftProperty, (double)model.Start.X);
+                            model.VisualObject.SetValue(InkCanvas.TopProperty, model.Start.Y);
+                            model.VisualObject.SetValue(InkCanvas.LeftProperty, model.Start.X);
                             // Left and top are read back after the new position is set, so the
                             // order badge below lines up with where the element now sits.
                             left = (double)model.VisualObject.GetValue(InkCanvas.LeftProperty);
@@ -197,8 +197,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                 mainCanvas.Children.Add(orderText);
                                 // The badge sits 1 unit inside the shape's top-left corner. Mouse
                                 // move keeps the same offset while dragging.
-                                orderText.SetValue(InkCanvas.TopProperty, (double)(top + 1));
-                                orderText.SetValue(InkCanvas.LeftProperty, (double)(left + 1));
+                                orderText.SetValue(InkCanvas.TopProperty, top + 1);
+                                orderText.SetValue(InkCanvas.LeftProperty, left + 1);
                                 orderText.Opacity = .9;
                             }
                         }
@@ -494,8 +494,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                 top = visualObjectModel.Start.Y > visualObjectModel.End.Y ? visualObjectModel.End.Y : visualObjectModel.Start.Y;
                                 pathObj.Height += 30;
                                 top -= 15;
-                                pathObj.SetValue(InkCanvas.TopProperty, (double)top);
-                                pathObj.SetValue(InkCanvas.LeftProperty, (double)left);
+                                pathObj.SetValue(InkCanvas.TopProperty, top);
+                                pathObj.SetValue(InkCanvas.LeftProperty, left);
                                 Console.WriteLine(string.Format("move after left:{0} top:{1}", left, top));
                                 if (visualObjectModel.UserOperate == UserDrawOpreateType.Arrow)
                                 {
@@ -516,8 +516,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
                             }
                             if (visualObjectModel.ShowOrder != null)
                             {
-                                visualObjectModel.ShowOrder.SetValue(InkCanvas.TopProperty, (double)((startPoint.Y > mp.Y ? mp.Y : startPoint.Y) + 1));
-                                visualObjectModel.ShowOrder.SetValue(InkCanvas.LeftProperty, (double)((startPoint.X > mp.X ? mp.X : startPoint.X) + 1));
+                                visualObjectModel.ShowOrder.SetValue(InkCanvas.TopProperty, (startPoint.Y > mp.Y ? mp.Y : startPoint.Y) + 1);
+                                visualObjectModel.ShowOrder.SetValue(InkCanvas.LeftProperty, (startPoint.X > mp.X ? mp.X : startPoint.X) + 1);
                             }
                         }
                     }

@@ -42,10 +42,10 @@ namespace SELMELIO.Magnifier.SpotLight.View
 			{
 				// The item is taller than the work area and cannot be centred, so its Start.Y is
 				// aligned to the top edge instead.
-				mainCanvas.SetValue(Canvas.TopProperty, (object)(0.0 - v.Start.Y));
+				mainCanvas.SetValue(Canvas.TopProperty, 0.0 - v.Start.Y);
 				// Both canvases always get the same Top, so the capture and the annotations over
 				// it stay aligned.
-				backgroundGrid.SetValue(Canvas.TopProperty, (object)(0.0 - v.Start.Y));
+				backgroundGrid.SetValue(Canvas.TopProperty, 0.0 - v.Start.Y);
 			}
 			else
 			{
@@ -56,8 +56,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				double shift = (SystemParameters.WorkArea.Height - v.ActualHeight) / 2.0;
 				shift = topPoint.Y * transformFromDevice.M22 - shift;
 				double newTop = (double)mainCanvas.GetValue(Canvas.TopProperty) - shift;
-				mainCanvas.SetValue(Canvas.TopProperty, (object)newTop);
-				backgroundGrid.SetValue(Canvas.TopProperty, (object)newTop);
+				mainCanvas.SetValue(Canvas.TopProperty, newTop);
+				backgroundGrid.SetValue(Canvas.TopProperty, newTop);
 			}
 			double canvasTop = (double)mainCanvas.GetValue(Canvas.TopProperty);
 			// Detach the handler while syncing the scrollbar, so this programmatic change does not
@@ -104,7 +104,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							select el).FirstOrDefault();
 						if (inkCanvasChildItem != null)
 						{
-							inkCanvasChildItem.SetValue(UIElement.OpacityProperty, (object)0.0);
+							inkCanvasChildItem.SetValue(UIElement.OpacityProperty, 0.0);
 						}
 					}
 				}
@@ -183,12 +183,12 @@ namespace SELMELIO.Magnifier.SpotLight.View
 		{
 			ContextMenu contextMenu = new ContextMenu();
 			MenuItem menuItem = new MenuItem();
-			menuItem.Header = (object)"编辑";
+			menuItem.Header = "编辑";
 			// The item is passed through DataContext so the shared click handler knows which item
 			// to edit.
-			menuItem.DataContext = (object)visualObjectModel;
+			menuItem.DataContext = visualObjectModel;
 			menuItem.Click += new RoutedEventHandler(MenuItem_Click);
-			contextMenu.Items.Add((object)menuItem);
+			contextMenu.Items.Add(menuItem);
 			((FrameworkElement)visualObjectModel).ContextMenu = contextMenu;
 		}
 
@@ -297,8 +297,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
 			{
 			case 0:
 			case 2:
-				inkCanvasChildItem.Start = new System.Windows.Point(inkCanvasChildItem.Start.X + (double)moveStep, inkCanvasChildItem.Start.Y);
-				inkCanvasChildItem.End = new System.Windows.Point(inkCanvasChildItem.End.X + (double)moveStep, inkCanvasChildItem.End.Y);
+				inkCanvasChildItem.Start = new System.Windows.Point(inkCanvasChildItem.Start.X + moveStep, inkCanvasChildItem.Start.Y);
+				inkCanvasChildItem.End = new System.Windows.Point(inkCanvasChildItem.End.X + moveStep, inkCanvasChildItem.End.Y);
 				if (inkCanvasChildItem.UserOperate == UserDrawOpreateType.AreaPen || inkCanvasChildItem.OriUserOperate == UserDrawOpreateType.AreaPen)
 				{
 					inkCanvasChildItem.IsVisivile = true;
@@ -310,8 +310,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							pagePoint.PointX += moveStep;
 							pagePoint.IsPagePointHasValue = false;
 						}
-						inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, (object)inkCanvasChildItem.Start.X);
-						inkCanvasChildItem.SetValue(InkCanvas.TopProperty, (object)inkCanvasChildItem.Start.Y);
+						inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, inkCanvasChildItem.Start.X);
+						inkCanvasChildItem.SetValue(InkCanvas.TopProperty, inkCanvasChildItem.Start.Y);
 						return;
 					}
 				}
@@ -320,14 +320,14 @@ namespace SELMELIO.Magnifier.SpotLight.View
 				if (inkCanvasChildItem.UserOperate == UserDrawOpreateType.SolidArrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Line || inkCanvasChildItem.UserOperate == UserDrawOpreateType.DashLine || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Arrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.DoubleArrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Image)
 				{
 					double left = (double)inkCanvasChildItem.GetValue(InkCanvas.LeftProperty);
-					inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, (object)(left + (double)moveStep));
+					inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, left + moveStep);
 					return;
 				}
 				break;
 			case 1:
 			case 3:
-				inkCanvasChildItem.Start = new System.Windows.Point(inkCanvasChildItem.Start.X, inkCanvasChildItem.Start.Y + (double)moveStep);
-				inkCanvasChildItem.End = new System.Windows.Point(inkCanvasChildItem.End.X, inkCanvasChildItem.End.Y + (double)moveStep);
+				inkCanvasChildItem.Start = new System.Windows.Point(inkCanvasChildItem.Start.X, inkCanvasChildItem.Start.Y + moveStep);
+				inkCanvasChildItem.End = new System.Windows.Point(inkCanvasChildItem.End.X, inkCanvasChildItem.End.Y + moveStep);
 				if (inkCanvasChildItem.UserOperate == UserDrawOpreateType.AreaPen || inkCanvasChildItem.OriUserOperate == UserDrawOpreateType.AreaPen)
 				{
 					inkCanvasChildItem.IsVisivile = true;
@@ -337,23 +337,23 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							pagePoint.PointY += moveStep;
 							pagePoint.IsPagePointHasValue = false;
 						}
-						inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, (object)inkCanvasChildItem.Start.X);
-						inkCanvasChildItem.SetValue(InkCanvas.TopProperty, (object)inkCanvasChildItem.Start.Y);
+						inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, inkCanvasChildItem.Start.X);
+						inkCanvasChildItem.SetValue(InkCanvas.TopProperty, inkCanvasChildItem.Start.Y);
 						return;
 					}
 				}
 				if (inkCanvasChildItem.UserOperate == UserDrawOpreateType.SolidArrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Line || inkCanvasChildItem.UserOperate == UserDrawOpreateType.DashLine || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Arrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.DoubleArrow || inkCanvasChildItem.UserOperate == UserDrawOpreateType.Image)
 				{
 					double top = (double)inkCanvasChildItem.GetValue(InkCanvas.TopProperty);
-					inkCanvasChildItem.SetValue(InkCanvas.TopProperty, (object)(top + (double)moveStep));
+					inkCanvasChildItem.SetValue(InkCanvas.TopProperty, top + moveStep);
 					return;
 				}
 				break;
 			}
 			// All other item types are re-placed so their canvas position follows the shifted
 			// Start.
-			inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, (object)inkCanvasChildItem.Start.X);
-			inkCanvasChildItem.SetValue(InkCanvas.TopProperty, (object)inkCanvasChildItem.Start.Y);
+			inkCanvasChildItem.SetValue(InkCanvas.LeftProperty, inkCanvasChildItem.Start.X);
+			inkCanvasChildItem.SetValue(InkCanvas.TopProperty, inkCanvasChildItem.Start.Y);
 		}
 
 		private void btn_color_Click(object sender, RoutedEventArgs e)

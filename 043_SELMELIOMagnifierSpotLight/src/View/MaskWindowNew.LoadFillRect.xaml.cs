@@ -155,8 +155,8 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     // corners at x 100 and 700 give a width of 600.
                     if ((fillRectData.RectHeight == 0 || fillRectData.RectWidth == 0))
                     {
-                        fillRectData.RectWidth = Math.Abs((double)fillRectData.LeftPointX - (double)fillRectData.RightPointX);
-                        fillRectData.RectHeight = Math.Abs((double)fillRectData.LeftPointY - (double)fillRectData.RightPointY);
+                        fillRectData.RectWidth = Math.Abs(fillRectData.LeftPointX - fillRectData.RightPointX);
+                        fillRectData.RectHeight = Math.Abs(fillRectData.LeftPointY - fillRectData.RightPointY);
                     }
 
                     // 客户端电脑工作区的width

@@ -676,7 +676,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
             }
             else
             {
-                toolBar.SetValue(Canvas.TopProperty, Math.Max((double)drawRectEndPoint.Y, drawRectStartPoint.Y) + 5);
+                toolBar.SetValue(Canvas.TopProperty, Math.Max(drawRectEndPoint.Y, drawRectStartPoint.Y) + 5);
             }
             // The toolbar's right edge aligns with the selection's right edge. Example: right 600,
             // toolbar 150 gives left 450. It falls back to 30 when it would start at or left of 0,
