@@ -3004,13 +3004,13 @@ namespace SELMELIO.Magnifier.SpotLight.View
             double px22 = x2 + symbol * arrowLength / 1.5 * Math.Cos(angle2);
             double py22 = y2 + symbol * arrowLength / 1.5 * Math.Sin(angle2);
 
-            Point outerBarb1 = new Point(px1, py1);
-            Point outerBarb2 = new Point(px2, py2);
-            Point innerBarb1 = new Point(px11, py11);
-            Point innerBarb2 = new Point(px22, py22);
+            Point outerPoint1 = new Point(px1, py1);
+            Point outerPoint2 = new Point(px2, py2);
+            Point innerPoint1 = new Point(px11, py11);
+            Point innerPoint2 = new Point(px22, py22);
 
 
-            Point[] points = new Point[] { pointStart, innerBarb1, outerBarb1, pointEnd, outerBarb2, innerBarb2, pointStart };
+            Point[] points = new Point[] { pointStart, innerPoint1, outerPoint1, pointEnd, outerPoint2, innerPoint2, pointStart };
             // 为绘制的箭头对象创建StreamGeometry
             StreamGeometry geometry = new StreamGeometry();
             using (StreamGeometryContext geometryContext = geometry.Open())

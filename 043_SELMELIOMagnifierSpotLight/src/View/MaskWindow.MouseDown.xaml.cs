@@ -245,18 +245,18 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
 							this.visualObjectModel.End = new Point(endPoint.X, endPoint.Y);
 							this.visualObjectModel.UserOperate = UserDrawOpreateType.Line;
-							Path path2 = new Path();
-							this.AddDragAction(path2);
-							path2.Fill = this.maskViewModel.SelectPenColor;
-							path2.Stroke = this.maskViewModel.SelectPenColor;
+							Path linePath = new Path();
+							this.AddDragAction(linePath);
+							linePath.Fill = this.maskViewModel.SelectPenColor;
+							linePath.Stroke = this.maskViewModel.SelectPenColor;
 							this.visualObjectModel.LineWidth = this.maskViewModel.LineWidth;
-							path2.StrokeThickness = this.maskViewModel.LineWidth;
+							linePath.StrokeThickness = this.maskViewModel.LineWidth;
 							this.visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
-							path2.IsManipulationEnabled = true;
-							path2.Name = "L" + Guid.NewGuid().ToString("N");
-							this.visualObjectModel.VisualObject = path2;
-							path2.Data = this.DrawLine(point, endPoint, false);
-							this.mainCanvas.Children.Add(path2);
+							linePath.IsManipulationEnabled = true;
+							linePath.Name = "L" + Guid.NewGuid().ToString("N");
+							this.visualObjectModel.VisualObject = linePath;
+							linePath.Data = this.DrawLine(point, endPoint, false);
+							this.mainCanvas.Children.Add(linePath);
 							this.UserPaintObjects.Add(this.visualObjectModel);
 							// Unlike the other shape cases, this case leaves isShapeAdded false.
 							break;
@@ -272,28 +272,28 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
 							this.visualObjectModel.End = new Point(endPoint.X, endPoint.Y);
 							this.visualObjectModel.UserOperate = UserDrawOpreateType.Dash;
-							Path path3 = new Path();
+							Path dashPath = new Path();
 							this.visualObjectModel.LineWidth = this.maskViewModel.LineWidth;
-							this.AddDragAction(path3);
-							path3.Fill = this.maskViewModel.SelectPenColor;
-							path3.Stroke = this.maskViewModel.SelectPenColor;
-							path3.StrokeThickness = this.maskViewModel.LineWidth;
+							this.AddDragAction(dashPath);
+							dashPath.Fill = this.maskViewModel.SelectPenColor;
+							dashPath.Stroke = this.maskViewModel.SelectPenColor;
+							dashPath.StrokeThickness = this.maskViewModel.LineWidth;
 							// A dash pattern of 2 on and 3 off, measured in multiples of
 							// StrokeThickness.
-							path3.StrokeDashArray = new DoubleCollection
+							dashPath.StrokeDashArray = new DoubleCollection
 							{
 								2.0,
 								3.0
 							};
-							path3.StrokeDashCap = PenLineCap.Triangle;
-							path3.StrokeEndLineCap = PenLineCap.Square;
-							path3.StrokeStartLineCap = PenLineCap.Round;
+							dashPath.StrokeDashCap = PenLineCap.Triangle;
+							dashPath.StrokeEndLineCap = PenLineCap.Square;
+							dashPath.StrokeStartLineCap = PenLineCap.Round;
 							this.visualObjectModel.Brush = this.maskViewModel.SelectPenColor;
-							path3.IsManipulationEnabled = true;
-							path3.Name = "L" + Guid.NewGuid().ToString("N");
-							this.visualObjectModel.VisualObject = path3;
-							path3.Data = this.DrawLine(point, endPoint, true);
-							this.mainCanvas.Children.Add(path3);
+							dashPath.IsManipulationEnabled = true;
+							dashPath.Name = "L" + Guid.NewGuid().ToString("N");
+							this.visualObjectModel.VisualObject = dashPath;
+							dashPath.Data = this.DrawLine(point, endPoint, true);
+							this.mainCanvas.Children.Add(dashPath);
 							this.UserPaintObjects.Add(this.visualObjectModel);
 							isShapeAdded = true;
 							break;
@@ -318,23 +318,23 @@ namespace SELMELIO.Magnifier.SpotLight.View
 							this.visualObjectModel.Order = ((!this.isClearBg) ? order : (-1));
 							this.visualObjectModel.UserOperate = UserDrawOpreateType.Mosaic;
 							string id = Guid.NewGuid().ToString("N");
-							Rectangle rectangle2 = new Rectangle();
-							this.AddDragAction(rectangle2);
-							rectangle2.Name = "rect_" + id;
-							rectangle2.Width = 1.0;
-							rectangle2.Height = 1.0;
+							Rectangle mosaicRect = new Rectangle();
+							this.AddDragAction(mosaicRect);
+							mosaicRect.Name = "rect_" + id;
+							mosaicRect.Width = 1.0;
+							mosaicRect.Height = 1.0;
 							// Opacity is fully opaque in temp mode, 0.95 for clear-background
 							// blocks, and 0.7 for numbered blocks, so the content under a numbered
 							// block still shows faintly.
-							rectangle2.Opacity = (this.maskViewModel.IsTempModel ? 1.0 : (this.isClearBg ? 0.95 : 0.7));
-							rectangle2.Fill = this.maskViewModel.SelectedColor;
-							rectangle2.StrokeThickness = this.maskViewModel.LineWidth;
+							mosaicRect.Opacity = (this.maskViewModel.IsTempModel ? 1.0 : (this.isClearBg ? 0.95 : 0.7));
+							mosaicRect.Fill = this.maskViewModel.SelectedColor;
+							mosaicRect.StrokeThickness = this.maskViewModel.LineWidth;
 							this.visualObjectModel.LineWidth = this.maskViewModel.LineWidth;
-							rectangle2.Stroke = this.maskViewModel.SelectedColor;
-							this.mainCanvas.Children.Add(rectangle2);
-							rectangle2.SetValue(InkCanvas.TopProperty, (point.Y > endPoint.Y) ? endPoint.Y : point.Y);
-							rectangle2.SetValue(InkCanvas.LeftProperty, (point.X > endPoint.X) ? endPoint.X : point.X);
-							this.visualObjectModel.VisualObject = rectangle2;
+							mosaicRect.Stroke = this.maskViewModel.SelectedColor;
+							this.mainCanvas.Children.Add(mosaicRect);
+							mosaicRect.SetValue(InkCanvas.TopProperty, (point.Y > endPoint.Y) ? endPoint.Y : point.Y);
+							mosaicRect.SetValue(InkCanvas.LeftProperty, (point.X > endPoint.X) ? endPoint.X : point.X);
+							this.visualObjectModel.VisualObject = mosaicRect;
 							this.UserPaintObjects.Add(this.visualObjectModel);
 							// Only numbered blocks get a red label showing their Order. The label
 							// is stored in ShowOrder and is offset one unit inside the block's
@@ -366,38 +366,38 @@ namespace SELMELIO.Magnifier.SpotLight.View
 						{
 							// Move and Eraser act only on a Rectangle hit directly. Any other
 							// original source ends the handler.
-							if (!(e.OriginalSource is Rectangle rectangle4))
+							if (!(e.OriginalSource is Rectangle clickedRect))
 							{
 								return;
 							}
 							// A matching model must not be Pencil, because Pencil models have no
 							// VisualObject and reading its Name would throw.
-							VisualObjectModel visualObjectModel2 = (from v in this.UserPaintObjects
-							where v.UserOperate != UserDrawOpreateType.Pencil && v.VisualObject.Name == rectangle4.Name
+							VisualObjectModel clickedModel = (from v in this.UserPaintObjects
+							where v.UserOperate != UserDrawOpreateType.Pencil && v.VisualObject.Name == clickedRect.Name
 							select v).FirstOrDefault();
-							if (visualObjectModel2 == null)
+							if (clickedModel == null)
 							{
 								return;
 							}
-							if (!visualObjectModel2.IsShowRect)
+							if (!clickedModel.IsShowRect)
 							{
 								return;
 							}
 							// Other rectangles lose their selection border first, so at most one
 							// cover block shows the dark-gray selection border at a time. Clicking
 							// the same block again toggles it off.
-							this.ClearRectBorder(rectangle4.Name);
-							if (!visualObjectModel2.IsSelected)
+							this.ClearRectBorder(clickedRect.Name);
+							if (!clickedModel.IsSelected)
 							{
-								rectangle4.StrokeThickness = 2.0;
-								rectangle4.Stroke = new SolidColorBrush(Colors.DarkGray);
-								visualObjectModel2.IsSelected = true;
+								clickedRect.StrokeThickness = 2.0;
+								clickedRect.Stroke = new SolidColorBrush(Colors.DarkGray);
+								clickedModel.IsSelected = true;
 							}
 							else
 							{
-								rectangle4.StrokeThickness = 0.0;
-								visualObjectModel2.IsSelected = false;
-								rectangle4.Stroke = new SolidColorBrush(Colors.Transparent);
+								clickedRect.StrokeThickness = 0.0;
+								clickedModel.IsSelected = false;
+								clickedRect.Stroke = new SolidColorBrush(Colors.Transparent);
 							}
 							break;
 						}
