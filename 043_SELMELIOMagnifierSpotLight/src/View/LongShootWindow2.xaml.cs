@@ -490,7 +490,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                     // The anchor advances before the width checks, so a step that would exceed
                     // MaxXWidth is dropped instead of building up.
                     dragMoverStart = vector;
-                    bool s = false;
+                    bool isTooWide = false;
                     switch (pointControl.PosionType)
                     {
                         case PointControlPosionEnum.LeftTopCorner:
@@ -500,7 +500,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                             {
                                 if (Math.Abs(drawRectStartPoint.X + vectorResult.X - drawRectEndPoint.X) > MaxXWidth)
                                 {
-                                    s = true;
+                                    isTooWide = true;
                                     return;
                                 }
                             }
@@ -514,7 +514,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                             {
                                 if (Math.Abs(drawRectStartPoint.X - drawRectEndPoint.X - vectorResult.X) > MaxXWidth)
                                 {
-                                    s = true;
+                                    isTooWide = true;
                                     return;
                                 }
                             }
@@ -528,7 +528,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                             {
                                 if (Math.Abs(drawRectStartPoint.X - drawRectEndPoint.X - vectorResult.X) > MaxXWidth)
                                 {
-                                    s = true;
+                                    isTooWide = true;
                                     return;
                                 }
                             }
@@ -539,7 +539,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                             {
                                 if (Math.Abs(drawRectStartPoint.X - drawRectEndPoint.X - vectorResult.X) > MaxXWidth)
                                 {
-                                    s = true;
+                                    isTooWide = true;
                                     return;
                                 }
                             }
@@ -553,7 +553,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                             {
                                 if (Math.Abs(drawRectStartPoint.X + vectorResult.X - drawRectEndPoint.X) > MaxXWidth)
                                 {
-                                    s = true;
+                                    isTooWide = true;
                                     return;
                                 }
                             }
@@ -566,7 +566,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                             {
                                 if (Math.Abs(drawRectStartPoint.X + vectorResult.X - drawRectEndPoint.X) > MaxXWidth)
                                 {
-                                    s = true;
+                                    isTooWide = true;
                                     return;
                                 }
                             }
@@ -575,7 +575,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                         default:
                             break;
                     }
-                    if (s == true)
+                    if (isTooWide == true)
                     {
                         return;
                     }
