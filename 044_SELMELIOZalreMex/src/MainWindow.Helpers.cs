@@ -11,7 +11,7 @@ using SELMELIO.ZalreMex.View;
 namespace SELMELIO.ZalreMex
 {
     /// <summary>
-    /// Members of the main window that the stitched versions call but none of them defines.
+    /// Members of the main window that its other pieces call but none of them defines.
     /// </summary>
     public partial class MainWindow
     {

@@ -129,7 +129,7 @@ namespace SELMELIO.ZalreMex
                     mImportResWorker = new BackgroundWorker();
                     mImportResWorker.WorkerReportsProgress = true;
                     mImportResWorker.WorkerSupportsCancellation = true;
-                    // The window's handlers run the import (MainWindow.12) and report progress
+                    // The window's handlers run the import (MainWindow.BookSync) and report progress
                     // through the manager's SetProcessValueCallBack.
                     mImportResWorker.DoWork += MImportResWorker_DoWork;
                     mImportResWorker.RunWorkerCompleted += MImportResWorker_RunWorkerCompleted;
