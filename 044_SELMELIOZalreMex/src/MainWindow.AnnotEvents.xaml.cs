@@ -218,7 +218,7 @@ namespace SELMELIO.ZalreMex
                     CreateNewNote(e.pageIndex, fFdfLeft, fFdfTop, fFdfRight, fFdfBottom);
 
                     // The note path returns here, so the lock below is not applied to it.
-                    ThreadEx.Run(kp);
+                    ThreadEx.Run(RestoreHandToolAfterNote);
                     return;
                 }
 

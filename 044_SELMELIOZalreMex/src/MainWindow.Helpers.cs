@@ -79,7 +79,7 @@ namespace SELMELIO.ZalreMex
         /// After a note is placed: waits for the SDK to finish its own tool change, then returns
         /// the reader to the hand tool on the UI thread.
         /// </summary>
-        private void kp()
+        private void RestoreHandToolAfterNote()
         {
             Thread.Sleep(200);
             Dispatcher.BeginInvoke(new System.Action(() => ucTBReader.RestoreToolType()));
