@@ -70,14 +70,14 @@ namespace SELMELIO.ZalreMex.Common
             transFileMdl.UploadSubjoinPath = filePath;
             transFileMdl.IsOverride = isOverride;
             transFileMdl.TransType = TransferType.Upload;
-            bool flag = TransferList.UploadFileFunc(transFileMdl);
-            if (flag)
+            bool isUploaded = TransferList.UploadFileFunc(transFileMdl);
+            if (isUploaded)
             {
                 transFileMdl.TransState = TransferState.Completed;
-                return flag;
+                return isUploaded;
             }
             transFileMdl.TransState = TransferState.Failed;
-            return flag;
+            return isUploaded;
         }
 
         public bool UploadUserPhoto(string srcFile, string destPath, string destName="")
@@ -102,8 +102,8 @@ namespace SELMELIO.ZalreMex.Common
                 return false;
             }
             DeviceModel userResDev = resDevs[0];
-            bool flag = UploadFile(transFileMdl, userResDev);
-            if (flag)
+            bool isUploaded = UploadFile(transFileMdl, userResDev);
+            if (isUploaded)
             {
                 transFileMdl.TransState = TransferState.Completed;
             }
@@ -113,7 +113,7 @@ namespace SELMELIO.ZalreMex.Common
                 // On failure, progress is reset to 0 so the UI does not show a partial upload.
                 transFileMdl.FinishedSize = 0;
             }
-            return flag;
+            return isUploaded;
         }
 
         public bool UploadUserPhotoActivity(string srcFile, string destPath, string destName,DeviceModel dev)
@@ -125,8 +125,8 @@ namespace SELMELIO.ZalreMex.Common
             transFileMdl.FileName = Path.GetFileName(srcFile);
             transFileMdl.NewName = destName;
 
-            bool flag = UploadFile(transFileMdl, dev);
-            if (flag)
+            bool isUploaded = UploadFile(transFileMdl, dev);
+            if (isUploaded)
             {
                 transFileMdl.TransState = TransferState.Completed;
             }
@@ -136,7 +136,7 @@ namespace SELMELIO.ZalreMex.Common
                 transFileMdl.FinishedSize = 0;
             }
 
-            return flag;
+            return isUploaded;
         }
 
         /// <summary>

@@ -38,20 +38,20 @@ namespace SELMELIO.ZalreMex.PackPorts
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DeleteImportFiles()
         {
-            bool flag = false;
+            bool isDeleted = false;
             try
             {
                 if (Directory.Exists(this.mImportPath))
                 {
                     ExplorerHelper.DeleteDir(this.mImportPath);
                 }
-                flag = true;
+                isDeleted = true;
             }
             catch (Exception exception)
             {
                 LogHelper.Instance.Error("DeleteImportPack:" + exception.Message);
             }
-            return flag;
+            return isDeleted;
         }
 
         /// <summary>
@@ -87,12 +87,12 @@ namespace SELMELIO.ZalreMex.PackPorts
                 {
                     bookName = Path.GetFileName(packageFullName);
                 }
-                string str2 = this.mPackHelper.CreatePackageName(bookName, ".pkg");
+                string packageName = this.mPackHelper.CreatePackageName(bookName, ".pkg");
                 string path = Path.Combine(UtilityHelper.GetDataDir(), bookName);
                 // The path is stored here, before any work starts, so DeleteImportFiles can still
                 // find the folder after a cancel or a failure.
                 this.mImportPath = path;
-                string packageFullPath = Path.Combine(path, str2);
+                string packageFullPath = Path.Combine(path, packageName);
                 if ((this.DoWorkerArg != null) && this.DoWorkerArg.Cancel)
                 {
                     return;
@@ -173,14 +173,14 @@ namespace SELMELIO.ZalreMex.PackPorts
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ImportBookUserResesFiles(string basePath, string strCurBookId, string strCurUserID)
         {
-            bool flag;
+            bool isStateRead;
             string packageJsonFullPath = Path.Combine(basePath, this.mPackHelper.BookStateJson);
-            flag = this.mImportUserResesOper.InitData(packageJsonFullPath);
+            isStateRead = this.mImportUserResesOper.InitData(packageJsonFullPath);
             if ((this.DoWorkerArg != null) && this.DoWorkerArg.Cancel)
             {
                 return;
             }
-            else if (!flag)
+            else if (!isStateRead)
             {
                 if (this.DoWorkerArg != null)
                 {
@@ -214,10 +214,10 @@ namespace SELMELIO.ZalreMex.PackPorts
                 if ((packUserResList != null) && (packUserResList.Count > 0))
                 {
                     bool bDelResFile = false;
-                    System.Collections.Generic.List<UserResourceModel> list2 = this.mImportUserResesOper.GetExistUserResources(packUserResList);
+                    System.Collections.Generic.List<UserResourceModel> existUserResList = this.mImportUserResesOper.GetExistUserResources(packUserResList);
                     // The overwrite question is asked only when a question callback is set.
                     // Without one, existing resources are always overwritten.
-                    if (((list2 != null) && (list2.Count > 0)) && (this.ShowQuestionMessgaeCallBack != null))
+                    if (((existUserResList != null) && (existUserResList.Count > 0)) && (this.ShowQuestionMessgaeCallBack != null))
                     {
                         bDelResFile = this.ShowQuestionMessgaeCallBack("本地已经存在该资源, 是否要捐出该文件?");
                         if ((this.DoWorkerArg != null) && this.DoWorkerArg.Cancel)
@@ -229,7 +229,7 @@ namespace SELMELIO.ZalreMex.PackPorts
                         // held in packUserResList; otherwise Remove matches nothing.
                         if (!bDelResFile)
                         {
-                            foreach (UserResourceModel item in list2)
+                            foreach (UserResourceModel item in existUserResList)
                             {
                                 packUserResList.Remove(item);
                                 if ((this.DoWorkerArg != null) && this.DoWorkerArg.Cancel)
@@ -262,7 +262,7 @@ namespace SELMELIO.ZalreMex.PackPorts
         {
             if ((lstPagePdf != null) && (lstPagePdf.Count != 0))
             {
-                int num = 30;
+                int progress = 30;
                 for (int i = 0; i < lstPagePdf.Count; i++)
                 {
                     if ((this.DoWorkerArg != null) && this.DoWorkerArg.Cancel)
@@ -271,23 +271,23 @@ namespace SELMELIO.ZalreMex.PackPorts
                     }
                     else
                     {
-                        num++;
-                        if (num > 40)
+                        progress++;
+                        if (progress > 40)
                         {
-                            num = 40;
+                            progress = 40;
                         }
                         if (this.SetProcessValueCallBack != null)
                         {
-                            this.SetProcessValueCallBack(num);
+                            this.SetProcessValueCallBack(progress);
                         }
                         string srcPdfFullPath = lstPagePdf[i];
-                        int num3 = 0;
+                        int pageNum = 0;
                         string fullPageName = Path.GetFileNameWithoutExtension(srcPdfFullPath);
-                        if (File.Exists(srcPdfFullPath) && int.TryParse(fullPageName, out num3))
+                        if (File.Exists(srcPdfFullPath) && int.TryParse(fullPageName, out pageNum))
                         {
                             if (this.ImportFDFCallBack != null)
                             {
-                                this.ImportFDFCallBack(num3, srcPdfFullPath);
+                                this.ImportFDFCallBack(pageNum, srcPdfFullPath);
                             }
                         }
                     }
@@ -306,7 +306,7 @@ namespace SELMELIO.ZalreMex.PackPorts
             // Without a user ID nothing is imported, and no error is reported.
             if (!string.IsNullOrEmpty(strCurUserID))
             {
-                int num = 0x2d;
+                int progress = 0x2d;
                 foreach (UserResourceModel model in lstUserRes)
                 {
                     string fileName = Path.GetFileName(PathHelper.GetConvertPath(model.FullPath));
@@ -351,14 +351,14 @@ namespace SELMELIO.ZalreMex.PackPorts
                     }
                     // Progress starts at 46 and is capped at 95, leaving the final step to the
                     // caller's 100.
-                    num++;
-                    if (num > 0x5f)
+                    progress++;
+                    if (progress > 0x5f)
                     {
-                        num = 0x5f;
+                        progress = 0x5f;
                     }
                     if (this.SetProcessValueCallBack != null)
                     {
-                        this.SetProcessValueCallBack(num);
+                        this.SetProcessValueCallBack(progress);
                     }
                     if ((this.DoWorkerArg != null) && this.DoWorkerArg.Cancel)
                     {
