@@ -81,12 +81,11 @@ namespace Student
                         else if (data.content == "0")
                         {
                             StudentAccount studentAccount = null;
-                            string msg1 = "";
+                            string queryMessage = "";
                             var authApi = new AuthApi();
                             // Content "0" triggers a fresh account query. If the query fails, the
                             // avatar and the menu stay as they are.
-                            bool flag = authApi.QueryUserInfo(GlobalData.User.Uuid, out studentAccount, out msg1);
-                            if (flag)
+                            if (authApi.QueryUserInfo(GlobalData.User.Uuid, out studentAccount, out queryMessage))
                             {
                                 GlobalData.User.AvatarUrl = studentAccount.AvatarUrl;
                                 ServiceLocator.Current.GetInstance<MainViewModel>().RaisePropertyChanged("HeaderImg");

@@ -831,14 +831,14 @@ namespace Student
 							System.Windows.Application.Current.Dispatcher.Invoke(() =>
 							{
 								string m_Msg = string.Empty;
-								string type1 = "wechat_web";
+								string loginType = "wechat_web";
 
 								if (qRCodeMode == QRCodeMode.QQ)
 								{
-									type1 = "qq_web";
+									loginType = "qq_web";
 								}
 
-								string tokenId1 = string.Empty;
+								string tokenId = string.Empty;
 								string token;
 								// Several accounts on one scan require a choice. Cancelling leaves
 								// the login screen unchanged.
@@ -852,7 +852,7 @@ namespace Student
 
 									if (accountWindow.SelectedLoginUser != null)
 									{
-										tokenId1 = accountWindow.SelectedLoginUser.tokenId;
+										tokenId = accountWindow.SelectedLoginUser.tokenId;
 									}
 									else
 									{
@@ -861,12 +861,12 @@ namespace Student
 								}
 								else
 								{
-									tokenId1 = data.userInfo[0].tokenId;
+									tokenId = data.userInfo[0].tokenId;
 								}
 
 								// This call runs on the UI thread inside Invoke and blocks it
 								// until the server replies.
-								if (HttpEngine.loginApi.QRCodeLoginGetToken(type1, tokenId1, data.openId, out token, out m_Msg))
+								if (HttpEngine.loginApi.QRCodeLoginGetToken(loginType, tokenId, data.openId, out token, out m_Msg))
 								{
 									LoginAsync(true, token);
 								}
@@ -1024,8 +1024,8 @@ namespace Student
 
 						foreach (var item in jObjectMesArry)
 						{
-							JObject obj = (JObject)item;
-							NewVersionDownloadLink = obj["downloadLink"].ToString();
+							JObject downloadInfo = (JObject)item;
+							NewVersionDownloadLink = downloadInfo["downloadLink"].ToString();
 							break;
 						}
 					}

@@ -832,10 +832,10 @@ namespace Student
 
             IsShowMainViewBtn = true;
             MenuList.ForEach(p => { p.IsChecked = false; });
-            var item2 = MenuList.FirstOrDefault(p => p.CmdPar.ToString() == par.ToString());
-            if (item2 != null)
+            var menuItem = MenuList.FirstOrDefault(p => p.CmdPar.ToString() == par.ToString());
+            if (menuItem != null)
             {
-                item2.IsChecked = true;
+                menuItem.IsChecked = true;
             }
             else
             {
@@ -843,8 +843,8 @@ namespace Student
                 // highlighted for them.
                 if (par.ToString() == "Gep" || par.ToString() == "LantevanStore" || par.ToString() == "GepStore")
                 {
-                    item2 = MenuList.FirstOrDefault(p => p.CmdPar.ToString() == "Lantevan");
-                    item2.IsChecked = true;
+                    menuItem = MenuList.FirstOrDefault(p => p.CmdPar.ToString() == "Lantevan");
+                    menuItem.IsChecked = true;
                 }
             }
             IsShowReturnBtn = true;
@@ -876,8 +876,8 @@ namespace Student
                     MyCenterTitle = "上课";
                     CurrentPage = ApplicationPage.OnClass;
                     MenuList.ForEach(p => { p.IsChecked = false; });
-                    var item1 = MenuList.FirstOrDefault(p => p.CmdPar == "Class");
-                    item1.IsChecked = true;
+                    var menuEntry = MenuList.FirstOrDefault(p => p.CmdPar == "Class");
+                    menuEntry.IsChecked = true;
                     return;
                 case "Store":
                     CurrentPage = ApplicationPage.BookShelf;
@@ -905,8 +905,8 @@ namespace Student
                     MyCenterTitle = "任务中心";
                     CurrentPage = ApplicationPage.Mission;
                     MenuList.ForEach(p => { p.IsChecked = false; });
-                    var tempObj = MenuList.FirstOrDefault(p => p.CmdPar == "Task");
-                    tempObj.IsChecked = true;
+                    var taskEntry = MenuList.FirstOrDefault(p => p.CmdPar == "Task");
+                    taskEntry.IsChecked = true;
                     // The tracking key is the local time to hundredths of a second. For example,
                     // 09:05:03.47 ends in "09050347".
                     TrackService.SingleTon.TrackDataOnce<RecClikTaskCentre>(new RecClikTaskCentre(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
@@ -915,8 +915,8 @@ namespace Student
                     MyCenterTitle = "作业中心";
                     CurrentPage = ApplicationPage.Homework;
                     MenuList.ForEach(p => { p.IsChecked = false; });
-                    var item3 = MenuList.FirstOrDefault(p => p.CmdPar == "HomeWork");
-                    item3.IsChecked = true;
+                    var homeworkEntry = MenuList.FirstOrDefault(p => p.CmdPar == "HomeWork");
+                    homeworkEntry.IsChecked = true;
                     break;
                 case "MyCenter":
                     CurrentPage = ApplicationPage.MyCenter;
@@ -1002,8 +1002,8 @@ namespace Student
                     }
                     // Center sub pages keep the top-level "MyCenter" entry highlighted. That entry
                     // must exist or this throws.
-                    var tempItem = MenuList.FirstOrDefault(p => p.CmdPar == "MyCenter");
-                    tempItem.IsChecked = true;
+                    var myCenterEntry = MenuList.FirstOrDefault(p => p.CmdPar == "MyCenter");
+                    myCenterEntry.IsChecked = true;
                     break;
                 case "MyReport":
                     CurrentPage = ApplicationPage.MyCenter;
@@ -1016,8 +1016,8 @@ namespace Student
                     {
                         myCenterItem.IsChecked = true;
                     }
-                    item1 = MenuList.FirstOrDefault(p => p.CmdPar == "MyCenter");
-                    item1.IsChecked = true;
+                    menuEntry = MenuList.FirstOrDefault(p => p.CmdPar == "MyCenter");
+                    menuEntry.IsChecked = true;
 
 
                     break;
@@ -1031,8 +1031,8 @@ namespace Student
                     {
                         myCenterItem.IsChecked = true;
                     }
-                    item1 = MenuList.FirstOrDefault(p => p.CmdPar == "MyCenter");
-                    item1.IsChecked = true;
+                    menuEntry = MenuList.FirstOrDefault(p => p.CmdPar == "MyCenter");
+                    menuEntry.IsChecked = true;
                     break;
                 case "Help":
                     CurrentPage = ApplicationPage.MyCenter;
@@ -1045,8 +1045,8 @@ namespace Student
                     {
                         myCenterItem.IsChecked = true;
                     }
-                    item1 = MenuList.FirstOrDefault(p => p.CmdPar == "MyCenter");
-                    item1.IsChecked = true;
+                    menuEntry = MenuList.FirstOrDefault(p => p.CmdPar == "MyCenter");
+                    menuEntry.IsChecked = true;
                     break;
                 case "About":
                     CurrentPage = ApplicationPage.MyCenter;
@@ -1058,8 +1058,8 @@ namespace Student
                     {
                         myCenterItem.IsChecked = true;
                     }
-                    item1 = MenuList.FirstOrDefault(p => p.CmdPar == "MyCenter");
-                    item1.IsChecked = true;
+                    menuEntry = MenuList.FirstOrDefault(p => p.CmdPar == "MyCenter");
+                    menuEntry.IsChecked = true;
                     break;
             }
         }

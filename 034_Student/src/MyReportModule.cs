@@ -75,12 +75,11 @@ namespace Student
                         else if (data.content == "0")
                         {
                             StudentAccount studentAccount = null;
-                            string msg1 = "";
+                            string queryMessage = "";
                             var authApi = new AuthApi();
                             // A failed query leaves the avatar unchanged and skips the delayed
                             // callback.
-                            bool flag = authApi.QueryUserInfo(GlobalData.User.Uuid, out studentAccount, out msg1);
-                            if (flag)
+                            if (authApi.QueryUserInfo(GlobalData.User.Uuid, out studentAccount, out queryMessage))
                             {
                                 GlobalData.User.AvatarUrl = studentAccount.AvatarUrl;
                                 ServiceLocator.Current.GetInstance<MainViewModel>().RaisePropertyChanged("HeaderImg");

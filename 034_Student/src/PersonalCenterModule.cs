@@ -68,12 +68,11 @@ namespace Student
                         else if (data.content == "0")
                         {
                             StudentAccount studentAccount = null;
-                            string msg1 = "";
+                            string queryMessage = "";
                             var authApi = new AuthApi();
-                            bool flag = authApi.QueryUserInfo(GlobalData.User.Uuid, out studentAccount, out msg1);
                             // Only the avatar and HeaderImg are refreshed here. No menu switch
                             // follows.
-                            if (flag)
+                            if (authApi.QueryUserInfo(GlobalData.User.Uuid, out studentAccount, out queryMessage))
                             {
                                 GlobalData.User.AvatarUrl = studentAccount.AvatarUrl;
                                 ServiceLocator.Current.GetInstance<MainViewModel>().RaisePropertyChanged("HeaderImg");

@@ -201,22 +201,22 @@ namespace Student
                     return false;
                 }
 
-                List<BookObject> objs = new List<BookObject>();
-                var obj = new BookObject();
-                obj.UserData = GlobalData.User.Uuid;
-                obj.ObsInfo = new ObsInfo();
-                obj.ObsInfo.BucketName = DigiContants.ApplicationBucketName;
+                List<BookObject> bookObjects = new List<BookObject>();
+                var bookObject = new BookObject();
+                bookObject.UserData = GlobalData.User.Uuid;
+                bookObject.ObsInfo = new ObsInfo();
+                bookObject.ObsInfo.BucketName = DigiContants.ApplicationBucketName;
                 // For uuid "u1" and zip "a.zip" the key is LogFilesBucketName + "/u1/PC/a.zip".
-                obj.ObsInfo.ObjectKey = DigiContants.LogFilesBucketName + "/" + GlobalData.User.Uuid + "/" + "PC" + "/" + zipname;
-                obj.ObsInfo.DownloadUploadFile = filePath;
-                objs.Add(obj);
-                var work = BookDownloadEngine.CreateBookObjectUploadWithoutProgressReport("logfile", objs);
+                bookObject.ObsInfo.ObjectKey = DigiContants.LogFilesBucketName + "/" + GlobalData.User.Uuid + "/" + "PC" + "/" + zipname;
+                bookObject.ObsInfo.DownloadUploadFile = filePath;
+                bookObjects.Add(bookObject);
+                var work = BookDownloadEngine.CreateBookObjectUploadWithoutProgressReport("logfile", bookObjects);
 
                 // Runs when the storage upload ends. Only Success and Failed are handled, and
                 // other states do nothing.
-                async void what(object s, DownloadUploadCompletedEventArgs y)//async 避免丢失界面请求
+                async void OnLogUploadCompleted(object sender, DownloadUploadCompletedEventArgs e)//async 避免丢失界面请求
                 {
-                    if (y.State == DownloadUploadCompleteState.Success)
+                    if (e.State == DownloadUploadCompleteState.Success)
                     {
                         logger.Info("---上传obs日志成功开始上传数据---");
 
@@ -262,7 +262,7 @@ namespace Student
                         }
 
                     }
-                    else if (y.State == DownloadUploadCompleteState.Failed)
+                    else if (e.State == DownloadUploadCompleteState.Failed)
                     {
                         AppViewModel.Main.IsBusy = false;
                         AppViewModel.Main.LoadingMsg = "";
@@ -275,7 +275,7 @@ namespace Student
                     }
                 }
 
-                work.DownloadUploadCompleted += what;//async 避免丢失界面请求
+                work.DownloadUploadCompleted += OnLogUploadCompleted;//async 避免丢失界面请求
                 work.Start();
                 return true;
             });

@@ -35,9 +35,9 @@ namespace Student.Util.Download
                 var args = new DownloadUploadCompletedEventArgs { State = DownloadUploadCompleteState.Success };
                 try
                 {
-                    foreach (BookObject obj in Objects)
+                    foreach (BookObject bookObject in Objects)
                     {
-                        Upload(obj.ObsInfo);
+                        Upload(bookObject.ObsInfo);
                     }
                 }
                 catch (Exception e)
