@@ -446,10 +446,10 @@ namespace SELMELIO.ZalreMex
         private void WmGetMinMaxInfo(IntPtr hwnd, IntPtr lParam)
         {
             MINMAXINFO info = (MINMAXINFO)Marshal.PtrToStructure(lParam, typeof(MINMAXINFO));
-            int num = 2;
+            int monitorDefaultToNearest = 2;
             // MonitorFromWindow is passed a flag of 2 here. If it returns no monitor, the struct
             // is written back without changes.
-            IntPtr hmonitor = MonitorFromWindow(hwnd, num);
+            IntPtr hmonitor = MonitorFromWindow(hwnd, monitorDefaultToNearest);
             if (hmonitor != IntPtr.Zero)
             {
                 MONITORINFO monitorinfo = new MONITORINFO();

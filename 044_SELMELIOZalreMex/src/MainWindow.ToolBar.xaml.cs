@@ -323,7 +323,7 @@ namespace SELMELIO.ZalreMex
         {
             // The default is no reminder, so any failure to read the setting suppresses the sync
             // dialog.
-            bool flag = false;
+            bool isRemind = false;
 
             try
             {
@@ -333,7 +333,7 @@ namespace SELMELIO.ZalreMex
                 string keyValue = ConfigHelper.GetKeyValue(ConfigHelper.RemindSyncResKeyName);
                 if (!string.IsNullOrEmpty(keyValue))
                 {
-                    flag = Convert.ToBoolean(keyValue);
+                    isRemind = Convert.ToBoolean(keyValue);
                 }
             }
             catch (Exception ex)
@@ -342,7 +342,7 @@ namespace SELMELIO.ZalreMex
                 LogHelper.Instance.Error("ClientOperator_SharePage:IsRemindSyncRes:" + ex.Message);
             }
 
-            return flag;
+            return isRemind;
         }
 
 

@@ -2,6 +2,7 @@ using SELMELIO.Data;
 using SELMELIO.DataAnalytics.Bootstrap;
 using SELMELIO.Logs;
 using SELMELIO.Models;
+using SELMELIO.ZalreMex.Enums;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZaldeNix;
 using SELMELIO.Utilities;
@@ -213,38 +214,38 @@ namespace SELMELIO.ZalreMex.Common
                     // A null ListDevArr throws in the loop below. The catch then logs it, leaving
                     // the user saved but the devices already cleared.
                     List<List<DeviceModel>> arr = user.ListDevArr;
-                    int num = 0;
+                    int flagIndex = 0;
                     mDevDbOper.DelAllDevices();
                     string url = string.Empty;
                     // 服务器设备列表
-                    foreach (List<DeviceModel> list2 in arr)
+                    foreach (List<DeviceModel> flagDevices in arr)
                     {// 设置设备和对应的设备标志
                         // The outer index becomes the flag: the first list is flag 0, the second
                         // is flag 1, and so on. The reply's list order must therefore match the
                         // DeviceFlags values.
-                        DeviceFlags mDevFlags = (DeviceFlags)num;
-                        foreach (DeviceModel list3 in list2)
+                        DeviceFlags mDevFlags = (DeviceFlags)flagIndex;
+                        foreach (DeviceModel device in flagDevices)
                         {
-                            list3.DevFlag = mDevFlags;
+                            device.DevFlag = mDevFlags;
 
                             // 如果用户是云平台用户则创建云平台请求地址
-                            if (list3.ServiceType != 2)
+                            if (device.ServiceType != (int)EnumServiceType.Aliyun)
                             {
-                                mDevDbOper.InsertDevice(list3);
-                                url = ExplorerHelper.CreateWebSrvUrlByDev(list3);
-                                RequestUrls.AppendWebSrvUrl(list3.DevFlag, url);
+                                mDevDbOper.InsertDevice(device);
+                                url = ExplorerHelper.CreateWebSrvUrlByDev(device);
+                                RequestUrls.AppendWebSrvUrl(device.DevFlag, url);
                             }
                             else
                             {   // 如果用户是阿里云用户则通过阿里云地址创建请求地址
-                                url = ExplorerHelper.CreateAliyunWebSrvUrl(list3);
-                                RequestUrls.AppendWebSrvUrl(list3.DevFlag, url);
+                                url = ExplorerHelper.CreateAliyunWebSrvUrl(device);
+                                RequestUrls.AppendWebSrvUrl(device.DevFlag, url);
                             }
 
                             // 把设备列表保存到静态变量中
-                            RequestUrls.AppendWebDevice(list3.DevFlag, list3);
+                            RequestUrls.AppendWebDevice(device.DevFlag, device);
                         }
 
-                        num++;
+                        flagIndex++;
                     }
 
                     // The upload server is registered under WebResUpload after the flag lists, and
@@ -254,7 +255,7 @@ namespace SELMELIO.ZalreMex.Common
                         DeviceModel devModel = user.DeviceBean;
                         devModel.DevFlag = DeviceFlags.WebResUpload;
                         // 如果用户是云平台用户则创建云平台请求地址
-                        if (devModel.ServiceType != 2)
+                        if (devModel.ServiceType != (int)EnumServiceType.Aliyun)
                         {
                             mDevDbOper.InsertDevice(devModel);
                             url = ExplorerHelper.CreateWebSrvUrlByDev(devModel);
@@ -320,35 +321,35 @@ namespace SELMELIO.ZalreMex.Common
                 mUserDataOper.InsertUser(usermodel);
 
                 List<List<DeviceModel>> arr = usermodel.ListDevArr;
-                int num = 0;
+                int flagIndex = 0;
                 mDevDbOper.DelAllDevices();
                 string url = string.Empty;
                 // 服务器设备列表
-                foreach (List<DeviceModel> list2 in arr)
+                foreach (List<DeviceModel> flagDevices in arr)
                 {// 设置设备和对应的设备标志
-                    DeviceFlags mDevFlags = (DeviceFlags)num;
-                    foreach (DeviceModel list3 in list2)
+                    DeviceFlags mDevFlags = (DeviceFlags)flagIndex;
+                    foreach (DeviceModel device in flagDevices)
                     {
-                        list3.DevFlag = mDevFlags;
+                        device.DevFlag = mDevFlags;
 
                         // 如果用户是云平台用户则创建云平台请求地址
-                        if (list3.ServiceType != 2)
+                        if (device.ServiceType != (int)EnumServiceType.Aliyun)
                         {
-                            mDevDbOper.InsertDevice(list3);
-                            url = ExplorerHelper.CreateWebSrvUrlByDev(list3);
-                            RequestUrls.AppendWebSrvUrl(list3.DevFlag, url);
+                            mDevDbOper.InsertDevice(device);
+                            url = ExplorerHelper.CreateWebSrvUrlByDev(device);
+                            RequestUrls.AppendWebSrvUrl(device.DevFlag, url);
                         }
                         else
                         {   // 如果用户是阿里云用户则通过阿里云地址创建请求地址
-                            url = ExplorerHelper.CreateAliyunWebSrvUrl(list3);
-                            RequestUrls.AppendWebSrvUrl(list3.DevFlag, url);
+                            url = ExplorerHelper.CreateAliyunWebSrvUrl(device);
+                            RequestUrls.AppendWebSrvUrl(device.DevFlag, url);
                         }
 
                         // 把设备列表保存到静态变量中
-                        RequestUrls.AppendWebDevice(list3.DevFlag, list3);
+                        RequestUrls.AppendWebDevice(device.DevFlag, device);
                     }
 
-                    num++;
+                    flagIndex++;
                 }
 
                 if (usermodel.DeviceBean != null)
@@ -356,7 +357,7 @@ namespace SELMELIO.ZalreMex.Common
                     DeviceModel devModel = usermodel.DeviceBean;
                     devModel.DevFlag = DeviceFlags.WebResUpload;
                     // 如果用户是云平台用户则创建云平台请求地址
-                    if (devModel.ServiceType != 2)
+                    if (devModel.ServiceType != (int)EnumServiceType.Aliyun)
                     {
                         mDevDbOper.InsertDevice(devModel);
                         url = ExplorerHelper.CreateWebSrvUrlByDev(devModel);

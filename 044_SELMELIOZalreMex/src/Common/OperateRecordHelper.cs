@@ -35,7 +35,7 @@ namespace SELMELIO.ZalreMex.Common
                 {
                     // The value sent is one more than the stored count. For example a stored 3 is
                     // sent as 4.
-                    int num = GetRecordClickCount(id, userId) + 1;
+                    int clickCount = GetRecordClickCount(id, userId) + 1;
                     if (MainWindow.MainBrowser != null)
                     {
                         // Backslashes are escaped before quotes. Reversing the order would double
@@ -43,7 +43,7 @@ namespace SELMELIO.ZalreMex.Common
                         // literal.
                         string safeId = (id ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'");
                         string safeType = (type ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'");
-                        string jsCode = string.Format("MyTextbook.ReciteHelper.SetPreferenceCount('{0}','{1}',{2});", safeId, safeType, num);
+                        string jsCode = string.Format("MyTextbook.ReciteHelper.SetPreferenceCount('{0}','{1}',{2});", safeId, safeType, clickCount);
                         MainWindow.MainBrowser.ExecuteJavaScript(jsCode, "", 0);
                     }
 
@@ -109,14 +109,14 @@ namespace SELMELIO.ZalreMex.Common
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public int GetRecordClickCount(string id, string userId)
         {
-            int num = 0;
+            int clickCount = 0;
             OperateRecordModel model = mOperateRecords.GetOperateRecordById(id, userId);
             if (model != null)
             {
-                num = model.Num;
+                clickCount = model.Num;
             }
 
-            return num;
+            return clickCount;
         }
 
         /// <summary>

@@ -266,10 +266,10 @@ namespace SELMELIO.ZalreMex.View
                     {
                         TrackerManager.Tracker.OnEvent(new EventActivity() { ActionId = "1030", Passive = mExportUserResesVM.TextBookID, FromPos = "导出随书笔记" });
 
-                        bool flag;
+                        bool isExported;
                         // Only a successful export closes this dialog; a failed one stays open so
                         // the user can retry.
-                        if (Boolean.TryParse(e.Result.ToString(), out flag) && flag)
+                        if (Boolean.TryParse(e.Result.ToString(), out isExported) && isExported)
                         {
                             CustomMessageBox.Info("导出成功！", "提示", "", this);
                             this.Close();

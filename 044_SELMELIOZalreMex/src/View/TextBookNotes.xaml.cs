@@ -104,11 +104,11 @@ namespace SELMELIO.ZalreMex.View
         {
             try
             {
-                var obj = e.OriginalSource as DependencyObject;
+                var clickedElement = e.OriginalSource as DependencyObject;
 
                 // The click starts on the TextBlock inside the cell, so the search walks up to the
                 // DataGridCell, whose DataContext is the row's note.
-                var cell = obj.VisualUpwardSearch<DataGridCell>() as DataGridCell;
+                var cell = clickedElement.VisualUpwardSearch<DataGridCell>() as DataGridCell;
 
                 SELMELIO.Models.UserResourceModel noteInfo = cell.DataContext as SELMELIO.Models.UserResourceModel;
                 // The window closes only when a note was found; a click that resolves to no note

@@ -202,9 +202,9 @@ namespace SELMELIO.ZalreMex.ViewModel {
 				dicPost.Add("Page", CurrentPage.ToString());
 				dicPost.Add("PageNumber", this.mPageNumber);
 				var httpHelper = new HttpHelper();
-				var result1 = httpHelper.HttpPost(ConfigHelper.WebServerUrl + "/api/learn/school", dicPost);
+				var response = httpHelper.HttpPost(ConfigHelper.WebServerUrl + "/api/learn/school", dicPost);
 
-				var schoolResult = Newtonsoft.Json.JsonConvert.DeserializeObject<SELMELIO.ZalreMex.Model.SchoolResultModel>(result1);
+				var schoolResult = Newtonsoft.Json.JsonConvert.DeserializeObject<SELMELIO.ZalreMex.Model.SchoolResultModel>(response);
 				if (schoolResult.ErrCode == 1) {
 					PageCount = schoolResult.SchoolData.PageCount;
 					FirstSchool = schoolResult.SchoolData.SchoolModelList.ElementAtOrDefault(0);
@@ -319,9 +319,9 @@ namespace SELMELIO.ZalreMex.ViewModel {
 				var dicPost = new Dictionary<string, string>();
 				dicPost.Add("orgid", schoolmodel.Orgid);
 				var httpHelper = new HttpHelper();
-				var result1 = httpHelper.HttpPost(ConfigHelper.WebServerUrl + "/api/learn/getschoolrestype", dicPost);
+				var response = httpHelper.HttpPost(ConfigHelper.WebServerUrl + "/api/learn/getschoolrestype", dicPost);
 
-				var schoolResResult = Newtonsoft.Json.JsonConvert.DeserializeObject<SELMELIO.ZalreMex.Model.SchoolResTypeResultModel>(result1);
+				var schoolResResult = Newtonsoft.Json.JsonConvert.DeserializeObject<SELMELIO.ZalreMex.Model.SchoolResTypeResultModel>(response);
 				if (schoolResResult.ErrCode == 1) {
 					SchoolResTypeList.Clear();
 					for (int i = 0; i < schoolResResult.TypeNumberList.Count; i++) {
@@ -347,9 +347,9 @@ namespace SELMELIO.ZalreMex.ViewModel {
 				dicPost.Add("PageNumber", this.mPageNumber);
 				dicPost.Add("SchelResType", restype);
 				var httpHelper = new HttpHelper();
-				var result1 = httpHelper.HttpPost(ConfigHelper.WebServerUrl + "/api/learn/getschoolreslist", dicPost);
+				var response = httpHelper.HttpPost(ConfigHelper.WebServerUrl + "/api/learn/getschoolreslist", dicPost);
 
-				var schoolResResult = Newtonsoft.Json.JsonConvert.DeserializeObject<SchoolResDataModel>(result1);
+				var schoolResResult = Newtonsoft.Json.JsonConvert.DeserializeObject<SchoolResDataModel>(response);
 				if (schoolResResult.ErrCode == 1) {
 					this.PageCount2 = schoolResResult.SchoolResData.PageCount;
 					SchoolResList.Clear();

@@ -111,8 +111,8 @@ namespace SELMELIO.ZalreMex.ViewModel
             // 97 blanks are added.
             if (LstBookMark.Count < 100)
             {
-                int num = 100 - LstBookMark.Count;
-                for (int i = 0; i < num; i++)
+                int blankCount = 100 - LstBookMark.Count;
+                for (int i = 0; i < blankCount; i++)
                 {
                     BookMarkModel markshow = new BookMarkModel()
                     {
@@ -165,7 +165,7 @@ namespace SELMELIO.ZalreMex.ViewModel
             {
                 exist = true;
             }
-            bool flag = false;
+            bool isBlankRowFound = false;
             // Reopens the first row with an empty MarkName for editing when the page has no named
             // bookmark. Later blank rows keep their current state.
             for (int i = 0; i < LstBookMark.Count; i++)
@@ -173,11 +173,11 @@ namespace SELMELIO.ZalreMex.ViewModel
                 BookMarkModel item = LstBookMark[i];
                 if (string.IsNullOrEmpty(item.MarkName))
                 {
-                    if (!flag && !exist)
+                    if (!isBlankRowFound && !exist)
                     {
                         item.ReadonlyMark = false;
                     }
-                    flag = true;
+                    isBlankRowFound = true;
                 }
             }
         }

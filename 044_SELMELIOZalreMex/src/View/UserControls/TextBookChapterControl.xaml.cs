@@ -41,25 +41,25 @@ namespace SELMELIO.ZalreMex.View.UserControls
                 {
                     return;
                 }
-                var obj = treeViewItem.DataContext as ChaptersModel;
-                int v;
+                var chapter = treeViewItem.DataContext as ChaptersModel;
+                int startIndex;
 
                 // Items without a chapter model or with a non-numeric StartIndex are ignored and
                 // the click passes on.
-                if (obj == null || !Int32.TryParse(obj.StartIndex, out v))
+                if (chapter == null || !Int32.TryParse(chapter.StartIndex, out startIndex))
                 {
                     return;
                 }
 
                 if (GotoPageCallBack != null)
                 {
-                    GotoPageCallBack(v);
+                    GotoPageCallBack(startIndex);
                 }
                 // Marked handled after a valid jump so the tree does not process the click
                 // further; the event is logged even when no callback is set.
                 e.Handled = true;
                 // Params is JSON, e.g. StartIndex 12 gives {"StartIndex":12}.
-                TrackerManager.Tracker.OnEvent(new EventActivity() { ActionId = "{TBCLUC01}", Passive = mTbid, FromPos = "{PREPARESC01}", Params = string.Format("{{\"StartIndex\":{0}}}", v) });
+                TrackerManager.Tracker.OnEvent(new EventActivity() { ActionId = "{TBCLUC01}", Passive = mTbid, FromPos = "{PREPARESC01}", Params = string.Format("{{\"StartIndex\":{0}}}", startIndex) });
             }
             catch (Exception ex)
             {
