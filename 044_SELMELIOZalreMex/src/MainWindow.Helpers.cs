@@ -19,7 +19,7 @@ namespace SELMELIO.ZalreMex
         private const string yysModuleType = "yys";
 
         /// <summary>
-        /// Embedded resources whose files the sync compares by MD5; no version fills the list, so
+        /// Embedded resources whose files the sync compares by MD5; nothing fills the list, so
         /// the comparison in SyncUserData finds nothing.
         /// </summary>
         private readonly List<YResourcesModel> YsResUrls = new List<YResourcesModel>();

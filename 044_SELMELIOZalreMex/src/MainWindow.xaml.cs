@@ -437,7 +437,7 @@ namespace SELMELIO.ZalreMex
             {
                 // This message is sent before the network check, so it goes out even when the
                 // navigation is then refused.
-                MessageBus.Default.Send(new NotificationMessage<BaseModel>(null, "NOTIFICATION_PLACEHOLDER"), (object)"TOKEN_PLACEHOLDER");
+                MessageBus.Default.Send(new NotificationMessage<BaseModel>(null, "NOTIFICATION_PLACEHOLDER"), "TOKEN_PLACEHOLDER");
                 if (!CommonParamter.Instance.GetInternetState)
                 {
                     CustomMessageBox.Info("提示", "您已经改变当前网络状态，请重启补充材料！", "", null);
@@ -463,7 +463,7 @@ namespace SELMELIO.ZalreMex
             {
                 // Creates the floating reader window on demand, then always repositions it before
                 // showing, so it follows the main window's current size and place.
-                if ((object)mInnerReaderWindow == null)
+                if (mInnerReaderWindow == null)
                 {
                     InitInnerReaderWindow();
                 }
@@ -489,7 +489,7 @@ namespace SELMELIO.ZalreMex
             // width 1200, height 800: Left = 100+1200-850-80 = 370, Top = 102+45 = 147, Width =
             // 850, Height = 650.
             this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-            if ((object)mInnerReaderWindow != null)
+            if (mInnerReaderWindow != null)
             {
                 double myle = this.Left;
                 double tope = (this.Top + 2);
@@ -531,7 +531,7 @@ namespace SELMELIO.ZalreMex
         //InnerReaderWindow Methods
         public void ShowInnerReaderWindow()
         {
-            if ((object)mInnerReaderWindow != null)
+            if (mInnerReaderWindow != null)
             {
                 // The current textbook id is pushed on every show, because the window is reused
                 // while the main window changes books.
@@ -548,7 +548,7 @@ namespace SELMELIO.ZalreMex
         /// </summary>
         public void CloseInnerReaderWindow()
         {
-            if ((object)mInnerReaderWindow != null)
+            if (mInnerReaderWindow != null)
             {
                 mInnerReaderWindow.Close();
                 mInnerReaderWindow = null;
@@ -561,7 +561,7 @@ namespace SELMELIO.ZalreMex
         /// </summary>
         public void InitInnerReaderWindow()
         {
-            if ((object)mInnerReaderWindow != null)
+            if (mInnerReaderWindow != null)
             {
                 return;
             }

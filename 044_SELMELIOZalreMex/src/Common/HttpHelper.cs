@@ -1119,13 +1119,13 @@ public class HttpHelper
                     break;
                 }
 
-                transFileMdl.TransSize = (int)contentSize;
+                transFileMdl.TransSize = contentSize;
                 //把文件内容部分写入请求流中
                 reqOut.Write(filePartBytes, 0, contentSize);
                 hasSendSize += contentSize;
 
-                transFileMdl.TransSize = (int)contentSize;
-                transFileMdl.FinishedSize = (long)hasSendSize;
+                transFileMdl.TransSize = contentSize;
+                transFileMdl.FinishedSize = hasSendSize;
                 // Percent of bytes sent so far; e.g. 524,288 of 2,097,152 gives 25. An empty file
                 // never enters the loop, so no division by zero occurs here.
                 transFileMdl.ProgressPercent = (int)(hasSendSize * 100 / fileLength);
@@ -1142,7 +1142,7 @@ public class HttpHelper
 
                 // Progress is forced to 100 only when the server answers 200 OK.
                 transFileMdl.ProgressPercent = 100;
-                transFileMdl.FinishedSize = (long)fileLength;
+                transFileMdl.FinishedSize = fileLength;
             }
 
             response.Close();

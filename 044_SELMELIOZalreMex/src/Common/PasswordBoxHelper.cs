@@ -48,7 +48,7 @@ namespace SELMELIO.ZalreMex.Common
                 // PasswordChanged back into here. Because of this, binding Password alone attaches
                 // the handler without setting Attach.
                 psdBox.PasswordChanged -= PasswordBox_PasswordChanged;
-                if (!(bool)GetIsUpdating(psdBox))
+                if (!GetIsUpdating(psdBox))
                 {// 设置更新内容
                     // Casting a null bound value yields null, which is then given to the box.
                     psdBox.Password = (string)e.NewValue;

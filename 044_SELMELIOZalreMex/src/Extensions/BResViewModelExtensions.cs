@@ -210,7 +210,7 @@ namespace SELMELIO.ZalreMex.Extensions
         {
             // Servers are tried in the listed order until one download succeeds; if none does,
             // saveAs is left as it was and nothing is reported.
-            var list = RequestUrls.GetWebDevices((SELMELIO.Models.DeviceFlags)((int)SELMELIO.Models.DeviceFlags.播放历史), false);
+            var list = RequestUrls.GetWebDevices(SELMELIO.Models.DeviceFlags.播放历史, false);
             bool success = false;
             foreach (var item in list)
             { 

@@ -320,14 +320,14 @@ namespace SELMELIO.ZalreMex.View
                 // 410/720*1280 - 1, about 727.9.
                 if ((this.ActualWidth / sumHeight) > (((double)mVideoTrack.Width) / mVideoTrack.Height))
                 {
-                    Width = ((((double)sumHeight) / mVideoTrack.Height * mVideoTrack.Width)) - 1;
+                    Width = ((sumHeight / mVideoTrack.Height * mVideoTrack.Width)) - 1;
                 }
                 else
                 {
                     // The video is relatively taller than the window here. Height is derived from
                     // the current width and the two spaces are added back. Example: width 800 with
                     // a 640x480 track gives 600 + 30 + 60 + 1 = 691.
-                    Height = (((double)ActualWidth) * mVideoTrack.Height / mVideoTrack.Width) + titleSpace.ActualHeight + bottomSpace.ActualHeight + 1;
+                    Height = (ActualWidth * mVideoTrack.Height / mVideoTrack.Width) + titleSpace.ActualHeight + bottomSpace.ActualHeight + 1;
                 }
             }
         }
@@ -619,11 +619,11 @@ namespace SELMELIO.ZalreMex.View
             // with the screen's width and height, and the window is moved back by its own size.
             if (currentWindowRect.X <= desktopWorkingArea.X)
             {
-                Left = (double)desktopWorkingArea.X;
+                Left = desktopWorkingArea.X;
             }
             if (currentWindowRect.Y <= desktopWorkingArea.Y)
             {
-                Top = (double)desktopWorkingArea.Y;
+                Top = desktopWorkingArea.Y;
             }
             if (currentWindowRect.Right >= desktopWorkingArea.Width)
             {
