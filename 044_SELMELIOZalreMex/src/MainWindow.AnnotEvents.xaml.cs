@@ -10,6 +10,7 @@ using SELMELIO.Reader.View.UserControls;
 using SELMELIO.Models;
 using SELMELIO.Logs;
 using SELMELIO.ZalreMex.Common;
+using SELMELIO.ZalreMex.Enums;
 using SELMELIO.ZalreMex.Model;
 using SELMELIO.ZalreMex.Paramter;
 using SELMELIO.ZalreMex.ViewModel;
@@ -300,8 +301,8 @@ namespace SELMELIO.ZalreMex
                             AnnotContentModel annotModel = mJsonOper.JsonsDeserialize<AnnotContentModel>(strContents);
                             // Resource type 6 uses a 15-unit square and all others use 20. A
                             // missing model falls back to 20.
-                            int iOffsetX = (annotModel != null && annotModel.ResType == 6) ? 15 : 20;
-                            int iOffsetY = (annotModel != null && annotModel.ResType == 6) ? 15 : 20;
+                            int iOffsetX = (annotModel != null && annotModel.ResType == (int)ResType.Note) ? 15 : 20;
+                            int iOffsetY = (annotModel != null && annotModel.ResType == (int)ResType.Note) ? 15 : 20;
 
                             RectangleF rectPage = ucTBReader.ucReader.GetPageRectangle(e.pageIndex);
                             float fFdfLeft = float.MinValue;
@@ -453,16 +454,16 @@ namespace SELMELIO.ZalreMex
                     return;
                 }
                 AnnotContentModel annotModel = mJsonOper.JsonsDeserialize<AnnotContentModel>(e.annot.GetContents());
-                if (annotModel == null || (annotModel.ResType != 6 && annotModel.ResType != 5))
+                if (annotModel == null || (annotModel.ResType != (int)ResType.Note && annotModel.ResType != (int)ResType.UserRes))
                 {
                     return;
                 }
-                bool isAudioOrVideo = annotModel.ResType == 6 ? true : false;
+                bool isNote = annotModel.ResType == (int)ResType.Note;
                 // When the user's own book is not shown, type 6 items get no menu. Others get the
                 // menu variant -1.
                 if (!CommonParamter.Instance.IsSeeMyBook)
                 {
-                    if (!isAudioOrVideo)
+                    if (!isNote)
                     {
                         ucTBReader.SetContexMenueTag(annotModel.Id);
                         ucTBReader.ShowContextMenue(-1, true);
@@ -481,13 +482,13 @@ namespace SELMELIO.ZalreMex
                 switch (userResModel.PosType)
                 {
                     case 1:
-                        ucTBReader.ShowContextMenue(1, isAudioOrVideo);
+                        ucTBReader.ShowContextMenue(1, isNote);
                         break;
                     case 2:
-                        ucTBReader.ShowContextMenue(2, isAudioOrVideo);
+                        ucTBReader.ShowContextMenue(2, isNote);
                         break;
                     case 3:
-                        ucTBReader.ShowContextMenue(3, isAudioOrVideo);
+                        ucTBReader.ShowContextMenue(3, isNote);
                         break;
                 }
             }
@@ -555,7 +556,7 @@ namespace SELMELIO.ZalreMex
 
                     string strModifyTime = DateTime.Now.ToString(ApplicationConsts.DATE_TIME_FORMATE);
                     //云资源批注-云删除
-                    if (userResModel.PosType == 2)
+                    if (userResModel.PosType == (int)ResourcePosType.Cloud)
                     {
                         List<UserResourceJsonPartModel> lstPart = new List<UserResourceJsonPartModel>();
                         UserResourceJsonPartModel partModel = new UserResourceJsonPartModel()
@@ -679,7 +680,7 @@ namespace SELMELIO.ZalreMex
                 string strModifyTime = DateTime.Now.ToString(ApplicationConsts.DATE_TIME_FORMATE);
                 
                 //云资源批注-更新标题
-                if (userResModel.PosType == 2)
+                if (userResModel.PosType == (int)ResourcePosType.Cloud)
                 {
                     List<UserResourceJsonPart2Model> lstPart = new List<UserResourceJsonPart2Model>();
                     UserResourceJsonPart2Model partModel = new UserResourceJsonPart2Model()

@@ -719,8 +719,8 @@ namespace SELMELIO.ZalreMex
                 {
                     // Resource types 5 and 6 can be dragged only in the user's own books. Pressing
                     // on them switches to the image tool instead of opening the resource.
-                    if (annotContent.ResType == 5
-                        || annotContent.ResType == 6)
+                    if (annotContent.ResType == (int)ResType.UserRes
+                        || annotContent.ResType == (int)ResType.Note)
                     {
                         if (CommonParamter.Instance.IsSeeMyBook && IsAnnotDraggable(annot))
                         {

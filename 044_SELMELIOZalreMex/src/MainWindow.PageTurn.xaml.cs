@@ -493,7 +493,7 @@ namespace SELMELIO.ZalreMex
         /// <param name="pageindex"></param>
         /// <param name="pageX"></param>
         /// <param name="pageY"></param>
-        private System.Drawing.Point test(int pageindex, int pageX, int pageY)
+        private System.Drawing.Point PageToScreenPoint(int pageindex, int pageX, int pageY)
         {
             int clientx = 0;
             int clienty = 0;

@@ -286,9 +286,9 @@ namespace SELMELIO.ZalreMex.View.UserControls
         /// 显示资源的右键菜单: -1 笔记（删除）; 1 本地资源（重命名、同步、删除）; 2 已修改的资源
         /// （重命名、同步、删除）; 3 云端资源（下载、重命名、删除; 音视频在线播放，不下载）.
         /// </summary>
-        public void ShowContextMenue(int posType, bool isAudioOrVideo)
+        public void ShowContextMenue(int posType, bool isNote)
         {
-            miAnnotDownload.Visibility = posType == 3 && !isAudioOrVideo ? Visibility.Visible : Visibility.Collapsed;
+            miAnnotDownload.Visibility = posType == 3 && !isNote ? Visibility.Visible : Visibility.Collapsed;
             miAnnotRename.Visibility = posType > 0 ? Visibility.Visible : Visibility.Collapsed;
             miAnnotSync.Visibility = posType == 1 || posType == 2 ? Visibility.Visible : Visibility.Collapsed;
             miAnnotDelete.Visibility = Visibility.Visible;
