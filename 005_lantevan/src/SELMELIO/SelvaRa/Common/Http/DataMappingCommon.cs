@@ -1,7 +1,7 @@
 namespace SELMELIO.SelvaRa.Common.Http
 {
     /// <summary>
-    /// Constants of the data exchange. The first commit holds no values for them: these
+    /// Constants of the data exchange. The code holds no values for them: these
     /// placeholders stand in until the server's values are set here.
     /// </summary>
     public static class DataMappingCommon
