@@ -244,17 +244,17 @@ namespace lantevan.sdk.books.ViewModel
 
 
 
-                                                            var imagepath1 = $"/tmp{id}{item.picpaksmall}";
+                                                            var tempImagePath = $"/tmp{id}{item.picpaksmall}";
                                                             // Skips this item if picpaksmall would put the temp
                                                             // file outside the book's own temp folder.
-                                                            if (!Path.GetFullPath(imagepath1).StartsWith(Path.GetFullPath($"/tmp{id}"), StringComparison.OrdinalIgnoreCase))
+                                                            if (!Path.GetFullPath(tempImagePath).StartsWith(Path.GetFullPath($"/tmp{id}"), StringComparison.OrdinalIgnoreCase))
                                                             {
                                                                 continue;
                                                             }
                                                            
 
-                                                            Directory.CreateDirectory(Path.GetDirectoryName(imagepath1));
-                                                            webclient.DownloadFile(httpToken.FileLink, imagepath1);
+                                                            Directory.CreateDirectory(Path.GetDirectoryName(tempImagePath));
+                                                            webclient.DownloadFile(httpToken.FileLink, tempImagePath);
 
                                                             
                                                             // An ".ipuz" download is a zip archive. It is
@@ -262,7 +262,7 @@ namespace lantevan.sdk.books.ViewModel
                                                             // matching PNG is extracted to imagepath.
                                                             if (imagepath.EndsWith(".ipuz"))
                                                             {
-                                                                using (FileStream fileStream = File.OpenRead(imagepath1))
+                                                                using (FileStream fileStream = File.OpenRead(tempImagePath))
                                                                 {
                                                                     System.IO.Compression.ZipArchive archive = new System.IO.Compression.ZipArchive(fileStream, System.IO.Compression.ZipArchiveMode.Read);
 

@@ -141,7 +141,7 @@ namespace lantevan.sdk.books.View.DtpWindows
             this.mTextIndex = 0;
             // Reads Dict.txt from the application folder and skips blank lines. Ticks on the UI
             // thread read the same list without a lock while this thread adds to it.
-            ThreadStart start7 = delegate ()
+            ThreadStart loadDictStart = delegate ()
             {
                 string fileDict = AppDomain.CurrentDomain.BaseDirectory + "Dict.txt";
                 StreamReader sr = File.OpenText(fileDict);
@@ -156,8 +156,8 @@ namespace lantevan.sdk.books.View.DtpWindows
                 }
                 sr.Close();
             };
-            Thread thread7 = new Thread(start7) { IsBackground = true };
-            thread7.Start();
+            Thread loadDictThread = new Thread(loadDictStart) { IsBackground = true };
+            loadDictThread.Start();
 
             TransferTextbookEntity entity = this.mTransferTextBookDA.QueryTextbookInfoByIdObj(mTbid);
             // Only V2 books, matched case-insensitively, take the sync path; every other book, and
@@ -201,9 +201,8 @@ namespace lantevan.sdk.books.View.DtpWindows
                     {
                         // This message box is raised from the background thread, not through the
                         // dispatcher.
-                        bool flag = MsgBoxHelper.MessageBox(MESSAGE.TextDic.求助.求助添加教材加载异常, MsgBoxContentType.Error, "", "确定", "取消", MessageBoxResult.None,
-                            MessageBoxResult.None, WindowStartupLocation.CenterScreen, checkBoxContent: "&求助添加教材加载异常与我无关");
-                        if (flag)
+                        if (MsgBoxHelper.MessageBox(MESSAGE.TextDic.求助.求助添加教材加载异常, MsgBoxContentType.Error, "", "确定", "取消", MessageBoxResult.None,
+                            MessageBoxResult.None, WindowStartupLocation.CenterScreen, checkBoxContent: "&求助添加教材加载异常与我无关"))
                         {
                             this.mTransFileHelper.SendBookLoadingAbnormalFeedback(this.mTbid);
                         }
@@ -216,10 +215,9 @@ namespace lantevan.sdk.books.View.DtpWindows
                     }
 
                     //检测书本文件
-                    var flag2 = this.mTransFileHelper.CheckBookFlag(this.mTbid);
                     // Any nonzero file check result hands the book to the downloader and closes
                     // without opening the book.
-                    if (flag2 != 0)
+                    if (this.mTransFileHelper.CheckBookFlag(this.mTbid) != 0)
                     {
                         //书本编码检测异常,启动书本下载工具，开始下载
                         this.mDownloadManager.DownloadTbRes(this.mTbid, tbName: "");
