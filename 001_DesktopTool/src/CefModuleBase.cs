@@ -172,18 +172,18 @@ namespace DesktopTool
                 if (msg == MyMessageHub.Constant.WM_JSTOCSHARP) //收到js发来的消息
                 {
                     var cm = new CustomMsg();
-                    var obj = JsonConvert.DeserializeObject<TagContent>(((CustomMsg)Marshal.PtrToStructure(lParam, cm.GetType())).lpData);
+                    var tagContent = JsonConvert.DeserializeObject<TagContent>(((CustomMsg)Marshal.PtrToStructure(lParam, cm.GetType())).lpData);
                     focusedCefFrame = browser.Browser?.GetFocusedFrame();
-                    if (string.IsNullOrEmpty(obj.tag) || focusedCefFrame == null)
+                    if (string.IsNullOrEmpty(tagContent.tag) || focusedCefFrame == null)
                         return IntPtr.Zero;
-                    obj.tag = obj.tag.Trim().ToLower();
-                    if (obj.tag == "getCefData".ToLower())
+                    tagContent.tag = tagContent.tag.Trim().ToLower();
+                    if (tagContent.tag == "getCefData".ToLower())
                     {
                         string isJs = string.Format("getCefData('{0}','{1}','{2}')", GlobalData.User.Uuid, GlobalData.User.Token, GlobalData.User.UserAuths.Find(ua => ua.IsCurrentRole).RoleId);
                         browser.ExecuteJavaScript(isJs, focusedCefFrame.Url, 0);
                         logger.Info("执行js方法：" + focusedCefFrame.Url + "-方法：" + isJs);
                     }
-                    else if (obj.tag == "getUserBooksAll".ToLower())
+                    else if (tagContent.tag == "getUserBooksAll".ToLower())
                     {
                         DigiSDKContext.GetMyTextBookListAsync(ar =>
                          {
@@ -205,7 +205,7 @@ namespace DesktopTool
                         , 3); 
                     }
                     //查询用户所有教材（教材中心）
-                    else if (obj.tag == "getUserBooks".ToLower())
+                    else if (tagContent.tag == "getUserBooks".ToLower())
                     {
                         DigiSDKContext.GetMyTextBookListAsync(ar =>
                         {
@@ -227,7 +227,7 @@ namespace DesktopTool
                         }
                         , 3);
                     }
-                    else if (obj.tag == "OpenBook".ToLower() || obj.tag == "openGepBook".ToLower())
+                    else if (tagContent.tag == "OpenBook".ToLower() || tagContent.tag == "openGepBook".ToLower())
                     {
                         ClickTimes++;
                         DispatcherTimer timer = new DispatcherTimer();
@@ -243,43 +243,43 @@ namespace DesktopTool
                         {
                             return IntPtr.Zero;
                         }
-                        logger.Info("打开教材：" + obj.content);
-                        TeachInfoModel t = JsonConvert.DeserializeObject<TeachInfoModel>(obj.content);
+                        logger.Info("打开教材：" + tagContent.content);
+                        TeachInfoModel t = JsonConvert.DeserializeObject<TeachInfoModel>(tagContent.content);
                         MessageHub.Execute("SwitchBookShelf", t, OpenWay.Readera);
                     }
-                    else if (obj.tag == "gepBook".ToLower())//教学专用：打开GEP格式教材的处理
+                    else if (tagContent.tag == "gepBook".ToLower())//教学专用：打开GEP格式教材的处理
                     {
                         MessageHub.Execute("SwitchBookShelf", BookShelfType.GEPBookShelf);
                     }
-                    else if (obj.tag.ToLower() == "toMyBookShelf".ToLower())
+                    else if (tagContent.tag.ToLower() == "toMyBookShelf".ToLower())
                     {
                         MessageHub.Execute("SwitchBookShelf", BookShelfType.MyBookShelf);
                     }
-                    else if (obj.tag == "InfoModified".ToLower())
+                    else if (tagContent.tag == "InfoModified".ToLower())
                     {
-                        if (obj.content == "2")
+                        if (tagContent.content == "2")
                         {
                             logger.Info("统一授权token失效");
                             var r = MessageBoxWindow.DgShow("用户身份信息已过期", "请重新登录", null, DialogMode.Warning, DialogSize.Normal);                            
                             if (r == Rostrum.Controls.DialogResultEx.Yes)
                                 MessageHub.Execute("Relogin",false);                          
                         }
-                        else if (obj.content == "1")
+                        else if (tagContent.content == "1")
                         {
                             MessageHub.Execute("AterForgetPWD");
                         }
                     }
-                    else if (obj.tag == "closeWindow".ToLower())
+                    else if (tagContent.tag == "closeWindow".ToLower())
                     {
                         ParetnWin.Close();
                     }
-                    else if (obj.tag == "OutofService".ToLower())
+                    else if (tagContent.tag == "OutofService".ToLower())
                     {
-                        CommonHelper.MsgBoxCreate(obj.content);
+                        CommonHelper.MsgBoxCreate(tagContent.content);
                     }
-                    else if (obj.tag == "OpenNewWindow".ToLower()) { MessageHub.Execute("WebForOpenNewWindow", obj.content); }
-                    else if (obj.tag == "resource_center_share".ToLower()) { MessageHub.Execute("ResCenterNav", obj.content, "forceReloadWindow"); return IntPtr.Zero; } //打开资源中心
-                    else if (obj.tag == "getUserAllBooks".ToLower())
+                    else if (tagContent.tag == "OpenNewWindow".ToLower()) { MessageHub.Execute("WebForOpenNewWindow", tagContent.content); }
+                    else if (tagContent.tag == "resource_center_share".ToLower()) { MessageHub.Execute("ResCenterNav", tagContent.content, "forceReloadWindow"); return IntPtr.Zero; } //打开资源中心
+                    else if (tagContent.tag == "getUserAllBooks".ToLower())
                     {
                         DigiSDKContext.GetMyTextBookListAsyncR(ar =>
                         {
@@ -300,7 +300,7 @@ namespace DesktopTool
                         }
                         , 0);
                     }
-                    else if(obj.tag == "getMethodNameList".ToLower())
+                    else if(tagContent.tag == "getMethodNameList".ToLower())
                     {
                         string content = JsonConvert.SerializeObject(CefMethod.GetList());
                         string isJs = string.Format("SetMethodNameList('{0}')", content);
@@ -310,32 +310,32 @@ namespace DesktopTool
                             logger.Info("执行js方法：" + focusedCefFrame.Url + "-方法：" + isJs);
                         }
                     }
-                    else if (obj.tag == "IsNeedToClose".ToLower())
+                    else if (tagContent.tag == "IsNeedToClose".ToLower())
                     {
                         CanNotClose = true;
                     }
-                    else if (obj.tag == "ConfirmClosingWindow".ToLower())
+                    else if (tagContent.tag == "ConfirmClosingWindow".ToLower())
                     {
                         CanNotClose = false;
-                        if (obj.content == "1")
+                        if (tagContent.content == "1")
                             ParetnWin.Close();
                     }
-                    else if (obj.tag.ToLower() == "task_center".ToLower())
+                    else if (tagContent.tag.ToLower() == "task_center".ToLower())
                     {
-                        MessageHub.Execute("OpenTask_center", obj.content);
+                        MessageHub.Execute("OpenTask_center", tagContent.content);
                     }
-                    else if (obj.tag.ToLower() == "openNewWindowWithData".ToLower())
+                    else if (tagContent.tag.ToLower() == "openNewWindowWithData".ToLower())
                     {
-                        MessageHub.Execute("WebWithDataOpenNewWindow", obj.content);
+                        MessageHub.Execute("WebWithDataOpenNewWindow", tagContent.content);
                     }
-                    else if (obj.tag.ToLower() == "SaveCase".ToLower())
+                    else if (tagContent.tag.ToLower() == "SaveCase".ToLower())
                     {
-                        if (obj.content.ToLower() == "Resource_center".ToLower())
+                        if (tagContent.content.ToLower() == "Resource_center".ToLower())
                         {
                             MessageHub.Execute("ResCenterNav", "");
                             MessageHub.Execute("SaveParentWin", Url);
                         }
-                        else if (obj.content.ToLower() == "ClassPrepare".ToLower())
+                        else if (tagContent.content.ToLower() == "ClassPrepare".ToLower())
                         {
                             MessageHub.Execute("LessonCenterNav", "");
                             MessageHub.Execute("SaveParentWin", Url);
@@ -346,43 +346,43 @@ namespace DesktopTool
                         }
                         ParetnWin.Close();
                     }
-                    else if (obj.tag.ToLower() == "OpenCloudPreview".ToLower())
+                    else if (tagContent.tag.ToLower() == "OpenCloudPreview".ToLower())
                     {
-                        MessageHub.Execute("OpenCloudPreview",obj.content);
+                        MessageHub.Execute("OpenCloudPreview",tagContent.content);
                     }
-                    else if (obj.tag.ToLower() == "OpenTaskPreview".ToLower())
+                    else if (tagContent.tag.ToLower() == "OpenTaskPreview".ToLower())
                     {
-                        MessageHub.Execute("OpenTaskPreview", obj.content);
+                        MessageHub.Execute("OpenTaskPreview", tagContent.content);
                     }
-                    else if (CefMethod.IsMatch(CefMethod.CefMethods.setWindow, obj.tag))//资源中心窗口操作
+                    else if (CefMethod.IsMatch(CefMethod.CefMethods.setWindow, tagContent.tag))//资源中心窗口操作
                     {
-                        if (obj.content == "Minimize")
+                        if (tagContent.content == "Minimize")
                         {
                             ParetnWin.WindowState = WindowState.Minimized;
                         }
-                        else if (obj.content == "Normal")
+                        else if (tagContent.content == "Normal")
                         {
                             ParetnWin.Show();
                             ParetnWin.Activate();
                             ParetnWin.WindowState = WindowState.Normal;
-                            logger.Debug("setWindow:" + obj.content);
+                            logger.Debug("setWindow:" + tagContent.content);
                         }
                         else
                         {
                             ParetnWin.Close();
                         }
                     }
-                    else if (obj.tag == "OpenResPreview".ToLower())
+                    else if (tagContent.tag == "OpenResPreview".ToLower())
                     {
-                        MessageHub.Execute("OpenResPreview", obj.content);
+                        MessageHub.Execute("OpenResPreview", tagContent.content);
                         return IntPtr.Zero;
                     }
-                    else if (obj.tag == "CloseResPreview".ToLower())
+                    else if (tagContent.tag == "CloseResPreview".ToLower())
                     {
                         MessageHub.Execute("CloseResPreview");
                         return IntPtr.Zero;
                     }
-                    else if (obj.tag == "readClipboard".ToLower())
+                    else if (tagContent.tag == "readClipboard".ToLower())
                     {
                         string s = System.Windows.Forms.Clipboard.GetText();
                         s = s.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
@@ -394,9 +394,9 @@ namespace DesktopTool
                         }
                     }
                     //设置或取消设置hook
-                    else if (CefMethod.IsMatch(CefMethod.CefMethods.setHook, obj.tag))
+                    else if (CefMethod.IsMatch(CefMethod.CefMethods.setHook, tagContent.tag))
                     {
-                        if (obj.content == "0")
+                        if (tagContent.content == "0")
                         {
                             VirtualWhiteboard.ViewModels.HelperMethod.Hook_Clear();
 
@@ -405,7 +405,7 @@ namespace DesktopTool
                                 GlobalData.Prlist.Remove(hWndSource.Handle.ToString());
                             }
                         }
-                        else if (obj.content == "1")
+                        else if (tagContent.content == "1")
                         {
                             if (GlobalData.Prlist.Find(c => c == hWndSource.Handle.ToString()) == null)
                             {
@@ -425,19 +425,19 @@ namespace DesktopTool
                             VirtualWhiteboard.ViewModels.HelperMethod.Hook_Start();
                         }
                     }
-                    else if (CefMethod.IsMatch(CefMethod.CefMethods.openBrowUrl, obj.tag))
+                    else if (CefMethod.IsMatch(CefMethod.CefMethods.openBrowUrl, tagContent.tag))
                     {
-                        if (obj.content != null && obj.content.ToLower().StartsWith("http"))
-                            System.Diagnostics.Process.Start(obj.content);
+                        if (tagContent.content != null && tagContent.content.ToLower().StartsWith("http"))
+                            System.Diagnostics.Process.Start(tagContent.content);
                     }
-                    else if (CefMethod.IsMatch(CefMethod.CefMethods.getLocalStorage, obj.tag))
+                    else if (CefMethod.IsMatch(CefMethod.CefMethods.getLocalStorage, tagContent.tag))
                     {
-                        if (obj.content != null)
+                        if (tagContent.content != null)
                         {
                             string content = null;
-                            if (GlobalData.CurrentUserSettings.Setting.DicWebStorage.ContainsKey(obj.content))
-                                content = GlobalData.CurrentUserSettings.Setting.DicWebStorage[obj.content]?.ToString();
-                            string isJs = string.Format("LocalStorageToWeb('{0}','{1}')", EscapeJsString(obj.content), EscapeJsString(content));
+                            if (GlobalData.CurrentUserSettings.Setting.DicWebStorage.ContainsKey(tagContent.content))
+                                content = GlobalData.CurrentUserSettings.Setting.DicWebStorage[tagContent.content]?.ToString();
+                            string isJs = string.Format("LocalStorageToWeb('{0}','{1}')", EscapeJsString(tagContent.content), EscapeJsString(content));
                             if (browser.Browser != null)
                             {
                                 browser.ExecuteJavaScript(isJs, focusedCefFrame.Url, 0);
@@ -445,11 +445,11 @@ namespace DesktopTool
                             }
                         }
                     }
-                    else if (CefMethod.IsMatch(CefMethod.CefMethods.saveLocalStorage, obj.tag))
+                    else if (CefMethod.IsMatch(CefMethod.CefMethods.saveLocalStorage, tagContent.tag))
                     {
-                        if (obj.content != null)
+                        if (tagContent.content != null)
                         {
-                            Dictionary<string, object> dicOut = JsonConvert.DeserializeObject<Dictionary<string, object>>(obj.content);
+                            Dictionary<string, object> dicOut = JsonConvert.DeserializeObject<Dictionary<string, object>>(tagContent.content);
                             foreach (KeyValuePair<string, object> item in dicOut)
                             {
                                 GlobalData.CurrentUserSettings.Setting.DicWebStorage[item.Key] = item.Value;
@@ -457,11 +457,11 @@ namespace DesktopTool
                             UserSettingHelper.Instance.MakeSetting(GlobalData.User.Uuid, GlobalData.CurrentUserSettings.Setting, true);
                         }
                     }
-                    else if (CefMethod.IsMatch(CefMethod.CefMethods.SwitchTitleBarMode, obj.tag))
+                    else if (CefMethod.IsMatch(CefMethod.CefMethods.SwitchTitleBarMode, tagContent.tag))
                     {
                         if (ParetnWin is FrameWindow)
                         {
-                            if (obj.content != null && obj.content.ToLower() == "restore")
+                            if (tagContent.content != null && tagContent.content.ToLower() == "restore")
                             {
                                 (ParetnWin as FrameWindow).HideOrShowTitleBar(false);
                             }
@@ -471,9 +471,9 @@ namespace DesktopTool
                             }
                         }
                     }
-                    else if (CefMethod.IsMatch(CefMethod.CefMethods.PlayMusic, obj.tag))
+                    else if (CefMethod.IsMatch(CefMethod.CefMethods.PlayMusic, tagContent.tag))
                     {
-                        if (obj.content != null)
+                        if (tagContent.content != null)
                         {
                             int delay = 0;
 
@@ -485,7 +485,7 @@ namespace DesktopTool
 
                             loadingWin = new LoadingWin();
                             loadingWin.Show();
-                            Dictionary<string, object> musicDics = JsonConvert.DeserializeObject<Dictionary<string, object>>(obj.content);
+                            Dictionary<string, object> musicDics = JsonConvert.DeserializeObject<Dictionary<string, object>>(tagContent.content);
                             String playUrl = musicDics["url"].ToString();
                             int pos = Convert.ToInt32(musicDics["currentTime"]);
                             int vol = Convert.ToInt32(musicDics["volume"]);
@@ -518,7 +518,7 @@ namespace DesktopTool
 
                         }
                     }
-                    else if (CefMethod.IsMatch(CefMethod.CefMethods.PauseMusic, obj.tag))
+                    else if (CefMethod.IsMatch(CefMethod.CefMethods.PauseMusic, tagContent.tag))
                     {
                         DigiSDKContext.OnlineMiniPlayer.HideAndStop();
                     }

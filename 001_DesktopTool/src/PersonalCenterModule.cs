@@ -38,9 +38,9 @@ namespace DesktopTool
                     if (tagContent.tag == "reopenpep".ToLower())
                     {
                         Account account = null;
-                        string msg1 = "";
+                        string errorMsg = "";
                         AuthApi api = new AuthApi();
-                        if (api.QueryUserInfo(GlobalData.User.Uuid, out account, out msg1))
+                        if (api.QueryUserInfo(GlobalData.User.Uuid, out account, out errorMsg))
                         {
                             System.Windows.Application.Current.Dispatcher.Invoke(() =>
                             {

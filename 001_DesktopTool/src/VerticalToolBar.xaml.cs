@@ -153,24 +153,24 @@ namespace DesktopTool
             {
                 // The payload is read as a CustomMsg. lpData values other than the four commands
                 // are ignored.
-                CustomMsg user1 = (CustomMsg)Marshal.PtrToStructure(lParam, typeof(CustomMsg));
-                if (user1.lpData == "ShowToolBarOpisity")
+                CustomMsg msgData = (CustomMsg)Marshal.PtrToStructure(lParam, typeof(CustomMsg));
+                if (msgData.lpData == "ShowToolBarOpisity")
                 {
                     MessageHub.Execute("ShowToolBarOpisityH");
                     MessageHub.Execute("ShowToolBarOpisityV");
                 }
-                else if (user1.lpData == "HideToolBarOpisity")
+                else if (msgData.lpData == "HideToolBarOpisity")
                 {
                     MessageHub.Execute("HideToolBarOpisityH");
                     MessageHub.Execute("HideToolBarOpisityV");
                 }
-                else if (user1.lpData == "CountStart")
+                else if (msgData.lpData == "CountStart")
                 {
                     // The event key is the current time as 16 digits, down to hundredths of a
                     // second.
                     TrackService.SingleTon.TrackDataOnce(new Rostrum.Entity.DataTrack.TimerCount(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
                 }
-                else if (user1.lpData == "CountDownStart")
+                else if (msgData.lpData == "CountDownStart")
                 {
                     TrackService.SingleTon.TrackDataOnce(new Rostrum.Entity.DataTrack.TimerCountDown(), DateTime.Now.ToString("yyyyMMddHHmmssff"));
                 }
@@ -693,14 +693,14 @@ namespace DesktopTool
                 int iType = 1;
                 string lpData = tag;
                 int dataLength = Encoding.Default.GetBytes(lpData).Length;
-                CustomMsg user = new CustomMsg();
+                CustomMsg msgData = new CustomMsg();
                 // dwData always carries type 1.
-                user.dwData = (IntPtr)Convert.ToInt16(iType);
+                msgData.dwData = (IntPtr)Convert.ToInt16(iType);
                 // cbData is the tag's length in the system ANSI code page plus one for the
                 // terminator. "TopMost" gives 7 + 1 = 8.
-                user.cbData = dataLength + 1;
-                user.lpData = lpData;
-                SendMessage((int)hWnd, Constant.WM_JSTOCSHARP, 0, ref user);
+                msgData.cbData = dataLength + 1;
+                msgData.lpData = lpData;
+                SendMessage((int)hWnd, Constant.WM_JSTOCSHARP, 0, ref msgData);
                 return;
             }
             catch (Exception e)

@@ -45,7 +45,7 @@ namespace DesktopTool.Commands
         Window gepWin;
         private bool IsOffClass = false;
         int ClickTimes = 0;
-        int ClickTimes_1 = 0;
+        int SwitchClickTimes = 0;
         private bool IsFromWeb = false;
         private bool IsOpenLantevan = false;
         private bool frameWindowIsClose = false;
@@ -181,16 +181,16 @@ namespace DesktopTool.Commands
             // Debounce. Every call starts a one-second timer that resets the counter, so a second
             // call within a second returns early. For example, with calls at 0 s and 0.4 s, the
             // first runs and the second returns, and the first timer resets the counter at 1 s.
-            ClickTimes_1++;
-            DispatcherTimer timer_1 = new DispatcherTimer();
-            timer_1.Interval = new TimeSpan(0, 0, 0, 1);
-            timer_1.Tick += (s, e1) =>
+            SwitchClickTimes++;
+            DispatcherTimer switchTimer = new DispatcherTimer();
+            switchTimer.Interval = new TimeSpan(0, 0, 0, 1);
+            switchTimer.Tick += (s, e1) =>
             {
-                timer_1.IsEnabled = false;
-                ClickTimes_1 = 0;
+                switchTimer.IsEnabled = false;
+                SwitchClickTimes = 0;
             };
-            timer_1.IsEnabled = true;
-            if (ClickTimes_1 > 1)
+            switchTimer.IsEnabled = true;
+            if (SwitchClickTimes > 1)
             {
                 return true;
             }

@@ -14,8 +14,8 @@ namespace DesktopTool.Commands
         /// </summary>
         public new bool CanExecute(object parameter)
         {
-            var val = base.CanExecute(parameter);
-            if (val)
+            var canExecute = base.CanExecute(parameter);
+            if (canExecute)
             {
                 if (parameter != null)
                 {
@@ -38,7 +38,7 @@ namespace DesktopTool.Commands
                     return true;
                 }
             }
-            return val;
+            return canExecute;
         }
         public override void Execute(object parameter)
         {
