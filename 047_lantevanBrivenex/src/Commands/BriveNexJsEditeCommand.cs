@@ -131,8 +131,8 @@ namespace lantevan.Brivenex.Commands
             }
             // Results are Base64-encoded before being put inside single quotes, so quotes or line
             // breaks in the JSON cannot end the JavaScript string early.
-            string text = "shareResourceCallback('" + result.ToBase64() + "')";
-            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(text, null, 0);
+            string script = "shareResourceCallback('" + result.ToBase64() + "')";
+            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(script, null, 0);
         }
         /// <summary>
         /// 调用共享资源(平台)
@@ -152,8 +152,8 @@ namespace lantevan.Brivenex.Commands
                 replaceDzwjlx = true;
             }
             var result = SharedResource(shareResParamJsonModel, UserResourceModelExtensions.UnEncryptPlayUrl, replaceDzwjlx);
-            string text = "shareResourceCallback('" + result.ToBase64() + "')";
-            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(text, null, 0);
+            string script = "shareResourceCallback('" + result.ToBase64() + "')";
+            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(script, null, 0);
         }
         /// <summary>
         /// 调用共享资源(学校资源)
@@ -171,8 +171,8 @@ namespace lantevan.Brivenex.Commands
                 replaceDzwjlx = true;
             }
             var result = SharedResource(shareResParamJsonModel, UserResourceModelExtensions.UnEncryptPlayUrl, replaceDzwjlx);
-            string text = "shareResourceCallback('" + result.ToBase64() + "')";
-            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(text, null, 0);
+            string script = "shareResourceCallback('" + result.ToBase64() + "')";
+            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(script, null, 0);
         }
         /// <summary>
         /// 调用共享资源(嵌入教材的资源)
@@ -186,8 +186,8 @@ namespace lantevan.Brivenex.Commands
             // Embedded textbook resources use encrypted play URLs and answer through their own
             // callback, so they never take the WeiJia path.
             var result = SharedResource(shareResParamJsonModel, UserResourceModelExtensions.EncryptPlayUrl).ToBase64();
-            string text = "embeddedResourceCallback('" + result + "')";
-            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(text, null, 0);
+            string script = "embeddedResourceCallback('" + result + "')";
+            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(script, null, 0);
         }
         /// <summary>
         /// 调用我的资源
@@ -217,8 +217,8 @@ namespace lantevan.Brivenex.Commands
             result.ResList.ForEach(p => p.UnEncryptPlayUrl(p.Tbid, p.ResSourceType, result.UPath, replaceEnDzwjlx));
             result.ResList.ForEach(p => p.ReplaceUserImageUrl(result.UPath));
             json = JsonConvert.SerializeObject(result).ToBase64();
-            string text = "myResourceCallback('" + json + "')";
-            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(text, null, 0);
+            string script = "myResourceCallback('" + json + "')";
+            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(script, null, 0);
         }
         /// <summary>
         /// 调用共享资源
@@ -470,8 +470,8 @@ namespace lantevan.Brivenex.Commands
             var exerciseParam = JsonConvert.DeserializeObject<ExerciseParam>(dataJson);
             var json = LantevanService.ExerciseList(exerciseParam.ChaptersInfo.AggregateChapterId(), exerciseParam.ExerciseType, exerciseParam.PageNo);
 
-            var text = "searchExerciseListCallback('" + json.ToBase64() + "')";            
-            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(text, null, 0);
+            var script = "searchExerciseListCallback('" + json.ToBase64() + "')";            
+            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(script, null, 0);
         }
 
         public void SearchExerciseType(string dataJson, CefEditeWindow editeWin)
@@ -486,8 +486,8 @@ namespace lantevan.Brivenex.Commands
             string json = JsonConvert.SerializeObject(types.Where(p => p.SState == 110));
             // The type list is returned through the same callback as the exercise list, so the
             // page has to tell the two responses apart by their content.
-            var text = "searchExerciseListCallback('" + json.ToBase64() + "')";
-            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(text, null, 0);
+            var script = "searchExerciseListCallback('" + json.ToBase64() + "')";
+            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(script, null, 0);
         }
 
         /// <summary>
@@ -497,8 +497,8 @@ namespace lantevan.Brivenex.Commands
         /// <param name="editeWin"></param>
         public void InsertChineseCard(string characterName, CefEditeWindow editeWin)
         {
-            var text = "teachToolChineseCallback(" + JsonConvert.SerializeObject(characterName) + ")";
-            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(text, null, 0);
+            var script = "teachToolChineseCallback(" + JsonConvert.SerializeObject(characterName) + ")";
+            editeWin.cefBrowser.Browser.GetMainFrame().ExecuteJavaScript(script, null, 0);
         }
 
         /// <summary>

@@ -501,19 +501,19 @@ namespace lantevan.Brivenex.Windows
         {
             // The page number comes from the "playPageNum" cookie on the resource URL. A missing
             // or unparsable value, or any exception, gives 0.
-            int num;
+            int pageNumber;
             try
             {
                 string stringWithSemiColon = CefCookieManager.GetGlobal(null).GetCookie("playPageNum", ConstValues.BrivenexResourceUrl);
                 LogHelper.Instance.Info("当前课件页码:" + stringWithSemiColon);
-                num = stringWithSemiColon.Trim().ToInt(0);
+                pageNumber = stringWithSemiColon.Trim().ToInt(0);
             }
             catch (Exception exception)
             {
                 LogHelper.Instance.Error(exception);
-                num = 0;
+                pageNumber = 0;
             }
-            return num;
+            return pageNumber;
         }
 
         internal void NavigateToLocal(string url)

@@ -139,8 +139,7 @@ namespace lantevan.Brivenex.Windows
             // lParam points to the sender's copy-data block; its lpData is read as a string
             // through the WinApi.CopyDataStruct layout.
             var cds = (WinApi.CopyDataStruct)Marshal.PtrToStructure(lParam, typeof (WinApi.CopyDataStruct));
-            var msg2 = cds.lpData;
-            SwitchMessages(msg2);
+            SwitchMessages(cds.lpData);
             return hwnd;
         }
 
@@ -148,14 +147,14 @@ namespace lantevan.Brivenex.Windows
         {
             // Message format is the method name, then "??<*>()??", then fields joined by
             // "&&<*>&&". A message without the first separator is taken whole as the method name.
-            var separator1 = new[] { "??<*>()??" };
-            var spilt2 = new[] {  "&&<*>&&" };
-            var arrMsg = msg.Split(separator1, StringSplitOptions.None);
+            var methodSeparator = new[] { "??<*>()??" };
+            var fieldSeparator = new[] {  "&&<*>&&" };
+            var arrMsg = msg.Split(methodSeparator, StringSplitOptions.None);
             var method = arrMsg[0];
             if (arrMsg.Length > 1)
             {
                 var data = arrMsg[1];
-                var dataProp = data.Split( spilt2, StringSplitOptions.None);
+                var dataProp = data.Split( fieldSeparator, StringSplitOptions.None);
             }
 
             switch (method)

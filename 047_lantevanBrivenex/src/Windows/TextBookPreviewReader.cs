@@ -401,12 +401,12 @@ namespace lantevan.Brivenex.Windows
                 if (mAnnotDownPoint.X != -1 && mAnnotDownPoint.Y != -1)
                 {
                     PointF curMousePoint = e.PagePos;
-                    float num1 = Math.Abs(curMousePoint.X - mAnnotDownPoint.X);
-                    float num2 = Math.Abs(curMousePoint.Y - mAnnotDownPoint.Y);
+                    float offsetX = Math.Abs(curMousePoint.X - mAnnotDownPoint.X);
+                    float offsetY = Math.Abs(curMousePoint.Y - mAnnotDownPoint.Y);
                     // A drag starts once the pointer is more than 10 units away on either axis.
                     // For example, a press at (100, 100) and a move to (105, 112) starts one,
                     // because the Y offset is 12.
-                    if (num1 > 10 || num2 > 10)
+                    if (offsetX > 10 || offsetY > 10)
                     {
                         // The payload is the raw annotation contents string, offered as a copy.
                         // This call returns only when the drag ends.
