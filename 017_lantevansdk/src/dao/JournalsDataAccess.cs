@@ -93,8 +93,7 @@ namespace lantevan.sdk.dao
         /// </summary>
         public bool CheckBookExistByID(String strID)
         {
-            bool flg = JournalHelper.Instance.LocalCheckJournalExistByID(strID);
-            return flg;
+            return JournalHelper.Instance.LocalCheckJournalExistByID(strID);
         }
 
         /// <summary>
@@ -104,8 +103,7 @@ namespace lantevan.sdk.dao
         /// <returns></returns>
         public int GetStateByID(string strID)
         {
-            int nState = JournalHelper.Instance.LocalGetStateByID(strID);
-            return nState;
+            return JournalHelper.Instance.LocalGetStateByID(strID);
         }
 
         /// <summary>

@@ -12,9 +12,7 @@ namespace lantevan.sdk.journal.Converter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            object obj = DependencyProperty.UnsetValue;
-
-            return obj;
+            return DependencyProperty.UnsetValue;
 
 
         }

@@ -35,7 +35,7 @@ namespace lantevan.sdk.journal.UserControls
             this.Columns = (short)count;
             // Rows round up so a partial last row is kept, e.g. 7 children in 3 columns give 3 rows,
             // not 2.
-            this.Rows = (int)((base.Children.Count + count - 1) / count);
+            this.Rows = (base.Children.Count + count - 1) / count;
         }
     }
 }

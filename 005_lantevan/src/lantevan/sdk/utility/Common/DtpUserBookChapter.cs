@@ -74,10 +74,10 @@ namespace lantevan.sdk.utility.Common
             try
             {
                 var jsonStr = System.IO.File.ReadAllText (filePath);
-                var obj = JsonHelper.DeserializeJsonToObject<BookChapteResultDataModel> (jsonStr);
+                var chapterData = JsonHelper.DeserializeJsonToObject<BookChapteResultDataModel> (jsonStr);
                 // Returns the first entry for the type, or null when none is stored; a file
                 // without "data" or "chapterlist" throws and ends in the catch.
-                var Chapter = obj.BookChapte.LstChapterInfo.FirstOrDefault (a => a.ChapterType == chapterType);
+                var Chapter = chapterData.BookChapte.LstChapterInfo.FirstOrDefault (a => a.ChapterType == chapterType);
 
                 return Chapter;
             }
@@ -119,11 +119,11 @@ namespace lantevan.sdk.utility.Common
                 if (System.IO.File.Exists (filePath))
                 {
                     var jsonStr = System.IO.File.ReadAllText (filePath);
-                    var obj = JsonHelper.DeserializeJsonToObject<BookChapteResultDataModel> (jsonStr);
+                    var chapterData = JsonHelper.DeserializeJsonToObject<BookChapteResultDataModel> (jsonStr);
                     // An existing but empty or unparsable file yields no model, and saving starts
                     // from an empty one.
-                    if (obj != null)
-                        bookChapter = obj.BookChapte;
+                    if (chapterData != null)
+                        bookChapter = chapterData.BookChapte;
                 }
 
                 if (bookChapter == null)

@@ -27,15 +27,14 @@ namespace lantevan.sdk.utility.Converters
             char[] separator = new char[1] { '\\' };
             // Only the last backslash-separated segment is kept, so "a\b\c.png" maps to "c.png".
             // Input made only of backslashes leaves the array empty and Last() throws.
-            string[] array = path.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+            string[] segments = path.Split(separator, StringSplitOptions.RemoveEmptyEntries);
             // Checked relative to the current working directory, not the executable's folder.
             if (Directory.Exists("resources"))
             {
                 // The folder already exists, so this yields the relative path "resources\c.png".
-                string item = Directory.CreateDirectory("resources").Name + "\\" + array.Last();
-                return item;
+                return Directory.CreateDirectory("resources").Name + "\\" + segments.Last();
             }
-            return $"C:\\Users\\Public\\Documents\\SELMELIO\\resources\\{array.Last()}";
+            return $"C:\\Users\\Public\\Documents\\SELMELIO\\resources\\{segments.Last()}";
         }
 
         /// <summary>
@@ -50,9 +49,9 @@ namespace lantevan.sdk.utility.Converters
                 return null;
 
             char[] separator = new char[1] { '\\' };
-            string[] array = path.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+            string[] segments = path.Split(separator, StringSplitOptions.RemoveEmptyEntries);
             string uriString =
-                new BitmapImage(new Uri(Directory.Exists(@"resources") ? Directory.CreateDirectory("resources").Name + "\\" + array.Last() : $"C:\\Users\\Public\\Documents\\SELMELIO\\resources\\{array.Last()}",
+                new BitmapImage(new Uri(Directory.Exists(@"resources") ? Directory.CreateDirectory("resources").Name + "\\" + segments.Last() : $"C:\\Users\\Public\\Documents\\SELMELIO\\resources\\{segments.Last()}",
                     UriKind.RelativeOrAbsolute)).UriSource.ToString();
 
             var image = new BitmapImage();
@@ -71,17 +70,17 @@ namespace lantevan.sdk.utility.Converters
                 return null;
 
             char[] separator = new char[1] { '\\' };
-            string[] array = path.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+            string[] segments = path.Split(separator, StringSplitOptions.RemoveEmptyEntries);
             if (Directory.Exists("resources"))
             {
-                string result = Directory.CreateDirectory("resources").Name + "\\" + array.Last();
+                string result = Directory.CreateDirectory("resources").Name + "\\" + segments.Last();
                 // URLs are returned unchanged only when the local resources folder exists.
                 if (path.StartsWith("http"))
                     result = path;
                 return result;
             }
 
-            return $"resourcses\\{array.Last()}";
+            return $"resourcses\\{segments.Last()}";
         }
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
