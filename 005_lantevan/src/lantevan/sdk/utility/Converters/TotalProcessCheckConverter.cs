@@ -21,16 +21,16 @@ namespace lantevan.sdk.utility.Converters
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            int editorCount = 0;
+            int pendingCount = 0;
             IEnumerable enumerable = value as IEnumerable;
             // Null or non-enumerable input counts as zero pending transfers.
             if (enumerable == null)
-                return editorCount;
+                return pendingCount;
 
             // Counts transfers not yet Edited, Uploaded or Deleted. Any element that is not a
             // TransferFileModel makes Cast throw.
-            editorCount = enumerable.Cast<TransferFileModel>().Where(w => w.State != TransferState.Edited && w.State != TransferState.Uploaded && w.State != TransferState.Deleted).Count();
-            return editorCount;
+            pendingCount = enumerable.Cast<TransferFileModel>().Where(w => w.State != TransferState.Edited && w.State != TransferState.Uploaded && w.State != TransferState.Deleted).Count();
+            return pendingCount;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
