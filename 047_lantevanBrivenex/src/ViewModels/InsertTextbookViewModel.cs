@@ -120,7 +120,7 @@ namespace lantevan.Brivenex.ViewModels
             if (!isUpward)
                 listTextbookPage.Reverse();
 
-            var param = JsonConvert.SerializeObject(new af<string, List<TextbookPageModel>>(BookId, listTextbookPage));
+            var param = JsonConvert.SerializeObject(new BookPagesPair<string, List<TextbookPageModel>>(BookId, listTextbookPage));
             var script = $"insertTextbookCallback('{param}')";
 
             var courseId = string.Empty;

@@ -6,18 +6,18 @@ namespace lantevan.Brivenex.Extensions
     /// Two values sent to a page together: the book (a) and its pages (f), as
     /// insertTextbookCallback reads them.
     /// </summary>
-    public class af<TA, TF>
+    public class BookPagesPair<TA, TF>
     {
-        public af(TA a, TF f)
+        public BookPagesPair(TA book, TF pages)
         {
-            this.a = a;
-            this.f = f;
+            Book = book;
+            Pages = pages;
         }
 
         [JsonProperty("a")]
-        public TA a { get; }
+        public TA Book { get; }
 
         [JsonProperty("f")]
-        public TF f { get; }
+        public TF Pages { get; }
     }
 }
