@@ -752,32 +752,32 @@ namespace lantevan.Brivenex.Commands
         public static void PushPenData(string type, string arg)
         {
             var data = JsonConvert.DeserializeObject<BrivenexPenLocusData>(arg);
-            var objData = new PenDataPair<string, BrivenexPenLocusData>(type, data);
-            var json = JsonConvert.SerializeObject(objData);
+            var penEvent = new PenDataPair<string, BrivenexPenLocusData>(type, data);
+            var json = JsonConvert.SerializeObject(penEvent);
             // Stroke events are appended as JS calls and only sent once POINTER_UP arrives, so
             // each send carries one whole stroke.
             _brivenexPenCmd += $"javascript:window.winSetPenData('{EscapeJsString(json)}');";
             if (type == "POINTER_UP")
             {
-                BrivenexPenData obj = new BrivenexPenData
+                BrivenexPenData penData = new BrivenexPenData
                 {
                     Cmd = _brivenexPenCmd,
                     Action = type,
                 };
                 // The buffer is cleared before sending, so the next stroke starts empty.
                 _brivenexPenCmd = string.Empty;
-                ExecuteRemoteCommand.Send(NetCommandType.BrivenexPenContent, obj);
+                ExecuteRemoteCommand.Send(NetCommandType.BrivenexPenContent, penData);
             }
         }
 
 
         public static void OpenBrush(string data)
         {
-            BrivenexPenData obj = new BrivenexPenData
+            BrivenexPenData penData = new BrivenexPenData
             {
                 Action = data
             };
-            ExecuteRemoteCommand.Send(NetCommandType.BrivenexPenOpenOrClose, obj);
+            ExecuteRemoteCommand.Send(NetCommandType.BrivenexPenOpenOrClose, penData);
         }
     }
 }

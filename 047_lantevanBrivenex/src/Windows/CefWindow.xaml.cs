@@ -631,13 +631,13 @@ namespace lantevan.Brivenex.Windows
             // Cancel or close returns without exiting. The forced option calls ExitBrivenex(600)
             // directly.
             Activate();
-            CompulsionMessageBox obj = new CompulsionMessageBox("是否关闭课件?");
-            obj.Owner = this;
-            if (!obj.ShowDialog().GetValueOrDefault(false))
+            CompulsionMessageBox confirmBox = new CompulsionMessageBox("是否关闭课件?");
+            confirmBox.Owner = this;
+            if (!confirmBox.ShowDialog().GetValueOrDefault(false))
             {
                 return;
             }
-            if (obj.Compulsion)
+            if (confirmBox.Compulsion)
             {
                 Commands.BriveNexJsCommand.ExitBrivenex(600);
                 return;
