@@ -15,8 +15,8 @@ namespace SELMELIO.DataAnalytics.Tracker
         public string Name { get; }
         public ITrackerConfig TrackerConfig { get; }
 
-        object mScanDir;
         object mScanTimer;
+        object mPostTimer;
         private static readonly object mLockObj = new object();
         object mLockString;
 
@@ -44,22 +44,22 @@ namespace SELMELIO.DataAnalytics.Tracker
             // or 2,100,000 ms. The delay is always between 0 and 3599 seconds.
             object time = (dt.Minute) * 60 + dt.Second;
             TimeSpan ts = TimeSpan.FromSeconds(double.Parse(time.ToString()));
-            object flag = ts.TotalMilliseconds;
+            object firstDelay = ts.TotalMilliseconds;
             //创建定时器
-            (this.mScanDir = new System.Threading.Timer((TimerCallback)this.ScanData, null,
-                Convert.ToInt32(flag),
-                this.TrackerConfig.ScanCycle)).GetType();
+            this.mScanTimer = new System.Threading.Timer(this.ScanData, null,
+                Convert.ToInt32(firstDelay),
+                this.TrackerConfig.ScanCycle);
             // 创建定时器 .
             if (this.TrackerConfig.AutoPost)
             {
                 // Both timers use the same first delay. Old database data is always deleted before
                 // each upload pass.
-                this.mScanTimer = new System.Threading.Timer((TimerCallback)((o)=>
+                this.mPostTimer = new System.Threading.Timer(((o)=>
                 {
                     this.DeleteOldData();
                     this. PostData();
                 }), null, 
-                Convert.ToInt32(flag), 
+                Convert.ToInt32(firstDelay), 
                 this.TrackerConfig.PostDataCycle);
             }
            
@@ -73,16 +73,16 @@ namespace SELMELIO.DataAnalytics.Tracker
             // background thread keeps Stop from blocking and cannot keep the process alive.
             Thread thread = new Thread(new ThreadStart(() =>
             {
-                if (this.mScanDir != null)
-                {
-                    // 关闭定时器
-                    ((System.Threading.Timer)this.mScanDir).Change(-1, -1);
-                    this.mScanDir = null;
-                }
                 if (this.mScanTimer != null)
                 {
+                    // 关闭定时器
                     ((System.Threading.Timer)this.mScanTimer).Change(-1, -1);
                     this.mScanTimer = null;
+                }
+                if (this.mPostTimer != null)
+                {
+                    ((System.Threading.Timer)this.mPostTimer).Change(-1, -1);
+                    this.mPostTimer = null;
                 }
             }));
             thread.IsBackground = true;
@@ -94,19 +94,19 @@ namespace SELMELIO.DataAnalytics.Tracker
         private void InternalInit()
         {
             // 创建日志扫描文件夹
-            string path = string.Concat(TrackerFactory.SelmelioPath, "\\EliminationData");
+            string logPath = string.Concat(TrackerFactory.SelmelioPath, "\\EliminationData");
             // These folders must exist before ScanData and PostData list them, or the listing
             // throws DirectoryNotFoundException.
-            if (!Directory.Exists(path))
+            if (!Directory.Exists(logPath))
             {
-                Directory.CreateDirectory(path);
+                Directory.CreateDirectory(logPath);
             }
             //创建DataAnalytics扫描文件夹
-            string path2 = TrackerFactory.DataAnalyticsPath;
+            string dataPath = TrackerFactory.DataAnalyticsPath;
 
-            if (!Directory.Exists(path2))
+            if (!Directory.Exists(dataPath))
             {
-                Directory.CreateDirectory(path2);
+                Directory.CreateDirectory(dataPath);
             }
         }
         
@@ -174,28 +174,28 @@ namespace SELMELIO.DataAnalytics.Tracker
               
                 logger.WriteLog("开始扫描日志文件");
 				//获取所有DataAnalytics扫描日志文件
-                string path = string.Concat(TrackerFactory.SelmelioPath, "\\EliminationData");
+                string logPath = string.Concat(TrackerFactory.SelmelioPath, "\\EliminationData");
                 this.BeginLogScan();
-                DirectoryInfo logRootInfo = new DirectoryInfo(path);
-                DirectoryInfo[] directories = logRootInfo.GetDirectories();
+                DirectoryInfo logRootInfo = new DirectoryInfo(logPath);
+                DirectoryInfo[] logDirectories = logRootInfo.GetDirectories();
 				//获取所有真正产质量数据信息文件
-                string path2 = TrackerFactory.DataAnalyticsPath;
-                DirectoryInfo dataRootInfo = new DirectoryInfo(path2);
-                DirectoryInfo[] directories2 = dataRootInfo.GetDirectories();
+                string dataPath = TrackerFactory.DataAnalyticsPath;
+                DirectoryInfo dataRootInfo = new DirectoryInfo(dataPath);
+                DirectoryInfo[] dataDirectories = dataRootInfo.GetDirectories();
 				//设置数据库更新
                 DataAnalyticsService dataAnalyticsService = new DataAnalyticsService(mRookie);
                 string name = "正在扫描DataAnalytics数据";
                 dataAnalyticsService.UpdateScanInfo(DateTime.Now, 0, 0, true, name);
 		     // 删除过期的日志记录.
-                if (directories != null)
+                if (logDirectories != null)
                 {
-                    DirectoryInfo[] logDirs = directories;
+                    DirectoryInfo[] logDirs = logDirectories;
                     for (int i = 0; i < logDirs.Length; i++)
                     {
                         DirectoryInfo logDir = logDirs[i];
                         // Folders expire by creation time, ClearDataDay + 1 days back. For
                         // example, ClearDataDay 7 removes folders created 8 or more days ago.
-                        DateTime expireTime = DateTime.Now.AddDays((double)(-(double)(this.TrackerConfig.ClearDataDay + 1)));
+                        DateTime expireTime = DateTime.Now.AddDays(-(double)(this.TrackerConfig.ClearDataDay + 1));
                         if (logDir.CreationTime <= expireTime)
                         {
                             DefaultScanner.DeleteDir(logDir);
@@ -203,14 +203,14 @@ namespace SELMELIO.DataAnalytics.Tracker
                     }
                 }
                 //删除已过的数据，删不掉才写日志告警
-                if (directories2 != null)
+                if (dataDirectories != null)
                 {
-                    DirectoryInfo[] dataDirs = directories2;
+                    DirectoryInfo[] dataDirs = dataDirectories;
 					for (int k = 0; k < dataDirs.Length; k++)
                     {
                         DirectoryInfo dataDir = dataDirs[k];
-                        DateTime expireTime2 = DateTime.Now.AddDays((double)(-(double)(this.TrackerConfig.ClearDataDay + 1)));
-                        if (dataDir.CreationTime <= expireTime2)
+                        DateTime expireTime = DateTime.Now.AddDays(-(double)(this.TrackerConfig.ClearDataDay + 1));
+                        if (dataDir.CreationTime <= expireTime)
 						{
 							//删除文件，看看是否能删掉
                             DefaultScanner.DeleteDir(dataDir);
@@ -234,7 +234,7 @@ namespace SELMELIO.DataAnalytics.Tracker
             DataAnalyticsService dataAnalyticsService = new DataAnalyticsService(mRookie);
             // The cutoff passed is ClearDataDay days ahead of now, for example now + 7 days when
             // ClearDataDay is 7.
-            dataAnalyticsService.DeleteOldTrackerData(DateTime.Now.AddDays((double)this.TrackerConfig.ClearDataDay));
+            dataAnalyticsService.DeleteOldTrackerData(DateTime.Now.AddDays(this.TrackerConfig.ClearDataDay));
         }
 	
         private static void DeleteDir(object dir)

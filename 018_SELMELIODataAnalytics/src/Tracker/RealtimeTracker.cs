@@ -92,7 +92,7 @@ namespace SELMELIO.DataAnalytics.Tracker
             mActivityCollection = new BlockingCollection<BaseActivity>();
 			var Exiting = false;
 			// 创建线程，对需要跟踪的活动信息进行异步复制
-			var tid2 = new Thread(() =>
+			var consumerThread = new Thread(() =>
 			{
 				while (!Exiting)
 				{
@@ -113,7 +113,7 @@ namespace SELMELIO.DataAnalytics.Tracker
 				Priority = ThreadPriority.Lowest,//线程优先级设置为最低，尽量不影响主体程序运行
 				IsBackground = true
 			};
-			tid2.Start();
+			consumerThread.Start();
 
 		}
 
