@@ -221,14 +221,12 @@ namespace SELMELIO.HttpProxy.Cache
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private int PrepareDownload(string id, HttpProxyParas proxyParas, FileMeta meta, CacheData cacheData)
         {
-            var me = this;
-
             var fileSize = 0L;
             // For M3U8 sources the stored file size is reset to 0, so Downloading does not take
             // the seek-and-resume path.
             if (meta.Data.Format == HttpFormat.M3U8)
             {
-                me.DownloadM3u8(id, proxyParas);
+                this.DownloadM3u8(id, proxyParas);
             }
             else
             {
@@ -359,10 +357,10 @@ namespace SELMELIO.HttpProxy.Cache
                         }
                         //end...........................................
                         var buffer = new byte[4 * 1024];
-                        long num;
-                        while ((num = httpStream.Read(buffer, 0, buffer.Length)) > 0)
+                        long bytesRead;
+                        while ((bytesRead = httpStream.Read(buffer, 0, buffer.Length)) > 0)
                         {
-                            destStream.Write(buffer, 0, (int)num);
+                            destStream.Write(buffer, 0, (int)bytesRead);
                             // Cancellation is checked only after each 4 KB write. The partial
                             // length is saved to the database so a later run can resume, and 0
                             // tells InternalDownload that the download did not finish.

@@ -11,24 +11,24 @@ namespace SELMELIO.SelvaRa.Transfer
         internal void threadBlockingFunc()
         {
             /// 遍历查询任务列表。
-            Task task1 = Task.Factory.StartNew(() =>
+            Task.Factory.StartNew(() =>
             {
                     // Count is read once, so jobs added after this point are not visited in this
                     // pass.
-                    var keys = mLstTransFiles;
+                    var transFiles = mLstTransFiles;
                     int count = mLstTransFiles.Count;
-                    Action<int, ParallelLoopState> body = delegate (int nIndex, ParallelLoopState ParallelLoopState)
+                    Action<int, ParallelLoopState> body = delegate (int nIndex, ParallelLoopState loopState)
                     {
-                        var value = keys.GetTransFileByIndex(nIndex);
+                        var transFile = transFiles.GetTransFileByIndex(nIndex);
                         // A null result at an index is skipped.
-                        if (value!=null)
+                        if (transFile!=null)
                         {
                             
-                            if (value.TransState == TransferState.Transfering)
+                            if (transFile.TransState == TransferState.Transfering)
                             {
                                     
                                 /// 执行线程阻塞。
-                                value.TransState = TransferState.Pause;
+                                transFile.TransState = TransferState.Pause;
                             }
                         }
                     };

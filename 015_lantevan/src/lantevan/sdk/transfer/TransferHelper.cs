@@ -174,7 +174,7 @@ namespace lantevan.sdk.transfer
 
                     //暂停时，将教材加入到下载队列
                     int nStateFlg = 0;
-                    string temp_bookId = transferTB.TextBookId;
+                    string textBookId = transferTB.TextBookId;
 
                     // Finished books are ignored, so a start or pause request on them changes
                     // nothing. A running book is stopped and returns early, and a stopped one is
@@ -190,7 +190,7 @@ namespace lantevan.sdk.transfer
                             // Activiting with IsStarted false as paused.
                             transferTB.DownloadState = DownloadStateEnum.Activiting;
 
-                            TBDownload.StopDowanload(temp_bookId);
+                            TBDownload.StopDowanload(textBookId);
                             transferTB.IsStarted = false;
                             return;
                         }
@@ -736,10 +736,10 @@ namespace lantevan.sdk.transfer
          ```````````````````````````````````````````````````````````````````````````*/
         public List<TextBookUpdateEntity> CheckTextbookUpdate()
         {
-            TBIsUpdateResultModel m = mTextBookDA.GetIsUpdate();
+            TBIsUpdateResultModel updateResult = mTextBookDA.GetIsUpdate();
 
             //过滤本地已下载满的教材
-            List<TextBookUpdateEntity> lstUpdated = GetLocalDownMatchTextbook(m.LstTbUpdate);
+            List<TextBookUpdateEntity> lstUpdated = GetLocalDownMatchTextbook(updateResult.LstTbUpdate);
 
             // P3999 根据状态位过滤掉不在本地的教材
             lstUpdated = lstUpdated.Where(r => GetTBByIdFromLocal(r.BookId) != null).ToList();
