@@ -2085,14 +2085,14 @@ namespace miviTo
             // Message layout is the function name, then mSepFunc, then the arguments joined by
             // mSepParam. For example "TokenException??<*>()??501096" gives func "TokenException"
             // and args ["501096"]. Without mSepFunc, args stays null. Unknown names are ignored.
-            string[] stringSeparators = new string[] { mSepFunc };
-            string[] stringSeparators2 = new string[] { mSepParam };
-            var mReceivedMsg = msg.Split(stringSeparators, StringSplitOptions.None);
-            var func = mReceivedMsg[0];
+            string[] funcSeparators = new string[] { mSepFunc };
+            string[] paramSeparators = new string[] { mSepParam };
+            var msgParts = msg.Split(funcSeparators, StringSplitOptions.None);
+            var func = msgParts[0];
             string[] args = null;
-            if (mReceivedMsg.Length > 1)
+            if (msgParts.Length > 1)
             {
-                args = mReceivedMsg[1].Split(stringSeparators2, StringSplitOptions.None);
+                args = msgParts[1].Split(paramSeparators, StringSplitOptions.None);
             }
             var processInfo = CommonParamter.Instance.LoginUserId;
             LogHelper.Instance.Info("JS Function[" + func + "] was called");

@@ -990,13 +990,13 @@ namespace miviTo.UserControls
             #region 第三方登录
             CommonParamter.Instance.ClientId = AppConstants.CLIENT_ID_Default;
 
-            var result1 = await TaskEx.Run(() =>
+            var loginResult = await TaskEx.Run(() =>
             {
                 return loginViewModel.LoginByPhone(loginViewModel.LoginPhoneNum.Trim(), loginViewModel.PhoneCode, code, vCodeId);
             });
             #endregion
 
-            HandlePhoneNumLogin(result1);
+            HandlePhoneNumLogin(loginResult);
         }
 
         private void HandlePhoneNumLogin(DemoResultModel result)

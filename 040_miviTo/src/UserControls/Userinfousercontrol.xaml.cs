@@ -230,17 +230,17 @@ namespace miviTo.UserControls
                 var userId = CommonParamter.Instance.CurrentUserId;
                 // Example: OrgsPath "/a/b/" and LoginUserId "u" give "/my_cloud/a/b/u/sys/photo/".
                 // The leading slash is always present here and is stripped for the upload call.
-                var sReletivePath1 = "/my_cloud/" + CommonParamter.Instance.OrgsPath.Trim('/') + "/" + CommonParamter.Instance.LoginUserId.Trim('/') + "/sys/photo/";
+                var relativeFolder = "/my_cloud/" + CommonParamter.Instance.OrgsPath.Trim('/') + "/" + CommonParamter.Instance.LoginUserId.Trim('/') + "/sys/photo/";
 
-                if (sReletivePath1.StartsWith("/") || sReletivePath1.StartsWith("\\"))
-                  sReletivePath1 = sReletivePath1.Substring(1);
-                var r = new UpLoadHelper().UploadUserPhoto(path, sReletivePath1, postName);
-                if (r)
+                if (relativeFolder.StartsWith("/") || relativeFolder.StartsWith("\\"))
+                  relativeFolder = relativeFolder.Substring(1);
+                var isUploaded = new UpLoadHelper().UploadUserPhoto(path, relativeFolder, postName);
+                if (isUploaded)
                 {
                     // Path.Combine adds no separator after the trailing "/", giving e.g.
                     // "my_cloud/a/b/u/sys/photo/<guid>.jpg", which is then stored with a leading
                     // "/".
-                    viewModel.UploadPhotoRelativeUrl = Path.Combine(sReletivePath1, postName);
+                    viewModel.UploadPhotoRelativeUrl = Path.Combine(relativeFolder, postName);
                     if (!viewModel.UploadPhotoRelativeUrl.StartsWith("/"))
                     {
                         viewModel.UploadPhotoRelativeUrl = "/" + viewModel.UploadPhotoRelativeUrl;
@@ -276,9 +276,9 @@ namespace miviTo.UserControls
 
         private void menuListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            int selectedIndex1 = -1;
-            selectedIndex1 = menuListBox.SelectedIndex;
-            if (selectedIndex1 < 0)
+            int selectedIndex = -1;
+            selectedIndex = menuListBox.SelectedIndex;
+            if (selectedIndex < 0)
                 return;
 
             // Once the old number is unbound and the new one not yet bound (SelectModifyPhone3),
@@ -293,7 +293,7 @@ namespace miviTo.UserControls
                 return;
             }
 
-            switch (selectedIndex1)
+            switch (selectedIndex)
             {
                 case 0:
                     viewModel.SelectMode = ModifySelectModelEnum.SelectUserInfo;

@@ -112,7 +112,7 @@ namespace miviTo.View
         private bool SetAutoStartupToRegister()
         {
             string exeName = "MiviTo.exe";
-            string value = "MiviTo";
+            string valueName = "MiviTo";
 
             string reg = @"Software\Microsoft\Windows\CurrentVersion\Run";
 
@@ -124,17 +124,17 @@ namespace miviTo.View
             try
             {
                 RegistryKey LMachine = Registry.LocalMachine;
-                RegistryKey reg1 = LMachine.CreateSubKey(reg);
+                RegistryKey machineRunKey = LMachine.CreateSubKey(reg);
                 // The executable path is built from the current working directory, not from
                 // appFile.
-                reg1.SetValue(value, System.IO.Path.Combine(Environment.CurrentDirectory, exeName));
-                reg1.Close();
+                machineRunKey.SetValue(valueName, System.IO.Path.Combine(Environment.CurrentDirectory, exeName));
+                machineRunKey.Close();
                 LMachine.Close();
 
                 RegistryKey CUser = Registry.CurrentUser;
-                RegistryKey reg2 = CUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
-                reg2.SetValue(value, System.IO.Path.Combine(Environment.CurrentDirectory, exeName));
-                reg2.Close();
+                RegistryKey userRunKey = CUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
+                userRunKey.SetValue(valueName, System.IO.Path.Combine(Environment.CurrentDirectory, exeName));
+                userRunKey.Close();
                 CUser.Close();
 
             }
@@ -152,7 +152,7 @@ namespace miviTo.View
         /// </summary>
         private bool RemoveAutoStartupFromRegister()
         {
-            string value = "MiviTo";
+            string valueName = "MiviTo";
 
             string reg = @"Software\Microsoft\Windows\CurrentVersion\Run";
 
@@ -162,16 +162,16 @@ namespace miviTo.View
             try
             {
                 RegistryKey LMachine = Registry.LocalMachine;
-                RegistryKey reg1 = LMachine.CreateSubKey(reg);
+                RegistryKey machineRunKey = LMachine.CreateSubKey(reg);
                 // Passing false means a missing value does not throw.
-                reg1.DeleteValue(value, false);
-                reg1.Close();
+                machineRunKey.DeleteValue(valueName, false);
+                machineRunKey.Close();
                 LMachine.Close();
 
                 RegistryKey CUser = Registry.CurrentUser;
-                RegistryKey reg2 = CUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
-                reg2.DeleteValue(value, false);
-                reg2.Close();
+                RegistryKey userRunKey = CUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
+                userRunKey.DeleteValue(valueName, false);
+                userRunKey.Close();
                 CUser.Close();
             }
             catch
@@ -187,7 +187,7 @@ namespace miviTo.View
         /// </summary>
         private void ReadAutoStartupFromRegister()
         {
-            string value = "MiviTo";
+            string valueName = "MiviTo";
 
             string reg = @"Software\Microsoft\Windows\CurrentVersion\Run";
 
@@ -197,8 +197,8 @@ namespace miviTo.View
             try
             {
                 RegistryKey LMachine = Registry.LocalMachine;
-                RegistryKey reg1 = LMachine.CreateSubKey(reg);
-                if (reg1.GetValue(value) == null)
+                RegistryKey machineRunKey = LMachine.CreateSubKey(reg);
+                if (machineRunKey.GetValue(valueName) == null)
                 {
                     systemConfigViewModel.AutoStartUp = false;
                 }
@@ -206,7 +206,7 @@ namespace miviTo.View
                 {
                     systemConfigViewModel.AutoStartUp = true;
                 }
-                reg1.Close();
+                machineRunKey.Close();
                 LMachine.Close();
 
                 // A value in either hive counts as enabled, so the CurrentUser key is only read
@@ -215,8 +215,8 @@ namespace miviTo.View
                     return;
 
                 RegistryKey CUser = Registry.CurrentUser;
-                RegistryKey reg2 = CUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
-                if (reg2.GetValue(value) == null)
+                RegistryKey userRunKey = CUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
+                if (userRunKey.GetValue(valueName) == null)
                 {
                     systemConfigViewModel.AutoStartUp = false;
                 }
@@ -224,7 +224,7 @@ namespace miviTo.View
                 {
                     systemConfigViewModel.AutoStartUp = true;
                 }
-                reg2.Close();
+                userRunKey.Close();
                 CUser.Close();
             }
             catch
