@@ -55,8 +55,8 @@ namespace SELMELIO.SelvaRa.View.Activity
         /// </summary>
         public ChaptersModel SelectChapter
         {
-            get { return (ChaptersModel)GetValue(SelectChapter5Property); }
-            set { SetValue(SelectChapter5Property, value); }
+            get { return (ChaptersModel)GetValue(SelectChapterProperty); }
+            set { SetValue(SelectChapterProperty, value); }
         }
         /// <summary>
         /// 教材图片地址
@@ -79,7 +79,7 @@ namespace SELMELIO.SelvaRa.View.Activity
         /// <summary>
         /// 选中章节
         /// </summary>
-        public static readonly DependencyProperty SelectChapter5Property = DependencyProperty.Register("SelectChapter",
+        public static readonly DependencyProperty SelectChapterProperty = DependencyProperty.Register("SelectChapter",
             typeof(ChaptersModel), typeof(ChapterSelectWindow), new PropertyMetadata(null));
         /// <summary>
         /// 教材图片地址
