@@ -730,7 +730,6 @@ namespace lantevan.sdk.transfer
             return lstTB;
         }
 
-        //P3999 【品质保障-客户端】【兼容性-班牌】【教材更新】（1125已解决） 
         /****************************************************************************
          * 功能概要：合并后的教材更新检查
          ```````````````````````````````````````````````````````````````````````````*/
@@ -741,7 +740,7 @@ namespace lantevan.sdk.transfer
             //过滤本地已下载满的教材
             List<TextBookUpdateEntity> lstUpdated = GetLocalDownMatchTextbook(updateResult.LstTbUpdate);
 
-            // P3999 根据状态位过滤掉不在本地的教材
+            // 根据状态位过滤掉不在本地的教材
             lstUpdated = lstUpdated.Where(r => GetTBByIdFromLocal(r.BookId) != null).ToList();
 
             // 更新教材列表
