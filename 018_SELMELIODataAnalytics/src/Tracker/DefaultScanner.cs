@@ -76,12 +76,12 @@ namespace SELMELIO.DataAnalytics.Tracker
                 if (this.mScanTimer != null)
                 {
                     // 关闭定时器
-                    ((System.Threading.Timer)this.mScanTimer).Change(-1, -1);
+                    ((System.Threading.Timer)this.mScanTimer).Change(Timeout.Infinite, Timeout.Infinite);
                     this.mScanTimer = null;
                 }
                 if (this.mPostTimer != null)
                 {
-                    ((System.Threading.Timer)this.mPostTimer).Change(-1, -1);
+                    ((System.Threading.Timer)this.mPostTimer).Change(Timeout.Infinite, Timeout.Infinite);
                     this.mPostTimer = null;
                 }
             }));
