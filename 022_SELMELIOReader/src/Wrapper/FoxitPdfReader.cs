@@ -174,8 +174,8 @@ namespace SELMELIO.Reader.Wrapper
                     // finds.
                     width = this.GetPageWidth(0);
                     height = this.GetPageHeight(0);
-                    result.X = (float)(position.X - this.Margin.Left);
-                    result.Y = (float)(position.Y - this.Margin.Top);
+                    result.X = position.X - this.Margin.Left;
+                    result.Y = position.Y - this.Margin.Top;
                     // The scroll offset is added to the margin-relative point only in layout 0
                     // with a non-zero rotation.
                     if (this.Layout == 0 && this.Rotation != 0)
@@ -238,12 +238,12 @@ namespace SELMELIO.Reader.Wrapper
                         index = this.PXYtoFPDFPage(this.FPDFPageTofxPointX(mousePosition.X) + this.HCurPos, this.FPDFPageTofxPointY(mousePosition.Y) - this.VCurPos);
                         if (index >= 0 && index < this.PageCount)
                         {
-                            int num = 0;
-                            // The device-to-page conversion always uses page 0 (num), even when
+                            int firstPageIndex = 0;
+                            // The device-to-page conversion always uses page 0 (firstPageIndex), even when
                             // the hit test lands on a different index.
-                            Point p = this.Page(num).ConvDeviceToPage(this.FPDFPageTofxPointX(mousePosition.X) + this.HCurPos, this.FPDFPageTofxPointY(mousePosition.Y) - this.VCurPos);
-                            result.X = (float)p.X;
-                            result.Y = (float)p.Y;
+                            Point p = this.Page(firstPageIndex).ConvDeviceToPage(this.FPDFPageTofxPointX(mousePosition.X) + this.HCurPos, this.FPDFPageTofxPointY(mousePosition.Y) - this.VCurPos);
+                            result.X = p.X;
+                            result.Y = p.Y;
                             LogHelper.Instance.Info("计算坐标像素点:" + index + "_" + result.X + "_" + result.Y);
                             return result;
                         }
@@ -353,8 +353,8 @@ namespace SELMELIO.Reader.Wrapper
                 // Centres the view when the minimum document size is larger than the view bounds:
                 // with MinDocSize width 800 and bounds width 600 the offset is (800 - 600) / 2 =
                 // 100. When the bounds are wider, Math.Max makes the offset 0.
-                rectangle.X = Math.Max(0, rectangle.X) + Convert.ToInt32((double)(Math.Max(size.Width, r.Width) - r.Width) / 2.0);
-                rectangle.Y = Math.Max(0, rectangle.Y) + Convert.ToInt32((double)(Math.Max(size.Height, r.Height) - r.Height) / 2.0);
+                rectangle.X = Math.Max(0, rectangle.X) + Convert.ToInt32((Math.Max(size.Width, r.Width) - r.Width) / 2.0);
+                rectangle.Y = Math.Max(0, rectangle.Y) + Convert.ToInt32((Math.Max(size.Height, r.Height) - r.Height) / 2.0);
                 // The origin handed to handlers is the negated centring offset plus the left
                 // margin, so with offset 100 and margin 10 the drawing rectangle starts at X =
                 // -90.
