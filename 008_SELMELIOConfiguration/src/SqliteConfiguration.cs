@@ -108,7 +108,7 @@ namespace SELMELIO.Configuration
             }
 
             // An empty stored value is treated like a missing key and returns defaultValue.
-            return string.IsNullOrEmpty(config.Value) ? defaultValue : (string)config.Value;
+            return string.IsNullOrEmpty(config.Value) ? defaultValue : config.Value;
         }
 
         public bool AddOrUpdateValue(string key, string value)

@@ -14,7 +14,7 @@ namespace SELMELIO.Logs
     {
         public override void ReleaseLock()
         {
-            FileAppender appender = CurrentAppender as FileAppender;
+            FileAppender appender = CurrentAppender;
             if (appender != null)
             {
                 // Runs before base.ReleaseLock, so the empty file is removed before the base lock

@@ -211,7 +211,7 @@ namespace ObroRo.Util
             // there.
             if (System.IntPtr.Size == 4)
             {
-                int tempResult = IntSetWindowLong(hWnd, nIndex, IntPtrToInt32((IntPtr)dwNewLong));
+                int tempResult = IntSetWindowLong(hWnd, nIndex, IntPtrToInt32(dwNewLong));
                 error = Marshal.GetLastWin32Error();
                 result = new IntPtr(tempResult);
             }
