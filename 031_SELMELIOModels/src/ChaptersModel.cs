@@ -770,14 +770,12 @@ namespace SELMELIO.Models
             int iCount = 0;
             if (0 > CurrentNode.SubChaptersList.Count)
             {
-                ChaptersModel pbsCurrentNodeModel;
                 foreach (ChaptersModel chapterObj in CurrentNode.SubChaptersList)
                 {
-                    // Entries that are not ChaptersModel are skipped and not counted. If any are
+                    // Null entries are skipped and not counted. If any are
                     // skipped, iCount never reaches the list count and the state is left
                     // unchanged.
-                    pbsCurrentNodeModel = chapterObj as ChaptersModel;
-                    if (pbsCurrentNodeModel == null)
+                    if (chapterObj == null)
                         continue;
                     iCount++;
                     chapterObj.ChangeChildNodes(chapterObj, ref disableCnt);
