@@ -280,9 +280,9 @@ namespace evviria.printmanager {
             // Polls every 500 ms until the status is 1001, 1002 or 1004. Any other value,
             // including one that never changes, keeps this call blocked with no timeout, so the
             // calling thread waits for as long as the job does.
-            while (printJobStatus != 1001 &&
-                printJobStatus != 1002 &&
-                printJobStatus != 1004)
+            while (printJobStatus != PrintJob.STATUS_FAILED &&
+                printJobStatus != PrintJob.STATUS_DONE &&
+                printJobStatus != PrintJob.STATUS_CANCELLED)
             {
                 System.Threading.Thread.Sleep(500);
                 printJobStatus = printJob.GetStatus();
@@ -293,7 +293,7 @@ namespace evviria.printmanager {
             // Only status 1002 counts as success. 1001 and 1004 both end the wait but return 0,
             // and errorCode is left at FXPM_ERROR_NONE, so callers cannot tell those two outcomes
             // apart from here.
-            if(printJobStatus == 1002)
+            if(printJobStatus == PrintJob.STATUS_DONE)
             {
                 return 1;
             }
@@ -323,16 +323,16 @@ namespace evviria.printmanager {
 
             // Same wait as the file path: it blocks until the status reaches 1001, 1002 or 1004,
             // with no upper bound on the time spent.
-            while (printJobStatus != 1001 &&
-                printJobStatus != 1002 &&
-                printJobStatus != 1004) {
+            while (printJobStatus != PrintJob.STATUS_FAILED &&
+                printJobStatus != PrintJob.STATUS_DONE &&
+                printJobStatus != PrintJob.STATUS_CANCELLED) {
                 Thread.Sleep(500);
                 printJobStatus = printJob.GetStatus();
             }
             printJob.Close();
             printJob = null;
 
-            if (printJobStatus == 1002) {
+            if (printJobStatus == PrintJob.STATUS_DONE) {
                 return 1;
             }
             return 0;
