@@ -25,7 +25,7 @@ namespace ObroRo
         /// window does not have focus.
         /// </summary>
         KeyboardHook k_hook;
-        private IntPtr hwd_toolBarV;
+        private IntPtr windowHandle;
 	    private double thisTop;
 	    private double thisLeft;
         private DispatcherTimer LongPressTimer = new DispatcherTimer();
@@ -127,21 +127,19 @@ namespace ObroRo
             {
                 source.AddHook(WndProc);
             }
-            // Despite the name, this holds this window's own handle, which is what the topmost
+            // This holds this window's own handle, which is what the topmost
             // reassertion below targets.
-            hwd_toolBarV = (IntPtr)CommonHelper.GetCurrenthWnd(this);
+            windowHandle = (IntPtr)CommonHelper.GetCurrenthWnd(this);
         }
 
         protected virtual IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
             if (msg == Constant.WM_JSTOCSHARP)
             {
-                // The result is never read.
-                Type t = (new CustomMsg()).GetType();
-                CustomMsg temp = (CustomMsg)Marshal.PtrToStructure(lParam, typeof(CustomMsg));
+                CustomMsg customMsg = (CustomMsg)Marshal.PtrToStructure(lParam, typeof(CustomMsg));
                 // Setting Topmost false and then true forces WPF to reapply the topmost state;
                 // assigning true alone would be a no-op when it is already true.
-                if (temp.lpData == "TopMost")
+                if (customMsg.lpData == "TopMost")
                 {
                     Topmost = false;
                     Topmost = true;
@@ -156,7 +154,7 @@ namespace ObroRo
                 {
                     lastCheckTime_Custom = DateTime.Now;
                     // -1 = HWND_TOPMOST, 0x4003 = SWP_ASYNCWINDOWPOS | SWP_NOMOVE | SWP_NOSIZE
-                    Win32Helper.SetWindowPos(hwd_toolBarV, -1, 0, 0, 0, 0, 0x4003);
+                    Win32Helper.SetWindowPos(windowHandle, -1, 0, 0, 0, 0, 0x4003);
                 }
             }
             return IntPtr.Zero;
