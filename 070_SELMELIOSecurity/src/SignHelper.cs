@@ -7,7 +7,7 @@ namespace SELMELIO.Security
     public static class SignHelper
     {
         /// <summary>
-        /// The plain text a valid signed reply decrypts to. The first commit holds no value for it:
+        /// The plain text a valid signed reply decrypts to. The source holds no value for it:
         /// this placeholder stands in until the server's value is set here.
         /// </summary>
         public const string VALID_STATUS = "VALID_STATUS_PLACEHOLDER";
