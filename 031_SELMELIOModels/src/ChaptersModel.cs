@@ -75,10 +75,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mID != tmpValue)
+                if (mID != value)
                 {
-                    mID = tmpValue;
+                    mID = value;
                 }
             }
         }
@@ -95,10 +94,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mName != tmpValue)
+                if (mName != value)
                 {
-                    mName = tmpValue;
+                    mName = value;
                 }
             }
         }
@@ -118,10 +116,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mTbId != tmpValue)
+                if (mTbId != value)
                 {
-                    mTbId = tmpValue;
+                    mTbId = value;
                 }
             }
         }
@@ -141,10 +138,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mDBStartIndex != tmpValue)
+                if (mDBStartIndex != value)
                 {
-                    mDBStartIndex = tmpValue;
+                    mDBStartIndex = value;
                 }
             }
         }
@@ -181,10 +177,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mDBEndIndex != tmpValue)
+                if (mDBEndIndex != value)
                 {
-                    mDBEndIndex = tmpValue;
+                    mDBEndIndex = value;
                 }
             }
         }
@@ -219,10 +214,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mPid != tmpValue)
+                if (mPid != value)
                 {
-                    mPid = tmpValue;
+                    mPid = value;
                 }
             }
         }
@@ -241,10 +235,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mLevel != tmpValue)
+                if (mLevel != value)
                 {
-                    mLevel = tmpValue;
+                    mLevel = value;
                 }
             }
         }
@@ -263,10 +256,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mIsChapter != tmpValue)
+                if (mIsChapter != value)
                 {
-                    mIsChapter = tmpValue;
+                    mIsChapter = value;
                 }
             }
         }
@@ -284,10 +276,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mContent != tmpValue)
+                if (mContent != value)
                 {
-                    mContent = tmpValue;
+                    mContent = value;
                 }
             }
         }
@@ -305,10 +296,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mAnchor != tmpValue)
+                if (mAnchor != value)
                 {
-                    mAnchor = tmpValue;
+                    mAnchor = value;
                 }
             }
         }
@@ -327,10 +317,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mSortNum != tmpValue)
+                if (mSortNum != value)
                 {
-                    mSortNum = tmpValue;
+                    mSortNum = value;
                 }
             }
         }
@@ -392,10 +381,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mKeywords != tmpValue)
+                if (mKeywords != value)
                 {
-                    mKeywords = tmpValue;
+                    mKeywords = value;
                 }
             }
         }
@@ -469,10 +457,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mKeyword1 != tmpValue)
+                if (mKeyword1 != value)
                 {
-                    mKeyword1 = tmpValue;
+                    mKeyword1 = value;
                 }
             }
         }
@@ -489,10 +476,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mKeyword2 != tmpValue)
+                if (mKeyword2 != value)
                 {
-                    mKeyword2 = tmpValue;
+                    mKeyword2 = value;
                 }
             }
         }
@@ -509,10 +495,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mKeyword3 != tmpValue)
+                if (mKeyword3 != value)
                 {
-                    mKeyword3 = tmpValue;
+                    mKeyword3 = value;
                 }
             }
         }
@@ -529,10 +514,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mKeyword4 != tmpValue)
+                if (mKeyword4 != value)
                 {
-                    mKeyword4 = tmpValue;
+                    mKeyword4 = value;
                 }
             }
         }
@@ -549,10 +533,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mKeyword5 != tmpValue)
+                if (mKeyword5 != value)
                 {
-                    mKeyword5 = tmpValue;
+                    mKeyword5 = value;
                 }
             }
         }
@@ -569,10 +552,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mChapterNum != tmpValue)
+                if (mChapterNum != value)
                 {
-                    mChapterNum = tmpValue;
+                    mChapterNum = value;
                 }
             }
         }
@@ -589,10 +571,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mSectionNum != tmpValue)
+                if (mSectionNum != value)
                 {
-                    mSectionNum = tmpValue;
+                    mSectionNum = value;
                 }
             }
         }
@@ -609,10 +590,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mSmallSectionNum != tmpValue)
+                if (mSmallSectionNum != value)
                 {
-                    mSmallSectionNum = tmpValue;
+                    mSmallSectionNum = value;
                 }
             }
         }
@@ -629,10 +609,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mStartPageNum != tmpValue)
+                if (mStartPageNum != value)
                 {
-                    mStartPageNum = tmpValue;
+                    mStartPageNum = value;
                 }
             }
         }
@@ -649,10 +628,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mEndPageNum != tmpValue)
+                if (mEndPageNum != value)
                 {
-                    mEndPageNum = tmpValue;
+                    mEndPageNum = value;
                 }
             }
         }
@@ -669,10 +647,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mParentChapter != tmpValue)
+                if (mParentChapter != value)
                 {
-                    mParentChapter = tmpValue;
+                    mParentChapter = value;
                 }
             }
         }
@@ -689,10 +666,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mSubChaptersList != tmpValue)
+                if (mSubChaptersList != value)
                 {
-                    mSubChaptersList = tmpValue;
+                    mSubChaptersList = value;
                 }
             }
         }
@@ -709,10 +685,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mIsExpanded != tmpValue)
+                if (mIsExpanded != value)
                 {
-                    mIsExpanded = tmpValue;
+                    mIsExpanded = value;
                 }
             }
         }
@@ -729,10 +704,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mIsSelected != tmpValue)
+                if (mIsSelected != value)
                 {
-                    mIsSelected = tmpValue;
+                    mIsSelected = value;
                 }
             }
         }
@@ -749,10 +723,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mIsChecked != tmpValue)
+                if (mIsChecked != value)
                 {
-                    mIsChecked = tmpValue;
+                    mIsChecked = value;
                 }
             }
         }
@@ -884,10 +857,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mPageS != tmpValue)
+                if (mPageS != value)
                 {
-                    mPageS = tmpValue;
+                    mPageS = value;
                 }
             }
         }
@@ -905,10 +877,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mTransferedPercent != tmpValue)
+                if (mTransferedPercent != value)
                 {
-                    mTransferedPercent = tmpValue;
+                    mTransferedPercent = value;
                 }
             }
         }
@@ -926,10 +897,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mDownloadPercentInfo != tmpValue)
+                if (mDownloadPercentInfo != value)
                 {
-                    mDownloadPercentInfo = tmpValue;
+                    mDownloadPercentInfo = value;
                 }
             }
         }
@@ -947,10 +917,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mTransferedSize != tmpValue)
+                if (mTransferedSize != value)
                 {
-                    mTransferedSize = tmpValue;
+                    mTransferedSize = value;
                 }
             }
         }
@@ -969,10 +938,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mIsEnabled != tmpValue)
+                if (mIsEnabled != value)
                 {
-                    mIsEnabled = tmpValue;
+                    mIsEnabled = value;
                 }
             }
         }
@@ -992,10 +960,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (isConReadSec != tmpValue)
+                if (isConReadSec != value)
                 {
-                    isConReadSec = tmpValue;
+                    isConReadSec = value;
                 }
             }
         }
@@ -1036,10 +1003,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (mReadingResourceList != tmpValue)
+                if (mReadingResourceList != value)
                 {
-                    mReadingResourceList = tmpValue;
+                    mReadingResourceList = value;
                 }
             }
         }
@@ -1054,10 +1020,9 @@ namespace SELMELIO.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                var tmpValue = value;
-                if (isBookNode != tmpValue)
+                if (isBookNode != value)
                 {
-                    isBookNode = tmpValue;
+                    isBookNode = value;
                 }
             }
         }
