@@ -40,11 +40,9 @@ namespace RostrumLauncher.Views
         {
             double zoomPercentage = targetWidth / fixWidth;
             double proportionNumber = targetHeight / targetWidth;
-            double height = SystemParameters.PrimaryScreenWidth * zoomPercentage;
-            double width = height * proportionNumber;
-            // The local names are swapped, but Width gets the scaled width and Height the derived
-            // height.
-            var size = new Size() { Width = height, Height = width };
+            double width = SystemParameters.PrimaryScreenWidth * zoomPercentage;
+            double height = width * proportionNumber;
+            var size = new Size() { Width = width, Height = height };
             return size;
         }
         #endregion
