@@ -13,7 +13,7 @@ namespace SELMELIO.Models
         CentralUserResource = 2,
         CentralImage = 3,
         ResourceUploader = 4,
-        // The flags the point-read client (044) reads devices under; a login reply lists devices
+        // The flags the point-read client (SELMELIO.ZalreMex) reads devices under; a login reply lists devices
         // by these numbers (the list's index is the flag).
         UserResSrv = 5,
         WebResUpload = 6,
@@ -44,7 +44,7 @@ namespace SELMELIO.Models
         Cloud = 22,
 
         /// <summary>
-        /// The servers the reader (048) reaches resources on: each has its address in the setting
+        /// The servers the reader (lantevan.sdk.reader) reaches resources on: each has its address in the setting
         /// ResUrl.&lt;name&gt; (TransFileCommonHelper.GetResUrl); it also uses DVTOrOther, DTOrRJ and Cloud.
         /// </summary>
         MyCloundDisk = 23,
@@ -65,11 +65,11 @@ namespace SELMELIO.Models
         /// </summary>
         DIF_Sw2p2 = 64,
 
-        /// <summary>The teacher client's (040) name for the users' own files, where its photos are.</summary>
+        /// <summary>The teacher client's (miviTo) name for the users' own files, where its photos are.</summary>
         MyVideo = MyCloundDisk,
 
         /// <summary>
-        /// The courseware module's (047) servers: the resource server its textbook page pictures
+        /// The courseware module's (lantevan.Brivenex) servers: the resource server its textbook page pictures
         /// come from, and the one its lesson-plan files are kept on.
         /// </summary>
         HttpRes = 35,

@@ -17,10 +17,10 @@ namespace SELMELIO.Models
         UserTrans,
         UserPhotoTrans,
 
-        /// <summary>The reader's downloads of a book's shared resources (048's package export).</summary>
+        /// <summary>The reader's downloads of a book's shared resources (lantevan.sdk.reader's package export).</summary>
         CloudRes,
 
-        /// <summary>The favourites' downloads (048's MyCollectionViewModel), as Download.</summary>
+        /// <summary>The favourites' downloads (lantevan.sdk.reader's MyCollectionViewModel), as Download.</summary>
         DOWNLOAD = Download
     }
 }

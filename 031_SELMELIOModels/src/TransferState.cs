@@ -54,7 +54,7 @@ namespace SELMELIO.Models
         已删除 = Deleted,
 
         /// <summary>
-        /// The states of the reader's book download (048's TBDownloadOperate) and its transfer
+        /// The states of the reader's book download (lantevan.sdk.reader's TBDownloadOperate) and its transfer
         /// checks: nothing under way, running, suspended, cancelled or being cancelled, and done
         /// (with success or not).
         /// </summary>

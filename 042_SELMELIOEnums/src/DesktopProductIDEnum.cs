@@ -2,7 +2,7 @@ namespace SELMELIO.Enums
 {
     /// <summary>
     /// Desktop products; their number keys what each remembers per user (the shared courseware
-    /// lists of 047 store their chapter under 教学学习课件).
+    /// lists of lantevan.Brivenex store their chapter under 教学学习课件).
     /// </summary>
     public enum DesktopProductIDEnum
     {

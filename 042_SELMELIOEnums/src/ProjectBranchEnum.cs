@@ -3,7 +3,7 @@ namespace SELMELIO.Enums
     /// <summary>
     /// The product line a build is for (SdkConstants.PROJECT_BRANCH_TYPE). JUXIAPING is 1: the
     /// reader compares the branch's number with 1 as well as with its name. The courseware module
-    /// (047) names some branches in several spellings; each spelling is the same branch.
+    /// (lantevan.Brivenex) names some branches in several spellings; each spelling is the same branch.
     /// </summary>
     public enum ProjectBranchEnum
     {
@@ -35,7 +35,7 @@ namespace SELMELIO.Enums
         武汉,
         英语,
 
-        // The branches the reader (048) also tells apart.
+        // The branches the reader (lantevan.sdk.reader) also tells apart.
         HeBei,
         HuBei,
         LANTEVAN,
@@ -45,7 +45,7 @@ namespace SELMELIO.Enums
         PebEnglish,
         ShaanXi,
 
-        // The same branches under the other names the courseware module (047) uses.
+        // The same branches under the other names the courseware module (lantevan.Brivenex) uses.
         Guangxi = GuangXi,
         LantevanGuangXi = GuangXi,
         广西 = GuangXi,

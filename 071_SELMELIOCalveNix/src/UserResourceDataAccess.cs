@@ -9,7 +9,7 @@ namespace SELMELIO.CalveNix
     /// <summary>
     /// 用户资源数据访问: the userresources table. A user's resources are the rows they created
     /// (s_creator); notes are the rows whose pvt_biz_type is PvtbizType.PRIVATE_NOTE, the reader's
-    /// (048) notes those whose pvt_biz_type is NoteResType.
+    /// (lantevan.sdk.reader) notes those whose pvt_biz_type is NoteResType.
     /// </summary>
     public class UserResourceDataAccess
     {

@@ -133,7 +133,7 @@ namespace DigiBook.SDK.Context
         }
 
         /// <summary>
-        /// The reader (048's BaseBookReader), made once on the UI thread as the hosts make it; the
+        /// The reader (lantevan.sdk.reader's BaseBookReader), made once on the UI thread as the hosts make it; the
         /// hosts find its window by the title 人教阅读.
         /// </summary>
         public static BaseBookReader InitReader()

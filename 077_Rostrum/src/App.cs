@@ -24,7 +24,7 @@ namespace Rostrum
 {
     /// <summary>
     /// The teacher client: starts the settings store, usage tracking and the browser, signs the
-    /// user in, tells the launcher it is up, and shows the floating toolbars (001), which open
+    /// user in, tells the launcher it is up, and shows the floating toolbars (DesktopTool), which open
     /// everything else.
     /// </summary>
     public class App : Application

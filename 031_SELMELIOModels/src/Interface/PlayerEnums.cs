@@ -23,7 +23,7 @@ namespace SELMELIO.Models.Interface
         /// </summary>
         Default = Navigation | Zoom | Rotation,
 
-        // The reader's player toolbar (048's ToolbarDataModel and PlayerWinManager): its buttons.
+        // The reader's player toolbar (lantevan.sdk.reader's ToolbarDataModel and PlayerWinManager): its buttons.
         Prv = 16,
         Next = 32,
         PREV_NEXT = Prv | Next,
@@ -62,7 +62,7 @@ namespace SELMELIO.Models.Interface
         BookOperation,
         MaskDrag,
 
-        // The commands of the reader's player toolbar (048's PlayerWinManager).
+        // The commands of the reader's player toolbar (lantevan.sdk.reader's PlayerWinManager).
         AnticlockwiseRotate90,
         ClockwiseRotate90,
         BOOK_OPERATION,

@@ -14,7 +14,7 @@ using ZenlaNix.SpotLight.Common;
 namespace SELMELIO.Magnifier.SpotLight.View
 {
     /// <summary>
-    /// What its host (048) calls: zoom and move from the
+    /// What its host (lantevan.sdk.reader) calls: zoom and move from the
     /// host and the card player (as MaskWindow has them), loading a saved document (IniData), and
     /// saving it in the form LoadFillRectData reads (as the spotlight window saves).
     /// </summary>

@@ -9,7 +9,7 @@ using SELMELIO.Utilities;
 namespace SELMELIO.ZalreMex.Extensions
 {
     /// <summary>
-    /// The reader calls of the main window that the PDF reader (022) names differently: page
+    /// The reader calls of the main window that the PDF reader (SELMELIO.Reader) names differently: page
     /// moves, zoom and refresh map onto its ActiveX API; the reader has no script engine, so
     /// scripts are only logged.
     /// </summary>

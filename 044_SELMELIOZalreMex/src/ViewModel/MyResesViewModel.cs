@@ -252,7 +252,7 @@ namespace SELMELIO.ZalreMex.ViewModel
             }
             if (cloudIds.Count > 0)
             {
-                // Same address the reader (048) uses to remove user resources on the server.
+                // Same address the reader (lantevan.sdk.reader) uses to remove user resources on the server.
                 if (!WebRequestHelper.WebSubmitDataRequest(string.Format("resuser/remove.json?id={0}", string.Join(",", cloudIds))))
                 {
                     LogHelper.Instance.Error("删除云端资源失败：" + string.Join(",", cloudIds));

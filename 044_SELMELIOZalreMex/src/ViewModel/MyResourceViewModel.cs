@@ -93,7 +93,7 @@ namespace SELMELIO.ZalreMex.ViewModel
             {
                 this.mShowNoDataMessage = value;
                 // The version this came from passed an extra true argument to an overload the
-                // shared BaseModel (031) lacks; the plain notification is raised.
+                // shared BaseModel (SELMELIO.Models) lacks; the plain notification is raised.
                 base.OnPropertyChanged<bool>(() => this.ShowNoDataMessage);
             }
         }

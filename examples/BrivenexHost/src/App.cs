@@ -13,7 +13,7 @@ using SELMELIO.SelvaRa.Paramter;
 namespace BrivenexHost
 {
     /// <summary>
-    /// The example host of the courseware module (047): it does the host's part (the settings
+    /// The example host of the courseware module (lantevan.Brivenex): it does the host's part (the settings
     /// store, usage tracking, the browser, the signed-in user, the module's start) and shows the
     /// module's main screen.
     /// </summary>

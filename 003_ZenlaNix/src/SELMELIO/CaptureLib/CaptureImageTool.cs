@@ -10,7 +10,7 @@ namespace SELMELIO.CaptureLib
     public delegate void GetCaptureImage(System.Drawing.Image image);
 
     /// <summary>
-    /// Screen capture of the reader: RisCaptureLib's ScreenCaputre (064) lets the user pick part of
+    /// Screen capture of the reader: RisCaptureLib's ScreenCaputre lets the user pick part of
     /// the screen; ShowDialog waits until the pick is made or cancelled and hands a picked region
     /// to GetCaptureImageCallBack as a System.Drawing image.
     /// </summary>

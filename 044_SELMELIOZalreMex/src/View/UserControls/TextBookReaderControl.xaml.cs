@@ -64,7 +64,7 @@ namespace SELMELIO.ZalreMex.View.UserControls
             {
                 return failed;
             }
-            // The reader's PDF control is made on the first open, once the window is up (as 048's reader does),
+            // The reader's PDF control is made on the first open, once the window is up (as lantevan.sdk.reader's BaseBookReader does),
             // on the UI thread: the book opens on a worker (MainWindow's mOpenTextBook).
             Dispatcher.Invoke(() => ucReader.InitPdfSDK());
             ucReader.ClosePdfFile();

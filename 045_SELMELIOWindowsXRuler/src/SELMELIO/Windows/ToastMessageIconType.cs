@@ -12,7 +12,7 @@ namespace SELMELIO.Windows
         FAIL = Error,
         Clear,
 
-        // The icons the reader's toasts (048) name: the same four under other names, and its own
+        // The icons the reader's toasts (lantevan.sdk.reader) name: the same four under other names, and its own
         // PopDotPointed.
         Failed = Error,
         Information = Info,

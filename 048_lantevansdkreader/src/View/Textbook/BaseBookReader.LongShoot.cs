@@ -729,7 +729,7 @@ namespace lantevan.sdk.reader.View.Textbook  {
 
 					#region 截图
 
-					// Each page is rendered at factor scale (022's ExportPdfToPng) and the part
+					// Each page is rendered at factor scale (SELMELIO.Reader's ExportPdfToPng) and the part
 					// inside the rectangle is cut out. Page coordinates grow upwards from the
 					// bottom edge, image rows downwards from the top.
 					Bitmap bitmap = null;

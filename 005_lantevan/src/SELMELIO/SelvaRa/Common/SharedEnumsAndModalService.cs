@@ -23,7 +23,7 @@ namespace SELMELIO.SelvaRa.Paramter
         OutImport,
         OutExport,
 
-        // The reader's page-range import modes (048).
+        // The reader's page-range import modes (lantevan.sdk.reader).
         按页码包括大于等于1页面,
         按页码包括大于页面
     }

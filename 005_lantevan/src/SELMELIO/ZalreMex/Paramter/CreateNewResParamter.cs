@@ -93,7 +93,7 @@ namespace SELMELIO.ZalreMex.Paramter
             set { m_RightPageOriTreePos = value; }
         }
     
-        // What the reader's new-resource windows (048's CreateNewRes, CreateNewResViewModel) read:
+        // What the reader's new-resource windows (lantevan.sdk.reader's CreateNewRes, CreateNewResViewModel) read:
         // the caller's mode and what the window shows and starts with.
 
         /// <summary>Called from a homework or courseware module: the short format list is offered.</summary>

@@ -219,7 +219,7 @@ namespace lantevan.sdk.utility.View
         Normal,
         NormalRes,
 
-        // The reader's resource windows by the kind of resource they show (048).
+        // The reader's resource windows by the kind of resource they show (lantevan.sdk.reader).
         例题,
         动画,
         工具,

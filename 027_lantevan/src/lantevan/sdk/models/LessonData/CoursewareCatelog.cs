@@ -12,7 +12,7 @@ namespace lantevan.sdk.models.LessonData
         StaticImage,
         AliveResource,
 
-        // The catalogue names the reader's favourites and teaching navigation use (048).
+        // The catalogue names the reader's favourites and teaching navigation use (lantevan.sdk.reader).
         我的资源,
         授课导航
     }

@@ -22,7 +22,7 @@ namespace lantevan.sdk.models.LessonData
         NqResource,
         Shortcut,
 
-        // The preview kinds under their display names (048's lesson preparation): one value each
+        // The preview kinds under their display names (lantevan.sdk.reader's lesson preparation): one value each
         // with the kind teaching and the package export read.
         静态资源 = StaticClips,
         动态资源 = DynamicClips,

@@ -3,8 +3,8 @@ using lantevan.sdk.reader.View.Textbook;
 namespace lantevan.sdk.core.View.TextBookReader
 {
     /// <summary>
-    /// The reader window the hosts create and keep as BaseBookReader.Instance (037's and 040's
-    /// main windows; 001 knows it by this type name): the book reader as BaseBookReader makes it.
+    /// The reader window the hosts create and keep as BaseBookReader.Instance (TALMETIA's and miviTo's
+    /// main windows; DesktopTool knows it by this type name): the book reader as BaseBookReader makes it.
     /// </summary>
     public class TextBookReader : BaseBookReader
     {
