@@ -77,11 +77,10 @@ namespace lantevan.sdk.cache
             // entry.
             lock (CacheLocker)
             {
-                if (!File.Exists(filePath) || Exists(key))
-                {
-                    return CacheData(key, filePath, isEncrypt, null, new bool?(), 4 * 60 * 60, CacheItemPriority.Default);
-                }
-                return CacheData(key, filePath, isEncrypt, new CacheDependency(cacheDependencys), new bool?(), 4 * 60 * 60, CacheItemPriority.Default);
+                // The dependency is made only when the call below will add the entry: a missing
+                // file or a cached key returns before it is used.
+                var cacheDependency = !File.Exists(filePath) || Exists(key) ? null : new CacheDependency(cacheDependencys);
+                return CacheData(key, filePath, isEncrypt, cacheDependency, new bool?(), 4 * 60 * 60, CacheItemPriority.Default);
             }
         }
 
