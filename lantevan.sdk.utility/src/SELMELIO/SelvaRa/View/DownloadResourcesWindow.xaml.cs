@@ -32,7 +32,6 @@ namespace SELMELIO.SelvaRa.View
     public partial class DownloadResourcesWindow : Window
     {
         int finishcount = 0;
-        object objLock = new object();
         TaskResultDataAccess mTaskResultOperator = TaskResultDataAccess.GetInstance();
         public static bool mFirstInitData = true;
         private static readonly object syncLock = new object();
