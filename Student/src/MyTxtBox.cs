@@ -18,7 +18,6 @@ namespace Student
     {
         public static readonly DependencyProperty ItemsListProperty;
 
-        ObservableCollection<UcListComboBoxItem> _ItemsList = new ObservableCollection<UcListComboBoxItem>();
         public ObservableCollection<UcListComboBoxItem> ItemsList
         {
             get { return (ObservableCollection<UcListComboBoxItem>)GetValue(ItemsListProperty); }
@@ -32,7 +31,7 @@ namespace Student
         }
         public MyTxtBox()
         {
-            SetValue(ItemsListProperty, _ItemsList);
+            SetValue(ItemsListProperty, new ObservableCollection<UcListComboBoxItem>());
         }
         private static void OnValueChanged(DependencyObject dpobj,
             DependencyPropertyChangedEventArgs e) { }
