@@ -19,7 +19,6 @@ namespace SELMELIO.Player.Players
 	public partial class WordPlayerWindow : PlayerBaseWindow
 	{
 		private int mTotalPageNum = 0;
-		private bool mHandlersAttached = false;
 
 		private System.Windows.Controls.Primitives.Popup m_popToolsGroup;
 
@@ -56,11 +55,10 @@ namespace SELMELIO.Player.Players
 			cefBrowser.FrameLoadEnd += (s, e) =>
 			{
 				HiddenLoadingWaiting();
-				isLoadingFirstFrame = false;
 
-				if (mHandlersAttached)
+				if (!isLoadingFirstFrame)
 					return;
-				mHandlersAttached = true;
+				isLoadingFirstFrame = false;
 
 				btnRotateRight.IsChecked = true;
 				btnRotateLeft.IsChecked = true;
