@@ -183,6 +183,9 @@ namespace ZenlaNix.SpotLight.View
                         }
 
                         item.IsShowRect = ucItem.IsShowRect;
+                        // UserOperate is taken from the item; a shape handled as CustomClose below
+                        // overrides it with that value.
+                        item.UserOperate = ucItem.UserOperate;
 
                         if (ucItem.UserOperate == UserDrawOpreateType.Text)
                         {
@@ -229,9 +232,6 @@ namespace ZenlaNix.SpotLight.View
 
                         item.DPIScale = matrix.M11;
                         item.IsPagePointHasValue = true;
-                        // UserOperate is taken from the item here, except that a shape handled as
-                        // CustomClose above keeps that value.
-                        item.UserOperate = (ucItem.UserOperate != UserDrawOpreateType.Text && ucItem.OriUserOperate == UserDrawOpreateType.CustomClose) ? UserDrawOpreateType.CustomClose : ucItem.UserOperate;
                         item.LineWidth = ucItem.LineWidth;
                         item.Order = ucItem.Order;
                         var brush = ucItem.Brush as SolidColorBrush;
