@@ -68,19 +68,19 @@ namespace SELMELIO.ZalreMex
 
                 // Each annotation on the page is handled in turn on the calling thread, so the
                 // reader's annotation objects and the server handler are never used concurrently.
-                Action<int> handleAnnot = index =>
+                for (int index = 0; index < nCount; index++)
                 {
                     var annot = annots.GetAnnotsAt(index);
                     if (annot == null)
                     {
-                        return;
+                        continue;
                     }
 
                     // Only hot-zone and free-text annotations can carry switch data; every other
                     // type is skipped.
                     if (annot.GetType() != (int)FS_ANNOTTYPE_ENUM.HotZone && annot.GetType() != (int)FS_ANNOTTYPE_ENUM.FreeText)
                     {
-                        return;
+                        continue;
                     }
 
                     var annotInfo = this.mPageAnnotsHandler.GetPDFModelByAnnot(annot);
@@ -88,7 +88,7 @@ namespace SELMELIO.ZalreMex
                     // playbill, so it is left alone.
                     if (annotInfo == null || string.IsNullOrEmpty(annotInfo.SliceID) || string.IsNullOrEmpty(annotInfo.LocatorID))
                     {
-                        return;
+                        continue;
                     }
 
                     // A hot zone counts only when its extended type is the switch object, and a
@@ -96,12 +96,12 @@ namespace SELMELIO.ZalreMex
                     // skips the annotation.
                     if (annot.GetType() == (int)FS_ANNOTTYPE_ENUM.HotZone && annotInfo.AnnotType != (int)FS_ANNOTTYPE_ENUM_EX.FS_ANNOTTYPE_EX_HOTZOON_SWITCH_OBJ)
                     {
-                        return;
+                        continue;
                     }
 
                     if (annot.GetType() == (int)FS_ANNOTTYPE_ENUM.FreeText && annotInfo.AnnotType != (int)FS_ANNOTTYPE_ENUM_EX.FS_ANNOTTYPE_EX_COMMON_TRANSFORM_GROUP)
                     {
-                        return;
+                        continue;
                     }
 
                     // The switch definition is stored as a hex string and must be turned back into
@@ -111,7 +111,7 @@ namespace SELMELIO.ZalreMex
                     var ret = this.mModelOpt.ParseXmlSwitchObjByStr(strXml);
                     if (!ret.Item1 || ret.Item2 == null || ret.Item2.Length <= 0)
                     {
-                        return;
+                        continue;
                     }
 
                     // 隐藏该点读按钮
@@ -196,10 +196,6 @@ namespace SELMELIO.ZalreMex
                                 break;
                         }
                     }
-                };
-                for (int i = 0; i < nCount; i++)
-                {
-                    handleAnnot(i);
                 }
             }
             catch (Exception exp)
