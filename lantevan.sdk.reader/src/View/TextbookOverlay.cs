@@ -740,8 +740,8 @@ namespace lantevan.sdk.reader.View
                 _dtClearVirtualBg.Stop();
 
                 // The capture is saved to a temporary PNG and then decoded with OnLoad caching.
-                // That caching reads the whole file during EndInit, so the file can be deleted
-                // right afterwards.
+                // That caching reads the whole file during EndInit, so the finally block can
+                // delete the file right afterwards.
                 tempFile = System.IO.Path.GetTempFileName();
                 tempBgFile = tempFile + ".png";
                 using (var bitmap = ScreenCaptureHelper.CaptureWindow(new System.Windows.Interop.WindowInteropHelper(this).Handle, false))
@@ -763,8 +763,6 @@ namespace lantevan.sdk.reader.View
                 // The frozen snapshot covers the window for 800 ms, after which the timer clears
                 // it. The timer is stopped first so that repeated calls restart the countdown.
                 _dtClearVirtualBg.Start();
-                if (File.Exists(tempBgFile))
-                    File.Delete(tempBgFile);
             }
             catch (Exception ex)
             {
