@@ -1842,7 +1842,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
                                 }
 
                                 item.Start = new Point(item.Start.X, item.Start.Y - offset.Y);
-                                item.End = new Point(item.End.X - offset.X, item.End.Y);
+                                item.End = new Point(item.End.X, item.End.Y - offset.Y);
                                 item.VisualObject.SetValue(InkCanvas.TopProperty, item.Start.Y);
                                 item.VisualObject.SetValue(InkCanvas.LeftProperty, item.Start.X);
                                 if (item.IsShowRect)
@@ -1871,7 +1871,7 @@ namespace SELMELIO.Magnifier.SpotLight.View
 
 
                                 item.Start = new Point(item.Start.X - offset.X, item.Start.Y);
-                                item.End = new Point(item.End.X, item.End.Y - offset.Y);
+                                item.End = new Point(item.End.X - offset.X, item.End.Y);
 
                                 item.VisualObject.SetValue(InkCanvas.TopProperty, item.Start.Y);
                                 item.VisualObject.SetValue(InkCanvas.LeftProperty, item.Start.X);
