@@ -303,6 +303,18 @@ namespace lantevan.sdk.reader.Tests.Packages
         }
 
         [Fact]
+        public void AnAnnotationsFileIsAVideoOrASoundByItsExtension()
+        {
+            var video = new AnnotContentModel { FilePath = @"res\clip.MP4" };
+            var sound = new AnnotContentModel { FilePath = @"res\song.mp3" };
+
+            Assert.True(video.IsVideo());
+            Assert.False(video.IsAudio());
+            Assert.True(sound.IsAudio());
+            Assert.False(sound.IsVideo());
+        }
+
+        [Fact]
         public void SharedComponentsAreFetchedAndAZipGoesWithTheFolderItUnpacksTo()
         {
             mStore.Files["/pub_cloud/20/comp.zip"] = PackagesFixture.Zip(PackagesFixture.NewFolder("comp/player.js", "js"));

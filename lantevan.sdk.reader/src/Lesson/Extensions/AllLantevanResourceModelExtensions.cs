@@ -28,12 +28,12 @@ namespace lantevan.sdk.reader.Lesson.Extensions
 
         public static bool IsVideo(this AnnotContentModel resitem)
         {
-            return FileFormat.lstFormateSound.Contains(Path.GetExtension(resitem.FilePath.ToLower()));
+            return FileFormat.lstFormateMV.Contains(Path.GetExtension(resitem.FilePath.ToLower()));
         }
 
         public static bool IsAudio(this AnnotContentModel resitem)
         {
-            return FileFormat.lstFormateMV.Contains(Path.GetExtension(resitem.FilePath.ToLower()));
+            return FileFormat.lstFormateSound.Contains(Path.GetExtension(resitem.FilePath.ToLower()));
         }
 
         public static bool IsImage(this AnnotContentModel resitem)
