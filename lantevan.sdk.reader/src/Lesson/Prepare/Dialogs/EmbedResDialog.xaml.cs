@@ -21,9 +21,9 @@ namespace lantevan.sdk.reader.Lesson.Prepare.Dialogs
             InitializeComponent();
             var vm=new EmbedResMainViewModel(new List<string> { "视频", "音频", "动画" });
             vm.QueryParam.PageSize = "24";
-            // The list is assigned by reference. Clearing the query chapter in place also empties
-            // the main view model's chapter id list.
-            vm.QueryParam.Chapter.ChaptersId = PrepareLessonMainViewModel.Instance.ChapterInfo.ChaptersId;
+            // The list is copied, so clearing the query chapter leaves the main view model's
+            // chapter id list alone.
+            vm.QueryParam.Chapter.ChaptersId = new List<string>(PrepareLessonMainViewModel.Instance.ChapterInfo.ChaptersId);
             vm.QueryParam.Chapter.BookId = PrepareLessonMainViewModel.Instance.ChapterInfo.BookId;
             vm.QueryParam.Chapter.BookName = PrepareLessonMainViewModel.Instance.ChapterInfo.BookName;
             vm.QueryParam.Chapter.ChapterName = PrepareLessonMainViewModel.Instance.ChapterInfo.ChapterName;
