@@ -839,11 +839,11 @@ namespace lantevan.sdk.reader.View.Textbook
 					GetCaptureImageCallBack = new GetCaptureImage(this.ScreenCaputred),
 					Owner = this
 				};
+				captureTool.Closed += new EventHandler(this.Capture_Closed);
 				// The capture tool is modal. The callback is cleared and the reader re-activated
 				// only after it closes.
 				captureTool.ShowDialog();
 				captureTool.GetCaptureImageCallBack = null;
-				captureTool.Closed += new EventHandler(this.Capture_Closed);
 				VisualHelper.CorrectMouseCapture(this);
 				this.mTextbookOverlay.Activate();
 				base.Activate();
