@@ -227,8 +227,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 switch (annotData.Topic.TopicType)
                 {
                     case TopicTypeConst.Choice://单选题
-                    case TopicTypeConst.MultipleChoice://多选题
-                        // For choice questions the loop stops at the first answered option.
+                        // For single choice the loop stops at the first answered option.
                         // rightFlg then holds the result for that option only, and it stays false
                         // if nothing was answered.
                         foreach (TopicResourceModel resItem in lstOperationTopicRes)
@@ -240,6 +239,7 @@ namespace lantevan.sdk.reader.View.Textbook
                             }
                         }
                         break;
+                    case TopicTypeConst.MultipleChoice://多选题
                     case TopicTypeConst.TrueFalse://判断题
                         bool anwserFlg = false;
                         bool allRightFlg = true;
@@ -247,13 +247,13 @@ namespace lantevan.sdk.reader.View.Textbook
                         {
                             // CheckAnnotIsAnswer sets anwserFlg through out on every call. An item
                             // that was not answered counts as correct when its expected value is
-                            // empty or equals CommonChoiceError, so statements that should stay
+                            // empty or equals CommonChoiceError, so items that should stay
                             // unmarked do not fail the whole question.
                             if (CheckAnnotIsAnswer(resItem, out anwserFlg))
                                 hadAnswerFlg = true;
                             else if (string.IsNullOrEmpty(resItem.AnnotValue) || string.Compare(resItem.AnnotValue, ResConstant.CommonChoiceError, true) == 0)
                                 anwserFlg = true;
-                            // A single item that fails makes the whole true/false question wrong.
+                            // A single item that fails makes the whole question wrong.
                             // With the true start value, a question whose items all pass reports
                             // as right.
                             if (!anwserFlg)
