@@ -435,19 +435,20 @@ namespace WeldeRo
         {
             if (sliderVolume.Value == 0)
             {
-                imgVolumeMute.Visibility = Visibility.Visible;
-                imgVolumeOpen.Visibility = Visibility.Collapsed;
                 // A saved level of 0 means nothing to restore, so the volume stays at 0.
                 if (tmpVolumeValue != 0)
                     sliderVolume.Value = tmpVolumeValue;
+                // Set after the slider: its ValueChanged may still read the player's old volume of 0 and show the mute icon.
+                imgVolumeMute.Visibility = sliderVolume.Value == 0 ? Visibility.Visible : Visibility.Collapsed;
+                imgVolumeOpen.Visibility = sliderVolume.Value == 0 ? Visibility.Collapsed : Visibility.Visible;
             }
             else
             {
                 // Saves the current level before muting so the next click can restore it.
                 tmpVolumeValue = sliderVolume.Value;
                 sliderVolume.Value = 0;
-                imgVolumeMute.Visibility = Visibility.Collapsed;
-                imgVolumeOpen.Visibility = Visibility.Visible;
+                imgVolumeMute.Visibility = Visibility.Visible;
+                imgVolumeOpen.Visibility = Visibility.Collapsed;
             }
 
         }
