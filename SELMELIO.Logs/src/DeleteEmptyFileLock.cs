@@ -14,16 +14,17 @@ namespace SELMELIO.Logs
     {
         public override void ReleaseLock()
         {
+            base.ReleaseLock();
             FileAppender appender = CurrentAppender;
             if (appender != null)
             {
-                // Runs before base.ReleaseLock, so the empty file is removed before the base lock
-                // releases the file.
+                // Runs after base.ReleaseLock, so the base lock has closed the file before the
+                // empty file is removed.
                 if (new FileInfo(appender.File).Length == 0)
                 {
                     try
                     {
-                        // A failed delete is ignored so releasing the lock still goes on.
+                        // A failed delete is ignored, as the lock is already released.
                         System.IO.File.Delete(appender.File);
                     }
                     catch (Exception)
@@ -31,7 +32,6 @@ namespace SELMELIO.Logs
                     }
                 }
             }
-            base.ReleaseLock();
         }
     }
 
