@@ -805,7 +805,9 @@ namespace miviTo.ViewModel
                 {
                     this.XKList = CommonHandle.GetConstData(1009, "学科");
                 }
-                if (XKList != null && XKList.Count() > 0)
+                // Only the "0" entry GetConstData puts first is removed; a stage's filtered list
+                // has none, and its first item is a real subject.
+                if (XKList != null && XKList.Count() > 0 && XKList[0].Id == "0")
                 {
                     XKList.RemoveAt(0);
                 }
