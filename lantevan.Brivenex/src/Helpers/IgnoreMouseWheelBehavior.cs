@@ -7,8 +7,7 @@ namespace lantevan.Brivenex.Helpers
 {
     /// <summary>
     /// Marks the wheel preview as handled so the element does not scroll itself, then raises a
-    /// fresh bubbling MouseWheel so ancestors receive it. The event is re-raised only when the
-    /// sender is an ItemsPresenter; on any other element the wheel is swallowed.
+    /// fresh bubbling MouseWheel on the element so ancestors receive it.
     /// </summary>
     public sealed class IgnoreMouseWheelBehavior : Behavior<UIElement>
     {
@@ -33,7 +32,7 @@ namespace lantevan.Brivenex.Helpers
                                                    e.Timestamp,
                                                    e.Delta);
             eventArg.RoutedEvent = UIElement.MouseWheelEvent;
-            (sender as ItemsPresenter)?.RaiseEvent(eventArg);
+            this.AssociatedObject.RaiseEvent(eventArg);
         }
     }
 }
