@@ -166,6 +166,26 @@ namespace SELMELIO.HttpProxy.Tests
         }
 
         [Fact]
+        public void CopiesAFileSourceOfKnownSizeIntoTheCache()
+        {
+            // A FILE source is a local file: its size is known, so the download seeks and resumes.
+            byte[] data = ProxyFixture.Content("/file");
+            string path = Path.Combine(mFixture.WorkingDir, "source.mp4");
+            File.WriteAllBytes(path, data);
+            string cacheFile = Path.Combine(mFixture.WorkingDir, "Caches", "file.cache");
+            File.Create(cacheFile).Dispose();
+            var meta = new SELMELIO.HttpProxy.Files.FileMeta { CacheData = new CacheData { Id = "file", Src = path, HttpFormat = HttpFormat.FILE } };
+            meta.Data.Format = HttpFormat.FILE;
+
+            new CacheDownloader().Download("file", new HttpProxyParas(), meta);
+
+            WaitFor(() => meta.Data.Status != 2);
+            Assert.Equal(1, meta.Data.Status);
+            Assert.Equal(data, File.ReadAllBytes(cacheFile));
+            Assert.Equal(data.Length, CacheDAO.Instance.Get("file").FileSize);
+        }
+
+        [Fact]
         public void CleansAnOldCacheEntryWhenTheCacheIsFull()
         {
             string oldSrc = mFixture.OriginUrl + "old.mp3";

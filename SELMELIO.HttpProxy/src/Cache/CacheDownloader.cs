@@ -289,15 +289,17 @@ namespace SELMELIO.HttpProxy.Cache
             var startTime = DateTime.Now; //开始下载时间
             while (true)
             {
-                var req = (HttpWebRequest)WebRequest.Create(httpSrc);
+                // A FILE source's local path gives a file request, whose stream can seek.
+                var req = WebRequest.Create(httpSrc);
                 req.Method = "GET";
                 req.Timeout = 10000;
                 if (!proxyParas.EnableSystemProxy)
                     req.Proxy = proxyParas.Proxy;
-                req.Referer = proxyParas.ReferrerUrl;
+                if (req is HttpWebRequest httpReq)
+                    httpReq.Referer = proxyParas.ReferrerUrl;
                 // Each pass of the loop sends a new GET request for httpSrc with a 10 second
                 // timeout, so a resumed or repeated pass starts its own request.
-                using (var httpResponse = (HttpWebResponse)req.GetResponse())
+                using (var httpResponse = req.GetResponse())
                 {
                     using (var httpStream = httpResponse.GetResponseStream())
                     {
