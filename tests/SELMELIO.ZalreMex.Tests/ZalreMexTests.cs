@@ -235,6 +235,40 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void DownloadEngineTriesAFailedFileASecondTime()
+        {
+            byte[] content = Bytes(5000, 8);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            // The first request is refused, the second answered.
+            Task.Run(() =>
+            {
+                foreach (bool refuse in new[] { true, false })
+                {
+                    using (var client = listener.AcceptTcpClient())
+                    {
+                        var stream = client.GetStream();
+                        stream.Read(new byte[8192], 0, 8192);
+                        byte[] head = Encoding.ASCII.GetBytes((refuse ? "HTTP/1.1 500 Error\r\nContent-Length: 0" : "HTTP/1.1 200 OK\r\nContent-Length: " + content.Length) + "\r\nConnection: close\r\n\r\n");
+                        stream.Write(head, 0, head.Length);
+                        if (!refuse)
+                            stream.Write(content, 0, content.Length);
+                    }
+                }
+            });
+            RequestUrls.AppendWebDevice(DeviceFlags.CentralResources,
+                new DeviceModel { Host = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port, RootUrl = "/material", ServiceType = 0 });
+            var file = new TransferFileModel { UrlPathName = "/tb1/c.pdf", DestPath = mDir, DeviceFlag = DeviceFlags.CentralResources, TransType = TransferType.Download, IsOverride = true };
+
+            new TransFileList(1).StartTrans(file);
+
+            WaitFor(() => (file.TransState == TransferState.Completed || file.TransState == TransferState.Failed) && file.DealFileThread == null);
+            listener.Stop();
+            Assert.Equal(TransferState.Completed, file.TransState);
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(mDir, "c.pdf")));
+        }
+
+        [Fact]
         public void BookCoverIsKeptWhereTheShelfReadsIt()
         {
             byte[] content = Bytes(5000, 7);

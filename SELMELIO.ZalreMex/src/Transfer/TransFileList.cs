@@ -298,15 +298,15 @@ namespace SELMELIO.ZalreMex.Transfer
                     {
                         if (transFileMdl != null)
                         {
-                            // The dispatch goes by the current state, so an item not in Uploading
-                            // or Downloading at this point is not transferred and ends as Failed.
-                            switch (transFileMdl.TransState)
+                            // The dispatch goes by the transfer type, so the second attempt runs
+                            // although the failed first one left the state at Failed.
+                            switch (transFileMdl.TransType)
                             {
-                                case TransferState.Uploading:
+                                case TransferType.Upload:
                                     bSuccess = mTransFuncs.UploadFileFunc(transFileMdl);
                                     break;
 
-                                case TransferState.Downloading:
+                                case TransferType.Download:
                                     bSuccess = mTransFuncs.DownloadFileFunc(transFileMdl);
                                     break;
 
