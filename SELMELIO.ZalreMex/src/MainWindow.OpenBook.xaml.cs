@@ -245,8 +245,8 @@ namespace SELMELIO.ZalreMex
             ///Open Book
             Tuple<bool, Dictionary<int, int>, Dictionary<int, int>> retTuple
                 = ucTBReader.OpenPDFByBookID(paramter, resList, userResList, catalogList);
-            // Item2 of the result maps page number to page index and Item3 maps page index to page
-            // number. Both are stored below for navigation and download status.
+            // Item2 of the result maps page index to page number and Item3 maps page number to page
+            // index. Both are stored below for navigation and download status.
             if (retTuple == null || !retTuple.Item1)
             {
                 e.Result = false;
@@ -420,7 +420,7 @@ namespace SELMELIO.ZalreMex
                 int pageIndExpect;
                 // The saved history holds a page number, which is translated to a page index
                 // through the map built while opening; an unknown page leaves the reader where it is.
-                if (this.mDicIndexByPageNnum.TryGetValue(bookHistoryInfo.PageNum, out pageIndExpect))
+                if (this.mDicPageNumByIndex.TryGetValue(bookHistoryInfo.PageNum, out pageIndExpect))
                 {
                     this.ucTBReader.ucReader.ScrollToPageByPageIndex(pageIndExpect);
                 }
@@ -466,7 +466,7 @@ namespace SELMELIO.ZalreMex
 
                 // Every page number starts out mapped to itself. Pages that have resources are
                 // then set to 0, and pages inside a transferred chapter get that transfer ID.
-                mDicPageResourceDownloadStatus = mDicPageNumByIndex.ToDictionary(pair => pair.Value, pair => pair.Value);
+                mDicPageResourceDownloadStatus = mDicPageNumByIndex.ToDictionary(pair => pair.Key, pair => pair.Key);
                 foreach (var item in yRes)
                 {
                     if (mDicPageResourceDownloadStatus.ContainsKey(item.PageNum))
