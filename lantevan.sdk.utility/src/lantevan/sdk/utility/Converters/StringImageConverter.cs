@@ -80,7 +80,7 @@ namespace lantevan.sdk.utility.Converters
                 return result;
             }
 
-            return $"resourcses\\{segments.Last()}";
+            return $"resources\\{segments.Last()}";
         }
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
