@@ -1,5 +1,8 @@
 using System;
+using System.ComponentModel;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using SELMELIO.CalveNix;
 using SELMELIO.LocalDB;
@@ -120,6 +123,24 @@ namespace SELMELIO.ZalreMex.Tests
                     Thread.Sleep(50);
                 }
                 return new[] { 1, 2, 3 }.Select(id => constants.GetConstantsByID(id)?.Content).ToArray();
+            }
+        }
+
+        /// <summary>Runs the refresh to its end; the cascade file's content and constant 3's content.</summary>
+        public string[] RefreshCascade(string dbPath, string dataDir)
+        {
+            using (var conn = new SQLiteConnection(dbPath))
+            {
+                SQLiteHelper.SqliteConn = conn;
+                UtilityHelper.DataDirectory = dataDir;
+                var helper = new ConstDatasHelper();
+                helper.UpdateConstsAsync();
+                var worker = (BackgroundWorker)typeof(ConstDatasHelper).GetField("mWorkerUpdate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(helper);
+                for (int i = 0; i < 200 && worker.IsBusy; i++)
+                {
+                    Thread.Sleep(50);
+                }
+                return new[] { File.ReadAllText(Path.Combine(UtilityHelper.GetAesEncDir(), "LANTEVAN_PXXN_B_KA_A4_XD.JSON")), new ConstantsDataAccess().GetConstantsByID(3)?.Content };
             }
         }
     }

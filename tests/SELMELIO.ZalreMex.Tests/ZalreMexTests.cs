@@ -416,6 +416,26 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void CascadeDataThatFailedToDownloadIsFetchedOnTheNextRefresh()
+        {
+            const string oldCascade = "{\"_APP_RESULT_OPT_CODE\":110,\"v\":1}", newCascade = "{\"_APP_RESULT_OPT_CODE\":110,\"v\":2}";
+            File.WriteAllText(Path.Combine(UtilityHelper.GetAesEncDir(), "LANTEVAN_PXXN_B_KA_A4_XD.JSON"), oldCascade);
+            mServer.SetText("/ResourcesManager/SYS_CONSTANTS_GET_XD_CASCADE_VERTION", "{\"_APP_RESULT_OPT_CODE\":110,\"_APP_RESULT_RST\":{\"ModifyTimeNew\":\"2\"}}");
+            mServer.SetText("/ResourcesManager/SYS_CONSTANTS_GET_IDS", "{\"conList\":[{\"ID\":3,\"s_modify_time\":\"1\"}]}");
+            mServer.SetText("/ResourcesManager/SYS_CONSTANTS_GET_LIST_BY_IDS", "{\"conList\":[{\"ID\":3,\"Name\":\"zylx\",\"Content\":\"added\",\"s_modify_time\":\"1\",\"Update_Time\":\"1\"}]}");
+            mConn.Close();
+
+            using (var domain = new ConfiguredDomain(mServer.Url))
+            {
+                var runner = domain.Create<JobRunner>();
+                // Version 2 is out but its cascade data is not there yet: the old file stays and the constants still refresh.
+                Assert.Equal(new[] { oldCascade, "added" }, runner.RefreshCascade(mDbPath, Path.Combine(mDir, "Data")));
+                mServer.SetText("/ResourcesManager/SYS_CONSTANTS_GET_XD_CASCADE", newCascade);
+                Assert.Equal(newCascade, runner.RefreshCascade(mDbPath, Path.Combine(mDir, "Data"))[0]);
+            }
+        }
+
+        [Fact]
         public void BookListRefreshAddsNewBooksUpdatesNewerOnesAndDropsThoseTheServerNoLongerLists()
         {
             var books = new TextBookInfoDataAccess();

@@ -24,6 +24,8 @@ namespace SELMELIO.ZalreMex.Common
 
         private string mCascadeFileName;
         private string mCascadeVertionFileName;
+        // The server's new version reply, written to the version file once the cascade file is saved.
+        private string mNewCascadeVertion;
 
         public ConstDatasHelper()
         {
@@ -101,7 +103,7 @@ namespace SELMELIO.ZalreMex.Common
 
         /// <summary>
         /// The version check runs even when the cascade file is missing, because it is also what
-        /// writes the version file.
+        /// gets the version that the download then writes to the version file.
         /// </summary>
         private void RefreshCascadeMetadata()
         {
@@ -202,10 +204,9 @@ namespace SELMELIO.ZalreMex.Common
                     else
                     {
                         bRet = true;
-                        // The new version file is saved here, before the cascade file is
-                        // downloaded. If that download then fails, the next run sees matching
-                        // versions and relies only on the existence check.
-                        ExplorerHelper.SaveContentToFile(strRecRst, jsonFileFullName);
+                        // The new version file is saved only after the cascade file is
+                        // downloaded, so a failed download is tried again on the next run.
+                        mNewCascadeVertion = strRecRst;
                     }
                 }
             }
@@ -224,9 +225,11 @@ namespace SELMELIO.ZalreMex.Common
             string strUrl = string.Format("{0}/ResourcesManager/SYS_CONSTANTS_GET_XD_CASCADE", ConfigHelper.WebServerUrl);
             string strRecRst = HttpHelper.HttpGet(strUrl);
             StaticCascadeMetadataResult staticMetaModel = json.JsonsDeserialize<StaticCascadeMetadataResult>(strRecRst);
-            if (staticMetaModel._APP_RESULT_OPT_CODE == 110)
+            if (staticMetaModel?._APP_RESULT_OPT_CODE == 110)
             {
                 ExplorerHelper.SaveContentToFile(strRecRst, jsonFileFullName);
+                if (mNewCascadeVertion != null)
+                    ExplorerHelper.SaveContentToFile(mNewCascadeVertion, Path.Combine(Path.GetDirectoryName(jsonFileFullName), mCascadeVertionFileName));
             }
         }
 
