@@ -274,7 +274,7 @@ namespace SELMELIO.ZalreMex
             }
 
             // The view history is applied after the page maps are stored, because the queued UI
-            // action looks up the saved page in mDicIndexByPageNnum.
+            // action looks up the saved page in mDicPageNumByIndex.
             SetUserOperationHistory(tbId, userId);
 
             UpdateOpenTime(userId, tbId);
