@@ -49,7 +49,7 @@ namespace DesktopTool
         }
         public double PositionLeft
         {
-            get { return 0; }
+            get { return m_PositionLeft; }
             set
             {
                 m_PositionLeft = value;

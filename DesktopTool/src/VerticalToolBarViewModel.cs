@@ -164,7 +164,7 @@ namespace DesktopTool
         {
             get
             {
-                return 0;
+                return m_PositionLeft;
             }
             set
             {
