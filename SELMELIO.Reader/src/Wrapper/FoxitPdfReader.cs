@@ -111,9 +111,9 @@ namespace SELMELIO.Reader.Wrapper
         public PointF GetPageMousePoint(ref int pageIndex)
         {
             pageIndex = -1;
-            // The conversion runs only when called from a thread other than the control's thread;
-            // a call on the UI thread returns (0, 0) and leaves pageIndex at -1.
-            if (!this.InvokeRequired)
+            // Invoke runs the conversion on the control's thread, directly when called from it;
+            // before the control has a handle the result is (0, 0) and pageIndex stays -1.
+            if (!this.IsHandleCreated)
             {
                 return new PointF(0f, 0f);
             }
@@ -216,7 +216,7 @@ namespace SELMELIO.Reader.Wrapper
         public PointF GetPageMousePoint(Point mousePos, ref int pageIndex)
         {
             pageIndex = -1;
-            if (this.InvokeRequired)
+            if (this.IsHandleCreated)
             {
                 int index = -1;
                 PointF pagePoint = (PointF)base.Invoke(new Func<Point, PointF>((Point position) =>
