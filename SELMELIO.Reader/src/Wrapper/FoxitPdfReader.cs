@@ -158,9 +158,10 @@ namespace SELMELIO.Reader.Wrapper
 
         public PointF ScreenPointConvertPagePoint(Point screenPos, ref int pageIndex, ref float pageWidth, ref float pageHeight)
         {
-            // As with the other converters, only a cross-thread call does any work; on the UI
-            // thread every ref parameter is left unchanged and (0, 0) is returned.
-            if (this.InvokeRequired)
+            // As with the other converters, Invoke runs the work on the control's thread (directly
+            // when called from it); before the control has a handle every ref parameter is left
+            // unchanged and (0, 0) is returned.
+            if (this.IsHandleCreated)
             {
                 int index = pageIndex;
                 float width = pageWidth;
