@@ -180,12 +180,14 @@ namespace WeldeRo
         public void ShowAndPLay()
         {
             // Release sets VlcControl to null after disposing it. A later ShowAndPLay then builds
-            // a new control and creation task, and resets isFirstOpen so the task actually creates
+            // a new control, a view model around it (its button images fall back to the same
+            // icons) and a creation task, and resets isFirstOpen so the task actually creates
             // the player.
             if (VlcControl == null)
             {
                 isFirstOpen = true;
                 VlcControl = new Vlc.DotNet.Wpf.VlcControl();
+                DataContext = playerViewModel = new PlayerViewModel(this, VlcControl);
                 InitTask = VlcPlayerCreateTask();
                 InitTask.Start();
             }
@@ -336,7 +338,8 @@ namespace WeldeRo
             logger.Debug($"{CurdID}--关闭窗口前，释放播放器资源");
             popusBottom.IsOpen = false;
             // Disposal runs off the UI thread after waiting for creation, so a player still being
-            // created is not disposed half-built. Close() below does not wait for it.
+            // created is not disposed half-built. Hide() below does not wait for it; the window is
+            // hidden, not closed, so the shared player can be shown again by ShowAndPLay.
             System.Threading.ThreadPool.QueueUserWorkItem(_ =>
             {
                 lock (playLock)
@@ -360,7 +363,7 @@ namespace WeldeRo
                     }
                 }
             });
-            Close();
+            Hide();
         }
 
         #endregion Release
