@@ -8,8 +8,9 @@ namespace SELMELIO.LedDigital.ViewModel
 {
     /// <summary>
     /// Holds the trip countdown and drive-time values and the hour, minute and second digit rows
-    /// the readout binds to. Only the LED values and the hour, minute and second fields raise change
-    /// notification; a view bound to the others only sees values present when it reads them.
+    /// the readout binds to. Only the LED values, the count-up visibility and the hour, minute and
+    /// second fields raise change notification; a view bound to the others only sees values present
+    /// when it reads them.
     /// </summary>
     public class TimerViewModel:BaseModel
     {
@@ -54,6 +55,7 @@ namespace SELMELIO.LedDigital.ViewModel
             private set
             {
                 mCountUpVisibility = value;
+                OnPropertyChanged();
             }
         }
 
@@ -187,6 +189,7 @@ namespace SELMELIO.LedDigital.ViewModel
             set
             {
                 mIsShowCountUp = value;
+                CountUpVisibility = value ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             }
         }
 
