@@ -181,6 +181,17 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void ResourcesAfterOneWithoutAReadablePositionStillGetTheirBookAndPage()
+        {
+            var resources = new[] { new Model.YResourcesModel { OriTreePos = null }, new Model.YResourcesModel { OriTreePos = "a,x" }, new Model.YResourcesModel { OriTreePos = "a,012,0,0" } };
+
+            new TransTBInfos().SetResourcesMoreInfos("tb1", resources);
+
+            Assert.Equal(new[] { "tb1", "tb1", "tb1" }, resources.Select(r => r.TbId));
+            Assert.Equal(new[] { 0, 0, 12 }, resources.Select(r => r.PageNum));
+        }
+
+        [Fact]
         public void TopicPicturesComeFromTheWebServerDevice()
         {
             mServer.Upload = (request, body) => "{\"errCode\":1,\"data\":{\"_APP_RESULT_LIST\":[{\"image_path\":\"/img/a.png\"}]}}";

@@ -214,11 +214,13 @@ namespace SELMELIO.ZalreMex.Transfer
                 foreach (YResourcesModel resModel in lstResModel)
                 {
                     resModel.TbId = tbId;
-                    string[] arrReCodeSplitStr = resModel.OriTreePos.Split(',');
-                    // A position with no comma leaves PageNum unchanged.
-                    if (arrReCodeSplitStr != null && arrReCodeSplitStr.Count() >= 2)
+                    string[] arrReCodeSplitStr = (resModel.OriTreePos ?? string.Empty).Split(',');
+                    // A position that is missing, has no comma or no number in its second field
+                    // leaves PageNum unchanged, and the next resources are still filled in.
+                    int pageNum;
+                    if (arrReCodeSplitStr != null && arrReCodeSplitStr.Count() >= 2 && int.TryParse(arrReCodeSplitStr[1], out pageNum))
                     {
-                        resModel.PageNum = Convert.ToInt32(arrReCodeSplitStr[1]);
+                        resModel.PageNum = pageNum;
                     }
                 }
             }
