@@ -548,6 +548,8 @@ namespace SELMELIO.ZalreMex.Tests
             Assert.DoesNotContain("pw-9", File.ReadAllText(saved));
             Assert.False(File.Exists(Path.Combine(UtilityHelper.GetAesEncDir(), "LoginRec.txt")));
             Assert.Equal(new List<string> { "teacher1", "pw-9", "True" }, login.GetLoginInfoFromLocal());
+            login.SaveLoginInfo("teacher1", "a&b%26", true);
+            Assert.Equal(new List<string> { "teacher1", "a&b%26", "True" }, login.GetLoginInfoFromLocal());
             login.DeleteLoginFile();
             Assert.Null(login.GetLoginInfoFromLocal());
         }

@@ -109,9 +109,9 @@ namespace SELMELIO.ZalreMex.Common
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SaveLoginInfo(string username, string pwd, bool isAutoLogin)
         {
-            // Fields are joined with '&'. A user name or password that itself contains '&' splits
-            // into extra fields when read back.
-            string content = username + "&" + pwd + "&" + isAutoLogin.ToString();
+            // Fields are joined with '&', each escaped first, so a user name or password that
+            // itself contains '&' keeps its field when read back (GetLoginInfoFromLocal unescapes).
+            string content = Uri.EscapeDataString(username ?? string.Empty) + "&" + Uri.EscapeDataString(pwd ?? string.Empty) + "&" + isAutoLogin.ToString();
             string aesEncDir = UtilityHelper.GetAesEncDir();
             // The same two file names are used by GetLoginInfoFromLocal, so a rename must change
             // both places.
@@ -410,7 +410,7 @@ namespace SELMELIO.ZalreMex.Common
                 // fields and leaves fewer than three.
                 foreach (string str in content.Split(new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    list.Add(str);
+                    list.Add(Uri.UnescapeDataString(str));
                 }
             }
             catch (Exception ex)
