@@ -377,9 +377,10 @@ namespace SELMELIO.ZalreMex
             bool bDoubleSheet = true;
             if (tmpSettingInfo != null)
             {
-                if ("Single".Equals(tmpSettingInfo.SheetLayout))
+                // SaveUserOperationHistory writes FIELD_DATA_TBTYPE_YES for double-sheet.
+                if (ApplicationConsts.FIELD_DATA_TBTYPE_YES.Equals(tmpSettingInfo.SheetLayout))
                 {
-                    //单页模式
+                    //双页模式
                     this.ucTBReader.ucReader.SetDoubleSheet();
                 }
                 else
