@@ -251,9 +251,10 @@ namespace SELMELIO.ZalreMex
                 {
                     filename = @"\\" + filename;
                 }
-                string js = @"updateVideoUserPic('" + filename + "')";
+                // Backslashes are doubled so the script string keeps the path's separators.
+                string js = @"updateVideoUserPic('" + filename.Replace(@"\", @"\\") + "')";
                 MainBrowser.ExecuteJavaScript(js, "", 0);
-                js = @"updateUserPic('" + filename + "')";
+                js = @"updateUserPic('" + filename.Replace(@"\", @"\\") + "')";
                 MainBrowser.ExecuteJavaScript(js, "", 0);
 
                 //如果删除失败，不影响正常的使用
