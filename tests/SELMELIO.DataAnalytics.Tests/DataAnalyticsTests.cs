@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -186,6 +187,26 @@ namespace SELMELIO.DataAnalytics.Tests
             {
                 scanner.Stop();
             }
+        }
+
+        [Fact]
+        public void DefaultScannerKeepsAndLogsAnExpiredDataFolderItCannotDelete()
+        {
+            var config = NewConfig("http://127.0.0.1:" + FreePort() + "/");
+            IScanner scanner = new TrackerFactory(config, new TestEnvironment(), new ProductInfoProvider()).CreateScanner("Default");
+            // An expired data folder holding a subfolder, which the folder's delete does not remove.
+            // (Mono reads a creation time as the earlier of the change and write times.)
+            string expired = Path.Combine(config.AppFolder, "DataAnalytics", "20200101");
+            Directory.CreateDirectory(Path.Combine(expired, "sub"));
+            Directory.SetCreationTime(expired, DateTime.Now.AddDays(-30));
+            Directory.SetLastWriteTime(expired, DateTime.Now.AddDays(-30));
+
+            // The scan timer's callback.
+            scanner.GetType().GetMethod("ScanData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(scanner, new object[] { null });
+
+            Assert.True(Directory.Exists(expired));
+            string log = Path.Combine(config.AppFolder + "\\EliminationData", DateTime.Now.ToString("yyyyMMdd"), "DataAnalytics.log");
+            Assert.Contains("20200101", File.ReadAllText(log));
         }
 
         [Fact]

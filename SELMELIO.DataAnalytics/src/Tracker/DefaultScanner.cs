@@ -242,15 +242,22 @@ namespace SELMELIO.DataAnalytics.Tracker
             // dir must be a DirectoryInfo; otherwise the as cast yields null and GetFiles throws.
             DirectoryInfo directory = dir as DirectoryInfo;
             // Only the folder's direct files are deleted. The non-recursive DirectoryInfo.Delete
-            // then throws if any subfolder remains.
-            FileInfo[] files = directory.GetFiles();
-            FileInfo[] fileArray = files;
-            for (int i = 0; i < fileArray.Length; i++)
+            // then fails if any subfolder remains, as a locked file does. The folder then stays
+            // (ScanData logs a data folder that stays): thrown from the timer, it would end the process.
+            try
             {
-                FileInfo @file = fileArray[i];
-                DefaultScanner.DeleteFile(@file);
+                FileInfo[] files = directory.GetFiles();
+                FileInfo[] fileArray = files;
+                for (int i = 0; i < fileArray.Length; i++)
+                {
+                    FileInfo @file = fileArray[i];
+                    DefaultScanner.DeleteFile(@file);
+                }
+                directory.Delete();
             }
-            directory.Delete();
+            catch (IOException)
+            {
+            }
         }
 		
         private static void DeleteFile(object file)
