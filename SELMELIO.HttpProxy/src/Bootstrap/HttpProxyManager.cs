@@ -312,6 +312,26 @@ namespace SELMELIO.HttpProxy.Bootstrap
                         }
 
 
+                        //-MP4文件特殊处理-
+                        //-修改响应头-
+                        if (extension == ".mp4" || extension == ".mp3")
+                        {
+                            //-分块回应-参加RFC2616-
+                            client.Response.SendChunked = false;//不使用数据块
+                            client.Response.ContentLength64 = new FileInfo(cachePath).Length;
+                            client.Response.KeepAlive = true;//保持连接
+                            client.Response.ContentType = ContentType;
+                            if (extension == ".mp4")
+                            {
+                                client.Response.Headers.Add("Accept-Ranges", "bytes");
+                                client.Response.Headers.Add("ETag", "PvfjwF9AShaqWpczjD74iw==");
+                                client.Response.Headers.Add("Last-Modified", "2018-07-29T16:57:50.0000000Z");
+                                client.Response.Headers.Add("Cache-Control", "no-cache");
+                                client.Response.Headers.Add("P3P", "CP=\"OTI DSP COR DEVa TAIa PSAa PSDa IND COM \"");
+                                client.Response.Headers.Add("Cache-Control", "no-store, no-cache, must-revalidate");
+                            }
+                        }
+
                         using (var stream = new BufferedStream(new FileStream(cachePath, FileMode.Open, FileAccess.Read, FileShare.Read,
                             1048576,FileOptions.SequentialScan), 1048576))//-FileOptions.SequentialScan 预缓存-
                         {
@@ -344,26 +364,6 @@ namespace SELMELIO.HttpProxy.Bootstrap
 
                         }
 
-
-                        //-MP4文件特殊处理-
-                        //-修改响应头-
-                        if (extension == ".mp4" || extension == ".mp3")
-                        {
-                            //-分块回应-参加RFC2616-
-                            client.Response.SendChunked = false;//不使用数据块
-                            client.Response.ContentLength64 = new FileInfo(cachePath).Length;
-                            client.Response.KeepAlive = true;//保持连接
-                            client.Response.ContentType = ContentType;
-                            if (extension == ".mp4")
-                            {
-                                client.Response.Headers.Add("Accept-Ranges", "bytes");
-                                client.Response.Headers.Add("ETag", "PvfjwF9AShaqWpczjD74iw==");
-                                client.Response.Headers.Add("Last-Modified", "2018-07-29T16:57:50.0000000Z");
-                                client.Response.Headers.Add("Cache-Control", "no-cache");
-                                client.Response.Headers.Add("P3P", "CP=\"OTI DSP COR DEVa TAIa PSAa PSDa IND COM \"");
-                                client.Response.Headers.Add("Cache-Control", "no-store, no-cache, must-revalidate");
-                            }
-                        }
 
                         //-分开处理-
                         if (!m3u8FileName.IsEmptyOrNullOrWhiteSpace())
