@@ -392,8 +392,8 @@ namespace SELMELIO.ReleaseUpdate
 
         public void UnZipTransFile(string strFileName, string strDestPath, string strFileFormat)
         {
-            // The work runs on a thread-pool thread through BeginInvoke, and this method returns
-            // before extraction starts. Progress events are then raised on that thread.
+            // The work runs on the calling thread, so a failed extraction throws to the caller and
+            // the files are in place once this returns. Progress events are raised on that thread.
             new Action(() =>
             {
                 if (string.IsNullOrEmpty(strDestPath) || string.IsNullOrEmpty(strFileName))
@@ -407,7 +407,7 @@ namespace SELMELIO.ReleaseUpdate
 
                 this.UnZipFile(strFilePath, strNewFilePath);
 
-            }).BeginInvoke(null, null);
+            }).Invoke();
         }
 
         #endregion

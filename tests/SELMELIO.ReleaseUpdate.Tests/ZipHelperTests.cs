@@ -72,6 +72,19 @@ namespace SELMELIO.ReleaseUpdate.Tests
         }
 
         [Fact]
+        public void UnZipTransFileHasTheFilesOutOrThrowsWhenItReturns()
+        {
+            string src = NewDir(), dest = NewDir();
+            File.WriteAllText(Path.Combine(src, "a.txt"), "alpha");
+            var helper = new ZipHelper();
+            helper.CreateZipFile(src, Path.Combine(dest, "a.images"));
+
+            Assert.Throws<FileNotFoundException>(() => helper.UnZipTransFile("none.images", dest, ".images"));
+            helper.UnZipTransFile("a.images", dest, ".images");
+            Assert.Equal("alpha", File.ReadAllText(Path.Combine(dest, "a.txt")));
+        }
+
+        [Fact]
         public void GZipTextRoundTripsAndMapsEmptyInput()
         {
             var helper = new ZipHelper();
