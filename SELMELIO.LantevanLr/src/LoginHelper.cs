@@ -67,12 +67,13 @@ namespace SELMELIO.LantevanLr.Common
 
         /// <summary>
         /// 把用户登录信息保存到文件: "user&amp;password&amp;autoLogin" in LoginRacRec.txt (encrypted) in
-        /// the folder of the encrypted files.
+        /// the folder of the encrypted files; user and password are escaped, so an '&amp;' in them
+        /// keeps its field.
         /// </summary>
         public void SaveLoginInfo(string username, string pwd, bool isAutoLogin)
         {
             string aesEncDir = UtilityHelper.GetAesEncDir();
-            SaveEncryptFile(Path.Combine(aesEncDir, "LoginRec.txt"), Path.Combine(aesEncDir, "LoginRacRec.txt"), username + "&" + pwd + "&" + isAutoLogin);
+            SaveEncryptFile(Path.Combine(aesEncDir, "LoginRec.txt"), Path.Combine(aesEncDir, "LoginRacRec.txt"), Uri.EscapeDataString(username ?? string.Empty) + "&" + Uri.EscapeDataString(pwd ?? string.Empty) + "&" + isAutoLogin);
         }
 
         /// <summary>
@@ -87,7 +88,7 @@ namespace SELMELIO.LantevanLr.Common
             {
                 return null;
             }
-            return new List<string>(content.Split(new[] { "&" }, StringSplitOptions.RemoveEmptyEntries));
+            return new List<string>(content.Split(new[] { "&" }, StringSplitOptions.RemoveEmptyEntries)).ConvertAll(Uri.UnescapeDataString);
         }
 
         /// <summary>删除登录文件.</summary>

@@ -96,6 +96,8 @@ namespace miviTo.Tests
             helper.SaveLoginInfo("teacher1", "pw-1", true);
 
             Assert.Equal(new[] { "teacher1", "pw-1", "True" }, helper.GetLoginInfoFromLocal());
+            helper.SaveLoginInfo("teacher1", "p&w%26", true);
+            Assert.Equal(new[] { "teacher1", "p&w%26", "True" }, helper.GetLoginInfoFromLocal());
 
             helper.DeleteLoginFile();
             Assert.Null(helper.GetLoginInfoFromLocal());
