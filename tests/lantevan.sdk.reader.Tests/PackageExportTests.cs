@@ -72,14 +72,18 @@ namespace lantevan.sdk.reader.Tests.Packages
             Assert.Equal("pdf", File.ReadAllText(Path.Combine(LantevanPathHelper.GetAesEncPath("ThirdReferences", "xp-book"), "xp-book" + SdkConstants.PDF_SUFFIX)));
         }
 
-        [Fact]
-        public void ABooksCoursePackageStartsWithItsMetaAndCarriesTheChaptersData()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ABooksCoursePackageStartsWithItsMetaAndCarriesTheChaptersData(bool longerTempFileLeftOver)
         {
             mStore.SetText("/textbook/tById.json", "{\"_APP_RESULT_OPT_CODE\":110,\"textbook\":{\"ex_rely\":\"0\"}}");
             SQLiteHelper.SqliteConn.InsertOrReplace(new ChaptersModel { ID = "lc-c1", TbId = "lc-book", Name = "one" });
             SQLiteHelper.SqliteConn.InsertOrReplace(new TransferTextbookModel { ID = "lc-book", TextBookId = "lc-book", UserID = "u1", Name = "book" });
             Write(Path.Combine(LantevanPathHelper.GetAesEncPath("ThirdReferences", "lc-book"), "lc-book" + SdkConstants.PDF_SUFFIX), "pdf");
             var package = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + PackageMeta.Ext);
+            if (longerTempFileLeftOver)
+                File.WriteAllBytes(package + ".tmppkg", Enumerable.Repeat((byte)0xFF, 1 << 20).ToArray());
             var states = new List<ActionStatus>();
             var done = new ManualResetEventSlim();
             var export = new ExportContext
@@ -92,6 +96,7 @@ namespace lantevan.sdk.reader.Tests.Packages
 
             Assert.True(done.Wait(30000));
             Assert.Equal(ActionState.Completed, states.Last().State);
+            Assert.True(new FileInfo(package).Length < 1 << 20);
             using (var stream = new PackageStream(File.OpenRead(package)))
             {
                 Assert.Equal("lc-book", stream.Meta.BookId);

@@ -436,7 +436,7 @@ namespace lantevan.sdk.reader.Common.Package
             // Compressing into a temp file first means zipPath is only replaced once the package
             // is complete; the old file is deleted because File.Move fails when the target exists.
             string tmpFile = zipPath + ".tmppkg";
-            using (var outStream = new PackageStream(File.OpenWrite(tmpFile), meta))
+            using (var outStream = new PackageStream(File.Create(tmpFile), meta))
             {
                 DotZipHelper.CompressMulti(lstFiles, outStream);
             }
