@@ -631,6 +631,7 @@ namespace lantevan.sdk.reader.View.Textbook
                 // visible page does nothing.
                 if (ucReader.IsDoubleSheet()){ if ((curIndex = curIndex + 1) == pageIndex) { return; } }
 
+                SaveDrawData();
                 ucReader.GoToPage(pageIndex);
                 // The handler receives the printed page number mapped from the index, not the
                 // index itself.

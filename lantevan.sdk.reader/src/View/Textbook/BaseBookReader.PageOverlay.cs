@@ -521,6 +521,8 @@ namespace lantevan.sdk.reader.View.Textbook
         {
             try
             {
+                // Saved before the jump, so the strokes are kept under the page they were drawn on.
+                SaveDrawData();
                 //结束所有临时资源
                 DeleteTempAnnot();
                 if (OpenBookWithLimit)
@@ -556,16 +558,15 @@ namespace lantevan.sdk.reader.View.Textbook
         /// </summary>
         protected virtual void InternalOnPageIndexChanged(bool closeRes = true, int? pageNum = null)
         {
-            // Every page turn clears hints, saves the old drawings and resets the drawing mode
-            // before the new page's state is shown.
+            // Every page turn clears hints and clears the drawing layer (the callers saved the old
+            // page's drawing before turning); the new page's drawing is loaded once the resource
+            // windows are closed.
             mTextbookOverlay?.ClearBlingControls();
             //隐藏老师端查看学生端IP窗口
             mAuditResourcesWindow?.Hide();
 
             //获取curPageNum
             mSidebarPageNum = pageNum.HasValue ? pageNum.Value : mTextbookHelper.GetCurPageNum();
-            //保存绘制数据
-            SaveDrawData();
             ResetDrawModel(true);
 
             //关闭所有资源窗口
@@ -573,6 +574,7 @@ namespace lantevan.sdk.reader.View.Textbook
             {
                 mBookResHelper.CloseResWindow(true, true);
             }
+            LoadDrawData();
 
             //热区切换
             HideAnnotTooltip();
