@@ -128,11 +128,11 @@ namespace lantevan.sdk.reader.ViewModel
                         foreach (var item in lstNote)
                         {
                             var itemNote = new NoteViewModel();
-                            if (string.IsNullOrEmpty(item.NoteContent))
+                            if (string.IsNullOrEmpty(item.NoteContent) && File.Exists(item.FullPath))
                             {
                                 // A note with no stored content is read from its file as UTF-8 and
-                                // cached on the model, so later loads skip the disk; a missing
-                                // file throws and ends the load through the catch below.
+                                // cached on the model, so later loads skip the disk; a note whose
+                                // file is missing is listed with no content.
                                 item.NoteContent = File.ReadAllText(item.FullPath, Encoding.UTF8);
                             }
                             itemNote.Content = NoteListViewModel.TextNoHTML(item.NoteContent);
@@ -157,9 +157,16 @@ namespace lantevan.sdk.reader.ViewModel
                                     color="#"+ color;
                                 }
                             }
-                            // Notes without a colour fall back to the same orange as the first
-                            // answer preset.
-                            itemNote.SelectColor = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(string.IsNullOrEmpty(color) ? "#FFFFA500" : color));
+                            // Notes without a colour, or with one that does not parse, fall back to
+                            // the same orange as the first answer preset.
+                            try
+                            {
+                                itemNote.SelectColor = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(string.IsNullOrEmpty(color) ? "#FFFFA500" : color));
+                            }
+                            catch (FormatException)
+                            {
+                                itemNote.SelectColor = new SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#FFFFA500"));
+                            }
                             NoteAllList.Add(itemNote);
                         }
                     }
@@ -170,14 +177,14 @@ namespace lantevan.sdk.reader.ViewModel
                 {
                     // Prefix match, so a chapter id also selects notes in its sub-chapters whose
                     // ids start with it.
-                    lstNoteList = lstNoteList.Where(d => d.ChapterId.StartsWith(chapterId)).ToList();
+                    lstNoteList = lstNoteList.Where(d => (d.ChapterId ?? string.Empty).StartsWith(chapterId)).ToList();
                 }
 
 
                 if (!string.IsNullOrEmpty(this.keyword))
                 {
-                    lstNoteList = lstNoteList.Where(u => u.Title.Contains(this.keyword, StringComparison.CurrentCultureIgnoreCase) ||
-                       u.ChapterName.Contains(this.keyword, StringComparison.CurrentCultureIgnoreCase)).ToList();
+                    lstNoteList = lstNoteList.Where(u => (u.Title ?? string.Empty).Contains(this.keyword, StringComparison.CurrentCultureIgnoreCase) ||
+                       (u.ChapterName ?? string.Empty).Contains(this.keyword, StringComparison.CurrentCultureIgnoreCase)).ToList();
                 }
 
                 // Ceiling division: 25 notes give 25 / 12 = 2 remainder 1, so 3 pages; 24 give
@@ -195,8 +202,9 @@ namespace lantevan.sdk.reader.ViewModel
 
                  lstNoteList.ForEach(d => NoteList.Add(d));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                SELMELIO.Logs.LogHelper.Instance.Error("读取笔记失败！" + ex);
             }
             finally
             {
