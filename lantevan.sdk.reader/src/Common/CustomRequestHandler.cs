@@ -71,11 +71,27 @@ namespace lantevan.sdk.reader.Common
         }
 
         /// <summary>
-        /// Returning null gives no per-request handler, so requests follow the default handling.
+        /// Each request gets a per-request handler that asks GetResourceHandler above, so the
+        /// background is served from BgFilePath and other requests follow the default handling.
         /// </summary>
         protected override CefResourceRequestHandler GetResourceRequestHandler(CefBrowser browser, CefFrame frame, CefRequest request, bool isNavigation, bool isDownload, string requestInitiator, ref bool disableDefaultHandling)
         {
-            return null;
+            return new BgResourceRequestHandler(this);
+        }
+
+        private class BgResourceRequestHandler : CefResourceRequestHandler
+        {
+            private readonly CustomRequestHandler mOwner;
+
+            public BgResourceRequestHandler(CustomRequestHandler owner)
+            {
+                mOwner = owner;
+            }
+
+            protected override CefResourceHandler GetResourceHandler(CefBrowser browser, CefFrame frame, CefRequest request)
+            {
+                return mOwner.GetResourceHandler(browser, frame, request);
+            }
         }
     }
 }
