@@ -518,10 +518,9 @@ namespace lantevan.sdk.reader.ViewModel
 
                     LstAllRes.RemoveAt(ri);
 
-                    // The limit is mTotalPage, which GetResDetailData sets. That value is whatever
-                    // was last loaded when this runs. If it is 0 or less, the loop stops after the
-                    // first item added.
-                    if (ResList.Count >= mTotalPage)
+                    // Three are shown at a time, the fewest candidates the check above still
+                    // leaves after the previewed resource itself is dropped.
+                    if (ResList.Count >= 3)
                     {
                         break;
                     }
