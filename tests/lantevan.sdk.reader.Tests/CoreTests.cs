@@ -46,7 +46,7 @@ namespace lantevan.sdk.reader.Tests
                 "{\"_APP_RESULT_OPT_CODE\":110,\"chapterList\":[{\"id\":\"c2\",\"name\":\"Lesson\",\"tb_id\":\"tb1\",\"pid\":\"c1\",\"index_s\":\"1\",\"index_e\":\"5\",\"level\":2},"
                 + "{\"id\":\"c1\",\"name\":\"Unit\",\"tb_id\":\"tb1\",\"pid\":\"0\",\"index_s\":\"1\",\"index_e\":\"10\",\"level\":1}]}");
             mHost.SetText("/api/v2/product_transfers/tb1/assets",
-                "{\"_APP_RESULT_OPT_CODE\":110,\"resList\":[{\"resid\":\"r1\",\"title\":\"Song\",\"ori_tree_pos\":\"book,12,1,2,3,4\"}]}");
+                "{\"_APP_RESULT_OPT_CODE\":110,\"resList\":[{\"resid\":\"r0\",\"title\":\"Map\",\"ori_tree_pos\":\"book,x\"},{\"resid\":\"r1\",\"title\":\"Song\",\"ori_tree_pos\":\"book,12,1,2,3,4\"}]}");
             var infos = new TransTBInfos();
 
             var book = infos.GetTextbookInfoFromWeb("tb1");
@@ -61,7 +61,7 @@ namespace lantevan.sdk.reader.Tests
             var tree = infos.GetChaptersListTree(chapters);
             Assert.Equal("c1", tree.Single().ID);
             Assert.Equal("c1", chapters.Single(c => c.ID == "c2").ParentChapter.ID);
-            var res = infos.GetResourcesByTbid("tb1").Single();
+            var res = infos.GetResourcesByTbid("tb1").Single(r => r.ResID == "r1");
             Assert.Equal("tb1", res.TbId);
             Assert.Equal(12, res.PageNum);
         }

@@ -72,7 +72,8 @@ namespace lantevan.sdk.reader.Transfer
 
         /// <summary>
         /// 保存资源信息: the book's rows are replaced by the list, each with its book and the page
-        /// its tree position names (the second field of OriTreePos).
+        /// its tree position names (the second field of OriTreePos; a position without a number
+        /// there leaves the page, and the later resources are still filled in).
         /// </summary>
         public void SaveResources(string tbId, IEnumerable<YResourcesModel> srcLstResources)
         {
@@ -83,9 +84,10 @@ namespace lantevan.sdk.reader.Transfer
                 {
                     resModel.TbId = tbId;
                     string[] arrPos = (resModel.OriTreePos ?? string.Empty).Split(',');
-                    if (arrPos.Length >= 2)
+                    int pageNum;
+                    if (arrPos.Length >= 2 && int.TryParse(arrPos[1], out pageNum))
                     {
-                        resModel.PageNum = Convert.ToInt32(arrPos[1]);
+                        resModel.PageNum = pageNum;
                     }
                 }
             }
