@@ -239,10 +239,8 @@ namespace SELMELIO.Reader.Wrapper
                         index = this.PXYtoFPDFPage(this.FPDFPageTofxPointX(mousePosition.X) + this.HCurPos, this.FPDFPageTofxPointY(mousePosition.Y) - this.VCurPos);
                         if (index >= 0 && index < this.PageCount)
                         {
-                            int firstPageIndex = 0;
-                            // The device-to-page conversion always uses page 0 (firstPageIndex), even when
-                            // the hit test lands on a different index.
-                            Point p = this.Page(firstPageIndex).ConvDeviceToPage(this.FPDFPageTofxPointX(mousePosition.X) + this.HCurPos, this.FPDFPageTofxPointY(mousePosition.Y) - this.VCurPos);
+                            // The device-to-page conversion uses the page the hit test landed on.
+                            Point p = this.Page(index).ConvDeviceToPage(this.FPDFPageTofxPointX(mousePosition.X) + this.HCurPos, this.FPDFPageTofxPointY(mousePosition.Y) - this.VCurPos);
                             result.X = p.X;
                             result.Y = p.Y;
                             LogHelper.Instance.Info("计算坐标像素点:" + index + "_" + result.X + "_" + result.Y);
