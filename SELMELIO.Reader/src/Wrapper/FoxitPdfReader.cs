@@ -137,9 +137,10 @@ namespace SELMELIO.Reader.Wrapper
                     index = this.PXYtoFPDFPage(this.FPDFPageTofxPointX(mousePosition.X) + this.HCurPos, this.FPDFPageTofxPointY(mousePosition.Y) - this.VCurPos);
                     if (index >= 0 && index < this.PageCount)
                     {
-                        // result is still (0, 0) at this point, so the converted value is the size
-                        // conversion of zero, not of the mouse position.
-                        result = new PointF(this.FPDFPageTofxSizeX(result.X), this.FPDFPageTofxSizeY(result.Y));
+                        // The mouse position is converted on the page the hit test landed on, as in
+                        // the overload that takes a mouse point.
+                        Point p = this.Page(index).ConvDeviceToPage(this.FPDFPageTofxPointX(mousePosition.X) + this.HCurPos, this.FPDFPageTofxPointY(mousePosition.Y) - this.VCurPos);
+                        result = new PointF(p.X, p.Y);
                         LogHelper.Instance.Info("右键坐标像素点:" + index);
                         return result;
                     }
