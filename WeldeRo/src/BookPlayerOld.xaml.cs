@@ -153,8 +153,8 @@ namespace WeldeRo
 
         private void BookPlayer_Closed(object sender, EventArgs e)
         {
-            // Pauses off the UI thread after close, so the native call does not hold up window
-            // teardown.
+            // Pauses and releases the player off the UI thread after close, so the native calls do
+            // not hold up window teardown.
             Task.Factory.StartNew(() =>
             {
                 // media was playing
@@ -162,6 +162,7 @@ namespace WeldeRo
                 if (VlcControl.SourceProvider.MediaPlayer.State == Vlc.DotNet.Core.Interops.Signatures.MediaStates.Playing)
                     //暂停
                     VlcControl.SourceProvider.MediaPlayer.Pause();
+                VlcControl.Dispose();
             });
         }
 
