@@ -83,7 +83,7 @@ namespace SELMELIO.Configuration
         /// inserted.
         /// </summary>
         public List<AppSetting> AllSettings {
-            get { return mConnection.Table<AppSetting>().ToList(); }
+            get { EnsureConnCreated(); return mConnection.Table<AppSetting>().ToList(); }
             set
             {
                 EnsureConnCreated();
@@ -162,6 +162,7 @@ namespace SELMELIO.Configuration
         /// </summary>
         public void Reload()
         {
+            EnsureConnCreated();
             mConnection.Close();
             Load(mConnection.DatabasePath, mPwd);
         }
@@ -169,13 +170,14 @@ namespace SELMELIO.Configuration
         public void Save()
         {
             // Rows are written as they change; this reopens the file with the same password.
+            EnsureConnCreated();
             mConnection.Close();
             Load(mConnection.DatabasePath, mPwd);
         }
 
         public void Dispose()
         {
-            mConnection.Close();
+            mConnection?.Close();
         }
 
         /// <summary>

@@ -61,6 +61,31 @@ namespace SELMELIO.Configuration.Tests
         }
 
         [Fact]
+        public void SqliteStoreListsItsSettingsBeforeLoad()
+        {
+            // Without Load the store opens Configuration.cfg in the working folder.
+            var cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = mDir;
+            try
+            {
+                using (var store = new SqliteConfiguration())
+                {
+                    Assert.Empty(store.AllSettings);
+                }
+                using (var store = new SqliteConfiguration())
+                {
+                    store.Reload();
+                }
+                new SqliteConfiguration().Dispose();
+                Assert.True(File.Exists(Path.Combine(mDir, "Configuration.cfg")));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
+        }
+
+        [Fact]
         public void SqliteStoreRefusesAWrongPassword()
         {
             var path = Path.Combine(mDir, "Configuration.cfg");
