@@ -175,6 +175,8 @@ namespace SELMELIO.DataAnalytics.Tests
                 db.Insert(new TrackerData { Data = "{\"n\":\"old\"}", StartTime = now - 9 * 86400 });
                 db.Insert(new TrackerData { Data = "{\"n\":\"new\"}", StartTime = now - 6 * 86400 });
             }
+            // A spin time of 0 scans at the ten-second minimum.
+            config.SpinTimeSeconds = 0;
             IScanner scanner = factory.CreateScanner("Sqlite");
             scanner.Start();
             try
@@ -187,6 +189,9 @@ namespace SELMELIO.DataAnalytics.Tests
             {
                 scanner.Stop();
             }
+            // Stop ends the scanner's thread.
+            var thread = (Thread)scanner.GetType().GetField("mThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scanner);
+            Assert.True(thread.Join(5000));
         }
 
         [Fact]

@@ -69,13 +69,12 @@ namespace SELMELIO.DataAnalytics.Tracker
 
         public void Stop()
         {
-            if (mTrackerConfig.SpinTimeSeconds <= 0) return;
-
             if (mThread != null)
             {
                 mThread.Abort();
             }
 
+            if (mTrackerConfig.SpinTimeSeconds <= 0) return;
             LogDealer.Debug("Scanner: {0} stopped", mName);
         }
     }
