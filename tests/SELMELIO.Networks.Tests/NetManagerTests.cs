@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
@@ -8,6 +9,7 @@ using Helios.Net;
 using Helios.Reactor.Tcp;
 using selmelio.NetBasis;
 using SELMELIO.Networks;
+using WindowsFirewallHelper;
 using Xunit;
 
 namespace SELMELIO.Networks.Tests
@@ -226,6 +228,16 @@ namespace SELMELIO.Networks.Tests
         {
             var client = new NetManager();
             Assert.False(client.StartPipeClient("selmelio_test_" + Guid.NewGuid().ToString("N")));
+        }
+
+        [Fact]
+        public void TheAppRuleLetsThisProgramInOnAnyPort()
+        {
+            SocketUtils.Current.TryEnableFirewallForSelmelio();
+            var rule = FirewallManager.Instance.Rules.Single(r => r.Name == NetConstants.FIREWALL_INOUT_RULE);
+            Assert.Equal(FirewallAction.Allow, rule.Action);
+            Assert.Equal(FirewallDirection.Inbound, rule.Direction);
+            Assert.Null(rule.LocalPorts);
         }
 
         private static void Write(Stream stream, TcpUdpMessagePacket packet)

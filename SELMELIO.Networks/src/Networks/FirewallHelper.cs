@@ -74,9 +74,7 @@ namespace SELMELIO.Networks
                     fi.FullName,
                     direction.Value
                     );
-                // Every rule made here is limited to local port 1900 whatever the caller's app
-                // uses, so the ports in NetConstants are not opened by it.
-                rule.LocalPorts = new ushort[] { 1900 };
+                // No local ports are set: the rule covers every port the application uses.
                 rule.LocalAddresses = new IAddress[] { SingleIP.Any };
                 rule.RemoteAddresses = new IAddress[] { SingleIP.Any };
                 FirewallManager.Instance.Rules.Add(rule);
