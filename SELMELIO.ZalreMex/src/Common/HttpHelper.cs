@@ -1213,8 +1213,9 @@ public class HttpHelper
                                 : (transModel.FileSize - transModel.FinishedSize)
                                   / (1024 * 1024);
         // The seconds are added to DateTime's zero value and shown as minutes and seconds only, so
-        // the hour part is dropped; 3,725 seconds shows as "02:05".
-        transModel.RemainingTime = new DateTime().AddSeconds(Convert.ToDouble(secondRemain)).ToString("mm:ss");
+        // the hour part is dropped; 3,725 seconds shows as "02:05". A negative figure (file size -1
+        // when the server sent no length) shows as "00:00".
+        transModel.RemainingTime = new DateTime().AddSeconds(Convert.ToDouble(Math.Max(0, secondRemain))).ToString("mm:ss");
     }
     #endregion
 }
