@@ -154,6 +154,32 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void MultipartUploadEndsTheFilePartWhereTheClosingBoundaryBegins()
+        {
+            byte[] content = Bytes(2000, 10);
+            string src = Path.Combine(mDir, "up.png");
+            File.WriteAllBytes(src, content);
+            byte[] received = null;
+            string contentType = null;
+            mServer.Upload = (request, body) =>
+            {
+                contentType = request.ContentType;
+                received = body;
+                return "done";
+            };
+
+            Assert.Equal("done", new HttpHelper().HttpUploadFile(mServer.Url + "upload", src));
+
+            // A reader takes the part's data as the bytes after its blank line up to CRLF "--" boundary.
+            string text = Encoding.GetEncoding(28591).GetString(received);
+            string boundary = contentType.Substring(contentType.IndexOf("boundary=") + 9);
+            int start = text.IndexOf("\r\n\r\n") + 4;
+            int end = text.IndexOf("\r\n--" + boundary + "--", start);
+            Assert.True(end > 0);
+            Assert.Equal(content, received.Skip(start).Take(end - start).ToArray());
+        }
+
+        [Fact]
         public void UserResourceTransferUsesTheWebServerDevice()
         {
             byte[] content = Bytes(5000, 5);

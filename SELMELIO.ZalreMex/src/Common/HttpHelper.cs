@@ -602,7 +602,7 @@ public class HttpHelper
         // The boundary comes from the current tick count in hex, so it changes on each call.
         string boundary = "----" + DateTime.Now.Ticks.ToString("X");
         byte[] beginBoundary = Encoding.ASCII.GetBytes("--" + boundary + "\r\n");
-        byte[] endBoundary = Encoding.ASCII.GetBytes("--" + boundary + "--\r\n");
+        byte[] endBoundary = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
 
         string fileHeadInfo = string.Format("Content-Disposition: form-data; name=\"file\"; filename=\"{0}\"\r\nContent-Type: {1}\r\n\r\n", fileName, uploadFileFullname);
         byte[] fileHeadInfoByte = Encoding.UTF8.GetBytes(fileHeadInfo);
