@@ -513,8 +513,8 @@ namespace SELMELIO.ZalreMex.Transfer
             catch (Exception ex)
             {
                 LogHelper.Instance.Error("CancelDownLoadTextBooksFiles" + ex.ToString());
-                // Any exception is logged and reported as true, the same as a full delete.
-                return true;
+                // Any exception is logged and reported as false, so the caller keeps the book.
+                return false;
             }
 
             return bOneChapDown;
