@@ -83,13 +83,12 @@ namespace SELMELIO.ZalreMex
 
                             if (item.PvtbizType == ApplicationConsts.RISE_CLOUD_RES_TYPE)
                             {
-                                // One failed path lookup returns from the whole method. Later
-                                // items are not downloaded and the page script at the end is not
-                                // run.
+                                // A resource whose path lookup fails is skipped; later items are
+                                // still downloaded and the page script at the end still runs.
                                 var res_path_info_res = UserResourcesManager.Instance.GetUserResInfo(item, userid);
                                 if (!res_path_info_res.Item1)
                                 {
-                                    return;
+                                    continue;
                                 }
 
                                 var toosPath = res_path_info_res.Item2;

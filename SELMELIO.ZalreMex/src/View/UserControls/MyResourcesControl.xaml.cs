@@ -691,12 +691,12 @@ namespace SELMELIO.ZalreMex.View.UserControls
                 foreach (UserResourceModel userResourceModel in lstDownloadUserRes)
                 {
                     var info = UserResourcesManager.Instance.GetUserResInfo(userResourceModel, CommonParamter.Instance.LoginUserId);
-                    // One failed info lookup stops the rest of the batch, and LoadDownloadData is
-                    // then not called for the items already queued.
+                    // A resource whose info lookup fails is skipped; the rest of the batch is
+                    // still queued and LoadDownloadData still runs.
                     if (info.Item1 == false)
                     {
                         //err= 获取资源相关信息失败
-                        return;
+                        continue;
                     }
 
                     string dirPath = info.Item2;
