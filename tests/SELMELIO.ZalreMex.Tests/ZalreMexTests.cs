@@ -306,6 +306,32 @@ namespace SELMELIO.ZalreMex.Tests
         }
 
         [Fact]
+        public void DownloadEngineTakesAFileQueuedWhileItsLastWorkerLooksForMore()
+        {
+            byte[] content = Bytes(5000, 11);
+            mServer.Files["/material/tb1/e.pdf"] = content;
+            mServer.Files["/material/tb1/f.pdf"] = content;
+            RequestUrls.AppendWebDevice(DeviceFlags.CentralMaterial,
+                new DeviceModel { Host = "127.0.0.1", Port = mServer.Port, RootUrl = "/material", ServiceType = 0 });
+            var list = new TransFileList(1);
+            // A long list of finished files makes the worker's look for another waiting one last a while.
+            var done = new TransferFileModel { TransState = TransferState.Completed };
+            for (int i = 0; i < 1000000; i++)
+                list.LstTransFiles.Add(done);
+            var first = new TransferFileModel { UrlPathName = "/tb1/e.pdf", DestPath = mDir, DeviceFlag = DeviceFlags.CentralMaterial, TransType = TransferType.Download, IsOverride = true };
+            var second = new TransferFileModel { UrlPathName = "/tb1/f.pdf", DestPath = mDir, DeviceFlag = DeviceFlags.CentralMaterial, TransType = TransferType.Download, IsOverride = true };
+            list.StartTrans(first);
+            Assert.True(SpinWait.SpinUntil(() => first.TransState == TransferState.Completed, 10000));
+            Thread.Sleep(5);
+
+            // The only worker is looking for a waiting file now and still holds its slot.
+            list.StartTrans(second);
+
+            WaitFor(() => second.TransState == TransferState.Completed || second.TransState == TransferState.Failed);
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(mDir, "f.pdf")));
+        }
+
+        [Fact]
         public void BookCoverIsKeptWhereTheShelfReadsIt()
         {
             byte[] content = Bytes(5000, 7);

@@ -118,23 +118,28 @@ namespace SELMELIO.ZalreMex.Transfer
             // The state is reset to Waitting even for a model already in the list, so a Finished
             // or Failed item is queued again by calling StartTrans once more.
             transFile.TransState = TransferState.Waiting;
-            if(mLstTransFiles.Contains(transFile) == false)
+            // Under the workers' lock, so a worker that found nothing waiting has either left
+            // mWorkThreads already or sees this item.
+            lock (objLock)
             {
-                mLstTransFiles.Add(transFile);
-            }
-            // A new worker is started only while the thread count is below the limit; otherwise
-            // the item waits for a running worker to pick it up. With a limit of 0 nothing ever
-            // runs.
-            if (mWorkThreads.Count < mMaxThreadCount )// 有空闲线程
-            {
-                Thread thread = new Thread(ThreadFunc);
-                thread.IsBackground = true;
-                // A freshly created Thread is never in the list yet, so this check always passes.
-                if(mWorkThreads.Contains(thread) == false)
+                if(mLstTransFiles.Contains(transFile) == false)
                 {
-                    mWorkThreads.Add(thread);
+                    mLstTransFiles.Add(transFile);
                 }
-                thread.Start();
+                // A new worker is started only while the thread count is below the limit; otherwise
+                // the item waits for a running worker to pick it up. With a limit of 0 nothing ever
+                // runs.
+                if (mWorkThreads.Count < mMaxThreadCount )// 有空闲线程
+                {
+                    Thread thread = new Thread(ThreadFunc);
+                    thread.IsBackground = true;
+                    // A freshly created Thread is never in the list yet, so this check always passes.
+                    if(mWorkThreads.Contains(thread) == false)
+                    {
+                        mWorkThreads.Add(thread);
+                    }
+                    thread.Start();
+                }
             }
 
         }
