@@ -91,7 +91,9 @@ namespace lantevan.sdk.reader.View.UserControls
             {
                 CurrentIndex = 1;
             }
-            for (int i = 1; i < length + 2; i++)
+            // Only the two slots of the spread that holds CurrentIndex are filled, so the pages
+            // shown are the current ones (pages 2k-2 and 2k-1 make spread k).
+            for (int i = CurrentIndex / 2 * 2 + 1; i <= CurrentIndex / 2 * 2 + 2; i++)
             {
                 // Maps i to ceil(i/2): i = 1,2,3,4 gives pages 1,1,2,2, so each thumbnail serves a
                 // left and right slot.
@@ -109,8 +111,7 @@ namespace lantevan.sdk.reader.View.UserControls
                 //双页
                 else
                 {
-                    // Even i fills the left page and odd i the right page, so the last pair
-                    // written wins.
+                    // Even i fills the left page and odd i the right page.
                     if (i % 2 == 0)
                     {
                         myBook.LeftPage.Source = bookItemImage.LeftPage.Source = SystemService.GetMemoryImage(path, factor);
