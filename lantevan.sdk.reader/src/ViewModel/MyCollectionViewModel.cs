@@ -1878,7 +1878,7 @@ namespace lantevan.sdk.reader.ViewModel
                 var coursewarePageData = dlg.Result.ToCoursewarePageData(startTime, endTime);
 
                 #region get groupsame
-                var data = GetLastSameGroupNameData();
+                var data = GetLastSameGroupNameData(groupName);
                 #endregion
 
                 coursewarePageData.GroupId = data.GroupId;
@@ -1945,11 +1945,11 @@ namespace lantevan.sdk.reader.ViewModel
 
             item.GroupName = groupName;
             #region get groupsame
-            var data = GetLastSameGroupNameData();
+            var data = GetLastSameGroupNameData(groupName);
             #endregion
             if (ChapterInfo.Equals(chaptersInfo))
             {
-                var coursewareGroupLastData = Instance.SourceList.Where(d => d.IsSelected && d.State != 1).OrderByDescending(d => d.Order).FirstOrDefault();
+                var coursewareGroupLastData = Instance.SourceList.Where(d => d.IsSelected && d.State != 1 && d.GroupName == groupName).OrderByDescending(d => d.Order).FirstOrDefault();
                 if (coursewareGroupLastData != null)
                 {
                     data = GetLastSameGroupNameData(coursewareGroupLastData);
