@@ -2119,7 +2119,6 @@ namespace lantevan.sdk.reader.ViewModel
             if (currentData == null || string.IsNullOrEmpty(currentData.GroupId))
             {
                 tempData.GroupId = Guid.NewGuid().ToString("N");
-                tempData.Order = $"{tempData.GroupOrder}{order}";
                 //获取最大的groupOrder
                 var maxGroupOrder = 999;
                 if (dataList == null || dataList.Count == 0)
@@ -2131,8 +2130,13 @@ namespace lantevan.sdk.reader.ViewModel
                 {
                     maxGroupOrder = 999;
                 }
+                else
+                {
+                    maxGroupOrder = data.GroupOrder;
+                }
 
                 tempData.GroupOrder = maxGroupOrder + 1;
+                tempData.Order = $"{tempData.GroupOrder}{order}";
             }
             else
             {
@@ -2143,6 +2147,9 @@ namespace lantevan.sdk.reader.ViewModel
             }
             #endregion
 
+            item.GroupId = tempData.GroupId;
+            item.GroupOrder = tempData.GroupOrder;
+            item.Order = tempData.Order;
             dataList.Add(item);
             respString = JsonConvert.SerializeObject(dataList);
             // Encoding.UTF8 writes a byte order mark, unlike the other writers here. The UTF-8
