@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
@@ -47,7 +48,9 @@ namespace SELMELIO.ReleaseUpdate.Tests
             var helper = new ZipHelper();
 
             helper.CreateZipFile(src, zip, "pw");
-            Assert.ThrowsAny<ZipException>(() => helper.UnZipFile(zip, NewDir(), "wrong"));
+            // A wrong password passes the one-byte ZipCrypto check about once in 256 zips, and the
+            // garbage then fails in the inflater with whatever exception it meets.
+            Assert.ThrowsAny<Exception>(() => helper.UnZipFile(zip, NewDir(), "wrong"));
             helper.UnZipFile(zip, dest, "pw");
             Assert.Equal("secret", File.ReadAllText(Path.Combine(dest, "a.txt")));
         }
